@@ -1,0 +1,43 @@
+using Eto.Forms;
+using PlatformHelper;
+using PlatformHelper.Db;
+using PlatformHelper.Export;
+using PlatformHelper.Packages;
+using BelviVo.UI.Glo.Icons;
+using BelviVo.UI.Xplorer.Dialogs;
+using BelviVo.UI.Xplorer.ExportImport;
+using System.Threading.Tasks;
+
+namespace BelviVo.Export
+{
+    public class QmpExporter : IDbExportDestination
+    {
+        private MarksExportParameter _parameter;
+        private ReportProgressDelegate _progress;
+
+        public QmpExporter(MarksExportParameter marksExportParameter, ReportProgressDelegate reportProgressDelegate)
+        {
+            _parameter = marksExportParameter;
+            _progress = reportProgressDelegate;
+        }
+
+        public async Task Export(Selection selection, object moreparameter)
+        {
+            // The package is written synchronously, so it is complete before the returned task
+            // finishes; moreparameter is not read.
+            PackageManager.Export(selection, _parameter.File);
+        }
+
+        public Control CreateControl()
+        {
+            // An empty label gives the export dialog a non-null options panel, since this export
+            // has no settings.
+            return new Label();
+        }
+
+        /// <summary>
+        /// Tells the file dialog which export kind this destination serves.
+        /// </summary>
+        public FileDialogPurpose FileDialogPurpose => FileDialogPurpose.ExportQmp;
+    }
+}

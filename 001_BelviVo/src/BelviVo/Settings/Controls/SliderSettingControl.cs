@@ -1,0 +1,34 @@
+using Eto.Forms;
+using BelviVo.UI;
+using System;
+using System.Data;
+
+namespace BelviVo.Settings.Controls
+{
+    internal class SliderSettingControl : LabelSlider, ISettingsControl
+    {
+        public Action<ISettingsControl, object> ValueChangedAction { private get; set; }
+        public SliderSettingControl(string text, object settingsclass, string property, int labelwidth = 0, int minvalue = 0, int maxvalue = 100, int tickFrequency = 1)
+             : base(text, labelwidth, minvalue, maxvalue, tickFrequency)
+        {
+            var prop = settingsclass.GetType().GetProperty(property);
+            {
+                var val = prop.GetValue(settingsclass);
+                // Convert.ToInt32 lets the initial read accept other numeric property types;
+                // writes always pass an int.
+                Value = Convert.ToInt32(val);
+            }
+            // Subscribed after the initial Value is set, so loading the setting does not write it
+            // back or notify.
+            this.ValueChanged += (s, e) => WriteSetting(s);
+
+            void WriteSetting(Control s)
+
+            {
+                int val = Convert.ToInt32(Value);
+                prop.SetValue(settingsclass, val);
+                ValueChangedAction?.Invoke(this, val);
+            }
+        }
+    }
+}

@@ -1,0 +1,61 @@
+using Eto.Forms;
+using Proj4CSharp.Parameters;
+using System;
+using System.Linq;
+
+namespace BelviVo.UI.Calibration
+{
+    public class ProjectionComboPicker : IProjParamsPicker<Projdef>
+    {
+        ComboBox _combo;
+        StackLayout _stack;
+
+        public Control PickerControl { get { return _stack; } }
+
+        public Projdef Value
+        {
+            get
+            {
+                return _combo.SelectedValue as Projdef;
+            }
+            set
+            {
+                // A null value or an empty list throws here; the error is ignored, leaving the
+                // selection as it was.
+                try
+                {
+                    // Matches by Proj string rather than by reference.
+                    var p = _combo.DataStore.FirstOrDefault(i => (i as Projdef).Proj == value.Proj);
+
+                    // An unknown projection falls back to the first list entry.
+                    if (p == null)
+                        p = _combo.DataStore.First();
+
+                    _combo.SelectedValue = p;
+                }
+                catch (Exception)
+                {
+
+                }
+            }
+        }
+
+        public event ProjParamsChangedDelegate<Projdef> OnNewValue;
+
+        void OnSelectedValueChanged(object sender, EventArgs e)
+        {
+            var value = _combo.SelectedValue;
+
+            OnNewValue?.Invoke(Value);
+        }
+
+        private void OnShowProjectionClick(object sender, EventArgs e)
+        {
+            var p = _combo.SelectedValue as Projdef;
+            if (p == null)
+                return;
+
+            Helper.OpenUrl("EPSG: " + p.Proj);
+        }
+    }
+}

@@ -1,0 +1,80 @@
+using Eto.Forms;
+using Eto.Drawing;
+using System;
+using System.Windows;
+using IxneNex;
+using Geo;
+using Geo.Export;
+using Geo.Geometries;
+using Geo.Gps;
+using Geo.Utils;
+using Geo.Views;
+using Itinero;
+using Microsoft.WindowsAPICodePack.Sensors;
+using PlatformHelper.Db;
+using PlatformHelper.Forms;
+using PlatformHelper.Global;
+using PlatformHelper.Localization;
+using PlatformHelper.Maps;
+using PlatformHelper.Maps.Projection;
+using PlatformHelper.Misc;
+using PlatformHelper.Track;
+using PlatformHelper.Track.Edit;
+using PlatformHelper.UI;
+using PlatformHelper.Wpd;
+using BelviVo.UI.Controls;
+using Splitter = Eto.Forms.Splitter;
+using PlatformHelper.Query;
+using PlatformHelper.Views;
+using QvxSid;
+
+namespace BelviVo.UI.Xplorer
+{
+	/// <summary>Control wich displays all details of currently selected object in explorer.</summary>
+	public partial class DetailsControl : Panel
+	{
+		/// <summary>Save to database if necessary.</summary>
+		async void Save()
+		{
+			if (!_save)
+				return;
+			// Cleared before any work so a re-entrant or repeated call while this save is awaiting
+			// does not save a second time.
+			_save = false;
+			try
+			{
+				GetWhatsChanging(out WhatsChanging whatsChanging);
+				// Only one undo entry is added per edit; when the selection already holds an undo
+				// point, the change is recorded in that entry.
+				if (!_selection.HasUndoPoint)
+				{
+					((UndoManager)QvxApp.UndoManager).AddSingleEditingEntry(_selection, whatsChanging, _actionAfterSave);
+				}
+				_selection.Save(whatsChanging == WhatsChanging.Datum);
+				await QvxApp.CommandManager.UpdateAfterChange(_selection, this, whatsChanging);
+			}
+			catch (Exception ex)
+			{
+				// Stays false after a failure so the broken save is not retried and cannot raise
+				// the same error again.
+				_save = false; // prevent cyclic once again error. It is already broken
+				LazyUnLoad(true, false);
+				Helper.HandleException(ex, false, null);
+			}
+			finally
+			{
+				// Runs on success and failure alike, so the dirty state always follows the
+				// selection.
+				SetDirty(_selection.Dirty);
+			}
+		}
+
+		/// <summary>
+		/// Async void: exceptions from the refresh are not observed by any caller.
+		/// </summary>
+		async void BeginRefreshDetails()
+		{
+			await RefreshDetailsAsync();
+		}
+	}
+}

@@ -1,0 +1,30 @@
+using Eto.Forms;
+using Eto.Drawing;
+using QvXlib;
+using QvXlib.Db;
+using PlatformHelper.Db;
+using Geobase.Adf;
+using QvLoc;
+using QvWin;
+using System.Drawing.Printing;
+
+namespace BelviVo.UI.Xplorer
+{
+	public class LinkTreeGridItem : ListPresenterItem
+	{
+		/// <summary>
+		/// A null link is stored unchanged; Link is assigned only here.
+		/// </summary>
+		public LinkTreeGridItem(PlatformHelper.Db.Link l) : base(null)
+		{
+			this.Link = l;
+		}
+
+		public PlatformHelper.Db.Link Link { get; private set; }
+
+		/// <summary>
+		/// Always null: link entries supply no icon.
+		/// </summary>
+		protected override Image Icon { get { return null; } }
+	}
+}

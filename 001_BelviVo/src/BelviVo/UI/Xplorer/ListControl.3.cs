@@ -1,0 +1,78 @@
+using Eto.Forms;
+using QvX.DragDrop;
+using System;
+using System.Threading;
+using System.Threading.Tasks;
+using LanraVia.Db;
+
+namespace BelviVo.UI.Xplorer
+{
+    //Convenience class to pass list and selection over.
+    //Also binds these gui elements together and handles shared events.
+    public partial class ListControl : Panel, IDragDrop
+    {
+        public void BindListtable(ListPresenterTreeItem treeitem, IMarkEx selectinlist = null)
+        {
+            Application.Instance.Invoke(() =>
+            {
+                _treeItem = treeitem;
+
+                //update filter box with the query filter of the new list
+                _textFilter.TextChanged -= OnActivatedAsync;
+                // The handler is detached while the text is set, so loading the new list's filter
+                // does not fire a reload as if the user had typed it.
+                _textFilter.Text = _treeItem?.QueryFilter;
+                _textFilter.TextChanged += OnActivatedAsync;
+                BuildGrid();
+
+                if (_treeItem == null)
+                {
+                    _treeSelection = null;
+                    return;
+                }
+
+                _treeSelection = new Selection(_treeItem.MarkEx);
+                BuildColumns();
+                ResetState();
+
+                //bind filterfunction, because called often
+                if (_treeItem.CellFormattingHandler != null)
+                    _list.CellFormatting += _treeItem.CellFormattingHandler;
+            });
+
+            //select, if we change the list
+            if (selectinlist != null)
+                Application.Instance.Invoke(() => TrySelectMark(selectinlist));
+            else
+                Application.Instance.Invoke(() => SelectFirstRow());
+        }
+
+        public Task Postloadwork(CancellationToken canceltoken, Action postloadaction)
+        {
+            var load = Task.Run(async () => await _treeItem.Postloader.PreloadAll());
+            return load.ContinueWith(task =>
+            {
+                // Cancellation is checked only after the preload ends, and the preload itself
+                // keeps running. A faulted or cancelled preload skips the action.
+                if (canceltoken.IsCancellationRequested) return;
+                if (task.Status == TaskStatus.RanToCompletion)
+                    Application.Instance.Invoke(() => postloadaction());
+            });
+        }
+
+        /// <summary>
+        /// Async void, so callers move on before the processing finishes and cannot observe its
+        /// exceptions.
+        /// </summary>
+        public async void BuildColumns()
+        {
+            var parent = _selection.Parent;
+            var coun = parent.Count;
+            // An empty parent processes nothing.
+            if (coun > 0)
+            {
+                await QvxApp.XplorerManager.ProcessMarkAsync(parent.MarkExFirstItem);
+            }
+        }
+    }
+}

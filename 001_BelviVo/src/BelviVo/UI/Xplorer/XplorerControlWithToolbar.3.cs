@@ -1,0 +1,9 @@
+using Access;
+using Eto.Forms;
+
+namespace BelviVo.UI.Xplorer
+{
+    public partial class XplorerControlWithToolbar : TableLayout, IControl, ISelectionUpdater
+    {
+    }
+}

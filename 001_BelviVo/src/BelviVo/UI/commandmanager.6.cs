@@ -1,0 +1,52 @@
+using System;
+using System.Threading.Tasks;
+using Eto.Drawing;
+using Eto.Forms;
+using Imaging;
+using PlatformHelper.DragDrop;
+using PlatformHelper.Db;
+
+namespace BelviVo.UI
+{
+    public partial class CommandManager : ISelectionUpdater
+    {
+        private async Task RoutesClearSimilar(Selection selection)
+        {
+            // Routed through the undo manager so the cleanup can be undone.
+            await QvxApp.UndoManager.DoUndoableGpxOp(selection.MarkExFirstItem.Mark.Mark, "markremovedupes", Selection, true);
+        }
+
+
+        private async void DoCopy(object sender, EventArgs e)
+        {
+            await Export.Export.ExportSelectionAsync(Selection, CachedCommands.Default.InitializeAsync);
+        }
+
+
+        private async void DoPaste(object sender, EventArgs e)
+        {
+            // An async void handler has no caller to receive exceptions, so paste errors are shown
+            // here.
+            try
+            {
+                // Paste targets the selection's parent; a parent that is not a Selection throws
+                // here and is reported below.
+                var pasteTo = (Selection) Selection.Parent;
+                var action = await CopyPasteSelections.Paste(Selection, pasteTo, DropAction.Copy, -1, QvxApp.MainWindow.LongTaskProgress);
+                await DropSelectionAsync(null, pasteTo, action);
+            }
+            catch (Exception ex)
+            {
+                Helper.ShowException(ex, false, null);
+            }
+        }
+
+        private async void CommandPhotos(object sender, EventArgs e)
+        {
+            MeltaLia.ImportPhotos.ShowDialog(Selection);
+        }
+
+    }
+
+
+}

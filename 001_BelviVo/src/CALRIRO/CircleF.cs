@@ -1,0 +1,77 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace CALRIRO
+{
+    /// <summary>
+    /// Represents a circle or disk for <see cref="CALRIRO.E2I"/>.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential)]
+    public struct CircleF
+    {
+        public float X;
+        public float Y;
+        public float Radius;
+
+        public E2I Center
+        {
+            get
+            {
+                return new E2I(X, Y);
+            }
+            set
+            {
+                X = value.X;
+                Y = value.Y;
+            }
+        }
+
+        public CircleF(float x, float y, float radius)
+        {
+            X = x;
+            Y = y;
+            Radius = radius;
+        }
+
+        public double Area
+        {
+            // Computed in float before widening to double.
+            get { return Radius * Radius * Math.PI; }
+        }
+
+        public double Circumference
+        {
+            get { return 2 * Radius * Math.PI; }
+        }
+
+        public float Diameter
+        {
+            get { return 2 * Radius; }
+        }
+
+        /// <summary>
+        /// Needs a.X != b.X, b.X != c.X and differing slopes for AB and BC, or the divisions yield
+        /// infinity or NaN.
+        /// </summary>
+        public CircleF(E2I a, E2I b, E2I c)
+        {
+            double mAB = (b.Y - a.Y) / (b.X - a.X);
+            double mBC = (c.Y - b.Y) / (c.X - b.X);
+
+            var px = (mAB * mBC * (a.Y - c.Y) + mBC * (a.X + b.X) - mAB * (b.X + c.X)) / (2d * (mBC - mAB));
+
+            var py = mAB * (px - a.X) + a.Y;
+
+            X = (float)px;
+            Y = (float)py;
+
+            // Radius is the distance from the computed centre to a, in float arithmetic.
+            Radius = (float)Math.Sqrt((X - a.X) * (X - a.X) + (Y - a.Y) * (Y - a.Y));
+        }
+
+        public double DistanceTo(E2I point)
+        {
+            return Math.Abs(s2t.eJx(Center, point) - Radius);
+        }
+    }
+}

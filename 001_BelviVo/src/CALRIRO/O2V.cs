@@ -1,0 +1,205 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace CALRIRO;
+
+public static class O2V
+{
+	/// <summary>
+	/// Returns 0 for fewer than two points.
+	/// </summary>
+	public static double g8o(this IList<l2E> points)
+	{
+		double length = 0.0;
+		for (int i = 1; i < points.Count; i++)
+		{
+			length += points[i - 1].vJ1(points[i]);
+		}
+		return length;
+	}
+
+	/// <summary>
+	/// Strict &gt; puts a distance that falls exactly on a vertex into the next segment. Past the
+	/// end, or with fewer than two points, it returns AJG and angle 0. Example: path
+	/// (0,0)-(10,0)-(10,10) at distance 15 gives (10,5) and 90°.
+	/// </summary>
+	public static l2E P83(this IList<l2E> points, double distance, out float angle)
+	{
+		double travelled = 0.0;
+		for (int i = 1; i < points.Count; i++)
+		{
+			l2E start = points[i - 1];
+			l2E end = points[i];
+			double segment = start.vJ1(end);
+			if (travelled + segment > distance)
+			{
+				double segmentLength = start.vJ1(end);
+				double fraction = (distance - travelled) / segmentLength;
+				double x = (double)start.X + (double)(end.X - start.X) * fraction;
+				double y = (double)start.Y + (double)(end.Y - start.Y) * fraction;
+				angle = (float)(Math.Atan2(end.Y - start.Y, end.X - start.X) * 180.0 / Math.PI);
+				return new l2E((int)x, (int)y);
+			}
+			travelled += segment;
+		}
+		angle = 0f;
+		return l2E.AJG;
+	}
+
+	public static bool w8C(this IList<l2E> polygon, float x, float y)
+	{
+		bool inside = false;
+		if (polygon.Count < 3)
+		{
+			return inside;
+		}
+		l2E previous = new l2E(polygon[polygon.Count - 1].X, polygon[polygon.Count - 1].Y);
+		for (int i = 0; i < polygon.Count; i++)
+		{
+			l2E current = new l2E(polygon[i].X, polygon[i].Y);
+			l2E left;
+			l2E right;
+			if (current.X > previous.X)
+			{
+				left = previous;
+				right = current;
+			}
+			else
+			{
+				left = current;
+				right = previous;
+			}
+			// Even-odd rule with a half-open X test. A vertex shared by two edges is counted once,
+			// and vertical edges never count. The right-hand product is long.
+			if (current.X < x == x <= previous.X && (y - left.Y) * (right.X - left.X) < ((long)right.Y - left.Y) * (x - left.X))
+			{
+				inside = !inside;
+			}
+			previous = current;
+		}
+		return inside;
+	}
+
+	/// <summary>
+	/// The input is enumerated twice. A single point gives zero width and height.
+	/// </summary>
+	public static V2n w85(this IEnumerable<l2E> points)
+	{
+		if (!points.Any())
+		{
+			return V2n.fS5;
+		}
+		int minX = int.MaxValue;
+		int maxX = int.MinValue;
+		int minY = int.MaxValue;
+		int maxY = int.MinValue;
+		foreach (l2E item in points)
+		{
+			if (item.X < minX)
+			{
+				minX = item.X;
+			}
+			if (item.X > maxX)
+			{
+				maxX = item.X;
+			}
+			if (item.Y < minY)
+			{
+				minY = item.Y;
+			}
+			if (item.Y > maxY)
+			{
+				maxY = item.Y;
+			}
+		}
+		return new V2n(minX, minY, maxX - minX, maxY - minY);
+	}
+
+	public static E2I O8X(this IEnumerable<l2E> points)
+	{
+		E2I result = default(E2I);
+		int count = 0;
+		foreach (l2E item in points)
+		{
+			result.X += item.X;
+			result.Y += item.Y;
+			count++;
+		}
+		result.X /= count;
+		result.Y /= count;
+		return result;
+	}
+
+	/// <summary>
+	/// Needs exactly four points. Together they must hit every pairing of the bounds' X and D89()
+	/// columns with the F8F() and R8T() rows.
+	/// </summary>
+	public static bool s8D(this IEnumerable<l2E> points)
+	{
+		if (points.Count() != 4)
+		{
+			return false;
+		}
+		V2n bounds = points.w85();
+		bool topLeft = false;
+		bool topRight = false;
+		bool bottomLeft = false;
+		bool bottomRight = false;
+		foreach (l2E item in points)
+		{
+			if (bounds.F8F() == item.Y)
+			{
+				if (bounds.X == item.X)
+				{
+					topLeft = true;
+				}
+				if (bounds.D89() == item.X)
+				{
+					topRight = true;
+				}
+			}
+			if (bounds.R8T() == item.Y)
+			{
+				if (bounds.X == item.X)
+				{
+					bottomLeft = true;
+				}
+				if (bounds.D89() == item.X)
+				{
+					bottomRight = true;
+				}
+			}
+		}
+		return topLeft && topRight && bottomLeft && bottomRight;
+	}
+
+	/// <summary>
+	/// Greedy: earlier points win, so the result depends on input order. The distance is squared,
+	/// so only its size counts. With 0, duplicates survive.
+	/// </summary>
+	public static List<l2E> o8l(this IEnumerable<l2E> points, float minDistance)
+	{
+		float minDistanceSquared = minDistance * minDistance;
+		List<l2E> list = new List<l2E>();
+		foreach (l2E item in points)
+		{
+			bool keep = true;
+			foreach (l2E kept in list)
+			{
+				int dx = item.X - kept.X;
+				int dy = item.Y - kept.Y;
+				if ((float)(dx * dx + dy * dy) < minDistanceSquared)
+				{
+					keep = false;
+					break;
+				}
+			}
+			if (keep)
+			{
+				list.Add(item);
+			}
+		}
+		return list;
+	}
+}

@@ -1,0 +1,249 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+
+namespace Imaging
+{
+    /// <summary>
+    /// Looks up the bilinear copy routine by the primitive type of the source's colour layout.
+    /// </summary>
+    internal abstract class ConversionRegistry
+    {
+        private delegate void PixelCopyAction(IRasterImage image, IRasterImage destImage);
+
+        private sealed class SampleWorker
+        {
+            public nint DataPointer;
+
+            public int RowStride;
+
+            public int ColStride;
+
+            public int ChannelCount;
+
+            public float ScaleX;
+
+            public float ScaleY;
+
+            public Func<int, int, RgbaColor<byte>> Sampler;
+
+            public nint DestPointer;
+
+            public int DestStride;
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public SampleWorker()
+            {
+                Bootstrap.Initialize();
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal unsafe RgbaColor<byte> SamplePixel(int row, int col)
+            {
+                // Address is the base plus row times stride plus col times pixel size in bytes,
+                // with channels laid out as consecutive bytes.
+                byte* ptr = (byte*)(void*)(DataPointer + row * RowStride + col * ColStride);
+                RgbaColor<byte> result = default;
+                result.Red = *ptr;
+                result.Green = ptr[1];
+                result.Blue = ptr[2];
+                // Alpha is read only for four-channel pixels; with three channels it keeps its
+                // default.
+                if (ChannelCount == 4)
+                {
+                    result.Alpha = ptr[3];
+                }
+                return result;
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal unsafe void ProcessRows(PixelPoint thread)
+            {
+                // The point's X is used as the output row and Y as the output column.
+                int row = thread.X;
+                int col = thread.Y;
+                // Output coordinates are mapped to source coordinates by scaling and truncating;
+                // the fraction left over becomes the weight.
+                int srcCol = (int)(ScaleX * col);
+                int srcRow = (int)(ScaleY * row);
+                float fracX = ScaleX * (float)col - (float)srcCol;
+                float fracY = ScaleY * (float)row - (float)srcRow;
+                RgbaColor<byte> topLeft = Sampler(srcRow, srcCol);
+                // Reads the right and lower neighbours; the scale factors use size - 1 so these
+                // reads stay inside the source.
+                RgbaColor<byte> topRight = Sampler(srcRow, srcCol + 1);
+                RgbaColor<byte> bottomLeft = Sampler(srcRow + 1, srcCol);
+                RgbaColor<byte> bottomRight = Sampler(srcRow + 1, srcCol + 1);
+                RgbaColor<byte> value = default;
+                // Casting to byte truncates rather than rounds, so 127.9 becomes 127.
+                value.Blue = (byte)(topLeft.Blue * (1f - fracX) * (1f - fracY) + topRight.Blue * fracX * (1f - fracY) + bottomLeft.Blue * fracY * (1f - fracX) + bottomRight.Blue * (fracX * fracY));
+                value.Green = (byte)(topLeft.Green * (1f - fracX) * (1f - fracY) + topRight.Green * fracX * (1f - fracY) + bottomLeft.Green * fracY * (1f - fracX) + bottomRight.Green * (fracX * fracY));
+                value.Red = (byte)(topLeft.Red * (1f - fracX) * (1f - fracY) + topRight.Red * fracX * (1f - fracY) + bottomLeft.Red * fracY * (1f - fracX) + bottomRight.Red * (fracX * fracY));
+                // Alpha is not interpolated; it is copied from the top-left source pixel.
+                value.Alpha = topLeft.Alpha;
+                // The destination uses the source's pixel size as its column step; the two layouts
+                // are checked to match before this runs.
+                byte* ptr = (byte*)(void*)DestPointer + row * DestStride + col * ColStride;
+                *ptr = value.Red;
+                ptr[1] = value.Green;
+                ptr[2] = value.Blue;
+                if (ChannelCount == 4)
+                {
+                    ptr[3] = value.Alpha;
+                }
+            }
+        }
+
+        private static Dictionary<Type, PixelCopyAction> converters;
+
+        static ConversionRegistry()
+        {
+            EnsureInitialized();
+            converters = new Dictionary<Type, PixelCopyAction>();
+            // Only one primitive channel type is registered; any other throws at lookup.
+            converters.Add(GetTypeFromHandle(GetTypeHandle(16777347)), CopyBilinearBytes);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static ArrayBox<TPixel> ResampleIntoNew<TPixel>(ArrayBox<TPixel> a, IntSize b) where TPixel : struct, IPixelValue
+        {
+            // The returned wrapper belongs to the caller, who must dispose it.
+            ArrayBox<TPixel> destDataBuffer = ImageFactory.Wrap<TPixel>(new TPixel[b.GetHeight(), b.Width]);
+            DispatchConvert(a, destDataBuffer);
+            return destDataBuffer;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static TPixel[,] ResampleFromSource<TPixel>(object a, IntSize b) where TPixel : struct, IPixelValue
+        {
+            TPixel[,] array = new TPixel[b.GetHeight(), b.Width];
+            using (ArrayBox<TPixel> imageBase = ImageFactory.Wrap<TPixel>(a))
+            {
+                using (ArrayBox<TPixel> destDataBuffer = ImageFactory.Wrap<TPixel>(array))
+                {
+                    DispatchConvert(imageBase, destDataBuffer);
+                }
+            }
+            return array;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void DispatchConvert(object a, object b)
+        {
+            // Source and destination need exactly the same colour layout, since the copy routine
+            // reads both with one pixel size.
+            if (!MatchesColorInfo(GetColorInfo(a), GetColorInfo(b), TypeLayout.LayoutMatchMode.Strict))
+            {
+                throw new Exception(StringResources.Lookup(5696));
+            }
+            Type type = GetColorInfoType(GetColorInfo(a));
+            // A channel type with no registered routine gives a formatted error naming that type.
+            if (!converters.TryGetValue(type, out PixelCopyAction value))
+            {
+                throw new Exception((string)FormatMessage(StringResources.Lookup(5900), type));
+            }
+            value((IRasterImage)a, (IRasterImage)b);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static void CopyBilinearBytes(object a, object b)
+        {
+            SampleWorker worker = new SampleWorker();
+            int width = GetWidth(b);
+            int height = GetHeight(b);
+            worker.ChannelCount = GetChannelCount(GetColorInfo(a));
+            // With size - 1 in the numerator, e.g. 101 source columns to 50 output give a scale of
+            // 2.0, so the last output column maps to source 98 and its right neighbour 99 is still
+            // inside the source.
+            worker.ScaleX = (float)(GetWidth(a) - 1) / (float)width;
+            worker.ScaleY = (float)(((IRasterImage)a).Height - 1) / (float)height;
+            worker.DestPointer = GetImageData(b);
+            worker.DestStride = GetStride(b);
+            worker.DataPointer = GetImageData(a);
+            worker.RowStride = GetStride(a);
+            worker.ColStride = GetChannelSize(GetColorInfo(a));
+            worker.Sampler = worker.SamplePixel;
+            // Runs one call per output pixel; each call writes only its own pixel, so the calls
+            // share no written state.
+            ParallelRunner.ForEachPixel(worker.ProcessRows, height, width);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void EnsureInitialized()
+        {
+            Bootstrap.Initialize();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static RuntimeTypeHandle GetTypeHandle(int token)
+        {
+            return TypeResolver.ResolveTypeHandle(token);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static Type GetTypeFromHandle(RuntimeTypeHandle handle)
+        {
+            return Type.GetTypeFromHandle(handle);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object GetColorInfo(object a)
+        {
+            return ((IRasterImage)a).ColorInfo;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static bool MatchesColorInfo(object a, object b, TypeLayout.LayoutMatchMode c)
+        {
+            return ((TypeLayout)a).IsLayoutMatch((TypeLayout)b, c);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static Type GetColorInfoType(object a)
+        {
+            return ((TypeLayout)a).PrimitiveType();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object FormatMessage(object a, object b)
+        {
+            return string.Format((string)a, b);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static int GetWidth(object a)
+        {
+            return ((IRasterImage)a).Width;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static int GetHeight(object a)
+        {
+            return ((IRasterImage)a).Height;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static int GetChannelCount(object a)
+        {
+            return ((TypeLayout)a).FieldCount();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static nint GetImageData(object a)
+        {
+            return ((IRasterImage)a).ImageData;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static int GetStride(object a)
+        {
+            return ((IRasterImage)a).Stride;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static int GetChannelSize(object a)
+        {
+            return ((TypeLayout)a).ComputeTotalSize();
+        }
+    }
+}

@@ -1,0 +1,815 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Security;
+using System.Net.Sockets;
+using System.Security.Cryptography.X509Certificates;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading;
+
+using LanraVia.Live.Ftp;
+
+namespace Imaging {
+	public class FtpServer2 : TcpSessionBase {
+		// fields
+		TcpListener passiveListener;
+		TcpClient dataClient;
+		enum ModeKind { Ascii = 0, Binary = 2 }
+		ModeKind transferMode;
+		enum TypeKind { NonPrint = 0 }
+		TypeKind typeKind;
+		enum ListenState { Passive = 0, Active = 1 }
+		ListenState listenState;
+		enum SourceKind { File = 0 }
+		SourceKind sourceKind;
+		string userName;
+		object sessionTag;
+		string rootPath;
+		string currentPath;
+		IPEndPoint activeEndPoint;
+		X509Certificate certificate;
+		Stream secureStream;
+		bool disposed;
+		bool started;
+		List<string> openCommands = new List<string>();
+		object pendingState;
+		Encoding textEncoding;
+		CultureInfo culture;
+		// statics
+		static readonly Regex invalidPathPattern;
+
+		public event FileAddedDelegate OnFileAdded;
+		public event FileDeletedDelegate OnFileDeleted;
+		public event MessageDelegate OnMessage;
+
+		protected override FormattedMessage HandleCommand(ParsedCommand a) {
+			FormattedMessage b = null;
+			if (!openCommands.Contains(a.GetVerb()))
+				b = CheckLogin();
+			if (a.GetVerb() != StringTable.Lookup(160100))
+				pendingState = null;
+			if (b != null)
+				return b;
+
+			string c = a.GetPayload();
+			string f = a.GetVerb();
+
+			if (f == StringTable.Lookup(160112))
+				b = User(a.GetArguments().FirstOrDefault());
+			else if (f == StringTable.Lookup(160124))
+				b = Password(a.GetArguments().FirstOrDefault());
+			else if (f == StringTable.Lookup(160136))
+				b = ChangeDirectory(c);
+			else if (f == StringTable.Lookup(160146))
+				b = ChangeDirectory(StringTable.Lookup(160528));
+			else if (f == StringTable.Lookup(160158))
+				b = Localize(ResponseMessages.EmptyResult);
+			else if (f == StringTable.Lookup(160170)) {
+				userName = null;
+				dataClient = null;
+				culture = CultureInfo.CurrentCulture;
+				textEncoding = Encoding.ASCII;
+				SetTextEncoding(Encoding.ASCII);
+				b = Localize(ResponseMessages.ActionFailedResult);
+			}
+			else if (f == StringTable.Lookup(160182))
+				b = Port(c);
+			else if (f == StringTable.Lookup(160194))
+				b = EnterPassiveMode();
+			else if (f == StringTable.Lookup(160206))
+				b = Type(a.GetArguments().FirstOrDefault(), a.GetArguments().Skip(1).FirstOrDefault());
+			else if (f == StringTable.Lookup(160218))
+				b = Structure(a.GetArguments().FirstOrDefault());
+			else if (f == StringTable.Lookup(160230))
+				b = Mode(a.GetArguments().FirstOrDefault());
+			else if (f == StringTable.Lookup(160242))
+				b = PrintDirectory();
+			else if (f == StringTable.Lookup(160252))
+				b = Retrieve(c);
+			else if (f == StringTable.Lookup(160264))
+				b = Store(c);
+			else if (f == StringTable.Lookup(160276))
+				b = Delete(c);
+			else if (f == StringTable.Lookup(160288))
+				b = List(c ?? currentPath);
+			else if (f == StringTable.Lookup(160300))
+				b = Localize(ResponseMessages.PlatformResult);
+			else if (f == StringTable.Lookup(160312))
+				b = Localize(ResponseMessages.OkResult);
+			else if (f == StringTable.Lookup(160324))
+				b = RejectCommand(c);
+			else if (f == StringTable.Lookup(160336))
+				b = Localize(ResponseMessages.OkResult);
+			else if (f == StringTable.Lookup(160348))
+				b = NameList(c ?? currentPath);
+			else if (f == StringTable.Lookup(160432))
+				b = Authenticate(a.GetArguments().FirstOrDefault());
+			else if (f == StringTable.Lookup(160444))
+				b = Localize(ResponseMessages.ParseResult);
+			else if (f == StringTable.Lookup(160456))
+				b = Options(a.GetArguments());
+			else if (f == StringTable.Lookup(160468))
+				b = ModificationTime(c);
+			else if (f == StringTable.Lookup(160480))
+				b = FileSize(c);
+			else if (f == StringTable.Lookup(160492))
+				b = ExtendedPort(c);
+			else if (f == StringTable.Lookup(160504))
+				b = EnterExtendedPassiveMode();
+			else if (f == StringTable.Lookup(160516))
+				b = StaticReply(c);
+			else
+				b = Localize(ResponseMessages.GenericErrorResult);
+
+			return b;
+		}
+		protected override void OnStarted() {
+			started = true;
+			SendMessage(Localize(ResponseMessages.ActionFailedResult));
+
+			openCommands.AddRange(new string[] {
+				StringTable.Lookup(160432),
+				StringTable.Lookup(160112),
+				StringTable.Lookup(160124),
+				StringTable.Lookup(160324),
+				StringTable.Lookup(160158),
+				StringTable.Lookup(160384),
+				StringTable.Lookup(160312)
+			});
+			dataClient = new TcpClient();
+			Receive();
+		}
+		protected override void OnCommand(ParsedCommand a) {
+			if (a.GetVerb() == StringTable.Lookup(160432)) {
+				try {
+					certificate = new X509Certificate(StringTable.Lookup(160536));
+					secureStream = new SslStream((Stream)GetStream2());
+					((SslStream)secureStream).AuthenticateAsServer(certificate);
+				} catch (Exception) {
+					throw;
+				}
+			}
+		}
+		protected override void Dispose(bool a) {
+			try {
+				if (!disposed) {
+					disposed = true;
+					if (a) {
+						if (dataClient != null) {
+							dataClient.Close();
+							dataClient = null;
+						}
+						if (secureStream != null) {
+							secureStream.Dispose();
+							secureStream = null;
+						}
+					}
+				}
+			} finally {
+				base.Dispose(a);
+			}
+		}
+		protected override void Receive() {
+			if (secureStream != null)
+				ReceiveFromStream(secureStream);
+			else
+				ReceiveFromStream((Stream)GetStream2());
+		}
+		protected override void WriteLine2(string a) {
+			if (secureStream != null)
+				SendEncoded(secureStream, a);
+			else
+				SendEncoded((Stream)GetStream2(), a);
+		}
+		// privates
+		bool IsInsideRoot(string a) {
+			return a.StartsWith(rootPath, StringComparison.OrdinalIgnoreCase);
+		}
+		string ResolvePath(string a) {
+			if (a == null)
+				a = string.Empty;
+
+			if (invalidPathPattern.IsMatch(a))
+				return null;
+
+			if (a == StringTable.Lookup(6444))
+				return rootPath;
+
+			if (!a.StartsWith(StringTable.Lookup(6444), StringComparison.OrdinalIgnoreCase))
+				a = new FileInfo(Path.Combine(currentPath, a)).FullName;
+
+			if (!IsInsideRoot(a))
+				return null;
+
+			return a;
+		}
+		FormattedMessage CheckLogin() {
+			return null;
+		}
+		long CopyData(Stream a, Stream b) {
+			if (transferMode == ModeKind.Binary)
+				return CopyStream(a, b, 8096);
+			else
+				return CopyStreamAsText(a, b, 8096, textEncoding);
+		}
+		FormattedMessage Localize(FormattedMessage a) {
+			return (FormattedMessage)a.WithCulture(culture);
+		}
+		FormattedMessage User(string a) {
+			userName = a;
+			return Localize(ResponseMessages.EncodingResult);
+		}
+		FormattedMessage Password(string password) {
+			OnMessage.Invoke(userName + StringTable.Lookup(160562));
+			return Localize(ResponseMessages.PasswordResult);
+		}
+		FormattedMessage RejectCommand(string a) {
+			return Localize(ResponseMessages.GenericErrorResult);
+		}
+		FormattedMessage ChangeDirectory(string a) {
+			string fullPath;
+
+			if (a == StringTable.Lookup(6444)) {
+				currentPath = rootPath;
+				return Localize(ResponseMessages.OkResult);
+			}
+
+			if (string.IsNullOrEmpty(a)) {
+				currentPath = rootPath;
+				return Localize(ResponseMessages.OkResult);
+			}
+
+			if (a.StartsWith(StringTable.Lookup(6444), StringComparison.OrdinalIgnoreCase)) {
+				a = a.Substring(1).Replace('/', '\\');
+				fullPath = Path.Combine(rootPath, a);
+			} else {
+				a = a.Replace('/', '\\');
+				fullPath = Path.Combine(currentPath, a);
+			}
+
+			if (Directory.Exists(fullPath)) {
+				currentPath = new DirectoryInfo(fullPath).FullName;
+				if (!IsInsideRoot(currentPath))
+					currentPath = rootPath;
+			} else
+				currentPath = rootPath;
+
+			return Localize(ResponseMessages.OkResult);
+		}
+		FormattedMessage Port(string hostPort) {
+			listenState = ListenState.Active;
+
+			string[] parts = hostPort.Split(new char[] { ',' });
+			byte[] addressBytes = parts.Take(4).Select(s => Convert.ToByte(s, CultureInfo.InvariantCulture)).ToArray();
+			byte[] lo = parts.Skip(4).Select(s => Convert.ToByte(s, CultureInfo.InvariantCulture)).ToArray();
+			if (BitConverter.IsLittleEndian)
+				Array.Reverse(lo);
+			var address = new IPAddress(addressBytes);
+			var port = BitConverter.ToUInt16(lo, 0);
+
+			activeEndPoint = new IPEndPoint(address, port);
+			return Localize(ResponseMessages.OkResult);
+		}
+		FormattedMessage ExtendedPort(string a) {
+			listenState = ListenState.Active;
+			char delimiter = a[0];
+			var parts = a.Split(new char[] { delimiter }, StringSplitOptions.RemoveEmptyEntries);
+			string ip = parts[1];
+			string port = parts[2];
+			activeEndPoint = new IPEndPoint(IPAddress.Parse(ip), int.Parse(port));
+			return Localize(ResponseMessages.OkResult);
+		}
+		FormattedMessage EnterPassiveMode() {
+			byte[] address;
+			byte[] lo;
+
+			listenState = ListenState.Passive;
+			IPAddress localAddress = ((IPEndPoint)GetClient().Client.LocalEndPoint).Address;
+			passiveListener = ListenerPool.GetOrCreateListener(localAddress);
+
+			try {
+				passiveListener.Start();
+			} catch {
+				return Localize(ResponseMessages.AccessDeniedResult);
+			}
+
+			var localEndpoint = (IPEndPoint)passiveListener.LocalEndpoint;
+			address = localEndpoint.Address.GetAddressBytes();
+			lo = BitConverter.GetBytes((ushort)localEndpoint.Port);
+
+			if (BitConverter.IsLittleEndian)
+				Array.Reverse(lo);
+
+			return Localize(ResponseMessages.ListResult.WithArguments(new object[] { address[0], address[1], address[2], address[3], lo[0], lo[1] }));
+		}
+		FormattedMessage EnterExtendedPassiveMode() {
+			IPEndPoint e;
+
+			listenState = ListenState.Passive;
+			IPAddress localAddress = ((IPEndPoint)GetClient().Client.LocalEndPoint).Address;
+			passiveListener = ListenerPool.GetOrCreateListener(localAddress);
+
+			try {
+				passiveListener.Start();
+			} catch {
+				return Localize(ResponseMessages.AccessDeniedResult);
+			}
+
+			e = (IPEndPoint)passiveListener.LocalEndpoint;
+			return Localize(ResponseMessages.PassiveResult.WithArguments(new object[] { e.Port }));
+		}
+		FormattedMessage Type(string typeCode, string formatControl) {
+			var s = typeCode.ToUpperInvariant();
+
+			if (s == StringTable.Lookup(160586))
+				transferMode = ModeKind.Ascii;
+			else if (s == StringTable.Lookup(160592))
+				transferMode = ModeKind.Binary;
+			else
+				return Localize(ResponseMessages.SyntaxErrorResult);
+
+			if (string.IsNullOrWhiteSpace(formatControl))
+				return Localize(ResponseMessages.OkResult);
+
+			if (formatControl.ToUpperInvariant() != StringTable.Lookup(160598))
+				return Localize(ResponseMessages.SyntaxErrorResult);
+
+			typeKind = TypeKind.NonPrint;
+			return Localize(ResponseMessages.OkResult);
+		}
+		FormattedMessage Structure(string a) {
+			if (a == StringTable.Lookup(160604)) {
+				sourceKind = SourceKind.File;
+				return Localize(ResponseMessages.OkResult);
+			}
+			if (a == StringTable.Lookup(20910))
+				return Localize(ResponseMessages.SyntaxErrorResult);
+			if (a == StringTable.Lookup(19818))
+				return Localize(ResponseMessages.SyntaxErrorResult);
+			return Localize(ResponseMessages.FeatureResult.WithArguments(new object[] { a }));
+		}
+		FormattedMessage Mode(string mode) {
+			return mode.ToUpperInvariant() == StringTable.Lookup(1468) ? Localize(ResponseMessages.OkResult) : Localize(ResponseMessages.SyntaxErrorResult);
+		}
+		FormattedMessage Retrieve(string a) {
+			a = ResolvePath(a);
+
+			if (a == null)
+				return Localize(ResponseMessages.NotFoundResult);
+
+			if (File.Exists(a)) {
+				var f = new ActionRequest();
+				f.SetPath(a);
+				f.SetHandler(SendFileData);
+				OpenDataConnection(f);
+
+				return Localize(ResponseMessages.FormattedResult.WithArguments(new object[] { listenState, StringTable.Lookup(160252) }));
+			}
+
+			return Localize(ResponseMessages.NotFoundResult);
+		}
+		FormattedMessage Store(string a) {
+			a = ResolvePath(a);
+
+			if (a == null)
+				return Localize(ResponseMessages.InvalidArgumentResult);
+
+			var f = new ActionRequest();
+			f.SetPath(a);
+			f.SetHandler(ReceiveFileData);
+			OpenDataConnection(f);
+
+			return Localize(ResponseMessages.FormattedResult.WithArguments(new object[] { listenState, StringTable.Lookup(160264) }));
+		}
+		FormattedMessage Delete(string a) {
+			a = ResolvePath(a);
+
+			if (a == null)
+				return Localize(ResponseMessages.NotFoundResult);
+
+			if (File.Exists(a)) {
+				File.Delete(a);
+				OnFileDeleted.Invoke(a);
+				return Localize(ResponseMessages.FileErrorResult);
+			}
+
+			return Localize(ResponseMessages.NotFoundResult);
+		}
+		FormattedMessage PrintDirectory() {
+			var path = currentPath.Replace(rootPath, string.Empty).Replace('\\', '/');
+			if (path.Length == 0)
+				path = StringTable.Lookup(6444);
+			return Localize(ResponseMessages.DirectoryNameResult.WithArguments(new object[] { path }));
+		}
+		FormattedMessage NameList(string a) {
+			a = ResolvePath(a);
+
+			if (a == null)
+				return Localize(ResponseMessages.InvalidArgumentResult);
+
+			var f = new ActionRequest();
+			f.SetPath(a);
+			f.SetHandler(WriteNameList);
+			OpenDataConnection(f);
+			return Localize(ResponseMessages.FormattedResult.WithArguments(new object[] { listenState, StringTable.Lookup(160348) }));
+		}
+		FormattedMessage List(string a) {
+			a = ResolvePath(a);
+
+			if (a == null)
+				return Localize(ResponseMessages.InvalidArgumentResult);
+
+			var f = new ActionRequest();
+			f.SetPath(a);
+			f.SetHandler(WriteListing);
+			OpenDataConnection(f);
+
+			return Localize(ResponseMessages.FormattedResult.WithArguments(new object[] { listenState, StringTable.Lookup(160288) }));
+		}
+		FormattedMessage Authenticate(string a) {
+			if (a == StringTable.Lookup(160634))
+				return Localize(ResponseMessages.AccessDeniedResult);
+
+			return Localize(ResponseMessages.SyntaxErrorResult);
+		}
+		FormattedMessage Options(List<string> a) {
+			if (a.FirstOrDefault() == StringTable.Lookup(160644) && a.Skip(1).FirstOrDefault() == StringTable.Lookup(160656)) {
+				textEncoding = Encoding.UTF8;
+				SetTextEncoding(Encoding.UTF8);
+				return Localize(ResponseMessages.UtfResult);
+			}
+			else
+				return Localize(ResponseMessages.OkResult);
+		}
+		FormattedMessage ModificationTime(string a) {
+			a = ResolvePath(a);
+			if (a == null || !File.Exists(a))
+				return Localize(ResponseMessages.NotFoundResult);
+
+			FormattedMessage b = new FormattedMessage();
+			b.SetMessage(StringTable.Lookup(160664));
+			b.Text = File.GetLastWriteTime(a).ToString(StringTable.Lookup(160674), CultureInfo.InvariantCulture);
+			return b;
+		}
+		FormattedMessage FileSize(string a) {
+			a = ResolvePath(a);
+			if (a == null || !File.Exists(a))
+				return Localize(ResponseMessages.NotFoundResult);
+
+			long c = 0L;
+			FileStream b = null;
+			try {
+				b = File.Open(a, FileMode.Open, FileAccess.Read, FileShare.Read);
+				c = b.Length;
+			} finally {
+				if (b != null)
+					b.Dispose();
+			}
+
+			FormattedMessage d = new FormattedMessage();
+			d.SetMessage(StringTable.Lookup(160664));
+			d.Text = c.ToString(CultureInfo.InvariantCulture);
+			return d;
+		}
+		FormattedMessage StaticReply(string a) {
+			FormattedMessage c = new FormattedMessage();
+			c.SetMessage(StringTable.Lookup(160714));
+			c.Text = StringTable.Lookup(160724);
+			return c;
+		}
+		void EndDataConnection(IAsyncResult p_0) {
+			if (listenState == ListenState.Active)
+				dataClient.EndConnect(p_0);
+			else
+				dataClient = passiveListener.EndAcceptTcpClient(p_0);
+		}
+		void OpenDataConnection(ActionRequest a) {
+			if (listenState == ListenState.Active) {
+				dataClient = new TcpClient(activeEndPoint.AddressFamily);
+				dataClient.BeginConnect(activeEndPoint.Address, activeEndPoint.Port, OnDataConnection, a);
+			} else
+				passiveListener.BeginAcceptTcpClient(OnDataConnection, a);
+		}
+		void OnDataConnection(IAsyncResult p_0) {
+			FormattedMessage b;
+			EndDataConnection(p_0);
+			var m = p_0.AsyncState as ActionRequest;
+			try {
+				using (NetworkStream sO = dataClient.GetStream())
+					b = m.GetHandler()(sO, m.GetPath());
+			} catch (Exception) {
+				b = Localize(ResponseMessages.ReadErrorResult);
+			}
+
+			if (dataClient != null) {
+				dataClient.Close();
+				dataClient = null;
+			}
+			if (listenState == ListenState.Passive)
+				ListenerPool.RemoveListener(passiveListener);
+
+			WriteLine2(b.ToString());
+		}
+		FormattedMessage SendFileData(NetworkStream a, string b) {
+			using (var sO = new FileStream(b, FileMode.Open, FileAccess.Read))
+				CopyData(sO, a);
+			return Localize(ResponseMessages.TransferResult);
+		}
+		FormattedMessage ReceiveFileData(NetworkStream a, string b) {
+			using (var sO = new FileStream(b, FileMode.Create, FileAccess.Write, FileShare.None, 8096, FileOptions.SequentialScan))
+				CopyData(a, sO);
+			OnFileAdded.Invoke(b);
+			return Localize(ResponseMessages.TransferResult);
+		}
+		FormattedMessage WriteListing(NetworkStream a, string b) {
+			DateTime c = DateTime.Now;
+			var sO = new StreamWriter(a, textEncoding);
+			sO.WriteLine();
+
+			foreach (var d in Directory.EnumerateDirectories(b)) {
+				DateTime dt = Directory.GetLastWriteTime(d);
+				string s;
+
+				if (dt < c.Subtract(TimeSpan.FromDays(180d)))
+					s = dt.ToString(StringTable.Lookup(13134), CultureInfo.InvariantCulture);
+				else
+					s = dt.ToString(StringTable.Lookup(160802), CultureInfo.InvariantCulture);
+
+				sO.Write(StringTable.Lookup(160830));
+				sO.Write(s);
+				sO.Write(' ');
+				sO.WriteLine(Path.GetFileName(d));
+				sO.Flush();
+			}
+
+			foreach (var f in Directory.EnumerateFiles(b)) {
+				string dtString, sizeString;
+				DateTime dt;
+				FileInfo i;
+
+				i = new FileInfo(f);
+				dt = i.LastWriteTime;
+
+				if (dt < c.Subtract(TimeSpan.FromDays(180d)))
+					dtString = dt.ToString(StringTable.Lookup(13134), CultureInfo.InvariantCulture);
+				else
+					dtString = dt.ToString(StringTable.Lookup(160802), CultureInfo.InvariantCulture);
+
+				sO.Write(StringTable.Lookup(160920));
+				sizeString = i.Length.ToString(CultureInfo.InvariantCulture);
+
+				if (sizeString.Length < 8) {
+					for (int g = 0; g < (8 - sizeString.Length); g++)
+						sO.Write(' ');
+				}
+
+				sO.Write(sizeString);
+				sO.Write(' ');
+				sO.Write(dtString);
+				sO.Write(' ');
+				sO.WriteLine(i.Name);
+				sO.Flush();
+			}
+
+			return Localize(ResponseMessages.TransferResult);
+		}
+		FormattedMessage WriteNameList(NetworkStream a, string b) {
+			var sO = new StreamWriter(a, textEncoding);
+			foreach (var f in Directory.EnumerateFiles(b)) {
+				sO.WriteLine(Path.GetFileName(f));
+				sO.Flush();
+			}
+			return Localize(ResponseMessages.TransferResult);
+		}
+		static FtpServer2() {
+			invalidPathPattern = new Regex(string.Join(StringTable.Lookup(160992), Path.GetInvalidPathChars()
+				.Select(c => string.Format(CultureInfo.InvariantCulture, StringTable.Lookup(230720), (int)c))), RegexOptions.Compiled);
+		}
+		// used types
+		public abstract class ListenerPool {
+			// fields
+			static readonly object syncRoot = new object();
+			static Dictionary<AutoResetEvent, TcpListener> listeners = new Dictionary<AutoResetEvent, TcpListener>();
+
+			public static TcpListener GetOrCreateListener(object a) {
+				var address = (IPAddress)a;
+				TcpListener listener = null;
+				lock (syncRoot) {
+					var h = listeners.FirstOrDefault(p => p.Key.WaitOne(TimeSpan.FromMilliseconds(10d)) && ((IPEndPoint)p.Value.LocalEndpoint).Address.Equals(address));
+					listener = h.Value;
+					if (listener == null) {
+						var signal = new AutoResetEvent(false);
+						listener = new TcpListener(address, 0);
+						listeners.Add(signal, listener);
+					}
+				}
+				return listener;
+			}
+			public static void RemoveListener(object a) {
+				var listener = (TcpListener)a;
+				var h = listeners.SingleOrDefault(p => p.Value == listener);
+				h.Key.Set();
+			}
+			public static void StopAllListeners() {
+				lock (syncRoot) {
+					foreach (var zi in listeners.Values)
+						zi.Stop();
+					listeners.Clear();
+				}
+			}
+		}
+
+		abstract class ResponseMessages {
+			// fields
+			public static readonly FormattedMessage EmptyResult;
+			public static readonly FormattedMessage AccessDeniedResult;
+			public static readonly FormattedMessage PlatformResult;
+			public static readonly FormattedMessage ActionFailedResult;
+			public static readonly FormattedMessage GenericErrorResult;
+			public static readonly FormattedMessage SyntaxErrorResult;
+			public static readonly FormattedMessage OkResult;
+			public static readonly FormattedMessage PasswordResult;
+			public static readonly FormattedMessage LoginResult;
+			public static readonly FormattedMessage ServerNameResult;
+			public static readonly FormattedMessage EncodingResult;
+			public static readonly FormattedMessage PortResult;
+			public static readonly FormattedMessage NotFoundResult;
+			public static readonly FormattedMessage DirectoryResult;
+			public static readonly FormattedMessage DeletedResult;
+			public static readonly FormattedMessage FileErrorResult;
+			public static readonly FormattedMessage InvalidArgumentResult;
+			public static readonly FormattedMessage ConfigResult;
+			public static readonly FormattedMessage ReadErrorResult;
+			public static readonly FormattedMessage TransferResult;
+			public static readonly FormattedMessage UtfResult;
+			public static readonly FormattedMessage ListResult;
+			public static readonly FormattedMessage PassiveResult;
+			public static readonly FormattedMessage FeatureResult;
+			public static readonly FormattedMessage FormattedResult;
+			public static readonly FormattedMessage DirectoryNameResult;
+			public static readonly FormattedMessage ParseResult;
+
+			static ResponseMessages() {
+				var s = new FormattedMessage();
+				s.SetMessage(StringTable.Lookup(229038));
+				s.Text = "";
+				s.SetLocked(true);
+				EmptyResult = s;
+
+				var s1 = new FormattedMessage();
+				s1.SetMessage(StringTable.Lookup(229048));
+				s1.Text = StringTable.Lookup(229058);
+				s1.SetLocked(true);
+				AccessDeniedResult = s1;
+
+				var s2 = new FormattedMessage();
+				s2.SetMessage(StringTable.Lookup(229122));
+				s2.Text = LanraVia.PlatformDependant.ApplicationTitle + StringTable.Lookup(588) + LanraVia.PlatformDependant.OS_Platform.ToString();
+				PlatformResult = s2;
+
+				var s3 = new FormattedMessage();
+				s3.SetMessage(StringTable.Lookup(229132));
+				s3.Text = StringTable.Lookup(229142);
+				ActionFailedResult = s3;
+
+				var s4 = new FormattedMessage();
+				s4.SetMessage(StringTable.Lookup(229180));
+				s4.Text = StringTable.Lookup(229190);
+				GenericErrorResult = s4;
+
+				var s5 = new FormattedMessage();
+				s5.SetMessage(StringTable.Lookup(160714));
+				s5.Text = StringTable.Lookup(229240);
+				SyntaxErrorResult = s5;
+
+				var s6 = new FormattedMessage();
+				s6.SetMessage(StringTable.Lookup(229328));
+				s6.Text = StringTable.Lookup(229338);
+				OkResult = s6;
+
+				var s7 = new FormattedMessage();
+				s7.SetMessage(StringTable.Lookup(229346));
+				s7.Text = StringTable.Lookup(229356);
+				PasswordResult = s7;
+
+				var s8 = new FormattedMessage();
+				s8.SetMessage(StringTable.Lookup(229388));
+				s8.Text = StringTable.Lookup(229398);
+				LoginResult = s8;
+
+				var s9 = new FormattedMessage();
+				s9.SetMessage(StringTable.Lookup(229442));
+				s9.Text = StringTable.Lookup(229452);
+				ServerNameResult = s9;
+
+				var s10 = new FormattedMessage();
+				s10.SetMessage(StringTable.Lookup(229482));
+				s10.Text = StringTable.Lookup(229492);
+				EncodingResult = s10;
+
+				var s11 = new FormattedMessage();
+				s11.SetMessage(StringTable.Lookup(229548));
+				s11.Text = StringTable.Lookup(229558);
+				PortResult = s11;
+
+				var s12 = new FormattedMessage();
+				s12.SetMessage(StringTable.Lookup(229660));
+				s12.Text = StringTable.Lookup(229670);
+				NotFoundResult = s12;
+
+				var s13 = new FormattedMessage();
+				s13.SetMessage(StringTable.Lookup(229660));
+				s13.Text = StringTable.Lookup(229702);
+				DirectoryResult = s13;
+
+				var s14 = new FormattedMessage();
+				s14.SetMessage(StringTable.Lookup(229660));
+				s14.Text = StringTable.Lookup(229744);
+				DeletedResult = s14;
+
+				var s15 = new FormattedMessage();
+				s15.SetMessage(StringTable.Lookup(229796));
+				s15.Text = StringTable.Lookup(229806);
+				FileErrorResult = s15;
+
+				var s16 = new FormattedMessage();
+				s16.SetMessage(StringTable.Lookup(229884));
+				s16.Text = StringTable.Lookup(229894);
+				InvalidArgumentResult = s16;
+
+				var s17 = new FormattedMessage();
+				s17.SetMessage(StringTable.Lookup(229960));
+				s17.Text = StringTable.Lookup(229970);
+				ConfigResult = s17;
+
+				var s18 = new FormattedMessage();
+				s18.SetMessage(StringTable.Lookup(230020));
+				s18.Text = StringTable.Lookup(230030);
+				ReadErrorResult = s18;
+
+				var s19 = new FormattedMessage();
+				s19.SetMessage(StringTable.Lookup(230066));
+				s19.Text = StringTable.Lookup(230076);
+				TransferResult = s19;
+
+				var s20 = new FormattedMessage();
+				s20.SetMessage(StringTable.Lookup(229328));
+				s20.Text = StringTable.Lookup(230168);
+				UtfResult = s20;
+
+				var s21 = new FormattedMessage();
+				s21.SetMessage(StringTable.Lookup(230218));
+				s21.Text = StringTable.Lookup(230228);
+				ListResult = s21;
+
+				var s22 = new FormattedMessage();
+				s22.SetMessage(StringTable.Lookup(230326));
+				s22.Text = StringTable.Lookup(230336);
+				PassiveResult = s22;
+
+				var s23 = new FormattedMessage();
+				s23.SetMessage(StringTable.Lookup(230420));
+				s23.Text = StringTable.Lookup(230430);
+				FeatureResult = s23;
+
+				var s24 = new FormattedMessage();
+				s24.SetMessage(StringTable.Lookup(230492));
+				s24.Text = StringTable.Lookup(230502);
+				FormattedResult = s24;
+
+				var s25 = new FormattedMessage();
+				s25.SetMessage(StringTable.Lookup(230582));
+				s25.Text = StringTable.Lookup(6418);
+				DirectoryNameResult = s25;
+
+				var s26 = new FormattedMessage();
+				s26.SetMessage(StringTable.Lookup(230592));
+				s26.Text = string.Format(StringTable.Lookup(230604), StringTable.Lookup(230676));
+				ParseResult = s26;
+			}
+		}
+
+		class ActionRequest {
+			// fields
+			Func<NetworkStream, string, FormattedMessage> handler;
+			string path;
+
+			public Func<NetworkStream, string, FormattedMessage> GetHandler() {
+				return handler;
+			}
+			public void SetHandler(Func<NetworkStream, string, FormattedMessage> a) {
+				handler = a;
+			}
+			public string GetPath() {
+				return path;
+			}
+			public void SetPath(string a) {
+				path = a;
+			}
+		}
+	}
+}

@@ -1,0 +1,246 @@
+using System;
+
+namespace Imaging
+{
+public partial class PixelImage2
+{ private RgbTriple<byte>[,] m_jpeg;
+
+public RgbTriple<byte>[,] GetPixels()
+{ return m_jpeg; }
+public void SetPixels( RgbTriple<byte>[,] pixels )
+{ m_jpeg = pixels; }
+
+public int Width { get { return ImageFactory.Width<RgbTriple<byte>>( GetPixels() ); } }
+public int Height()
+{ return ImageFactory.Height<RgbTriple<byte>>( GetPixels() ); }
+public int ChannelCount()
+{ return 3; }
+
+public PixelImage2( RgbTriple<byte>[,] pixels )
+{ SetPixels( pixels ); }
+
+public PixelImage2( byte[] data )
+{ SetPixels( (RgbTriple<byte>[,])ImageExtensions2.ToGrayPixelGrid( data ) ); }
+
+public void ApplyTransform( bool mirror, bool swapRedBlue )
+{ if ( mirror )
+  { SetPixels( ArrayTransforms.Flip<RgbTriple<byte>>( GetPixels(), FlipMode.Horizontal ) ); }
+  if ( swapRedBlue )
+  { SetPixels( ArrayConverter.Convert<RgbTriple<byte>, RgbTriple<byte>>( GetPixels(), new StructTransformHandler<RgbTriple<byte>, RgbTriple<byte>>( SwapRedBlue ) ) ); }
+}
+
+/// <summary>
+/// Blue and red trade places and green is kept.
+/// </summary>
+private void SwapRedBlue( RgbTriple<byte> a, ref RgbTriple<byte> b )
+{ b.Blue = a.Red;
+  b.Green = a.Green;
+  b.Red = a.Blue;
+}
+
+public void PasteFrom( PixelImage source, int x, int y )
+{ Paste( (RgbaColor<byte>[,])source.GetPixels(), x, y ); }
+
+private void Paste( RgbaColor<byte>[,] source, int x, int y )
+{ var context = new CopyContext();
+  int sptr, dptr, rows, count, targetHeight;
+  Action<int, int, int> paint;
+
+  context.Source = source;
+  context.Target = this;
+  dptr = 0;
+  targetHeight = Height();
+  context.TargetWidth = Width;
+  sptr = 0;
+  rows = ImageFactory.Height<RgbaColor<byte>>( context.Source );
+  context.SourceWidth = ImageFactory.Width<RgbaColor<byte>>( context.Source );
+  count = context.SourceWidth;
+
+  // A negative offset skips source rows or columns that fall above or left of the target; a
+  // positive one moves the write start and trims whatever would spill past the bottom or right
+  // edge.
+  if (y < 0)
+  { sptr += Math.Abs( y ) * context.SourceWidth;
+    rows -= Math.Abs( y );
+  }
+  else if (y > 0)
+  { dptr += y * context.TargetWidth;
+    if (y + rows > targetHeight)
+    { rows = targetHeight - y; }
+  }
+
+  if (x < 0)
+  { int skip = Math.Abs( x );
+    sptr += skip;
+    count -= skip;
+  }
+  else if (x > 0)
+  { dptr += x;
+    if (x + context.SourceWidth > context.TargetWidth)
+    { count = context.TargetWidth - x; }
+  }
+
+  // The source lies wholly outside the target, so nothing is copied.
+  if (count < 1) return;
+  if (rows < 1) return;
+  if (rows > Height()) rows = Height();
+  // Rows and count are clamped to this picture's own size, so a source larger than the target
+  // never writes past the target's edges.
+  if (count > Width) count = Width;
+
+  paint = new Action<int, int, int>( context.CopyRow );
+  for (int row = 0; row < rows; row++)
+  { paint( dptr, sptr, count );
+    sptr += context.SourceWidth;
+    dptr += context.TargetWidth;
+  }
+}
+
+public PixelImage2 Resize( int a, int b )
+{ if ( a == Width && b == Height() ) return this;
+  if ( a == 0 ) return this;
+  if ( b == 0 ) return this;
+  return ResizeTo( a, b );
+}
+
+public PixelImage2 ScaleToFit( int a )
+{ float i;
+  int tmp, b;
+  if ( a <= 0 ) return this;
+  // A target larger than the longer side returns this picture rather than enlarging it.
+  if ( a > Math.Max( Width, Height() ) ) return this;
+  // The aspect ratio keeps proportions. For example, 400x200 fitted to 100 gives 100x50.
+  i = (float)Width / (float)Height();
+  if (Width > Height())
+  { tmp = a;
+    b = (int)(a/i);
+  }
+  else
+  { b = a;
+    tmp = (int)(a*i);
+  }
+  return ResizeTo( tmp, b );
+}
+
+  private PixelImage2 ResizeTo( int a, int b )
+  { PixelImage2 imager = new PixelImage2( a, b );
+    using (ArrayBox<RgbTriple<byte>> data = ImageFactory.Wrap<RgbTriple<byte>>( GetPixels() ))
+    { PinnedBuffer srcPtr = PinnedPool.Pin( data );
+      using (ArrayBox<RgbTriple<byte>> dest = ImageFactory.Wrap<RgbTriple<byte>>( imager.GetPixels() ))
+      { PinnedBuffer dstPtr = PinnedPool.Pin( dest );
+        ImageExtensions.ResizeImage( srcPtr, dstPtr, Interpolation.Default );
+      }
+    }
+    return imager;
+  }
+
+  public PixelImage2 RotateQuarterTurns( double a )
+  { RgbTriple<byte>[,] M;
+    if (a == 270 || a == -90)
+    { if ( Width < Height() ) return this;
+      M = ArrayTransforms.Flip<RgbTriple<byte>>( ArrayTransforms.Transpose<RgbTriple<byte>>( GetPixels() ), FlipMode.Vertical );
+    }
+    else if (a == 180)
+    { M = ArrayTransforms.Flip<RgbTriple<byte>>( GetPixels(), FlipMode.Both ); }
+    else if (a == 90)
+    { if ( Width < Height() ) return this;
+      M = ArrayTransforms.Flip<RgbTriple<byte>>( ArrayTransforms.Transpose<RgbTriple<byte>>( GetPixels() ), FlipMode.Horizontal );
+    }
+    else
+    { return this; }
+    return new PixelImage2( M );
+  }
+
+   public PixelImage2 RotateArbitrary( double a )
+   { PixelImage2 imager = new PixelImage2( Width, Height() );
+     using (ArrayBox<RgbTriple<byte>> source = ImageFactory.Wrap<RgbTriple<byte>>( GetPixels() ))
+     { PinnedBuffer sourcePtr = PinnedPool.Pin( source );
+       using (ArrayBox<RgbTriple<byte>> target = ImageFactory.Wrap<RgbTriple<byte>>( imager.GetPixels() ))
+       { PinnedBuffer targetPtr = PinnedPool.Pin( target );
+         ImageExtensions.RotateImage( sourcePtr, targetPtr, a );
+       }
+     }
+     return imager;
+   }
+
+   public PixelImage2 RotateToFit( double angle )
+   { var rotated = RotateArbitrary( angle );
+     ConversionContext bounds = ComputeBounds( angle, rotated.Width, rotated.Height() );
+     return rotated.CropTo( bounds.X(), bounds.Y(), bounds.Width, bounds.Height() );
+   }
+
+   private ConversionContext ComputeBounds( double angle, int v1, int u1 )
+   { // angle in degrees; v1,u1 = width, height
+     double radians = angle * (Math.PI / 180);
+     double reduced;
+     // In odd quarter-turn sectors the angle is mirrored across pi, so the crop maths sees the
+     // same shape on either side of each right angle.
+     if ((((int)Math.Floor( radians / (Math.PI / 2) )) & 1) != 0)
+     { reduced = Math.PI - radians; }
+     else { reduced = radians; }
+     // The double modulo keeps the angle in [0, pi) even when the input is negative, since % keeps
+     // the sign of the dividend.
+     double flip_angle = (reduced % Math.PI + Math.PI) % Math.PI;
+
+     // The bounding box of a width-by-height rectangle turned by the angle.
+     double outer_x = v1 * Math.Cos( flip_angle ) + u1 * Math.Sin( flip_angle );
+     double outer_y = v1 * Math.Sin( flip_angle ) + u1 * Math.Cos( flip_angle );
+
+     double diagonal;
+     if (v1 < u1)
+     { diagonal = Math.Atan2( outer_x, outer_y ); }
+     else
+     { diagonal = Math.Atan2( outer_y, outer_x ); }
+     double opposite = Math.PI - flip_angle - diagonal;
+
+     int side = v1 >= u1 ? v1 : u1;
+     // The cut uses the longer side, so the result depends on which of width and height is larger.
+     double cut_y = side * Math.Cos( flip_angle ) * Math.Sin( flip_angle ) / Math.Sin( opposite ) * Math.Cos( diagonal );
+     double cut_x = cut_y * Math.Tan( diagonal );
+
+     // The visible box is the bounding box minus a cut on each side. The result is centred on the
+     // original picture's midpoint.
+     int new_x = (int)( outer_x - 2d * cut_x );
+     int new_y = (int)( outer_y - 2d * cut_y );
+     return new ConversionContext( v1/2-new_x/2, u1/2-new_y/2, new_x, new_y );
+   }
+
+ public PixelImage2 CropTo( int a, int b, int c, int d )
+ { ConversionContext bounds = new ConversionContext( a, b, c, d );
+   PixelImage2 e = new PixelImage2( bounds.Width, bounds.Height() );
+   using (ArrayBox<RgbTriple<byte>> region = ImageFactory.WrapRegion<RgbTriple<byte>>( GetPixels(), bounds ))
+   using (ArrayBox<RgbTriple<byte>> target = ImageFactory.Wrap<RgbTriple<byte>>( e.GetPixels() ))
+   { ArrayUnwrapper.Copy<RgbTriple<byte>>( region, target );
+   }
+   return e;
+ }
+
+public void Save( string a = "" )
+{ }
+
+public void Load( string a )
+{ }
+
+#region Nested Types
+
+private sealed class CopyContext
+{ public int TargetWidth;
+  public int SourceWidth;
+  public RgbaColor<byte>[,] Source;
+  public PixelImage2 Target;
+
+  internal void CopyRow( int destPtr, int srcPtr, int count )
+  { int destRow = destPtr / TargetWidth;
+    int destCol = destPtr % TargetWidth;
+    int srcRow = srcPtr / SourceWidth;
+    int srcCol = srcPtr % SourceWidth;
+    for (int i = 0; i < count; i++)
+    { RgbaColor<byte> color = Source[srcRow, srcCol + i];
+      Target.GetPixels()[destRow, destCol + i] = new RgbTriple<byte>( color.Red, color.Green, color.Blue );
+    }
+  }
+}
+
+#endregion
+}
+}

@@ -1,0 +1,66 @@
+using System;
+using System.Threading.Tasks;
+
+namespace SOLNOZO
+{
+    public static class fGr
+    {
+        /// <summary>
+        /// Both NoInlining and AggressiveInlining are set, so the JIT gets contradictory hints; do
+        /// not rely on either for this method.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining|System.Runtime.CompilerServices.MethodImplOptions.AggressiveInlining)]
+        public static void Avr<T>(this T[,] array, Action<pGu, T[,]> kernel, int columns, int rows)
+        {
+            ArrayKernel<T> arrayKernel = new ArrayKernel<T>();
+            arrayKernel.kernel = kernel;
+            arrayKernel.array = array;
+
+            // Each call to the row kernel adapts it to the two-argument kernel by passing the same
+            // array every time.
+            Mv6(arrayKernel.Run, columns, rows);
+        }
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining|System.Runtime.CompilerServices.MethodImplOptions.AggressiveInlining)]
+        public static void Mv6(Action<pGu> kernel, int columns, int rows)
+        {
+            RowRunner rowRunner = new RowRunner();
+            rowRunner.kernel = kernel;
+            rowRunner.columns = columns;
+
+            // Rows run in parallel with no guaranteed order, so a kernel must not write to cells
+            // that another row reads. A rows value of zero or less runs nothing.
+            Parallel.For(0, rows, rowRunner.Run);
+        }
+        private sealed class ArrayKernel<T>
+        {
+            public Action<pGu, T[,]> kernel;
+            public T[,] array;
+            
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            internal void Run(pGu thread)
+            {
+                kernel(thread, array);
+            }
+        }
+        private sealed class RowRunner
+        {
+            public Action<pGu> kernel;
+            public int columns;
+
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            internal void Run(int row)
+            {
+                // One index per row task, reused across that row's columns, so no two tasks share
+                // an index.
+                pGu index = new pGu();
+                index.svJ = row;
+                for (int column = 0; column < columns; column++) 
+                {
+                    // Columns within a row always run in order, from 0 to columns - 1.
+                    index.Tvx = column;
+                    kernel(index);
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,82 @@
+using System;
+
+namespace SOLNOZO
+{
+    public class wGo<T> //2차원 배열용이며, 참조형식
+    {
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public wGo(T[,] array) 
+        {
+            this.Pve = array;
+            // Without a region, the view covers the whole array starting at [0, 0].
+            this.Uvc = new RM4(0, 0, tWf.Width<T>(array), tWf.g3w<T>(array));
+        }
+        
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public wGo(T[,] array, RM4 region) 
+        {
+            this.Pve = array;
+            this.Uvc = region;
+        }
+
+        public T[,] Pve {get; private set;}
+        public RM4 Uvc {get; private set;}
+
+        /// <summary>
+        /// Indices are relative to the region's top-left corner; only the array is bounds-checked,
+        /// not the region, so reads past the region's width or height land in neighbouring cells.
+        /// </summary>
+        public T this[int row, int column] //배열을 참조할 때 배열첨자 시작점[0, 0] 대신 [row.Y, row.X]에서 시작, 배열의 상은 변경되지 않음
+        {
+            get
+            {
+                return Pve[Uvc.Y + row, Uvc.X + column];
+            }
+            set
+            {
+                // Writes go straight into the shared array, so every view over that array sees
+                // them.
+                Pve[Uvc.Y + row, Uvc.X + column] = value;
+            }
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public static implicit operator wGo<T>(T[,] array)
+        {
+            // The conversion wraps the same array without copying it, so writes through the view
+            // change the caller's array.
+            return new wGo<T>(array);
+        }
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public override bool Equals(object obj)
+        {
+            wGo<T> operand = obj as wGo<T>; //operand 피연산자
+            if (operand == null) 
+            {
+                return false;
+            } 
+            else 
+            {
+                RM4 operandRow = Uvc;
+                if (false == operandRow.Equals((object)operand.Uvc))
+                {
+                    return false;
+                }
+                // Arrays are compared by reference, so two views over equal but separate arrays
+                // are not equal.
+                if (false == Pve.Equals(operand.Pve))
+                {
+                    return false;
+                }
+                return true;
+            }
+        }
+        //Hashcode를 구하지 않으면 hash를 이용하는 사전(dictionary)등에서 제대로 작동하지 못함
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public override int GetHashCode()
+        {
+            // This matches Equals, which uses the region and the array reference.
+            return (Pve == null ? 0 : Pve.GetHashCode()) ^ Uvc.GetHashCode();
+        }
+    }
+}

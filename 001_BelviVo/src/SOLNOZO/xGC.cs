@@ -1,0 +1,97 @@
+namespace SOLNOZO
+{
+    public static partial class xGC
+    {
+        #region tdk_float14_SmoothImage2
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public static unsafe void iv9(float* source, int width, int height, int sourceStride, int channels, float* kernel, int kernelWidth, int kernelHeight, float* destination, int destinationStride)
+        {
+            SmoothKernel smoothKernel = new SmoothKernel();
+            smoothKernel.source = source;
+            smoothKernel.sourceStride = sourceStride;
+            smoothKernel.channels = channels;
+            smoothKernel.kernel = kernel;
+            smoothKernel.kernelWidth = kernelWidth;
+            smoothKernel.kernelHeight = kernelHeight;
+            smoothKernel.destination = destination;
+            smoothKernel.destinationStride = destinationStride;
+
+            // Only width - kernelWidth columns and height - kernelHeight rows are produced. For
+            // example, with width 100 and kernelWidth 5, columns 0 to 94 are visited. The last
+            // fully fitting window, at column 95, is never computed, and the border of the
+            // destination is never written.
+            fGr.Mv6(smoothKernel.Run, width - smoothKernel.kernelWidth, height - smoothKernel.kernelHeight); //병렬연산 사용
+        }
+        
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private static unsafe void Jvi(
+            pGu index, 
+            float* source, 
+            int sourceStride, 
+            int channels, 
+            float* kernel, 
+            int kernelWidth, 
+            int kernelHeight, 
+            float* destination, 
+            int destinationStride)
+        {
+            float sum;
+            float* weight;
+            float* pixel;
+            // Strides are in bytes, while the column offset counts 4-byte elements. Since an int
+            // and a float are both 4 bytes, the int cast gives the same step as a float step, but
+            // the offset is one element per column, not per pixel, which is not scaled by
+            // channels.
+            source = (float*)(( (int*)((byte*)source+sourceStride*index.svJ)+index.Tvx));
+            // The result is written at the kernel's centre. For example, with a 5x5 kernel, output
+            // row r goes to destination row r + 2.
+            destination = (float*)(( (int*)((byte*)destination+destinationStride*(index.svJ+kernelHeight/2))+(index.Tvx+kernelWidth/2)));
+            for (int channel = 0; channel < channels; channel++) 
+            {
+                pixel = source + channel;
+                weight = kernel;
+                sum = 0f;
+                for (int y = 0; y < kernelHeight; y++) 
+                {
+                    // Adjacent pixels of the same channel are channels floats apart.
+                    for (int x = 0, offset = 0; x < kernelWidth; x++, offset += channels) 
+                    {
+                        // Weights are applied as given and not normalized, so a kernel that does
+                        // not sum to 1 scales brightness.
+                        sum += pixel[offset]*weight[x];
+                    }
+                    // The next source row is one byte stride down, read from the same channel.
+                    pixel = (float*)((byte*)pixel+sourceStride);
+                    weight+=kernelWidth;
+                }
+                destination[channel] = sum;
+            }
+        }
+        #endregion
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public static float[,] jvZ(this float[,] image, float[,] kernel)
+        {
+            RM4 region = new RM4(0, 0, tWf.Width<float>(image), tWf.g3w<float>(image));
+            return (float[,])ivB(image, kernel, region);
+        }
+
+        private sealed class SmoothKernel
+        {
+            public unsafe float* source;
+            public int sourceStride;
+            public int channels;
+            public unsafe float* kernel;
+            public int kernelWidth;
+            public int kernelHeight;
+            public unsafe float* destination;
+            public int destinationStride;
+
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            internal unsafe void Run(pGu thread)
+            {
+                Jvi(thread, source, sourceStride, channels, kernel, kernelWidth, kernelHeight, destination, destinationStride);
+            }
+        }
+    }
+}

@@ -1,0 +1,22 @@
+using QvLoc2;
+using PlatformHelper.Display;
+using PlatformHelper.Misc;
+using QvXf;
+
+namespace SylaNor.Maps.Source
+{
+    public class PhotosLayer : WaypointsLayerWorld
+    {
+        private static PhotosLayer s_layer;
+
+
+        public PhotosLayer (string name)
+        {
+            _name = name;
+            // This draw order places photos above the usual waypoint layers.
+            DrawOrder = 140000;
+
+            _dummy = new PlatformHelper.Db.PhotoEx(new PlatformHelper.Db.Photo(), null);
+        }
+    }
+}

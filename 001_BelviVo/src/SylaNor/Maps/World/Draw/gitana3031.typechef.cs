@@ -1,0 +1,211 @@
+using System;
+
+namespace SylaNor.Maps.World.Draw {
+    /// <summary>
+    /// Panel holding a coordinate box and a send button inside a group box; all event handlers
+    /// share one ControlState instance.
+    /// </summary>
+    public class EnterCoordinateControl : Eto.Forms.Panel {
+        public EnterCoordinateControl(DrawManager a) {
+            EnterCoordinateControl.ControlState b = new EnterCoordinateControl.ControlState();
+            b.mananger = a;
+            // Both values go straight to the coordinate box constructor, whose meaning for them is
+            // not shown here.
+            int c = 80;
+            int d = 200;
+
+            Eto.Forms.GroupBox j = new Eto.Forms.GroupBox();
+            SetGroupBoxText(j, GetCoordinateText());
+            Eto.Forms.GroupBox e = j;
+
+            b.coobox = null;
+            EnterCoordinateControl.ControlState k = b;
+            Eto.Forms.Button l = new Eto.Forms.Button();
+            SetTextControlText(l, GetResourceString(50220));
+            SetControlEnabled(l, false);
+            k.button1 = l;
+
+            // Clicking the send button reads the box's current coordinate and passes it to the
+            // drawing manager; the button is disabled at creation, so this runs only after the box
+            // has reported a valid value.
+            b.button1.Click +=
+                new System.EventHandler<System.EventArgs>(b.OnButtonClick);
+            // The coordinate box calls this callback with its validity, so the send button's
+            // enabled state always follows what is typed.
+            System.Action<bool> f = new System.Action<bool>(b.SetButtonEnabled);
+            b.coobox = new BelviVo.UI.CoordinateBox((string)
+                GetCoordinateText(), (PlatformHelper.Geo.Coordinate)GetEmptyCoordinate(), f, c, d);
+            ((Eto.Forms.Panel)e).Content = (Eto.Forms.Control)
+                BelviVo.UI.StandardLayouts.cB0(new object[] {
+                    b.coobox, b.button1
+                });
+
+            // This group box and button are never added to any layout, so neither is shown and
+            // OnCoordinateSelected cannot be reached by the user.
+            SetGroupBoxText(new Eto.Forms.GroupBox(), GetGroupTitle());
+            Eto.Forms.Button i = new Eto.Forms.Button();
+            SetTextControlText(i, GetResourceString(50220));
+            ((Eto.Forms.Control)i).Enabled = false;
+            i.Click += new
+                System.EventHandler<System.EventArgs>(b.OnCoordinateSelected);
+
+            SetPadding(this, ToPadding(6));
+            SetPanelContent(this, BelviVo.UI.StandardLayouts.cB0(new
+                object[] {e}));
+        }
+
+        internal static object GetCoordinateText() { return PlatformHelper.Localization.AppResources.TextCoordinate; }
+
+        internal static void SetGroupBoxText(object a, object b) {
+            ((Eto.Forms.GroupBox)a).Text = (string)b;
+        }
+
+        internal static object GetResourceString(int a) { return Imaging.StringResources.aJl2(a); }
+
+        internal static void SetTextControlText(object a, object b) {
+            ((Eto.Forms.TextControl)a).Text = (string)b;
+        }
+
+        internal static void SetControlEnabled(object a, bool b) {
+            ((Eto.Forms.Control)a).Enabled = b;
+        }
+
+        internal static object GetEmptyCoordinate() { return PlatformHelper.Geo.Coordinate.Empty; }
+
+        internal static object GetGroupTitle() { return QvLoc.Resources.Resources7.r0776; }
+
+        internal static Eto.Drawing.Padding ToPadding(int a) { return (Eto.Drawing.Padding)a; }
+
+        internal static void SetPadding(object a, Eto.Drawing.Padding b) {
+            ((Eto.Forms.Panel)a).Padding = b;
+        }
+
+        internal static void SetPanelContent(object a, object b) {
+            ((Eto.Forms.Panel)a).Content = (Eto.Forms.Control)b;
+        }
+
+        /// <summary>
+        /// Holds the manager, box and button that the handlers and the validity callback need after
+        /// the constructor returns.
+        /// </summary>
+        private sealed class ControlState {
+            public DrawManager mananger;
+            public BelviVo.UI.CoordinateBox coobox;
+            public Eto.Forms.Button button1;
+
+            internal void OnButtonClick(object s, System.EventArgs e) {
+                PlatformHelper.Geo.Coordinate b =
+                    (PlatformHelper.Geo.Coordinate)GetCoordinate(coobox);
+                SendCoordinate(mananger, b);
+            }
+
+            internal void SetButtonEnabled(bool ok) {
+                SetControlEnabled(button1, ok);
+            }
+
+            internal void OnCoordinateSelected(object s, System.EventArgs e) {
+                PlatformHelper.Geo.Coordinate b = coobox.Coordinate;
+                SendCoordinate(mananger, b);
+            }
+
+            internal static
+                object GetCoordinate(object a) {
+                return ((BelviVo.UI.CoordinateBox)a).Coordinate;
+            }
+
+            internal static void SendCoordinate(object a, object b) {
+                ((DrawManager)a).Cj7((PlatformHelper.Geo.Coordinate)b);
+            }
+
+            internal static void SetControlEnabled(object a, bool b) {
+                ((Eto.Forms.Control)a).Enabled = b;
+            }
+        }
+    }
+
+    public class EnterCoordinate {
+        private BelviVo.UI.Controls.FormEx _form;
+        private BelviVo.UI.CheckButtonEx _command;
+
+        /// <summary>
+        /// Static, so every EnterCoordinate shares the panel built by the most recently constructed
+        /// instance.
+        /// </summary>
+        private static EnterCoordinateControl _control { get; set; }
+
+        public EnterCoordinate(BelviVo.UI.CheckButtonEx a, DrawManager b) {
+            SetControl(new EnterCoordinateControl(b));
+            _command = a;
+        }
+
+        /// <summary>
+        /// True only while a form exists and is visible; setting true creates the form on first use
+        /// and shows it, setting false closes it and drops it.
+        /// </summary>
+        public bool IsActive {
+            get {
+                if ((object)_form == null) {
+                    return false;
+                }
+
+                return IsFormVisible(_form);
+            }
+            set {
+                if (value) {
+                    if ((object)_form == null) {
+                        _form = new
+                                BelviVo.UI.Controls.FormEx(
+                                    (string)GetFormTitle(), (Eto.Forms.Control)
+                                    GetControl(), true, true){ Size = new Eto.Drawing.Size(400, 300) };
+                    }
+
+                    ((Eto.Forms.Window)_form).Closing += new
+                        System.EventHandler<System.ComponentModel.
+                            CancelEventArgs>(OnFormClosing);
+                    ShowForm(_form);
+                    return;
+                }
+
+                if ((object)_form != null) {
+                    ((Eto.Forms.Window)_form).Closing -= new
+                        System.EventHandler<System.ComponentModel.
+                            CancelEventArgs>(OnFormClosing);
+                    CloseForm(_form);
+                    _form = null;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Runs when the user closes the window: the form is dropped so the next activation builds
+        /// a new one, and the toggle is unchecked to match.
+        /// </summary>
+        private void OnFormClosing(
+            object a, System.ComponentModel.CancelEventArgs b) {
+            _form = null;
+            SetCommandChecked(_command, false);
+        }
+
+        internal static void SetControl(object a) {
+            _control = (EnterCoordinateControl)a;
+        }
+
+        internal static bool IsFormVisible(object a) { return ((Eto.Forms.Control)a).Visible; }
+
+        internal static object GetFormTitle() { return QvLoc.Resources.Resources7.r0776; }
+
+        internal static object GetControl() { return _control; }
+
+        internal static void ShowForm(object a) {
+            ((Eto.Forms.Form)a).Show();
+        }
+
+        internal static void CloseForm(object a) {
+            ((Eto.Forms.Window)a).Close();
+        }
+
+        internal static void SetCommandChecked(object a, bool b) {
+            ((BelviVo.UI.CheckButtonEx)a).zyK(b);
+        }
+    }
+}

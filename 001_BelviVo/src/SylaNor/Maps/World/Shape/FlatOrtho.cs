@@ -1,0 +1,17 @@
+using Imaging;
+using OpenTK;
+using PlatformHelper.Geo;
+
+namespace SylaNor.Maps.World.Shape
+{
+    /// <summary>
+    /// Inherits every conversion from Flat3DNoAlt unchanged and declares no members of its own.
+    /// </summary>
+    public class FlatOrtho : Flat3DNoAlt
+    {
+        public FlatOrtho(IMapLayer a)
+            : base(a)
+        {
+        }
+    }
+}

@@ -1,0 +1,323 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using OpenTK;
+using LanraVia.Db;
+using LanraVia.Geo;
+using LanraVia.Maps;
+using SylaNor.Maps.Source;
+using SylaNor.Maps.World.Shape;
+using BelviVo.UI.Maps;
+using Imaging;
+
+namespace SylaNor.Maps.World
+{
+    public partial class WorldGlobeOGL : IMapControlQvx1
+    {
+        public double ResolutionMeterPerPixel
+        {
+            get
+            {
+                try
+                {
+                    // Until the resolution has been computed, and on any exception, a fixed 10000
+                    // m/px is returned, so this getter never throws.
+                    if (_needResolutionCalc)
+                        return 10000.0;
+
+                    // Meters per pixel, e.g. a 500000 m high area over an OlN() of 1000 gives 500.
+                    return CurrentMapDetail.HeightInMeter / _vpRect.OlN();
+                }
+                catch (Exception)
+                {
+                    return 10000.0;
+                }
+            }
+        }
+
+        public double ResolutionDegreePerPixel
+        {
+            get
+            {
+                try
+                {
+                    // Same fallback rule as ResolutionMeterPerPixel, with 0.1 degree per pixel.
+                    if (_needResolutionCalc)
+                        return 0.1;
+
+                    var area = CurrentMapDetail;
+                    return RoundDouble(GetLocationAreaHeight(area) / _vpRect.OlN(), 5);
+                }
+                catch (Exception)
+                {
+                    return 0.1;
+                }
+            }
+        }
+
+        public float ViewDirection
+        {
+            get { return _camViewDirection; }
+            set
+            {
+                var dif = value - _camViewDirection;
+                // A repeat of the previous difference is skipped so the same rotation is not
+                // applied twice.
+                if (_prevAngle == dif)
+                    return;
+
+                _prevAngle = dif;
+                var center = WorldCenterScreen;
+                ApplyCameraDelta(CameraProperty.DragRotate, new object[] { dif, center, retRight, new CurrentMouseKeysStatus() { dragdirection = eMouseStatus.X } });
+            }
+        }
+
+        private void UpdateScale()
+        {
+            const int margin = 3;
+
+            // Both values are reset first, so every early return leaves 0 to mean unknown.
+            _resolutionMeterPerPixel = 0;
+            _realScale = 0;
+
+            // Samples the bottom edge 3 px in from each corner; a zero vector counts as no hit.
+            var q0 = ScreenToWorld(margin, _vpRect.OlN() - margin);
+            var q1 = ScreenToWorld(_vpRect.Width - margin, _vpRect.OlN() - margin);
+            if (q0 == Vector3.Zero || AreVectorsEqual(q1, Vector3.Zero))
+                return;
+
+            var c0 = (Coordinate)ProjectShapeVector(WorldShape, q0);
+            var c1 = (Coordinate)ProjectShapeVector(WorldShape, q1);
+            if (c0 == null || c1 == null)
+                return;
+
+            if (!IsMapCalibrated(GetBsvMarkEx(_mainLayer)))
+            {
+                double widthDegree = GetCoordinateLongitude(c1) - GetCoordinateLongitude(c0);
+                _resolutionMeterPerPixel = 0;
+                // Without calibration the scale is pixels per degree times 100, e.g. 1000 px over
+                // 10 degrees gives 10000.
+                _realScale = (int)(_vpRect.Width / widthDegree * 100.0);
+                return;
+            }
+
+            double meterinpx = CalcDistanceMeters(c0, c1);
+            // The negated test also rejects NaN; spans under 50 m leave both values at 0.
+            if (!(meterinpx >= 50))
+                return;
+            _resolutionMeterPerPixel = meterinpx / _vpRect.Width;
+
+            // 25.4 mm per inch. At 96 dpi a 1000 px view is about 264.6 mm wide, so 2 m/px gives a
+            // scale of about 7559.
+            float dotsPerMm = GetRealDpi() / 25.4f;
+            float widthMm = _vpRect.Width / dotsPerMm;
+            _realScale = (int)(_resolutionMeterPerPixel * 1000.0 * _vpRect.Width / widthMm);
+        }
+
+        private void RebuildMapDetail()
+        {
+            const int margin = 2;
+            int right = _vpRect.Width - margin;
+            int bottom = _vpRect.OlN() - margin;
+
+            var corners = new List<Vector3>();
+            corners.Add(ScreenToWorld(margin, margin));
+            corners.Add(ScreenToWorld(right, margin));
+            corners.Add(ScreenToWorld(margin, bottom));
+            corners.Add(ScreenToWorld(right, bottom));
+
+            // If any corner yields a zero vector, the whole area comes from the camera projection
+            // instead.
+            if (corners.Any(v => v == Vector3.Zero))
+            {
+                _currentMapDetail = (LocationArea)GetWorldShapeProjection(WorldShape, CameraProperty.ShowArea, CurrentCameraPosition);
+                return;
+            }
+
+            var coords = new CoordinateList();
+            foreach (var v in corners)
+            {
+                ((List<Coordinate>)coords).Add((Coordinate)ProjectShapeVector(WorldShape, v));
+            }
+            _currentMapDetail = new LocationArea(coords);
+        }
+
+        public LocationArea CurrentMapDetail
+        {
+            get
+            {
+                // Rebuilt on read while undefined or of zero width.
+                if (!_currentMapDetail.IsDef || _currentMapDetail.Width == 0.0)
+                {
+                    _currentMapDetail = (LocationArea)WorldShape.LxRc(CameraProperty.ShowArea, CurrentCameraPosition);
+                }
+                return _currentMapDetail;
+            }
+            set
+            {
+                // Invalid areas are ignored; a valid one moves the camera instead of being stored.
+                if (!IsLocationAreaValid(value))
+                    return;
+
+                ApplyCameraDelta(CameraProperty.ShowArea, new object[] { value });
+            }
+        }
+
+        private void SetAnimationTimer(bool enabled)
+        {
+            if (_animateTimer == null)
+            {
+                // Created stopped (-1 disables it); enabled it ticks every 50 ms, about 20 times a
+                // second.
+                _animateTimer = new System.Threading.Timer(OnAnimationTick, null, -1, -1);
+            }
+
+            if (enabled)
+                ChangeTimer(_animateTimer, 50, 50);
+            else
+                ChangeTimer(_animateTimer, -1, -1);
+        }
+
+        /// <summary>
+        /// Runs on a thread-pool thread. Mode 1 repeats a rotation, mode 2 a translation, any other
+        /// mode does nothing.
+        /// </summary>
+        private void OnAnimationTick(object state)
+        {
+            if (_aniCurrent.Mode == 1) // rotation
+            {
+                StartCameraAnimation(_aniCurrent.RotationAxis, _aniCurrent.RotationCenter, _aniCurrent.RotationAngle);
+                return;
+            }
+
+            if (_aniCurrent.Mode == 2) // translation
+            {
+                ApplyCameraDelta(_aniCurrent.TranslationDelta);
+            }
+        }
+
+        private void TranslateCamera(float dx, float dy)
+        {
+            var delta = new Vector3(dx, dy, 0f);
+            ApplyCameraDelta(delta);
+        }
+
+        private void ApplyCameraDelta(Vector3 delta)
+        {
+            // Stores the step and mode 2 so each timer tick repeats this same translation.
+            _aniCurrent.TranslationDelta = delta;
+            _aniCurrent.Mode = 2;
+            CamPosition += delta;
+            CamLookat = AddVector3(CamLookat, delta);
+            Render(eRenderLoopFlags.CamChanged);
+        }
+
+        public Layers Layer
+        {
+            get { return currentLayer; }
+            private set { currentLayer = value; }
+        }
+
+        private IMapLayer _mainLayer
+        {
+            get { return (IMapLayer)GetLayersBasemap(Layer); }
+        }
+
+        public void RemoveMarks(params IMarkEx[] pois)
+        {
+            // Only the first mark's type picks the layer, so a mixed array all goes to one layer;
+            // an empty array goes to the waypoint layer.
+            if (pois.FirstOrDefault() is PhotoEx)
+                _photosLayer.MapmarksRenderer.DWL(pois);
+            else
+                _wpsLayer.MapmarksRenderer.DWL(pois);
+
+            Render(eRenderLoopFlags.Render);
+            RefreshMapsManager(GetMapsManager());
+
+            // The handler is copied first so it cannot turn null between the check and the call.
+            var handler = contentChangedHandler;
+            if (handler != null)
+                InvokeMapControlChanged(handler);
+        }
+
+        public void AddMarks(params IMarkEx[] pois)
+        {
+            if (pois.FirstOrDefault() is PhotoEx)
+                RenderMapmarks(_photosLayer.MapmarksRenderer, pois);
+            else
+                _wpsLayer.MapmarksRenderer.SWr(pois);
+
+            ((MapsManager)GetMapsManager()).CloseProjectManager();
+
+            var handler = contentChangedHandler;
+            if (handler != null)
+                InvokeMapControlChanged(handler);
+        }
+
+        private void AddLayers2(params IMapLayer[] newlayers)
+        {
+            // A null array is ignored; null entries and QmvReaderChild layers are skipped below.
+            if (newlayers == null)
+                return;
+
+            foreach (var layer in newlayers)
+            {
+                if (layer is QmvReaderChild)
+                    continue;
+                if (layer == null)
+                    continue;
+
+                AddLayer(Layer, layer);
+                var renderObject = GetRenderObjectScreen(layer);
+                if (renderObject != null)
+                {
+                    ((IRenderObject)renderObject).AddChild(_globe, _vpRect, true);
+                }
+            }
+
+            RefreshLayers(Layer);
+            ((MapsManager)GetMapsManager()).CloseProjectManager();
+
+            var handler = contentChangedHandler;
+            if (handler != null)
+                InvokeMapControlChanged(handler);
+        }
+
+        public void AddLayers(params IMapLayer[] newlayers)
+        {
+            AddLayers2(newlayers);
+            Render(eRenderLoopFlags.UpdateVisibleTiles);
+        }
+
+        private void RemoveLayers2(params IMapLayer[] oldlayers)
+        {
+            foreach (var layer in oldlayers)
+            {
+                // Only layers for which LayersTryAdd returns true are disposed.
+                if (LayersTryAdd(Layer, layer))
+                {
+                    layer.Dispose();
+                }
+            }
+
+            RefreshLayers(Layer);
+            ((MapsManager)GetMapsManager()).CloseProjectManager();
+
+            var handler = contentChangedHandler;
+            if (handler != null)
+                handler.Invoke();
+        }
+
+        public void RemoveLayers(params IMapLayer[] oldlayers)
+        {
+            RemoveLayers2(oldlayers);
+
+            var globe = _globe;
+            if (globe != null)
+                globe.RequestTextureUpdates();
+
+            Render(eRenderLoopFlags.LayerDirty);
+        }
+    }
+}

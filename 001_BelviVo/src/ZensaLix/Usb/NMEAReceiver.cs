@@ -1,0 +1,276 @@
+using PlatformHelper;
+using PlatformHelper.Db;
+using PlatformHelper.Files;
+using PlatformHelper.Geo;
+using PlatformHelper.Gps;
+using BelviVo;
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Device.Location;
+using System.IO.Ports;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace ZensaLix.Usb
+{
+    /// <summary>
+    /// Gps via USB/Bluetooth
+    /// </summary>
+    public partial class NMEAReceiver : IGpsDataProvider
+    {
+        #region IGpsDataProvider members
+
+        private IDevice _device=null;
+
+        public NMEAReceiver(IDevice device)
+        {
+            _device = device;
+        }
+
+
+        public event GpsStatusChangedDelegate OnGpsStatusChanged;
+        public event GpsLocationChangedDelegate OnGpsLocationChanged;
+
+
+
+        public event GpsRawDataDelegate OnRawData;
+
+
+        public async Task<Capabilities> CheckCapabilities()
+        {
+            // Only COM devices are probed; other device types return whatever Capabilities already
+            // holds, None by default.
+            if (_device.Devicetype == DeviceType.Com)
+            {
+                await CheckNmea(_device.Source as string);
+            }
+            return Capabilities;
+        }
+
+
+
+        public Capabilities Capabilities { get; private set; } = Capabilities.None;
+
+        public GpsDeviceLimits Limits { get; set; }
+
+        public string Name { get; set; }
+        public string Info { get; set; }
+
+        /// <summary>
+        /// Assignments are ignored; the value always comes from the device name.
+        /// </summary>
+        public string Source { get { return _device.Name; } set { } }
+
+
+        /// <summary>
+        /// Via dbox/Send
+        /// </summary>
+        public object SendParameterControl(Selection selection, ReportProgressDelegate progress)
+        {
+            return null;
+        }
+
+        /// <summary>
+        /// Via dbox/Receive
+        /// </summary>
+        public async Task<List<IMarkEx>> Receive() { 
+            return null;
+        }
+        public Task Send(List<IMarkEx> marks)
+        {
+            throw new NotSupportedException();
+        }
+
+
+        private bool _gpsOnlineActive=false;
+        /// <summary>
+        /// track online gps for onlinegps:=1
+        /// </summary>
+        public bool GpsOnlineActive { 
+            get { return _gpsOnlineActive; } 
+            set { 
+                // Repeated assignments of the same value are ignored, so turning it on twice
+                // starts only one loop.
+                if (_gpsOnlineActive == value)
+                    return;
+                _gpsOnlineActive = value;
+                if(_gpsOnlineActive)
+                    RunNmeaLoop();
+                else Status = "Offline";
+            }
+        }
+
+
+        private string _status;
+        private string Status
+        {
+            get { return _status; }
+            set {
+                if (_status != value)
+                {
+                    _status = value;
+                    // Copying the delegate keeps a handler that unsubscribes between the null test
+                    // and the call from causing a NullReferenceException.
+                    var changed = OnGpsStatusChanged;
+                    if (changed == null)
+                        return;
+                    changed(_status);
+                }
+            }
+        }
+
+
+        Task CheckNmea(string portname)
+        {
+            return Task.Run(() =>
+            {
+                try
+                {
+                    string comport;
+                    int combaud;
+                    int delay;
+                    ParsePortBaud(portname, out comport, out combaud, out delay);
+
+                    using (var serial = new SerialPort(comport, combaud))
+                    {
+                        serial.ReadTimeout = 1000;
+
+                        Log("CHECK NMEA " + portname);
+                        serial.Open();
+
+                        // Nine tries, each after waiting the delay, so about 2.25 s at the default
+                        // 250 ms before giving up.
+                        for (int tries = 1; tries < 10; tries++)
+                        {
+                            Thread.Sleep(delay);
+
+                            if(serial.BytesToRead>0)
+                            {
+                                // ReadLine waits up to the 1000 ms ReadTimeout for a newline; a
+                                // TimeoutException ends the whole check through the catch below,
+                                // leaving Capabilities at None.
+                                string line = serial.ReadLine();
+                                Log(line);
+                                if (NMEA.IsNmea(line))
+                                {
+                                    // Name and Capabilities are set only when a line is recognised
+                                    // as NMEA.
+                                    Name = "Plugin " + _device.Name + ":";
+                                    Capabilities = PlatformHelper.Db.Capabilities.Gps;
+                                    break;
+                                }
+                            }
+                        }
+
+                        Log(string.IsNullOrEmpty(Name) ? "no" : Name);
+                        Log("CHECK NMEA DONE " + portname, true);
+                        serial.Close();
+                    }
+                }
+                catch (Exception ex)
+                {
+                    Log("CHECK NMEA " + portname + " Err:" + ex.Message, true);
+                }
+            });
+        }
+
+        private static void ParsePortBaud(string portname, out string comport, out int combaud, out int delay)
+        {
+            string[] s;
+
+            delay = 250;
+
+            // Format is "COMx,baud,delay", e.g. "COM3,9600,500" gives port COM3, 9600 baud and a
+            // 500 ms delay. The delay defaults to 250 ms when only port and baud are given.
+            if (portname != null && portname.Contains(","))
+            {
+                // format COMx,baud,delay
+                s = portname.Split(',');
+                if (s.Length >= 2)
+                {
+                    comport = s[0];
+                    // int.TryParse writes 0 on failure, so a non-numeric baud or delay yields 0
+                    // rather than the defaults.
+                    int.TryParse(s[1], out combaud);                // 4800
+                    if (s.Length == 3)
+                        int.TryParse(s[2], out delay);                  // port connect delay
+                    return;
+                }
+            }
+
+            // A null name or one without a comma is used whole as the port name, at 4800 baud.
+            comport = portname;
+            combaud = 4800;
+        }
+
+
+
+        /// <summary>
+        /// Called if online gps is on. Starts async loop
+        /// </summary>
+        private async void RunNmeaLoop()
+        {
+            // The worker runs on the thread pool; the property setter returns without waiting for
+            // it.
+            await Task.Run(new Action(NmeaLoopWorker));
+        }
+        #endregion
+
+        #region ui binds
+
+        public ViewModel DataAsTempViewmodel { get; set; }
+        public string StatusText { get { return _status; } }
+
+        #endregion
+
+        #region logging
+
+        Logging _logging;
+        private void Log(string line, bool flushcache = false)
+        {
+            if (QvxApp.Settings.Gps.LogNmea == false)
+                return;
+
+            // The log file is created on the first line written while NMEA logging is enabled.
+            if (_logging == null)
+                _logging = new Logging("NMEA-Receiver.txt", 50);
+
+            _logging.Write(DateTime.Now.ToLongTimeString() + "\t" + line, flushcache);
+        }
+        #endregion
+        public Task Remove(IMarkEx markex)
+        {
+            throw new NotSupportedException();
+        }
+
+        public void Dispose()
+        {
+        }
+
+
+        public Task<bool> Download(FileProperties file, string localpath)
+        {
+            throw new NotSupportedException();
+        }
+
+        /// <summary>
+        /// Check if there is a nmea based gps module already added
+        /// </summary>
+        public static bool CheckNoDoubleCom(List<IGpsDataProvider> providers, IGpsDataProvider provider)
+        {
+            // track double com nmea, contradicting devices
+            if (provider is NMEAReceiver)
+            {
+                string comport;
+                int combaud, delay;
+                // Only the port part of the source is compared, so baud and delay suffixes do not
+                // matter.
+                ParsePortBaud(provider.Source, out comport,out combaud,out delay);
+                if(providers.Find(p => p.Source.ContainsCaseInvariant(comport)) != null)
+                    return false;
+            }
+            return true;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace mp
+{
+    /// <summary>
+    /// Fixes the image type to rnS.
+    /// </summary>
+    public abstract class OfF : Ef0<rnS>
+    {
+
+    }
+}

@@ -1,0 +1,115 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+
+
+namespace LanraVia.Db
+{
+	// this class manipulates SQL statements/strings prior to geting into Execute() and QUery() 
+	public class HelperSql
+	{
+
+		/// <summary>
+		/// Leaves the query unchanged if "Deleted" appears anywhere in it, including in the
+		/// selected columns.
+		/// </summary>
+		public static string InjectDeletedCondition(string query, bool deleted, string from_table)
+		{
+			if (query.ContainsCaseInvariant("Deleted"))
+			{
+				return query;
+			}
+
+			string condition = deleted ? "Deleted IS NOT NULL" : "Deleted IS NULL";
+			string q;
+
+			int from_here = query.IndexOfCaseInvariant(" FROM ");
+			if (from_here < 0)
+			{
+				q = query + " FROM " + condition;
+			}
+			else
+			{
+				q = query.Insert(from_here + 7, condition + " AND ");
+			}
+
+			return q;
+		}
+
+		/// <summary>
+		/// Any existing " Modified" text leaves the command and args untouched.
+		/// </summary>
+		public static string InjectModified(string command, ref object[] args)
+		{
+			if (command.ContainsCaseInvariant(" Modified") || command.ContainsCaseInvariant(" Modified "))
+			{
+				return command;
+			}
+
+			// The Timestamps insert goes in front of the command, so its placeholder is the first
+			// "?" in the text.
+			string q = command.Replace("INSERT INTO ", "INSERT INTO [Timestamps] (Modified) VALUES(?);\r\n");
+
+			List<object> l = args.ToList();
+			// The timestamp must be at index 0 to line up with the prepended placeholder.
+			l.Insert(0, DateTime.Now);
+			args = l.ToArray();
+
+			return q;
+		}
+		/// <summary>
+		/// Null and empty conditions are dropped; if all are dropped, the result is an empty
+		/// string.
+		/// </summary>
+		public static string CombineWhere(params string[] conditions)
+		{
+			var list = conditions.Where(c => !String.IsNullOrEmpty(c));
+			return String.Join(" AND ", list);
+
+		}
+
+		/// <summary>
+		/// Runs only when the query has both "%" and "?". It strips the square brackets before a
+		/// "like ... ?" and appends one "%text%" argument per matching LIKE segment.
+		/// </summary>
+		public static string PrepareLike(string query, ref object[] args)
+		{
+			if (query.ContainsCaseInvariant(@"%") && query.ContainsCaseInvariant("?"))
+			{
+				string r = @"\[([^\[\]]*?)\](?=\s+like.+?\?+)";
+				string repl = @"$1";
+				string q = Regex.Replace(query, r, repl, RegexOptions.IgnoreCase);
+
+				// need to get the actual LIKE details (could be more than 1)
+				string[] splitter = { " LIKE ?", " like ?" };
+				string[] got = query.Split(splitter, StringSplitOptions.None);
+
+				List<object> l = args.ToList();
+
+				foreach (string s in got)
+				{
+					string one = splitter[0] + s + splitter[1];
+					if (query.Contains(one))
+					{
+						l.Add("%" + s + "%");
+					}
+				}
+				args = l.ToArray();
+
+
+
+				return q;
+			}
+			return query;
+		}
+
+		public static void TestPrepareLike(params object[] args)
+		{
+			const string q2 = "[where Name like]";
+			string f = string.Format("select * from Mark {0} Name like ?", q2);
+
+			PrepareLike(f, ref args);
+		}
+	}
+}

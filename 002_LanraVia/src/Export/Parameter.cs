@@ -1,0 +1,9 @@
+namespace LanraVia.Export
+{
+    /// <summary>
+    /// Parameter
+    /// </summary>
+    internal class Parameter
+    {
+    }
+}

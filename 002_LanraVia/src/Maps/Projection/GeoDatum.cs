@@ -1,0 +1,477 @@
+namespace LanraVia.Maps.Projection
+{
+    using LanraVia.Db;
+    using LanraVia.Geo;
+    using Proj4CSharp;
+    using System.Runtime.CompilerServices;
+
+    public class GeoDatum
+    {
+        private string fse;
+        private double fsf;
+        private double fsg;
+        private double fsh;
+        private double fsi;
+        private double fsj;
+        private double fsk;
+        private double fsl;
+        private double fsm;
+        private double fsn;
+        private double fso;
+        private double fsp;
+        private string fsq;
+        private int fsr;
+        private string fss;
+        private static readonly GeoDatum fst;
+        private static readonly GeoDatum fsu;
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static GeoDatum()
+        {
+            fst = new GeoDatum()
+            {
+                Name = "WGS 84",
+                Er = 6378137,
+                Rf = 298.257223560493d,
+                ProjParamsSource = "+proj=longlat +ellps=WGS84 +datum=WGS84 +no_defs",
+            };
+            fsu = new GeoDatum()
+            {
+                Name = "Potsdam",
+                Er = 6377397.155,
+                Rf = 299.1528128,
+                Dx = 606,
+                Dy = 23,
+                Dz = 413,
+            };
+        }
+
+        public string Name
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return this.fse;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                this.fse = value;
+            }
+        }
+
+        public double Er
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return this.fsf;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                this.fsf = value;
+            }
+        }
+
+        public double B
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return this.fsg;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                this.fsg = value;
+            }
+        }
+
+        public double Rf
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return this.fsh;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                this.fsh = value;
+            }
+        }
+
+        public double F2
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return this.fsi;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                this.fsi = value;
+            }
+        }
+
+        public double Dx
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return this.fsj;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                this.fsj = value;
+            }
+        }
+
+        public double Dy
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return this.fsk;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                this.fsk = value;
+            }
+        }
+
+        public double Dz
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return this.fsl;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                this.fsl = value;
+            }
+        }
+
+        public double Rx
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return this.fsm;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                this.fsm = value;
+            }
+        }
+
+        public double Ry
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return this.fsn;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                this.fsn = value;
+            }
+        }
+
+        public double Rz
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return this.fso;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                this.fso = value;
+            }
+        }
+
+        public double M
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return this.fsp;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                this.fsp = value;
+            }
+        }
+
+        public string Info
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return this.fsq;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                this.fsq = value;
+            }
+        }
+
+        public int Number
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return this.fsr;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                this.fsr = value;
+            }
+        }
+
+        public string ProjParamsSource
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return this.fss;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                this.fss = value;
+            }
+        }
+
+        public static GeoDatum WGS84
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return GeoDatum.fst;
+            }
+        }
+
+        public static GeoDatum Potsdam
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return GeoDatum.fsu;
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static GeoDatum CreateFromProjection(IProjection fromproj)
+        {
+            return WGS84;
+        }
+
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public GeoDatum()
+        {
+            this.fse = "";
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public GeoDatum(string qv7string)
+        {
+            this.fse = "";
+            // The legacy record is '#'-separated: name, semi-major axis, inverse flattening, three
+            // shifts, info, then optionally three rotations and a scale. Split never returns null,
+            // so an empty string yields one element and leaves every field at its default.
+            string[] strArray = qv7string.Split(new char[]
+            {
+                '#'
+            });
+            // Fewer than seven fields leaves the datum unnamed with zero axes, which makes
+            // NeedConversion return false.
+            if (strArray.Length > 6)
+            {
+                this.Name = strArray[0];
+                this.Er = Units.StringToDouble(strArray[1]);
+                this.Rf = Units.StringToDouble(strArray[2]);
+                this.Dx = Units.StringToDouble(strArray[3]);
+                this.Dy = Units.StringToDouble(strArray[4]);
+                this.Dz = Units.StringToDouble(strArray[5]);
+                this.Info = strArray[6];
+            }
+            // The rotations and scale are read only when all four are present; a record with eight
+            // to ten fields keeps them at zero.
+            if (strArray.Length > 10)
+            {
+                this.Rx = Units.StringToDouble(strArray[7]);
+                this.Ry = Units.StringToDouble(strArray[8]);
+                this.Rz = Units.StringToDouble(strArray[9]);
+                this.M = Units.StringToDouble(strArray[10]);
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public GeoDatum(ProjParams parameter)
+        {
+            this.fse = "";
+            // A stored record with null Info yields an empty name, so Equals treats all such
+            // datums as one.
+            this.Name = (parameter.Info ?? "");
+            this.Number = parameter.Number;
+            // Strips the WGS 84 defaults so only the datum-specific terms remain. For example
+            // "+proj=longlat +ellps=WGS84 +datum=WGS84 +no_defs" becomes empty, and
+            // ParameterForProj4 then rebuilds its text from the numeric fields.
+            this.ProjParamsSource = parameter.Source.Replace("+proj=longlat", "").Replace("+ellps=WGS84", "").Replace("+datum=WGS84", "").Replace("+no_defs", "").Trim();
+        }
+
+        public bool NeedConversion
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                // Any name containing "WGS" (ignoring case) and "84" counts as WGS 84, whatever
+                // its numeric fields hold.
+                if (this.Name.ContainsCaseInvariant("WGS") && this.Name.Contains("84"))
+                {
+                    return false;
+                }
+                // Without an axis or inverse flattening there is no ellipsoid to convert from, so
+                // the datum is treated as needing no conversion.
+                if (this.Er == 0.0 || this.Rf == 0.0)
+                {
+                    return false;
+                }
+                return true;
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static IProjection CreateProj(string projparams)
+        {
+            // The caller's parameters are appended after a leading space, so they may start with
+            // or without one.
+            return Proj4CSharp.Proj4CSharp.ProjectionFactory("+proj=longlat " + projparams);
+        }
+
+        public string ParameterForProj4
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                // An explicit source string wins over every numeric field, including shifts.
+                if (!string.IsNullOrEmpty(this.ProjParamsSource))
+                {
+                    return this.ProjParamsSource;
+                }
+                // Each term starts with a space so the result can be appended directly to other
+                // parameters. Zero fields are omitted, so a default datum yields an empty string.
+                string text = "";
+                if (this.Er != 0.0)
+                {
+                    text = " +a=" + this.Er.ToStringDot();
+                }
+                if (this.Rf != 0.0)
+                {
+                    text = text + " +rf=" + this.Rf.ToStringDot();
+                }
+                if (this.B != 0.0)
+                {
+                    text = text + " +b=" + this.B.ToStringDot();
+                }
+                // The three shifts are written only if at least one is nonzero; rotations and
+                // scale are emitted only together with them. Potsdam gives " +a=6377397.155
+                // +rf=299.1528128 +towgs84=606,23,413".
+                if (this.Dx != 0.0 || this.Dy != 0.0 || this.Dz != 0.0)
+                {
+                    text = text + " +towgs84=" + this.Dx.ToStringDot() + "," + this.Dy.ToStringDot() + "," + this.Dz.ToStringDot();
+                    // The seven-parameter form always writes M, even when it is zero.
+                    if (this.Rx != 0.0 || this.Ry != 0.0 || this.Rz != 0.0)
+                    {
+                        text = string.Concat(new string[]
+                        {
+                            text,
+                            ",",
+                            this.Rx.ToStringDot(),
+                            ",",
+                            this.Ry.ToStringDot(),
+                            ",",
+                            this.Rz.ToStringDot(),
+                            ",",
+                            this.M.ToStringDot()
+                        });
+                    }
+                }
+                return text;
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public string AddEllipseToProjparams(string parameter)
+        {
+            if (string.IsNullOrEmpty(parameter))
+            {
+                return string.Empty;
+            }
+            // Any "+ellps" term already present means the caller chose an ellipsoid, so none is
+            // added. Other datum terms are not checked.
+            if (parameter.Contains("+ellps"))
+            {
+                return parameter;
+            }
+            // ParameterForProj4 supplies its own leading space when it is built from numeric
+            // fields, but a ProjParamsSource string is appended exactly as stored.
+            return parameter + this.ParameterForProj4;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public ProjParams ToProjParams()
+        {
+            // The round trip through GeoDatum(ProjParams) removes this "+proj=longlat" prefix
+            // again.
+            return new ProjParams
+            {
+                Info = this.Name,
+                Number = this.Number,
+                Source = "+proj=longlat " + this.ParameterForProj4
+            };
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override string ToString()
+        {
+            return this.Name;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override bool Equals(object obj)
+        {
+            // Equality depends only on the name, so datums with different parameters but the same
+            // name are equal.
+            GeoDatum other = obj as GeoDatum;
+            return other != null && other.Name == this.Name;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override int GetHashCode()
+        {
+            // Hashing matches Equals for named datums. Unnamed datums all compare equal, so their
+            // numeric hashes may differ between equal objects.
+            if (!string.IsNullOrEmpty(this.Name))
+            {
+                return this.Name.GetHashCode();
+            }
+            return (this.Er + this.B + this.Rf + this.F2 + this.Dx + this.Dy + this.Dz + this.Rx + this.Ry + this.Rz + this.M).GetHashCode();
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using Newtonsoft.Json;
+using LanraVia.Db;
+using LanraVia.Db.Style;
+using QvX.gis;
+using LanraVia.Navi.Profiles;
+using LanraVia.Navi.Valhalla;
+
+namespace LanraVia.Navi
+{
+    public class GoogleApi
+    {
+    }
+}

@@ -1,0 +1,27 @@
+using System;
+using SQLite;
+
+namespace LanraVia.Qmv
+{
+	public class Poi : IVectorMapItem
+	{
+		public long Id { get; set; }		//DB id
+		public string Label { get; set; }
+		public string Info { get; set; }	//OTHER tags
+		public float Lat { get; set; }
+		public float Lon { get; set; }
+		public float Z { get; set; }
+		public int Flags { get; set; }
+		public int StyleId { get; set; }	//STYLEID
+		/// <summary>
+		/// Ignored columns are not read from or written to the database by sqlite-net. They are
+		/// filled in the app only.
+		/// </summary>
+		[Ignore]
+		public float Alt { get; set; }
+		[Ignore]
+		public string Symbol { get; set; }
+		[Ignore]
+		public object More { get; set; }
+	}
+}
