@@ -4,9 +4,9 @@ using System.Collections.Generic;
 using Eto.Forms;
 using Eto.Drawing;
 
-using PlatformHelper;
-using PlatformHelper.MetaData;
-using PlatformHelper.Localization;
+using LanraVia;
+using LanraVia.MetaData;
+using LanraVia.Localization;
 
 using BelviVo.UI;
 using BelviVo.Services;
@@ -78,7 +78,7 @@ namespace BelviVo
             viewSelect.OnNewValue += v => {
                 switch (v) {
                     case ViewOption.Diagnose:
-                        txt.Text = QvxApp.Diagnose.GetAllMessages (PlatformHelper.Diagnose.EventType.Debug, "");
+                        txt.Text = QvxApp.Diagnose.GetAllMessages (LanraVia.Diagnose.EventType.Debug, "");
                         break;
                     case ViewOption.ReleaseNotes:
                         txt.Text = Helper.ReleaseNotes;

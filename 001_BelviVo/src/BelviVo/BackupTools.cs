@@ -9,7 +9,7 @@ using Eto.Forms;
 using QvLoc.Resources;
 using LanraVia;
 using LanraVia.Db;
-using QvX.Diagnose;
+using LanraVia.Diagnose;
 using LanraVia.Files;
 using LanraVia.Localization;
 using BelviVo.Association;

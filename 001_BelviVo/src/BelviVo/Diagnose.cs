@@ -1,15 +1,15 @@
 using System;
 using System.Linq;
-using IDiagnose = PlatformHelper.Diagnose.IDiagnose;
-using Event = PlatformHelper.Diagnose.Event;
-using EventType = PlatformHelper.Diagnose.EventType;
+using IDiagnose = LanraVia.Diagnose.IDiagnose;
+using Event = LanraVia.Diagnose.Event;
+using EventType = LanraVia.Diagnose.EventType;
 
 namespace BelviVo
 {
     public class Diagnose : IDiagnose
     {
         Logging _log;
-        PlatformHelper.ConcurrentList<Event> _events;
+        LanraVia.ConcurrentList<Event> _events;
         EventType _logLevel;
 
         public Diagnose()
@@ -17,7 +17,7 @@ namespace BelviVo
             _logLevel = EventType.All;
 
             _log = new Logging(Imaging.StringResources.aJl2(21170), 0);
-            _events = new PlatformHelper.ConcurrentList<Event>();
+            _events = new LanraVia.ConcurrentList<Event>();
             // Startup details are recorded only when the log level admits Info.
             if (ILoggable(EventType.Info))
             {
@@ -42,12 +42,12 @@ namespace BelviVo
             // Only an error match forces the message box.
             if (mask == EventType.Auto)
             {
-                if (PlatformHelper.Extensions.ContainsCaseInvariant(data, Imaging.StringResources.aJl2(21428)))
+                if (LanraVia.Extensions.ContainsCaseInvariant(data, Imaging.StringResources.aJl2(21428)))
                 {
                     mask = EventType.Error;
                     forceView = true;
                 }
-                else if (PlatformHelper.Extensions.ContainsCaseInvariant(data, Imaging.StringResources.aJl2(21442)))
+                else if (LanraVia.Extensions.ContainsCaseInvariant(data, Imaging.StringResources.aJl2(21442)))
                 {
                     mask = EventType.Warning;
                 }
@@ -79,7 +79,7 @@ namespace BelviVo
         string IDiagnose.GetAllMessages(EventType em, string source)
         {
             // em is a flag mask here. A null or empty source matches every origin.
-            var results = _events.Where(mrt => em.HasFlag(mrt.EventType) && (string.IsNullOrEmpty(source) || PlatformHelper.Extensions.EqualCaseInvariant(mrt.Source, source)));
+            var results = _events.Where(mrt => em.HasFlag(mrt.EventType) && (string.IsNullOrEmpty(source) || LanraVia.Extensions.EqualCaseInvariant(mrt.Source, source)));
             // Matches are separated by a blank line. With no match the result is an empty string.
             var ret = String.Join(Environment.NewLine + Environment.NewLine, results.Select(e => e.ToStringFull()));
 
@@ -89,7 +89,7 @@ namespace BelviVo
         bool IDiagnose.HasEvents(EventType em, string source)
         {
             // Unlike GetAllMessages, the type must equal em exactly and source is always compared.
-            var results = _events.Where(mrt => mrt.EventType == em && PlatformHelper.Extensions.EqualCaseInvariant(mrt.Source, source));
+            var results = _events.Where(mrt => mrt.EventType == em && LanraVia.Extensions.EqualCaseInvariant(mrt.Source, source));
             return results.Count() > 0;
         }
         #endregion

@@ -1,7 +1,7 @@
 using Eto.Forms;
 using Imaging;
-using PlatformHelper;
-using PlatformHelper.Localization;
+using LanraVia;
+using LanraVia.Localization;
 using System;
 using System.Linq;
 using System.Diagnostics;

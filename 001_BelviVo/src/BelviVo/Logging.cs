@@ -3,7 +3,7 @@ using System;
 using System.IO;
 using System.Management;
 
-using PlatformHelper;
+using LanraVia;
 
 using Imaging;
 
@@ -23,7 +23,7 @@ namespace BelviVo
 
 			// The date is taken once here, so an instance keeps writing to the same file past
 			// midnight.
-			_file = Path.Combine (logDir, nameBase + "." + PlatformHelper.HelperX.DateToString (System.DateTime.Today, true) + ".log"); ;
+			_file = Path.Combine (logDir, nameBase + "." + LanraVia.HelperX.DateToString (System.DateTime.Today, true) + ".log"); ;
 			_cacheMax = cacheMaximum;
 			if (_cacheMax > 0)
 				_cache = new List<string>();

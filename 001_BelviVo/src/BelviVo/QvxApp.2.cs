@@ -9,7 +9,7 @@ using LanraVia;
 using LanraVia.Db;
 using LanraVia.Db.EnumsConsts;
 using LanraVia.Db.Style;
-using QvX.Diagnose;
+using LanraVia.Diagnose;
 using LanraVia.Files;
 using LanraVia.Geo;
 using LanraVia.Localization;

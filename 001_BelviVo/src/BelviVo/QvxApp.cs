@@ -7,7 +7,7 @@ using LanraVia;
 using LanraVia.Db;
 using LanraVia.Db.Style;
 using LanraVia.Dems;
-using QvX.Diagnose;
+using LanraVia.Diagnose;
 using LanraVia.Files;
 using LanraVia.Geo;
 using LanraVia.Localization;

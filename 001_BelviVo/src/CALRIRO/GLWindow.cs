@@ -11,7 +11,7 @@ using System.Runtime.InteropServices;
 using OpenTK.Platform;
 using SylaNor.Maps.World;
 using LanraVia;
-using QvX.DragDrop;
+using LanraVia.DragDrop;
 using BelviVo;
 using BelviVo.UI.DragDrop;
 

@@ -6,11 +6,11 @@ using System.Threading.Tasks;
 using BelviVo;
 using SylaNor.Maps.World;
 using LanraVia;
-using QvX.Database;
+using LanraVia.Database;
 using LanraVia.Geo;
-using QvX.Settings;
-using QvX.Log;
-using QvX.Misc;
+using LanraVia.Settings;
+using LanraVia.Log;
+using LanraVia.Misc;
 using LanraVia.Map;
 
 namespace CALRIRO

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using LanraVia;
 using LanraVia.Navi.Profiles;
-using QvX.Diagnose;
+using LanraVia.Diagnose;
 using LanraVia.Search;
 using Strings = LanraVia.Localization.AppResources;
 using ShopStatus = QvxUserShared.User.ShopStatus;

@@ -2,7 +2,7 @@ using System;
 using System.Reflection;
 using LanraVia.Geo;
 using LanraVia;
-using QvX.Unit;
+using LanraVia.Unit;
 
 namespace CALRIRO
 {

@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using System.Text;
 using System.Collections.Generic;
 using Eto.Forms;
-using QvX.Diagnose;
+using LanraVia.Diagnose;
 using LanraVia.Localization;
 using QvxUserShared.User;
 

@@ -6,7 +6,7 @@ using Windows.Services.Maps;
 
 using LanraVia.Portal;
 using LanraVia.Geo;
-using QvX.Model;
+using LanraVia.Model;
 using LanraVia.Db;
 
 namespace CALRIRO

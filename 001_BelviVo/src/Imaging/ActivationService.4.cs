@@ -1,5 +1,5 @@
 using Newtonsoft.Json;
-using QvX.DeveloperAPI;
+using LanraVia.DeveloperAPI;
 using LanraVia.User;
 using System;
 using System.Linq;

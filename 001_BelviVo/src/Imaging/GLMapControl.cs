@@ -1,7 +1,7 @@
 using OpenTK;
 using OpenTK.Graphics;
 using OpenTK.Platform;
-using QvX.DragDrop;
+using LanraVia.DragDrop;
 using LanraVia.Maps;
 using LanraVia.Primitives;
 using SylaNor.Maps;

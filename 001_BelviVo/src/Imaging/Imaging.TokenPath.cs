@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using PlatformHelper;
+using LanraVia;
 
 namespace Imaging
 {

@@ -6,16 +6,16 @@ using Eto.Drawing;
 using BelviVo.UI.Xplorer;
 using LanraVia.Db;
 using BelviVo.UI;
-using QvX.DragDrop;
-using QvX.Dragdrop;
-using QvX.LocalServer;
+using LanraVia.DragDrop;
+using LanraVia.Dragdrop;
+using LanraVia.LocalServer;
 using LanraVia;
 using QvxUserShared;
 using BelviVo.Packages;
-using QvX.Misc;
+using LanraVia.Misc;
 using QvXMap;
 using LanraVia.Localization;
-using QvX.FileFormats.ServerInfo;
+using LanraVia.FileFormats.ServerInfo;
 using System.Reflection;
 
 namespace Imaging

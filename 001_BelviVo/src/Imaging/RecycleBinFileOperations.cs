@@ -1,5 +1,5 @@
 namespace Imaging {
-    using PlatformHelper.Files;
+    using LanraVia.Files;
     using BelviVo.Native;
 
     public class RecycleBinFileOperations : BasicFileOperations {

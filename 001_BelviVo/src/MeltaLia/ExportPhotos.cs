@@ -1,12 +1,12 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using PlatformHelper;
-using PlatformHelper.Db;
-using PlatformHelper.Geo;
-using PlatformHelper.Localization;
+using LanraVia;
+using LanraVia.Db;
+using LanraVia.Geo;
+using LanraVia.Localization;
 using BelviVo.UI;
-using PlatformHelper.Files;
+using LanraVia.Files;
 using Eto.Forms;
 using Eto.Drawing;
 using System.IO;
@@ -121,7 +121,7 @@ namespace MeltaLia
                         int exportSize = QvxApp.Settings.PhotoSettings.ExportSize;
                         // An ExportSize of 0 always copies the file unchanged, and -1 copies only
                         // JPG files. Every other file is loaded, scaled and rewritten.
-                        if (exportSize == 0 || (exportSize == -1 && PlatformHelper.Extensions.IsJpgFile(mark.PathFile)))
+                        if (exportSize == 0 || (exportSize == -1 && LanraVia.Extensions.IsJpgFile(mark.PathFile)))
                         {
                             // The copy runs on this handler's thread, while the load on the other
                             // branch is awaited.

@@ -7,11 +7,11 @@ using System.Threading.Tasks;
 using Eto.Drawing;
 using Eto.Forms;
 using Imaging;
-using PlatformHelper;
-using PlatformHelper.Db;
-using PlatformHelper.Files;
-using PlatformHelper.Geo;
-using PlatformHelper.Localization;
+using LanraVia;
+using LanraVia.Db;
+using LanraVia.Files;
+using LanraVia.Geo;
+using LanraVia.Localization;
 using BelviVo;
 using BelviVo.Database;
 using BelviVo.Import;
@@ -19,7 +19,7 @@ using BelviVo.Settings;
 using BelviVo.UI;
 using BelviVo.UI.Controls;
 using BelviVo.UI.Xplorer.Dialogs;
-using eDatatypes = PlatformHelper.Db.EnumsConsts.eDatatypes;
+using eDatatypes = LanraVia.Db.EnumsConsts.eDatatypes;
 
 namespace MeltaLia
 {

@@ -1,4 +1,4 @@
-using PlatformHelper;
+using LanraVia;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -75,7 +75,7 @@ namespace MeltaLia
                 if (extensi == ResolveText(414) || extensi == ResolveText(438) || extensi == ResolveText(450)
                     || extensi == ResolveText(486) || extensi == ResolveText(500))
                 {
-                    var photo = new PlatformHelper.Db.Photo();
+                    var photo = new LanraVia.Db.Photo();
 
                     MediaDataExtractor.Tools.ExifInfos(file, photo);
 

@@ -1,7 +1,7 @@
 using Eto.Drawing;
 using Eto.Forms;
-using PlatformHelper;
-using PlatformHelper.Db;
+using LanraVia;
+using LanraVia.Db;
 using System;
 using System.Collections.Generic;
 using System.Linq;

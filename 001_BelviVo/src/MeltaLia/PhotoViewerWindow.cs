@@ -9,11 +9,11 @@ namespace MeltaLia
 {
     public class PhotoViewerWindow
     {
-        private PlatformHelper.Db.Selection bjs;
+        private LanraVia.Db.Selection bjs;
 
         private PhotoViewerControl _control;
 
-        public PlatformHelper.Db.Selection Photos
+        public LanraVia.Db.Selection Photos
         {
             get
             {

@@ -10,7 +10,7 @@ using Telogis.GeoBase;
 using Telogis.GeoBase.Internationalization;
 using Telogis.GeoBase.Repositories;
 using LanraVia.Qmv;
-using Settings = QvX.AVIGInstaller.Resources.Settings;
+using Settings = LanraVia.AVIGInstaller.Resources.Settings;
 
 namespace SOLNOZO
 {

@@ -6,7 +6,7 @@ using LanraVia.Localization;
 using BelviVo;
 using QvxUserShared;
 using System.Threading.Tasks;
-using QvX.DataModel.GeoObjects;
+using LanraVia.DataModel.GeoObjects;
 using BelviVo.UI.Xplorer;
 using BelviVo.UI;
 using System.Linq;

@@ -1,6 +1,6 @@
 using Newtonsoft.Json;
 using LanraVia;
-using QvX.Crypt.Blowfish;
+using LanraVia.Crypt.Blowfish;
 using System.IO;
 using System.Security.Cryptography;
 

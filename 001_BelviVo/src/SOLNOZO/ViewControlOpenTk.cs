@@ -4,7 +4,7 @@ using System;
 using System.Windows.Forms;
 using OpenTK;
 using OpenTK.Graphics;
-using QvX.DragDrop;
+using LanraVia.DragDrop;
 using LanraVia.Maps;
 using BelviVo;
 using SylaNor.Maps;

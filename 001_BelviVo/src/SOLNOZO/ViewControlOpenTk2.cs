@@ -3,7 +3,7 @@
 using System;
 using System.Windows.Forms;
 using LanraVia;
-using QvX.DragDrop;
+using LanraVia.DragDrop;
 using LanraVia.Maps;
 using BelviVo;
 using BelviVo.UI.DragDrop;

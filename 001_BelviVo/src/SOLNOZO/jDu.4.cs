@@ -3,7 +3,7 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using static GarXface4Net.GarXface4;
-using PX = QvX.HelperPX;
+using PX = LanraVia.HelperPX;
 
 namespace SOLNOZO
 {

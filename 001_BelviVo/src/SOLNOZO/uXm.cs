@@ -29,8 +29,8 @@ namespace SOLNOZO
 
 
         bool verifying;
-        QvX.User.Authentification userAuth;
-        QvX.User.Authentification purchaseAuth;
+        LanraVia.User.Authentification userAuth;
+        LanraVia.User.Authentification purchaseAuth;
         jy content;           //Content (persistent)
         string report;
         bool fingerprintInvalid;
@@ -44,11 +44,11 @@ namespace SOLNOZO
         internal bool pUJ() { return verifying; }
         void SetVerifying(bool value) { verifying = value; }
 
-        internal QvX.User.Authentification SUe() { return userAuth; }
-        void SetUserAuth(QvX.User.Authentification value) { userAuth = value; }
+        internal LanraVia.User.Authentification SUe() { return userAuth; }
+        void SetUserAuth(LanraVia.User.Authentification value) { userAuth = value; }
 
-        internal QvX.User.Authentification HUc() { return purchaseAuth; }
-        void SetPurchaseAuth(QvX.User.Authentification value) { purchaseAuth = value; }
+        internal LanraVia.User.Authentification HUc() { return purchaseAuth; }
+        void SetPurchaseAuth(LanraVia.User.Authentification value) { purchaseAuth = value; }
 
         internal jy qU2() { return content; }
         void SetContent(jy value) { content = value; }
@@ -86,9 +86,9 @@ namespace SOLNOZO
         }
 
 
-        internal string qUR(QvX.Portal.eSearchWhere where)
+        internal string qUR(LanraVia.Portal.eSearchWhere where)
         {
-            if (where == QvX.Portal.eSearchWhere.PurchasedMaps) { return HUc().UserPasswordTabbed; }
+            if (where == LanraVia.Portal.eSearchWhere.PurchasedMaps) { return HUc().UserPasswordTabbed; }
 
             return string.Empty;
         }
@@ -107,7 +107,7 @@ namespace SOLNOZO
             foreach (var serialarticle in serialsarticles)
             {
                 string answer = await jDu.xst(serialarticle.Item1, serialarticle.Item2, qU2());
-                QvX.HelperX.AddLine(ref result, answer.ToString());
+                LanraVia.HelperX.AddLine(ref result, answer.ToString());
             }
 
             Dg.jM(qU2());
@@ -227,11 +227,11 @@ namespace SOLNOZO
             if (OnVerifying != null) { OnVerifying(false); }
         }
 
-        bool OnReportProgress(string message, QvX.eReportStatus status, int progress = 0)
+        bool OnReportProgress(string message, LanraVia.eReportStatus status, int progress = 0)
         {
             // An error reported during the file download becomes an exception, so it leaves
             // GetFiles and reaches DUN's catch instead of being passed over.
-            if (status == QvX.eReportStatus.Error) { throw new Exception(message); }
+            if (status == LanraVia.eReportStatus.Error) { throw new Exception(message); }
 
             return true;
         }
@@ -253,22 +253,22 @@ namespace SOLNOZO
                     return;
                 }
 
-                QvX.Packages.QvFiles.Server server = QvX.Packages.QvShopCommercialMaps.MyQvShopMapsServer;
-                QvX.Packages.QvShopCommercialMaps.SetAuthentification64(server, SUe());
+                LanraVia.Packages.QvFiles.Server server = LanraVia.Packages.QvShopCommercialMaps.MyQvShopMapsServer;
+                LanraVia.Packages.QvShopCommercialMaps.SetAuthentification64(server, SUe());
 
-                QvX.Packages.QvFiles files = new QvX.Packages.QvFiles();
-                QvX.Packages.QvFiles.FileList fileList = await files.GetFiles(server, new QvX.ReportProgressDelegate(OnReportProgress));
+                LanraVia.Packages.QvFiles files = new LanraVia.Packages.QvFiles();
+                LanraVia.Packages.QvFiles.FileList fileList = await files.GetFiles(server, new LanraVia.ReportProgressDelegate(OnReportProgress));
 
                 List<Dg> shopModules = null;
 
-                QvxApp.Diagnose.AddEvent(p31.wPlS(227292), QvX.Diagnose.EventType.Information, files.RawData.ResultAsString, false);
+                QvxApp.Diagnose.AddEvent(p31.wPlS(227292), LanraVia.Diagnose.EventType.Information, files.RawData.ResultAsString, false);
 
                 // With no file list, a result containing the given text resets the shop customer
                 // number to 0. Any other failed result throws. Otherwise the method goes on with
                 // shopModules still null.
                 if (fileList == null)
                 {
-                    if (QvX.Extensions.ContainsCaseInvariant(files.RawData.ResultAsString, p31.wPlS(227340)))
+                    if (LanraVia.Extensions.ContainsCaseInvariant(files.RawData.ResultAsString, p31.wPlS(227340)))
                     {
                         qU2().JtlKunde = 0;
                     }
@@ -558,9 +558,9 @@ namespace SOLNOZO
             {
                 // The no-internet message is not logged, so running offline does not fill the
                 // diagnose log on every tick.
-                if (e.Message != QvX.Localization.AppResources.TextNoInternet)
+                if (e.Message != LanraVia.Localization.AppResources.TextNoInternet)
                 {
-                    QvxApp.Diagnose.AddEvent(p31.wPlS(227368), QvX.Diagnose.EventType.Error, e.Message, false);
+                    QvxApp.Diagnose.AddEvent(p31.wPlS(227368), LanraVia.Diagnose.EventType.Error, e.Message, false);
                 }
             }
             finally
@@ -584,16 +584,16 @@ namespace SOLNOZO
                 // sDq.
                 if (!MXy.b7L(qU2().Fingerprint))
                 {
-                    text.Append(string.Concat(QvX.Localization.AppResources.AccountInvalidLic, p31.wPlS(25626), qU2().hPu(), p31.wPlS(25626), qU2().Fingerprint));
+                    text.Append(string.Concat(LanraVia.Localization.AppResources.AccountInvalidLic, p31.wPlS(25626), qU2().hPu(), p31.wPlS(25626), qU2().Fingerprint));
                     b7U(true);
 
                     SetContent((jy)jy.pPr(MXy.a7f().o3()));
 
-                    var userAuthentification = new QvX.User.Authentification();
+                    var userAuthentification = new LanraVia.User.Authentification();
                     userAuthentification.UserPassword64 = qU2().Auth64;
                     SetUserAuth(userAuthentification);
 
-                    var purchaseAuthentification = new QvX.User.Authentification();
+                    var purchaseAuthentification = new LanraVia.User.Authentification();
                     purchaseAuthentification.UserPassword64 = qU2().AuthEr64;
                     SetPurchaseAuth(purchaseAuthentification);
 
@@ -603,11 +603,11 @@ namespace SOLNOZO
                 {
                     if (qU2().Verified)
                     {
-                        text.AppendLine(string.Format(QvX.Localization.AppResources.AccountVerifiedOk, qU2().Clientname, qU2().DateLastVerified.ToString()));
+                        text.AppendLine(string.Format(LanraVia.Localization.AppResources.AccountVerifiedOk, qU2().Clientname, qU2().DateLastVerified.ToString()));
 
                         if (qU2().Modules == null)
                         {
-                            text.AppendLine(QvX.Localization.AppResources.AccountNothingPurchasedYet);
+                            text.AppendLine(LanraVia.Localization.AppResources.AccountNothingPurchasedYet);
                         }
                         else
                         {
@@ -615,13 +615,13 @@ namespace SOLNOZO
                             int purchased = qU2().Modules.Count(m => m.OrderStatus == p31.wPlS(186) || string.IsNullOrEmpty(m.OrderStatus));
                             if (purchased != 0)
                             {
-                                text.AppendLine(String.Format(QvX.Localization.AppResources.AccountPurchasedItems, purchased));
+                                text.AppendLine(String.Format(LanraVia.Localization.AppResources.AccountPurchasedItems, purchased));
                             }
 
                             int ordered = qU2().Modules.Count(m => m.OrderStatus == p31.wPlS(148));
                             if (ordered != 0)
                             {
-                                text.AppendLine(String.Format(QvX.Localization.AppResources.AccountOrderedItems, ordered));
+                                text.AppendLine(String.Format(LanraVia.Localization.AppResources.AccountOrderedItems, ordered));
                             }
 
                             int other = qU2().Modules.Count(m => m.OrderStatus == p31.wPlS(166));
@@ -642,22 +642,22 @@ namespace SOLNOZO
 
                     if (!(QvxApp.ActualVersion is sDq))
                     {
-                        text.AppendLine(string.Format(QvX.Localization.AppResources.AccountQvxLicense, QvxApp.ActualVersion.ToString()));
+                        text.AppendLine(string.Format(LanraVia.Localization.AppResources.AccountQvxLicense, QvxApp.ActualVersion.ToString()));
                     }
                     else if (QvxApp.AccountManager.V73() == 0)
                     {
-                        text.AppendLine(QvX.Localization.AppResources.AccountNoQvxLicense);
+                        text.AppendLine(LanraVia.Localization.AppResources.AccountNoQvxLicense);
                     }
                 }
 
-                QvX.PlatformDependant.IsAdminTesting = R7C();
+                LanraVia.PlatformDependant.IsAdminTesting = R7C();
             }
             catch (Exception e)
             {
                 text.AppendLine(e.Message);
 
-                string message = QvX.HelperX.CreateExeptionMessage(e, true, null);
-                QvxApp.Diagnose.AddEvent(p31.wPlS(26906), QvX.Diagnose.EventType.Error, message, false);
+                string message = LanraVia.HelperX.CreateExeptionMessage(e, true, null);
+                QvxApp.Diagnose.AddEvent(p31.wPlS(26906), LanraVia.Diagnose.EventType.Error, message, false);
             }
 
             // The content summary is appended even after an exception, so the report is never left
@@ -665,7 +665,7 @@ namespace SOLNOZO
             text.AppendLine(qU2().hPu());
             SetReport(text.ToString());
 
-            QvxApp.Diagnose.AddEvent(p31.wPlS(26906), QvX.Diagnose.EventType.Information, y7I(), false);
+            QvxApp.Diagnose.AddEvent(p31.wPlS(26906), LanraVia.Diagnose.EventType.Information, y7I(), false);
 
             // Set even when an exception was caught above.
             verified = true;
@@ -692,17 +692,17 @@ namespace SOLNOZO
                 // authentications below always have content to read.
                 if (qU2() == null) { SetContent((jy)jy.pPr(MXy.a7f().o3())); }
 
-                var userAuthentification = new QvX.User.Authentification();
+                var userAuthentification = new LanraVia.User.Authentification();
                 userAuthentification.UserPassword64 = qU2().Auth64;
                 SetUserAuth(userAuthentification);
 
-                var purchaseAuthentification = new QvX.User.Authentification();
+                var purchaseAuthentification = new LanraVia.User.Authentification();
                 purchaseAuthentification.UserPassword64 = qU2().AuthEr64;
                 SetPurchaseAuth(purchaseAuthentification);
             }
             catch (Exception e)
             {
-                BelviVo.Helper.TWI(QvX.HelperX.CreateExeptionMessage(e, false, null), MessageBoxType.Information);
+                BelviVo.Helper.TWI(LanraVia.HelperX.CreateExeptionMessage(e, false, null), MessageBoxType.Information);
             }
         }
 

@@ -1,6 +1,6 @@
 using Eto.Forms;
 using LanraVia;
-using QvX.Diagnose;
+using LanraVia.Diagnose;
 using LanraVia.Localization;
 using LanraVia.Packages;
 using LanraVia.User;

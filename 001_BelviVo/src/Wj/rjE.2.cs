@@ -6,7 +6,7 @@ using LanraVia.User;
 using LanraVia;
 using Newtonsoft.Json;
 using System.Timers;
-using QvX.MainWindowManager;
+using LanraVia.MainWindowManager;
 using QvzWin;
 using System.Security.Cryptography;
 using GarX;

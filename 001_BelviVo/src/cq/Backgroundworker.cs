@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 using OpenTK;
 using OpenTK.Graphics;
 using LanraVia.Geo;
-using QvX.Report;
+using LanraVia.Report;
 using SylaNor;
 using SylaNor.Maps;
 using SylaNor.Maps.Polygons;

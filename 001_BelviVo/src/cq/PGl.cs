@@ -10,11 +10,11 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Security.Cryptography;
 using System.Linq;
-using QvX.Logging;
+using LanraVia.Logging;
 using LanraVia.Geo;
 using System.Net.Http;
 using static LanraVia.Internet.Rnd;
-using QvX.Http;
+using LanraVia.Http;
 using SkiaSharp;
 using SkiaSharp.Extended.Svg;
 

@@ -1,7 +1,7 @@
 namespace cq
 {
     using System;
-    using QvX.Diagnose;
+    using LanraVia.Diagnose;
     using LanraVia.Localization;
     using BelviVo;
 

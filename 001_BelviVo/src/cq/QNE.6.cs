@@ -1,6 +1,6 @@
 using LanraVia;
-using QvX.Diagnose;
-using QvX.HelperWeb;
+using LanraVia.Diagnose;
+using LanraVia.HelperWeb;
 using LanraVia.Packages;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using LanraVia.Db;
-using QvX.Logs;
+using LanraVia.Logs;
 using LanraVia.Navi.Profiles;
 using LanraVia.Search;
 using SimpleAuth;

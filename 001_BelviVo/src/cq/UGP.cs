@@ -4,7 +4,7 @@ using LanraVia.Db;
 using LanraVia.Geo;
 using LanraVia.Maps;
 using SylaNor.Maps.Dashboard;
-using QvX.GeoImages;
+using LanraVia.GeoImages;
 using LanraVia.Qmv;
 
 

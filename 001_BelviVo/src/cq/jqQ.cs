@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using QvX.Win;
+using LanraVia.Win;
 using LanraVia;
 using QvxWin;
 using System.Threading;

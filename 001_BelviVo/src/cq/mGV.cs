@@ -10,7 +10,7 @@ using Eto.Forms;
 using LanraVia;
 using LanraVia.Db;
 using LanraVia.Db.EnumsConsts;
-using QvX.Diagnose;
+using LanraVia.Diagnose;
 using LanraVia.Files;
 using LanraVia.Localization;
 using BelviVo;

@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 using LanraVia;
 using LanraVia.Db;
 using LanraVia.Db.EnumsConsts;
-using QvX.Diagnose;
+using LanraVia.Diagnose;
 using LanraVia.Files;
 using LanraVia.Localization;
 using BelviVo;

@@ -1,4 +1,4 @@
-using QvX.HelperWeb;
+using LanraVia.HelperWeb;
 using System;
 using System.Runtime.CompilerServices;
 

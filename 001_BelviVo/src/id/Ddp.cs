@@ -15,7 +15,7 @@ using System.Text;
 using System.Threading.Tasks;
 using System.Xml.XPath;
 using System.Security.Cryptography;
-using Component = QvX.Component;
+using Component = LanraVia.Component;
 
 namespace id {
 	internal partial class Ddp {

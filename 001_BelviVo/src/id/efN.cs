@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 using OpenTK;
-using QvX.DragDrop;
+using LanraVia.DragDrop;
 using LanraVia.Maps;
 using BelviVo;
 using BelviVo.UI.DragDrop;

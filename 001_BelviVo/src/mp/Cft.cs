@@ -1,4 +1,4 @@
-using QvX.DragDrop;
+using LanraVia.DragDrop;
 using LanraVia.Maps;
 using LanraVia.Primitives;
 using BelviVo;

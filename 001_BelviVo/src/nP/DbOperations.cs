@@ -9,7 +9,7 @@ namespace nP {
 
     using LanraVia;
     using LanraVia.Db;
-    using QvX.Diagnose;
+    using LanraVia.Diagnose;
     using LanraVia.Localization;
 
     using BelviVo.UI;

@@ -1,7 +1,7 @@
 namespace nP;
 
 using LanraVia.Db;
-using QvX.DataSources;
+using LanraVia.DataSources;
 using LanraVia.Maps;
 using LanraVia.Maps.Projection;
 using SylaNor.Detail;

@@ -1,4 +1,4 @@
-using QvX.DataProcessing;
+using LanraVia.DataProcessing;
 using LanraVia.User;
 using QvxUserShared.User;
 using System;

@@ -1,6 +1,6 @@
 using LanraVia;
-using QvX.Diagnose;
-using QvX.LicenseService;
+using LanraVia.Diagnose;
+using LanraVia.LicenseService;
 using LanraVia.Navi.Profiles;
 using LanraVia.Search;
 using QvXAddInApi;

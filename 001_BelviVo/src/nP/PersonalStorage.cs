@@ -1,5 +1,5 @@
 using Newtonsoft.Json;
-using QvX.Crypt.Blowfish;
+using LanraVia.Crypt.Blowfish;
 using System;
 using System.Collections.Generic;
 using System.IO;

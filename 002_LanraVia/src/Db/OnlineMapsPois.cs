@@ -1,4 +1,4 @@
-using QvX.Library;
+using LanraVia.Library;
 using LanraVia.Localization;
 using LanraVia.Portal;
 using LanraVia.Qmv;

@@ -1,4 +1,4 @@
-using QvX.Common;
+using LanraVia.Common;
 using SQLite;
 using System;
 using System.Linq;

@@ -201,7 +201,7 @@ namespace LanraVia.Db
                 }
             }
         } int _datetimeMode;
-        // values below comes from QvX.RouteWriter calc so to preserve it we will need to use same querystring in there as import
+        // values below comes from LanraVia.RouteWriter calc so to preserve it we will need to use same querystring in there as import
         public double LengthMeters { get; set; }
         public double DurationSeconds { get; set; }
         public DateTime StartTime { get; set; }

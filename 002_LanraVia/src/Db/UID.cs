@@ -1,4 +1,4 @@
-using QvX.Common;
+using LanraVia.Common;
 using LanraVia.Files;
 using System;
 using System.Collections.Generic;

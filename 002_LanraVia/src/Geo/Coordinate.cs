@@ -4,7 +4,7 @@ using Newtonsoft.Json;
 using System.Xml.Serialization;
 using LanraVia.Qmv;
 using LanraVia.Db;
-using QvX.Gps;
+using LanraVia.Gps;
 
 namespace LanraVia.Geo
 {

@@ -7,7 +7,7 @@ using QvFiles;
 using LanraVia;
 using LanraVia.Localization;
 using LanraVia.Qmv;
-using QvX.Xplr;
+using LanraVia.Xplr;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;

@@ -1,4 +1,4 @@
-using QvX.Data.Vector;
+using LanraVia.Data.Vector;
 using LanraVia.Qmv;
 using System;
 using System.Collections.Generic;

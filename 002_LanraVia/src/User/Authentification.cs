@@ -1,5 +1,5 @@
 using System;
-using QvX.Security;
+using LanraVia.Security;
 
 namespace LanraVia.User
 {

@@ -1,8 +1,8 @@
 using Imaging;
-using PlatformHelper;
-using PlatformHelper.Db;
-using PlatformHelper.Localization;
-using PlatformHelper.Search;
+using LanraVia;
+using LanraVia.Db;
+using LanraVia.Localization;
+using LanraVia.Search;
 using BelviVo.UI;
 using BelviVo.UI.Icons;
 using BelviVo.UI.Xplorer;

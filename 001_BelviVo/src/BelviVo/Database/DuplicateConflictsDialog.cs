@@ -3,8 +3,8 @@ using BelviVo.Settings.Controls;
 using System;
 using System.Collections.Generic;
 using BelviVo.UI;
-using PlatformHelper.Db.DuplicateConflicts;
-using PlatformHelper.Db;
+using LanraVia.Db.DuplicateConflicts;
+using LanraVia.Db;
 using Imaging;
 
 namespace BelviVo.Database

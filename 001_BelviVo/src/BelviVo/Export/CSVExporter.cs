@@ -2,16 +2,16 @@ namespace BelviVo.Export
 {
     using Eto.Drawing;
     using Eto.Forms;
-    using PlatformHelper;
-    using PlatformHelper.Db;
-    using PlatformHelper.Export;
+    using LanraVia;
+    using LanraVia.Db;
+    using LanraVia.Export;
     using BelviVo.Settings;
     using System;
     using System.IO;
     using System.Text;
     using System.Threading.Tasks;
 
-    using Localization = PlatformHelper.Localization.AppResources;
+    using Localization = LanraVia.Localization.AppResources;
     using BelviVo.UI;
     using BelviVo.UI.Xplorer.Dialogs;
 
@@ -284,16 +284,16 @@ namespace BelviVo.Export
                             // coordinates to six decimals. Otherwise the values are unit-formatted
                             // text.
                             if (PointFlags.HasFlag(MarkExportFlags.Distance))
-                                HelperX.AddToString(ref res, separator, UseFormattedValues ? (rwp.TotalMeters.ToString("F0")) : PlatformHelper.Geo.Units.ToStringDist(rwp.TotalMeters, false, false, false, false));
+                                HelperX.AddToString(ref res, separator, UseFormattedValues ? (rwp.TotalMeters.ToString("F0")) : LanraVia.Geo.Units.ToStringDist(rwp.TotalMeters, false, false, false, false));
 
                             if (PointFlags.HasFlag(MarkExportFlags.DistanceDelta))
-                                HelperX.AddToString(ref res, separator, (UseFormattedValues ? d.ToString("F0") : PlatformHelper.Geo.Units.ToStringDist(d, false, false, false, false)));
+                                HelperX.AddToString(ref res, separator, (UseFormattedValues ? d.ToString("F0") : LanraVia.Geo.Units.ToStringDist(d, false, false, false, false)));
 
                             if (PointFlags.HasFlag(MarkExportFlags.Time))
-                                HelperX.AddToString(ref res, separator, (UseFormattedValues ? rwp.TotalSeconds.ToString("F0") : PlatformHelper.Geo.Units.ToStringDuration(rwp.TotalSeconds, true)));
+                                HelperX.AddToString(ref res, separator, (UseFormattedValues ? rwp.TotalSeconds.ToString("F0") : LanraVia.Geo.Units.ToStringDuration(rwp.TotalSeconds, true)));
 
                             if (PointFlags.HasFlag(MarkExportFlags.Coordinate))
-                                HelperX.AddToString(ref res, separator, UseFormattedValues ? (rwp.Lat.ToString("F6") + separator + rwp.Lon.ToString("F6")) : PlatformHelper.Geo.Units.ToStringCoo(rwp.Coordinate));
+                                HelperX.AddToString(ref res, separator, UseFormattedValues ? (rwp.Lat.ToString("F6") + separator + rwp.Lon.ToString("F6")) : LanraVia.Geo.Units.ToStringCoo(rwp.Coordinate));
 
                             if (PointFlags.HasFlag(MarkExportFlags.Info))
                                 HelperX.AddToString(ref res, separator, rwp.Info);
@@ -350,7 +350,7 @@ namespace BelviVo.Export
                                 HelperX.AddToString(ref res, separator, Extensions.IsBase64(wp.Symbol) ? GetResourceString(220984) : wp.Symbol);
 
                             if (PointFlags.HasFlag(MarkExportFlags.Coordinate))
-                                HelperX.AddToString(ref res, separator, UseFormattedValues ? (wp.Lat.ToString("F6") + separator + wp.Lon.ToString("F6")) : PlatformHelper.Geo.Units.ToStringCoo(wp.Coordinate));
+                                HelperX.AddToString(ref res, separator, UseFormattedValues ? (wp.Lat.ToString("F6") + separator + wp.Lon.ToString("F6")) : LanraVia.Geo.Units.ToStringCoo(wp.Coordinate));
 
                             if (PointFlags.HasFlag(MarkExportFlags.Info))
                                 HelperX.AddToString(ref res, separator, wp.Info);
@@ -394,16 +394,16 @@ namespace BelviVo.Export
                                 HelperX.AddToString(ref res, separator, trp.Pos.ToString());
 
                             if (PointFlags.HasFlag(MarkExportFlags.Distance))
-                                HelperX.AddToString(ref res, separator, (UseFormattedValues ? trp.TotalMeters.ToString("F0") : PlatformHelper.Geo.Units.ToStringDist(trp.TotalMeters, false, false, false, false)));
+                                HelperX.AddToString(ref res, separator, (UseFormattedValues ? trp.TotalMeters.ToString("F0") : LanraVia.Geo.Units.ToStringDist(trp.TotalMeters, false, false, false, false)));
 
                             if (PointFlags.HasFlag(MarkExportFlags.DistanceDelta))
-                                HelperX.AddToString(ref res, separator, (UseFormattedValues ? d.ToString("F0") : PlatformHelper.Geo.Units.ToStringDist(d, false, false, false, false)));
+                                HelperX.AddToString(ref res, separator, (UseFormattedValues ? d.ToString("F0") : LanraVia.Geo.Units.ToStringDist(d, false, false, false, false)));
 
                             if (PointFlags.HasFlag(MarkExportFlags.Time))
-                                HelperX.AddToString(ref res, separator, (UseFormattedValues ? trp.TotalSeconds.ToString("F0") : PlatformHelper.Geo.Units.ToStringDuration(trp.TotalSeconds, true)));
+                                HelperX.AddToString(ref res, separator, (UseFormattedValues ? trp.TotalSeconds.ToString("F0") : LanraVia.Geo.Units.ToStringDuration(trp.TotalSeconds, true)));
 
                             if (PointFlags.HasFlag(MarkExportFlags.Coordinate))
-                                HelperX.AddToString(ref res, separator, UseFormattedValues ? (trp.Lat.ToString("F6") + separator + trp.Lon.ToString("F6")) : PlatformHelper.Geo.Units.ToStringCoo(trp.Coordinate));
+                                HelperX.AddToString(ref res, separator, UseFormattedValues ? (trp.Lat.ToString("F6") + separator + trp.Lon.ToString("F6")) : LanraVia.Geo.Units.ToStringCoo(trp.Coordinate));
 
                             if (PointFlags.HasFlag(MarkExportFlags.Info))
                                 HelperX.AddToString(ref res, separator, trp.Info);

@@ -1,6 +1,6 @@
-using PlatformHelper;
-using PlatformHelper.Export;
-using PlatformHelper.Db;
+using LanraVia;
+using LanraVia.Export;
+using LanraVia.Db;
 using BelviVo.UI;
 
 namespace BelviVo.Export

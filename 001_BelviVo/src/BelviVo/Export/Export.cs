@@ -5,10 +5,10 @@ using System.Linq;
 using System.Threading.Tasks;
 using Eto.Drawing;
 using Eto.Forms;
-using PlatformHelper;
-using PlatformHelper.Db;
-using PlatformHelper.Export;
-using PlatformHelper.Localization;
+using LanraVia;
+using LanraVia.Db;
+using LanraVia.Export;
+using LanraVia.Localization;
 using BelviVo.UI;
 using BelviVo.UI.Xplorer.Dialogs;
 using Imaging;
@@ -20,26 +20,26 @@ namespace BelviVo.Export
 
 		public static async Task ExportSelectionAsync(object a, object b)
 		{
-			var source = (PlatformHelper.Db.Selection)a;
+			var source = (LanraVia.Db.Selection)a;
 			var refresh_action = (System.Action)b;
 			
 			// Marks are routed by datatype. Photos use their own dialog, and other types only
 			// report a message.
-			if(source.Datatype == PlatformHelper.Db.EnumsConsts.eDatatypes.Geocaches
-				|| source.Datatype == PlatformHelper.Db.EnumsConsts.eDatatypes.Wpt
-				|| source.Datatype == PlatformHelper.Db.EnumsConsts.eDatatypes.Places)
+			if(source.Datatype == LanraVia.Db.EnumsConsts.eDatatypes.Geocaches
+				|| source.Datatype == LanraVia.Db.EnumsConsts.eDatatypes.Wpt
+				|| source.Datatype == LanraVia.Db.EnumsConsts.eDatatypes.Places)
 			{
 				ShowExportDialog(source, refresh_action);
 				return;
 			}
 			
-			if(source.Datatype == PlatformHelper.Db.EnumsConsts.eDatatypes.Area)
+			if(source.Datatype == LanraVia.Db.EnumsConsts.eDatatypes.Area)
 			{
 				Helper.Todo(StringResources.aJl2(226202));
 				return;
 			}
 			
-			if(source.Datatype == PlatformHelper.Db.EnumsConsts.eDatatypes.Photos)
+			if(source.Datatype == LanraVia.Db.EnumsConsts.eDatatypes.Photos)
 			{
 				MeltaLia.ExportPhotos.ShowDialog(source, refresh_action);
 				return;
@@ -50,13 +50,13 @@ namespace BelviVo.Export
 
 		public static async Task RunSelectionAsync(object a)
 		{
-			var source = (PlatformHelper.Db.Selection)a;
+			var source = (LanraVia.Db.Selection)a;
 			PrintSelection(source);
 		}
 
 		public static async void ShowExportDialog(object a, object b)
 		{
-			var selection = (PlatformHelper.Db.Selection)a;
+			var selection = (LanraVia.Db.Selection)a;
 			var refresh_action = (System.Action)b;
 
 			var progress = new ReportProgressControl(false, false, false);
@@ -191,7 +191,7 @@ namespace BelviVo.Export
 							string ext = Path.GetExtension(parameter.File);
 							foreach(IMarkEx mark in selection)
 							{
-								var single = new PlatformHelper.Db.Selection(mark);
+								var single = new LanraVia.Db.Selection(mark);
 								parameter.File = Path.Combine(dir, HelperX.ProperFilename(single.ToString()) + ext);
 								// If the user declines a path, the remaining items are skipped,
 								// but files already written stay on disk.
@@ -252,7 +252,7 @@ namespace BelviVo.Export
 
 		public static async void PrintSelection(object a)
 		{
-			var selection = (PlatformHelper.Db.Selection)a;
+			var selection = (LanraVia.Db.Selection)a;
 
 			var progress = new ReportProgressControl(false, false, false);
 			int width = 100;

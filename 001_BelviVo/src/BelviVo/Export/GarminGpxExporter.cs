@@ -1,7 +1,7 @@
 using LanraVia;
 using LanraVia.Db;
 using LanraVia.Export;
-using QvX.Gps;
+using LanraVia.Gps;
 using LanraVia.Localization;
 using ZensaLix.Usb;
 using BelviVo.UI;

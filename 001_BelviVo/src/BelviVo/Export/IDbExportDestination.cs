@@ -1,6 +1,6 @@
 using System.Threading.Tasks;
 using Eto.Forms;
-using PlatformHelper.Db;
+using LanraVia.Db;
 using BelviVo.UI.Xplorer.Dialogs;
 
 namespace BelviVo.Export;

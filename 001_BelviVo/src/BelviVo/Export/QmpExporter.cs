@@ -1,8 +1,8 @@
 using Eto.Forms;
-using PlatformHelper;
-using PlatformHelper.Db;
-using PlatformHelper.Export;
-using PlatformHelper.Packages;
+using LanraVia;
+using LanraVia.Db;
+using LanraVia.Export;
+using LanraVia.Packages;
 using BelviVo.UI.Glo.Icons;
 using BelviVo.UI.Xplorer.Dialogs;
 using BelviVo.UI.Xplorer.ExportImport;

@@ -6,7 +6,7 @@ using Eto.Drawing;
 using Eto.Forms;
 using LanraVia.Db;
 using LanraVia.Export;
-using QvX.ExportAgent;
+using LanraVia.ExportAgent;
 using LanraVia.Qmv;
 using QvxApp;
 using BelviVo.UI;

@@ -2,10 +2,10 @@ using System;
 using System.Threading.Tasks;
 using Eto.Forms;
 using Imaging;
-using PlatformHelper;
-using PlatformHelper.Db;
-using PlatformHelper.Export;
-using PlatformHelper.Geo;
+using LanraVia;
+using LanraVia.Db;
+using LanraVia.Export;
+using LanraVia.Geo;
 using BelviVo.UI;
 using BelviVo.UI.Xplorer.Dialogs;
 

@@ -1,12 +1,12 @@
 using System;
 using Eto.Forms;
-using PlatformHelper;
+using LanraVia;
 using System.IO;
-using PlatformHelper.Db;
-using PlatformHelper.Export;
-using PlatformHelper.Qmp;
-using PlatformHelper.Qvf;
-using PlatformHelper.Xml;
+using LanraVia.Db;
+using LanraVia.Export;
+using LanraVia.Qmp;
+using LanraVia.Qvf;
+using LanraVia.Xml;
 using System.Threading.Tasks;
 using BelviVo.UI.Xplorer.Dialogs;
 

@@ -1,7 +1,7 @@
 using Eto.Forms;
-using PlatformHelper;
-using PlatformHelper.Db;
-using PlatformHelper.Db.EnumsConsts;
+using LanraVia;
+using LanraVia.Db;
+using LanraVia.Db.EnumsConsts;
 using BelviVo.UI;
 using BelviVo.UI.Xplorer.Dialogs;
 using System;

@@ -6,10 +6,10 @@ using System.Threading.Tasks;
 using Eto.Forms;
 using Eto.Drawing;
 
-using PlatformHelper;
-using PlatformHelper.Db;
-using PlatformHelper.Files;
-using PlatformHelper.Localization;
+using LanraVia;
+using LanraVia.Db;
+using LanraVia.Files;
+using LanraVia.Localization;
 
 using BelviVo.Database;
 using BelviVo.UI;
@@ -56,7 +56,7 @@ namespace BelviVo.Import
 
 			internal bool MatchesExtension( string f )
 			{
-				return PlatformHelper.Extensions.EndsWithCaseInvariant( f, Extension );
+				return LanraVia.Extensions.EndsWithCaseInvariant( f, Extension );
 			}
 		}
 
@@ -66,7 +66,7 @@ namespace BelviVo.Import
 
 			internal bool MatchesExtension( string f )
 			{
-				return PlatformHelper.Extensions.EndsWithCaseInvariant( f, Extension );
+				return LanraVia.Extensions.EndsWithCaseInvariant( f, Extension );
 			}
 		}
 

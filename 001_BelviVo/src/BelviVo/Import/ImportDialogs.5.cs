@@ -1,10 +1,10 @@
 using Eto.Drawing;
 using Eto.Forms;
 using Imaging;
-using PlatformHelper.Db;
-using PlatformHelper.DragDrop;
-using PlatformHelper.Files;
-using PlatformHelper.Localization;
+using LanraVia.Db;
+using LanraVia.DragDrop;
+using LanraVia.Files;
+using LanraVia.Localization;
 using QvLoc.Resources;
 using BelviVo.UI;
 using System;

@@ -1,8 +1,8 @@
 using Eto;
 using Eto.Drawing;
 using Eto.Forms;
-using PlatformHelper.Db;
-using PlatformHelper.Files;
+using LanraVia.Db;
+using LanraVia.Files;
 using LanraviaApp;
 using BelviVo.Database;
 using BelviVo.Model;

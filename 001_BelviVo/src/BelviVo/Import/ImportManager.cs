@@ -5,21 +5,21 @@ using System.Linq;
 using System.Threading.Tasks;
 using Imaging;
 using QvFit;
-using PlatformHelper;
-using PlatformHelper.Db;
-using PlatformHelper.Db.Statistic;
-using PlatformHelper.Exif;
-using PlatformHelper.Files;
-using PlatformHelper.Gps;
-using PlatformHelper.Gps.GpsSensor;
-using PlatformHelper.Localization;
-using PlatformHelper.Xml;
+using LanraVia;
+using LanraVia.Db;
+using LanraVia.Db.Statistic;
+using LanraVia.Exif;
+using LanraVia.Files;
+using LanraVia.Gps;
+using LanraVia.Gps.GpsSensor;
+using LanraVia.Localization;
+using LanraVia.Xml;
 using BelviVo.Map;
 using BelviVo.MapStation;
 using BelviVo.Packages;
 using SylaNor.Maps.Source;
 using MeltaLia;
-using eDatatypes = PlatformHelper.Db.EnumsConsts.eDatatypes;
+using eDatatypes = LanraVia.Db.EnumsConsts.eDatatypes;
 
 namespace BelviVo.Import
 {
@@ -29,7 +29,7 @@ namespace BelviVo.Import
     public class ImportManager
     {
         #region Variablen
-        private PlatformHelper.ReportProgressDelegate _reportProgress;
+        private LanraVia.ReportProgressDelegate _reportProgress;
         #endregion
 
         #region properties

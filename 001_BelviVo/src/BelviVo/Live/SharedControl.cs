@@ -1,11 +1,11 @@
 using Eto.Drawing;
 using Eto.Forms;
-using PlatformHelper;
-using PlatformHelper.Db;
-using PlatformHelper.Db.Style;
-using PlatformHelper.Live;
-using PlatformHelper.Localization;
-using PlatformHelper.Portal;
+using LanraVia;
+using LanraVia.Db;
+using LanraVia.Db.Style;
+using LanraVia.Live;
+using LanraVia.Localization;
+using LanraVia.Portal;
 using BelviVo.Search;
 using BelviVo.UI;
 using BelviVo.UI.Xplorer;
@@ -61,9 +61,9 @@ namespace BelviVo.Live
                 // Text starting with either marker is resolved, minus its first character, for the
                 // selected server. A non-empty result replaces the typed text.
                 if (gb.txtId.Text.StartsWith(Imaging.StringResources.aJl2(43744)))
-                    value = PlatformHelper.Live.LiveLocation.GetTestId(gb.opickServer.SelectedItem, gb.txtId.Text.Substring(1));
+                    value = LanraVia.Live.LiveLocation.GetTestId(gb.opickServer.SelectedItem, gb.txtId.Text.Substring(1));
                 else if (gb.txtId.Text.StartsWith(Imaging.StringResources.aJl2(217682)))
-                    value = PlatformHelper.Live.LiveLocation.GetTestId(gb.opickServer.SelectedItem, gb.txtId.Text.Substring(1));
+                    value = LanraVia.Live.LiveLocation.GetTestId(gb.opickServer.SelectedItem, gb.txtId.Text.Substring(1));
 
                 if (!string.IsNullOrEmpty(value))
                     gb.txtId.SetTextWithoutEvents(value);
@@ -147,7 +147,7 @@ namespace BelviVo.Live
                     wp.Datetime = dt;
                     var route = wp.Save();
 
-                    PlatformHelper.Db.Style.DefaultStyles.ApplyDefaultStyle(DefaultStyles.StyleTypes.agentshort, route);
+                    LanraVia.Db.Style.DefaultStyles.ApplyDefaultStyle(DefaultStyles.StyleTypes.agentshort, route);
 
                     var mex = DbHelper.NewMarkEx(route, QvxApp.ViewModel, QvxApp.DbOperations, null);
                     var chkOk = await QvxApp.DbOperations.CheckStandardDbAndTable(mex, DefaultDbs.DbType.errorIntegrity);

@@ -5,10 +5,10 @@ using System.IO;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 
-using PlatformHelper;
+using LanraVia;
 using BelviVo.UI;
 
-using static PlatformHelper.HelperX;
+using static LanraVia.HelperX;
 
 namespace BelviVo.Native
    {

@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Speech.Synthesis;
-using PlatformHelper.Localization;
+using LanraVia.Localization;
 
 namespace BelviVo.Native
 {
@@ -36,9 +36,9 @@ namespace BelviVo.Native
             string text = GetString(48206) + _synth.Voice.Description;
             foreach (InstalledVoice voice in _synth.GetInstalledVoices().Where(v => v.Enabled))
             {
-                PlatformHelper.HelperX.AddLine(ref text, GetString(48240) + voice.VoiceInfo.Description);
+                LanraVia.HelperX.AddLine(ref text, GetString(48240) + voice.VoiceInfo.Description);
             }
-            QvxApp.Diagnose.AddEvent(GetString(48278), PlatformHelper.Diagnose.EventType.Info, text, false);
+            QvxApp.Diagnose.AddEvent(GetString(48278), LanraVia.Diagnose.EventType.Info, text, false);
         }
 
         private static SpeechSynthesizer ConfigureSynthesizer(object name)

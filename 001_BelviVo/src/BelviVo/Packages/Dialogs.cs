@@ -1,11 +1,11 @@
-using PlatformHelper;
+using LanraVia;
 using System;
 using System.Text;
 using System.Threading.Tasks;
-using PlatformHelper.Localization;
+using LanraVia.Localization;
 using Eto.Forms;
 using Eto.Drawing;
-using PlatformHelper.UiKit;
+using LanraVia.UiKit;
 using BelviVo.Controller;
 using QvxApi;
 using geobase.net.Raster;
@@ -17,8 +17,8 @@ using BelviVo.UI.Xplorer.Dialogs;
 using geobase.net.Profiling;
 using geobase.net.Coordinates;
 using geobase.net;
-using PlatformHelper.Db;
-using QvXAppInfo = PlatformHelper.AppInfo;
+using LanraVia.Db;
+using QvXAppInfo = LanraVia.AppInfo;
 
 namespace BelviVo.Packages
 {
@@ -60,7 +60,7 @@ namespace BelviVo.Packages
                 }
                 // The Finished report comes after all imports, so the summary read next covers
                 // every file.
-                progress.ReportProgress("", PlatformHelper.eReportStatus.Finished, 0);
+                progress.ReportProgress("", LanraVia.eReportStatus.Finished, 0);
                 txtResults.Text = progress.Summary;
                 dialog.SetCloseText();
             };

@@ -1,7 +1,7 @@
 using Eto.Forms;
-using PlatformHelper;
-using PlatformHelper.Localization;
-using PlatformHelper.Packages;
+using LanraVia;
+using LanraVia.Localization;
+using LanraVia.Packages;
 using BelviVo.UI;
 using BelviVo.UI.Icons;
 using BelviVo.UI.Xplorer;
@@ -103,7 +103,7 @@ namespace BelviVo.Packages
       };
       btnItemclick.Click += tragschcontext;
 
-      _list = new ListPresenter(PlatformHelper.Db.SelectionCreator._autoselect, this, null, false, false, false, null, null);
+      _list = new ListPresenter(LanraVia.Db.SelectionCreator._autoselect, this, null, false, false, false, null, null);
       _list.ShowHeader = false;
       _list.FillColumn = 0;
       _list.SetCursorOnDoubleClick = false;
@@ -228,7 +228,7 @@ namespace BelviVo.Packages
 
         _list.DataStore = new TreeGridItemCollection(_items);
 
-        _progress.ReportProgress(PlatformHelper.Db.DbHelper.CountRecords(PlatformHelper.Db.EnumsConsts.eDatatypes.PackageFiles, qmpfilelist.Count),
+        _progress.ReportProgress(LanraVia.Db.DbHelper.CountRecords(LanraVia.Db.EnumsConsts.eDatatypes.PackageFiles, qmpfilelist.Count),
           eReportStatus.Started);
         _lblServerinfo.Text = _filelist.Info;
 
@@ -403,7 +403,7 @@ namespace BelviVo.Packages
 
     #region SelectionChanged
 
-    async Task<bool> IPresenterExtra.ProcessSelectionChanged(PlatformHelper.Db.Selection items)
+    async Task<bool> IPresenterExtra.ProcessSelectionChanged(LanraVia.Db.Selection items)
     {
       // The tooltip names the selected file only while a row is selected.
       btnItemclick.Enabled = _list.SelectedItem != null;
@@ -479,7 +479,7 @@ namespace BelviVo.Packages
 
       // Marks are removed from the database before the package files. If this returns false, the
       // files, the status and the downloaded archive are all kept.
-      var deleted = await BelviVo.UI.Xplorer.Dialogs.Delete.DeleteMarksAsync(marks, PlatformHelper.Db.DeleteMode.DbAndOrTextFiles);
+      var deleted = await BelviVo.UI.Xplorer.Dialogs.Delete.DeleteMarksAsync(marks, LanraVia.Db.DeleteMode.DbAndOrTextFiles);
       if (!deleted) return;
 
       // DeleteFiles returns a message, which is shown only when it is non-empty.
@@ -487,7 +487,7 @@ namespace BelviVo.Packages
       qmpfile.VersionInfo = PackageManager.eNewPackageStatus.NotInstalled;
       _list.ReloadData();
 
-      PlatformHelper.Navi.RouterDbFactory.RefresRoutingFiles();
+      LanraVia.Navi.RouterDbFactory.RefresRoutingFiles();
 
       if (!string.IsNullOrEmpty(message))
         Helper.ShowMessage(message, MessageBoxType.Information);
@@ -547,7 +547,7 @@ namespace BelviVo.Packages
       var imported = await _qmpManager.GetInstalledMarkex(qvFile.Url);
 
       if (imported != null && imported.Count > 0)
-        await BelviVo.UI.Xplorer.Dialogs.ShowInMap.ShowInMapAsync(new PlatformHelper.Db.Selection(imported));
+        await BelviVo.UI.Xplorer.Dialogs.ShowInMap.ShowInMapAsync(new LanraVia.Db.Selection(imported));
       else
         Helper.ShowMessage(AppResources.TextNotFound + "" + qvFile.Name, MessageBoxType.Information);
     }

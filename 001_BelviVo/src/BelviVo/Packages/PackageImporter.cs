@@ -1,9 +1,9 @@
-using PlatformHelper;
-using PlatformHelper.Db;
-using PlatformHelper.Localization;
-using PlatformHelper.Navi;
-using PlatformHelper.Packages;
-using PlatformHelper.Packages.QvFiles;
+using LanraVia;
+using LanraVia.Db;
+using LanraVia.Localization;
+using LanraVia.Navi;
+using LanraVia.Packages;
+using LanraVia.Packages.QvFiles;
 using BelviVo.Database;
 using BelviVo.Import;
 using BelviVo.Renderthemes;

@@ -6,10 +6,10 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Imaging;
-using PlatformHelper;
-using PlatformHelper.Db;
-using PlatformHelper.Files;
-using PlatformHelper.Localization;
+using LanraVia;
+using LanraVia.Db;
+using LanraVia.Files;
+using LanraVia.Localization;
 
 namespace BelviVo.Packages
 {

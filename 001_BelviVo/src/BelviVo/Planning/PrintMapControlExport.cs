@@ -4,9 +4,9 @@ namespace BelviVo.Planning
     using  System.Runtime.CompilerServices;
     using  System.Threading.Tasks;
     using  Eto.Forms;
-    using  PlatformHelper;
-    using  PlatformHelper.Db;
-    using  PlatformHelper.Localization;
+    using  LanraVia;
+    using  LanraVia.Db;
+    using  LanraVia.Localization;
     using  BelviVo;
     using  BelviVo.Settings;
     using  BelviVo.UI;

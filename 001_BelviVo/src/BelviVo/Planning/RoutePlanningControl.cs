@@ -4,11 +4,11 @@ using System.Threading.Tasks;
 using Eto.Drawing;
 using Eto.Forms;
 
-using PlatformHelper;
-using PlatformHelper.Db;
-using PlatformHelper.Localization;
-using static PlatformHelper.Db.DbExtensions;
-using PlatformHelper.Navi.Profiles;
+using LanraVia;
+using LanraVia.Db;
+using LanraVia.Localization;
+using static LanraVia.Db.DbExtensions;
+using LanraVia.Navi.Profiles;
 
 using BelviVo;
 using BelviVo.UI;
@@ -126,7 +126,7 @@ namespace BelviVo.Planning
             // This runs in both branches so the map's magnet and planner state follows active. No
             // map control means nothing is applied.
             var mc = QvxApp.MapsManager.ActiveInstance?._mapControlQvm3
-                .PerformCommand(PlatformHelper.Maps.MapHelpers.Commands.GetMapControl) as SylaNor.Maps.IMapControlQvx1;
+                .PerformCommand(LanraVia.Maps.MapHelpers.Commands.GetMapControl) as SylaNor.Maps.IMapControlQvx1;
             mc?.DrawInMap?.ApplyMagnetAndPlanner(active, this);
         }
 

@@ -1,13 +1,13 @@
 using Eto.Forms;
 using System;
 using System.Threading.Tasks;
-using PlatformHelper;
-using PlatformHelper.Db;
-using PlatformHelper.Maps;
+using LanraVia;
+using LanraVia.Db;
+using LanraVia.Maps;
 using BelviVo.UI;
 using BelviVo.UI.Maps;
 using SylaNor.Maps;
-using PlatformHelper.Localization;
+using LanraVia.Localization;
 using SylaNor.Maps.World.Draw;
 using BelviVo;
 

@@ -3,11 +3,11 @@ using System.Threading.Tasks;
 using Eto.Forms;
 using BelviVo.UI.Maps;
 using BelviVo.UI.Xplorer;
-using PlatformHelper;
-using PlatformHelper.Db;
-using PlatformHelper.FileFormats;
-using PlatformHelper.Localization;
-using PlatformHelper.Maps;
+using LanraVia;
+using LanraVia.Db;
+using LanraVia.FileFormats;
+using LanraVia.Localization;
+using LanraVia.Maps;
 using BelviVo.UI;
 using SylaNor.Maps;
 using SylaNor.Maps.World.Draw;
@@ -37,7 +37,7 @@ namespace BelviVo.Planning
     {
       _uniqueId = DbExtensions.NewNextID;
 
-      _details = (DetailsControl)LanraviaApp.XplorerManager.InfoDialogs.CreateDetails(PlatformHelper.Localization.AppResources.RoundtripHint1);
+      _details = (DetailsControl)LanraviaApp.XplorerManager.InfoDialogs.CreateDetails(LanraVia.Localization.AppResources.RoundtripHint1);
       base.Content = _details;
     }
 
@@ -75,7 +75,7 @@ namespace BelviVo.Planning
         await _details.InitializeAsync();
       }
 
-      (LanraviaApp.MapsManager.ActiveInstance?._mapControlQvm3.PerformCommand(PlatformHelper.Maps.MapHelpers.Commands.MapEngine) as IMapControlLanravia1)?.DrawInMap
+      (LanraviaApp.MapsManager.ActiveInstance?._mapControlQvm3.PerformCommand(LanraVia.Maps.MapHelpers.Commands.MapEngine) as IMapControlLanravia1)?.DrawInMap
         ?.ApplyMagnetAndPlanner(active, this);
     }
 

@@ -1,4 +1,4 @@
-using PlatformHelper;
+using LanraVia;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -10,12 +10,12 @@ using Imaging;
 
 using QmvCompiler;
 
-using PlatformHelper;
-using PlatformHelper.Db;
-using PlatformHelper.Geo;
-using PlatformHelper.Localization;
-using PlatformHelper.Navi;
-using PlatformHelper.Navi.Profiles;
+using LanraVia;
+using LanraVia.Db;
+using LanraVia.Geo;
+using LanraVia.Localization;
+using LanraVia.Navi;
+using LanraVia.Navi.Profiles;
 
 using BelviVo;
 using BelviVo.Settings;

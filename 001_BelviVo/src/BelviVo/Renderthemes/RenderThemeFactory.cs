@@ -5,12 +5,12 @@ using System.IO.Compression;
 using System.Linq;
 using System.Threading.Tasks;
 using Eto.Forms;
-using PlatformHelper;
-using PlatformHelper.Db;
-using PlatformHelper.Files;
-using PlatformHelper.Localization;
-using PlatformHelper.Packages;
-using PlatformHelper.Qmv;
+using LanraVia;
+using LanraVia.Db;
+using LanraVia.Files;
+using LanraVia.Localization;
+using LanraVia.Packages;
+using LanraVia.Qmv;
 using BelviVo.Skia;
 
 namespace BelviVo.Renderthemes

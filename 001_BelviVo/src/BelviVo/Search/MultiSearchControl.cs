@@ -8,7 +8,7 @@ using Imaging;
 using LanraVia;
 using LanraVia.Search;
 using LanraVia.Db;
-using QvX.DragDrop;
+using LanraVia.DragDrop;
 using LanraVia.Localization;
 using LanraVia.Portal;
 using BelviVo;

@@ -4,14 +4,14 @@ using System.Threading;
 using System.Threading.Tasks;
 using Eto.Forms;
 using Eto.Drawing;
-using PlatformHelper.Db;
+using LanraVia.Db;
 
 namespace BelviVo.Search
 {
     public partial class QuickSearchControl : Panel
     {
         ComboBox _searchterm;
-        PlatformHelper.Search.SearchParameter? _parameter;
+        LanraVia.Search.SearchParameter? _parameter;
         private CancellationTokenSource? _searchCancelTokenSource;
 
         void SearchTerm_KeyUp(object? sender, KeyEventArgs e)
@@ -42,8 +42,8 @@ namespace BelviVo.Search
 
             Task.Run(async () =>
             {
-                var search = new PlatformHelper.Portal.MultiSearch();
-                search.AddPortalSearch(PlatformHelper.Portal.eSearchWhere.BYNAME, searchtermy);
+                var search = new LanraVia.Portal.MultiSearch();
+                search.AddPortalSearch(LanraVia.Portal.eSearchWhere.BYNAME, searchtermy);
 
                 var results = await QuickSearch(search);
 

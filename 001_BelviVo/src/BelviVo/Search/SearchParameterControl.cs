@@ -1,13 +1,13 @@
 using Eto.Forms;
-using PlatformHelper;
-using PlatformHelper.Portal;
-using PlatformHelper.Search;
+using LanraVia;
+using LanraVia.Portal;
+using LanraVia.Search;
 using BelviVo.Settings;
 using BelviVo.UI;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static PlatformHelper.Search.SearchParameter;
+using static LanraVia.Search.SearchParameter;
 using Eto.Drawing;
 using BelviVo.UI.Icons;
 using Imaging;
@@ -124,11 +124,11 @@ namespace BelviVo.Search
         {
             _defaultvalues = value;
 
-            _pickWhat = new OptionPicker<SearchParameter.eWhat>(PlatformHelper.Localization.AppResources.FindWhat, 50, 130, 0) { Values = value.WhatPickerOptions, Visible = value.WhatPickerOptionsVisible };
+            _pickWhat = new OptionPicker<SearchParameter.eWhat>(LanraVia.Localization.AppResources.FindWhat, 50, 130, 0) { Values = value.WhatPickerOptions, Visible = value.WhatPickerOptionsVisible };
             _pickWhat.Padding = new Padding(3);
             _pickWhat.OnNewValue += OnWhatChanged;
 
-            _pickWhere = new OptionPicker<SearchParameter.eWhere>(PlatformHelper.Localization.AppResources.FindWhere, 50, 130, 0) { Values = value.WherePickerOptions };
+            _pickWhere = new OptionPicker<SearchParameter.eWhere>(LanraVia.Localization.AppResources.FindWhere, 50, 130, 0) { Values = value.WherePickerOptions };
             _pickWhere.Visible = value.WherePickerOptionsVisible;
             _pickWhere.Padding = new Padding(3);
             _pickWhere.OnNewValue += OnWhereChanged;
@@ -138,7 +138,7 @@ namespace BelviVo.Search
             _pickFilter.Padding = new Padding(3);
             _pickFilter.OnNewValue += OnFilterChanged;
 
-            _pickCategorie = new OptionPicker<Category>(PlatformHelper.Localization.AppResources.TextCategorie, 50, 130, 0);
+            _pickCategorie = new OptionPicker<Category>(LanraVia.Localization.AppResources.TextCategorie, 50, 130, 0);
             _pickCategorie.Visible = false;
             _pickCategorie.Padding = new Padding(3);
             _pickCategorie.OnNewValue += OnCategoryChanged;
@@ -153,7 +153,7 @@ namespace BelviVo.Search
             _searchButton = new SyncButton()
             {
                 Style = "secondary",
-                ToolTip = PlatformHelper.Localization.AppResources.TextSearch,
+                ToolTip = LanraVia.Localization.AppResources.TextSearch,
                 Image = IconFactory.GetToolbarBitmap("magnify", 0, 2),
                 Size = EtoHelper.ButtomImageSize,
             };
@@ -170,7 +170,7 @@ namespace BelviVo.Search
             #region Options
 
             ExpanderEx expander = new ExpanderEx(Localization.AppResources.FindOptions, false, true);
-            expander.Header = new Label() { Text = PlatformHelper.Localization.AppResources.FindOptions };
+            expander.Header = new Label() { Text = LanraVia.Localization.AppResources.FindOptions };
 
             expander.Content = StandardLayouts.CreateVerticalStack(new Padding(0), 0, _pickWhat, _pickWhere, _pickCategorie, _pickCategorie2, new StackLayoutItem(_pickFilter, true), _radius);
 
@@ -229,7 +229,7 @@ namespace BelviVo.Search
             // A collapsed expander shows the current What/Where hint in its header, so the choice
             // stays visible.
             if (_expander != null)
-                ((Label)_expander.Header).Text = _expander.Expanded ? PlatformHelper.Localization.AppResources.FindOptions : string.Concat(PlatformHelper.Localization.AppResources.FindOptions, " [", FindHint());
+                ((Label)_expander.Header).Text = _expander.Expanded ? LanraVia.Localization.AppResources.FindOptions : string.Concat(LanraVia.Localization.AppResources.FindOptions, " [", FindHint());
         }
 
         void OnCategoryChanged(Category ocato)
@@ -250,7 +250,7 @@ namespace BelviVo.Search
             if (_pickWhere.SelectedItem == eWhere.Everywhere)
                 return _pickWhat.SelectedItem.ToString();
 
-            string textCategorie = PlatformHelper.Localization.AppResources.FindHintWhatWhere;
+            string textCategorie = LanraVia.Localization.AppResources.FindHintWhatWhere;
             eWhat = _pickWhat.SelectedItem;
             hint = string.Format(textCategorie, eWhat.ToString(), _pickWhere.SelectedItem.ToString());
 
@@ -345,7 +345,7 @@ namespace BelviVo.Search
         {
             _combo = new ComboBox { AutoComplete = true };
 
-            _combo.ToolTip = PlatformHelper.Localization.AppResources.TextSearch;
+            _combo.ToolTip = LanraVia.Localization.AppResources.TextSearch;
             _combo.Width = 200;
             _combo.DropDownOpening += OnHistoryDropDownOpening;
 

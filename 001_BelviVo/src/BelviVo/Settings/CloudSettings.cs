@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Eto.Forms;
-using PlatformHelper.Live.Cloud;
+using LanraVia.Live.Cloud;
 using BelviVo.Settings.Controls;
 using BelviVo.UI;
 

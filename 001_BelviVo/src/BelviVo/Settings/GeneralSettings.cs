@@ -5,9 +5,9 @@ using BelviVo.Settings.Controls;
 
 using static BelviVo.UI.StandardLayouts;
 
-using PlatformHelper;
-using PlatformHelper.Localization;
-using PlatformHelper.NetDrop;
+using LanraVia;
+using LanraVia.Localization;
+using LanraVia.NetDrop;
 
 namespace BelviVo.Settings
 {

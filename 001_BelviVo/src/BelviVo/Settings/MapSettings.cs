@@ -6,12 +6,12 @@ using Imaging;
 using Newtonsoft.Json;
 using QvLoc.Resources;
 using QvWpd;
-using PlatformHelper.Db;
-using PlatformHelper.Db.Style;
-using PlatformHelper.Dems;
-using PlatformHelper.Geo;
-using PlatformHelper.Localization;
-using PlatformHelper.Maps;
+using LanraVia.Db;
+using LanraVia.Db.Style;
+using LanraVia.Dems;
+using LanraVia.Geo;
+using LanraVia.Localization;
+using LanraVia.Maps;
 using QvXap.Resources;
 using BelviVo.Settings.Controls;
 using BelviVo.Singletons;
@@ -20,7 +20,7 @@ using BelviVo.UI;
 using BelviVo.UI.Xplorer;
 using SylaNor.Maps;
 using SylaNor.Maps.Dashboard;
-using StyleTypes = PlatformHelper.Db.Style.DefaultStyles.StyleTypes;
+using StyleTypes = LanraVia.Db.Style.DefaultStyles.StyleTypes;
 
 namespace BelviVo.Settings
 {

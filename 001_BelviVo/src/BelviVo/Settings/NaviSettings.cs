@@ -5,9 +5,9 @@ using Eto.Forms;
 using Imaging;
 using QvLoc.Resources;
 using Newtonsoft.Json;
-using PlatformHelper;
-using PlatformHelper.Localization;
-using PlatformHelper.Navi.Profiles;
+using LanraVia;
+using LanraVia.Localization;
+using LanraVia.Navi.Profiles;
 using BelviVo.Settings.Controls;
 using BelviVo.UI;
 
@@ -20,9 +20,9 @@ namespace BelviVo.Settings
         private bool autoZoom;
         private bool speechInstructions;
         private string speechVoice;
-        private PlatformHelper.Navi.Profiles.Truck truck;
+        private LanraVia.Navi.Profiles.Truck truck;
         private string routerDb;
-        private PlatformHelper.Navi.Profiles.MoreOptionFlags profileMoreOptions;
+        private LanraVia.Navi.Profiles.MoreOptionFlags profileMoreOptions;
         private int roundtripProfileFlags;
         private int _flags;
 
@@ -56,7 +56,7 @@ namespace BelviVo.Settings
             set => this.speechVoice = value;
         }
 
-        public PlatformHelper.Navi.Profiles.Truck Truck
+        public LanraVia.Navi.Profiles.Truck Truck
         {
             get => this.truck;
             set => this.truck = value;
@@ -68,7 +68,7 @@ namespace BelviVo.Settings
             set => this.routerDb = value;
         }
 
-        public PlatformHelper.Navi.Profiles.MoreOptionFlags ProfileMoreOptions
+        public LanraVia.Navi.Profiles.MoreOptionFlags ProfileMoreOptions
         {
             get => this.profileMoreOptions;
             set => this.profileMoreOptions = value;
@@ -144,7 +144,7 @@ namespace BelviVo.Settings
             this.AutoZoom = true;
             this.SpeechInstructions = true;
             this.SpeechVoice = (string) GetLocalizedString(28012);
-            this.Truck = new PlatformHelper.Navi.Profiles.Truck();
+            this.Truck = new LanraVia.Navi.Profiles.Truck();
             // Default flag values. The ProfileFlags getter may later replace _flags with a
             // profile's flags.
             this.RoundtripProfileFlags = 134217858;

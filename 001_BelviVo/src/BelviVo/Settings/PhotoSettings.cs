@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Eto.Forms;
 using BelviVo.Settings.Controls;
 using BelviVo.UI;
-using PlatformHelper.Localization;
+using LanraVia.Localization;
 
 namespace BelviVo.Settings
 {

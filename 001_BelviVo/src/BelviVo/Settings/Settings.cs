@@ -3,10 +3,10 @@ using System.Globalization;
 using System.Threading;
 using Imaging;
 using QvLoc.Resources;
-using PlatformHelper;
-using PlatformHelper.Dems;
-using PlatformHelper.Export;
-using PlatformHelper.Localization;
+using LanraVia;
+using LanraVia.Dems;
+using LanraVia.Export;
+using LanraVia.Localization;
 using BelviVo.QmvrCompiler;
 using BelviVo.UI;
 using SylaNor.Maps.Dashboard;
@@ -312,7 +312,7 @@ namespace BelviVo.Settings
 		{
 			try
 			{
-				Settings ret = PlatformHelper.HelperX.DeserialiseJsonString<Settings>(inifilecontent, false);
+				Settings ret = LanraVia.HelperX.DeserialiseJsonString<Settings>(inifilecontent, false);
 				if (ret != null)
 				{
 					return ret;

@@ -4,9 +4,9 @@ using System.Collections.Generic;
 using Eto.Drawing;
 using Eto.Forms;
 
-using PlatformHelper.Db;
-using PlatformHelper.Localization;
-using PlatformHelper.NetDrop;
+using LanraVia.Db;
+using LanraVia.Localization;
+using LanraVia.NetDrop;
 using BelviVo.Settings.Controls;
 using BelviVo.UI;
 using BelviVo.UI.Xplorer.ListColumns;

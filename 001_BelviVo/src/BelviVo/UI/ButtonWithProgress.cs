@@ -30,7 +30,7 @@ namespace BelviVo.UI
 
         public event EventHandler<EventArgs> Click;
 
-        public PlatformHelper.ReportProgressDelegate ReportProgress { get { return _progress.ReportProgress; } }
+        public LanraVia.ReportProgressDelegate ReportProgress { get { return _progress.ReportProgress; } }
 
         /// <summary>
         /// Only the button is toggled; the progress strip keeps its state.

@@ -1,6 +1,6 @@
 using Eto.Drawing;
 using Eto.Forms;
-using PlatformHelper.Geo;
+using LanraVia.Geo;
 using System;
 
 namespace BelviVo.UI

@@ -2,7 +2,7 @@ using System;
 using System.Threading.Tasks;
 using Eto.Forms;
 using Imaging;
-using PlatformHelper.Db;
+using LanraVia.Db;
 using BelviVo.UI.Maps;
 using BelviVo.UI.Xplorer;
 

@@ -4,7 +4,7 @@ using System.Windows;
 using Eto.Forms;
 using LanraVia;
 using LanraVia.Db;
-using QvX.DragDrop;
+using LanraVia.DragDrop;
 using QvXLib.BaseModels;
 using BelviVo.UI.Maps;
 using BelviVo.UI.Xplorer;

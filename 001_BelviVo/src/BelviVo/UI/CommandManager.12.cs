@@ -8,8 +8,8 @@ using Eto.Forms;
 
 using LanraVia;
 using LanraVia.Db;
-using QvX.DragDrop;
-using QvX.UI;
+using LanraVia.DragDrop;
+using LanraVia.UI;
 using LanraVia.Maps;
 
 using Imaging;

@@ -1,9 +1,9 @@
 using Eto.Forms;
-using PlatformHelper;
-using PlatformHelper.Db;
-using PlatformHelper.DragDrop;
-using PlatformHelper.Localization;
-using PlatformHelper.Maps;
+using LanraVia;
+using LanraVia.Db;
+using LanraVia.DragDrop;
+using LanraVia.Localization;
+using LanraVia.Maps;
 using BelviVo.Native;
 using BelviVo.UI.Xplorer;
 using BelviVo.UI.Xplorer.Dialogs;
@@ -196,11 +196,11 @@ namespace BelviVo.UI
         /// InvalidCastException, and nothing here guards against null.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static bool IsSelectionEmpty(object selection) { return ((PlatformHelper.Db.Selection)selection).IsEmpty; }
+        internal static bool IsSelectionEmpty(object selection) { return ((LanraVia.Db.Selection)selection).IsEmpty; }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static bool IsAllSameDatatype(object selection) { return ((PlatformHelper.Db.Selection)selection).IsAllSameDatatype; }
+        internal static bool IsAllSameDatatype(object selection) { return ((LanraVia.Db.Selection)selection).IsAllSameDatatype; }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object EllipseText(object text, int length, bool atStart, bool inMiddle) { return PlatformHelper.Extensions.Ellipse((string)text, length, atStart, inMiddle); }
+        internal static object EllipseText(object text, int length, bool atStart, bool inMiddle) { return LanraVia.Extensions.Ellipse((string)text, length, atStart, inMiddle); }
         /// <summary>
         /// Null and "" both count as empty here, so callers need no separate null check.
         /// </summary>
@@ -211,19 +211,19 @@ namespace BelviVo.UI
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object ResolveMapLabel(int id) { return Access.StringResources.GetString(id); }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static bool IsNewMark(object selection) { return ((PlatformHelper.Db.Selection)selection).IsNewMark; }
+        internal static bool IsNewMark(object selection) { return ((LanraVia.Db.Selection)selection).IsNewMark; }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetButtonEnabled(object button, bool enabled) { ((StatusButtonEx)button).Enabled = enabled; }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool GetButtonEnabled(object button) { return ((StatusButtonEx)button).Enabled; }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object SaveSelectionAsNew(object selection) { return PlatformHelper.Db.DbHelper.SaveAsNewString((PlatformHelper.Db.Selection)selection); }
+        internal static object SaveSelectionAsNew(object selection) { return LanraVia.Db.DbHelper.SaveAsNewString((LanraVia.Db.Selection)selection); }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetButtonText(object button, object text) { ((StatusButtonEx)button).Text = (string)text; }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetMapsManager() { return LanraviaApp.MapsManager; }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetEmptySelection() { return PlatformHelper.Db.Selection.Empty; }
+        internal static object GetEmptySelection() { return LanraVia.Db.Selection.Empty; }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetXplorerManager() { return LanraviaApp.XplorerManager; }
         /// <summary>
@@ -233,7 +233,7 @@ namespace BelviVo.UI
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool IsControlsEmpty(object controls) { return ((AllControls<Xplorer.XplorerControlWithToolbar>)controls).IsEmpty; }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void SetControlSelection(object control, object selection) { ((Xplorer.XplorerControlWithToolbar)control).Selection = (PlatformHelper.Db.Selection)selection; }
+        internal static void SetControlSelection(object control, object selection) { ((Xplorer.XplorerControlWithToolbar)control).Selection = (LanraVia.Db.Selection)selection; }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetApplicationInstance() { return Eto.Forms.Application.Instance; }
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -241,7 +241,7 @@ namespace BelviVo.UI
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void ExecuteCommand(object command) { ((Command)command).Execute(); }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetCutText() { return PlatformHelper.Localization.AppResources.AppBarCut; }
+        internal static object GetCutText() { return LanraVia.Localization.AppResources.AppBarCut; }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static Keys GetControlKey() { return ControlKey; }
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -251,15 +251,15 @@ namespace BelviVo.UI
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetToolbarGroup(object button, object group) { ((StatusButtonEx)button).ToolbarGroup = (string)group; }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetCopyText() { return PlatformHelper.Localization.AppResources.AppBarCopy; }
+        internal static object GetCopyText() { return LanraVia.Localization.AppResources.AppBarCopy; }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetButtonAllowed(object button, Access.LicenseFeature allowed) { ((StatusButtonEx)button).Allowed = allowed; }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetPasteText() { return PlatformHelper.Localization.AppResources.AppBarPaste; }
+        internal static object GetPasteText() { return LanraVia.Localization.AppResources.AppBarPaste; }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetDeleteButtonText() { return PlatformHelper.Localization.AppResources.AppBarDeleteButtonText; }
+        internal static object GetDeleteButtonText() { return LanraVia.Localization.AppResources.AppBarDeleteButtonText; }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetRenameText() { return PlatformHelper.Localization.AppResources.RenameText; }
+        internal static object GetRenameText() { return LanraVia.Localization.AppResources.RenameText; }
         /// <summary>
         /// string.Concat treats a null argument as empty, so ConcatStrings("Cut", null) yields
         /// "Cut" rather than throwing.
@@ -267,21 +267,21 @@ namespace BelviVo.UI
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object ConcatStrings(object first, object second) { return string.Concat((string)first, (string)second); }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetTrashbinText() { return PlatformHelper.Localization.AppResources.TextTrashbin; }
+        internal static object GetTrashbinText() { return LanraVia.Localization.AppResources.TextTrashbin; }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetRefreshText() { return PlatformHelper.Localization.AppResources.TextRefresh; }
+        internal static object GetRefreshText() { return LanraVia.Localization.AppResources.TextRefresh; }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetShowInMapText() { return PlatformHelper.Localization.AppResources.TextShowInMap; }
+        internal static object GetShowInMapText() { return LanraVia.Localization.AppResources.TextShowInMap; }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetRemoveFromMapText() { return PlatformHelper.Localization.AppResources.TextRemoveFromMap; }
+        internal static object GetRemoveFromMapText() { return LanraVia.Localization.AppResources.TextRemoveFromMap; }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetRemoveAllFromMapText() { return PlatformHelper.Localization.AppResources.TextRemoveAllFromMap; }
+        internal static object GetRemoveAllFromMapText() { return LanraVia.Localization.AppResources.TextRemoveAllFromMap; }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetShowInDbText() { return PlatformHelper.Localization.AppResources.TextShowInDb; }
+        internal static object GetShowInDbText() { return LanraVia.Localization.AppResources.TextShowInDb; }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetPropertiesText() { return PlatformHelper.Localization.AppResources.Properties; }
+        internal static object GetPropertiesText() { return LanraVia.Localization.AppResources.Properties; }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetShowOnDiscText() { return PlatformHelper.Localization.AppResources.TextShowOnDisc; }
+        internal static object GetShowOnDiscText() { return LanraVia.Localization.AppResources.TextShowOnDisc; }
         /// <summary>
         /// A fresh builder is needed for every state machine. An async-void builder captures the
         /// current synchronization context, so later failures are raised there and not thrown back
@@ -290,11 +290,11 @@ namespace BelviVo.UI
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static AsyncVoidMethodBuilder CreateVoidBuilder() { return AsyncVoidMethodBuilder.Create(); }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetMarkFirstItem(object selection) { return ((PlatformHelper.Db.Selection)selection).MarkFirstItem; }
+        internal static object GetMarkFirstItem(object selection) { return ((LanraVia.Db.Selection)selection).MarkFirstItem; }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetMarkSource(object mark) { return ((IMark)mark).Source; }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void InitCopyPaste(object selection, DropAction action) { CopyPasteSelections.Init((PlatformHelper.Db.Selection)selection, action); }
+        internal static void InitCopyPaste(object selection, DropAction action) { CopyPasteSelections.Init((LanraVia.Db.Selection)selection, action); }
         /// <summary>
         /// Each call returns a separate Task builder. Sharing one between two state machines would
         /// mix up their completion.
@@ -317,13 +317,13 @@ namespace BelviVo.UI
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetExceptionMessage(object exception) { return ((Exception)exception).Message; }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetDestViewmodel(object selection) { return ((PlatformHelper.Db.Selection)selection).DestViewmodel; }
+        internal static object GetDestViewmodel(object selection) { return ((LanraVia.Db.Selection)selection).DestViewmodel; }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void AssignDefaultViewmodel(object selection) { DefaultTables.AssignDefaultViewmodelAndCat((PlatformHelper.Db.Selection)selection); }
+        internal static void AssignDefaultViewmodel(object selection) { DefaultTables.AssignDefaultViewmodelAndCat((LanraVia.Db.Selection)selection); }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetInfoDialogs(object manager) { return ((Xplorer.XplorerManager)manager).InfoDialogs; }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object RemoveMapSelection(object mapControl, object selection) { return ((IMapControlQvm3)mapControl).RemoveSelection((PlatformHelper.Db.Selection)selection); }
+        internal static object RemoveMapSelection(object mapControl, object selection) { return ((IMapControlQvm3)mapControl).RemoveSelection((LanraVia.Db.Selection)selection); }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetLiveManager() { return LanraviaApp.LiveManager; }
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -1,6 +1,6 @@
 using BelviVo.Settings;
 using BelviVo.UI.Maps;
-using QvX.ExtensionMethods;
+using LanraVia.ExtensionMethods;
 using static LanraVia.Extensions;
 using LanraVia.Export;
 using LanraVia.Import;

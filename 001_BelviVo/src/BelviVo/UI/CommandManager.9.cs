@@ -1,6 +1,6 @@
 using Imaging;
-using PlatformHelper.Db;
-using PlatformHelper.Localization;
+using LanraVia.Db;
+using LanraVia.Localization;
 using System;
 
 namespace BelviVo.UI

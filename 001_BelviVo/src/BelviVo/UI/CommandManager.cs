@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using LanraVia.Localization;
 using LanraVia.Maps;
-using QvX.DragDrop;
+using LanraVia.DragDrop;
 using LanraVia.Db;
 
 namespace BelviVo.UI

@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using Eto.Forms;
 using Eto.Drawing;
-using PlatformHelper.Localization;
+using LanraVia.Localization;
 using QvLoc.Resources;
 
 namespace BelviVo.UI {

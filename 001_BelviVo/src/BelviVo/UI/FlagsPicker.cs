@@ -4,8 +4,8 @@ using System.Globalization;
 using System.Linq;
 using Eto.Drawing;
 using Eto.Forms;
-using PlatformHelper;
-using PlatformHelper.Localization;
+using LanraVia;
+using LanraVia.Localization;
 
 namespace BelviVo.UI
 {

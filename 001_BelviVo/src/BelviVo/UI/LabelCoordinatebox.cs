@@ -1,4 +1,4 @@
-using PlatformHelper.Geo;
+using LanraVia.Geo;
 
 namespace BelviVo.UI
 {

@@ -128,7 +128,7 @@ namespace BelviVo.UI
             string text = base.Text;
             // A null title stays null; the last argument is true when the edition lacks the
             // feature.
-            base.Text = text == null ? null : PlatformHelper.Extensions.TogglePrefix(text, (string)LookupResource(11416), !_ok);
+            base.Text = text == null ? null : LanraVia.Extensions.TogglePrefix(text, (string)LookupResource(11416), !_ok);
         }
 
         #region method

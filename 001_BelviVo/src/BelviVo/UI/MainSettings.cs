@@ -6,7 +6,7 @@ using Eto.Forms;
 using Eto.Drawing;
 
 using LanraviaApp = BelviVo.LanraviaApp;
-using AppResources = PlatformHelper.Localization.AppResources;
+using AppResources = LanraVia.Localization.AppResources;
 using StringResources = Imaging.StringResources;
 using SyncButton = Imaging.SyncButton;
 using AppInfo = Imaging.AppInfo;
@@ -291,7 +291,7 @@ namespace BelviVo.UI
 			/// Applies the whole profile to LanraviaApp.Settings.Navi rather than to a settings
 			/// object handed to a page.
 			/// </summary>
-			internal void OnParameterChanged(PlatformHelper.Navi.Profiles.Profile profile)
+			internal void OnParameterChanged(LanraVia.Navi.Profiles.Profile profile)
 			{
 				LanraviaApp.Settings.Navi.ApplyProfile(profile);
 			}

@@ -6,7 +6,7 @@ using Eto.Drawing;
 using Eto.Forms;
 using Imaging;
 using LanraVia;
-using QvX.Diagnose;
+using LanraVia.Diagnose;
 using LanraVia.Localization;
 using BelviVo.Import;
 using BelviVo.Planning;

@@ -4,7 +4,7 @@ using Eto.Forms;
 using System;
 
 using static QvLoc.Loc;
-using static PlatformHelper.Extensions;
+using static LanraVia.Extensions;
 using System.Xml.Linq;
 using System.Linq;
 using Imaging;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Eto.Drawing;
 using Eto.Forms;
-using PlatformHelper.Localization;
+using LanraVia.Localization;
 using Imaging;
 using BelviVo.UI.Icons;
 using BelviVo.Settings.Controls;

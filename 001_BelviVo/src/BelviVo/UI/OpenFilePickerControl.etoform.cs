@@ -1,5 +1,5 @@
 using Eto.Forms;
-using PlatformHelper.Localization;
+using LanraVia.Localization;
 using BelviVo.UI.Xplorer.Dialogs;
 using System;
 

@@ -1,5 +1,5 @@
 using Eto.Forms;
-using PlatformHelper.Localization;
+using LanraVia.Localization;
 using System;
 using System.Linq;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-using PlatformHelper.Localization;
+using LanraVia.Localization;
 using Imaging;
 using Eto.Drawing;
 using Eto.Forms;

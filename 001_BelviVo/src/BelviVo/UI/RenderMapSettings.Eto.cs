@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Eto.Forms;
 using BelviVo.Settings;
-using PlatformHelper.Localization;
+using LanraVia.Localization;
 using QvxWin;
 using System;
 using BelviVo.UI.Maps;

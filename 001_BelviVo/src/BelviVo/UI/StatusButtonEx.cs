@@ -1,7 +1,7 @@
 using Orientation = System.Windows.Controls.Orientation;
 using Point = Eto.Drawing.Point;
 using System;
-using PlatformHelper;
+using LanraVia;
 using Imaging;
 using Eto.Forms;
 using Eto.Drawing;

@@ -5,10 +5,10 @@ using System.Linq;
 using System.Threading.Tasks;
 using Eto.Drawing;
 using Eto.Forms;
-using PlatformHelper.Db;
-using PlatformHelper.Db.Style;
-using PlatformHelper.Localization;
-using PlatformHelper.Files;
+using LanraVia.Db;
+using LanraVia.Db.Style;
+using LanraVia.Localization;
+using LanraVia.Files;
 using BelviVo.UI.Icons;
 using BelviVo.UI.Xplorer;
 using BelviVo.UI.Xplorer.Dialogs;
@@ -122,7 +122,7 @@ namespace BelviVo.UI
             if (!string.IsNullOrEmpty(_filter.Text))
             {
                 // The filter text is trimmed and matched against symbol names regardless of case.
-                symbols = from s in symbols where PlatformHelper.Extensions.ContainsCaseInvariant(s.Name, _filter.Text.Trim()) select s;
+                symbols = from s in symbols where LanraVia.Extensions.ContainsCaseInvariant(s.Name, _filter.Text.Trim()) select s;
             }
 
             if (c != null)
@@ -352,7 +352,7 @@ namespace BelviVo.UI
 
             _list.nRS();
 
-            progress2.ReportProgress("", PlatformHelper.eReportStatus.RefreshingData, 0);
+            progress2.ReportProgress("", LanraVia.eReportStatus.RefreshingData, 0);
 
 
             // Building the items loads every icon bitmap, so it runs off the UI thread.
@@ -438,7 +438,7 @@ namespace BelviVo.UI
             {
                 UpdateList();
 
-                progress2.ReportProgress("", PlatformHelper.eReportStatus.Finished, 0);
+                progress2.ReportProgress("", LanraVia.eReportStatus.Finished, 0);
             });
         }
 

@@ -1,6 +1,6 @@
 using Eto;
 using Eto.Forms;
-using PlatformHelper.Db;
+using LanraVia.Db;
 using BelviVo.UI.Maps;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,7 @@
 using Eto.Drawing;
 using Eto.Forms;
 
-using PlatformHelper.Localization;
+using LanraVia.Localization;
 
 namespace BelviVo.UI
 {

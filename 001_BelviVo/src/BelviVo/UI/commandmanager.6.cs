@@ -3,8 +3,8 @@ using System.Threading.Tasks;
 using Eto.Drawing;
 using Eto.Forms;
 using Imaging;
-using PlatformHelper.DragDrop;
-using PlatformHelper.Db;
+using LanraVia.DragDrop;
+using LanraVia.Db;
 
 namespace BelviVo.UI
 {

@@ -4,9 +4,9 @@ using System.Threading.Tasks;
 
 using Imaging;
 
-using PlatformHelper;
-using PlatformHelper.Db;
-using PlatformHelper.DragDrop;
+using LanraVia;
+using LanraVia.Db;
+using LanraVia.DragDrop;
 
 using BelviVo;
 

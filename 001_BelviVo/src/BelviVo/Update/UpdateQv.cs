@@ -6,8 +6,8 @@ using Eto.Forms;
 using Eto.Drawing;
 using System.Xml.Serialization;
 using System.Linq;
-using PlatformHelper;
-using PlatformHelper.Localization;
+using LanraVia;
+using LanraVia.Localization;
 using BelviVo.UI;
 
 
@@ -76,7 +76,7 @@ namespace BelviVo.Update
 
             dlg.HideKeepOpen();
 
-            dlg.AbortButton.Text = PlatformHelper.Localization.AppResources.CloseButton;
+            dlg.AbortButton.Text = LanraVia.Localization.AppResources.CloseButton;
             dlg.Closed += (sender, e) =>
             {
             };
@@ -133,7 +133,7 @@ namespace BelviVo.Update
                 // File name, maybe overwrite
                 string file = Path.Combine(QvxApp.DownloadsDir, Path.GetFileName(_update.Download));
                 if (File.Exists(file) == true && QvxApp.FileOperations.GetSize(file) == _update.Filesize
-                    && Helper.ConfirmAction(string.Format(PlatformHelper.Localization.AppResources.MessageExistsOverwrite, file), null, MessageBoxDefaultButton.OK) == false)
+                    && Helper.ConfirmAction(string.Format(LanraVia.Localization.AppResources.MessageExistsOverwrite, file), null, MessageBoxDefaultButton.OK) == false)
                 {
                     _update.UpdateFile = file;
                     return;
@@ -157,7 +157,7 @@ namespace BelviVo.Update
             }
             catch (Exception ex)
             {
-                string msg = PlatformHelper.HelperX.CreateExeptionMessage(ex, false);
+                string msg = LanraVia.HelperX.CreateExeptionMessage(ex, false);
 
                 Helper.ShowMessage(msg, MessageBoxType.Information);
             }
@@ -169,7 +169,7 @@ namespace BelviVo.Update
 
         private void BtnUpdate_Click(object sender, EventArgs e)
         {
-            if (Helper.AskYesNo(PlatformHelper.Localization.AppResources.UpdateEndAndInstall, null, MessageBoxDefaultButton.OK) == false)
+            if (Helper.AskYesNo(LanraVia.Localization.AppResources.UpdateEndAndInstall, null, MessageBoxDefaultButton.OK) == false)
                 return;
 
             Helper.RunProcess(_update.UpdateFile);
@@ -181,8 +181,8 @@ namespace BelviVo.Update
             if (_update.HasDownload)
             {
                 _txtReadme.Text =
-                        (PlatformHelper.Localization.AppResources.ResourceLanguage == "de" ? _update.Comment_de : _update.Comment_en)
-                + $"\n\n({_update.Date} | Download {_update.Download} | {PlatformHelper.Geo.Units.FormatSizeMem(_update.Filesize)})\n\n" + _update.Result;
+                        (LanraVia.Localization.AppResources.ResourceLanguage == "de" ? _update.Comment_de : _update.Comment_en)
+                + $"\n\n({_update.Date} | Download {_update.Download} | {LanraVia.Geo.Units.FormatSizeMem(_update.Filesize)})\n\n" + _update.Result;
                 _txtReadme.CaretIndex = 0;
 
                 _btnDownload.Enabled = true;
@@ -205,7 +205,7 @@ namespace BelviVo.Update
             if (_update.HasUpdate == false)
                 return;
 
-            _progress?.ReportProgress(PlatformHelper.Localization.AppResources.UpdateReadyToInstall, eReportStatus.Finita, 0);
+            _progress?.ReportProgress(LanraVia.Localization.AppResources.UpdateReadyToInstall, eReportStatus.Finita, 0);
         }
 
         private async Task Check()
@@ -224,7 +224,7 @@ namespace BelviVo.Update
                 // Fetch version info
                 var src = QvxApp.OemConfig.UpdateXml;
                 var srcTxt = QvxApp.OemConfig.UpdateTxt;
-                var download = await PlatformHelper.HelperWeb.DownloadAsyncResult(src);
+                var download = await LanraVia.HelperWeb.DownloadAsyncResult(src);
 
                 if (download.IsOk == false)
                     throw new Exception(download.ErrorMessage);
@@ -254,7 +254,7 @@ namespace BelviVo.Update
                 }
                 else
                 {
-                    download = await PlatformHelper.HelperWeb.DownloadAsyncResult(srcTxt);
+                    download = await LanraVia.HelperWeb.DownloadAsyncResult(srcTxt);
 
                     if (download.IsOk == false)
                         throw new Exception(download.ErrorMessage);
@@ -265,7 +265,7 @@ namespace BelviVo.Update
             {
                 _update = new UpdateInfoUpdateInfoApp()
                 {
-                    Result = PlatformHelper.HelperX.CreateExeptionMessage(ex, false)
+                    Result = LanraVia.HelperX.CreateExeptionMessage(ex, false)
                 };
             }
             finally

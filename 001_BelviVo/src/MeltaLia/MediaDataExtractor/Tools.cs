@@ -2,8 +2,8 @@ using System;
 using System.IO;
 using System.Collections.Generic;
 using System.Linq;
-using PlatformHelper;
-using PlatformHelper.Db;
+using LanraVia;
+using LanraVia.Db;
 using MetadataExtractor;
 using MetadataExtractor.Formats.Exif;
 using Imaging;
@@ -12,7 +12,7 @@ namespace MeltaLia.MediaDataExtractor
 {
 	class Tools
     {
-		public static void ExifInfos(string file, PlatformHelper.Db.Photo photo)
+		public static void ExifInfos(string file, LanraVia.Db.Photo photo)
 		{
 			// single place to get all exif tag info about a photo
 			try

@@ -4,7 +4,7 @@ using System.Threading;
 using System.Windows.Forms;
 using OpenTK;
 using LanraVia;
-using QvX.DragDrop;
+using LanraVia.DragDrop;
 using LanraVia.Maps;
 using LanraVia.Primitives;
 using BelviVo;

@@ -3,17 +3,17 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Imaging;
-using PlatformHelper;
-using PlatformHelper.Db;
-using PlatformHelper.Geo;
-using PlatformHelper.Maps;
+using LanraVia;
+using LanraVia.Db;
+using LanraVia.Geo;
+using LanraVia.Maps;
 using BelviVo;
 using BelviVo.UI.Xplorer;
 using SylaNor.Maps.Source;
 using SylaNor.Maps.World;
 using SylaNor.Maps.World.Shape;
 using OpenTK;
-using eDatatypes = PlatformHelper.Db.EnumsConsts.eDatatypes;
+using eDatatypes = LanraVia.Db.EnumsConsts.eDatatypes;
 
 namespace SylaNor.Maps
 {

@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using OpenTK.Graphics.OpenGL;
 using OpenTK;
 using OpenTK.Graphics;
-using PlatformHelper;
-using PlatformHelper.Geo;
-using PlatformHelper.Db;
+using LanraVia;
+using LanraVia.Geo;
+using LanraVia.Db;
 using Imaging;
 
 using SylaNor.Maps;

@@ -1,11 +1,11 @@
 using System;
-using PlatformHelper;
+using LanraVia;
 using System.Net.Http;
 using System.Net.Http.Headers;
-using PlatformHelper.Live.Dropbox;
+using LanraVia.Live.Dropbox;
 using System.Linq;
-using PlatformHelper.Live.Cloud;
-using PlatformHelper.Live.OneDrive;
+using LanraVia.Live.Cloud;
+using LanraVia.Live.OneDrive;
 
 namespace ZensaLix.Cloud
 {
@@ -43,7 +43,7 @@ namespace ZensaLix.Cloud
     {
         public static HttpClient GetWithToken(string token)
         {
-            return PlatformHelper.MyHttpClient.GetInstance(new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", token));
+            return LanraVia.MyHttpClient.GetInstance(new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", token));
         }
     }
 }

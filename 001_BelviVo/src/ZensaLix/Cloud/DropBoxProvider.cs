@@ -1,9 +1,9 @@
 using GeoJSON.Net.Feature;
 using Newtonsoft.Json;
-using PlatformHelper;
-using PlatformHelper.Db;
-using PlatformHelper.Files;
-using PlatformHelper.Live.Cloud;
+using LanraVia;
+using LanraVia.Db;
+using LanraVia.Files;
+using LanraVia.Live.Cloud;
 using SimpleAuth;
 using SimpleAuth.Providers;
 using System;

@@ -5,12 +5,12 @@ using System.IO;
 using System.Net;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
-using PlatformHelper;
-using PlatformHelper.Db;
-using PlatformHelper.Declares;
-using PlatformHelper.Declares.Clouds;
-using PlatformHelper.Files;
-using PlatformHelper.Live.Cloud;
+using LanraVia;
+using LanraVia.Db;
+using LanraVia.Declares;
+using LanraVia.Declares.Clouds;
+using LanraVia.Files;
+using LanraVia.Live.Cloud;
 
 namespace ZensaLix.Cloud
 {

@@ -4,9 +4,9 @@ using System.Threading;
 using System.Threading.Tasks;
 using QvWpd;
 using BelviVo;
-using PlatformHelper;
-using PlatformHelper.Diagnose;
-using PlatformHelper.Gps;
+using LanraVia;
+using LanraVia.Diagnose;
+using LanraVia.Gps;
 
 namespace ZensaLix.Usb
 {

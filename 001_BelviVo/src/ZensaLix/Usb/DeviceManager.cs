@@ -5,11 +5,11 @@ using System.Linq;
 using System.Threading.Tasks;
 using Eto.Forms;
 using Microsoft.Win32;
-using PlatformHelper.Db;
-using PlatformHelper.Diagnose;
+using LanraVia.Db;
+using LanraVia.Diagnose;
 using BelviVo;
-using PlatformHelper.Files;
-using PlatformHelper.Gps;
+using LanraVia.Files;
+using LanraVia.Gps;
 
 namespace ZensaLix.Usb
 {

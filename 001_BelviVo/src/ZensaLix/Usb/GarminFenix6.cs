@@ -4,10 +4,10 @@ using System.Threading.Tasks;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
-using PlatformHelper;
-using PlatformHelper.Db;
-using PlatformHelper.Files;
-using PlatformHelper.Gps;
+using LanraVia;
+using LanraVia.Db;
+using LanraVia.Files;
+using LanraVia.Gps;
 using QvWpd;
 using Imaging;
 

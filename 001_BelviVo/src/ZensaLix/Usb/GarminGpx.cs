@@ -1,12 +1,12 @@
 using Eto.Drawing;
 using Eto.Forms;
 using Imaging;
-using PlatformHelper;
-using PlatformHelper.Db;
-using PlatformHelper.Export;
-using PlatformHelper.Files;
-using PlatformHelper.Gps;
-using PlatformHelper.Xml;
+using LanraVia;
+using LanraVia.Db;
+using LanraVia.Export;
+using LanraVia.Files;
+using LanraVia.Gps;
+using LanraVia.Xml;
 using BelviVo;
 using BelviVo.UI;
 using System;
@@ -14,8 +14,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
 using BelviVo.Import;
-using PlatformHelper.Localization;
-using static PlatformHelper.Db.EnumsConsts;
+using LanraVia.Localization;
+using static LanraVia.Db.EnumsConsts;
 using static BelviVo.QvxApp;
 
 namespace ZensaLix.Usb

@@ -1,11 +1,11 @@
-using PlatformHelper.Db;
+using LanraVia.Db;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
-using PlatformHelper.Geo;
-using PlatformHelper.Gps;
-using PlatformHelper.Diagnose;
+using LanraVia.Geo;
+using LanraVia.Gps;
+using LanraVia.Diagnose;
 using BelviVo;
 using System.Runtime.CompilerServices;
 
@@ -52,7 +52,7 @@ namespace ZensaLix.Usb
     {
       // Bytes 2, 1 and 0 of the converted colour are compared with R, G and B, so the order of
       // this array matters.
-      var argb = (byte[])PlatformHelper.HelperX.Color2Argb(mark.Color1);
+      var argb = (byte[])LanraVia.HelperX.Color2Argb(mark.Color1);
       var mindistance = Int32.MaxValue;
       var gcolor = 0;
 
@@ -168,7 +168,7 @@ namespace ZensaLix.Usb
       }
       resultpts.Add(exportpts.Last());
 
-      var route = routex.Mark.Clone as PlatformHelper.Db.Route;
+      var route = routex.Mark.Clone as LanraVia.Db.Route;
       route.Navitrack = null;
       route.IdCat = routex.Mark.IdCat;
       route.Name = route.Name + LookupString(9778) + limits.MaxRoutePts.ToString() + LookupString(12044) + limits.MaxShapingPtsBetweenVias.ToString() + LookupString(9786);
@@ -235,7 +235,7 @@ namespace ZensaLix.Usb
       }
       resultpts.Add(exportpts.Last());
 
-      var route = routex.Mark.Clone as PlatformHelper.Db.Route;
+      var route = routex.Mark.Clone as LanraVia.Db.Route;
       route.IdCat = routex.Mark.IdCat;
       route.Name = route.Name + LookupString(9778) + limits.MaxRoutePts.ToString() + LookupString(6444) + limits.MaxShapingPtsBetweenVias.ToString() + LookupString(9786);
 

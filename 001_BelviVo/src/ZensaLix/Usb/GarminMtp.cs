@@ -2,10 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using PlatformHelper;
-using PlatformHelper.Db;
-using PlatformHelper.Files;
-using PlatformHelper.Gps;
+using LanraVia;
+using LanraVia.Db;
+using LanraVia.Files;
+using LanraVia.Gps;
 using QvWpd;
 using System.IO;
 
@@ -39,7 +39,7 @@ namespace ZensaLix.Usb
     public event GpsRawDataDelegate OnRawData;
     public string Name { get; set; }
     public GpsDeviceLimits Limits { get; set; }
-    public PlatformHelper.Db.Capabilities Capabilities { get; private set; }
+    public LanraVia.Db.Capabilities Capabilities { get; private set; }
     public string Info { get; set; }
     public string Source { get { return Name; } set { } }
     public bool GpsOnlineActive { get; set; }

@@ -5,11 +5,11 @@ using System.Threading;
 using System.Threading.Tasks;
 using Eto.Forms;
 using GarXface.Devices;
-using PlatformHelper;
-using PlatformHelper.Db;
-using PlatformHelper.Db.Style;
-using PlatformHelper.Geo;
-using PlatformHelper.Gps;
+using LanraVia;
+using LanraVia.Db;
+using LanraVia.Db.Style;
+using LanraVia.Geo;
+using LanraVia.Gps;
 using BelviVo;
 
 namespace ZensaLix.Usb

@@ -1,8 +1,8 @@
 using Microsoft.WindowsAPICodePack.Sensors;
-using PlatformHelper;
-using PlatformHelper.Db;
-using PlatformHelper.Files;
-using PlatformHelper.Gps;
+using LanraVia;
+using LanraVia.Db;
+using LanraVia.Files;
+using LanraVia.Gps;
 using System;
 using System.Collections.Generic;
 using System.IO.Ports;

@@ -6,7 +6,7 @@ using Imaging;
 using LanraVia.Db;
 using LanraVia.Files;
 using LanraVia.Geo;
-using QvX.Gps;
+using LanraVia.Gps;
 using BelviVo;
 using BelviVo.Settings;
 using BelviVo.UI;

@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
-using PlatformHelper.Files;
+using LanraVia.Files;
 using QvWpd;
-using PlatformHelper;
+using LanraVia;
 using MetadataExtractor;
 
 

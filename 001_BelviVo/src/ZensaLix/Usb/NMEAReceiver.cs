@@ -1,8 +1,8 @@
-using PlatformHelper;
-using PlatformHelper.Db;
-using PlatformHelper.Files;
-using PlatformHelper.Geo;
-using PlatformHelper.Gps;
+using LanraVia;
+using LanraVia.Db;
+using LanraVia.Files;
+using LanraVia.Geo;
+using LanraVia.Gps;
 using BelviVo;
 using System;
 using System.Collections.Concurrent;
@@ -157,7 +157,7 @@ namespace ZensaLix.Usb
                                     // Name and Capabilities are set only when a line is recognised
                                     // as NMEA.
                                     Name = "Plugin " + _device.Name + ":";
-                                    Capabilities = PlatformHelper.Db.Capabilities.Gps;
+                                    Capabilities = LanraVia.Db.Capabilities.Gps;
                                     break;
                                 }
                             }

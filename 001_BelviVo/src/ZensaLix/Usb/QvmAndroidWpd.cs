@@ -1,14 +1,14 @@
 using System;
 using QvWpd;
-using PlatformHelper;
-using PlatformHelper.Db;
+using LanraVia;
+using LanraVia.Db;
 using System.Windows.Forms;
 using System.Threading.Tasks;
 using System.Linq;
-using PlatformHelper.Files;
+using LanraVia.Files;
 using System.Collections.Generic;
 using System.IO;
-using PlatformHelper.Gps;
+using LanraVia.Gps;
 using BelviVo;
 
 namespace ZensaLix.Usb

@@ -3,7 +3,7 @@ using LanraVia;
 using LanraVia.Db;
 using LanraVia.Export;
 using LanraVia.Files;
-using QvX.Gps;
+using LanraVia.Gps;
 using BelviVo;
 using BelviVo.Export;
 using BelviVo.UI;

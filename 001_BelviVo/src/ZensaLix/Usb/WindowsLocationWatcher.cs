@@ -1,8 +1,8 @@
-using PlatformHelper.Db;
-using PlatformHelper.Files;
-using PlatformHelper.Geo;
-using PlatformHelper.Gps;
-using PlatformHelper;
+using LanraVia.Db;
+using LanraVia.Files;
+using LanraVia.Geo;
+using LanraVia.Gps;
+using LanraVia;
 using System;
 using System.Collections.Generic;
 using System.Device.Location;
@@ -21,7 +21,7 @@ namespace ZensaLix.Usb
     {
       _device = device;
       _status = "initializing...";
-      Name = PlatformHelper.Localization.AppResources.WindowsLocationService1;
+      Name = LanraVia.Localization.AppResources.WindowsLocationService1;
     }
 
     public void Dispose()
@@ -153,7 +153,7 @@ namespace ZensaLix.Usb
     {
       GeoCoordinateWatcher watcher = null;
       bool result = false;
-      Name = PlatformHelper.Localization.AppResources.WindowsLocationService1;
+      Name = LanraVia.Localization.AppResources.WindowsLocationService1;
       try
       {
         // Use the default constructor to represent all sources. 
@@ -168,8 +168,8 @@ namespace ZensaLix.Usb
 
           if (watcher.Permission == GeoPositionPermission.Denied)
           {
-            Status = PlatformHelper.Localization.AppResources.WinLocationPermissionHint;
-            Name = PlatformHelper.Localization.AppResources.WindowsLocationService1 + $" {PlatformHelper.Localization.AppResources.WinLocationPermission}...";
+            Status = LanraVia.Localization.AppResources.WinLocationPermissionHint;
+            Name = LanraVia.Localization.AppResources.WindowsLocationService1 + $" {LanraVia.Localization.AppResources.WinLocationPermission}...";
           }
           else if (watcher.Permission == GeoPositionPermission.Granted)
           {
@@ -178,16 +178,16 @@ namespace ZensaLix.Usb
           else
           {
             Status = "WindowsLocationService: " + watcher.Permission;
-            Name = PlatformHelper.Localization.AppResources.WindowsLocationService1 + " " + Status + "...";
+            Name = LanraVia.Localization.AppResources.WindowsLocationService1 + " " + Status + "...";
           }
 
-          BelviVo.LanraviaApp.Diagnose.AddEvent("WindowsLocationService", PlatformHelper.Diagnose.EventType.Info, Status, false);
+          BelviVo.LanraviaApp.Diagnose.AddEvent("WindowsLocationService", LanraVia.Diagnose.EventType.Info, Status, false);
           result = true;
         }
       }
       catch (Exception ex)
       {
-        BelviVo.LanraviaApp.Diagnose.AddEvent("WindowsLocationService", PlatformHelper.Diagnose.EventType.Exception, ex.Message, false);
+        BelviVo.LanraviaApp.Diagnose.AddEvent("WindowsLocationService", LanraVia.Diagnose.EventType.Exception, ex.Message, false);
       }
       finally
       {
@@ -229,7 +229,7 @@ namespace ZensaLix.Usb
       }
     }
 
-    PlatformHelper.Geo.Coordinate _lastPos = null;
+    LanraVia.Geo.Coordinate _lastPos = null;
 
     private void _watcher_PositionChanged(object sender, GeoPositionChangedEventArgs<GeoCoordinate> e)
     {

@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using static LanraVia.Gps.NMEA;
 using LanraVia.Db;
 using LanraVia.Geo;
-using QvX.Crypt.MD5;
+using LanraVia.Crypt.MD5;
 
 namespace LanraVia.Live.QVTG
 {

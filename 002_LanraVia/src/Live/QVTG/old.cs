@@ -1,5 +1,5 @@
 using Newtonsoft.Json;
-using QvX.Crypt.MD5;
+using LanraVia.Crypt.MD5;
 using LanraVia.Db;
 using static LanraVia.Gps.NMEA;
 using LanraVia.Tiles;

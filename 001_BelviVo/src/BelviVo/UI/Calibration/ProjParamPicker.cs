@@ -4,8 +4,8 @@ using System.Linq;
 using Eto.Forms;
 using Proj4CSharp;
 using static Proj4CSharp.Parameters;
-using PlatformHelper.Db;
-using PlatformHelper.Maps.Projection;
+using LanraVia.Db;
+using LanraVia.Maps.Projection;
 
 namespace BelviVo.UI.Calibration
 {
@@ -116,7 +116,7 @@ namespace BelviVo.UI.Calibration
 			{
 				// The Proj4 object is built only to validate the string, and its exception message
 				// is reported.
-				new PlatformHelper.Maps.Projection.Proj4(Value.Source);
+				new LanraVia.Maps.Projection.Proj4(Value.Source);
 				Helper.ShowMessage("Projection OK", MessageBoxType.Information);
 			}
 			catch (Exception ex)

@@ -1,8 +1,8 @@
 using Eto.Drawing;
 using Eto.Forms;
 using Imaging;
-using PlatformHelper.Db;
-using PlatformHelper.Maps.Projection;
+using LanraVia.Db;
+using LanraVia.Maps.Projection;
 using System;
 
 namespace BelviVo.UI.Calibration

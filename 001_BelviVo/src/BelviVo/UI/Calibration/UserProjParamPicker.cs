@@ -5,8 +5,8 @@ using Eto.Drawing;
 using Eto.Forms;
 using Proj4CSharp;
 using static Proj4CSharp.Parameters;
-using PlatformHelper;
-using PlatformHelper.Db;
+using LanraVia;
+using LanraVia.Db;
 
 namespace BelviVo.UI.Calibration
 {

@@ -1,7 +1,7 @@
 using Eto.Drawing;
 using Eto.Forms;
 using BelviVo.UI.Icons;
-using PlatformHelper.Localization;
+using LanraVia.Localization;
 using System;
 using System.Collections.Generic;
 using System.Linq;

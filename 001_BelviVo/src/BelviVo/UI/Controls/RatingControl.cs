@@ -1,4 +1,4 @@
-using PlatformHelper.Localization;
+using LanraVia.Localization;
 using System;
 using System.Runtime.CompilerServices;
 
@@ -42,21 +42,21 @@ namespace BelviVo.UI.Controls
 			SetToolbarGroup(r0, "");
 
 			r1 = new StatusButtonEx(r4Click);
-			SetButtonText(r1, PlatformHelper.Db.Ratings.whitestar);
+			SetButtonText(r1, LanraVia.Db.Ratings.whitestar);
 			SetToolTip(r1, strRating);
 			SetTag(r1, 1);
 			SetEnabled(r1, true);
 			SetToolbarGroup(r1, "");
 
 			r2 = new StatusButtonEx(r4Click);
-			SetButtonText(r2, PlatformHelper.Db.Ratings.whitestar);
+			SetButtonText(r2, LanraVia.Db.Ratings.whitestar);
 			SetToolTip(r2, strRating);
 			SetTag(r2, 2);
 			SetEnabled(r2, true);
 			SetToolbarGroup(r2, "");
 
 			r3 = new StatusButtonEx(r4Click);
-			SetButtonText(r3, PlatformHelper.Db.Ratings.whitestar);
+			SetButtonText(r3, LanraVia.Db.Ratings.whitestar);
 			SetToolTip(r3, strRating);
 			r3.Tag = 3;
 			SetEnabled(r3, true);
@@ -64,7 +64,7 @@ namespace BelviVo.UI.Controls
 
 			r4 = new StatusButtonEx(r4Click)
 			{
-				Text = PlatformHelper.Db.Ratings.whitestar,
+				Text = LanraVia.Db.Ratings.whitestar,
 				ToolTip = strRating
 			};
 			SetTag(r4, 4);
@@ -73,7 +73,7 @@ namespace BelviVo.UI.Controls
 
 			r5 = new StatusButtonEx(r4Click)
 			{
-				Text = PlatformHelper.Db.Ratings.whitestar
+				Text = LanraVia.Db.Ratings.whitestar
 			};
 			SetToolTip(r5, strRating);
 			SetTag(r5, 5);
@@ -119,11 +119,11 @@ namespace BelviVo.UI.Controls
 			// The value is stored unclamped. Stars compare with >=, so 0 or -1 shows all white and
 			// 3 fills stars 1 to 3.
 			_rating = _r;
-			SetTextValue(GetButton(r1), _r >= 1 ? PlatformHelper.Db.Ratings.blackstar : PlatformHelper.Db.Ratings.whitestar);
-			SetTextValue(GetButton(r2), _r >= 2 ? PlatformHelper.Db.Ratings.blackstar : PlatformHelper.Db.Ratings.whitestar);
-			SetTextValue(r3.Button, _r >= 3 ? PlatformHelper.Db.Ratings.blackstar : PlatformHelper.Db.Ratings.whitestar);
-			SetTextValue(GetButton(r4), _r >= 4 ? PlatformHelper.Db.Ratings.blackstar : PlatformHelper.Db.Ratings.whitestar);
-			SetTextValue(GetButton(r5), _r >= 5 ? PlatformHelper.Db.Ratings.blackstar : PlatformHelper.Db.Ratings.whitestar);
+			SetTextValue(GetButton(r1), _r >= 1 ? LanraVia.Db.Ratings.blackstar : LanraVia.Db.Ratings.whitestar);
+			SetTextValue(GetButton(r2), _r >= 2 ? LanraVia.Db.Ratings.blackstar : LanraVia.Db.Ratings.whitestar);
+			SetTextValue(r3.Button, _r >= 3 ? LanraVia.Db.Ratings.blackstar : LanraVia.Db.Ratings.whitestar);
+			SetTextValue(GetButton(r4), _r >= 4 ? LanraVia.Db.Ratings.blackstar : LanraVia.Db.Ratings.whitestar);
+			SetTextValue(GetButton(r5), _r >= 5 ? LanraVia.Db.Ratings.blackstar : LanraVia.Db.Ratings.whitestar);
 		}
 
 		public int SelectedItem

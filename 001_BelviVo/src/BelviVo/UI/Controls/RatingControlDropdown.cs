@@ -15,7 +15,7 @@ namespace BelviVo.UI.Controls
             ValueLabels = FilterRatings;
             Values = new List<int>() { 0, 1, 2, 3,4,5 };
             SelectedItem = 0;
-            ToolTip =PlatformHelper.Localization.AppResources.Rating;
+            ToolTip =LanraVia.Localization.AppResources.Rating;
         }
         public static string BuildStarString(int rating)
         {
@@ -37,7 +37,7 @@ namespace BelviVo.UI.Controls
              blackstar = "★";
 
             var ratingMenu = new List<string>();
-            ratingMenu.Add(PlatformHelper.Localization.AppResources.NoRating);
+            ratingMenu.Add(LanraVia.Localization.AppResources.NoRating);
             ratingMenu.Add(blackstar);
             ratingMenu.Add(blackstar+blackstar);
             ratingMenu.Add(blackstar + blackstar+blackstar);

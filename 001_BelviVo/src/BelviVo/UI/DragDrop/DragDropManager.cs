@@ -1,7 +1,7 @@
 using System;
 using Eto.Forms;
 using LanraVia;
-using QvX.DragDrop;
+using LanraVia.DragDrop;
 using LanraVia.Db;
 using Eto.Drawing;
 using System.Linq;

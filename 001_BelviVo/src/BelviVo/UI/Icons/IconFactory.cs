@@ -6,7 +6,7 @@ using System.Reflection;
 using System.Windows;
 using Eto.Drawing;
 using Imaging;
-using PlatformHelper;
+using LanraVia;
 using BelviVo.Skia;
 
 namespace BelviVo.UI.Icons

@@ -3,12 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using Eto.Forms;
 using Imaging;
-using PlatformHelper;
-using PlatformHelper.Db;
-using PlatformHelper.Db.DefaultDbs;
-using PlatformHelper.Db.EnumsConsts;
-using PlatformHelper.Localization;
-using PlatformHelper.Maps;
+using LanraVia;
+using LanraVia.Db;
+using LanraVia.Db.DefaultDbs;
+using LanraVia.Db.EnumsConsts;
+using LanraVia.Localization;
+using LanraVia.Maps;
 
 namespace BelviVo.UI.Map
 {

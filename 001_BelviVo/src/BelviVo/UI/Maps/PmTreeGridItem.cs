@@ -3,7 +3,7 @@ using Eto.Forms;
 using LanraVia;
 using LanraVia.Db;
 using LanraVia.Localization;
-using QvX.Support;
+using LanraVia.Support;
 using BelviVo.UI.Xplorer;
 using SylaNor.Maps;
 

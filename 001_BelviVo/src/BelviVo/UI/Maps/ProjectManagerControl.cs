@@ -7,7 +7,7 @@ using Eto.Drawing;
 using Eto.Forms;
 using Imaging;
 using LanraVia.Db;
-using QvX.DragDrop;
+using LanraVia.DragDrop;
 using LanraVia.Geo;
 using LanraVia.Localization;
 using LanraVia.Maps.MapHelpers;

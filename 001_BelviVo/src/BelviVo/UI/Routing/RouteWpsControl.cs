@@ -3,7 +3,7 @@ using Eto.Forms;
 using Imaging;
 using LanraVia;
 using LanraVia.Db;
-using QvX.DragDrop;
+using LanraVia.DragDrop;
 using LanraVia.Navi.Profiles;
 using BelviVo.Planning;
 using BelviVo.UI.Xplorer;

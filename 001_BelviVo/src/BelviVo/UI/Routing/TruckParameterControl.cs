@@ -4,8 +4,8 @@ using Newtonsoft.Json.Linq;
 using LanraVia.Geo;
 using LanraVia.Localization;
 using LanraVia.Navi.Profiles;
-using QvX.UI;
-using QvX.Widgets;
+using LanraVia.UI;
+using LanraVia.Widgets;
 using System;
 
 namespace BelviVo.UI.Routing

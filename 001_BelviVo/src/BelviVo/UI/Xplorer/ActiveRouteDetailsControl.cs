@@ -1,8 +1,8 @@
 using System;
 using System.Threading.Tasks;
-using PlatformHelper.Db;
+using LanraVia.Db;
 using BelviVo.UI.Icons;
-using PlatformHelper.Localization;
+using LanraVia.Localization;
 using Eto.Drawing;
 using Eto.Forms;
 

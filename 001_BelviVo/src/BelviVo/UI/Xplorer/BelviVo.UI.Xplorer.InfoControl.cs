@@ -1,8 +1,8 @@
 using Eto.Drawing;
 using Eto.Forms;
-using PlatformHelper;
-using PlatformHelper.Db;
-using PlatformHelper.Localization;
+using LanraVia;
+using LanraVia.Db;
+using LanraVia.Localization;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,9 +1,9 @@
 using System.Collections.Generic;
-using PlatformHelper.Db;
-using PlatformHelper.Maps.Projection;
+using LanraVia.Db;
+using LanraVia.Maps.Projection;
 using BelviVo.UI.Calibration;
 using BelviVo.UI.Xplorer.DescriptionPane;
-using PlatformHelper.Localization;
+using LanraVia.Localization;
 
 namespace BelviVo.UI.Xplorer
 {
@@ -65,7 +65,7 @@ namespace BelviVo.UI.Xplorer
         }
 
         private bool _caliChanged;
-        public void SaveChanges(ref PlatformHelper.Db.WhatsChanging whatsChanging)
+        public void SaveChanges(ref LanraVia.Db.WhatsChanging whatsChanging)
         {
             // If the tab was never shown, _calibrationControl is still null and nothing can have
             // been edited.

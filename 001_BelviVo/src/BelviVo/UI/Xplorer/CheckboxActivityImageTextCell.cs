@@ -1,7 +1,7 @@
 using Eto.Drawing;
 using Eto.Forms;
-using PlatformHelper.Db;
-using PlatformHelper.Gps;
+using LanraVia.Db;
+using LanraVia.Gps;
 
 namespace BelviVo.UI.Xplorer
 {

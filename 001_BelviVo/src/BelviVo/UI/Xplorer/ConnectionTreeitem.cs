@@ -2,7 +2,7 @@ using Eto.Drawing;
 using Eto.Forms;
 using LanraVia;
 using LanraVia.Db;
-using QvX.ExternalDataCommon;
+using LanraVia.ExternalDataCommon;
 using LanraVia.Files;
 using LanraVia.Live.Cloud;
 using System;

@@ -7,8 +7,8 @@ using System.Threading.Tasks;
 using Eto.Drawing;
 using Eto.Forms;
 using Imaging;
-using PlatformHelper;
-using PlatformHelper.Db;
+using LanraVia;
+using LanraVia.Db;
 namespace BelviVo.UI.Xplorer
 {
 	public class Database : ListPresenterTreeItem, ITreeItemsSort

@@ -1,10 +1,10 @@
 using Eto.Drawing;
 using Eto.Forms;
-using PlatformHelper;
-using PlatformHelper.Base;
-using PlatformHelper.Base.Script;
-using PlatformHelper.Data;
-using PlatformHelper.Db;
+using LanraVia;
+using LanraVia.Base;
+using LanraVia.Base.Script;
+using LanraVia.Data;
+using LanraVia.Db;
 using BelviVo.Planning;
 using System;
 using System.Runtime.CompilerServices;

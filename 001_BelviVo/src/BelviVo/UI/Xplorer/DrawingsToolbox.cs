@@ -4,8 +4,8 @@ using System.Linq;
 using Eto.Drawing;
 using Eto.Forms;
 using Imaging;
-using PlatformHelper.Db;
-using PlatformHelper.Db.Style;
+using LanraVia.Db;
+using LanraVia.Db.Style;
 using QvLoc.Resources;
 using BelviVo.Planning;
 using BelviVo.Settings;
@@ -81,7 +81,7 @@ namespace BelviVo.UI.Xplorer
                 // Without an active map, only the panel state changes.
                 if (mc == null) return;
                 // If the command yields no IMapControlQvx1, the map mode is left as it is.
-                var drawing = (mc._mapControlQvm3.PerformCommand(PlatformHelper.Maps.MapHelpers.Commands.GetMapFeatureControl) as IMapControlQvx1)?.DrawInMap;
+                var drawing = (mc._mapControlQvm3.PerformCommand(LanraVia.Maps.MapHelpers.Commands.GetMapFeatureControl) as IMapControlQvx1)?.DrawInMap;
                 drawing?.ApplyMagnetAndPlanner(active, _planner);
             };
 
@@ -114,7 +114,7 @@ namespace BelviVo.UI.Xplorer
             _toolBar = new GroupedButtonToolbar(0.85f, radiobuttons.Select(kpv =>kpv.Value.Button).ToArray());
 
             var expl = new ExpanderEx(QvLoc.Resources.Resources7.r780, true, true);
-            expl.Header = new Label { Text = PlatformHelper.Localization.AppResources.DrawingToolboxNewEntities };
+            expl.Header = new Label { Text = LanraVia.Localization.AppResources.DrawingToolboxNewEntities };
             expl.Content = StandardLayouts.CreateVerticalStack(_toolBar, _styleControl.Control, new Padding(0));
             return expl;
         }
@@ -135,7 +135,7 @@ namespace BelviVo.UI.Xplorer
                 // reset to None and its drawing mode is switched off.
                 _checkAction(QvxApp.Settings.Maps.NewDrawingType, false);
 
-                (QvxApp.MapsManager.ActiveInstance?._mapControlQvm3.PerformCommand (PlatformHelper.Maps.MapHelpers.Commands.GetMapFeatureControl) as IMapControlQvx1)?.DrawInMap?.ApplyMagnetAndPlanner(false,null);
+                (QvxApp.MapsManager.ActiveInstance?._mapControlQvm3.PerformCommand (LanraVia.Maps.MapHelpers.Commands.GetMapFeatureControl) as IMapControlQvx1)?.DrawInMap?.ApplyMagnetAndPlanner(false,null);
 
                 _drex = sel.MarkExFirstItem as DrawingEx;
                 _planner =new DrawingPlanningControl(_drex);

@@ -1,10 +1,10 @@
 using System.Linq;
 using Eto.Forms;
-using PlatformHelper.Db;
-using PlatformHelper.Db.Style;
-using PlatformHelper.Splatterings;
+using LanraVia.Db;
+using LanraVia.Db.Style;
+using LanraVia.Splatterings;
 using Eto.Drawing;
-using PlatformHelper.Localization;
+using LanraVia.Localization;
 
 namespace BelviVo.UI.Xplorer
 {

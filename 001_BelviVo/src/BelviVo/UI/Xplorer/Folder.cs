@@ -1,6 +1,6 @@
-using PlatformHelper;
-using PlatformHelper.Db;
-using PlatformHelper.Files;
+using LanraVia;
+using LanraVia.Db;
+using LanraVia.Files;
 using BelviVo.Database;
 using System;
 using System.Collections.Generic;
@@ -62,7 +62,7 @@ namespace BelviVo.UI.Xplorer
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public override async Task<IEnumerable<object>> GetCursor(PlatformHelper.ReportProgressDelegate progressDelegate = null, CancellationToken token = default(CancellationToken))
+        public override async Task<IEnumerable<object>> GetCursor(LanraVia.ReportProgressDelegate progressDelegate = null, CancellationToken token = default(CancellationToken))
         {
             // The listing runs on a pool thread only while _cursor is null; after that, every call
             // returns the same cached collection.

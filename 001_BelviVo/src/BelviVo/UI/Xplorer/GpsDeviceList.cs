@@ -7,11 +7,11 @@ using System.Threading;
 using System.Threading.Tasks;
 using Eto.Drawing;
 using Eto.Forms;
-using PlatformHelper;
-using PlatformHelper.Db;
-using PlatformHelper.Diagnose;
+using LanraVia;
+using LanraVia.Db;
+using LanraVia.Diagnose;
 using QvxApp = BelviVo.QvxApp;
-using PlatformHelper.Gps;
+using LanraVia.Gps;
 using BelviVo.Database;
 using BelviVo.UI.Icons;
 using ZensaLix.Usb;
@@ -71,7 +71,7 @@ namespace BelviVo.UI.Xplorer
                     // still load.
                     try
                     {
-                        var student = (PlatformHelper.Db.GpsDevice)st.Mark;
+                        var student = (LanraVia.Db.GpsDevice)st.Mark;
                         if (student.Gps.Capabilities.HasFlag(Capabilities.Vma))
                         {
                             var userRecordsMarks = new GpsDbsGridItem(student);
@@ -100,7 +100,7 @@ namespace BelviVo.UI.Xplorer
                 {
                     lock (gpslock)
                         _cursor = new ObservableCollection<object>(
-                            from m in QvxApp.DeviceManager.Providers select new ListPresenterGridItem(new PlatformHelper.Db.GpsDevice(m, QvxApp.MapCacheRoot)));
+                            from m in QvxApp.DeviceManager.Providers select new ListPresenterGridItem(new LanraVia.Db.GpsDevice(m, QvxApp.MapCacheRoot)));
                 }
             }
             return _cursor;

@@ -5,10 +5,10 @@ namespace BelviVo.UI.Xplorer
     using System.Threading.Tasks;
     using System.Collections.Generic;
     using Eto.Forms;
-    using PlatformHelper;
-    using PlatformHelper.Db;
+    using LanraVia;
+    using LanraVia.Db;
     using System.Linq;
-    using PlatformHelper.Gps;
+    using LanraVia.Gps;
     using System;
     using System.Threading;
     using System.Collections.ObjectModel;

@@ -2,9 +2,9 @@ using Eto.Drawing;
 using Eto.Forms;
 using LanraVia;
 using LanraVia.Db;
-using QvX.Forms;
+using LanraVia.Forms;
 using LanraVia.Geo;
-using QvX.Gps;
+using LanraVia.Gps;
 using System.Collections.Generic;
 
 namespace BelviVo.UI.Xplorer

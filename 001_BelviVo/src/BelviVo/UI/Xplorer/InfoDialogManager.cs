@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using PlatformHelper.Db;
-using PlatformHelper.Localization;
+using LanraVia.Db;
+using LanraVia.Localization;
 using BelviVo.Planning;
 using BelviVo.UI.Controls;
 using Imaging;

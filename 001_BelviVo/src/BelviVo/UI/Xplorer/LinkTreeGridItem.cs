@@ -2,7 +2,7 @@ using Eto.Forms;
 using Eto.Drawing;
 using QvXlib;
 using QvXlib.Db;
-using PlatformHelper.Db;
+using LanraVia.Db;
 using Geobase.Adf;
 using QvLoc;
 using QvWin;
@@ -15,12 +15,12 @@ namespace BelviVo.UI.Xplorer
 		/// <summary>
 		/// A null link is stored unchanged; Link is assigned only here.
 		/// </summary>
-		public LinkTreeGridItem(PlatformHelper.Db.Link l) : base(null)
+		public LinkTreeGridItem(LanraVia.Db.Link l) : base(null)
 		{
 			this.Link = l;
 		}
 
-		public PlatformHelper.Db.Link Link { get; private set; }
+		public LanraVia.Db.Link Link { get; private set; }
 
 		/// <summary>
 		/// Always null: link entries supply no icon.

@@ -4,10 +4,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using PlatformHelper.Db;
-using PlatformHelper.DragDrop;
+using LanraVia.Db;
+using LanraVia.DragDrop;
 using BelviVo.UI.Icons;
-using PlatformHelper.Localization;
+using LanraVia.Localization;
 using Imaging;
 
 namespace BelviVo.UI.Xplorer
@@ -200,7 +200,7 @@ namespace BelviVo.UI.Xplorer
 
 		bool IDragDrop.AllowInsert => false;
 
-		PlatformHelper.DragDrop.DropAction IDragDrop.DropAllowSelection(Selection sel, IMarkEx markEx, PlatformHelper.DragDrop.DropAction action)
+		LanraVia.DragDrop.DropAction IDragDrop.DropAllowSelection(Selection sel, IMarkEx markEx, LanraVia.DragDrop.DropAction action)
 		{
 			return DropAction.None;
 		}
@@ -213,7 +213,7 @@ namespace BelviVo.UI.Xplorer
 			return DropAction.CopyLoad;
 		}
 
-		async Task IDragDrop.DropSelection(Selection sel, IMarkEx markExX, PlatformHelper.DragDrop.DropAction action, int index)
+		async Task IDragDrop.DropSelection(Selection sel, IMarkEx markExX, LanraVia.DragDrop.DropAction action, int index)
 		{
 			Helper.Todo(GetResourceString(223052));
 		}

@@ -4,8 +4,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json;
 using static BelviVo.UI.Xplorer.PresenterExtensions;
-using static PlatformHelper.Localization.AppResources;
-using PlatformHelper.Db;
+using static LanraVia.Localization.AppResources;
+using LanraVia.Db;
 
 namespace BelviVo.UI.Xplorer
 {
@@ -16,25 +16,25 @@ namespace BelviVo.UI.Xplorer
     /// </summary>
     public class ListColumns
     {
-        public static Dictionary<PlatformHelper.Db.EnumsConsts.eDatatypes, List<Column>> UserColumns { get; private set; }
+        public static Dictionary<LanraVia.Db.EnumsConsts.eDatatypes, List<Column>> UserColumns { get; private set; }
 
-        private static Dictionary<PlatformHelper.Db.EnumsConsts.eDatatypes, List<Column>> _defaults;
+        private static Dictionary<LanraVia.Db.EnumsConsts.eDatatypes, List<Column>> _defaults;
 
         /// <summary>
         /// Must run before GetGridColumns or AddColumnMenuItems, because both read _defaults, which
         /// stays null until this runs. A null argument is allowed and means no user choices are
         /// stored.
         /// </summary>
-        public static void Initialize(Dictionary<PlatformHelper.Db.EnumsConsts.eDatatypes, List<Column>> _list)
+        public static void Initialize(Dictionary<LanraVia.Db.EnumsConsts.eDatatypes, List<Column>> _list)
         {
             // The caller's dictionary is kept by reference, not copied. The removals below and
             // every later toggle, switch or reset change that same dictionary, so the caller can
             // persist it as it stands.
             UserColumns = _list;
-            _defaults = new Dictionary<PlatformHelper.Db.EnumsConsts.eDatatypes, List<Column>>();
+            _defaults = new Dictionary<LanraVia.Db.EnumsConsts.eDatatypes, List<Column>>();
             // List order is the order of the grid columns and of the menu toggles. The flag is the
             // default visibility.
-            _defaults.Add(PlatformHelper.Db.EnumsConsts.eDatatypes.Image, new List<Column>
+            _defaults.Add(LanraVia.Db.EnumsConsts.eDatatypes.Image, new List<Column>
             {
                 new Column(Type.IconNameColumn, true),
                 new Column(Type.MapScale, true),
@@ -45,7 +45,7 @@ namespace BelviVo.UI.Xplorer
                 new Column(Type.LinksCount, false),
                 new Column(Type.CommentColumn, false),
             });
-            _defaults.Add(PlatformHelper.Db.EnumsConsts.eDatatypes.Waypoint, new List<Column>
+            _defaults.Add(LanraVia.Db.EnumsConsts.eDatatypes.Waypoint, new List<Column>
             {
                 new Column(Type.StyleColumn, true),
                 new Column(Type.LabelColumn, true),
@@ -57,7 +57,7 @@ namespace BelviVo.UI.Xplorer
                 new Column(Type.LinksCount, false),
                 new Column(Type.CommentColumn, false),
             });
-            _defaults.Add(PlatformHelper.Db.EnumsConsts.eDatatypes.FileContent, new List<Column>
+            _defaults.Add(LanraVia.Db.EnumsConsts.eDatatypes.FileContent, new List<Column>
             {
                 new Column(Type.ThumbColumn, true),
                 new Column(Type.Rating, true),
@@ -77,7 +77,7 @@ namespace BelviVo.UI.Xplorer
                 new Column(Type.LinksCount, false),
                 new Column(Type.CommentColumn, false),
             });
-            _defaults.Add(PlatformHelper.Db.EnumsConsts.eDatatypes.Poi, new List<Column>
+            _defaults.Add(LanraVia.Db.EnumsConsts.eDatatypes.Poi, new List<Column>
             {
                 new Column(Type.LabelColumn, true),
                 new Column(Type.Rating, false),
@@ -85,13 +85,13 @@ namespace BelviVo.UI.Xplorer
                 new Column(Type.PoiCatColumn, true),
                 new Column(Type.CommentColumn, true),
             });
-            _defaults.Add(PlatformHelper.Db.EnumsConsts.eDatatypes.Bookmark, new List<Column>
+            _defaults.Add(LanraVia.Db.EnumsConsts.eDatatypes.Bookmark, new List<Column>
             {
                 new Column(Type.MarkValueColumnNumber, true),
                 new Column(Type.CommentColumn, true),
                 new Column(Type.SourceColumn, true),
             });
-            _defaults.Add(PlatformHelper.Db.EnumsConsts.eDatatypes.Route, new List<Column>
+            _defaults.Add(LanraVia.Db.EnumsConsts.eDatatypes.Route, new List<Column>
             {
                 new Column(Type.StyleColumn, true),
                 new Column(Type.LabelColumn, true),
@@ -110,7 +110,7 @@ namespace BelviVo.UI.Xplorer
                 new Column(Type.LinksCount, false),
                 new Column(Type.CommentColumn, false),
             });
-            _defaults.Add(PlatformHelper.Db.EnumsConsts.eDatatypes.Track, new List<Column>
+            _defaults.Add(LanraVia.Db.EnumsConsts.eDatatypes.Track, new List<Column>
             {
                 new Column(Type.StyleColumn, true),
                 new Column(Type.LabelColumn, true),
@@ -147,7 +147,7 @@ namespace BelviVo.UI.Xplorer
             });
             // No menu offers this type directly. It is the source set copied into Track by the
             // switch item in AddColumnMenuItems.
-            _defaults.Add(PlatformHelper.Db.EnumsConsts.eDatatypes.ProjItem, new List<Column>
+            _defaults.Add(LanraVia.Db.EnumsConsts.eDatatypes.ProjItem, new List<Column>
             {
                 new Column(Type.StyleColumn, true),
                 new Column(Type.LabelColumn, true),
@@ -182,7 +182,7 @@ namespace BelviVo.UI.Xplorer
                 new Column(Type.LinksCount, false),
                 new Column(Type.CommentColumn, false),
             });
-            _defaults.Add(PlatformHelper.Db.EnumsConsts.eDatatypes.Points, new List<Column>
+            _defaults.Add(LanraVia.Db.EnumsConsts.eDatatypes.Points, new List<Column>
             {
                 new Column(Type.StyleColumn, true),
                 new Column(Type.LabelColumn, true),
@@ -196,7 +196,7 @@ namespace BelviVo.UI.Xplorer
                 new Column(Type.LinksCount, false),
                 new Column(Type.CommentColumn, true),
             });
-            _defaults.Add(PlatformHelper.Db.EnumsConsts.eDatatypes.TrackPoint, new List<Column>
+            _defaults.Add(LanraVia.Db.EnumsConsts.eDatatypes.TrackPoint, new List<Column>
             {
                 new Column(Type.MarkValueColumnPos, true),
                 new Column(Type.FpColumn, true),
@@ -222,7 +222,7 @@ namespace BelviVo.UI.Xplorer
             });
             // This is the source set that the switch item copies into TrackPoint. It has no Rating
             // column, which TrackPoint has.
-            _defaults.Add(PlatformHelper.Db.EnumsConsts.eDatatypes.Trkpt, new List<Column>
+            _defaults.Add(LanraVia.Db.EnumsConsts.eDatatypes.Trkpt, new List<Column>
             {
                 new Column(Type.MarkValueColumnPos, true),
                 new Column(Type.FpColumn, false),
@@ -245,7 +245,7 @@ namespace BelviVo.UI.Xplorer
                 new Column(Type.LinksCount, false),
                 new Column(Type.CommentColumn, false),
             });
-            _defaults.Add(PlatformHelper.Db.EnumsConsts.eDatatypes.Summary, new List<Column>
+            _defaults.Add(LanraVia.Db.EnumsConsts.eDatatypes.Summary, new List<Column>
             {
                 new Column(Type.IconNameColumn, true),
                 new Column(Type.ProjItemMapPos, true),
@@ -253,7 +253,7 @@ namespace BelviVo.UI.Xplorer
                 new Column(Type.SummaryColumn, false),
                 new Column(Type.RecordCreated, false),
             });
-            _defaults.Add(PlatformHelper.Db.EnumsConsts.eDatatypes.CrowdPoint, new List<Column>
+            _defaults.Add(LanraVia.Db.EnumsConsts.eDatatypes.CrowdPoint, new List<Column>
             {
                 new Column(Type.IconNameColumn, true),
                 new Column(Type.SummaryColumn, false),
@@ -261,7 +261,7 @@ namespace BelviVo.UI.Xplorer
                 new Column(Type.LinksCount, false),
                 new Column(Type.CommentColumn, true),
             });
-            _defaults.Add(PlatformHelper.Db.EnumsConsts.eDatatypes.XploreModel, new List<Column>
+            _defaults.Add(LanraVia.Db.EnumsConsts.eDatatypes.XploreModel, new List<Column>
             {
                 new Column(Type.StyleColumn, true),
                 new Column(Type.LabelColumn, true),
@@ -279,50 +279,50 @@ namespace BelviVo.UI.Xplorer
             // and XploreModel are never compared.
             if (UserColumns != null)
             {
-                if (UserColumns.ContainsKey(PlatformHelper.Db.EnumsConsts.eDatatypes.Points) && UserColumns[PlatformHelper.Db.EnumsConsts.eDatatypes.Points].Count != _defaults[PlatformHelper.Db.EnumsConsts.eDatatypes.Points].Count)
+                if (UserColumns.ContainsKey(LanraVia.Db.EnumsConsts.eDatatypes.Points) && UserColumns[LanraVia.Db.EnumsConsts.eDatatypes.Points].Count != _defaults[LanraVia.Db.EnumsConsts.eDatatypes.Points].Count)
                 {
-                    UserColumns.Remove(PlatformHelper.Db.EnumsConsts.eDatatypes.Points);
+                    UserColumns.Remove(LanraVia.Db.EnumsConsts.eDatatypes.Points);
                 }
-                if (UserColumns.ContainsKey(PlatformHelper.Db.EnumsConsts.eDatatypes.Summary) && UserColumns[PlatformHelper.Db.EnumsConsts.eDatatypes.Summary].Count != _defaults[PlatformHelper.Db.EnumsConsts.eDatatypes.Summary].Count)
+                if (UserColumns.ContainsKey(LanraVia.Db.EnumsConsts.eDatatypes.Summary) && UserColumns[LanraVia.Db.EnumsConsts.eDatatypes.Summary].Count != _defaults[LanraVia.Db.EnumsConsts.eDatatypes.Summary].Count)
                 {
-                    UserColumns.Remove(PlatformHelper.Db.EnumsConsts.eDatatypes.Summary);
+                    UserColumns.Remove(LanraVia.Db.EnumsConsts.eDatatypes.Summary);
                 }
-                if (UserColumns.ContainsKey(PlatformHelper.Db.EnumsConsts.eDatatypes.TrackPoint) && UserColumns[PlatformHelper.Db.EnumsConsts.eDatatypes.TrackPoint].Count != _defaults[PlatformHelper.Db.EnumsConsts.eDatatypes.TrackPoint].Count)
+                if (UserColumns.ContainsKey(LanraVia.Db.EnumsConsts.eDatatypes.TrackPoint) && UserColumns[LanraVia.Db.EnumsConsts.eDatatypes.TrackPoint].Count != _defaults[LanraVia.Db.EnumsConsts.eDatatypes.TrackPoint].Count)
                 {
-                    UserColumns.Remove(PlatformHelper.Db.EnumsConsts.eDatatypes.TrackPoint);
+                    UserColumns.Remove(LanraVia.Db.EnumsConsts.eDatatypes.TrackPoint);
                 }
-                if (UserColumns.ContainsKey(PlatformHelper.Db.EnumsConsts.eDatatypes.Waypoint) && UserColumns[PlatformHelper.Db.EnumsConsts.eDatatypes.Waypoint].Count != _defaults[PlatformHelper.Db.EnumsConsts.eDatatypes.Waypoint].Count)
+                if (UserColumns.ContainsKey(LanraVia.Db.EnumsConsts.eDatatypes.Waypoint) && UserColumns[LanraVia.Db.EnumsConsts.eDatatypes.Waypoint].Count != _defaults[LanraVia.Db.EnumsConsts.eDatatypes.Waypoint].Count)
                 {
                     // A Waypoint mismatch discards more than its own set: the saved Image, Route,
                     // Track and TrackPoint sets are removed too, whether or not their own counts
                     // match. Dictionary.Remove on a missing key just returns false, so absent
                     // entries are fine.
-                    UserColumns.Remove(PlatformHelper.Db.EnumsConsts.eDatatypes.Waypoint);
-                    UserColumns.Remove(PlatformHelper.Db.EnumsConsts.eDatatypes.Image);
-                    UserColumns.Remove(PlatformHelper.Db.EnumsConsts.eDatatypes.Route);
-                    UserColumns.Remove(PlatformHelper.Db.EnumsConsts.eDatatypes.Track);
-                    UserColumns.Remove(PlatformHelper.Db.EnumsConsts.eDatatypes.TrackPoint);
+                    UserColumns.Remove(LanraVia.Db.EnumsConsts.eDatatypes.Waypoint);
+                    UserColumns.Remove(LanraVia.Db.EnumsConsts.eDatatypes.Image);
+                    UserColumns.Remove(LanraVia.Db.EnumsConsts.eDatatypes.Route);
+                    UserColumns.Remove(LanraVia.Db.EnumsConsts.eDatatypes.Track);
+                    UserColumns.Remove(LanraVia.Db.EnumsConsts.eDatatypes.TrackPoint);
                 }
-                if (UserColumns.ContainsKey(PlatformHelper.Db.EnumsConsts.eDatatypes.FileContent) && UserColumns[PlatformHelper.Db.EnumsConsts.eDatatypes.FileContent].Count != _defaults[PlatformHelper.Db.EnumsConsts.eDatatypes.FileContent].Count)
+                if (UserColumns.ContainsKey(LanraVia.Db.EnumsConsts.eDatatypes.FileContent) && UserColumns[LanraVia.Db.EnumsConsts.eDatatypes.FileContent].Count != _defaults[LanraVia.Db.EnumsConsts.eDatatypes.FileContent].Count)
                 {
-                    UserColumns.Remove(PlatformHelper.Db.EnumsConsts.eDatatypes.FileContent);
+                    UserColumns.Remove(LanraVia.Db.EnumsConsts.eDatatypes.FileContent);
                 }
-                if (UserColumns.ContainsKey(PlatformHelper.Db.EnumsConsts.eDatatypes.Track) && UserColumns[PlatformHelper.Db.EnumsConsts.eDatatypes.Track].Count != _defaults[PlatformHelper.Db.EnumsConsts.eDatatypes.Track].Count)
+                if (UserColumns.ContainsKey(LanraVia.Db.EnumsConsts.eDatatypes.Track) && UserColumns[LanraVia.Db.EnumsConsts.eDatatypes.Track].Count != _defaults[LanraVia.Db.EnumsConsts.eDatatypes.Track].Count)
                 {
-                    UserColumns.Remove(PlatformHelper.Db.EnumsConsts.eDatatypes.Track);
+                    UserColumns.Remove(LanraVia.Db.EnumsConsts.eDatatypes.Track);
                 }
-                if (UserColumns.ContainsKey(PlatformHelper.Db.EnumsConsts.eDatatypes.Route) && UserColumns[PlatformHelper.Db.EnumsConsts.eDatatypes.Route].Count != _defaults[PlatformHelper.Db.EnumsConsts.eDatatypes.Route].Count)
+                if (UserColumns.ContainsKey(LanraVia.Db.EnumsConsts.eDatatypes.Route) && UserColumns[LanraVia.Db.EnumsConsts.eDatatypes.Route].Count != _defaults[LanraVia.Db.EnumsConsts.eDatatypes.Route].Count)
                 {
-                    UserColumns.Remove(PlatformHelper.Db.EnumsConsts.eDatatypes.Route);
+                    UserColumns.Remove(LanraVia.Db.EnumsConsts.eDatatypes.Route);
                 }
-                if (UserColumns.ContainsKey(PlatformHelper.Db.EnumsConsts.eDatatypes.FileContent) && UserColumns[PlatformHelper.Db.EnumsConsts.eDatatypes.FileContent].Count != _defaults[PlatformHelper.Db.EnumsConsts.eDatatypes.FileContent].Count)
+                if (UserColumns.ContainsKey(LanraVia.Db.EnumsConsts.eDatatypes.FileContent) && UserColumns[LanraVia.Db.EnumsConsts.eDatatypes.FileContent].Count != _defaults[LanraVia.Db.EnumsConsts.eDatatypes.FileContent].Count)
                 {
-                    UserColumns.Remove(PlatformHelper.Db.EnumsConsts.eDatatypes.FileContent);
+                    UserColumns.Remove(LanraVia.Db.EnumsConsts.eDatatypes.FileContent);
                 }
             }
         }
 
-        public static List<GridColumn> GetGridColumns(PlatformHelper.Db.EnumsConsts.eDatatypes datatype)
+        public static List<GridColumn> GetGridColumns(LanraVia.Db.EnumsConsts.eDatatypes datatype)
         {
             // The user set wins when one is present. A datatype with neither a user nor a default
             // entry throws KeyNotFoundException from the _defaults lookup.
@@ -342,7 +342,7 @@ namespace BelviVo.UI.Xplorer
             return result;
         }
 
-        public static void AddColumnMenuItems(object items, PlatformHelper.Db.EnumsConsts.eDatatypes datatype, object a)
+        public static void AddColumnMenuItems(object items, LanraVia.Db.EnumsConsts.eDatatypes datatype, object a)
         {
             // Both arguments are cast directly, so anything other than a MenuItemCollection and an
             // Action throws InvalidCastException.
@@ -358,7 +358,7 @@ namespace BelviVo.UI.Xplorer
             // the menu can store choices.
             if (UserColumns == null)
             {
-                UserColumns = new Dictionary<PlatformHelper.Db.EnumsConsts.eDatatypes, List<Column>>();
+                UserColumns = new Dictionary<LanraVia.Db.EnumsConsts.eDatatypes, List<Column>>();
             }
 
             // This is read before the copy above is added. As a result, the reset entry in the
@@ -392,7 +392,7 @@ namespace BelviVo.UI.Xplorer
                 menuItems.Add(item);
             }
 
-            if (datatype == PlatformHelper.Db.EnumsConsts.eDatatypes.Track || datatype == PlatformHelper.Db.EnumsConsts.eDatatypes.TrackPoint)
+            if (datatype == LanraVia.Db.EnumsConsts.eDatatypes.Track || datatype == LanraVia.Db.EnumsConsts.eDatatypes.TrackPoint)
             {
                 var mSwitchColumns = new ButtonMenuItem() { Text = Imaging.StringResources.aJl2(36128) };
                 mSwitchColumns.Click += (s, e) =>
@@ -400,9 +400,9 @@ namespace BelviVo.UI.Xplorer
                     // Dictionary.Add throws ArgumentException on an existing key, so the old entry
                     // must be removed first.
                     UserColumns.Remove(datatype);
-                    var source = datatype == PlatformHelper.Db.EnumsConsts.eDatatypes.Track
-                        ? PlatformHelper.Db.EnumsConsts.eDatatypes.ProjItem
-                        : PlatformHelper.Db.EnumsConsts.eDatatypes.Trkpt;
+                    var source = datatype == LanraVia.Db.EnumsConsts.eDatatypes.Track
+                        ? LanraVia.Db.EnumsConsts.eDatatypes.ProjItem
+                        : LanraVia.Db.EnumsConsts.eDatatypes.Trkpt;
                     // The Track set is replaced by a copy of the ProjItem defaults, and TrackPoint
                     // by a copy of the Trkpt defaults. Track and ProjItem both hold the same 32
                     // column types, in a different order and with different visibility, so the

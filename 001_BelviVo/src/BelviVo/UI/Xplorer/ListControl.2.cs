@@ -11,7 +11,7 @@ using BelviVo.Gps;
 using BelviVo.UI.DragDrop;
 using BelviVo.UI.Maps;
 using LanraVia.Db;
-using QvX.DragDrop;
+using LanraVia.DragDrop;
 using LanraVia.Localization;
 using BelviVo.UI.Xplorer;
 using SylaNor.Maps.World.Draw;

@@ -1,5 +1,5 @@
 using Eto.Forms;
-using QvX.DragDrop;
+using LanraVia.DragDrop;
 using System;
 using System.Threading;
 using System.Threading.Tasks;

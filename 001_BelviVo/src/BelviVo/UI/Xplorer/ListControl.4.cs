@@ -1,6 +1,6 @@
 using Eto.Forms;
-using PlatformHelper.Db;
-using PlatformHelper.DragDrop;
+using LanraVia.Db;
+using LanraVia.DragDrop;
 using QvLoc;
 using BelviVo.Import;
 using System;

@@ -3,10 +3,10 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Eto.Forms;
-using PlatformHelper;
-using PlatformHelper.Db;
-using PlatformHelper.DragDrop;
-using PlatformHelper.Gui;
+using LanraVia;
+using LanraVia.Db;
+using LanraVia.DragDrop;
+using LanraVia.Gui;
 using QvxLib;
 
 namespace BelviVo.UI.Xplorer

@@ -1,13 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using QvX.Base;
+using LanraVia.Base;
 using LanraVia.Db;
 using Eto.Forms;
 using Eto.Drawing;
 using BelviVo.UI.Xplorer.Filter;
 using DataObject = Eto.Forms.DataObject;
-using QvX.DragDrop;
+using LanraVia.DragDrop;
 using KmlBase;
 
 namespace BelviVo.UI.Xplorer

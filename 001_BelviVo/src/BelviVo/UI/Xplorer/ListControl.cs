@@ -1,8 +1,8 @@
 using Eto.Forms;
 using LanraVia.Db;
 using LanraVia.Localization;
-using QvX.MapObjects;
-using QvX.UiApi.Windows;
+using LanraVia.MapObjects;
+using LanraVia.UiApi.Windows;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -10,7 +10,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
-using QvX.DragDrop;
+using LanraVia.DragDrop;
 using BelviVo.UI.Controls;
 
 namespace BelviVo.UI.Xplorer;

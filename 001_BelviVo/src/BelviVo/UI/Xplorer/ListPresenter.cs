@@ -4,7 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Eto.Forms;
 using LanraVia.Db;
-using QvX.DragDrop;
+using LanraVia.DragDrop;
 using LanraVia.Maps;
 using BelviVo.UI.DragDrop;
 

@@ -1,5 +1,5 @@
 using Eto.Forms;
-using PlatformHelper.Db;
+using LanraVia.Db;
 using Eto.Drawing;
 
 namespace BelviVo.UI.Xplorer

@@ -1,8 +1,8 @@
 using System.Threading.Tasks;
 using Eto.Drawing;
 using Eto.Forms;
-using PlatformHelper.Db;
-using PlatformHelper.Db.EnumsConsts;
+using LanraVia.Db;
+using LanraVia.Db.EnumsConsts;
 using System.ComponentModel;
 using System;
 

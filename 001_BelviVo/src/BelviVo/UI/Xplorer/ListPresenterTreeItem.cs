@@ -4,9 +4,9 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Eto.Forms;
 using Eto.Drawing;
-using PlatformHelper;
-using PlatformHelper.Db;
-using PlatformHelper.Diagnose;
+using LanraVia;
+using LanraVia.Db;
+using LanraVia.Diagnose;
 using System.Threading;
 using System.Runtime.CompilerServices;
 

@@ -3,7 +3,7 @@ using Eto.Forms;
 using Imaging;
 using LanraVia;
 using LanraVia.Db;
-using QvX.DragDrop;
+using LanraVia.DragDrop;
 using LanraVia.Localization;
 using LanraVia.Maps.MapHelpers;
 using LanraVia.Tiles;

@@ -1,10 +1,10 @@
-using PlatformHelper.Db;
-using PlatformHelper.WinForms;
+using LanraVia.Db;
+using LanraVia.WinForms;
 using Eto.Drawing;
 using Eto.Forms;
-using PlatformHelper.Localization;
+using LanraVia.Localization;
 using System.IO;
-using PlatformHelper.Geo;
+using LanraVia.Geo;
 using SylaNor.Maps.Source;
 using System;
 using System.Linq;

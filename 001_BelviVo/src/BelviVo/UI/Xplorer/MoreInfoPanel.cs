@@ -1,5 +1,5 @@
-using PlatformHelper.Db;
-using PlatformHelper.Localization;
+using LanraVia.Db;
+using LanraVia.Localization;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -7,7 +7,7 @@ using Eto.Forms;
 using Eto.Drawing;
 
 using QvLoc;
-using PlatformHelper.Files;
+using LanraVia.Files;
 using QvLoc.Resources;
 using System;
 
@@ -36,7 +36,7 @@ namespace BelviVo.UI.Xplorer
         /// <summary>
         /// Does nothing here; panels that have edits override it.
         /// </summary>
-        public virtual void SaveChanges(ref PlatformHelper.Db.WhatsChanging whats)
+        public virtual void SaveChanges(ref LanraVia.Db.WhatsChanging whats)
         {
         }
 

@@ -1,9 +1,9 @@
 using System;
-using PlatformHelper;
-using PlatformHelper.Localization;
+using LanraVia;
+using LanraVia.Localization;
 using Eto.Drawing;
 using Eto.Forms;
-using PlatformHelper.Db;
+using LanraVia.Db;
 using MeltaLia;
 
 namespace BelviVo.UI.Xplorer

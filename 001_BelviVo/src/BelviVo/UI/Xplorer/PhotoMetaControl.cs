@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
-using PlatformHelper.Localization;
+using LanraVia.Localization;
 using Eto.Forms;
-using PlatformHelper.Db;
+using LanraVia.Db;
 
 namespace BelviVo.UI.Xplorer
 {
@@ -45,7 +45,7 @@ namespace BelviVo.UI.Xplorer
             {
                 // Only the first marked item is shown, so with several selected the button opens
                 // the folder of that one photo.
-                var photo = _details._selection.MarkFirstItem as PlatformHelper.Db.Photo;
+                var photo = _details._selection.MarkFirstItem as LanraVia.Db.Photo;
                 LanraviaApp.CommandManager.ShowInFolder(photo.PathFile);
             };
 

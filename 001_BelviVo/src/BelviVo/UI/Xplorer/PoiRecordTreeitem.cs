@@ -6,10 +6,10 @@ using System.Threading.Tasks;
 using Eto.Drawing;
 using Eto.Forms;
 using MetadataExtractor;
-using PlatformHelper;
-using PlatformHelper.Db;
-using PlatformHelper.Pois;
-using ExtensionMethods = PlatformHelper.Db.ExtensionMethods;
+using LanraVia;
+using LanraVia.Db;
+using LanraVia.Pois;
+using ExtensionMethods = LanraVia.Db.ExtensionMethods;
 
 namespace BelviVo.UI.Xplorer
 {

@@ -4,14 +4,14 @@ using System.Text;
 using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using LanraVia.Db.Statistic;
-using QvX.Base;
+using LanraVia.Base;
 using LanraVia.Db;
 using QvWpd;
 using Eto.Drawing;
 
 using Q = QvxWin.Quat;
 using LanraVia.Localization;
-using QvX.UI;
+using LanraVia.UI;
 
 namespace BelviVo.UI.Xplorer
 {

@@ -1,6 +1,6 @@
 using System;
 using Eto.Forms;
-using QvX.ViewModels;
+using LanraVia.ViewModels;
 using Eto.Drawing;
 using QvW;
 using QvXGeodesy;

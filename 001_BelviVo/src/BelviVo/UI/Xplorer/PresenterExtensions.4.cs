@@ -6,7 +6,7 @@ using LanraVia.Files;
 using LanraVia.Geo;
 using Eto.Forms;
 using LanraVia.Localization;
-using QvX.Text;
+using LanraVia.Text;
 
 namespace BelviVo.UI.Xplorer
 {

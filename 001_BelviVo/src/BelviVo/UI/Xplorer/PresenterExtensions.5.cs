@@ -6,9 +6,9 @@ using System.Linq.Expressions;
 using System.Text;
 using System.Threading.Tasks;
 using System.Runtime.CompilerServices;
-using PlatformHelper.Db;
-using PlatformHelper.Localization;
-using PlatformHelper.Maps.Projection;
+using LanraVia.Db;
+using LanraVia.Localization;
+using LanraVia.Maps.Projection;
 
 namespace BelviVo.UI.Xplorer
 {

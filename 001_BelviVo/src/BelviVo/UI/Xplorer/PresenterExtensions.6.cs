@@ -1,5 +1,5 @@
 using Eto.Forms;
-using PlatformHelper.Db;
+using LanraVia.Db;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -6,7 +6,7 @@ using LanraVia;
 using LanraVia.Db;
 using LanraVia.Geo;
 using LanraVia.Maps.Projection;
-using QvX.Xface.Presenter;
+using LanraVia.Xface.Presenter;
 
 namespace BelviVo.UI.Xplorer
 {

@@ -2,11 +2,11 @@ using System;
 using System.Text;
 using Eto.Drawing;
 using Eto.Forms;
-using PlatformHelper.Geo;
-using PlatformHelper.Db;
-using PlatformHelper.Db.Statistic;
+using LanraVia.Geo;
+using LanraVia.Db;
+using LanraVia.Db.Statistic;
 using ListPresenterItem = QvxItinero.QvxWpdListPresenterItem;
-using qv=PlatformHelper.Db;
+using qv=LanraVia.Db;
 using QvLoc;
 using System.Runtime.CompilerServices;
 
@@ -106,7 +106,7 @@ namespace BelviVo.UI.Xplorer
                 return new PresenterGridColumn
                 {
                     DataCell = new TextBoxCell(Imaging.StringResources.GetString(40108)) { VerticalAlignment = VerticalAlignment.Center },
-                    HeaderText = PlatformHelper.Localization.AppResources.Comment,
+                    HeaderText = LanraVia.Localization.AppResources.Comment,
                     SortColumn = nameof(qv.IMarkEx.Comment),
                     SqlCollateNocase = true
                 };
@@ -129,7 +129,7 @@ namespace BelviVo.UI.Xplorer
                 return new PresenterGridColumn
                 {
                     DataCell = new TextBoxCell(Imaging.StringResources.GetString(33778)) { VerticalAlignment = VerticalAlignment.Center },
-                    HeaderText = PlatformHelper.Localization.AppResources.TextSource,
+                    HeaderText = LanraVia.Localization.AppResources.TextSource,
                     SortColumn = Imaging.StringResources.GetString(24858)
                 };
             }

@@ -8,9 +8,9 @@ using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
 using System.Runtime.Remoting.Messaging;
 using System.Threading;
-using PlatformHelper;
-using PlatformHelper.Db;
-using PlatformHelper.Diagnose;
+using LanraVia;
+using LanraVia.Db;
+using LanraVia.Diagnose;
 using QvxApp;
 using SQLite;
 

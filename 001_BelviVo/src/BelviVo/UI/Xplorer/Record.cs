@@ -6,11 +6,11 @@ using System.Threading;
 using Eto.Forms;
 using Eto.Drawing;
 using System.IO.Compression;
-using PlatformHelper.Db;
-using PlatformHelper;
-using PlatformHelper.Db.EnumsConsts;
-using PlatformHelper.QvRenders;
-using PlatformHelper.QvSymbols;
+using LanraVia.Db;
+using LanraVia;
+using LanraVia.Db.EnumsConsts;
+using LanraVia.QvRenders;
+using LanraVia.QvSymbols;
 using System.Runtime.CompilerServices;
 
 
@@ -20,12 +20,12 @@ namespace BelviVo.UI.Xplorer
     {
         IMark _record;
         eDatatypes _parentDatatype;
-		[MethodImpl (MethodImplOptions.NoInlining)]		public Record (PlatformHelper.Db.IMarkEx ml)
+		[MethodImpl (MethodImplOptions.NoInlining)]		public Record (LanraVia.Db.IMarkEx ml)
             : base (ml)
         {
             CanHaveTreeChildren = false;
             // Throws InvalidCastException if Mark is not an IMark.
-            _record = (PlatformHelper.Db.IMark)ml.Mark;
+            _record = (LanraVia.Db.IMark)ml.Mark;
             _parentDatatype = ml.Datatype;
         }
 		protected override Eto.Drawing.Image Icon { [MethodImpl (MethodImplOptions.NoInlining)] get

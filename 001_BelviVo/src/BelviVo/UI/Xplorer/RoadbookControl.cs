@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using Eto.Drawing;
 using Eto.Forms;
-using PlatformHelper.Geo;
-using PlatformHelper.Db;
-using PlatformHelper;
+using LanraVia.Geo;
+using LanraVia.Db;
+using LanraVia;
 
 namespace BelviVo.UI.Xplorer
 {
@@ -95,7 +95,7 @@ namespace BelviVo.UI.Xplorer
             msg = rec.Mark.Name;
             HelperX.AddLine(ref msg, rec.Profile.ToString());
             HelperX.AddLine(ref msg, rec.Mark.Summary);
-            foreach (PlatformHelper.Db.RouteWaypoint rw in vl)
+            foreach (LanraVia.Db.RouteWaypoint rw in vl)
             {
                 HelperX.AddLine(ref msg, FormatWaypoint(rw, rec.Profile.IsOffroad));
             }
@@ -152,7 +152,7 @@ namespace BelviVo.UI.Xplorer
 
     public class RwpTreeGridItem : ListPresenterItem
     {
-        public RwpTreeGridItem(PlatformHelper.Db.IMarkEx rec) : base(rec)
+        public RwpTreeGridItem(LanraVia.Db.IMarkEx rec) : base(rec)
         {
         }
         protected override Eto.Drawing.Image Icon

@@ -7,8 +7,8 @@ using Eto.Forms;
 
 using Imaging;
 
-using PlatformHelper.Db;
-using PlatformHelper.Localization;
+using LanraVia.Db;
+using LanraVia.Localization;
 
 using BelviVo.UI.Maps;
 

@@ -1,9 +1,9 @@
 using Imaging;
 using LanraVia;
-using QvX.App;
+using LanraVia.App;
 using LanraVia.Db;
 using LanraVia.Db.Style;
-using QvX.Fw;
+using LanraVia.Fw;
 using LanraVia.Localization;
 using System;
 using System.Collections.Generic;

@@ -3,10 +3,10 @@ using System.Linq;
 using Eto.Drawing;
 using Eto.Forms;
 using Imaging;
-using PlatformHelper;
-using PlatformHelper.Db;
-using PlatformHelper.Db.Style;
-using PlatformHelper.Localization;
+using LanraVia;
+using LanraVia.Db;
+using LanraVia.Db.Style;
+using LanraVia.Localization;
 
 namespace BelviVo.UI.Xplorer
 {
@@ -180,7 +180,7 @@ namespace BelviVo.UI.Xplorer
                 return new Label() { Text = StringResources.aJl2(37904) };
             }
 
-            var selection = new PlatformHelper.Db.Selection(PlatformHelper.Db.DbHelper.NewMarkEx(mark, null, null, null));
+            var selection = new LanraVia.Db.Selection(LanraVia.Db.DbHelper.NewMarkEx(mark, null, null, null));
 
             StyleControl styleControl = new StyleControl(new DetailsControl(selection));
             // This sets _isDefaults before LazyLoad, and CreateContent reads that flag to hide the
@@ -203,7 +203,7 @@ namespace BelviVo.UI.Xplorer
             // The default is applied to a clone of the first item. The selected items are not
             // changed here, only the controls show the default values.
             var mark = (IMark)_details._selection.MarkFirstItem.Clone;
-            PlatformHelper.Db.Style.DefaultStyles.ApplyDefaultStyle(mark);
+            LanraVia.Db.Style.DefaultStyles.ApplyDefaultStyle(mark);
             Selection s = new Selection(DbHelper.NewMarkEx(mark, null, null, null));
             this.Refresh(s);
             _details.UpdateFromSelection(true, true);

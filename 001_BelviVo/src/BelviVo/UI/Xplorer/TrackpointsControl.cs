@@ -3,7 +3,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Eto.Drawing;
 using Eto.Forms;
-using PlatformHelper.Db;
+using LanraVia.Db;
 
 namespace BelviVo.UI.Xplorer
 {

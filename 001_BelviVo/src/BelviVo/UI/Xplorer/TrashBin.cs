@@ -1,6 +1,6 @@
-using PlatformHelper;
-using PlatformHelper.Db;
-using PlatformHelper.Localization;
+using LanraVia;
+using LanraVia.Db;
+using LanraVia.Localization;
 using BelviVo.Search;
 using System;
 using System.Threading.Tasks;
@@ -25,16 +25,16 @@ namespace BelviVo.UI.Xplorer
 		{
 			BuildCommands();
 
-			var sp = PlatformHelper.Search.SearchParameter.DeletedItems;
+			var sp = LanraVia.Search.SearchParameter.DeletedItems;
 			var control = this._search = new MultiSearchControl(sp, false, null, this);
 
 			this._search.OnSearchFinished += OnSearchFinished;
 
 			var caption = AppResources.TextTrashbin;
 			var title = (string)sp.Hint;
-			var dlg = new DialogEx(caption, title, control, PlatformHelper.Localization.AppResources.DialogCaptionBrowse) { Size = new EDM::Size(500, 400) };
+			var dlg = new DialogEx(caption, title, control, LanraVia.Localization.AppResources.DialogCaptionBrowse) { Size = new EDM::Size(500, 400) };
 			dlg.HideKeepOpen();
-			dlg.AbortButton.Text = PlatformHelper.Localization.AppResources.CloseButton;
+			dlg.AbortButton.Text = LanraVia.Localization.AppResources.CloseButton;
 			dlg.Closing += (o, e) =>
 			{
 			};
@@ -67,7 +67,7 @@ namespace BelviVo.UI.Xplorer
 			}
 		}
 
-		private void OnSearchFinished(object sender, PlatformHelper.Portal.SearchResults result)
+		private void OnSearchFinished(object sender, LanraVia.Portal.SearchResults result)
 		{
 			// A null or empty result disables Empty Trash, so it is enabled only while the trash
 			// holds items.

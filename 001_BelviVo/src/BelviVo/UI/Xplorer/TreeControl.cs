@@ -2,10 +2,10 @@ using System;
 using System.Threading.Tasks;
 using System.Linq;
 using System.Collections.Generic;
-using PlatformHelper.Db;
+using LanraVia.Db;
 using Eto.Forms;
 using BelviVo.Database;
-using PlatformHelper.DragDrop;
+using LanraVia.DragDrop;
 using BelviVo.Settings;
 using static BelviVo.UI.Xplorer.PresenterExtensions;
 using Imaging;
@@ -294,7 +294,7 @@ namespace BelviVo.UI.Xplorer
 			var sel = new Selection(destination);
 			// Files are accepted only if their content matches the destination's category
 			// datatype; any other drop is ignored.
-			if (!PlatformHelper.Files.Filetypes.MatchContent(files, new List<PlatformHelper.Db.EnumsConsts.eDatatypes>() { sel.CategorieDatatype }))
+			if (!LanraVia.Files.Filetypes.MatchContent(files, new List<LanraVia.Db.EnumsConsts.eDatatypes>() { sel.CategorieDatatype }))
 				return DropAction.Ignore;
 			return DropAction.Copy;
 		}

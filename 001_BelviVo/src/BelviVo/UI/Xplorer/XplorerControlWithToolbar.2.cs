@@ -1,11 +1,11 @@
 using LanraVia.Db;
-using QvX.UI;
+using LanraVia.UI;
 using System;
 using System.Collections.Generic;
 using System.Windows.Input;
 using Eto.Drawing;
 using Eto.Forms;
-using QvX.Controls;
+using LanraVia.Controls;
 using LanraVia.Localization;
 using QvXw;
 using Imaging;

@@ -9,7 +9,7 @@ namespace BelviVo.UI.Xplorer
     using Imaging;
     using Eto.Wpf;
     using System.Threading.Tasks;
-    using PlatformHelper.Db;
+    using LanraVia.Db;
     using System.Windows.Interop;
     using System.Windows.Media.TextFormatting;
     using geobase;

@@ -1,6 +1,6 @@
 using System;
 using System.Threading.Tasks;
-using PlatformHelper.Db;
+using LanraVia.Db;
 using BelviVo.UI.Controls;
 using Eto.Forms;
 using Eto.Drawing;
@@ -61,7 +61,7 @@ namespace BelviVo.UI.Xplorer
             }
         }
         public void ActiveChanged(bool active) { }
-        public async Task Init(PlatformHelper.Db.UID content)
+        public async Task Init(LanraVia.Db.UID content)
         {
             this.Selection = await GetCurrentSelection(content);
             this.InvokeUpdateCommands();
@@ -77,9 +77,9 @@ namespace BelviVo.UI.Xplorer
         /// Null when there is no selection. Otherwise this is the UID of the first selected item
         /// only.
         /// </summary>
-        public PlatformHelper.Db.UID Content { get { var s = this.Selection; if (s == null) return null; return (PlatformHelper.Db.UID)GetUidFirstItem(s); } }
-        PlatformHelper.Db.Selection _selection;
-        public PlatformHelper.Db.Selection Selection { get => this._selection; 
+        public LanraVia.Db.UID Content { get { var s = this.Selection; if (s == null) return null; return (LanraVia.Db.UID)GetUidFirstItem(s); } }
+        LanraVia.Db.Selection _selection;
+        public LanraVia.Db.Selection Selection { get => this._selection; 
             // Every assignment refreshes the command states, so the active-table button always
             // follows the current selection.
             set { this._selection = value; this.InvokeUpdateCommands(); }
@@ -92,7 +92,7 @@ namespace BelviVo.UI.Xplorer
         StatusButtonEx _arrangePanels;
         public Eto.Forms.CheckCommand ConnectedCheckCommand;
 
-        public async Task UpdateAfterDelete(PlatformHelper.Db.Selection selection)
+        public async Task UpdateAfterDelete(LanraVia.Db.Selection selection)
         {
             // The selection is stored before the panes are awaited, so command states reflect the
             // new selection while the panes update.
@@ -101,7 +101,7 @@ namespace BelviVo.UI.Xplorer
             await this.TreeControl.UmAfterDelete(selection);
         }
 
-        public async Task UpdateAfterChange(PlatformHelper.Db.Selection selection, Eto.Forms.Control control, PlatformHelper.Db.WhatsChanging whatchanging)
+        public async Task UpdateAfterChange(LanraVia.Db.Selection selection, Eto.Forms.Control control, LanraVia.Db.WhatsChanging whatchanging)
         {
             this.Selection = selection;
             this.InvokeUpdateCommands();
@@ -110,7 +110,7 @@ namespace BelviVo.UI.Xplorer
             await this.TreeControl.UmAfterChange(selection, control, whatchanging);
         }
 
-        public async Task UpdateAfterNew(PlatformHelper.Db.Selection selection, bool selectionisparentofnewdata)
+        public async Task UpdateAfterNew(LanraVia.Db.Selection selection, bool selectionisparentofnewdata)
         {
             this.Selection = selection;
             this.InvokeUpdateCommands();
@@ -123,11 +123,11 @@ namespace BelviVo.UI.Xplorer
             await this.DetailsControl.UpdateAfterUnitsChange();
         }
 
-		public async Task UpdateMarkEx(PlatformHelper.Db.IMarkEx markex)
+		public async Task UpdateMarkEx(LanraVia.Db.IMarkEx markex)
 		{
             await this.ListControl.UpdateMarkEx(markex);
 		}
-		public async Task UpdateMarkExAlternate(PlatformHelper.Db.IMarkEx markex)
+		public async Task UpdateMarkExAlternate(LanraVia.Db.IMarkEx markex)
 		{
 			await this.ListControl.UpdateMarkExAlternate(markex);
 			await this.TreeControl.UpdateMarkExAlternate(markex);
@@ -138,10 +138,10 @@ namespace BelviVo.UI.Xplorer
 		/// command may belong to a different instance than this one. Each swap refreshes the
 		/// commands through the setter.
 		/// </summary>
-		public void ApplyMarkAndExecute(PlatformHelper.Db.IMarkEx markex)
+		public void ApplyMarkAndExecute(LanraVia.Db.IMarkEx markex)
 		{
 			var selorg = this.Selection;
-			this.Selection = new PlatformHelper.Db.Selection(markex);
+			this.Selection = new LanraVia.Db.Selection(markex);
 			((AllControls<XplorerControlWithToolbar>)GetAllXplorerControls()).ActiveInstance.ActiveTableCommand.Execute();
 			this.Selection = selorg;
         }

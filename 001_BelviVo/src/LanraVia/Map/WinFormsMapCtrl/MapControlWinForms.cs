@@ -10,7 +10,7 @@ using BelviVo.UI.DragDrop;
 using SylaNor.Maps;
 using SylaNor.Maps.World;
 using System.Threading;
-using QvX.DragDrop;
+using LanraVia.DragDrop;
 using Point = System.Drawing.Point;
 
 

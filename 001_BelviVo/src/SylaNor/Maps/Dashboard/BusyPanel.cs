@@ -23,7 +23,7 @@ namespace SylaNor.Maps.Dashboard
         public override async Task RunAsync(params object[] parameter)
         {
             // Expects [0] the map control, [1] the text, [2] the status.
-            var status = (PlatformHelper.eReportStatus)parameter[2];
+            var status = (LanraVia.eReportStatus)parameter[2];
 
             _mapcontrol = (IMapControlQvx1)parameter[0];
             _text = (string)parameter[1];
@@ -34,12 +34,12 @@ namespace SylaNor.Maps.Dashboard
 
             // While a Task_Waiting animation runs, only Transform_Apply reports get through.
             // Everything else is ignored until the close timer clears the flag.
-            if (_busy1 && status != PlatformHelper.eReportStatus.Transform_Apply)
+            if (_busy1 && status != LanraVia.eReportStatus.Transform_Apply)
                 return;
 
-            _busy1 = status == PlatformHelper.eReportStatus.Task_Waiting;
+            _busy1 = status == LanraVia.eReportStatus.Task_Waiting;
 
-            if (status == PlatformHelper.eReportStatus.Task_Done)
+            if (status == LanraVia.eReportStatus.Task_Done)
             {
                 // stop busy timer 
                 if (_busyTimer != null)
@@ -73,8 +73,8 @@ namespace SylaNor.Maps.Dashboard
 
             switch (status)
             {
-                case PlatformHelper.eReportStatus.Transform_Load:
-                case PlatformHelper.eReportStatus.Task_Waiting:
+                case LanraVia.eReportStatus.Transform_Load:
+                case LanraVia.eReportStatus.Task_Waiting:
                     _aniCount = 0;
 
                     // start busy timer 

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using PlatformHelper;
-using PlatformHelper.Db;
-using PlatformHelper.Geo;
+using LanraVia;
+using LanraVia.Db;
+using LanraVia.Geo;
 using BelviVo;
 using Imaging;
 

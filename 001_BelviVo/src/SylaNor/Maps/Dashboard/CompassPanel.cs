@@ -1,7 +1,7 @@
-using PlatformHelper.Db;
-using PlatformHelper.Geo;
-using PlatformHelper.Localization;
-using PlatformHelper.Navi;
+using LanraVia.Db;
+using LanraVia.Geo;
+using LanraVia.Localization;
+using LanraVia.Navi;
 using BelviVo;
 using System;
 using System.Collections.Generic;

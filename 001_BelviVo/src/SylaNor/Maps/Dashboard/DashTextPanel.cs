@@ -4,7 +4,7 @@ using SylaNor.Maps.OTK;
 using OpenTK;
 using OpenTK.Graphics.OpenGL;
 using static SylaNor.Maps.OTK.HelperOGL;
-using PlatformHelper;
+using LanraVia;
 using BelviVo;
 using SylaNor.Maps.Scene;
 

@@ -1,7 +1,7 @@
 using Imaging;
 using QvL;
-using PlatformHelper;
-using PlatformHelper.Geo;
+using LanraVia;
+using LanraVia.Geo;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 namespace SylaNor.Maps.Dashboard

@@ -1,8 +1,8 @@
 using Imaging;
-using PlatformHelper.Db;
-using PlatformHelper.Geo;
-using PlatformHelper.Gui;
-using PlatformHelper.Native;
+using LanraVia.Db;
+using LanraVia.Geo;
+using LanraVia.Gui;
+using LanraVia.Native;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

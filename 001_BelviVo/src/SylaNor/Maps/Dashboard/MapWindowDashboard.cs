@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Eto.Forms;
 using Imaging;
-using PlatformHelper.Geo;
-using PlatformHelper.Localization;
+using LanraVia.Geo;
+using LanraVia.Localization;
 using BelviVo;
 using BelviVo.Gps;
 using BelviVo.Settings;
@@ -568,7 +568,7 @@ namespace SylaNor.Maps.Dashboard
 
         public void ApplyRenderFlags(eRenderLoopFlags flags) { }
 
-        public void OnSourceChanged(object source, PlatformHelper.Db.WhatsChanging change) { }
+        public void OnSourceChanged(object source, LanraVia.Db.WhatsChanging change) { }
 
         [Newtonsoft.Json.JsonIgnore] public bool Selected { get; set; }
 

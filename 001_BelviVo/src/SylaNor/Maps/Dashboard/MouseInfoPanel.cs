@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
-using PlatformHelper;
-using PlatformHelper.Geo;
+using LanraVia;
+using LanraVia.Geo;
 using Imaging;
 
 namespace SylaNor.Maps.Dashboard {

@@ -1,7 +1,7 @@
 using Imaging;
 using QvL;
-using PlatformHelper;
-using PlatformHelper.Navi;
+using LanraVia;
+using LanraVia.Navi;
 using BelviVo;
 using System.Collections.Generic;
 using System.Threading.Tasks;

@@ -1,6 +1,6 @@
 using Imaging;
-using PlatformHelper;
-using PlatformHelper.Gui;
+using LanraVia;
+using LanraVia.Gui;
 using BelviVo.UI;
 using BelviVo.UI.Icons;
 using System.Collections.Generic;

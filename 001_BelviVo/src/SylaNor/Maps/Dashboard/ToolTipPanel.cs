@@ -3,9 +3,9 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Imaging;
-using PlatformHelper.Db;
-using PlatformHelper.Db.Style;
-using PlatformHelper.Maps;
+using LanraVia.Db;
+using LanraVia.Db.Style;
+using LanraVia.Maps;
 using SylaNor.Maps.World;
 
 namespace SylaNor.Maps.Dashboard
@@ -100,8 +100,8 @@ namespace SylaNor.Maps.Dashboard
 				// Distance is measured against the mark last passed with the mouse status.
 				var s = (string) ((TrackpointEx) a).PointDistInfo(_markAtCursor);
 				string r = string.Empty;
-				PlatformHelper.HelperX.AddLine(ref r, rr);
-				PlatformHelper.HelperX.AddLine(ref r, s);
+				LanraVia.HelperX.AddLine(ref r, rr);
+				LanraVia.HelperX.AddLine(ref r, s);
 				return r;
 			}
 

@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using Imaging;
-using PlatformHelper;
-using PlatformHelper.Geo;
+using LanraVia;
+using LanraVia.Geo;
 using SkiaSharp;
 using Color = System.Drawing.Color;
 
@@ -400,7 +400,7 @@ namespace SylaNor.Maps.Dems
 
                         var prod = Math.Cos(zenithRad)*Math.Cos(slopeRad) + Math.Sin(zenithRad)*Math.Sin(slopeRad)*Math.Cos(azimutRad - Aspect);
 
-                        PlatformHelper.HelperX.Clip(ref prod, 0, 1);
+                        LanraVia.HelperX.Clip(ref prod, 0, 1);
                         var f = (prod*255);
                         // This cast truncates, so 0.999 gives 254.
                         var val = (byte) (f);

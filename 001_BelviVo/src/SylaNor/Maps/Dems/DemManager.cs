@@ -1,6 +1,6 @@
 using System.IO;
-using PlatformHelper;
-using PlatformHelper.Dems;
+using LanraVia;
+using LanraVia.Dems;
 using Imaging;
 
 namespace SylaNor.Maps.Dems
@@ -10,7 +10,7 @@ namespace SylaNor.Maps.Dems
         /// <summary>
         /// Reads head of file and creates map
         /// </summary>
-        public static PlatformHelper.Db.MapItem ReadMapItem(object filename, object reportprogress)
+        public static LanraVia.Db.MapItem ReadMapItem(object filename, object reportprogress)
         {
             // Both arguments arrive as object and are cast here, so a non-string path or another
             // delegate type throws InvalidCastException.

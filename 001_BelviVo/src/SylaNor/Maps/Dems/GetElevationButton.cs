@@ -5,11 +5,11 @@ using System.Threading.Tasks;
 using Eto.Drawing;
 using Eto.Forms;
 using Imaging;
-using PlatformHelper;
-using PlatformHelper.Db;
-using PlatformHelper.Dems;
-using PlatformHelper.Geo;
-using PlatformHelper.Localization;
+using LanraVia;
+using LanraVia.Db;
+using LanraVia.Dems;
+using LanraVia.Geo;
+using LanraVia.Localization;
 using BelviVo.UI;
 using BelviVo.UI.Icons;
 

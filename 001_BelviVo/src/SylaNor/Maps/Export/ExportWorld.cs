@@ -1,9 +1,9 @@
 using Eto.Drawing;
 using Imaging;
-using PlatformHelper;
-using PlatformHelper.Db;
-using PlatformHelper.Geo;
-using PlatformHelper.Tiles;
+using LanraVia;
+using LanraVia.Db;
+using LanraVia.Geo;
+using LanraVia.Tiles;
 using BelviVo;
 using SylaNor.Maps.Scene;
 using SylaNor.Maps.Source;
@@ -129,7 +129,7 @@ namespace SylaNor.Maps.Export
                 }
                 if (pageTiles.Count > maxtiles)
                 {
-                    throw new Exception(PlatformHelper.Localization.AppResources.PrintErrorTooMuch);
+                    throw new Exception(LanraVia.Localization.AppResources.PrintErrorTooMuch);
                 }
 
                 // OrderBy is a stable sort, so the later OrderByDescending keeps the west-to-east
@@ -206,7 +206,7 @@ namespace SylaNor.Maps.Export
             for (int i = 0; i < prepare.Pages.Count; i++)
             {
                 LocationArea bounds = (LocationArea)MapSourceExtensions.ComputeBounds(baselayer, prepare.Pages[i].areapixel);
-                parameter.PreviewDrawing.AddEntity(DrawingEntity.CreatePrintPage(bounds, string.Format(PlatformHelper.Localization.AppResources.PrintCurPage, i + 1, prepare.Pages.Count)));
+                parameter.PreviewDrawing.AddEntity(DrawingEntity.CreatePrintPage(bounds, string.Format(LanraVia.Localization.AppResources.PrintCurPage, i + 1, prepare.Pages.Count)));
             }
 
             IMapLayer drawingLayer = _mapControl.Layer.FindLayerContaining(parameter.PreviewDrawing);
@@ -259,7 +259,7 @@ namespace SylaNor.Maps.Export
                         // already passed to ProcessTileAction stay delivered.
                         if (parameter.ReportProgress("", eReportStatus.Active, (int)done) == false)
                         {
-                            parameter.ReportProgress(PlatformHelper.Localization.AppResources.TextCancelled, eReportStatus.Done, 0);
+                            parameter.ReportProgress(LanraVia.Localization.AppResources.TextCancelled, eReportStatus.Done, 0);
                             parameter.Status = ExportStatus.Cancelled;
                             return;
                         }

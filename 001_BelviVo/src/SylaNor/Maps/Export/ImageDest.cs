@@ -1,8 +1,8 @@
 using Imaging;
-using PlatformHelper;
-using PlatformHelper.Geo;
-using PlatformHelper.Localization;
-using PlatformHelper.Tiles;
+using LanraVia;
+using LanraVia.Geo;
+using LanraVia.Localization;
+using LanraVia.Tiles;
 using BelviVo;
 using BelviVo.UI;
 using BelviVo.UI.Xplorer.Dialogs;

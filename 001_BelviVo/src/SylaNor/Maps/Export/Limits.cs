@@ -2,8 +2,8 @@ using System;
 using System.Runtime.CompilerServices;
 using System.Linq;
 using System.Collections.Generic;
-using PlatformHelper.Geo;
-using PlatformHelper.Db;
+using LanraVia.Geo;
+using LanraVia.Db;
 
 namespace SylaNor.Maps.Export
 {
@@ -121,7 +121,7 @@ namespace SylaNor.Maps.Export
             var ordered = from l in candidates orderby l.Priority select l;
             result = ordered.FirstOrDefault();
             // Admin testing always gets the fallback, whatever the layers are.
-            if (PlatformHelper.PlatformDependant.IsAdminTesting)
+            if (LanraVia.PlatformDependant.IsAdminTesting)
             {
                 return DefaultLimits;
             }

@@ -2,10 +2,10 @@ using GeoBase;
 using Imaging;
 using Newtonsoft.Json;
 using SylaNor.Maps.Source;
-using PlatformHelper;
-using PlatformHelper.Db;
-using PlatformHelper.Geo;
-using PlatformHelper.Geo.Units;
+using LanraVia;
+using LanraVia.Db;
+using LanraVia.Geo;
+using LanraVia.Geo.Units;
 using System;
 using System.Collections.Generic;
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Eto.Forms;
-using PlatformHelper;
+using LanraVia;
 using System.Runtime.CompilerServices;
 
 namespace SylaNor.Maps.Export

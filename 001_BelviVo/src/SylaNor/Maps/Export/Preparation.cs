@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using PlatformHelper;
-using PlatformHelper.Geo;
-using PlatformHelper.Tiles;
+using LanraVia;
+using LanraVia.Geo;
+using LanraVia.Tiles;
 using Imaging;
 using Rx = Imaging.PixelImage;
 

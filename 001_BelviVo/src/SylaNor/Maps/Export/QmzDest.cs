@@ -1,8 +1,8 @@
-using PlatformHelper;
-using PlatformHelper.Db;
-using PlatformHelper.Geo;
-using PlatformHelper.Localization;
-using PlatformHelper.Tiles;
+using LanraVia;
+using LanraVia.Db;
+using LanraVia.Geo;
+using LanraVia.Localization;
+using LanraVia.Tiles;
 using BelviVo.UI;
 using BelviVo.UI.Xplorer.Dialogs;
 using SylaNor.Maps.Source;
@@ -73,7 +73,7 @@ namespace SylaNor.Maps.Export
 				QmzManager qmzmanager = null;
 				try
 				{
-					PlatformHelper.Db.MapItem mapitem2 = null;
+					LanraVia.Db.MapItem mapitem2 = null;
 					if (_parameter.QmzCopyFromMap)
 					{
 						var fm = (mapcontrol.Layer as SylaNor.Maps.World.Layers).FirstVisibeMap;
@@ -87,7 +87,7 @@ namespace SylaNor.Maps.Export
 					if (!_filePicker.TryConfirmFilename(filename, out var f))
 						return;
 
-					var mapitem = new PlatformHelper.Db.MapItem();
+					var mapitem = new LanraVia.Db.MapItem();
 					mapitem.Name = Path.GetFileNameWithoutExtension(f);
 					mapitem.Url = Path.GetFileName(f);
 					mapitem.Info = Imaging.StringResources.aJl2(232372) + BelviVo.LanraviaApp.NameVersion + Imaging.StringResources.aJl2(588) + DateTime.Now.ToString();
@@ -214,7 +214,7 @@ namespace SylaNor.Maps.Export
 				
 				btnOpenResult = new Eto.Forms.LinkButton()
 				{
-					Text = PlatformHelper.Localization.AppResources.TextShowOnDisc,
+					Text = LanraVia.Localization.AppResources.TextShowOnDisc,
 					Enabled = false,
 					Height = 25,
 				};

@@ -40,7 +40,7 @@ namespace SylaNor.Maps.OTK
             // the task starts.
             var mw = new
             {
-                _diagnose = (PlatformHelper.Diagnose.IDiagnose)diagnose
+                _diagnose = (LanraVia.Diagnose.IDiagnose)diagnose
             };
             Task.Run(() =>
             {
@@ -96,12 +96,12 @@ namespace SylaNor.Maps.OTK
                 }
 
                 // Logged in every case, even if an exception stopped the collection partway.
-                mw._diagnose.AddEvent(Helper.LanguageManager.GL2Msg, PlatformHelper.Diagnose.EventType.Information, info.ToString(), false);
+                mw._diagnose.AddEvent(Helper.LanguageManager.GL2Msg, LanraVia.Diagnose.EventType.Information, info.ToString(), false);
 
                 if (errors.Length > 0)
                 {
                     _initError = errors.ToString();
-                    mw._diagnose.AddEvent(Helper.LanguageManager.GL2Msg, PlatformHelper.Diagnose.EventType.Error, _initError, false);
+                    mw._diagnose.AddEvent(Helper.LanguageManager.GL2Msg, LanraVia.Diagnose.EventType.Error, _initError, false);
                 }
             });
         }

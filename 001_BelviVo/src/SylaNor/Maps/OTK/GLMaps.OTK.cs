@@ -367,7 +367,7 @@ namespace SylaNor.Maps.OTK
 			if (argb == 0)
 				return Color4.Transparent;
 
-			byte[] channels = PlatformHelper.HelperX.Color2Argb(argb);
+			byte[] channels = LanraVia.HelperX.Color2Argb(argb);
 			return new Color4(channels[2], channels[1], channels[0], channels[3]);
 		}
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Concurrent;
 
 using OpenTK.Graphics.OpenGL;
-using PlatformHelper;
+using LanraVia;
 
 namespace SylaNor.Maps.OTK
     {

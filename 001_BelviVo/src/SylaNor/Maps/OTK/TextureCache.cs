@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Concurrent;
 
-using PlatformHelper;
-using PlatformHelper.Db;
-using PlatformHelper.Qmv;
-using PlatformHelper.Db.Style;
+using LanraVia;
+using LanraVia.Db;
+using LanraVia.Qmv;
+using LanraVia.Db.Style;
 
 using Eto.Drawing;
 

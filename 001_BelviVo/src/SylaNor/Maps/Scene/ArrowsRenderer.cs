@@ -1,6 +1,6 @@
 using Imaging;
-using PlatformHelper.Db;
-using PlatformHelper.Geo;
+using LanraVia.Db;
+using LanraVia.Geo;
 using SylaNor.Maps.OTK;
 using OpenTK;
 using SylaNor.Maps.World;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Imaging;
-using PlatformHelper.Qmv;
+using LanraVia.Qmv;
 using SylaNor.Maps.Export;
 
 namespace SylaNor.Maps.Scene

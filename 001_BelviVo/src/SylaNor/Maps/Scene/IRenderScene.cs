@@ -2,8 +2,8 @@ using System.Threading;
 using System.Threading.Tasks;
 using Imaging;
 using OpenTK;
-using PlatformHelper.Db;
-using PlatformHelper.Qmv;
+using LanraVia.Db;
+using LanraVia.Qmv;
 using SylaNor.Maps.Export;
 
 namespace SylaNor.Maps.Scene;

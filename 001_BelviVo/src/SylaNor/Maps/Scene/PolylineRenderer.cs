@@ -1,7 +1,7 @@
-using PlatformHelper.Db;
-using PlatformHelper.Db.Style;
-using PlatformHelper.Geo;
-using PlatformHelper.Navi;
+using LanraVia.Db;
+using LanraVia.Db.Style;
+using LanraVia.Geo;
+using LanraVia.Navi;
 using SylaNor.Maps.OTK;
 using static BelviVo.LanraviaApp;
 using System;
@@ -10,7 +10,7 @@ using System.Runtime.CompilerServices;
 using Imaging;
 using OpenTK;
 using OpenTK.Graphics.OpenGL;
-using static PlatformHelper.Db.EnumsConsts;
+using static LanraVia.Db.EnumsConsts;
 using static SylaNor.Maps.World;
 
 namespace SylaNor.Maps.Scene

@@ -1,4 +1,4 @@
-using PlatformHelper.Qmv;
+using LanraVia.Qmv;
 
 namespace SylaNor.Maps.Scene
 {

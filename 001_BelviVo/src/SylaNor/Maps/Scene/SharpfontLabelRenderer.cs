@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Imaging;
-using PlatformHelper;
+using LanraVia;
 using SharpFont;
 
 namespace SylaNor.Maps.Scene

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using PlatformHelper;
+using LanraVia;
 using Imaging;
 using Eto.Drawing;
 using SylaNor.Maps.Tiled;
@@ -18,7 +18,7 @@ namespace SylaNor.Maps.Source
         }
 
 
-        public BitmapPageCache(string filename, IMapControlQvx1 mapControl, PlatformHelper.ReportProgressDelegate Progress, IMapLayer boundingbox, int dropPages = 0, int maxWidthPage = 1000)
+        public BitmapPageCache(string filename, IMapControlQvx1 mapControl, LanraVia.ReportProgressDelegate Progress, IMapLayer boundingbox, int dropPages = 0, int maxWidthPage = 1000)
         {
             try
             {

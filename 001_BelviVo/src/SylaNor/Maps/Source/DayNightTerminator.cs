@@ -1,9 +1,9 @@
-using PlatformHelper;
-using PlatformHelper.Db;
-using PlatformHelper.Db.Style;
-using PlatformHelper.Geo;
-using PlatformHelper.Geo.Astro;
-using PlatformHelper.Qmv;
+using LanraVia;
+using LanraVia.Db;
+using LanraVia.Db.Style;
+using LanraVia.Geo;
+using LanraVia.Geo.Astro;
+using LanraVia.Qmv;
 using BelviVo;
 using System;
 using System.Threading;
@@ -138,7 +138,7 @@ namespace SylaNor.Maps.Source
             {
                 this._t = dateTime;
                 this._mainlayer = this._mainLayer.MarkEx.Mark.Name;
-                var points = PlatformHelper.Geo.Astro.DayNightTerminator.CalcTerminator(DateTime.UtcNow, out this._sunZenith, out this._moonZenith);
+                var points = LanraVia.Geo.Astro.DayNightTerminator.CalcTerminator(DateTime.UtcNow, out this._sunZenith, out this._moonZenith);
 
                 // Draw takes coordinate arrays, so each single marker is held in a one-element
                 // array.

@@ -3,10 +3,10 @@ using System.Threading.Tasks;
 using SylaNor.Maps.Scene;
 using Eto.Drawing;
 using SylaNor.Maps.Tiled;
-using PlatformHelper.Qmv;
+using LanraVia.Qmv;
 using BelviVo;
 using SylaNor.Maps.Vector;
-using PlatformHelper;
+using LanraVia;
 using Imaging;
 using SkiaSharp;
 
@@ -23,7 +23,7 @@ namespace SylaNor.Maps.Source
 
         public override int DrawOrder => 1000;
 
-        public override PlatformHelper.Geo.LocationArea Boundingbox => _mainLayer.Boundingbox;
+        public override LanraVia.Geo.LocationArea Boundingbox => _mainLayer.Boundingbox;
 
 
         public static void DoNothing(object parameter, object image)

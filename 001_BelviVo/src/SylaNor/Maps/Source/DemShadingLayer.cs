@@ -4,12 +4,12 @@ namespace SylaNor.Maps.Source
 	{
 		private int _flags;
 		private SylaNor.Maps.Dems.DemTileCreator _manager;
-		private PlatformHelper.Dems.IDemReader _demReader;
+		private LanraVia.Dems.IDemReader _demReader;
 
-		public override void Init(PlatformHelper.Db.IMarkEx mark, IMapControlQvx1 mapControl, PlatformHelper.ReportProgressDelegate reportProgress)
+		public override void Init(LanraVia.Db.IMarkEx mark, IMapControlQvx1 mapControl, LanraVia.ReportProgressDelegate reportProgress)
 		{
 			// Hard cast, so Init throws InvalidCastException unless the mark wraps a MapItem.
-			PlatformHelper.Db.MapItem mapItem = (PlatformHelper.Db.MapItem)mark.Mark;
+			LanraVia.Db.MapItem mapItem = (LanraVia.Db.MapItem)mark.Mark;
 			_flags = mapItem.Flags;
 			_reportProgress = reportProgress;
 			_manager = new SylaNor.Maps.Dems.DemTileCreator(mapItem, _reportProgress);
@@ -18,19 +18,19 @@ namespace SylaNor.Maps.Source
 			base.Init(mark, mapControl, reportProgress);
 		}
 
-		public override void OnDataChanged(PlatformHelper.Db.IMarkEx mark, PlatformHelper.Db.WhatsChanging whatsChanging)
+		public override void OnDataChanged(LanraVia.Db.IMarkEx mark, LanraVia.Db.WhatsChanging whatsChanging)
 		{
 			// Only style changes rebuild the shaders; other changes go straight to the base
 			// handler.
-			if (whatsChanging == PlatformHelper.Db.WhatsChanging.Style)
+			if (whatsChanging == LanraVia.Db.WhatsChanging.Style)
 			{
 				// Unlike Init's cast, "as" passes null here if the mark isn't a MapItem.
-				_manager.UpdateShaders(mark.Mark as PlatformHelper.Db.MapItem, whatsChanging);
+				_manager.UpdateShaders(mark.Mark as LanraVia.Db.MapItem, whatsChanging);
 			}
 			base.OnDataChanged(mark, whatsChanging);
 		}
 
-		public PlatformHelper.Dems.IDemReader DemReader
+		public LanraVia.Dems.IDemReader DemReader
 		{
 			get
 			{

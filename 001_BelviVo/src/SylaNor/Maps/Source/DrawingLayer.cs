@@ -2,7 +2,7 @@ using LanraVia;
 using LanraVia.Db;
 using LanraVia.Geo;
 using LanraVia.Maps;
-using QvX.Props;
+using LanraVia.Props;
 using SylaNor.Maps.Scene;
 using SylaNor.Maps.World;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 using Imaging;
-using PlatformHelper.Db;
+using LanraVia.Db;
 using System.Runtime.CompilerServices;
 
 namespace SylaNor.Maps.Source
@@ -39,7 +39,7 @@ namespace SylaNor.Maps.Source
         [MethodImpl(MethodImplOptions.NoInlining)]
         static internal bool IsWebSource(object source)
         {
-            return PlatformHelper.Extensions.IsWebUrl((string)source);
+            return LanraVia.Extensions.IsWebUrl((string)source);
         }
 
         /// <summary>

@@ -1,9 +1,9 @@
 using Imaging;
-using PlatformHelper;
-using PlatformHelper.Db;
-using PlatformHelper.Geo;
-using PlatformHelper.Maps;
-using PlatformHelper.Qmv;
+using LanraVia;
+using LanraVia.Db;
+using LanraVia.Geo;
+using LanraVia.Maps;
+using LanraVia.Qmv;
 using SylaNor.Maps.Scene;
 using System;
 using System.Collections.Generic;

@@ -1,10 +1,10 @@
 using Eto.Drawing;
 using Imaging;
 using Proj4CSharp;
-using PlatformHelper;
-using PlatformHelper.Db;
-using PlatformHelper.Geo;
-using PlatformHelper.Maps.Projection;
+using LanraVia;
+using LanraVia.Db;
+using LanraVia.Geo;
+using LanraVia.Maps.Projection;
 using SylaNor.Maps.Source.Ecw;
 using SylaNor.Maps.Scene;
 using System;

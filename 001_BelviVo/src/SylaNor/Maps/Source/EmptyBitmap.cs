@@ -1,6 +1,6 @@
 using Imaging;
-using PlatformHelper.Geo;
-using PlatformHelper.Maps;
+using LanraVia.Geo;
+using LanraVia.Maps;
 using SylaNor.Maps.Scene;
 
 namespace SylaNor.Maps.Source

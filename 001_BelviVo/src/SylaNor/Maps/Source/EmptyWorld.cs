@@ -1,6 +1,6 @@
 using System.Collections.Generic;
-using PlatformHelper.Geo;
-using PlatformHelper.Maps.Projection;
+using LanraVia.Geo;
+using LanraVia.Maps.Projection;
 
 namespace SylaNor.Maps.Source
 {

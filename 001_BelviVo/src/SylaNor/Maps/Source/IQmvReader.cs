@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using PlatformHelper.Db;
+using LanraVia.Db;
 
 namespace SylaNor.Maps.Source;
 

@@ -6,8 +6,8 @@ using OpenTK.Graphics.OpenGL;
 using SylaNor.Maps.OTK;
 using SylaNor.Maps.World;
 using SylaNor.Maps.World.Shape;
-using PlatformHelper;
-using PlatformHelper.Geo;
+using LanraVia;
+using LanraVia.Geo;
 
 namespace SylaNor.Maps.Source
 {

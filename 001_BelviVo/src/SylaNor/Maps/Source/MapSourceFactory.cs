@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using LanraVia;
 using LanraVia.Db;
-using QvX.DbFiles;
+using LanraVia.DbFiles;
 using LanraVia.Dems;
 using LanraVia.Map;
 using LanraVia.Qmv;

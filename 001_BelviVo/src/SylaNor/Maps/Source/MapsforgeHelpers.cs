@@ -6,12 +6,12 @@ using MapsforgeSharp.Core.Model;
 using MapsforgeSharp.Reader;
 using MapsforgeSharp.Core.Datastore;
 using Eto.Drawing;
-using PlatformHelper;
-using PlatformHelper.Qmv;
-using PlatformHelper.Db;
+using LanraVia;
+using LanraVia.Qmv;
+using LanraVia.Db;
 using SylaNor.Maps.World;
-using PlatformHelper.Geo;
-using PlatformHelper.Db.Style;
+using LanraVia.Geo;
+using LanraVia.Db.Style;
 using BelviVo.Renderthemes;
 using BelviVo.UI;
 

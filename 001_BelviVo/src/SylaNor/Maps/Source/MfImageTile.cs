@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Imaging;
 using MapsforgeSharp.Core.Datastore;
-using PlatformHelper.Qmv;
+using LanraVia.Qmv;
 
 namespace SylaNor.Maps.Source
 {

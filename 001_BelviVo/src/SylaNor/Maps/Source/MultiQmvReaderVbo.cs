@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 using LanraVia;
 using LanraVia.Db;
 using LanraVia.Geo;
-using QvX.GraphicsWin;
+using LanraVia.GraphicsWin;
 using LanraVia.Helper;
 using LanraVia.Maps.Projection;
 using LanraVia.Qmv;

@@ -1,6 +1,6 @@
 using QvLoc2;
-using PlatformHelper.Display;
-using PlatformHelper.Misc;
+using LanraVia.Display;
+using LanraVia.Misc;
 using QvXf;
 
 namespace SylaNor.Maps.Source
@@ -16,7 +16,7 @@ namespace SylaNor.Maps.Source
             // This draw order places photos above the usual waypoint layers.
             DrawOrder = 140000;
 
-            _dummy = new PlatformHelper.Db.PhotoEx(new PlatformHelper.Db.Photo(), null);
+            _dummy = new LanraVia.Db.PhotoEx(new LanraVia.Db.Photo(), null);
         }
     }
 }

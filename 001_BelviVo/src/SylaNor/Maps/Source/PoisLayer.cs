@@ -4,18 +4,18 @@ using System.Collections.Concurrent;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Threading;
-using PlatformHelper.Cameo;
-using PlatformHelper.Pois;
+using LanraVia.Cameo;
+using LanraVia.Pois;
 using SylaNor.Maps.World;
-using PlatformHelper.Portal;
+using LanraVia.Portal;
 using SylaNor.Maps.Scene;
 using SylaNor.Maps.Export;
-using PlatformHelper.Geo;
-using PlatformHelper.Db;
+using LanraVia.Geo;
+using LanraVia.Db;
 using BelviVo;
 using BelviVo.Renderthemes;
-using PlatformHelper;
-using PlatformHelper.Qmv;
+using LanraVia;
+using LanraVia.Qmv;
 namespace SylaNor.Maps.Source
 {
     public class PoisLayer : VectorMapSource
@@ -49,7 +49,7 @@ namespace SylaNor.Maps.Source
             _renderThemeEx = (RenderThemeEx)RenderThemeFactory.GetMapItemRenderTheme(_mapItem);
             _vmapSettings = _mapItem.Vecmapsettings;
             // "-SNAP" is tested first, so a URL containing both markers gets 12.
-            _levelMin = PlatformHelper.Extensions.ContainsCaseInvariant(_mapItem.Url, "-SNAP") ? 12 : PlatformHelper.Extensions.ContainsCaseInvariant(_mapItem.Url, "-REAL") ? 1 : 0;
+            _levelMin = LanraVia.Extensions.ContainsCaseInvariant(_mapItem.Url, "-SNAP") ? 12 : LanraVia.Extensions.ContainsCaseInvariant(_mapItem.Url, "-REAL") ? 1 : 0;
             _loadFromServer = _mapItem.UseServer;
             _useCache = _mapItem.UseCache;
             _cache = _useCache ? ((IDbOperations)QvxApp.DatabaseFactory).GetTileCache(_mapItem) : null;

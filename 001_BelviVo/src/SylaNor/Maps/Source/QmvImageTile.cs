@@ -1,6 +1,6 @@
 using System.Drawing;
 using System.Drawing.Imaging;
-using PlatformHelper.Qmv;
+using LanraVia.Qmv;
 using Imaging;
 
 namespace SylaNor.Maps.Source

@@ -3,15 +3,15 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using OpenTK;
-using PlatformHelper.Db;
-using PlatformHelper.Geo;
-using PlatformHelper.MapSource;
-using PlatformHelper.Maps;
-using PlatformHelper.Navlog;
-using PlatformHelper.Pois;
-using PlatformHelper.Portal;
-using PlatformHelper.Qmv;
-using PlatformHelper.Scenes;
+using LanraVia.Db;
+using LanraVia.Geo;
+using LanraVia.MapSource;
+using LanraVia.Maps;
+using LanraVia.Navlog;
+using LanraVia.Pois;
+using LanraVia.Portal;
+using LanraVia.Qmv;
+using LanraVia.Scenes;
 
 
 namespace SylaNor.Maps.Source
@@ -33,7 +33,7 @@ namespace SylaNor.Maps.Source
 
         protected override double GetLevelScale(int lvl)
         {
-            double d = PlatformHelper.Tiles.TileLevel.GetTileWidthDegree(lvl);
+            double d = LanraVia.Tiles.TileLevel.GetTileWidthDegree(lvl);
             // Tile width in degrees times ten, capped at 45; a width of 2 gives 20, a width of 6
             // gives 60 and is cut to 45.
             return Math.Min(45, d * 10); // clamp potentially large icon radius

@@ -1,11 +1,11 @@
 namespace SylaNor.Maps.Source
 {
-    using PlatformHelper;
-    using PlatformHelper.Geo;
-    using PlatformHelper.Db;
-    using PlatformHelper.Qmv;
-    using PlatformHelper.Portal;
-    using PlatformHelper.Pois;
+    using LanraVia;
+    using LanraVia.Geo;
+    using LanraVia.Db;
+    using LanraVia.Qmv;
+    using LanraVia.Portal;
+    using LanraVia.Pois;
     using BelviVo;
     using SylaNor.Maps.World;
     using System;
@@ -30,7 +30,7 @@ namespace SylaNor.Maps.Source
         internal IRenderObject RenderObject { get { return PoisLayer.RenderObjectsWorld.First(); } }
         internal QmvPoisLayer PoisLayer { get; private set; }
 
-        public QmvReaderChild(VectorMap vecMap, PlatformHelper.Db.IMarkEx mark, IMapControlQvx1 mapControl)
+        public QmvReaderChild(VectorMap vecMap, LanraVia.Db.IMarkEx mark, IMapControlQvx1 mapControl)
         {
             MarkEx = mark;
             VecMap = vecMap;
@@ -61,12 +61,12 @@ namespace SylaNor.Maps.Source
             VecMap = null;
         }
 
-        public override bool Contains(PlatformHelper.Db.IMarkEx mark)
+        public override bool Contains(LanraVia.Db.IMarkEx mark)
         {
             return ((IMarkEx)MarkEx).IsSame(mark);
         }
 
-        public override void OnDataChanged(PlatformHelper.Db.IMarkEx mex, WhatsChanging what)
+        public override void OnDataChanged(LanraVia.Db.IMarkEx mex, WhatsChanging what)
         {
             MarkEx = mex;
             _map = mex.Mark as MapItem;
@@ -178,22 +178,22 @@ namespace SylaNor.Maps.Source
                             var name = (string)QmvHelper.BuildNameFromLabel(item, "");
                             var info = name;
 
-                            if (PlatformHelper.Qmv.TagMappingEx.CheckTagShowInPopup(tags))
+                            if (LanraVia.Qmv.TagMappingEx.CheckTagShowInPopup(tags))
                             {
-                                PlatformHelper.HelperX.AddToString(ref info, (string)StringResources.aJl2(8468), tags);
+                                LanraVia.HelperX.AddToString(ref info, (string)StringResources.aJl2(8468), tags);
                             }
 
-                            PlatformHelper.HelperX.AddToString(ref name, (string)StringResources.aJl2(17054), tags);
+                            LanraVia.HelperX.AddToString(ref name, (string)StringResources.aJl2(17054), tags);
 
                             // Items with neither a label nor tags are skipped.
                             if (string.IsNullOrEmpty(name))
                                 continue;
 
-                            info = string.Format((string)StringResources.aJl2(228886), info, (string)PlatformHelper.HelperX.HtmlLink(VecMap.GetUrlItem(item), null, false));
+                            info = string.Format((string)StringResources.aJl2(228886), info, (string)LanraVia.HelperX.HtmlLink(VecMap.GetUrlItem(item), null, false));
 
                             // The hit is placed at the tap center, not at the line's own position.
                             var waypoint = new Waypoint { Name = name, Info = info, Coordinate = searchArea.Center };
-                            var poi = new PlatformHelper.Db.PoiMarkEx(waypoint, (PlatformHelper.Db.ViewModel)null);
+                            var poi = new LanraVia.Db.PoiMarkEx(waypoint, (LanraVia.Db.ViewModel)null);
 
                             // A hit whose name is already listed is not added again.
                             if (!hits.Any(c => ((IMark)c.Mark).Name == waypoint.Name))
@@ -203,10 +203,10 @@ namespace SylaNor.Maps.Source
                         }
                     }
                 }
-                else if (parameter is PlatformHelper.Geo.Coordinate)
+                else if (parameter is LanraVia.Geo.Coordinate)
                 {
                     // A tap outside the map's bounding box adds nothing.
-                    if (((PlatformHelper.Geo.LocationArea)(((VectorMapSource)vecChild).Boundingbox)).IsPointIn(parameter as Coordinate, 0d)) // get features only in layer coverage area
+                    if (((LanraVia.Geo.LocationArea)(((VectorMapSource)vecChild).Boundingbox)).IsPointIn(parameter as Coordinate, 0d)) // get features only in layer coverage area
                     {
                         hits.Add((IMarkEx)vecChild.MarkEx); // return the map itself
                     }

@@ -1,9 +1,9 @@
 using Imaging;
-using PlatformHelper;
-using PlatformHelper.Db;
-using PlatformHelper.Geo;
-using PlatformHelper.Maps.Projection;
-using PlatformHelper.Qmv;
+using LanraVia;
+using LanraVia.Db;
+using LanraVia.Geo;
+using LanraVia.Maps.Projection;
+using LanraVia.Qmv;
 using BelviVo;
 using SylaNor.Maps.Scene;
 using System;
@@ -27,7 +27,7 @@ namespace SylaNor.Maps.Source
             _wayCache = new ObjectCache<long, Line>(100000, "QvZMapDataCache.qmvdata");
 		}
 
-        public override void Init(PlatformHelper.Db.IMarkEx marks, IMapControlLanravia1 mapControl, PlatformHelper.ReportProgressDelegate reportProgress)
+        public override void Init(LanraVia.Db.IMarkEx marks, IMapControlLanravia1 mapControl, LanraVia.ReportProgressDelegate reportProgress)
         {
             base.Init(marks, mapControl, reportProgress);
 			// Each map control gets its own named tile cache of up to 1000 images.
@@ -69,14 +69,14 @@ namespace SylaNor.Maps.Source
 
 		}
 
-        public override PlatformHelper.Db.IMarkEx MarkEx
+        public override LanraVia.Db.IMarkEx MarkEx
         {
             get
             {
                 MapItem item = new MapItem()
                 {
                     Name = GetResource(149758),
-                    Calibration = new PlatformHelper.Maps.Projection.CalibrationInfo()
+                    Calibration = new LanraVia.Maps.Projection.CalibrationInfo()
                     {
                         DontNeedThis = true
                     }
@@ -118,7 +118,7 @@ namespace SylaNor.Maps.Source
             _mapControl.Render(SylaNor.Maps.World.eRenderLoopFlags.MeshDirty);
 		}
 
-		public override async Task LoadMarksAsync(object parameter, List<PlatformHelper.Db.IMarkEx> hits)
+		public override async Task LoadMarksAsync(object parameter, List<LanraVia.Db.IMarkEx> hits)
         {
             // One failing child stops the remaining children, and the error is only written to
             // debug output.

@@ -1,13 +1,13 @@
 using System.Collections.Generic;
 using System.IO;
-using PlatformHelper;
-using PlatformHelper.Db;
-using PlatformHelper.Geo;
-using PlatformHelper.LOVAG;
-using PlatformHelper.Maps.PixelMatching;
-using PlatformHelper.Maps.Projection;
-using PlatformHelper.Maps.Tiles;
-using PlatformHelper.Tiles;
+using LanraVia;
+using LanraVia.Db;
+using LanraVia.Geo;
+using LanraVia.LOVAG;
+using LanraVia.Maps.PixelMatching;
+using LanraVia.Maps.Projection;
+using LanraVia.Maps.Tiles;
+using LanraVia.Tiles;
 using BelviVo;
 
 namespace SylaNor.Maps.Source {

@@ -1,10 +1,10 @@
 using Imaging;
-using PlatformHelper;
-using PlatformHelper.Db;
-using PlatformHelper.Db.Style;
-using PlatformHelper.Geo;
-using PlatformHelper.Maps;
-using PlatformHelper.Navi;
+using LanraVia;
+using LanraVia.Db;
+using LanraVia.Db.Style;
+using LanraVia.Geo;
+using LanraVia.Maps;
+using LanraVia.Navi;
 using SylaNor.Maps.Export;
 using SylaNor.Maps.Scene;
 using SylaNor.Maps.World;

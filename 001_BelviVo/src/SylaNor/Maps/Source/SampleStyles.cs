@@ -1,5 +1,5 @@
 using LanraVia;
-using QvX.Base;
+using LanraVia.Base;
 using LanraVia.Db;
 using LanraVia.Qmv;
 using SylaNor.Maps.Scene;

@@ -1,6 +1,6 @@
 #nullable enable
 using Eto.Drawing;
-using PlatformHelper;
+using LanraVia;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,8 +8,8 @@ using System.Threading;
 using System.Threading.Tasks;
 using Imaging;
 using QvWin.QvZoomSlider;
-using PlatformHelper.Db;
-using PlatformHelper.Geo;
+using LanraVia.Db;
+using LanraVia.Geo;
 using QvXM.Util;
 using SylaNor.Maps;
 using SylaNor.Maps.Scene;
@@ -61,7 +61,7 @@ namespace SylaNor.Maps.Source
             
             // Snaps the candidate to one of the fixed power-of-two resolution levels from 1/128 to
             // full size.
-            var scale = PlatformHelper.HelperX.ArrayGetClosest(new List<double> { 1.0 / 128.0 , 1.0 / 64.0 , 1.0 / 32.0 , 1.0 / 16.0 , 1.0 / 8.0 , 1.0 / 4.0 , 1.0/2.0, 1.0 }, scalecandidate);
+            var scale = LanraVia.HelperX.ArrayGetClosest(new List<double> { 1.0 / 128.0 , 1.0 / 64.0 , 1.0 / 32.0 , 1.0 / 16.0 , 1.0 / 8.0 , 1.0 / 4.0 , 1.0/2.0, 1.0 }, scalecandidate);
          
             
             // Region coordinates are multiplied by the chosen level because the read works in that

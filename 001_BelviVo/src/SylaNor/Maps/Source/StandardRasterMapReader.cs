@@ -3,9 +3,9 @@ using Eto.Drawing;
 using System.Threading;
 using System.Threading.Tasks;
 using Imaging;
-using PlatformHelper;
-using PlatformHelper.Geo;
-using PlatformHelper.Db;
+using LanraVia;
+using LanraVia.Geo;
+using LanraVia.Db;
 using SylaNor.Maps;
 using SylaNor.Maps.Scene;
 

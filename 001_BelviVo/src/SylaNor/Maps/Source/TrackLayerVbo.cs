@@ -3,11 +3,11 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using Imaging;
-using PlatformHelper;
-using PlatformHelper.Db;
-using PlatformHelper.Db.Style;
-using PlatformHelper.Geo;
-using PlatformHelper.Maps;
+using LanraVia;
+using LanraVia.Db;
+using LanraVia.Db.Style;
+using LanraVia.Geo;
+using LanraVia.Maps;
 using SylaNor.Maps.Scene;
 using SylaNor.Maps.World;
 

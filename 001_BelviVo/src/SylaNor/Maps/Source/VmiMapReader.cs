@@ -3,11 +3,11 @@ using System.Threading;
 using System.Threading.Tasks;
 using Eto.Drawing;
 using Imaging;
-using PlatformHelper;
-using PlatformHelper.Db;
-using PlatformHelper.Geo;
-using PlatformHelper.Maps.Projection;
-using PlatformHelper.Maps.VectorTiling;
+using LanraVia;
+using LanraVia.Db;
+using LanraVia.Geo;
+using LanraVia.Maps.Projection;
+using LanraVia.Maps.VectorTiling;
 using SylaNor.Maps.Io;
 using SylaNor.Maps.Scene;
 

@@ -1,8 +1,8 @@
-using PlatformHelper;
-using PlatformHelper.Db;
-using PlatformHelper.Geo;
-using PlatformHelper.Portal;
-using PlatformHelper.Portal.Weather;
+using LanraVia;
+using LanraVia.Db;
+using LanraVia.Geo;
+using LanraVia.Portal;
+using LanraVia.Portal.Weather;
 using SylaNor.Maps.Place;
 using SylaNor.Maps.Scene;
 using SylaNor.Maps.World;

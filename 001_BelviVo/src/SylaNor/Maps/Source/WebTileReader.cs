@@ -1,11 +1,11 @@
 using System;
-using PlatformHelper;
-using PlatformHelper.Db;
-using PlatformHelper.Geo;
-using PlatformHelper.Maps.PixelMatching;
-using PlatformHelper.Maps.Projection;
-using PlatformHelper.Maps.Tiles;
-using PlatformHelper.Tiles;
+using LanraVia;
+using LanraVia.Db;
+using LanraVia.Geo;
+using LanraVia.Maps.PixelMatching;
+using LanraVia.Maps.Projection;
+using LanraVia.Maps.Tiles;
+using LanraVia.Tiles;
 using BelviVo;
 
 namespace SylaNor.Maps.Source {

@@ -1,10 +1,10 @@
 using Eto.Drawing;
 using Imaging;
-using PlatformHelper;
-using PlatformHelper.Db;
-using PlatformHelper.Db.Style;
-using PlatformHelper.Geo;
-using PlatformHelper.Qmv;
+using LanraVia;
+using LanraVia.Db;
+using LanraVia.Db.Style;
+using LanraVia.Geo;
+using LanraVia.Qmv;
 using SylaNor.Maps.Scene;
 using SylaNor.Maps.World;
 using System;

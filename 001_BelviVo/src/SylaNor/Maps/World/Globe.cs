@@ -4,8 +4,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Imaging;
 using OpenTK;
-using PlatformHelper.Db;
-using PlatformHelper.Geo;
+using LanraVia.Db;
+using LanraVia.Geo;
 using BelviVo;
 using SylaNor.Maps.OTK;
 

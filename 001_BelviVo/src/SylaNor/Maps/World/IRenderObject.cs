@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using PlatformHelper.Geo;
+using LanraVia.Geo;
 using OpenTK;
 
 namespace SylaNor.Maps.World;
@@ -45,5 +45,5 @@ public interface IRenderObject
     /// <summary>
     /// eWhat says which kind of change happened in the source.
     /// </summary>
-    void OnSourceChanged(Object map, PlatformHelper.Db.WhatsChanging eWhat);
+    void OnSourceChanged(Object map, LanraVia.Db.WhatsChanging eWhat);
 }

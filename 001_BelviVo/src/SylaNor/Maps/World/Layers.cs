@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System;
 
-using PlatformHelper;
-using PlatformHelper.Db;
-using PlatformHelper.Dems;
+using LanraVia;
+using LanraVia.Db;
+using LanraVia.Dems;
 
 using Imaging;
 

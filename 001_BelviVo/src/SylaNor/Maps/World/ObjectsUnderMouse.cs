@@ -6,9 +6,9 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 
-using PlatformHelper;
-using PlatformHelper.Db;
-using PlatformHelper.Geo;
+using LanraVia;
+using LanraVia.Db;
+using LanraVia.Geo;
 
 using OpenTK;
 using Imaging;
@@ -30,7 +30,7 @@ namespace SylaNor.Maps.World
         /// Raised from the timer callback or a task continuation, so handlers may run off the UI
         /// thread.
         /// </summary>
-        public delegate void FoundObjectsDelegate(List<PlatformHelper.Db.IMarkEx> found);
+        public delegate void FoundObjectsDelegate(List<LanraVia.Db.IMarkEx> found);
         public event FoundObjectsDelegate OnFoundObjects;
 
         // ############################
@@ -43,7 +43,7 @@ namespace SylaNor.Maps.World
 
         CancellationTokenSource _checkCancelTokenSource = null;
 
-        internal List<PlatformHelper.Db.IMarkEx> _found = new List<PlatformHelper.Db.IMarkEx>();     // Aktuell gefundene (oder noch gültige) Objekte
+        internal List<LanraVia.Db.IMarkEx> _found = new List<LanraVia.Db.IMarkEx>();     // Aktuell gefundene (oder noch gültige) Objekte
 
         /// <summary>
         /// Für Verzögerung den Timer initialisieren.
@@ -111,10 +111,10 @@ namespace SylaNor.Maps.World
         /// </summary>
         /// <param name="coo"></param>
         /// <param name="lst"></param>
-        public void CollectMarks(Coordinate coo, List<PlatformHelper.Db.IMarkEx> lst)
+        public void CollectMarks(Coordinate coo, List<LanraVia.Db.IMarkEx> lst)
         {
             // Only layers whose MarkEx is a MapEx are searched.
-            foreach (var l in _mapControlQvx1.Layer.Where(m => m.MarkEx as PlatformHelper.Db.MapEx != null).ToList())
+            foreach (var l in _mapControlQvx1.Layer.Where(m => m.MarkEx as LanraVia.Db.MapEx != null).ToList())
                 l.LoadMarksAsync(coo, lst);
 
             // Add the basemap unless it is already listed or is a QmvReaderMultiSkia.

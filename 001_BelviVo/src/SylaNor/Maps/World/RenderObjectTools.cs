@@ -121,7 +121,7 @@ namespace SylaNor.Maps.World
         /// no-op.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static void NotifyAll(List<IRenderObject> list, object o, PlatformHelper.Db.WhatsChanging w)
+        public static void NotifyAll(List<IRenderObject> list, object o, LanraVia.Db.WhatsChanging w)
         {
           if(list == null || list.Count == 0) return;
 
@@ -148,11 +148,11 @@ namespace SylaNor.Maps.World
         /// <param name="list"></param>
         /// <returns></returns>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static List<PlatformHelper.Db.IMarkEx> CollectMarkerItems(List<IRenderObject> list)
+        public static List<LanraVia.Db.IMarkEx> CollectMarkerItems(List<IRenderObject> list)
         {
             // Always returns a new list, never null; a null input gives an empty list. Marks come
             // out in list order.
-            List<PlatformHelper.Db.IMarkEx> marks = new List<PlatformHelper.Db.IMarkEx>();
+            List<LanraVia.Db.IMarkEx> marks = new List<LanraVia.Db.IMarkEx>();
             if (list != null)
             {
                 foreach (MapmarksRendererWorld ro in from r in list where r is MapmarksRendererWorld select r as MapmarksRendererWorld)

@@ -2,14 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using PlatformHelper.Geo;
+using LanraVia.Geo;
 using OpenTK;
 using SylaNor.Maps.World.Shape;
 using OpenTK.Graphics.OpenGL;
 using BelviVo;
 using SylaNor.Maps.OTK;
 using System.Threading;
-using PlatformHelper.Dems;
+using LanraVia.Dems;
 using Imaging;
 
 namespace SylaNor.Maps.World

@@ -1,13 +1,13 @@
 using Imaging;
 using OpenTK;
-using PlatformHelper.Db;
-using PlatformHelper.Geo;
-using PlatformHelper.Maps;
-using PlatformHelper.Primitives;
+using LanraVia.Db;
+using LanraVia.Geo;
+using LanraVia.Maps;
+using LanraVia.Primitives;
 using System;
 using System.Collections.Concurrent;
 using System.Linq;
-using static PlatformHelper.Db.EnumsConsts;
+using static LanraVia.Db.EnumsConsts;
 
 namespace SylaNor.Maps.World
 {
@@ -16,7 +16,7 @@ namespace SylaNor.Maps.World
 		#region Overwrites for Display
 		private void UpdateScreenMatrices()
 		{
-			PlatformHelper.Primitives.Size<int> size = _worldControl.ViewportSize;
+			LanraVia.Primitives.Size<int> size = _worldControl.ViewportSize;
 			int width = size.Width;
 			int height = size.Height;
 			// A zero-sized viewport would give degenerate matrices, so the previous viewport and
@@ -175,7 +175,7 @@ namespace SylaNor.Maps.World
 			StopLocationManager(GetMyLocationManager());
 		}
 
-		private void ApplyMouseRotation(PlatformHelper.Maps.CurrentMouseKeysStatus mouse, OpenTK.Vector3 rotationCenter)
+		private void ApplyMouseRotation(LanraVia.Maps.CurrentMouseKeysStatus mouse, OpenTK.Vector3 rotationCenter)
 		{
 			// Angle around the viewport centre between the previous and current mouse positions.
 			float angle = SylaNor.Maps.OTK.HelperOGL.ComputeSignedAngle(_vpRect.Width / 2, _vpRect.GetHeight() / 2, mouse.x_prev, mouse.y_prev, mouse.x, mouse.y);
@@ -219,7 +219,7 @@ namespace SylaNor.Maps.World
 
 			// On the globe, pitch is measured against the radial direction from the origin to the
 			// camera. Otherwise it is measured against world +Z.
-			if (Worldmode == PlatformHelper.Maps.Worldmodes.Globe)
+			if (Worldmode == LanraVia.Maps.Worldmodes.Globe)
 				_camAnglePitch = ComputeHelperTriangleValue(OpenTK.Vector3.Zero, CamPosition, retFront);
 			else
 				_camAnglePitch = ComputeHelperTriangleValue(OpenTK.Vector3.Zero, new OpenTK.Vector3(0, 0, 1), retFront);
@@ -229,7 +229,7 @@ namespace SylaNor.Maps.World
 
 			OpenTK.Vector3 viewTarget = AddVector3(CamPosition, _camAnglePitch >= 20 ? retFront : upVector);
 			Coordinate viewTargetGeo = (Coordinate)ProjectShapeVector(WorldShape, viewTarget);
-			_camViewDirection = (float)PlatformHelper.Geo.Calculations.CalcCourse(cameraGeo, viewTargetGeo);
+			_camViewDirection = (float)LanraVia.Geo.Calculations.CalcCourse(cameraGeo, viewTargetGeo);
 			_sichtweiteGrad = (float)WorldShape.GetCameraValue(Shape.CameraProperty.Sichtweite, CurrentCameraPosition);
 		}
 
@@ -241,7 +241,7 @@ namespace SylaNor.Maps.World
 				object screenObject = GetRenderObjectScreen(layer);
 				if (screenObject != null)
 					((IRenderObject)screenObject).AddChild(_globe, _vpRect, true);
-				RenderObjectTools.NotifyAll(layer.RenderObjectsWorld, GetBsvMarkEx(layer), PlatformHelper.Db.WhatsChanging.RemoveRenderObject);
+				RenderObjectTools.NotifyAll(layer.RenderObjectsWorld, GetBsvMarkEx(layer), LanraVia.Db.WhatsChanging.RemoveRenderObject);
 			}
 		}
 

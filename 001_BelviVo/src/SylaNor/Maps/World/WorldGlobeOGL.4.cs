@@ -1,10 +1,10 @@
 using OpenTK;
-using PlatformHelper;
-using PlatformHelper.Db;
-using PlatformHelper.Dems;
-using PlatformHelper.Geo;
-using PlatformHelper.Logging;
-using PlatformHelper.Maps;
+using LanraVia;
+using LanraVia.Db;
+using LanraVia.Dems;
+using LanraVia.Geo;
+using LanraVia.Logging;
+using LanraVia.Maps;
 using Imaging;
 using BelviVo.UI.Maps;
 using SylaNor.Maps.Dashboard;
@@ -195,9 +195,9 @@ namespace SylaNor.Maps.World
                 // In Usual mode with a valid main layer, the new layer gets DrawOrder 0 and
                 // replaces the main layer. Otherwise its order is shifted by the layer count, so
                 // DrawOrder 1 with 3 layers becomes 4.
-                if (Worldmode == PlatformHelper.Maps.Worldmodes.Usual && IsMapSourceValid(_mainLayer)) newLayer.DrawOrder = 0;
+                if (Worldmode == LanraVia.Maps.Worldmodes.Usual && IsMapSourceValid(_mainLayer)) newLayer.DrawOrder = 0;
 
-                if (Worldmode == PlatformHelper.Maps.Worldmodes.Usual && GetBsvDrawOrder(newLayer) == 0) RemoveLayers2(new IMapLayer[] { _mainLayer });
+                if (Worldmode == LanraVia.Maps.Worldmodes.Usual && GetBsvDrawOrder(newLayer) == 0) RemoveLayers2(new IMapLayer[] { _mainLayer });
                 else newLayer.DrawOrder += GetConcurrentBagCount(Layer);
             }
 
@@ -227,8 +227,8 @@ namespace SylaNor.Maps.World
 
             // A Worldmode other than Usual or Globe keeps the previous WorldShape but still
             // re-renders.
-            if (Worldmode == PlatformHelper.Maps.Worldmodes.Usual) WorldShape = new Flat3DNoAlt(_mainLayer);
-            else if (Worldmode == PlatformHelper.Maps.Worldmodes.Globe) WorldShape = new Globe3D(_mainLayer);
+            if (Worldmode == LanraVia.Maps.Worldmodes.Usual) WorldShape = new Flat3DNoAlt(_mainLayer);
+            else if (Worldmode == LanraVia.Maps.Worldmodes.Globe) WorldShape = new Globe3D(_mainLayer);
             DrawInMap.WorldShape = WorldShape;
 
             Render(eRenderLoopFlags.Resize | eRenderLoopFlags.CreateGlobe | eRenderLoopFlags.CaliOrShapeChanged);
@@ -242,7 +242,7 @@ namespace SylaNor.Maps.World
             _globe?.Dispose();
             if (_xyz != null) _renderObjectsWorld.Remove(_xyz);
             _xyz?.Dispose();
-            if (Worldmode == PlatformHelper.Maps.Worldmodes.Globe)
+            if (Worldmode == LanraVia.Maps.Worldmodes.Globe)
             {
                 _globe = new Globe(this);
                 _renderObjectsWorld.Add(_globe);
@@ -300,7 +300,7 @@ namespace SylaNor.Maps.World
 
             double alt;
             bool valid;
-            PlatformHelper.Dems.IDemReader demReader = ider;
+            LanraVia.Dems.IDemReader demReader = ider;
             if (demReader == null) return;
 
             alt = DemTools.GetSingleAlt(GetCoordinateLatitude(geo), geo.Longitude, demReader, out valid);

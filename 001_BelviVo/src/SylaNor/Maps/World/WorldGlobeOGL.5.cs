@@ -18,11 +18,11 @@ using SylaNor.Maps.Dashboard;
 using SylaNor.Maps.Source;
 using SylaNor.Maps.World.Draw;
 using SylaNor.Maps.World.Shape;
-using PlatformHelper;
-using PlatformHelper.Db;
-using PlatformHelper.Geo;
-using PlatformHelper.Helper;
-using PlatformHelper.Maps;
+using LanraVia;
+using LanraVia.Db;
+using LanraVia.Geo;
+using LanraVia.Helper;
+using LanraVia.Maps;
 using Vector3 = OpenTK.Vector3;
 
 namespace SylaNor.Maps.World

@@ -1,6 +1,6 @@
 using System.Linq;
 using System.Threading.Tasks;
-using PlatformHelper.Db;
+using LanraVia.Db;
 using Imaging;
 using BelviVo;
 using SylaNor.Maps.Dashboard;

@@ -1,6 +1,6 @@
 using System;
 using OpenTK;
-using PlatformHelper.Maps;
+using LanraVia.Maps;
 using BelviVo;
 using SylaNor.Maps.World.Shape;
 using Keys = System.Windows.Forms.Keys;

@@ -1,5 +1,5 @@
-using PlatformHelper.Db;
-using PlatformHelper.Maps;
+using LanraVia.Db;
+using LanraVia.Maps;
 using OpenTK;
 using QvWpd;
 using BelviVo;

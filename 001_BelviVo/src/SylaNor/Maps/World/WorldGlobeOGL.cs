@@ -10,11 +10,11 @@ using SylaNor.Maps.World;
 using SylaNor.Maps.World.Draw;
 using SylaNor.Maps.World.Shape;
 using SylaNor.World;
-using PlatformHelper;
-using PlatformHelper.Db;
-using PlatformHelper.Geo;
-using PlatformHelper.Helper;
-using PlatformHelper.Maps;
+using LanraVia;
+using LanraVia.Db;
+using LanraVia.Geo;
+using LanraVia.Helper;
+using LanraVia.Maps;
 using BelviVo;
 using SylaNor.Maps;
 using Imaging;
@@ -253,7 +253,7 @@ namespace SylaNor.Maps.World {
 			oSB ();
 		}
 
-		void OnObjectsUnderMouseFound(System.Collections.Generic.List<PlatformHelper.Db.IMarkEx>  a) {
+		void OnObjectsUnderMouseFound(System.Collections.Generic.List<LanraVia.Db.IMarkEx>  a) {
 			RefreshCursor(a.Count>0);
 		}
 		#endregion
@@ -289,7 +289,7 @@ namespace SylaNor.Maps.World {
 			ClearLayers (Layer);
 		}
 
-		PlatformHelper.Maps.Worldmodes _worldMode;
+		LanraVia.Maps.Worldmodes _worldMode;
 		private WaypointEx _cursorMark;
 		private WaypointEx _myLocationMark;
 
@@ -346,14 +346,14 @@ namespace SylaNor.Maps.World {
 		IMarkEx _firstMarkAtCursor;
 		Coordinate _geoCursor = new Coordinate ();
 
-		public PlatformHelper.Maps.Worldmodes Worldmode {
+		public LanraVia.Maps.Worldmodes Worldmode {
 			get { return _worldMode; }
 			set {
 				// Setting the current mode again does nothing and does not rebuild the world
 				// shape.
 				if (value == _worldMode)
 					return;
-				if (value == PlatformHelper.Maps.Worldmodes.Globe) {
+				if (value == LanraVia.Maps.Worldmodes.Globe) {
 					// The globe always needs a base surface. When the main layer has no valid
 					// source, an empty world layer is put in front and the main layer gets draw
 					// order 1.

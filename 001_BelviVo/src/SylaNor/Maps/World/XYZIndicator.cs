@@ -122,7 +122,7 @@ namespace SylaNor.Maps.World
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public bool HitTest(Vector3 position, PlatformHelper.Geo.Coordinate coordinate, ref System.Collections.Generic.List<object> hits)
+        public bool HitTest(Vector3 position, LanraVia.Geo.Coordinate coordinate, ref System.Collections.Generic.List<object> hits)
         {
             // Always false, so the indicator is never reported as a hit when picking.
             return false;

@@ -6,7 +6,7 @@ using Windows.Devices.Geolocation;
 namespace Windows.Devices.Geolocation
 {
     /// <summary>
-    /// Converts between Windows location types and QvX.Geo.Coordinate; altitude, accuracy, course
+    /// Converts between Windows location types and LanraVia.Geo.Coordinate; altitude, accuracy, course
     /// and speed are carried where the source has them.
     /// </summary>
     class LocationExtensions

@@ -62,8 +62,8 @@ public class FtpConnectionParameter : Panel
 
         internal async void HandleConnect(object? s, EventArgs e)
         {
-            report.ReportProgress(PlatformHelper.Localization.AppResources.TextConnecting + Imaging.StringResources.aJl2(588) + owner.IpPort,
-                PlatformHelper.eReportStatus.Info);
+            report.ReportProgress(LanraVia.Localization.AppResources.TextConnecting + Imaging.StringResources.aJl2(588) + owner.IpPort,
+                LanraVia.eReportStatus.Info);
 
             var ftpClient = new FtpClient(owner.IpPort);
             var validity = await ftpClient.Connect();
@@ -73,9 +73,9 @@ public class FtpConnectionParameter : Panel
             owner.CheckOk = validity;
 
             if (owner.CheckOk)
-                report.ReportProgress(Imaging.StringResources.aJl2(12280), PlatformHelper.eReportStatus.Ok);
+                report.ReportProgress(Imaging.StringResources.aJl2(12280), LanraVia.eReportStatus.Ok);
             else
-                report.ReportProgress(ftpClient.StatusText, PlatformHelper.eReportStatus.InfoDone);
+                report.ReportProgress(ftpClient.StatusText, LanraVia.eReportStatus.InfoDone);
             // Listeners are told after every test, successful or not.
             if (owner.onNewValue != null) owner.onNewValue(owner);
         }

@@ -2,10 +2,10 @@ using System;
 using System.Threading.Tasks;
 using Eto.Forms;
 using Imaging;
-using PlatformHelper;
-using PlatformHelper.Live.Ftp;
-using PlatformHelper.Db;
-using PlatformHelper.Localization;
+using LanraVia;
+using LanraVia.Live.Ftp;
+using LanraVia.Db;
+using LanraVia.Localization;
 
 namespace BelviVo.UI.Xplorer.Dialogs
 {
@@ -31,7 +31,7 @@ namespace BelviVo.UI.Xplorer.Dialogs
             FtpImport._ftpServer.OnFileAdded += FileAdded;
             FtpImport._ftpServer.OnFileDeleted += FileDeleted;
             CheckBox checkbutton = new CheckBox();
-            checkbutton.Text = PlatformHelper.Localization.AppResources.FtpActivateServer;
+            checkbutton.Text = LanraVia.Localization.AppResources.FtpActivateServer;
 
             checkbutton.CheckedChanged += (s, e) =>
             {
@@ -90,20 +90,20 @@ namespace BelviVo.UI.Xplorer.Dialogs
         static void FileAdded(string file)
         {
             // Files whose content is not a database are reported and left unopened.
-            if (PlatformHelper.Files.Filetypes.MatchContent(file, PlatformHelper.Files.Subtype.DatabaseQvf) == false)
+            if (LanraVia.Files.Filetypes.MatchContent(file, LanraVia.Files.Subtype.DatabaseQvf) == false)
             {
                 report.ReportProgress(StringResources.aJl2(224786) + Environment.NewLine + file, eReportStatus.Start, 0);
                 return;
             }
             IDbOperations ops = QvxApp.DatabaseFactory;
-            ops.OpenDatabase(file, false, PlatformHelper.Db.EnumsConsts.eDatatypes.DataCopy, true);
+            ops.OpenDatabase(file, false, LanraVia.Db.EnumsConsts.eDatatypes.DataCopy, true);
             add_action();
             report.ReportProgress(StringResources.aJl2(224744) + file, eReportStatus.Start, 0);
         }
 
         static void FileDeleted(string file)
         {
-            if (PlatformHelper.Files.Filetypes.MatchContent(file, PlatformHelper.Files.Subtype.DatabaseQvf) == false)
+            if (LanraVia.Files.Filetypes.MatchContent(file, LanraVia.Files.Subtype.DatabaseQvf) == false)
             {
                 report.ReportProgress(StringResources.aJl2(224924) + Environment.NewLine + file, eReportStatus.Start, 0);
                 return;

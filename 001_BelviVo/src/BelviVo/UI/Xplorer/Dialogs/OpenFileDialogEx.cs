@@ -2,8 +2,8 @@ namespace BelviVo.UI.Xplorer.Dialogs
 {
 	using Eto.Forms;
 	using Imaging;
-	using PlatformHelper.Files;
-	using PlatformHelper.Localization;
+	using LanraVia.Files;
+	using LanraVia.Localization;
 	using System;
 	using System.Collections.Generic;
 	using System.Collections.ObjectModel;
@@ -122,7 +122,7 @@ namespace BelviVo.UI.Xplorer.Dialogs
 					break;
 
 				case FileDialogPurpose.ImportTrRtWp:
-					if (PlatformHelper.PlatformDependant.IsERX)
+					if (LanraVia.PlatformDependant.IsERX)
 					{
 						// simplified for devices with no filter funct.
 						filters.Add(new FileFilter(AppResources.TextTracks, new[] { "*.gpx", "*.itn" }));

@@ -1,7 +1,7 @@
 namespace BelviVo.UI.Xplorer.Dialogs
 {
 	using Eto.Forms;
-	using PlatformHelper.Files;
+	using LanraVia.Files;
 	using System;
 	using System.Collections.ObjectModel;
 	using System.IO;
@@ -76,49 +76,49 @@ namespace BelviVo.UI.Xplorer.Dialogs
 			switch (purpose)
 			{
 				case FileDialogPurpose.ExportMapQmv:
-					filters.Add(new FileFilter(PlatformHelper.Functions.CreateExtensionsDescription(new[] { "qmv" }), new[] { "qmv" }));
+					filters.Add(new FileFilter(LanraVia.Functions.CreateExtensionsDescription(new[] { "qmv" }), new[] { "qmv" }));
 					break;
 
 				case FileDialogPurpose.ExportMapQmz:
-					filters.Add(new FileFilter(PlatformHelper.Functions.CreateExtensionsDescription(new[] { "qmz" }), new[] { "qmz" }));
+					filters.Add(new FileFilter(LanraVia.Functions.CreateExtensionsDescription(new[] { "qmz" }), new[] { "qmz" }));
 					break;
 
 				case FileDialogPurpose.ExportMapPng:
 				case FileDialogPurpose.SaveScreenshot:
 				case FileDialogPurpose.SaveScreenshotWiki:
-					filters.Add(new FileFilter(PlatformHelper.Functions.CreateExtensionsDescription(new[] { "png" }), new[] { "png" }));
+					filters.Add(new FileFilter(LanraVia.Functions.CreateExtensionsDescription(new[] { "png" }), new[] { "png" }));
 					break;
 
 				case FileDialogPurpose.ExportMapJpg:
-					filters.Add(new FileFilter(PlatformHelper.Functions.CreateExtensionsDescription(new[] { "jpg" }), new[] { "jpg" }));
+					filters.Add(new FileFilter(LanraVia.Functions.CreateExtensionsDescription(new[] { "jpg" }), new[] { "jpg" }));
 					break;
 
 				case FileDialogPurpose.ExportGpx:
-					filters.Add(new FileFilter(PlatformHelper.Functions.CreateExtensionsDescription(new[] { "gpx" }), new[] { "gpx" }));
+					filters.Add(new FileFilter(LanraVia.Functions.CreateExtensionsDescription(new[] { "gpx" }), new[] { "gpx" }));
 					break;
 
 				case FileDialogPurpose.ExportItn:
-					filters.Add(new FileFilter(PlatformHelper.Functions.CreateExtensionsDescription(new[] { "itn" }), new[] { "itn" }));
+					filters.Add(new FileFilter(LanraVia.Functions.CreateExtensionsDescription(new[] { "itn" }), new[] { "itn" }));
 					break;
 
 				case FileDialogPurpose.ExportQmp:
-					filters.Add(new FileFilter(PlatformHelper.Functions.CreateExtensionsDescription(new[] { "qmp" }), new[] { "qmp" }));
+					filters.Add(new FileFilter(LanraVia.Functions.CreateExtensionsDescription(new[] { "qmp" }), new[] { "qmp" }));
 					break;
 
 				case FileDialogPurpose.ExportKml:
-					filters.Add(new FileFilter(PlatformHelper.Functions.CreateExtensionsDescription(new[] { "kml" }), new[] { "kml" }));
+					filters.Add(new FileFilter(LanraVia.Functions.CreateExtensionsDescription(new[] { "kml" }), new[] { "kml" }));
 					break;
 
 				case FileDialogPurpose.ExportKmz:
-					filters.Add(new FileFilter(PlatformHelper.Functions.CreateExtensionsDescription(new[] { "kmz" }), new[] { "kmz" }));
+					filters.Add(new FileFilter(LanraVia.Functions.CreateExtensionsDescription(new[] { "kmz" }), new[] { "kmz" }));
 					break;
 
 				case FileDialogPurpose.ExportFit:
-					filters.Add(new FileFilter(PlatformHelper.Functions.CreateExtensionsDescription(new[] { "fit" }), new[] { "fit" }));
+					filters.Add(new FileFilter(LanraVia.Functions.CreateExtensionsDescription(new[] { "fit" }), new[] { "fit" }));
 					break;
 
 				case FileDialogPurpose.ExportCsv:
-					filters.Add(new FileFilter(PlatformHelper.Functions.CreateExtensionsDescription(new[] { "csv" }), new[] { "csv" }));
+					filters.Add(new FileFilter(LanraVia.Functions.CreateExtensionsDescription(new[] { "csv" }), new[] { "csv" }));
 					break;
 			}
 		}

@@ -13,7 +13,7 @@ namespace SylaNor.Maps.Source.Covid19
         {
             // The language is read once, when the type is first used. A later language switch is
             // not picked up until the process restarts.
-            _isGerman = PlatformHelper.HelperX.IsGerman;
+            _isGerman = LanraVia.HelperX.IsGerman;
             _table = new List<Tuple<string, string, string>>();
             Add(Imaging.StringResources.aJl2(25414),
                 string.Concat(new string[]
@@ -68,14 +68,14 @@ namespace SylaNor.Maps.Source.Covid19
         internal static string Text(object key)
         {
             string lookupKey = (string)key;
-            Tuple<string, string, string> entry = _table.Find(t => PlatformHelper.Extensions.EqualCaseInvariant(t.Item1, lookupKey));
+            Tuple<string, string, string> entry = _table.Find(t => LanraVia.Extensions.EqualCaseInvariant(t.Item1, lookupKey));
             if (entry == null)
                 return lookupKey;
             return _isGerman ? entry.Item2 : entry.Item3;
         }
     }
 
-    public class CovidData : PlatformHelper.Db.Waypoint
+    public class CovidData : LanraVia.Db.Waypoint
     {
         private string _countryRegions;
         private string _provinceState;
@@ -103,7 +103,7 @@ namespace SylaNor.Maps.Source.Covid19
             {
                 CountryRegions,
                 string.IsNullOrEmpty(ProvinceState) ? "" : Imaging.StringResources.aJl2(1176) + ProvinceState,
-                PlatformHelper.Geo.Units.FormatInt1000(GlobalCasesLayer.GetModeCount(this)),
+                LanraVia.Geo.Units.FormatInt1000(GlobalCasesLayer.GetModeCount(this)),
                 GlobalCasesLayer.GetModePercent(this).ToString(Imaging.StringResources.aJl2(158850)) + Imaging.StringResources.aJl2(158860),
                 GlobalCasesLayer.GetModeLabel()
             });
@@ -121,11 +121,11 @@ namespace SylaNor.Maps.Source.Covid19
             get => string.Format(Localiztion.Text(Imaging.StringResources.aJl2(25414)), new object[]
             {
                 FirstCase,
-                PlatformHelper.Geo.Units.FormatInt1000(Confirmed),
+                LanraVia.Geo.Units.FormatInt1000(Confirmed),
                 CasesPrevDayPercent.ToString(Imaging.StringResources.aJl2(158850)) + Imaging.StringResources.aJl2(158860),
-                PlatformHelper.Geo.Units.FormatInt1000(Recovered),
+                LanraVia.Geo.Units.FormatInt1000(Recovered),
                 RecoveredPrevDayPercent.ToString(Imaging.StringResources.aJl2(158850)) + Imaging.StringResources.aJl2(158860),
-                PlatformHelper.Geo.Units.FormatInt1000(Deaths),
+                LanraVia.Geo.Units.FormatInt1000(Deaths),
                 DeathPrevDayPercent.ToString(Imaging.StringResources.aJl2(158850)) + Imaging.StringResources.aJl2(158860),
                 Datetime.ToShortDateString(),
                 Imaging.StringResources.aJl2(158866) + Environment.NewLine + Imaging.StringResources.aJl2(159092)

@@ -3,7 +3,7 @@ using Eto.Forms;
 using BelviVo;
 using BelviVo.UI;
 using BelviVo.UI.Xplorer;
-using PlatformHelper.Db;
+using LanraVia.Db;
 using System.Collections.Generic;
 using Eto.Drawing;
 

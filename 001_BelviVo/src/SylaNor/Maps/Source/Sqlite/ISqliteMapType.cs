@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using PlatformHelper.Db;
+using LanraVia.Db;
 using SQLite;
 
 namespace SylaNor.Maps.Source.Sqlite;

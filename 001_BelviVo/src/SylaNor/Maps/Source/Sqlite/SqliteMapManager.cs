@@ -5,8 +5,8 @@ using System.IO;
 using System.Xml;
 using Eto.Forms;
 using System.Security.Cryptography;
-using PlatformHelper;
-using PlatformHelper.Db;
+using LanraVia;
+using LanraVia.Db;
 using Imaging;
 
 namespace SylaNor.Maps.Source.Sqlite

@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Eto.Forms;
-using PlatformHelper.Db;
-using PlatformHelper.Geo;
-using PlatformHelper.Maps;
+using LanraVia.Db;
+using LanraVia.Geo;
+using LanraVia.Maps;
 using BelviVo.UI;
 using BelviVo.UI.Maps;
 

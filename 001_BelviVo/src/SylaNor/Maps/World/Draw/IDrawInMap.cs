@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using PlatformHelper.Db;
-using PlatformHelper.Geo;
-using PlatformHelper.Maps;
+using LanraVia.Db;
+using LanraVia.Geo;
+using LanraVia.Maps;
 
 namespace SylaNor.Maps.World.Draw;
 

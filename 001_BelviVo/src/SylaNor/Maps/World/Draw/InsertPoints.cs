@@ -1,10 +1,10 @@
-using PlatformHelper.Db;
-using PlatformHelper.Geo;
+using LanraVia.Db;
+using LanraVia.Geo;
 using BelviVo.UI.Maps;
-using PlatformHelper.Localization;
+using LanraVia.Localization;
 using System.Threading.Tasks;
-using PlatformHelper.Maps;
-using PlatformHelper.Dems;
+using LanraVia.Maps;
+using LanraVia.Dems;
 using System.Collections.Generic;
 using System;
 using Eto.Forms;

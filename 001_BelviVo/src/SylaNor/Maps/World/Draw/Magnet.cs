@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
-using PlatformHelper.Db;
-using PlatformHelper.Db.Style;
-using PlatformHelper.Geo;
-using PlatformHelper.Maps;
-using Waypoint = PlatformHelper.Db.WaypointEx;
+using LanraVia.Db;
+using LanraVia.Db.Style;
+using LanraVia.Geo;
+using LanraVia.Maps;
+using Waypoint = LanraVia.Db.WaypointEx;
 
 namespace SylaNor.Maps.World.Draw
 {

@@ -1,6 +1,6 @@
-using PlatformHelper.Db;
-using PlatformHelper.Geo;
-using PlatformHelper.Maps;
+using LanraVia.Db;
+using LanraVia.Geo;
+using LanraVia.Maps;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 

@@ -1,8 +1,8 @@
 using OpenTK.Graphics;
-using PlatformHelper.Db;
-using PlatformHelper.Geo;
-using PlatformHelper.Maps;
-using PlatformHelper.Localization;
+using LanraVia.Db;
+using LanraVia.Geo;
+using LanraVia.Maps;
+using LanraVia.Localization;
 using BelviVo;
 using BelviVo.UI;
 using BelviVo.UI.Maps;

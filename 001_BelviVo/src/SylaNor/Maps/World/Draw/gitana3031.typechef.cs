@@ -34,7 +34,7 @@ namespace SylaNor.Maps.World.Draw {
             // enabled state always follows what is typed.
             System.Action<bool> f = new System.Action<bool>(b.SetButtonEnabled);
             b.coobox = new BelviVo.UI.CoordinateBox((string)
-                GetCoordinateText(), (PlatformHelper.Geo.Coordinate)GetEmptyCoordinate(), f, c, d);
+                GetCoordinateText(), (LanraVia.Geo.Coordinate)GetEmptyCoordinate(), f, c, d);
             ((Eto.Forms.Panel)e).Content = (Eto.Forms.Control)
                 BelviVo.UI.StandardLayouts.cB0(new object[] {
                     b.coobox, b.button1
@@ -54,7 +54,7 @@ namespace SylaNor.Maps.World.Draw {
                 object[] {e}));
         }
 
-        internal static object GetCoordinateText() { return PlatformHelper.Localization.AppResources.TextCoordinate; }
+        internal static object GetCoordinateText() { return LanraVia.Localization.AppResources.TextCoordinate; }
 
         internal static void SetGroupBoxText(object a, object b) {
             ((Eto.Forms.GroupBox)a).Text = (string)b;
@@ -70,7 +70,7 @@ namespace SylaNor.Maps.World.Draw {
             ((Eto.Forms.Control)a).Enabled = b;
         }
 
-        internal static object GetEmptyCoordinate() { return PlatformHelper.Geo.Coordinate.Empty; }
+        internal static object GetEmptyCoordinate() { return LanraVia.Geo.Coordinate.Empty; }
 
         internal static object GetGroupTitle() { return QvLoc.Resources.Resources7.r0776; }
 
@@ -94,8 +94,8 @@ namespace SylaNor.Maps.World.Draw {
             public Eto.Forms.Button button1;
 
             internal void OnButtonClick(object s, System.EventArgs e) {
-                PlatformHelper.Geo.Coordinate b =
-                    (PlatformHelper.Geo.Coordinate)GetCoordinate(coobox);
+                LanraVia.Geo.Coordinate b =
+                    (LanraVia.Geo.Coordinate)GetCoordinate(coobox);
                 SendCoordinate(mananger, b);
             }
 
@@ -104,7 +104,7 @@ namespace SylaNor.Maps.World.Draw {
             }
 
             internal void OnCoordinateSelected(object s, System.EventArgs e) {
-                PlatformHelper.Geo.Coordinate b = coobox.Coordinate;
+                LanraVia.Geo.Coordinate b = coobox.Coordinate;
                 SendCoordinate(mananger, b);
             }
 
@@ -114,7 +114,7 @@ namespace SylaNor.Maps.World.Draw {
             }
 
             internal static void SendCoordinate(object a, object b) {
-                ((DrawManager)a).Cj7((PlatformHelper.Geo.Coordinate)b);
+                ((DrawManager)a).Cj7((LanraVia.Geo.Coordinate)b);
             }
 
             internal static void SetControlEnabled(object a, bool b) {

@@ -3,10 +3,10 @@ using SylaNor.Maps.OTK;
 using SylaNor.Shared.BIL;
 using SylaNor.Shared.Utils;
 using Imaging;
-using PlatformHelper;
-using PlatformHelper.Geo;
-using PlatformHelper.Geo.Units;
-using PlatformHelper.Maps;
+using LanraVia;
+using LanraVia.Geo;
+using LanraVia.Geo.Units;
+using LanraVia.Maps;
 using System;
 using static SylaNor.Maps.OTK.HelperOGL;
 

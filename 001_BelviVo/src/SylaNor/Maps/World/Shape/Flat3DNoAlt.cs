@@ -1,7 +1,7 @@
 using Imaging;
 using OpenTK;
-using PlatformHelper.Geo;
-using PlatformHelper.Geo.Units;
+using LanraVia.Geo;
+using LanraVia.Geo.Units;
 
 namespace SylaNor.Maps.World.Shape
 {

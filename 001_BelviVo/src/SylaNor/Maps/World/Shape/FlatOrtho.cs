@@ -1,6 +1,6 @@
 using Imaging;
 using OpenTK;
-using PlatformHelper.Geo;
+using LanraVia.Geo;
 
 namespace SylaNor.Maps.World.Shape
 {

@@ -1,5 +1,5 @@
 using OpenTK;
-using PlatformHelper.Geo;
+using LanraVia.Geo;
 
 namespace SylaNor.Maps.World.Shape;
 
