@@ -1,0 +1,89 @@
+using System;
+
+namespace LanraVia.Geo
+{
+    /// <summary>
+    /// Distances, courses and points on the earth (a sphere of the mean radius), in meters and
+    /// degrees (course 0 = north, clockwise).
+    /// </summary>
+    public static class Calculations
+    {
+        public const double EarthRadiusMeter = 6371000.0;
+        private const double DegToRad = Math.PI / 180.0;
+        private const double RadToDeg = 180.0 / Math.PI;
+
+        /// <summary>Meters of one degree of latitude.</summary>
+        public static double MeterPerDegree => EarthRadiusMeter * DegToRad;
+
+        public static double CalcDistanceMeter(Coordinate c1, Coordinate c2)
+        {
+            return CalcDistanceMeter(c1.Latitude, c1.Longitude, c2.Latitude, c2.Longitude);
+        }
+
+        /// <summary>Great circle distance (haversine).</summary>
+        public static double CalcDistanceMeter(double lat1, double lon1, double lat2, double lon2)
+        {
+            double dlat = (lat2 - lat1) * DegToRad;
+            double dlon = (lon2 - lon1) * DegToRad;
+            double a = Math.Sin(dlat / 2) * Math.Sin(dlat / 2) +
+                       Math.Cos(lat1 * DegToRad) * Math.Cos(lat2 * DegToRad) * Math.Sin(dlon / 2) * Math.Sin(dlon / 2);
+            return EarthRadiusMeter * 2 * Math.Atan2(Math.Sqrt(a), Math.Sqrt(Math.Max(0, 1 - a)));
+        }
+
+        /// <summary>A distance in meters as degrees of a great circle.</summary>
+        public static double CalcDistanceDegreeFromMeter(double meter) => meter / MeterPerDegree;
+
+        public static double MeterToDegree(double meter) => CalcDistanceDegreeFromMeter(meter);
+
+        /// <summary>Plain distance in degrees, without the earth's curvature (for short ranges and sorting).</summary>
+        public static double CalcDistDegreeQuick(double lat1, double lon1, double lat2, double lon2)
+        {
+            double dlat = lat2 - lat1;
+            double dlon = lon2 - lon1;
+            return Math.Sqrt(dlat * dlat + dlon * dlon);
+        }
+
+        /// <summary>Initial course from c1 to c2, 0 to 360 degrees.</summary>
+        public static double CalcCourse(Coordinate c1, Coordinate c2)
+        {
+            double lat1 = c1.Latitude * DegToRad, lat2 = c2.Latitude * DegToRad;
+            double dlon = (c2.Longitude - c1.Longitude) * DegToRad;
+            double y = Math.Sin(dlon) * Math.Cos(lat2);
+            double x = Math.Cos(lat1) * Math.Sin(lat2) - Math.Sin(lat1) * Math.Cos(lat2) * Math.Cos(dlon);
+            return (Math.Atan2(y, x) * RadToDeg + 360.0) % 360.0;
+        }
+
+        /// <summary>The point reached from c going dist meters at the given course.</summary>
+        public static Coordinate CalcPointDistCourse(Coordinate c, double dist, double course)
+        {
+            double d = dist / EarthRadiusMeter;
+            double brg = course * DegToRad;
+            double lat1 = c.Latitude * DegToRad, lon1 = c.Longitude * DegToRad;
+            double lat2 = Math.Asin(Math.Sin(lat1) * Math.Cos(d) + Math.Cos(lat1) * Math.Sin(d) * Math.Cos(brg));
+            double lon2 = lon1 + Math.Atan2(Math.Sin(brg) * Math.Sin(d) * Math.Cos(lat1), Math.Cos(d) - Math.Sin(lat1) * Math.Sin(lat2));
+            double lon = (lon2 * RadToDeg + 540.0) % 360.0 - 180.0;
+            return new Coordinate(lat2 * RadToDeg, lon);
+        }
+
+        /// <summary>The smallest angle between two courses, -180 to 180 (positive: course2 is right of course1).</summary>
+        public static double CalcAngleBetween(double course1, double course2)
+        {
+            double a = (course2 - course1) % 360.0;
+            if (a > 180) a -= 360;
+            if (a < -180) a += 360;
+            return a;
+        }
+
+        /// <summary>Seconds since 1970-01-01 UTC as a UTC time.</summary>
+        public static DateTime ConvertUnixtime(long seconds)
+        {
+            return new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddSeconds(seconds);
+        }
+
+        /// <summary>A time as seconds since 1970-01-01 UTC.</summary>
+        public static long ConvertUnixtime(DateTime time)
+        {
+            return (long)(time.ToUniversalTime() - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds;
+        }
+    }
+}
