@@ -7,7 +7,7 @@ namespace LanraVia.Geo
     /// Formats and parses distances, speeds, altitudes, areas, times and numbers in the units the
     /// user has chosen (Init). Distances come in meters, speeds in km/h, areas in square meters.
     /// </summary>
-    public static class Units
+    public class Units
     {
         /// <summary>
         /// Units of a coordinate (the single values up to CoordinateProj4flippedWgs84), and the

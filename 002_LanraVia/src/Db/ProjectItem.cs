@@ -1,0 +1,72 @@
+using System;
+using SQLite;
+
+namespace LanraVia.Db
+{
+    /// <summary>
+    /// An entry of a project: a map or mark (RelativeUid) in one map window (MapwindowIndex) at MapPos.
+    /// </summary>
+    public class ProjectItem : IMarkPoint
+    {
+        [PrimaryKey, AutoIncrement]
+        public int Id { get; set; }
+        [Ignore]
+        public int IdCat { get; set; }
+        [Indexed]
+        public int IdParent { get; set; }
+        [Indexed]
+        public int Pos { get; set; }
+        [Indexed]
+        public bool Deleted { get; set; }
+        [Indexed]
+        public string Name { get; set; }
+        public string Info { get; set; }
+        public bool Visible { get; set; } = true;
+        [Ignore]
+        public bool Selected { get; set; }
+        public string Summary { get; set; }
+        public string Source { get; set; }
+        public int Flags { get; set; }
+        public int Rating { get; set; }
+        public int Layer { get; set; }
+        public DateTime Datetime { get; set; }
+        public DateTime Created { get; set; }
+        public DateTime Modified { get; set; }
+        [Ignore]
+        public DateTime DatetimeLocal => Datetime.ToLocalTime();
+
+        /// <summary>The copy has no Id, so saving it adds a new record.</summary>
+        [Ignore]
+        public IMark Clone
+        {
+            get
+            {
+                var m = (ProjectItem)MemberwiseClone();
+                m.Id = 0;
+                return m;
+            }
+        }
+
+        [Ignore]
+        public Links Links { get => Links.Create(LinksXml); set => LinksXml = value?.ToXml(); }
+        public string LinksXml { get; set; }
+
+        public string RelativeUid { get; set; }
+        public int MapwindowIndex { get; set; }
+        public int MapPos { get; set; }
+        [Indexed]
+        public double Lat { get; set; }
+        [Indexed]
+        public double Lon { get; set; }
+        public double Alt { get; set; }
+        public double Depth { get; set; }
+        public double Course { get; set; }
+        public double Speed { get; set; }
+        public double TotalMeters { get; set; }
+        public double TotalSeconds { get; set; }
+        [Ignore]
+        public Geo.Coordinate Coordinate { get => new Geo.Coordinate(Lat, Lon, Alt); set { Lat = value.Latitude; Lon = value.Longitude; Alt = value.Altitude; } }
+
+        public override string ToString() => Name;
+    }
+}

@@ -1,0 +1,74 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using LanraVia.Geo;
+using LanraVia.Maps;
+
+namespace LanraVia.Db
+{
+    /// <summary>
+    /// A route with its database and its route points (RWPs), read from the database when first asked for.
+    /// </summary>
+    public class RouteEx : IMarkEx, IComparable
+    {
+        public RouteEx(Route mark, ViewModel viewmodel)
+        {
+            Mark = mark;
+            Viewmodel = viewmodel;
+            ID = DbExtensions.NewRandomID;
+        }
+
+        public EnumsConsts.eDatatypes Datatype => EnumsConsts.eDatatypes.Route;
+        public IMark Mark { get; set; }
+        public ViewModel Viewmodel { get; set; }
+        public bool IsReadOnly => Viewmodel?.IsReadOnly ?? false;
+        public Segments Track { get => _track ?? (_track = Mark == null || Mark.Id == 0 || Viewmodel == null ? new Segments() : Viewmodel.GetSegments(Mark)); set => _track = value; }
+        Segments _track;
+        public LocationArea BoundingBox => BoundingBoxOfPoints();
+        public bool Hidden { get; set; }
+        public string Name2 { get; set; }
+        public bool NeedRecalc { get; set; }
+        public long ID { get; set; }
+        public LocationVector Vector { get; set; }
+        public IMarkEx Clone => new RouteEx(Mark?.Clone as Route, Viewmodel);
+        public Coordinate Startpoint => RWPs.FirstOrDefault()?.Coordinate;
+        public MouseHit MouseHit { get; set; }
+
+        public void SetVectorStart(Coordinate coo)
+        {
+            Vector = new LocationVector(Startpoint, coo);
+        }
+
+        public async Task Save(bool full_save)
+        {
+            Viewmodel?.SaveMark(Mark);
+            if (full_save && Viewmodel != null && !Viewmodel.IsReadOnly)
+            {
+                Viewmodel.DeleteRouteWaypoints(Mark.Id, DeleteMode.Delete);
+                int pos = 0;
+                foreach (var p in RWPs)
+                {
+                    p.IdParent = Mark.Id;
+                    p.Pos = ++pos;
+                    p.Id = 0;
+                }
+                Viewmodel.SavePointsAdd(RWPs);
+            }
+        }
+
+        public List<RouteWaypoint> RWPs { get => _rwps ?? (_rwps = Mark == null || Mark.Id == 0 || Viewmodel == null ? new List<RouteWaypoint>() : Viewmodel.GetRouteWaypoints(Mark).ToList()); set => _rwps = value; }
+        List<RouteWaypoint> _rwps;
+
+        LocationArea BoundingBoxOfPoints()
+        {
+            var area = new LocationArea();
+            foreach (var p in RWPs) area.Join(p.Coordinate);
+            return area;
+        }
+
+        public override string ToString() => Mark?.Name;
+
+        public int CompareTo(object obj) => string.Compare(Mark?.Name, (obj as IMarkEx)?.Mark?.Name, StringComparison.CurrentCulture);
+    }
+}

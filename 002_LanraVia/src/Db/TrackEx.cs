@@ -1,0 +1,71 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using LanraVia.Geo;
+using LanraVia.Maps;
+
+namespace LanraVia.Db
+{
+    /// <summary>
+    /// A track with its database and its points (Track), read from the database when first asked for.
+    /// </summary>
+    public class TrackEx : IMarkEx, IComparable
+    {
+        public TrackEx(Track mark, ViewModel viewmodel)
+        {
+            Mark = mark;
+            Viewmodel = viewmodel;
+            ID = DbExtensions.NewRandomID;
+        }
+
+        public EnumsConsts.eDatatypes Datatype => EnumsConsts.eDatatypes.Track;
+        public IMark Mark { get; set; }
+        public ViewModel Viewmodel { get; set; }
+        public bool IsReadOnly => Viewmodel?.IsReadOnly ?? false;
+        public Segments Track { get => _track ?? (_track = Mark == null || Mark.Id == 0 || Viewmodel == null ? new Segments() : Viewmodel.GetSegments(Mark)); set => _track = value; }
+        Segments _track;
+        public LocationArea BoundingBox => BoundingBoxOfPoints();
+        public bool Hidden { get; set; }
+        public string Name2 { get; set; }
+        public bool NeedRecalc { get; set; }
+        public long ID { get; set; }
+        public LocationVector Vector { get; set; }
+        public IMarkEx Clone => new TrackEx(Mark?.Clone as Track, Viewmodel);
+        public Coordinate Startpoint => Track.FirstOrDefault()?.FirstOrDefault()?.Coordinate;
+        public MouseHit MouseHit { get; set; }
+
+        public void SetVectorStart(Coordinate coo)
+        {
+            Vector = new LocationVector(Startpoint, coo);
+        }
+
+        public async Task Save(bool full_save)
+        {
+            Viewmodel?.SaveMark(Mark);
+            if (full_save && Viewmodel != null && !Viewmodel.IsReadOnly)
+            {
+                Viewmodel.DeleteTrackpoints(Mark.Id, DeleteMode.Delete);
+                int pos = 0;
+                foreach (var p in Track.SelectMany(s => s))
+                {
+                    p.IdParent = Mark.Id;
+                    p.Pos = ++pos;
+                    p.Id = 0;
+                }
+                Viewmodel.SavePointsAdd(Track.SelectMany(s => s).ToList());
+            }
+        }
+
+        LocationArea BoundingBoxOfPoints()
+        {
+            var area = new LocationArea();
+            foreach (var s in Track) area.Join(s.BoundingBox);
+            return area;
+        }
+
+        public override string ToString() => Mark?.Name;
+
+        public int CompareTo(object obj) => string.Compare(Mark?.Name, (obj as IMarkEx)?.Mark?.Name, StringComparison.CurrentCulture);
+    }
+}
