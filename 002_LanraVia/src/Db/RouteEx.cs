@@ -31,7 +31,8 @@ namespace LanraVia.Db
         public bool NeedRecalc { get; set; }
         public long ID { get; set; }
         public LocationVector Vector { get; set; }
-        public IMarkEx Clone => new RouteEx(Mark?.Clone as Route, Viewmodel);
+        /// <summary>The copy holds copies of the route points, so undo (UndoEdit) can bring them back.</summary>
+        public IMarkEx Clone => new RouteEx(Mark?.Clone as Route, Viewmodel) { RWPs = RWPs.Select(p => (RouteWaypoint)p.Clone).ToList() };
         public Coordinate Startpoint => RWPs.FirstOrDefault()?.Coordinate;
         public MouseHit MouseHit { get; set; }
 

@@ -31,7 +31,8 @@ namespace LanraVia.Db
         public bool NeedRecalc { get; set; }
         public long ID { get; set; }
         public LocationVector Vector { get; set; }
-        public IMarkEx Clone => new TrackEx(Mark?.Clone as Track, Viewmodel);
+        /// <summary>The copy holds copies of the points, so undo (UndoEdit) can bring them back.</summary>
+        public IMarkEx Clone => new TrackEx(Mark?.Clone as Track, Viewmodel) { Track = CopyOfTrack() };
         public Coordinate Startpoint => Track.FirstOrDefault()?.FirstOrDefault()?.Coordinate;
         public MouseHit MouseHit { get; set; }
 
@@ -55,6 +56,13 @@ namespace LanraVia.Db
                 }
                 Viewmodel.SavePointsAdd(Track.SelectMany(s => s).ToList());
             }
+        }
+
+        Segments CopyOfTrack()
+        {
+            var copy = new Segments();
+            foreach (var s in Track) copy.Add(new Segment(s.Select(p => (IMarkPoint)p.Clone)) { RouteWP = s.RouteWP });
+            return copy;
         }
 
         LocationArea BoundingBoxOfPoints()

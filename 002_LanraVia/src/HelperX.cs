@@ -1,0 +1,128 @@
+using System;
+using System.IO;
+using System.Text;
+using System.Xml;
+using System.Xml.Serialization;
+using Newtonsoft.Json;
+
+namespace LanraVia
+{
+    /// <summary>
+    /// Small helpers the whole program uses: building texts, flag bits, ranges, colors as ARGB
+    /// ints, and XML and JSON (de)serialising.
+    /// </summary>
+    public class HelperX
+    {
+        public const string StringNewLine = "\r\n";
+
+        /// <summary>Appends add to s, with the separator when s is not empty; an empty add changes nothing.</summary>
+        public static void AddToString(ref string s, string separator, string add)
+        {
+            if (string.IsNullOrEmpty(add)) return;
+            s = string.IsNullOrEmpty(s) ? add : s + separator + add;
+        }
+
+        public static void AddLine(ref string s, string add) => AddToString(ref s, StringNewLine, add);
+
+        public static bool IsFlagSet(int value, int flag) => (value & flag) == flag;
+        public static bool IsFlagNotSet(int value, int flag) => !IsFlagSet(value, flag);
+
+        public static void FlagSet(ref int value, int flag, bool set = true)
+        {
+            value = set ? value | flag : value & ~flag;
+        }
+
+        public static void FlagClear(ref int value, int flag) => value &= ~flag;
+        public static int FlagClear(int value, int flag) => value & ~flag;
+
+        /// <summary>True when v lies between the bounds, in whatever order they come.</summary>
+        public static bool IsBetween(double v, double bound1, double bound2)
+        {
+            return bound1 <= bound2 ? v >= bound1 && v <= bound2 : v >= bound2 && v <= bound1;
+        }
+
+        public static void Clip(ref double v, double min, double max)
+        {
+            if (v < min) v = min;
+            if (v > max) v = max;
+        }
+
+        public static void Clip(ref int v, int min, int max)
+        {
+            if (v < min) v = min;
+            if (v > max) v = max;
+        }
+
+        /// <summary>The messages of an exception and its inner ones; with stack, also where it came from.</summary>
+        public static string CreateExeptionMessage(Exception e, bool stack = false, string title = null)
+        {
+            var s = title ?? "";
+            for (var ex = e; ex != null; ex = ex.InnerException)
+                AddLine(ref s, ex.Message);
+            if (stack && e != null) AddLine(ref s, e.StackTrace);
+            return s;
+        }
+
+        public static int Argb2Color(int a, int r, int g, int b) => (a & 0xff) << 24 | (r & 0xff) << 16 | (g & 0xff) << 8 | (b & 0xff);
+        public static int Rgb2Color(int r, int g, int b) => Argb2Color(0xff, r, g, b);
+
+        public static string SerialiseXmlString<T>(T data, out Exception ex)
+        {
+            ex = null;
+            try
+            {
+                var serializer = new XmlSerializer(typeof(T));
+                using (var sw = new StringWriter())
+                {
+                    serializer.Serialize(sw, data);
+                    return sw.ToString();
+                }
+            }
+            catch (Exception e)
+            {
+                ex = e;
+                return null;
+            }
+        }
+
+        /// <summary>Reads an object from XML; a null or broken text gives default and the exception in ex.</summary>
+        public static T DeserialiseXmlString<T>(string xml, out Exception ex)
+        {
+            ex = null;
+            if (string.IsNullOrEmpty(xml)) return default(T);
+            try
+            {
+                var serializer = new XmlSerializer(typeof(T));
+                using (var sr = new StringReader(xml))
+                    return (T)serializer.Deserialize(sr);
+            }
+            catch (Exception e)
+            {
+                ex = e;
+                return default(T);
+            }
+        }
+
+        public static string SerialiseJsonString(object data, bool typenames = false, Newtonsoft.Json.Formatting formatting = Newtonsoft.Json.Formatting.None, DefaultValueHandling defaults = DefaultValueHandling.Include)
+        {
+            return JsonConvert.SerializeObject(data, formatting, new JsonSerializerSettings
+            {
+                DefaultValueHandling = defaults,
+                TypeNameHandling = typenames ? TypeNameHandling.Auto : TypeNameHandling.None,
+            });
+        }
+
+        /// <summary>Reads an object from JSON; with ignoreerrors a broken text gives default instead of throwing.</summary>
+        public static T DeserialiseJsonString<T>(string json, bool ignoreerrors = false)
+        {
+            try
+            {
+                return JsonConvert.DeserializeObject<T>(json);
+            }
+            catch (Exception) when (ignoreerrors)
+            {
+                return default(T);
+            }
+        }
+    }
+}
