@@ -1,4 +1,5 @@
 using System; using System.Windows.Forms; using CALRIRO; using System.Text; using System.Linq; using System.Collections.Generic; using System.Globalization; using System.Reflection; using System.Runtime.CompilerServices; using System.Threading.Tasks; using System.IO; namespace CALRIRO {
+using CALRIRO;
 internal class UpdateInfo
 {
 internal Version Version

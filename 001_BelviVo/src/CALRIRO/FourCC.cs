@@ -1,3 +1,4 @@
+using Imaging;
 namespace CALRIRO
 {
     using System;

@@ -4,6 +4,7 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using OpenTK.Graphics.OpenGL;
 using BelviVo;
+using cq;
 
 namespace MapViewOpenGL4
 {

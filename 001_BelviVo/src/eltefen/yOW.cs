@@ -4,6 +4,7 @@ using Eto.Wpf.Forms;
 using Eto.Forms;
 using Eto.Drawing;
 using SkiaSharp;
+using cq;
 
 namespace eltefen
 {

@@ -49,15 +49,15 @@ namespace BelviVo.Import
       // A missing converter yields an empty list and leaves Error unset.
       if ( !FindGpsBabelExe(out exePath) ) { return imported_marks; }
 
-      var outputName = Path.GetTempFileName() + Access.StringResources.aJl2(26190);
-      var extraParam = System.String.Concat(Access.StringResources.aJl2(218280), file, Access.StringResources.aJl2(218340), outputName, Access.StringResources.aJl2(23098));
+      var outputName = Path.GetTempFileName() + Imaging.StringResources.aJl2(26190);
+      var extraParam = System.String.Concat(Imaging.StringResources.aJl2(218280), file, Imaging.StringResources.aJl2(218340), outputName, Imaging.StringResources.aJl2(23098));
 
       string output, error;
       var exitcode = Helper.ExecuteProcess(exePath, out output, out error, extraParam, true, true, null);
 
       // A non-zero exit code is still accepted when the error text contains this marker; the
       // output file check below decides then.
-      if (exitcode != 0 && !error.ContainsCaseInvariant(Access.StringResources.aJl2(218508)))
+      if (exitcode != 0 && !error.ContainsCaseInvariant(Imaging.StringResources.aJl2(218508)))
       {
         Error = error;
         return imported_marks;
@@ -93,13 +93,13 @@ namespace BelviVo.Import
 
     bool FindGpsBabelExe(out string gpsBabelExe)
     {
-      gpsBabelExe = Access.StringResources.aJl2(4960);
+      gpsBabelExe = Imaging.StringResources.aJl2(4960);
 
       if (System.IO.File.Exists(gpsBabelExe))
         return true;
 
       if (Helper.ConfirmAction(R.r6157, null, MessageBoxDefaultButton.OK))
-        Helper.OpenUrl(Access.StringResources.aJl2(26104));
+        Helper.OpenUrl(Imaging.StringResources.aJl2(26104));
 
       return false;
     }

@@ -6,6 +6,7 @@ using LanraVia.Pois;
 using LanraVia.Portal;
 using LanraVia.Qmv;
 using SylaNor.Maps.Source;
+using Imaging;
 
 namespace BelviVo.PointsOfInterest;
 

@@ -3,6 +3,7 @@ using Eto.Forms;
 using LanraVia.Live.Cloud;
 using BelviVo.Settings.Controls;
 using BelviVo.UI;
+using Imaging;
 
 namespace BelviVo.Settings
 {

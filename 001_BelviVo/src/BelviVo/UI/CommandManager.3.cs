@@ -209,7 +209,7 @@ namespace BelviVo.UI
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetButtonText(object button) { return ((StatusButtonEx)button).Text; }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object ResolveMapLabel(int id) { return Access.StringResources.GetString(id); }
+        internal static object ResolveMapLabel(int id) { return Imaging.StringResources.GetString(id); }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool IsNewMark(object selection) { return ((LanraVia.Db.Selection)selection).IsNewMark; }
         [MethodImpl(MethodImplOptions.NoInlining)]

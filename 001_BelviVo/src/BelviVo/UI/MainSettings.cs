@@ -11,6 +11,7 @@ using StringResources = Imaging.StringResources;
 using SyncButton = Imaging.SyncButton;
 using AppInfo = Imaging.AppInfo;
 using MapWindowDashboard = SylaNor.Maps.Dashboard.MapWindowDashboard;
+using Imaging;
 
 
 namespace BelviVo.UI

@@ -9,6 +9,7 @@ using LanraVia.Qmv;
 using Telogis.GeoBase;
 using Telogis.GeoBase.Internationalization;
 using Telogis.GeoBase.Repositories;
+using cq;
 
 namespace CybeVik.Maps
 {

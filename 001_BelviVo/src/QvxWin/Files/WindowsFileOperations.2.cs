@@ -1,4 +1,5 @@
 using LanraVia.Files;
+using id;
 
 namespace QvxWin.Files
 {

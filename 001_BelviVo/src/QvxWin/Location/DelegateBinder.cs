@@ -1,6 +1,7 @@
 using System;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using nP;
 
 namespace QvxWin.Location
 {

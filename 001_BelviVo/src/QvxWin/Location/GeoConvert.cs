@@ -2,6 +2,7 @@ using System;
 using System.Runtime.CompilerServices;
 using LanraVia.Geo;
 using Windows.Devices.Geolocation;
+using nP;
 
 namespace QvxWin.Location
 {

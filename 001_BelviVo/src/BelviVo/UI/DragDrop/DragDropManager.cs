@@ -7,6 +7,7 @@ using Eto.Drawing;
 using System.Linq;
 using BelviVo.UI.Xplorer;
 using System.Runtime.CompilerServices;
+using Imaging;
 
 namespace BelviVo.UI.DragDrop
 {

@@ -1,0 +1,9 @@
+// Lookup of the program's hidden texts: the text itself is not in the sources, so each lookup returns its number as text.
+namespace LanraVia.Localization
+{
+    internal static class StringDecryptor
+    {
+        internal static string Decrypt(int id) => id.ToString();
+        internal static string Get(int id) => id.ToString();
+    }
+}
