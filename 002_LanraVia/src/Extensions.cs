@@ -29,5 +29,16 @@ namespace LanraVia
         public static T DeserialiseXmlString<T>(this string xml, out Exception ex) => HelperX.DeserialiseXmlString<T>(xml, out ex);
 
         public static string ArrayToBase64String(this byte[] data) => data == null ? null : Convert.ToBase64String(data);
+
+        /// <summary>The text as base64 of its UTF-8 bytes.</summary>
+        public static string Base64Encode(this string s) => s == null ? null : Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(s));
+
+        /// <summary>The text written by Base64Encode; text that is no base64 gives null.</summary>
+        public static string Base64Decode(this string s)
+        {
+            if (s == null) return null;
+            try { return System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(s)); }
+            catch (FormatException) { return null; }
+        }
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using static LanraVia.Db.FlagsOfTables;
 using static LanraVia.Db.DefaultDbs;
 using LanraVia.Localization;
 

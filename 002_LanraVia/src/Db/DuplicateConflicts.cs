@@ -1,7 +1,5 @@
 using System;
 using LanraVia.Localization;
-using static LanraVia.Db.FlagsOfTables;
-using static LanraVia.EnumsConsts;
 
 namespace LanraVia.Db
 {

@@ -5,8 +5,6 @@ using LanraVia.Geo;
 using Coordinate = LanraVia.Geo.Coordinate;
 using LanraVia.Maps;
 using LanraVia.Qmv;
-using LanraVia.Util;
-using static LanraVia.Db.DbTables;
 using static LanraVia.Db.EnumsConsts;
 
 namespace LanraVia.Db

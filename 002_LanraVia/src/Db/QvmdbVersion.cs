@@ -1,4 +1,3 @@
-using LanraVia.Common;
 using SQLite;
 using System;
 using System.Linq;

@@ -1,4 +1,3 @@
-using LanraVia.Common;
 using LanraVia.Files;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using LanraVia.Geo;
-using LanraVia.Geo.Output;
 using LanraVia.Localization;
 using SQLite;
 using System;

@@ -1,5 +1,4 @@
 using System;
-using LanraVia.Security;
 
 namespace LanraVia.User
 {
