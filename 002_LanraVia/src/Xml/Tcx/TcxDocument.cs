@@ -1,7 +1,7 @@
 using System;
 using System.Xml;
 using System.Xml.Serialization;
-using LanraVia.Xml.Garmin.Tcx2;
+using LanraVia.Xml.Tcx.v2;
 
 namespace LanraVia.Xml.Tcx {
     /// <summary>
@@ -117,7 +117,7 @@ namespace LanraVia.Xml.Tcx {
 
                 switch (_version) {
                     case TcxVersion.Tcxv2:
-                        type = typeof(LanraVia.Xml.Garmin.Tcx2.TrainingCenterDatabase_t);
+                        type = typeof(LanraVia.Xml.Tcx.v2.TrainingCenterDatabase_t);
                         break;
                     // Detection can leave the version Unknown only if the source has no elements
                     // at all. This turns that case into an error instead of passing a null type to
@@ -144,7 +144,7 @@ namespace LanraVia.Xml.Tcx {
                 var type = (Type)null;
                 switch (_version) {
                     case TcxVersion.Tcxv2:
-                        type = typeof(LanraVia.Xml.Garmin.Tcx2.TrainingCenterDatabase_t);
+                        type = typeof(LanraVia.Xml.Tcx.v2.TrainingCenterDatabase_t);
                         break;
                     case TcxVersion.Unknown:
                         throw new XmlException("Unknown TCX version (root element namespace)");

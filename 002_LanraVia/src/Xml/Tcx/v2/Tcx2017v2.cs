@@ -5,6 +5,7 @@ using System.Xml;
 using System.Xml.Linq;
 using System.Xml.Schema;
 using System.Xml.Serialization;
+using LanraVia.Xml.Garmin.Extensions.TrackPointExtension;
 
 
 namespace LanraVia.Xml.Tcx.v2 {

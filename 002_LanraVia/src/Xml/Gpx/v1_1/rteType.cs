@@ -1,0 +1,25 @@
+namespace LanraVia.Xml.Gpx.v1_1
+{
+    using System.Xml.Serialization;
+
+    /// <summary>
+    /// A GPX 1.1 route.
+    /// </summary>
+    [XmlType(Namespace = "http://www.topografix.com/GPX/1/1")]
+    public class rteType
+    {
+        public string name { get; set; }
+
+        public string cmt { get; set; }
+
+        public string desc { get; set; }
+
+        public string src { get; set; }
+
+        [XmlElement(DataType = "nonNegativeInteger")]
+        public string number { get; set; }
+
+        [XmlElement("rtept")]
+        public wptType[] rtept { get; set; }
+    }
+}

@@ -1,0 +1,14 @@
+namespace LanraVia.Xml.Kml.v2_1 {
+    using System.Xml.Serialization;
+
+    /// <summary>
+    /// A style: how a feature is drawn.
+    /// </summary>
+    [XmlType(Namespace="http://earth.google.com/kml/2.1")]
+    [XmlRoot("Style", Namespace="http://earth.google.com/kml/2.1", IsNullable=false)]
+    public partial class StyleType : StyleSelectorType {
+        public IconStyleType IconStyle { get; set; }
+
+        public LineStyleType LineStyle { get; set; }
+    }
+}
