@@ -54,7 +54,7 @@ namespace LanraVia.Import
                     {
                         bool isstringstart = false;
                         string workline = "";
-                        string sub = "";
+                        string sub = "\u0001";
 
                         // Field separators inside quotes are appended as sub and then restored by
                         // the Replace after splitting.

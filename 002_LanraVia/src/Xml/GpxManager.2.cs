@@ -4,7 +4,6 @@ using System.Linq;
 using System.Collections;
 using System.Xml.Serialization;
 using LanraVia.Db;
-using LanraVia.Db.DataPrimitives;
 using LanraVia.Db.Style;
 using LanraVia.Geo;
 using LanraVia.Xml.Gpx;
@@ -367,7 +366,7 @@ namespace LanraVia.Xml
                 XmlSerializerNamespaces ns = new XmlSerializerNamespaces();
                 ns.Add(ns_prefix, ns_address);
 
-                System.Xml.Linq.XElement xel = System.Xml.Linq.XElement.Parse(Xml.HelperX.SerialiseXmlString(data, ns));
+                System.Xml.Linq.XElement xel = System.Xml.Linq.XElement.Parse(HelperX.SerialiseXmlString(data, ns));
                 tlist.Add(xel);
             }
             catch (System.Exception) { }

@@ -6,16 +6,12 @@ using System.Xml.Linq;
 using System.Xml.Serialization;
 using LanraVia.Db;
 using LanraVia.Geo;
-using LanraVia.Db.DataPrimitives;
 using LanraVia.Db.Style;
-using LanraVia.Db.Style.Tokens;
 using LanraVia.Db.Statistic;
 using LanraVia.Xml.Gpx;
 using LanraVia.Xml.Tcx;
 using LanraVia.Xml.Sources;
-using LanraVia.Xml.Fit;
 using LanraVia.Xml.Garmin.Extensions;
-using LanraVia.Xml.Qv7.Extensions;
 
 namespace LanraVia.Xml
 {
