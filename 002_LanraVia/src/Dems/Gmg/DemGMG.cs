@@ -7,6 +7,7 @@ using System.Threading;
 
 using LanraVia.Db;
 using LanraVia.Geo;
+using SylaNor.Maps.Dems.Gmg;
 
 
 #endregion
@@ -54,7 +55,7 @@ namespace LanraVia.Dems.Gmg
                     }
 
                 _filename = filename;
-                _info = _gmg.GetInfo();
+                _info = _gmg.GetMapsInfo();
                 // The bounding box is built once from the header here; later queries, SpeedTest
                 // and MapInfo read it rather than the header.
                 this.Boundingbox = new LocationArea(_info.north, _info.west, _info.south, _info.east);
@@ -171,7 +172,7 @@ namespace LanraVia.Dems.Gmg
             float output = 0;
             // After Dispose _gmg is null, the comparison is false and the call yields
             // NO_ELEVATION_VALUE instead of throwing.
-            if (_gmg?.GetElevationMeter(lat, lon, ref output) == ElevationResult.Ok)
+            if (_gmg?.GetElevationAtPoint(lat, lon, ref output) == ElevationResult.Ok)
                 {
                 return output;
                 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Runtime.CompilerServices;
+using SylaNor.Maps.Dems.Gmg;
 
 
 namespace LanraVia.Dems.Gmg
@@ -24,7 +25,7 @@ namespace LanraVia.Dems.Gmg
 
                 if (gmg.Load())
                     {
-                    MapsInfo info = gmg.GetInfo();
+                    MapsInfo info = gmg.GetMapsInfo();
                     _gmgs.Add(gmg);
                     }
                 }
@@ -39,7 +40,7 @@ namespace LanraVia.Dems.Gmg
             {
             // The last grid that answered is tried first, so consecutive nearby queries usually
             // hit one grid without scanning the list.
-            ElevationResult res = _current.GetElevationMeter(lat, lon, ref aElev);
+            ElevationResult res = _current.GetElevationAtPoint(lat, lon, ref aElev);
 
             if (res == ElevationResult.OutOfBounds)
                 {
@@ -47,7 +48,7 @@ namespace LanraVia.Dems.Gmg
                     {
                     if (gmg != _current)
                         {
-                        res = gmg.GetElevationMeter(lat, lon, ref aElev);
+                        res = gmg.GetElevationAtPoint(lat, lon, ref aElev);
                         // Any result other than OutOfBounds, including failures, ends the search
                         // and makes that grid current.
                         if (res != ElevationResult.OutOfBounds)

@@ -1,4 +1,3 @@
-using SylaNor.Maps;
 using GMap=SylaNor.Maps.Dems.Gmg;
 using col2=System.Collections.Generic;
 

@@ -243,7 +243,7 @@ namespace SylaNor.Maps.Dems.Gmg {
 
         // Read the projection from the file...
         if (header.mProjSize > 0)
-          mProjection = (string)mFile.uCa(header.mProjOffset, header.mProjSize);
+          mProjection = (string)mFile.FileReadString(header.mProjOffset, header.mProjSize);
 
         // All done...
         mLoaded = true;
@@ -295,6 +295,12 @@ namespace SylaNor.Maps.Dems.Gmg {
 
       return gmgResult;
     }
+
+    /// <summary>
+    /// A grid whose header is longer than the plain header carries the data of a protected map,
+    /// which is only shown after its module is activated.
+    /// </summary>
+    public bool NeedActivation { get; private set; }
     #endregion [METHOD] - Public Access - 
 
     #region [METHOD] - Private Sub Routines (Helpers) - 
@@ -324,7 +330,7 @@ namespace SylaNor.Maps.Dems.Gmg {
       var east = west + mImageWidth * mPixelScale[0];
       var south = north - mImageHeight * mPixelScale[1];
 
-      d_boundingRect.NCI(west, south, east, north);
+      d_boundingRect.Set(west, south, east, north);
     }
 
     /// <summary>
@@ -384,7 +390,9 @@ namespace SylaNor.Maps.Dems.Gmg {
     /// <param name="header">The packed header to overlay onto as it's read in.</param>
     private unsafe bool ReadPackedHeader(ref PackedHeader_t header) {
       // First grab the header...
-      header = mFile.pCB<PackedHeader_t>(0u, header.mHeaderSize);
+      header = mFile.ReadStruct<PackedHeader_t>(0u, header.mHeaderSize);
+
+      NeedActivation = header.mHeaderSize > sizeof(PackedHeader_t);
 
       // Remember a few things...
       mModelTiePoints[0] = 0.5;
@@ -426,7 +434,7 @@ namespace SylaNor.Maps.Dems.Gmg {
       // Read all the layers
       for (uint c = 0; c < n; c++) {
         // Get our info...
-        var pInfo = mFile.pCB<PackedLayer_t>(header.mLayerTableOffset + (c * header.mLayerTableRecSize), currHS);
+        var pInfo = mFile.ReadStruct<PackedLayer_t>(header.mLayerTableOffset + (c * header.mLayerTableRecSize), currHS);
 
         // Add to our list...
         layer = new ResLayer_t {
@@ -489,6 +497,57 @@ namespace SylaNor.Maps.Dems.Gmg {
     }
 
     /// <summary>
+    /// Reads the sample at a row and column of the current layer, decoding its tile into the cache first.
+    /// </summary>
+    private ElevationResult GetElevationAtPointOnLayer(int row, int col, ref float single) {
+      if (row < 0 || col < 0 || row >= mImageHeight || col >= mImageWidth)
+        return ElevationResult.OutOfBounds;
+
+      uint tileRow = (uint)row >> mTilePowerY;
+      uint tileCol = (uint)col >> mTilePowerX;
+      uint tileIdx = mCurResLayer.mFirstTileIdx + tileRow * mCurResLayer.mTilesPerRow + tileCol;
+      if (tileIdx >= mTileInfoList.Count)
+        return ElevationResult.Error;
+
+      if (!mTileCache.TryGetValue(tileIdx, out var entry)) {
+        var data = ReadTile(mTileInfoList[(int)tileIdx]);
+        if (data == null)
+          return ElevationResult.NoValue;
+
+        if (mTileCache.Count >= mTileCacheSize)
+          mTileCache.Clear();
+        entry = new TileCacheEntry_t { mData = data, mStartRow = (int)(tileRow << mTilePowerY), mStartCol = (int)(tileCol << mTilePowerX) };
+        mTileCache[tileIdx] = entry;
+      }
+
+      single = entry.mData[((row - entry.mStartRow) << mTilePowerX) + col - entry.mStartCol];
+      return ElevationResult.Ok;
+    }
+
+    /// <summary>
+    /// Reads and decodes one tile: a type byte, then for a constant tile its value and for a delta packed
+    /// tile its first sample (both 32-bit) followed by the packed deltas. An empty tile has no samples.
+    /// </summary>
+    private unsafe float[] ReadTile(Tuple<uint, int> tileInfo) {
+      var bytes = new byte[tileInfo.Item2];
+      mFile.Read(tileInfo.Item1, bytes);
+
+      var data = new float[mTileSamples];
+      switch ((TileType_t8)bytes[0]) {
+        case TileType_t8.eTileConstant:
+          Array.Fill(data, BitConverter.ToInt32(bytes, 1));
+          return data;
+        case TileType_t8.eTileDeltaPacked:
+          fixed (byte* src = bytes)
+          fixed (float* dest = data)
+            DecodeTile(src + 5, dest, BitConverter.ToInt32(bytes, 1));
+          return data;
+        default:
+          return null;
+      }
+    }
+
+    /// <summary>
     /// Determines the file locations and compressed sizes of all tiles on the file.
     /// </summary>
     private void ReadTileInfo(PackedHeader_t header, List<Tuple<uint, int>> tileInfoList) {
@@ -505,7 +564,7 @@ namespace SylaNor.Maps.Dems.Gmg {
 
       // Read each tile size and add to our staging area...
       for (uint tileNo = 0; tileNo < cnt; tileNo++) {
-        ushort tileSize = mFile.SCw(layerTileIdx);
+        ushort tileSize = mFile.get_unsignedshort(layerTileIdx);
 
         tileInfoList.Add(new Tuple<uint, int>(fileOffset, tileSize + 1));
 

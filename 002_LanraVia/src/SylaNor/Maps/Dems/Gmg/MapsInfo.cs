@@ -1,6 +1,5 @@
 using grid = SylaNor.Maps.Dems.Gmg;
 using col2 = System.Collections.Generic;
-using System.Windows;
 
 
 namespace SylaNor.Maps.Dems.Gmg
