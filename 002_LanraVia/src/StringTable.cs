@@ -1,19 +1,6 @@
-namespace LanraVia
-{
-    /// <summary>
-    /// Lookup of the program's hidden strings: a string is asked for by its number, and the
-    /// number is handed back as text (nothing is decoded).
-    /// </summary>
+// Lookup of the program's hidden texts: the text itself is not in the sources, so each lookup returns its number as text.
     public static class StringTable
     {
-        public static string Get(int id)
-        {
-            return id.ToString();
-        }
-
-        public static string Lookup(int id)
-        {
-            return id.ToString();
-        }
+        public static string Get(int id) => id.ToString();
+        public static string Lookup(int id) => id.ToString();
     }
-}
