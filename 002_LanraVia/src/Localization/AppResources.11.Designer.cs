@@ -1,6 +1,8 @@
 #pragma warning disable 1591
 
 namespace LanraVia.Localization {
+    using LanraVia.Qt;
+
     public partial class AppResources {
         
         public static string TextPlanning {
