@@ -1,0 +1,7 @@
+namespace LanraVia.Navi
+{
+    /// <summary>
+    /// Raised when the list of known routing files has changed.
+    /// </summary>
+    public delegate void RouterDbsChangedDelegate();
+}
