@@ -5,7 +5,7 @@ using Eto.Forms;
 using LanraVia.Db;
 using LanraVia.Maps.Projection;
 using Proj4CSharp;
-using Proj4CSharp.Parameters;
+using static Proj4CSharp.Parameters;
 using Eto.Drawing;
 using Imaging;
 

@@ -1,5 +1,5 @@
 using Eto.Forms;
-using Proj4CSharp.Parameters;
+using static Proj4CSharp.Parameters;
 using System;
 using System.Linq;
 
