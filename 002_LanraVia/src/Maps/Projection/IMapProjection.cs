@@ -1,5 +1,4 @@
 using LanraVia.Geo;
-using LanraVia.Geo.Units;
 
 namespace LanraVia.Maps.Projection
 {
@@ -10,7 +9,7 @@ namespace LanraVia.Maps.Projection
     {
         LocationArea ValidGeoArea { get; set; }
         string Id { get; set; }
-        eUnits Unit { get; set; }
+        Units.eUnits Unit { get; set; }
         void LatLon2XY(double lat, double lon, out double x, out double y);
         Coordinate XY2LatLon(double x, double y);
     }

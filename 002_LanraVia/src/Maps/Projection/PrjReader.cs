@@ -2,7 +2,7 @@ using Newtonsoft.Json.Linq;
 using LanraVia.Db;
 using LanraVia.Geo;
 using LanraVia.Geo.Coordinatesystems;
-using LanraVia.Geo.Units;
+using static LanraVia.Geo.Units;
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;

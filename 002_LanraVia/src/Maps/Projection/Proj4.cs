@@ -3,7 +3,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using LanraVia.Geo;
-using LanraVia.Geo.Units;
+using static LanraVia.Geo.Units;
 using LanraVia.Tiles;
 using Proj4CSharp;
 using LanraVia.Geo.Coordinatesystems;

@@ -1,5 +1,5 @@
 using LanraVia.Geo;
-using LanraVia.Geo.Units;
+using static LanraVia.Geo.Units;
 using LanraVia.Tiles;
 using System;
 using System.Runtime.CompilerServices;
