@@ -3,7 +3,7 @@ namespace LanraVia.Packages;
 using System;
 using Db;
 using Files;
-using QvFiles;
+using static LanraVia.Packages.QvFiles;
 using LanraVia;
 using LanraVia.Localization;
 using LanraVia.Qmv;

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
-using LanraVia.Packages.QvFiles;
+using static LanraVia.Packages.QvFiles;
 using SQLite;
 
 namespace LanraVia.Qmv
