@@ -1,6 +1,4 @@
-using LanraVia.Common;
 using LanraVia.Db;
-using LanraVia.Display;
 
 namespace LanraVia.Navi
 {

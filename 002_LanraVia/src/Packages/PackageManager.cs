@@ -7,7 +7,6 @@ using static LanraVia.Packages.QvFiles;
 using LanraVia;
 using LanraVia.Localization;
 using LanraVia.Qmv;
-using LanraVia.Xplr;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;

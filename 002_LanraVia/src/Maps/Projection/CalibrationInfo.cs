@@ -1,15 +1,10 @@
 using ICSharpCode.SharpZipLib.Zip;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Proj;
-using LanraVia.Data;
 using LanraVia.Db;
 using LanraVia.Geo;
 using LanraVia.Localization;
 using LanraVia.Maps.Misc;
-using LanraVia.Maps.Raster;
-using LanraVia.Maps.Vector;
-using LanraVia.Misc;
 using System;
 using System.Collections.Generic;
 using System.Linq;

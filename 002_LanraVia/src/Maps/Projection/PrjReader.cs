@@ -1,7 +1,7 @@
 using Newtonsoft.Json.Linq;
 using LanraVia.Db;
 using LanraVia.Geo;
-using LanraVia.Geo.Coordinatesystems;
+using static LanraVia.Geo.Coordinatesystems;
 using static LanraVia.Geo.Units;
 using System;
 using System.Collections.Generic;

@@ -6,7 +6,7 @@ using LanraVia.Geo;
 using static LanraVia.Geo.Units;
 using LanraVia.Tiles;
 using Proj4CSharp;
-using LanraVia.Geo.Coordinatesystems;
+using static LanraVia.Geo.Coordinatesystems;
 
 namespace LanraVia.Maps.Projection
 {
