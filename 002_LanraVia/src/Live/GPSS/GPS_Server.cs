@@ -152,6 +152,11 @@ namespace LanraVia.Live.GPSS
             }
             return false;
         }
+
+        public Task DownloadTrack(WaypointEx sourcewpex, TrackEx desttrack, DateTime fromdate, ReportProgressDelegate reportprogress)
+        {
+            throw new NotSupportedException();
+        }
         #endregion
     }
 }

@@ -4,8 +4,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading.Tasks;
-using static LanraVia.Db.Tools;
-using static LanraVia.Db.Structs;
+using static LanraVia.NetDrop.Tools;
 using Newtonsoft.Json;
 using System.IO.Compression;
 

@@ -1,8 +1,5 @@
 using System.Net.Http;
 using Newtonsoft.Json.Linq;
-using LanraVia.Portal.WebResource;
-using LanraVia.Portal.Gpkg;
-using LanraVia.Portal.Cache;
 #if NETFRAMEWORK
 #endif
 namespace LanraVia.Portal.Petrol

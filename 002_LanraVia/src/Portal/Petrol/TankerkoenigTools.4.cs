@@ -4,8 +4,6 @@ using System.IO.Compression;
 using Newtonsoft.Json;
 
 
-using JM;
-using static JM.LittleHelper;
 using Newtonsoft.Json.Linq;
 
 namespace LanraVia.Portal.Petrol

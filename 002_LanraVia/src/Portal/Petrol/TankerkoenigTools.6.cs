@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Net.Http.Headers;
-using Proj4;
 
 namespace LanraVia.Portal.Petrol
 {

@@ -1,0 +1,7 @@
+namespace BingJsonData
+{
+    public class RoutePath
+    {
+        public Line Line { get; set; }
+    }
+}
