@@ -1,4 +1,3 @@
-using Polygons;
 using LanraVia;
 using LanraVia.Db;
 using LanraVia.Db.Style;
@@ -6,8 +5,7 @@ using LanraVia.Geo;
 using LanraVia.Packages;
 using LanraVia.Portal;
 using LanraVia.Pois;
-using LanraVia.Cyterix;
-using LanraVia.Cyterix.Xml.MapsForge;
+using LanraVia.Qmv.Xml.MapsForge;
 using LanraVia.User;
 using SQLite;
 using System;
@@ -17,7 +15,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 
-namespace LanraVia.Cyterix
+namespace LanraVia.Qmv
 {
     /// <summary>
     /// Reads and writes one map database: lines, points of interest, raster tiles, styles and
@@ -57,7 +55,7 @@ namespace LanraVia.Cyterix
                 _connection = null;
             }
 
-            LanraviaGeneralEventNotifier.OnLanraviaGeneralEvent -= LanraviaGeneralEventNotifier_OnLanraviaGeneralEvent;
+            QvxGeneralEventNotifier.OnQvxGeneralEvent -= LanraviaGeneralEventNotifier_OnLanraviaGeneralEvent;
         }
 
         /// <summary>
@@ -93,7 +91,7 @@ namespace LanraVia.Cyterix
 
                     // Only the override path subscribes to memory warnings. Dispose unsubscribes
                     // in every case, and removing a handler that was never added does nothing.
-                    LanraviaGeneralEventNotifier.OnLanraviaGeneralEvent += LanraviaGeneralEventNotifier_OnLanraviaGeneralEvent;
+                    QvxGeneralEventNotifier.OnQvxGeneralEvent += LanraviaGeneralEventNotifier_OnLanraviaGeneralEvent;
                 }
                 else
                     _map = foundmap;
@@ -104,11 +102,11 @@ namespace LanraVia.Cyterix
             }
         }
 
-        private void LanraviaGeneralEventNotifier_OnLanraviaGeneralEvent(LanraviaGeneralEvent whatchanged, object data)
+        private void LanraviaGeneralEventNotifier_OnLanraviaGeneralEvent(QvxGeneralEvent whatchanged, object data)
         {
             switch (whatchanged)
             {
-                case LanraviaGeneralEvent.IosMemoryWarningReceived:
+                case QvxGeneralEvent.IosMemoryWarningReceived:
                     _connection.ReleaseMemory();
                     break;
             }
