@@ -1,6 +1,5 @@
 using Eto.Forms;
 using Eto.Drawing;
-using Geosphere;
 using BelviVo.UI.Controls;
 using MeltaLia;
 using QvxWin;

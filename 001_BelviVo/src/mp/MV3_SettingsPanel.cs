@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using Eto.Drawing;
 using Eto.Forms;
-using Eto.Serialization.Xaml;
 
 using static mp.QvX;
 using static mp.Helper;
@@ -17,7 +16,6 @@ using QvWpd;
 using BelviVo.UI;
 using mp;
 using BelviVo;
-using geobase.net;
 using Eto.Forms.ThemedControls;
 
 namespace mp

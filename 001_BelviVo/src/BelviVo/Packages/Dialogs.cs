@@ -8,15 +8,11 @@ using Eto.Drawing;
 using LanraVia.UiKit;
 using BelviVo.Controller;
 using QvxApi;
-using geobase.net.Raster;
 using BelviVo.Packages;
 using System.Collections.Concurrent;
 using System.Windows.Forms;
 using BelviVo.UI;
 using BelviVo.UI.Xplorer.Dialogs;
-using geobase.net.Profiling;
-using geobase.net.Coordinates;
-using geobase.net;
 using LanraVia.Db;
 using QvXAppInfo = LanraVia.AppInfo;
 

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using OpenTK;
-using Proj4Net.Projection;
 using LanraVia;
 using LanraVia.Db;
 using LanraVia.Geo;
