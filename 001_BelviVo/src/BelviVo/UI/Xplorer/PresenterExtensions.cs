@@ -5,7 +5,7 @@ using Eto.Forms;
 using LanraVia.Geo;
 using LanraVia.Db;
 using LanraVia.Db.Statistic;
-using ListPresenterItem = QvxItinero.QvxWpdListPresenterItem;
+using ListPresenterItem = BelviVo.UI.Xplorer.ListPresenterItem;
 using qv=LanraVia.Db;
 using QvLoc;
 using System.Runtime.CompilerServices;
