@@ -1,4 +1,5 @@
 using System;
+using eltefen;
 using System.Runtime.CompilerServices;
 
 namespace cq

@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.CompilerServices;
-using svMm2nfm34ZoK;
 
 namespace cq
 {
@@ -186,7 +185,7 @@ namespace cq
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public RectangleI(qOi a, QGw b)
+		public RectangleI(Point2I a, QGw b)
 		{
 			x = a.X;
 			y = a.Y;
@@ -260,12 +259,12 @@ namespace cq
 			SetHeight(a.Q1m());
 		}
 
-		public qOi Location
+		public Point2I Location
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return new qOi(x, y);
+				return new Point2I(x, y);
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
@@ -336,7 +335,7 @@ namespace cq
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public bool Contains(qOi a)
+		public bool Contains(Point2I a)
 		{
 			return Contains(a.X, a.Y);
 		}
@@ -358,7 +357,7 @@ namespace cq
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public void Offset(qOi a)
+		public void Offset(Point2I a)
 		{
 			x += a.X;
 			y += a.Y;

@@ -1,4 +1,3 @@
-using cb;
 
 namespace cq
 {
@@ -38,22 +37,22 @@ namespace cq
         /// Copies the single value into all three channels, so the result is a grey pixel of the
         /// same intensity.
         /// </summary>
-        public static void erC(TUZ<T> source, ref d5J<T> target)
+        public static void erC(TUZ<T> source, ref Bgr<T> target)
         {
-            target.zrt = source.trn;
-            target.hrG = source.trn;
-            target.sre = source.trn;
+            target.B = source.trn;
+            target.G = source.trn;
+            target.R = source.trn;
         }
 
-        public static void YrI(TUZ<byte> source, ref gUO<byte> target)
+        public static void YrI(TUZ<byte> source, ref Bgra<byte> target)
         {
             // The one value fills all three colour channels.
-            target.qrN =
-                target.Arl =
-                target.qrR = source.trn;
+            target.B =
+                target.G =
+                target.R = source.trn;
             // The fourth channel is always set to 255, the largest byte value, whatever the source
             // holds.
-            target.Wri = 255;
+            target.A = 255;
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using cq;
 
 namespace eltefen
 {
@@ -15,15 +16,15 @@ namespace eltefen
 
 
 
-		public qOi w4p()
+		public Point2I w4p()
 		{
-			return new qOi(
+			return new Point2I(
 				n47,
 				t4F
 				);
 		}
 
-		public void r40(qOi value)
+		public void r40(Point2I value)
 		{
 			n47 = value.X;
 			t4F = value.Y;
@@ -50,7 +51,7 @@ namespace eltefen
 		/// <summary>
 		/// Zero on the edge; for radius 5 a point 3 away gives 2.
 		/// </summary>
-		public double H4X(qOi point)
+		public double H4X(Point2I point)
 		{
 			return Math.Abs(
 				bOp.w4C(w4p(), point)
