@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using static Qv7.Declares;
+using Qv7.Declares;
 
 namespace SOLNOZO
 {
