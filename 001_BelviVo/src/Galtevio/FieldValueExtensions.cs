@@ -2,6 +2,8 @@ using System;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 
+using Wj;
+
 namespace Galtevio
 {
     /// <summary>

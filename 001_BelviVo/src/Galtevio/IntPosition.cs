@@ -1,6 +1,8 @@
 using System;
 using System.Runtime.InteropServices;
 
+using Wj;
+
 namespace Galtevio
 {
     [StructLayout(LayoutKind.Sequential)]

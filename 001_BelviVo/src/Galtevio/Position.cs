@@ -2,6 +2,8 @@ using System;
 using System.Drawing;
 using System.Runtime.InteropServices;
 
+using Wj;
+
 namespace Galtevio
 {
     /// <summary>
