@@ -60,9 +60,9 @@ public struct KHg
 		return Math.Abs(vH1.fZY(wZp(), a) - (float)mZQ);
 	}
 
-	public static implicit operator UHD(KHg a)
+	public static implicit operator Circle(KHg a)
 	{
-		return new UHD((float)a.AZB, (float)a.pZ1, (float)a.mZQ);
+		return new Circle((float)a.AZB, (float)a.pZ1, (float)a.mZQ);
 	}
 
 	internal static bool Ptv()
