@@ -1,3 +1,4 @@
+using x4jrga7SRdRrpH5Nnd;
 namespace LanraVia.Localization {
     public partial class AppResources {
         

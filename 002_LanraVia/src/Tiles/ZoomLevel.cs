@@ -1,5 +1,6 @@
 namespace LanraVia.Tiles
 {
+  using x4jrga7SRdRrpH5Nnd;
   using System.Collections.Generic;
   using System.Linq;
 
