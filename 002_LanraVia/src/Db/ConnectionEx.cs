@@ -62,6 +62,9 @@ namespace LanraVia.Db
         public LocationVector Vector { get => vector; set => vector = value; }
 
         public void SetVectorStart(Coordinate coo) { }
+        public IMarkEx Clone => (IMarkEx)MemberwiseClone();
+        public Coordinate Startpoint => BoundingBox?.Center;
+        public LanraVia.Maps.MouseHit MouseHit { get; set; }
 
         public override string ToString()
         {

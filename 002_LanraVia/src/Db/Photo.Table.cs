@@ -8,6 +8,9 @@ namespace LanraVia.Db
     /// </summary>
     public class Photo : IMark, IMarkStyle
     {
+        /// <summary>The stored columns, for SQLiteConnectionEx's fast queries.</summary>
+        public static string SqlSelectAll => "Select Id,IdCat,Deleted,Name,Info,Visible,Summary,Source,Flags,Rating,Layer,Datetime,Created,Modified,Color1,Color2,Size1,Size2,Symbol,Flagstyle,MarkStyleExXml,LinksXml,Drive,Path,Filename,Lat,Lon,Alt,SizeBytes,Exif,Tags,Continent,CountryCode,Country,City,Thumb32,Thumb128,Thumb512,PhotoDataExXml FROM Photo";
+
         [PrimaryKey, AutoIncrement]
         public int Id { get; set; }
         [Indexed]

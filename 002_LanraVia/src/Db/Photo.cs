@@ -70,6 +70,8 @@ namespace LanraVia.Db
 		[JsonIgnore]
 		public MouseHit MouseHit { get; set;  }
 
+		public void SetVectorStart( Coordinate coo ) => Vector = new LocationVector( Startpoint, coo );
+
 		
 	}
 
