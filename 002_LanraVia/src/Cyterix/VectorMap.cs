@@ -2028,7 +2028,7 @@ namespace LanraVia.Qmv
         public string Label2 => string.Empty;
 
         public string Description => LanraVia.Localization.AppResources.SearchResultSourceOffline;
-        public CurrentlyVisiblePois CurrentPoiFilter { get; set; }
+        public LanraVia.Qmv.Pois.CurrentlyVisiblePois CurrentPoiFilter { get; set; }
 
         /// <summary>
         /// Table of keys already cached. Matching is case-insensitive through the NOCASE index.

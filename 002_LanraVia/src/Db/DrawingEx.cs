@@ -131,6 +131,9 @@ namespace LanraVia.Db
 
         [JsonIgnore] public ITourPlanner TourPlanner { get => _tourplanner; set => _tourplanner = value; }
 
+        [JsonIgnore] public UndoEdit Undo => _undo ?? (_undo = new UndoEdit(this));
+        private UndoEdit _undo;
+
         #endregion
 
         #region Added for my Entity considered points 

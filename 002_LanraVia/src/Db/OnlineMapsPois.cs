@@ -1,4 +1,3 @@
-using LanraVia.Library;
 using LanraVia.Localization;
 using LanraVia.Portal;
 using LanraVia.Qmv;

@@ -1,4 +1,3 @@
-using DbAccess;
 using LanraVia.Localization;
 using LanraVia.Portal;
 using System;

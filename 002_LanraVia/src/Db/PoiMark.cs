@@ -3,7 +3,6 @@ using LanraVia.Qmv;
 using SQLite;
 using System;
 using System.Xml.Serialization;
-using LanraVia.Db.Qmd;
 
 namespace LanraVia.Db
 {

@@ -1,3 +1,4 @@
+using LanraVia.Db;
 using LanraVia.Diagnose;
 using LanraVia.NetDrop.Tcp;
 using System;

@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using LanraVia.Db;
-using LanraVia.Exceptions;
 using LanraVia.Files;
 using LanraVia.Qmv;
 

@@ -1,0 +1,10 @@
+namespace LanraVia.Declares.Clouds
+{
+    /// <summary>
+    /// The cloud that live data goes to.
+    /// </summary>
+    public enum eClouds
+    {
+        None
+    }
+}

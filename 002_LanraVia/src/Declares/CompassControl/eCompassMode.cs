@@ -1,0 +1,10 @@
+namespace LanraVia.Declares.CompassControl
+{
+    /// <summary>
+    /// How the compass turns.
+    /// </summary>
+    public enum eCompassMode
+    {
+        Fix
+    }
+}
