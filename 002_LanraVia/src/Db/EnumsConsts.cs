@@ -230,7 +230,7 @@ namespace LanraVia.Db
         [Flags]
         public enum eOnlineMapFlags
         {
-            NoCaching = 0x1,
+            NoCaching = 0x1000,
             NoDownloads = 0x2,
             PcOnly = 0x4,
         }

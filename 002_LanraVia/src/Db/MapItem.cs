@@ -713,6 +713,11 @@ namespace LanraVia.Db
         {
             _propertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
+        /// <summary>
+        /// Put before the names of the maps that go through the program's own gateway.
+        /// </summary>
+        public const string ServicePrefixForQvgp = "";
+
         public static string SqlCreateTableCmd
         {
             get { return _sqlCreateTable; }

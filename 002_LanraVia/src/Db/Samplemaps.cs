@@ -59,7 +59,7 @@ namespace LanraVia.Db
         {
           // GetOrCreate returns the id of an existing category with this name, so categories are
           // reused rather than duplicated.
-          int id1 = vm.GetOrCreateCategorieId("Bing", Utilities.EnumsConsts.eDatatypes.Map);
+          int id1 = vm.GetOrCreateCategorieId("Bing", EnumsConsts.eDatatypes.Map);
           // Only the first Bing entry is marked visible, so on this platform it is the one shown
           // by default.
           vm.SaveMap(new MapItem() { IdCat = id1, Name = "Bing " + Localization.AppResources.MapCartographicModeRoad, Source = "BING_MAP_TILE", Visible = true });
@@ -69,26 +69,26 @@ namespace LanraVia.Db
         }
         else
         {
-          var id1 = vm.GetOrCreateCategorieId("Google Maps", Utilities.EnumsConsts.eDatatypes.Map);
+          var id1 = vm.GetOrCreateCategorieId("Google Maps", EnumsConsts.eDatatypes.Map);
           // The Url and Info strings carry #x#, #y# and #z# tile placeholders. Params holds a
           // header written as "Name# value".
           vm.SaveMap(new MapItem() { IdCat = id1, Layer=10, Name = "Google " + Localization.AppResources.MapDisplayTraffic, Flags = 4096, Url = @"http://mts0.googleapis.com/maps/api/js?v=3.8&sensor=false#x#&y#y#&z#z#", Info = "&opt_terrain=true", Params= "Referer# http://maps.google.com/" });
           // The choice of tile Url depends on the German-language flag, so what gets stored
           // depends on the UI language at seeding time.
-          vm.SaveMap(new MapItem() { IdCat = id1, Layer = 0, Name = "Google Ground", Url = (Helpers.HelperX.IsGerman ? "http://mt0.google.com/vt?lyrs=t@124&src=app&hl=de&x=#x#&y=#y#&z=#z#" : "http://mt0.google.com/vt/lyrs=t@124&hl=en&x=#x#&y=#y#&z=#z#"), Info = "&opt_terrain=true", Params = "Referer# http://maps.google.com/" });
-          vm.SaveMap(new MapItem() { IdCat = id1, Layer = 0, Name = "Google Hillshading + Ground", Url = (Helpers.HelperX.IsGerman ? "http://mt0.google.com/vt?lyrs=t@124,r@202000000&src=app&hl=de&x=#x#&y=#y#&z=#z#" : "http://mt0.google.com/vt/lyrs=t@124,r@202000000&hl=en&x=#x#&y=#y#&z=#z#"), Info = "&opt_terrain=true", Params = "Referer# http://maps.google.com/" });
+          vm.SaveMap(new MapItem() { IdCat = id1, Layer = 0, Name = "Google Ground", Url = (HelperX.IsGerman ? "http://mt0.google.com/vt?lyrs=t@124&src=app&hl=de&x=#x#&y=#y#&z=#z#" : "http://mt0.google.com/vt/lyrs=t@124&hl=en&x=#x#&y=#y#&z=#z#"), Info = "&opt_terrain=true", Params = "Referer# http://maps.google.com/" });
+          vm.SaveMap(new MapItem() { IdCat = id1, Layer = 0, Name = "Google Hillshading + Ground", Url = (HelperX.IsGerman ? "http://mt0.google.com/vt?lyrs=t@124,r@202000000&src=app&hl=de&x=#x#&y=#y#&z=#z#" : "http://mt0.google.com/vt/lyrs=t@124,r@202000000&hl=en&x=#x#&y=#y#&z=#z#"), Info = "&opt_terrain=true", Params = "Referer# http://maps.google.com/" });
         }
-        int catOSM = vm.GetOrCreateCategorieId("OpenStreetMap", Utilities.EnumsConsts.eDatatypes.Map);
-        int catGoogleTraffic = vm.GetOrCreateCategorieId("Google Verkehrslage", Utilities.EnumsConsts.eDatatypes.Map);
-        int catGoogleSearch = vm.GetOrCreateCategorieId("maps.google.com", Utilities.EnumsConsts.eDatatypes.Map);
+        int catOSM = vm.GetOrCreateCategorieId("OpenStreetMap", EnumsConsts.eDatatypes.Map);
+        int catGoogleTraffic = vm.GetOrCreateCategorieId("Google Verkehrslage", EnumsConsts.eDatatypes.Map);
+        int catGoogleSearch = vm.GetOrCreateCategorieId("maps.google.com", EnumsConsts.eDatatypes.Map);
         // The returned id is discarded, so this category is created with no maps in it.
-        vm.GetOrCreateCategorieId("google.com/maps", Utilities.EnumsConsts.eDatatypes.Map);
-        int catMapbox = vm.GetOrCreateCategorieId("mapbox.com", Utilities.EnumsConsts.eDatatypes.Map);
-        int catOSM2 = vm.GetOrCreateCategorieId("Openstreetmap.org", Utilities.EnumsConsts.eDatatypes.Map);
+        vm.GetOrCreateCategorieId("google.com/maps", EnumsConsts.eDatatypes.Map);
+        int catMapbox = vm.GetOrCreateCategorieId("mapbox.com", EnumsConsts.eDatatypes.Map);
+        int catOSM2 = vm.GetOrCreateCategorieId("Openstreetmap.org", EnumsConsts.eDatatypes.Map);
         // Despite the variable names, "Satellite &.. Other" holds the ArcGis overlays and "ArcGis"
         // holds the satellite entries. Order matters only for which category exists first.
-        int catArcGis = vm.GetOrCreateCategorieId("Satellite &.. Other", Utilities.EnumsConsts.eDatatypes.Map);
-        int catArcGisSatellite = vm.GetOrCreateCategorieId("ArcGis", Utilities.EnumsConsts.eDatatypes.Map);
+        int catArcGis = vm.GetOrCreateCategorieId("Satellite &.. Other", EnumsConsts.eDatatypes.Map);
+        int catArcGisSatellite = vm.GetOrCreateCategorieId("ArcGis", EnumsConsts.eDatatypes.Map);
         // Templates of the form #z#/#y#/#x# put the row before the column. Keep that order, unlike
         // the #z#/#x#/#y# templates used elsewhere.
         vm.SaveMap(new MapItem { IdCat = catArcGis, Name = "ArcGis Gebco-Ozean-Bathymetrie", Url = "http://services.arcgisonline.com/ArcGIS/rest/services/Ocean_Basemap/MapServer/tile/#z#/#y#/#x#.jpg", MinZoomLevel = 2, MaxZoomLevel = 15, Info = "(ArcGIS Onlinemaps 22.04.2015) Ozean-Bathymetrie-Karte von den GEBCO-Deckblättern für die internationale Bathymetrische Chart-Serie. Esri, GEBCO, Noaa-Merde, National Geographic, DeLorme, HERE, Geonames.org und andere Mitwirkende" ,
@@ -117,14 +117,14 @@ namespace LanraVia.Db
         vm.SaveMap(new MapItem { IdCat = catOSM, Name = "Dunkel", Info = "Dark Mode", Url="http://dark.openstreetmap.org/dark/#z#/#x#/#y#.png" });
 
         // This box spans north 65, south 30, west -10 and east 20, at zoom levels 1 to 18.
-        vm.SaveMap(new MapItem { IdCat = catOSM, Name = "Türkei", Info = "Open Street Maps Turkey" + Helpers.HelperX.HtmlLink(@"http://www.openstreetmap.org/about", null, false) + ""
+        vm.SaveMap(new MapItem { IdCat = catOSM, Name = "Türkei", Info = "Open Street Maps Turkey" + HelperX.HtmlLink(@"http://www.openstreetmap.org/about", null, false) + ""
         , Url = @"http://tile.tracestrack.com/koppen/#z#/#x#/#y#.png?key=YOUR_API_KEY",
         MinZoomLevel = 1, MaxZoomLevel = 18, AreaNorth = 65, AreaWest = -10, AreaEast = 20, AreaSouth = 30 });
-        vm.SaveMap(new MapItem { IdCat = catOSM, Name = "Europa", Info = "Open Street Maps Europe" + Helpers.HelperX.HtmlLink(@"http://www.openstreetmap.org/about", null, false) + ""
+        vm.SaveMap(new MapItem { IdCat = catOSM, Name = "Europa", Info = "Open Street Maps Europe" + HelperX.HtmlLink(@"http://www.openstreetmap.org/about", null, false) + ""
         , Url = @"http://b.tile.openstreetmap.fr/osmfr/#z#/#x#/#y#.png",
         MinZoomLevel = 1, MaxZoomLevel = 18, AreaNorth = 65, AreaWest = -10, AreaEast = 20, AreaSouth = 30 });
 
-        vm.SaveMap(new MapItem { IdCat = catOSM, Name = "OpenCycleMap", Info = "(OC OSM)" + Helpers.HelperX.HtmlLink("http://www.opencyclemap.org/?zoom=12&lat=51.49432&lon=-0.1337&layers=C", null, false) + "", Url = "http://a.tile.thunderforest.com/cycle/#z#/#x#/#y#.png" });
+        vm.SaveMap(new MapItem { IdCat = catOSM, Name = "OpenCycleMap", Info = "(OC OSM)" + HelperX.HtmlLink("http://www.opencyclemap.org/?zoom=12&lat=51.49432&lon=-0.1337&layers=C", null, false) + "", Url = "http://a.tile.thunderforest.com/cycle/#z#/#x#/#y#.png" });
         // Entries that leave MinZoomLevel and MaxZoomLevel unset rely on MapItem's defaults.
         vm.SaveMap(new MapItem { IdCat = catOSM, Name = "Straße", Url = "http://tiles.example/road/#z#/#x#/#y#.png", Info = "Road-Map" });
         // The same Name, "Standard", appears in catOSM as well. The names are told apart only by
@@ -157,13 +157,13 @@ namespace LanraVia.Db
 
         // This category is created late, after most of the saves, so its id is assigned after the
         // other categories.
-        int catDebian = vm.GetOrCreateCategorieId("Debian/OpenStreetMap - Openess !", Utilities.EnumsConsts.eDatatypes.Map);
+        int catDebian = vm.GetOrCreateCategorieId("Debian/OpenStreetMap - Openess !", EnumsConsts.eDatatypes.Map);
         // The Debian entries cover north 50, south 46, west 9 and east 18, at zoom levels 6 to 18.
-        vm.SaveMap(new MapItem { IdCat = catDebian, Name = "Map", Info = "Debian /OpenStreetMap" + Helpers.HelperX.HtmlLink("http://www.openstreetmap.org/about", null, false) + "", Url = @"https://a.tiles.debian.org/miniosm/#z#/#x#/#y#.png", MinZoomLevel = 6, MaxZoomLevel = 18, AreaNorth = 50, AreaWest = 9, AreaSouth = 46, AreaEast = 18 });
-        vm.SaveMap(new MapItem { IdCat = catDebian, Name = "Debian /OpenStreetMap Straße", Info = "Debian /OpenStreetMap" + Helpers.HelperX.HtmlLink("http://www.openstreetmap.org/about", null, false) + "", Url = @"http://a.tiles.debian.org/miniosm/#z#/#x#/#y#.png", MinZoomLevel = 6, MaxZoomLevel = 18, AreaNorth = 50, AreaWest = 9, AreaSouth = 46, AreaEast = 18 });
-        vm.SaveMap(new MapItem { IdCat = catDebian, Name = "Debian /OpenStreetMap Fahrrad", Info = "Debian /OpenStreetMap" + Helpers.HelperX.HtmlLink("http://www.openstreetmap.org/about", null, false) + "", Url = @"http://a.miniosm.bind.sourcefabric.org/opencyclemap/#z#/#x#/#y#.png", MinZoomLevel = 6, MaxZoomLevel = 18, AreaNorth = 50, AreaWest = 9, AreaSouth = 46, AreaEast = 18 });
-        vm.SaveMap(new MapItem { IdCat = catArcGisSatellite, Name = "ArcGis Satellite", Info = "(ArcGIS Onlinemaps 22.04.2015) Globale Satellitenbilder von Esri und seine Partner" + Helpers.HelperX.HtmlLink("http://server.arcgisonline.com/", null, false) + "", Url = "http://server.arcgisonline.com/ArcGIS/rest/services/World_Imagery/MapServer/tile/#z#/#y#/#x#.jpg" });
-        vm.SaveMap(new MapItem { IdCat = catArcGisSatellite, Name = "ArcGis Karte", Info = "(ArcGIS Onlinemaps 22.04.2015) Globale Satellitenbilder von Esri und seine Partner" + Helpers.HelperX.HtmlLink("http://server.arcgisonline.com/", null, false) + "", Url = "http://tiles.example/arcgis/#z#/#y#/#x#.jpg" });
+        vm.SaveMap(new MapItem { IdCat = catDebian, Name = "Map", Info = "Debian /OpenStreetMap" + HelperX.HtmlLink("http://www.openstreetmap.org/about", null, false) + "", Url = @"https://a.tiles.debian.org/miniosm/#z#/#x#/#y#.png", MinZoomLevel = 6, MaxZoomLevel = 18, AreaNorth = 50, AreaWest = 9, AreaSouth = 46, AreaEast = 18 });
+        vm.SaveMap(new MapItem { IdCat = catDebian, Name = "Debian /OpenStreetMap Straße", Info = "Debian /OpenStreetMap" + HelperX.HtmlLink("http://www.openstreetmap.org/about", null, false) + "", Url = @"http://a.tiles.debian.org/miniosm/#z#/#x#/#y#.png", MinZoomLevel = 6, MaxZoomLevel = 18, AreaNorth = 50, AreaWest = 9, AreaSouth = 46, AreaEast = 18 });
+        vm.SaveMap(new MapItem { IdCat = catDebian, Name = "Debian /OpenStreetMap Fahrrad", Info = "Debian /OpenStreetMap" + HelperX.HtmlLink("http://www.openstreetmap.org/about", null, false) + "", Url = @"http://a.miniosm.bind.sourcefabric.org/opencyclemap/#z#/#x#/#y#.png", MinZoomLevel = 6, MaxZoomLevel = 18, AreaNorth = 50, AreaWest = 9, AreaSouth = 46, AreaEast = 18 });
+        vm.SaveMap(new MapItem { IdCat = catArcGisSatellite, Name = "ArcGis Satellite", Info = "(ArcGIS Onlinemaps 22.04.2015) Globale Satellitenbilder von Esri und seine Partner" + HelperX.HtmlLink("http://server.arcgisonline.com/", null, false) + "", Url = "http://server.arcgisonline.com/ArcGIS/rest/services/World_Imagery/MapServer/tile/#z#/#y#/#x#.jpg" });
+        vm.SaveMap(new MapItem { IdCat = catArcGisSatellite, Name = "ArcGis Karte", Info = "(ArcGIS Onlinemaps 22.04.2015) Globale Satellitenbilder von Esri und seine Partner" + HelperX.HtmlLink("http://server.arcgisonline.com/", null, false) + "", Url = "http://tiles.example/arcgis/#z#/#y#/#x#.jpg" });
         }
     }
    }
