@@ -687,7 +687,7 @@ namespace LanraVia
         public int FindRadiusMeter { get => GetValueOrDefault(nameof(FindRadiusMeter), 50000); set => AddOrUpdateValue(nameof(FindRadiusMeter), value); }
         public string OnlineSearchPortalPhrase { get => GetValueOrDefault(nameof(OnlineSearchPortalPhrase), ""); set => AddOrUpdateValue(nameof(OnlineSearchPortalPhrase), value); }
 
-        public Mode TableOrderBy { get => (Mode)GetValueOrDefault(nameof(TableOrderBy), (int)Mode.Undefiniert); set => AddOrUpdateValue(nameof(TableOrderBy), (int)value); }
+        public Mode TableOrderBy { get => (Mode)GetValueOrDefault(nameof(TableOrderBy), (int)Mode.None); set => AddOrUpdateValue(nameof(TableOrderBy), (int)value); }
 
         public int ActiveRouteID { get => GetValueOrDefault(nameof(ActiveRouteID), 0); set => AddOrUpdateValue(nameof(ActiveRouteID), value); }
 
@@ -794,7 +794,7 @@ namespace LanraVia
 
         public bool WindSpeedMS { get => GetValueOrDefault(nameof(WindSpeedMS), false); set => AddOrUpdateValue(nameof(WindSpeedMS), value); }
 
-        public string DefaultWeatherProvider { get => GetValueOrDefault(nameof(DefaultWeatherProvider), nameof(OpenWeatherMap.Worker)); set => AddOrUpdateValue(nameof(DefaultWeatherProvider), value); }
+        public string DefaultWeatherProvider { get => GetValueOrDefault(nameof(DefaultWeatherProvider), nameof(OpenWeather)); set => AddOrUpdateValue(nameof(DefaultWeatherProvider), value); }
 
         public string CurrentVersionLic { get => GetValueOrDefault(nameof(CurrentVersionLic), ""); set => AddOrUpdateValue(nameof(CurrentVersionLic), value); }
 

@@ -13,17 +13,57 @@ namespace LanraVia
         public static bool EndsWithCaseInvariant(this string s, string part) => s != null && part != null && s.EndsWith(part, StringComparison.OrdinalIgnoreCase);
         public static bool EqualCaseInvariant(this string s, string other) => string.Equals(s, other, StringComparison.OrdinalIgnoreCase);
         public static int IndexOfCaseInvariant(this string s, string part) => s == null || part == null ? -1 : s.IndexOf(part, StringComparison.OrdinalIgnoreCase);
-        public static string ReplaceCaseInvariant(this string s, string old, string replacement) => s?.Replace(old, replacement, StringComparison.OrdinalIgnoreCase);
+        public static string ReplaceCaseInvariant(this string s, string old, string replacement, StringComparison comparison = StringComparison.OrdinalIgnoreCase) => s?.Replace(old, replacement, comparison);
 
         public static bool IsFlagSet(this int value, int flag) => HelperX.IsFlagSet(value, flag);
         public static bool IsFlagNotSet(this int value, int flag) => HelperX.IsFlagNotSet(value, flag);
 
-        /// <summary>The text cut to length characters, ending in "..." when it was longer.</summary>
-        public static string Ellipse(this string s, int length)
+        /// <summary>
+        /// The text cut to length characters, ending in "..." (when dots) if it was longer; with
+        /// oneline its line breaks become spaces first.
+        /// </summary>
+        public static string Ellipse(this string s, int length, bool oneline = false, bool dots = true)
         {
-            if (s == null || s.Length <= length) return s;
-            return s.Substring(0, Math.Max(0, length - 3)) + "...";
+            if (s == null) return s;
+            if (oneline) s = s.Replace("\r\n", " ").Replace('\n', ' ').Replace('\r', ' ');
+            if (s.Length <= length) return s;
+            return dots ? s.Substring(0, Math.Max(0, length - 3)) + "..." : s.Substring(0, length);
         }
+
+        /// <summary>True for an http or https address.</summary>
+        public static bool IsWebUrl(this string s) => s.StartsWithCaseInvariant("http://") || s.StartsWithCaseInvariant("https://");
+
+        /// <summary>Matches a pattern in which '?' stands for one character and '*' for any run.</summary>
+        public static bool Like(this string s, string pattern)
+        {
+            if (s == null || pattern == null) return false;
+            var regex = "^" + System.Text.RegularExpressions.Regex.Escape(pattern).Replace("\\?", ".").Replace("\\*", ".*") + "$";
+            return System.Text.RegularExpressions.Regex.IsMatch(s, regex, System.Text.RegularExpressions.RegexOptions.Singleline);
+        }
+
+        /// <summary>The file extension of a path or address, lower case with its dot.</summary>
+        public static string Extension(this string s) => s == null ? "" : System.IO.Path.GetExtension(s).ToLowerInvariant();
+
+        /// <summary>True when the text is base64 data.</summary>
+        public static bool IsBase64(this string s)
+        {
+            if (string.IsNullOrEmpty(s) || s.Length % 4 != 0) return false;
+            try { Convert.FromBase64String(s); return true; }
+            catch (FormatException) { return false; }
+        }
+
+        public static byte[] ArrayFromBase64String(this string s) => s == null ? null : Convert.FromBase64String(s);
+
+        /// <summary>True when the bytes are an SVG image.</summary>
+        public static bool IsSvg(this byte[] data)
+        {
+            if (data == null) return false;
+            var head = System.Text.Encoding.UTF8.GetString(data, 0, Math.Min(data.Length, 1024));
+            return head.ContainsCaseInvariant("<svg");
+        }
+
+        /// <summary>The real path of a path relative to the program's root folder.</summary>
+        public static string ToRealPath(this string qvmpath) => Files.Rootfolder.ToRealPath(qvmpath);
 
         public static string SerialiseXmlString<T>(this T data, out Exception ex) => HelperX.SerialiseXmlString(data, out ex);
         public static T DeserialiseXmlString<T>(this string xml, out Exception ex) => HelperX.DeserialiseXmlString<T>(xml, out ex);

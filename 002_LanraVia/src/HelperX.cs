@@ -124,5 +124,89 @@ namespace LanraVia
                 return default(T);
             }
         }
+            /// <summary>Opaque black as an ARGB int.</summary>
+        public const int ColorBlack = unchecked((int)0xFF000000);
+
+        /// <summary>Opaque white as an ARGB int.</summary>
+        public const int ColorWhite = unchecked((int)0xFFFFFFFF);
+
+        /// <summary>Opaque green (0, 128, 0) as an ARGB int.</summary>
+        public const int ColorGreen = unchecked((int)0xFF008000);
+
+        /// <summary>True for a file on the web (an http or https address).</summary>
+        public static bool IsWebFile(string address) => address.IsWebUrl();
+
+        /// <summary>Eight hex digits hashed from the text (the start of its MD5).</summary>
+        public static string GetHash8(string s) => Crypt.MD5.MD5.GetHashString(s).Substring(0, 8);
+
+        /// <summary>Brings a longitude into -180..180.</summary>
+        public static void Fix180(ref double value)
+        {
+            while (value > 180) value -= 360;
+            while (value < -180) value += 360;
+        }
+
+        /// <summary>True for a text shaped like an e-mail address (name@domain.tld).</summary>
+        public static bool IsProperEmail(string s) => !string.IsNullOrEmpty(s) && System.Text.RegularExpressions.Regex.IsMatch(s, @"^[^@\s]+@[^@\s]+\.[^@\s]+$");
+
+        /// <summary>
+        /// The full name of the embedded resource (of this library when no assembly is given)
+        /// whose name ends with the given path, its slashes read as dots; null when none does.
+        /// </summary>
+        public static string FindResourceName(string path, System.Reflection.Assembly assembly = null)
+        {
+            if (string.IsNullOrEmpty(path)) return null;
+            assembly = assembly ?? typeof(HelperX).Assembly;
+            var end = path.Replace('/', '.').Replace('\\', '.');
+            foreach (var name in assembly.GetManifestResourceNames())
+                if (name.EndsWith(end, StringComparison.OrdinalIgnoreCase))
+                    return name;
+            return null;
+        }
+
+        /// <summary>True when the user interface language is German.</summary>
+        public static bool IsGerman => System.Globalization.CultureInfo.CurrentUICulture.TwoLetterISOLanguageName == "de";
+
+        /// <summary>An html link to url, showing text (or the url when text is empty).</summary>
+        public static string HtmlLink(string url, string text, bool newwindow)
+        {
+            return "<a href=\"" + url + "\"" + (newwindow ? " target=\"_blank\"" : "") + ">" + (string.IsNullOrEmpty(text) ? url : text) + "</a>";
+        }
+
+        public static string TodayToString() => DateTime.Today.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
+
+        public static string NowToString() => DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
+
+        /// <summary>
+        /// The text with every character other than A-Z, a-z and 0-9 (and spaces, when kept) turned
+        /// into '_', so that it can serve as a file name.
+        /// </summary>
+        public static string StringAZ_09(string s, bool keepspaces)
+        {
+            if (s == null) return null;
+            var sb = new StringBuilder(s.Length);
+            foreach (var c in s)
+                sb.Append((c >= 'A' && c <= 'Z') || (c >= 'a' && c <= 'z') || (c >= '0' && c <= '9') || (keepspaces && c == ' ') ? c : '_');
+            return sb.ToString();
+        }
+
+        /// <summary>
+        /// The bytes of an embedded resource (of this library when no assembly is given); null
+        /// when there is none of that name.
+        /// </summary>
+        public static byte[] ReadImageFromResource(string name, System.Reflection.Assembly assembly = null)
+        {
+            if (string.IsNullOrEmpty(name)) return null;
+            assembly = assembly ?? typeof(HelperX).Assembly;
+            using (var stream = assembly.GetManifestResourceStream(name))
+            {
+                if (stream == null) return null;
+                using (var ms = new MemoryStream())
+                {
+                    stream.CopyTo(ms);
+                    return ms.ToArray();
+                }
+            }
+        }
     }
 }

@@ -28,6 +28,13 @@ namespace LanraVia.Db
         public bool Selected { get; set; }
         [Ignore]
         public string Summary { get; set; }
+
+        /// <summary>True for the default category of its datatype, where new records go.</summary>
+        public bool IsActive { get; set; }
+
+        /// <summary>Number of records in the category, counted when the categories are listed.</summary>
+        [Ignore]
+        public int CountRecords { get; set; }
         public string Source { get; set; }
         public int Flags { get; set; }
         public int Rating { get; set; }

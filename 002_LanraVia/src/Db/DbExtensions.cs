@@ -39,5 +39,54 @@ namespace LanraVia.Db
         {
             return markex?.Mark is Waypoint && HelperX.IsFlagSet(markex.Mark.Flags, EnumsConsts.eFlag.Shared);
         }
+            /// <summary>The device or cloud a mark comes from; null for marks of local files.</summary>
+        public static IExternalDataProvider ExternalDataProvider(this IMarkEx markex)
+        {
+            return (markex?.Mark as FileItem)?.ExternalDataProvider ?? (markex?.Mark as GpsDevice)?.ExternalDataProvider;
+        }
+
+        /// <summary>The kind of record a mark is.</summary>
+        public static EnumsConsts.eDatatypes Datatype(this IMark mark) => DbHelper.Datatype(mark);
+
+        /// <summary>The kind of record a style belongs to.</summary>
+        public static EnumsConsts.eDatatypes Datatype(this IMarkStyle style) => DbHelper.Datatype(style as IMark);
+
+        /// <summary>The position of a mark that has one (points and photos); null for others.</summary>
+        public static Geo.Coordinate Coordinate(this IMark mark)
+        {
+            if (mark is IMarkPoint point) return point.Coordinate;
+            if (mark is Photo photo) return photo.Coordinate;
+            return null;
+        }
+
+        /// <summary>Copies colors, sizes, symbol, style flags and extra style to another style.</summary>
+        public static void CopyStyleToStyle(this IMarkStyle source, IMarkStyle dest)
+        {
+            if (source == null || dest == null) return;
+            dest.Color1 = source.Color1;
+            dest.Color2 = source.Color2;
+            dest.Size1 = source.Size1;
+            dest.Size2 = source.Size2;
+            dest.Symbol = source.Symbol;
+            dest.Flagstyle = source.Flagstyle;
+            dest.MarkStyleEx = source.MarkStyleEx;
+        }
+
+        /// <summary>Copies the style to a mark that has a style; other marks stay as they are.</summary>
+        public static void CopyStyleToMark(this IMarkStyle source, IMark mark) => source.CopyStyleToStyle(mark as IMarkStyle);
+
+        /// <summary>True when the style has been set up: it has style flags, a symbol or a color.</summary>
+        public static bool IsProperInit(this IMarkStyle style) => style != null && (style.Flagstyle != 0 || !string.IsNullOrEmpty(style.Symbol) || style.Color1 != 0);
+
+        /// <summary>True when a symbol is tinted with Color1 (style flag 16, "tinted").</summary>
+        public static bool RenderInnerColor(this IMarkStyle style) => HelperX.IsFlagSet(style.Flagstyle, 16);
+
+        /// <summary>True when a symbol gets the outline color Color2.</summary>
+        public static bool RenderOuterColor(this IMarkStyle style) => style.Color2 != 0;
+
+#pragma warning disable CS0618
+        /// <summary>The style as one text, the key of its cached bitmap.</summary>
+        public static string GetStyleToString(this IMarkStyle style) => DbHelper.GetStyleToString(style);
+#pragma warning restore CS0618
     }
 }

@@ -10,7 +10,7 @@ namespace LanraVia.Db
     /// <summary>
     /// A shape of a drawing, with the drawing it belongs to.
     /// </summary>
-    public class DrawingEntityEx : IMarkEx, IComparable
+    public class DrawingEntityEx : IMarkPointEx, IComparable
     {
         public DrawingEntityEx(DrawingEntity mark, ViewModel viewmodel)
         {
@@ -25,6 +25,7 @@ namespace LanraVia.Db
         }
 
         public DrawingEx Parent { get; set; }
+        IMarkEx IMarkPointEx.Parent => Parent;
 
         public EnumsConsts.eDatatypes Datatype => EnumsConsts.eDatatypes.DrawingEntity;
         public IMark Mark { get; set; }

@@ -10,7 +10,7 @@ namespace LanraVia.Db
     /// <summary>
     /// A point of a route, with the route it belongs to.
     /// </summary>
-    public class RouteWaypointEx : IMarkEx, IComparable
+    public class RouteWaypointEx : IMarkPointEx, IComparable
     {
         public RouteWaypointEx(RouteWaypoint mark, ViewModel viewmodel)
         {
@@ -25,6 +25,7 @@ namespace LanraVia.Db
         }
 
         public RouteEx Parent { get; set; }
+        IMarkEx IMarkPointEx.Parent => Parent;
 
         public EnumsConsts.eDatatypes Datatype => EnumsConsts.eDatatypes.RouteWP;
         public IMark Mark { get; set; }

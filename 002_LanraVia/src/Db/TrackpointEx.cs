@@ -10,7 +10,7 @@ namespace LanraVia.Db
     /// <summary>
     /// A point of a track, with the track it belongs to.
     /// </summary>
-    public class TrackpointEx : IMarkEx, IComparable
+    public class TrackpointEx : IMarkPointEx, IComparable
     {
         public TrackpointEx(Trackpoint mark, ViewModel viewmodel)
         {
@@ -25,6 +25,7 @@ namespace LanraVia.Db
         }
 
         public TrackEx Parent { get; set; }
+        IMarkEx IMarkPointEx.Parent => Parent;
 
         public EnumsConsts.eDatatypes Datatype => EnumsConsts.eDatatypes.TrackPoint;
         public IMark Mark { get; set; }

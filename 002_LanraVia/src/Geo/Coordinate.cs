@@ -337,7 +337,7 @@ namespace LanraVia.Geo
             // coordinate show through the waypoint.
             var wp = new Waypoint() { Name = nameprefix + "," + ToString4ll(), Coordinate = this };
             More?.Address?.ApplyToMark(wp);
-            Style.DefaultStyles.ApplyDefaultStyle(Style.DefaultStyles.StyleTypes.WaypointStyle, (IMark)wp);
+            Db.Style.DefaultStyles.ApplyDefaultStyle(Db.Style.DefaultStyles.StyleTypes.WaypointStyle, (IMark)wp);
             return wp;
         }
 

@@ -43,12 +43,17 @@ namespace LanraVia.Geo
             Metric = Kilometer | KilometerPerHour | Meter | Celsius | SquareKilometer,
             Imperial = Mile | MilesPerHour | Meter | Celsius | SquareKilometer,
             Nautical = NauticalMile | Knots | Meter | Celsius | SquareKilometer,
+
+            // names the settings use
+            defaults = Metric,
+            meter = Meter,
         }
 
         /// <summary>Coordinate systems a coordinate can be shown in (see Coordinatesystems).</summary>
         public enum eCoordinatesystem
         {
             DDDDD = 0,
+            WGS84_Dezimal = DDDDD,
             DDMMM = 1,
             DDMMSS = 2,
             UTM = 3,

@@ -7,6 +7,8 @@ using LanraVia.Qmv;
 using LanraVia.Db;
 using System.Threading;
 
+using LanraVia;
+
 namespace SQLite
 {
     /// <summary>

@@ -1,0 +1,62 @@
+using System;
+using System.IO;
+using System.Threading.Tasks;
+using LanraVia.Geo;
+using LanraVia.Maps;
+
+namespace LanraVia.Db
+{
+    /// <summary>
+    /// A database file, as the explorer shows it.
+    /// </summary>
+    public class FileEx : IMarkEx, IComparable
+    {
+        private readonly IDbOperations _dboperations;
+
+        public FileEx(FileItem mark, ViewModel viewmodel, IDbOperations dboperations = null)
+        {
+            Mark = mark;
+            Viewmodel = viewmodel;
+            _dboperations = dboperations;
+            ID = DbExtensions.NewRandomID;
+        }
+
+        /// <summary>The folder that holds the file; null when the path has none.</summary>
+        public FolderEx ParentFolder
+        {
+            get
+            {
+                var parent = string.IsNullOrEmpty(Mark?.Source) ? null : Path.GetDirectoryName(Mark.Source);
+                return string.IsNullOrEmpty(parent) ? null : new FolderEx(new FolderItem { Source = parent, Name = Path.GetFileName(parent) }, _dboperations);
+            }
+        }
+
+        public EnumsConsts.eDatatypes Datatype => EnumsConsts.eDatatypes.Database;
+        public IMark Mark { get; set; }
+        public ViewModel Viewmodel { get; set; }
+        public bool IsReadOnly => Viewmodel?.IsReadOnly ?? false;
+        public Segments Track { get => _track ?? (_track = new Segments()); set => _track = value; }
+        Segments _track;
+        public LocationArea BoundingBox => null;
+        public bool Hidden { get; set; }
+        public string Name2 { get; set; }
+        public bool NeedRecalc { get; set; }
+        public long ID { get; set; }
+        public LocationVector Vector { get; set; }
+        public IMarkEx Clone => new FileEx(Mark?.Clone as FileItem, Viewmodel, _dboperations);
+        public Coordinate Startpoint => null;
+        public MouseHit MouseHit { get; set; }
+
+        public void SetVectorStart(Coordinate coo)
+        {
+            Vector = new LocationVector(Startpoint, coo);
+        }
+
+        /// <summary>The file itself is not a record; its contents are saved record by record.</summary>
+        public Task Save(bool full_save) => Task.CompletedTask;
+
+        public override string ToString() => Mark?.Name;
+
+        public int CompareTo(object obj) => string.Compare(Mark?.Name, (obj as IMarkEx)?.Mark?.Name, StringComparison.CurrentCulture);
+    }
+}
