@@ -62,9 +62,6 @@ namespace LanraVia
             return head.ContainsCaseInvariant("<svg");
         }
 
-        /// <summary>The real path of a path relative to the program's root folder.</summary>
-        public static string ToRealPath(this string qvmpath) => Files.Rootfolder.ToRealPath(qvmpath);
-
         public static string SerialiseXmlString<T>(this T data, out Exception ex) => HelperX.SerialiseXmlString(data, out ex);
         public static T DeserialiseXmlString<T>(this string xml, out Exception ex) => HelperX.DeserialiseXmlString<T>(xml, out ex);
 

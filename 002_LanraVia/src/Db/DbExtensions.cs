@@ -45,6 +45,9 @@ namespace LanraVia.Db
             return (markex?.Mark as FileItem)?.ExternalDataProvider ?? (markex?.Mark as GpsDevice)?.ExternalDataProvider;
         }
 
+        /// <summary>The real path of a path relative to the program's root folder.</summary>
+        public static string ToRealPath(this string qvmpath) => Files.Rootfolder.ToRealPath(qvmpath);
+
         /// <summary>The kind of record a mark is.</summary>
         public static EnumsConsts.eDatatypes Datatype(this IMark mark) => DbHelper.Datatype(mark);
 
