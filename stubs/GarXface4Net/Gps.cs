@@ -103,6 +103,10 @@ namespace GarXface
 
         public float MslHeight { get; set; }
 
+        public float VelocityEast { get; set; }
+
+        public float VelocityNorth { get; set; }
+
         public float EpeHorizontalOnly { get; set; }
 
         public float EpeVerticalOnly { get; set; }

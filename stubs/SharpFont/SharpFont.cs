@@ -106,8 +106,14 @@ namespace SharpFont
         Miter,
     }
 
-    public class Library
+    public class Library : IDisposable
     {
+        public bool IsDisposed { get; private set; }
+
+        public void Dispose()
+        {
+            IsDisposed = true;
+        }
     }
 
     /// <summary>A rendered glyph bitmap; always empty here.</summary>

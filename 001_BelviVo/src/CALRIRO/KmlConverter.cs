@@ -123,7 +123,7 @@ namespace CALRIRO
 		private Placemark MarkToPlacemark(IMark mark, bool online, Dictionary<string, byte[]> files)
 		{
 			var point = mark as IMarkPoint;
-			var pos = new Point
+			var pos = new SharpKml.Dom.Point
 			{
 				Coordinate = new Vector(point.Lat, point.Lon, point.Alt),
 			};
@@ -361,11 +361,11 @@ namespace CALRIRO
 
 				Style globalstyle = FindStyle(feature.StyleUrl, styles, maps);
 
-				if (feature.Geometry is Point) {
+				if (feature.Geometry is SharpKml.Dom.Point) {
 
 					// Placemark ist der POINT
 
-					var p = feature.Geometry as Point;
+					var p = feature.Geometry as SharpKml.Dom.Point;
 					Waypoint w = new Waypoint() { Lat = p.Coordinate.Latitude, Lon = p.Coordinate.Longitude, Alt = p.Coordinate.Altitude ?? 0 };
 					w.Name = feature.Name;
 					w.Info = feature.Description?.Text;

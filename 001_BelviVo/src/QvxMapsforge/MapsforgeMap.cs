@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using MapsforgeSharp.Core.Datastore;
 using MapsforgeSharp.Reader;
@@ -7,7 +8,7 @@ namespace QvxMapsforge
     /// <summary>
     /// A mapsforge map file opened for the vector map source, which reads it tile by tile.
     /// </summary>
-    public class MapsforgeMap
+    public class MapsforgeMap : IDisposable
     {
         private readonly MapFile _mapFile;
 
@@ -22,6 +23,11 @@ namespace QvxMapsforge
         public MapReadResult GetTileData(int x, int y, int level)
         {
             return _mapFile.ReadMapData(x, y, (byte)level);
+        }
+
+        public void Dispose()
+        {
+            _mapFile.Close();
         }
     }
 }

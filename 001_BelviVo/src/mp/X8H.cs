@@ -173,7 +173,7 @@ namespace mp
                 Description = new Description {Text = mark.Info},
 
                 // Punktdaten
-                Geometry = new Point
+                Geometry = new SharpKml.Dom.Point
                 {
                     Coordinate = new Vector(wpt.Lat, wpt.Lon, wpt.Alt)
                 }
@@ -440,15 +440,15 @@ namespace mp
                 Style globalstyle = ResolveStyle(placemark.StyleUrl, allstyles, stylemaps);
 
                 //Fallunterscheidung zw. Waypoint und Track (=LineString)
-                if (placemark.Geometry is Point)
+                if (placemark.Geometry is SharpKml.Dom.Point)
                 {
                     //WAYPOINT
                     Waypoint wpt = new Waypoint
                     {
                         //Position
-                        Lat = ((Point) placemark.Geometry).Coordinate.Latitude,
-                        Lon = ((Point) placemark.Geometry).Coordinate.Longitude,
-                        Alt = ((Point) placemark.Geometry).Coordinate.Altitude ?? 0.0,
+                        Lat = ((SharpKml.Dom.Point) placemark.Geometry).Coordinate.Latitude,
+                        Lon = ((SharpKml.Dom.Point) placemark.Geometry).Coordinate.Longitude,
+                        Alt = ((SharpKml.Dom.Point) placemark.Geometry).Coordinate.Altitude ?? 0.0,
                         //Namen und Infotexterzeugen
                         Name = placemark.Name,
                         Info = placemark.Description == null ? null : placemark.Description.Text,

@@ -21,7 +21,7 @@ namespace ZensaLix.Usb
 
 	    private IDevice _device;
 	    private IFileOperations _fileOperations;
-	    private PortableDevice _pdDevice;
+	    private QvWpd.PortableDevice _pdDevice;
 	    private IGpsDataProvider _gps;
 
 	    public string Name { get; set; }
@@ -67,7 +67,7 @@ namespace ZensaLix.Usb
             {
 	            try
 		        {
-		            _pdDevice = _device.Source as PortableDevice;
+		            _pdDevice = _device.Source as QvWpd.PortableDevice;
 		            _pdDevice.Connect();
 
 		            CheckFenix();

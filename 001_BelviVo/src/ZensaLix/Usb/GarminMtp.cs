@@ -26,7 +26,7 @@ namespace ZensaLix.Usb
       _fileOperations = fileoperations;
     }
 
-    PortableDevice _pdDevice;
+    QvWpd.PortableDevice _pdDevice;
     IFileOperations _fileOperations;
     IGpsDataProvider _gps;
 
@@ -68,7 +68,7 @@ namespace ZensaLix.Usb
       if (_device.Devicetype == DeviceType.locRT)
         try
         {
-          _pdDevice = _device.Source as PortableDevice;
+          _pdDevice = _device.Source as QvWpd.PortableDevice;
           _pdDevice.Connect();
           CheckZumo();
         }

@@ -21,7 +21,7 @@ namespace ZensaLix.Usb
         private IFileOperations _fileOperations;
         private PortableDeviceFolder _rootFolder;
         private PortableDeviceFolder _dcimFolder;
-        private PortableDevice _pdDevice;
+        private QvWpd.PortableDevice _pdDevice;
         private List<IMarkEx> _marks;
 
 
@@ -42,7 +42,7 @@ namespace ZensaLix.Usb
                 {
                     try
                     {
-                        _pdDevice = _device.Source as PortableDevice;
+                        _pdDevice = _device.Source as QvWpd.PortableDevice;
 
                         _pdDevice.Connect();
 

@@ -18,14 +18,14 @@ namespace ZensaLix.Usb
     /// </summary>
     class MtpFileOperations : IFileOperations, IDisposable
     {
-        PortableDevice _device;
+        QvWpd.PortableDevice _device;
         PortableDeviceFolder _rootFolder;
 
         List<String> _tempDirs = new List<string>();
         
         #region IFileOperations
 
-        public MtpFileOperations(PortableDevice device, PortableDeviceFolder rootfolder)
+        public MtpFileOperations(QvWpd.PortableDevice device, PortableDeviceFolder rootfolder)
         {
             _device = device;
             _rootFolder = rootfolder;

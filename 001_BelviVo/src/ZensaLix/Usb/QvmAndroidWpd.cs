@@ -22,7 +22,7 @@ namespace ZensaLix.Usb
 		private IDevice _device;
 		private IFileOperations _fileOperations;
 		private PortableDeviceFolder _rootFolderDbs;
-		private PortableDevice _pdDevice;
+		private QvWpd.PortableDevice _pdDevice;
 
 		public QvmAndroidWpd(IDevice device,IFileOperations fileoperations)
 		{
@@ -44,7 +44,7 @@ namespace ZensaLix.Usb
 		{
 			if (this._device.Devicetype == DeviceType.Portable)
 			{
-				_pdDevice = _device.Source as PortableDevice;
+				_pdDevice = _device.Source as QvWpd.PortableDevice;
 				try
 				{
 					_pdDevice.Connect();

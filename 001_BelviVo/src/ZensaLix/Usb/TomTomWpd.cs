@@ -23,7 +23,7 @@ namespace ZensaLix.Usb
         IFileOperations _fileOperations;
 
         PortableDeviceFolder _rootFolder;
-        PortableDevice _pdDevice;
+        QvWpd.PortableDevice _pdDevice;
 
         public TomTomWpd(IDevice device, IFileOperations fileoperations)
         {
@@ -67,7 +67,7 @@ namespace ZensaLix.Usb
             {
                 try
                 {
-                    _pdDevice = _device.Source as PortableDevice;
+                    _pdDevice = _device.Source as QvWpd.PortableDevice;
                     _pdDevice.Connect();
                     CheckTomTom();
                 }

@@ -14,7 +14,7 @@ namespace ZensaLix.Usb
         internal static WpdHelper Instance;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void Send(PortableDevice device, string destfolderid, List<string> files, bool delete)
+        internal static void Send(QvWpd.PortableDevice device, string destfolderid, List<string> files, bool delete)
         {
             try
             {

@@ -361,7 +361,7 @@ namespace LanraVia.Maps.Projection
         {
             // The caller's parameters are appended after a leading space, so they may start with
             // or without one.
-            return Proj4CSharp.Proj4CSharp.ProjectionFactory("+proj=longlat " + projparams);
+            return global::Proj4CSharp.Proj4CSharp.ProjectionFactory("+proj=longlat " + projparams);
         }
 
         public string ParameterForProj4
