@@ -8,7 +8,7 @@ using GeoJSON.Net.Geometry;
 
 namespace Mapbox.Vector.Tile
 {
-    public class Tile
+    internal class Tile
     {
         public enum GeomType
         {
@@ -19,13 +19,13 @@ namespace Mapbox.Vector.Tile
         }
     }
 
-    public struct Coordinate
+    internal struct Coordinate
     {
         public long X;
         public long Y;
     }
 
-    public class VectorTileFeature
+    internal class VectorTileFeature
     {
         public string Id { get; set; }
 
@@ -40,11 +40,11 @@ namespace Mapbox.Vector.Tile
     {
         public string Name { get; set; }
 
-        public uint Version { get; set; } = 1;
+        internal uint Version { get; set; } = 1;
 
-        public uint Extent { get; set; } = 4096;
+        internal uint Extent { get; set; } = 4096;
 
-        public List<VectorTileFeature> VectorTileFeatures { get; } = new List<VectorTileFeature>();
+        internal List<VectorTileFeature> VectorTileFeatures { get; } = new List<VectorTileFeature>();
 
         /// <summary>
         /// The features of the layer in degrees, for the tile x, y at zoom level z: one GeoJSON

@@ -80,8 +80,8 @@ namespace SylaNor.Maps.Source
             LanraVia.Geo.Coordinate lowerright = (LanraVia.Geo.Coordinate)ProjectCoordinate(lctn.Southeast);
 
             global::Telogis.GeoBase.BoundingBox bounds = new global::Telogis.GeoBase.BoundingBox(
-                                                             new LatLon(topleft.Latitude, topleft.Longitude),
-                                                             new LatLon(lowerright.Latitude, lowerright.Longitude));
+                                                             new global::Telogis.GeoBase.LatLon(topleft.Latitude, topleft.Longitude),
+                                                             new global::Telogis.GeoBase.LatLon(lowerright.Latitude, lowerright.Longitude));
 
             // Points of interest are drawn from level 16 plus ZoomOffsetPois, so an offset of 2
             // starts them at level 18 and a negative offset starts them earlier.
@@ -179,8 +179,8 @@ namespace SylaNor.Maps.Source
             LanraVia.Geo.Coordinate lowerright = (LanraVia.Geo.Coordinate)_mainLayer.ProjectCoordinate(lctn.Southeast);
 
             global::Telogis.GeoBase.BoundingBox bounds = new global::Telogis.GeoBase.BoundingBox(
-                                                             new LatLon(topleft.Latitude, topleft.Longitude),
-                                                             new LatLon(lowerright.Latitude, lowerright.Longitude));
+                                                             new global::Telogis.GeoBase.LatLon(topleft.Latitude, topleft.Longitude),
+                                                             new global::Telogis.GeoBase.LatLon(lowerright.Latitude, lowerright.Longitude));
 
             Boolean showpois = tile.Level >= 16 + conf.ZoomOffsetPois;
 
