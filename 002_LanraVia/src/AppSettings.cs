@@ -1,17 +1,15 @@
 using LanraVia.Crypt.Zip;
 using LanraVia.Db;
-using LanraVia.Db.Sorting;
+using static LanraVia.Db.Sorting;
 using LanraVia.Db.Style;
 using LanraVia.Declares.Clouds;
 using LanraVia.Declares.CompassControl;
 using LanraVia.Geo;
-using LanraVia.Geo.Filter;
-using LanraVia.Geo.Units;
+using static LanraVia.Geo.Units;
 using LanraVia.Navi.Profiles;
 using LanraVia.NetDrop;
 using LanraVia.Portal;
 using LanraVia.Portal.Weather;
-using LanraVia.SheetsWorkaround.Exceptions;
 using LanraVia.User;
 using System;
 using System.Collections.Generic;
@@ -689,7 +687,7 @@ namespace LanraVia
         public int FindRadiusMeter { get => GetValueOrDefault(nameof(FindRadiusMeter), 50000); set => AddOrUpdateValue(nameof(FindRadiusMeter), value); }
         public string OnlineSearchPortalPhrase { get => GetValueOrDefault(nameof(OnlineSearchPortalPhrase), ""); set => AddOrUpdateValue(nameof(OnlineSearchPortalPhrase), value); }
 
-        public Mode TableOrderBy { get => (Mode)GetValueOrDefault(nameof(TableOrderBy), (int)Mode.Undefiniert); set => AddOrUpdateValue(nameof(TableOrderBy), (int)value); }
+        public Mode TableOrderBy { get => (Mode)GetValueOrDefault(nameof(TableOrderBy), (int)Mode.None); set => AddOrUpdateValue(nameof(TableOrderBy), (int)value); }
 
         public int ActiveRouteID { get => GetValueOrDefault(nameof(ActiveRouteID), 0); set => AddOrUpdateValue(nameof(ActiveRouteID), value); }
 
@@ -796,7 +794,7 @@ namespace LanraVia
 
         public bool WindSpeedMS { get => GetValueOrDefault(nameof(WindSpeedMS), false); set => AddOrUpdateValue(nameof(WindSpeedMS), value); }
 
-        public string DefaultWeatherProvider { get => GetValueOrDefault(nameof(DefaultWeatherProvider), nameof(OpenWeatherMap.Worker)); set => AddOrUpdateValue(nameof(DefaultWeatherProvider), value); }
+        public string DefaultWeatherProvider { get => GetValueOrDefault(nameof(DefaultWeatherProvider), nameof(OpenWeather)); set => AddOrUpdateValue(nameof(DefaultWeatherProvider), value); }
 
         public string CurrentVersionLic { get => GetValueOrDefault(nameof(CurrentVersionLic), ""); set => AddOrUpdateValue(nameof(CurrentVersionLic), value); }
 
