@@ -9,8 +9,5 @@ namespace LanraVia.Xml.Kml.v2_1 {
         public string name { get; set; }
 
         public string description { get; set; }
-
-        [XmlElement("Style")]
-        public StyleType Style { get; set; }
     }
 }

@@ -2,13 +2,10 @@ namespace LanraVia.Xml.Kml.v2_1 {
     using System.Xml.Serialization;
 
     /// <summary>
-    /// A style: how a feature is drawn.
+    /// A style: how a feature is drawn (its content is not read).
     /// </summary>
     [XmlType(Namespace="http://earth.google.com/kml/2.1")]
     [XmlRoot("Style", Namespace="http://earth.google.com/kml/2.1", IsNullable=false)]
     public partial class StyleType : StyleSelectorType {
-        public IconStyleType IconStyle { get; set; }
-
-        public LineStyleType LineStyle { get; set; }
     }
 }
