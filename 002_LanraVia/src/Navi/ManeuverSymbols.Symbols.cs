@@ -1,49 +1,49 @@
 namespace LanraVia.Navi
 {
     /// <summary>
-    /// Names of the symbols drawn for the navigation instructions.
+    /// Names of the symbols drawn for the navigation instructions (found among the embedded images by name).
     /// </summary>
     public partial class ManeuverSymbols
     {
-        public const string MessVisInfo = "symbols/mess_visinfo.png";
-        public const string MessLefty = "symbols/mess_lefty.png";
-        public const string MessLeftySlig1 = "symbols/mess_leftyslig1.png";
-        public const string MessRighty = "symbols/mess_righty.png";
-        public const string MessRightySlig1 = "symbols/mess_rightyslig1.png";
-        public const string MessTr1 = "symbols/mess_tr1.png";
-        public const string MessTl1 = "symbols/mess_tl1.png";
-        public const string MessRa1 = "symbols/mess_ra1.png";
-        public const string MessRoundaboutleft1 = "symbols/mess_roundaboutleft1.png";
-        public const string MessRoundaboutleft2 = "symbols/mess_roundaboutleft2.png";
-        public const string MessRoundaboutleft3 = "symbols/mess_roundaboutleft3.png";
-        public const string MessRoundaboutleft4 = "symbols/mess_roundaboutleft4.png";
-        public const string MessRoundaboutleft5 = "symbols/mess_roundaboutleft5.png";
-        public const string MessRoundaboutright1 = "symbols/mess_roundaboutright1.png";
-        public const string MessRoundaboutright2 = "symbols/mess_roundaboutright2.png";
-        public const string MessRoundaboutright3 = "symbols/mess_roundaboutright3.png";
-        public const string MessRoundaboutright4 = "symbols/mess_roundaboutright4.png";
-        public const string MessRoundaboutright5 = "symbols/mess_roundaboutright5.png";
-        public const string MessRoundaboutright0130 = "symbols/mess_roundaboutright0130.png";
-        public const string MessRoundaboutright0300 = "symbols/mess_roundaboutright0300.png";
-        public const string MessRoundaboutright0430 = "symbols/mess_roundaboutright0430.png";
-        public const string MessRoundaboutright0730 = "symbols/mess_roundaboutright0730.png";
-        public const string MessRoundaboutright0900 = "symbols/mess_roundaboutright0900.png";
-        public const string MessRoundaboutright1030 = "symbols/mess_roundaboutright1030.png";
-        public const string MessRoundaboutright1200 = "symbols/mess_roundaboutright1200.png";
-        public const string MessRoundaboutleft0130 = "symbols/mess_roundaboutleft0130.png";
-        public const string MessRoundaboutleft0300 = "symbols/mess_roundaboutleft0300.png";
-        public const string MessRoundaboutleft0430 = "symbols/mess_roundaboutleft0430.png";
-        public const string MessRoundaboutleft0730 = "symbols/mess_roundaboutleft0730.png";
-        public const string MessRoundaboutleft0900 = "symbols/mess_roundaboutleft0900.png";
-        public const string MessRoundaboutleft1030 = "symbols/mess_roundaboutleft1030.png";
-        public const string MessRoundaboutleft1200 = "symbols/mess_roundaboutleft1200.png";
-        public const string MessRl1 = "symbols/mess_rl1.png";
-        public const string MessRr1 = "symbols/mess_rr1.png";
-        public const string MessSplitleft1 = "symbols/mess_splitleft1.png";
-        public const string MessSplitright1 = "symbols/mess_splitright1.png";
-        public const string MessCompassGrey = "symbols/mess_compassgrey.png";
-        public const string MessCompassRed = "symbols/mess_compassred.png";
-        public const string MessCompassYellow = "symbols/mess_compassyellow.png";
-        public const string MessCompassGreen = "symbols/mess_compassgreen.png";
+        public const string MessVisInfo = "mess_visinfo";
+        public const string MessLefty = "mess_lefty";
+        public const string MessLeftySlig1 = "mess_leftyslig1";
+        public const string MessRighty = "mess_righty";
+        public const string MessRightySlig1 = "mess_rightyslig1";
+        public const string MessTr1 = "mess_tr1";
+        public const string MessTl1 = "mess_tl1";
+        public const string MessRa1 = "mess_ra1";
+        public const string MessRoundaboutleft1 = "mess_roundaboutleft1";
+        public const string MessRoundaboutleft2 = "mess_roundaboutleft2";
+        public const string MessRoundaboutleft3 = "mess_roundaboutleft3";
+        public const string MessRoundaboutleft4 = "mess_roundaboutleft4";
+        public const string MessRoundaboutleft5 = "mess_roundaboutleft5";
+        public const string MessRoundaboutright1 = "mess_roundaboutright1";
+        public const string MessRoundaboutright2 = "mess_roundaboutright2";
+        public const string MessRoundaboutright3 = "mess_roundaboutright3";
+        public const string MessRoundaboutright4 = "mess_roundaboutright4";
+        public const string MessRoundaboutright5 = "mess_roundaboutright5";
+        public const string MessRoundaboutright0130 = "mess_roundaboutright0130";
+        public const string MessRoundaboutright0300 = "mess_roundaboutright0300";
+        public const string MessRoundaboutright0430 = "mess_roundaboutright0430";
+        public const string MessRoundaboutright0730 = "mess_roundaboutright0730";
+        public const string MessRoundaboutright0900 = "mess_roundaboutright0900";
+        public const string MessRoundaboutright1030 = "mess_roundaboutright1030";
+        public const string MessRoundaboutright1200 = "mess_roundaboutright1200";
+        public const string MessRoundaboutleft0130 = "mess_roundaboutleft0130";
+        public const string MessRoundaboutleft0300 = "mess_roundaboutleft0300";
+        public const string MessRoundaboutleft0430 = "mess_roundaboutleft0430";
+        public const string MessRoundaboutleft0730 = "mess_roundaboutleft0730";
+        public const string MessRoundaboutleft0900 = "mess_roundaboutleft0900";
+        public const string MessRoundaboutleft1030 = "mess_roundaboutleft1030";
+        public const string MessRoundaboutleft1200 = "mess_roundaboutleft1200";
+        public const string MessRl1 = "mess_rl1";
+        public const string MessRr1 = "mess_rr1";
+        public const string MessSplitleft1 = "mess_splitleft1";
+        public const string MessSplitright1 = "mess_splitright1";
+        public const string MessCompassGrey = "mess_compassgrey";
+        public const string MessCompassRed = "mess_compassred";
+        public const string MessCompassYellow = "mess_compassyellow";
+        public const string MessCompassGreen = "mess_compassgreen";
     }
 }

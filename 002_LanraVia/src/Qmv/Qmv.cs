@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using LanraVia.Qmv.Xml.MapsForge; using LanraVia; 
-using LanraVia.Qmv.Xml.TileOverlayQmap; using LanraVia; 
 using System.Xml;
 using System.IO;
 using Newtonsoft.Json;

@@ -1,4 +1,3 @@
-using LanraVia.Data.Vector;
 using LanraVia.Qmv;
 using System;
 using System.Collections.Generic;

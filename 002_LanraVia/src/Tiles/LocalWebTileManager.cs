@@ -82,8 +82,9 @@ namespace LanraVia.Tiles
                     _ext = "jpeg";
                 }
 
-                // When yinvert is set, the row folder comes before the column folder on disk.
-                string url = (yinvert ? Path.Combine(foldername, "TILES", "{zoom}", "{y}", "{x}") : Path.Combine(foldername, "TILES", "{zoom}", "{x}", "{y}")) + "." + _ext;
+                // When yinvert is set, the row folder comes before the column folder on disk. The
+                // url is a format string: {0} takes the zoom, {1} x and {2} y.
+                string url = (yinvert ? Path.Combine(foldername, "{0}", "{2}", "{1}") : Path.Combine(foldername, "{0}", "{1}", "{2}")) + "." + _ext;
 
                 var area = WebTiles.GetAreaFromFiles(allfiles, yinvert);
 

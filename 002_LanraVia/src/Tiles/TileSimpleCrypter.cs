@@ -1,24 +1,27 @@
+using System;
+using System.Security.Cryptography;
 using System.Text;
 
 namespace LanraVia.Tiles
 {
 	/// <summary>
-	/// Scrambles the tile images of a protected tile package with a key stream made from the key,
-	/// and restores them with the same key. The checksum of the key is kept with the map, so a
-	/// wrong key is seen before any tile is read.
+	/// Scrambles the tile images of a protected tile package with the key, and restores them with
+	/// the same key (each byte XORed with the key's bytes in turn). The checksum of the key is kept
+	/// with the map, so a wrong key is seen before any tile is read. Packages scrambled by another
+	/// program's scheme can't be read with this.
 	/// </summary>
 	public class TileSimpleCrypter
 	{
-		readonly uint _seed;
+		readonly byte[] _key;
 
 		public TileSimpleCrypter(string key, int version)
 		{
-			_seed = Hash(key) ^ (uint)version;
+			_key = Encoding.UTF8.GetBytes(key ?? "");
 		}
 
 		public static string CheckSum(string key)
 		{
-			return Hash("check:" + key).ToString("X8");
+			return Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(key ?? "")));
 		}
 
 		public void ScrambleImage(byte[] bytes)
@@ -33,23 +36,11 @@ namespace LanraVia.Tiles
 
 		void Apply(byte[] bytes)
 		{
-			if (bytes == null) return;
-			uint state = _seed;
+			if (bytes == null || _key.Length == 0) return;
 			for (int i = 0; i < bytes.Length; i++)
 			{
-				state = state * 1664525 + 1013904223;
-				bytes[i] ^= (byte)(state >> 24);
+				bytes[i] ^= _key[i % _key.Length];
 			}
-		}
-
-		static uint Hash(string text)
-		{
-			uint hash = 2166136261;
-			foreach (byte b in Encoding.UTF8.GetBytes(text ?? ""))
-			{
-				hash = (hash ^ b) * 16777619;
-			}
-			return hash;
 		}
 	}
 }

@@ -127,9 +127,9 @@ namespace LanraVia.Maps.Projection
                     CalibrationInfo.CalibrationPoint.Create(origin_x_lat_end ,origin_y_lon_end ,w, h)
                 };
                 // Span test on the corner values: latitude span at most 180 and longitude span at
-                // least 360.
+                // most 360.
                 cal.CalPointsAreLatLon = ((origin_x_lat - origin_x_lat_end) <= 180)
-                     && ((origin_y_lon_end - origin_y_lon) >= 360);
+                     && ((origin_y_lon_end - origin_y_lon) <= 360);
                 // The map area is recomputed from the new points before the calibration is stored
                 // back.
                 cal.ComputeMapArea(map);
