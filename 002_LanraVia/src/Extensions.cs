@@ -4,7 +4,7 @@ using System.Globalization;
 namespace LanraVia
 {
     /// <summary>Extension methods on strings and numbers used all over the program.</summary>
-    public static class Extensions
+    public static partial class Extensions
     {
         public const string CrLf = "\r\n";
 
@@ -40,5 +40,26 @@ namespace LanraVia
             try { return System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(s)); }
             catch (FormatException) { return null; }
         }
+
+        public static string LocalizeEnum(this Enum value) => Localization.LocalizedStrings.LocalizeEnum(value);
+
+        /// <summary>The number with a dot as decimal separator, e.g. "6377397.155".</summary>
+        public static string ToStringDot(this double d) => d.ToString(CultureInfo.InvariantCulture);
+
+        /// <summary>Each word starting with a capital, e.g. "north america"; with restlower the other letters lower case.</summary>
+        public static string ToProperCase(this string s, bool restlower = false) => s == null ? null : CultureInfo.CurrentCulture.TextInfo.ToTitleCase(restlower ? s.ToLower() : s);
+
+        /// <summary>The extension of a file name in lower case, with its dot, e.g. ".qmv".</summary>
+        public static string Extension(this string filename) => System.IO.Path.GetExtension(filename)?.ToLowerInvariant();
+
+        /// <summary>The rest of the stream as UTF-8 text.</summary>
+        public static string ReadStringStream(this System.IO.Stream stream)
+        {
+            using (var reader = new System.IO.StreamReader(stream, System.Text.Encoding.UTF8, true, 1024, true))
+                return reader.ReadToEnd();
+        }
+
+        /// <summary>The UTF-8 bytes of the text.</summary>
+        public static byte[] ToByteArray(this string s) => s == null ? null : System.Text.Encoding.UTF8.GetBytes(s);
     }
 }

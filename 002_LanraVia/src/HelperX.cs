@@ -124,5 +124,47 @@ namespace LanraVia
                 return default(T);
             }
         }
+
+        public static bool IsGerman => Localization.LocalizedStrings.IsGerman;
+
+        /// <summary>An html link to url showing text (the url when text is null); null when url is no link (http, www., mailto:).</summary>
+        public static string HtmlLink(string url, string text = null, bool newwindow = true)
+        {
+            if (string.IsNullOrEmpty(url) || !(url.StartsWith("http") || url.StartsWith("www.") || url.StartsWith("mailto:"))) return null;
+            return "<a href=\"" + (url.StartsWith("www.") ? "http://" + url : url) + "\"" + (newwindow ? " target=\"_blank\"" : "") + ">" + (text ?? url) + "</a>";
+        }
+
+        /// <summary>Turns each word of s that starts with prefix into an html link.</summary>
+        public static void ReplaceLinkHtml(ref string s, string prefix)
+        {
+            if (string.IsNullOrEmpty(s)) return;
+            var words = s.Split(' ');
+            for (int i = 0; i < words.Length; i++)
+            {
+                if (words[i].StartsWith(prefix)) words[i] = HtmlLink(words[i], null, false) ?? words[i];
+            }
+            s = string.Join(" ", words);
+        }
+
+        /// <summary>The value of the ascending list closest to value.</summary>
+        public static double ArrayGetClosest(System.Collections.Generic.List<double> ascending, double value) => ArrayGetClosestWithFraction(ascending, value, out _);
+
+        /// <summary>
+        /// The value of the ascending list closest to value; fraction tells how far value lies below
+        /// it in parts of the gap to the next lower value (negative: above it, towards the next higher).
+        /// </summary>
+        public static double ArrayGetClosestWithFraction(System.Collections.Generic.List<double> ascending, double value, out double fraction)
+        {
+            int i = 0;
+            for (int n = 1; n < ascending.Count; n++)
+            {
+                if (Math.Abs(ascending[n] - value) < Math.Abs(ascending[i] - value)) i = n;
+            }
+            var closest = ascending[i];
+            fraction = 0;
+            if (value < closest && i > 0) fraction = (closest - value) / (closest - ascending[i - 1]);
+            else if (value > closest && i < ascending.Count - 1) fraction = -(value - closest) / (ascending[i + 1] - closest);
+            return closest;
+        }
     }
 }

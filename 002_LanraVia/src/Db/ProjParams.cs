@@ -22,6 +22,7 @@ namespace LanraVia.Db
         public bool Selected { get; set; }
         public string Summary { get; set; }
         public string Source { get; set; }
+        public int Number { get; set; }
         public int Flags { get; set; }
         public int Rating { get; set; }
         public int Layer { get; set; }

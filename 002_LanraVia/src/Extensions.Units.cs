@@ -1,0 +1,31 @@
+using System;
+
+namespace LanraVia
+{
+    /// <summary>Extension methods that write numbers in the user's units, and the JSON of a selection.</summary>
+    public static partial class Extensions
+    {
+        public static string FormatDouble5US(this double d) => Geo.Units.FormatDouble5US(d);
+        public static string ToStringDist(this double meters, bool nounit = false, bool exact = false, bool bigunit = false, bool nodecimals = false) => Geo.Units.ToStringDist(meters, nounit, exact, bigunit, nodecimals);
+        public static string ToStringDist(this int meters) => Geo.Units.ToStringDist(meters);
+        public static string ToStringDuration(this TimeSpan t) => Geo.Units.ToStringDuration(t);
+
+        /// <summary>The records of the selected marks as JSON.</summary>
+        public static string ToJson(this Db.Selection selection) => HelperX.SerialiseJsonString(System.Linq.Enumerable.Select(selection, m => m.Mark), true);
+
+        /// <summary>How many of unit make one of from (degrees counted on the equator), e.g. 1000 meters from a kilometer.</summary>
+        public static double ScaleFrom(this Geo.Units.eUnits unit, Geo.Units.eUnits from) => unit == from ? 1 : MeterOf(from) / MeterOf(unit);
+
+        static double MeterOf(Geo.Units.eUnits unit)
+        {
+            switch (unit)
+            {
+                case Geo.Units.eUnits.CoordinateWgs84: return Geo.Calculations.MeterPerDegree;
+                case Geo.Units.eUnits.Kilometer: return 1000;
+                case Geo.Units.eUnits.Mile: return 1609.344;
+                case Geo.Units.eUnits.NauticalMile: return 1852;
+                default: return 1;
+            }
+        }
+    }
+}
