@@ -1,3 +1,4 @@
+using LanraVia.Db;
 using LanraVia.Diagnose;
 using LanraVia.NetDrop.Tcp;
 using System;
@@ -124,7 +125,7 @@ namespace LanraVia.NetDrop
                     else if (parts.Length == 3 && parts[0] == Answer)
                     {
                         lock (Devices)
-                            Devices.Add(new DropDestination(parts[1], parts[2], from, _settings.Port, _platform));
+                            Devices.Add(new DropDestination(parts[1], parts[2], from, _settings.Port));
                     }
                 }
             }

@@ -1,3 +1,4 @@
+using LanraVia.Db;
 using System.Threading.Tasks;
 
 namespace LanraVia.NetDrop

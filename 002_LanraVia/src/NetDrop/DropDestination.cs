@@ -1,0 +1,51 @@
+using LanraVia.Db;
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
+
+namespace LanraVia.NetDrop
+{
+    /// <summary>
+    /// Another NetDrop app that answered a scan: Send hands it the marks as one package over TCP.
+    /// </summary>
+    public class DropDestination : IExternalDataProvider
+    {
+        private IPAddress _address;
+        private int _port;
+
+        public DropDestination(string name, string info, IPAddress address, int port)
+        {
+            Name = name;
+            StatusText = info;
+            _address = address;
+            _port = port;
+        }
+
+        public string Name { get; }
+
+        /// <summary>
+        /// Where the other app puts what it receives.
+        /// </summary>
+        public string StatusText { get; }
+
+        public Capabilities Capabilities => Capabilities.UploadWP | Capabilities.UploadRoutes | Capabilities.UploadTracks | Capabilities.UploadMaps | Capabilities.UploadDatabases;
+
+        public Task<List<IMarkEx>> Receive()
+        {
+            throw new NotSupportedException();
+        }
+
+        public async Task Send(List<IMarkEx> marks)
+        {
+            var bytes = new DropPackage { Selection = new Selection(marks) }.ToBytes();
+            using (var client = new TcpClient())
+            {
+                await client.ConnectAsync(_address, _port);
+                using (var stream = client.GetStream())
+                    await stream.WriteAsync(bytes, 0, bytes.Length);
+            }
+        }
+    }
+}
