@@ -1,8 +1,5 @@
-using HelperWeb;
-using LanraVia.App;
 using LanraVia.Db;
 using LanraVia.Geo;
-using LanraVia.Geo.Countries;
 using LanraVia.Localization;
 using System;
 using System.Collections.Generic;
@@ -11,7 +8,6 @@ using System.IO.Compression;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Xml.Serialization;
-using static HelperWeb.HelperXCalculate;
 using System.Net.Http;
 
 namespace LanraVia.Portal.Geonames
@@ -73,7 +69,7 @@ namespace LanraVia.Portal.Geonames
             // The phrase goes in last, after the optional box and country parts.
             downloadstring += string.Format(downloadstring2, thissearch.Phrase);
 
-            var resultado = await HelperWeb.HelperWeb.DownloadAsyncResult(Uri.EscapeUriString(downloadstring), HelperWeb.HelperWeb.eWhat.text);
+            var resultado = await HelperWeb.DownloadAsyncResult(Uri.EscapeUriString(downloadstring), HelperWeb.eWhat.text);
             SearchResults results;
             if (resultado.IsOk)
                 results = ParseResult(resultado.ResultAsString, thissearch);
@@ -158,7 +154,7 @@ namespace LanraVia.Portal.Geonames
         {
             try
             {
-                var ret = await HelperWeb.HelperWeb.DownloadAsyncResult($"https://api.geonames.org/timezoneJSON?lat={coo.Latitude.FormatDouble5US()}&lng={coo.Longitude.FormatDouble5US()}&username=YOUR_GEONAMES_USERNAME", HelperWeb.HelperWeb.eWhat.text);
+                var ret = await HelperWeb.DownloadAsyncResult($"https://api.geonames.org/timezoneJSON?lat={coo.Latitude.FormatDouble5US()}&lng={coo.Longitude.FormatDouble5US()}&username=YOUR_GEONAMES_USERNAME", HelperWeb.eWhat.text);
                 if (ret.IsOk)
                 {
                     var t = HelperX.DeserialiseJsonString<Rootobject>(ret.ResultAsString);

@@ -2,9 +2,7 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
-using LanraVia.Graphs;
 using System.Xml.Linq;
-using LanraVia.GoogleMaps;
 using LanraVia.Geo;
 using LanraVia.Localization;
 

@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using LanraVia.Geojson;
 using LanraVia.Geo;
 using System;
 using System.Runtime.CompilerServices;
@@ -157,8 +156,8 @@ namespace LanraVia.Portal.Weather
                 if (_cacheForecast.TryGetValue(key, out Marea_Response.Rootobject found))
                     return found;
 
-                var result = await LanraVia.Helper.HelperWeb.DownloadAsyncResult(
-                    string.Format("https://api.marea.ooo/v2/current?latitude={0}&longitude={1}&timestamp={2}&radius=100000&distance=1000000", lat, lon, Calculations.ConvertUnixtime(date)), Helper.HelperWeb.eWhat.text);
+                var result = await HelperWeb.DownloadAsyncResult(
+                    string.Format("https://api.marea.ooo/v2/current?latitude={0}&longitude={1}&timestamp={2}&radius=100000&distance=1000000", lat, lon, Calculations.ConvertUnixtime(date)), HelperWeb.eWhat.text);
                 if (result.IsOk)
                 {
                     // Missing JSON values leave properties at their defaults instead of failing.
