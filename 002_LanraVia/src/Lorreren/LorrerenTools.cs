@@ -7,7 +7,6 @@ using LanraVia.Db;
 using LanraVia.Geo;
 using static LanraVia.Qmv.VectorMap;
 using System.IO;
-using LanraVia.Copernicus;
 using Environment = System.Environment;
 
 namespace LanraVia.Lorreren {

@@ -1,15 +1,12 @@
 using LanraVia.Db;
 using LanraVia.Diagnose;
-using LanraVia.Gateway;
 using LanraVia.Geo;
-using LanraVia.Lib;
 using LanraVia.Navi;
 using LanraVia.Navi.Profiles;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using static LanraVia.Geo.Units;
-using static LanraVia.Lib.LibFiles;
 
 namespace LanraVia.Lorreren
 {

@@ -1,0 +1,22 @@
+using System.Text;
+
+namespace LanraVia.Crypt.MD5
+{
+    /// <summary>
+    /// MD5 of a text, as the tracking gateway expects its password.
+    /// </summary>
+    public static class MD5
+    {
+        /// <summary>
+        /// The hash of the UTF-8 bytes as upper-case hex digits.
+        /// </summary>
+        public static string GetHashString(string text)
+        {
+            var hash = System.Security.Cryptography.MD5.HashData(Encoding.UTF8.GetBytes(text ?? ""));
+            var sb = new StringBuilder(hash.Length * 2);
+            foreach (var b in hash)
+                sb.Append(b.ToString("X2"));
+            return sb.ToString();
+        }
+    }
+}

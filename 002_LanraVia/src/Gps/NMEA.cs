@@ -1,0 +1,44 @@
+using System.Globalization;
+using System.Text.RegularExpressions;
+using LanraVia.Db;
+
+namespace LanraVia.Gps
+{
+    /// <summary>
+    /// Reads positions out of the texts of position messages.
+    /// </summary>
+    public static class NMEA
+    {
+        public enum eStatus
+        {
+            no_fix,
+            qvpos_ok
+        }
+
+        static readonly Regex _latlon = new Regex(@"(-?\d+(?:\.\d+)?)\s*,\s*(-?\d+(?:\.\d+)?)");
+
+        /// <summary>
+        /// Takes the first "lat,lon" pair of the text into pos: decimal degrees, or with nmea set
+        /// degrees and minutes as NMEA writes them (ddmm.mmmm, dddmm.mmmm). no_fix when the text
+        /// holds no pair or it lies outside the world.
+        /// </summary>
+        public static eStatus ParseWp(Waypoint pos, string text, bool nmea)
+        {
+            var m = _latlon.Match(text ?? "");
+            if (!m.Success)
+                return eStatus.no_fix;
+            double lat = double.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture);
+            double lon = double.Parse(m.Groups[2].Value, CultureInfo.InvariantCulture);
+            if (nmea)
+            {
+                lat = (int)(lat / 100) + (lat % 100) / 60;
+                lon = (int)(lon / 100) + (lon % 100) / 60;
+            }
+            if (lat < -90 || lat > 90 || lon < -180 || lon > 180)
+                return eStatus.no_fix;
+            pos.Lat = lat;
+            pos.Lon = lon;
+            return eStatus.qvpos_ok;
+        }
+    }
+}
