@@ -1,6 +1,6 @@
 using Newtonsoft.Json.Linq;
 using LanraVia.Db;
-using LanraVia.Extensions;
+using static LanraVia.Extensions;
 using LanraVia.Geo;
 using LanraVia.Localization;
 using LanraVia.Qmv;
