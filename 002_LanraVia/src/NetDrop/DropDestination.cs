@@ -39,7 +39,7 @@ namespace LanraVia.NetDrop
 
         public async Task Send(List<IMarkEx> marks)
         {
-            var bytes = new DropPackage { Selection = new Selection(marks) }.ToBytes();
+            var bytes = new DropPackage(marks).ToBytes();
             using (var client = new TcpClient())
             {
                 await client.ConnectAsync(_address, _port);

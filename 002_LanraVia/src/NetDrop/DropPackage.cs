@@ -1,19 +1,45 @@
 using LanraVia.Db;
+using System;
+using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
+using System.Linq;
 using System.Text;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Serialization;
 
 namespace LanraVia.NetDrop
 {
     /// <summary>
-    /// What one NetDrop send carries: the selection, as gzip-compressed JSON.
+    /// What one NetDrop send carries: the marks of the selection (each with its type), as
+    /// gzip-compressed JSON. Only mark types of this library are read back.
     /// </summary>
     public class DropPackage
     {
-        static readonly JsonSerializerSettings _json = new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto };
+        static readonly JsonSerializerSettings _json = new JsonSerializerSettings
+        {
+            TypeNameHandling = TypeNameHandling.Auto,
+            SerializationBinder = new MarkBinder()
+        };
 
-        public Selection Selection { get; set; }
+        [JsonProperty]
+        private List<IMark> _marks = new List<IMark>();
+        private Selection _selection;
+
+        public DropPackage()
+        {
+        }
+
+        internal DropPackage(IEnumerable<IMarkEx> marks)
+        {
+            _marks = marks.Select(m => m.Mark).ToList();
+        }
+
+        /// <summary>
+        /// The received marks, each in its wrapper and in no database yet.
+        /// </summary>
+        [JsonIgnore]
+        public Selection Selection => _selection ?? (_selection = new Selection(_marks.Select(m => DbHelper.NewMarkEx(m, null))));
 
         internal byte[] ToBytes()
         {
@@ -31,6 +57,17 @@ namespace LanraVia.NetDrop
             using (var gz = new GZipStream(new MemoryStream(data), CompressionMode.Decompress))
             using (var reader = new StreamReader(gz, Encoding.UTF8))
                 return JsonConvert.DeserializeObject<DropPackage>(reader.ReadToEnd(), _json);
+        }
+
+        private class MarkBinder : DefaultSerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                var type = base.BindToType(assemblyName, typeName);
+                if (type.Assembly != typeof(IMark).Assembly || !typeof(IMark).IsAssignableFrom(type))
+                    throw new JsonSerializationException("Not a mark: " + typeName);
+                return type;
+            }
         }
     }
 }
