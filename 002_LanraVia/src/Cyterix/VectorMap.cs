@@ -1883,7 +1883,7 @@ namespace LanraVia.Qmv
 
                     foreach (var poi in pois)
                     {
-                        var mark = CyterixHelper.ToWP(poi, GetUrlItem(poi), RenderThemeForPois);
+                        var mark = QmvHelper.ToWP(poi, GetUrlItem(poi), RenderThemeForPois);
 
                         result.Marks.Add(new LanraVia.Db.WaypointEx(mark) { ID = poi.Id });
 
@@ -1899,7 +1899,7 @@ namespace LanraVia.Qmv
                     { // only insert if not already found (like search in wien)
                         if (result.Marks.Find(m => m.ID == poi.Id) == null)
                         {
-                            var mark = CyterixHelper.ToWP(poi, GetUrlItem(poi), RenderThemeForPois);
+                            var mark = QmvHelper.ToWP(poi, GetUrlItem(poi), RenderThemeForPois);
                             result.Marks.Add(new LanraVia.Db.WaypointEx(mark) { ID = poi.Id });
 
                             if (result.Marks.Count >= search.MaxResults)
@@ -1914,7 +1914,7 @@ namespace LanraVia.Qmv
 
                     foreach (var line in lines)
                     {
-                        var mark = CyterixHelper.ToWP(line, GetStyle(line.StyleId).Tags, GetUrlItem(line));
+                        var mark = QmvHelper.ToWP(line, GetStyle(line.StyleId).Tags, GetUrlItem(line));
 
                         result.Marks.Add(new LanraVia.Db.WaypointEx(mark) { ID = line.Id });
 
@@ -1932,7 +1932,7 @@ namespace LanraVia.Qmv
                     {
                         if (result.Marks.Find(m => m.ID == poi.Id) == null)
                         {
-                            LanraVia.Db.Waypoint mark = CyterixHelper.ToWP(poi, GetUrlItem(poi), RenderThemeForPois);
+                            LanraVia.Db.Waypoint mark = QmvHelper.ToWP(poi, GetUrlItem(poi), RenderThemeForPois);
 
                             if (mark != null)
                             {
