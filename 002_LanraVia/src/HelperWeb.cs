@@ -9,14 +9,13 @@ using System.Xml.Linq;
 namespace LanraVia
 {
     /// <summary>
-    /// Downloads and posts over HTTP for the portals, the live services and the updates. Every
-    /// call answers with what it got; failures come back as a result that is not ok, never as an
-    /// exception.
+    /// Downloads over http(s): texts, xml, files, and posts; every call answers with a result
+    /// instead of throwing.
     /// </summary>
     public static class HelperWeb
     {
         /// <summary>
-        /// How the answer is read: xml also parses ResultAsXml, image keeps only the bytes.
+        /// What the caller wants from a download.
         /// </summary>
         public enum eWhat
         {
@@ -27,15 +26,39 @@ namespace LanraVia
             AsString
         }
 
+        /// <summary>
+        /// Tells whether the network can be used at all; the platform hands it in.
+        /// </summary>
         public delegate bool NetworkOk();
 
+        /// <summary>
+        /// Result of a download: the bytes, as text or xml, or the error.
+        /// </summary>
         public class DownloadResult
         {
-            public bool IsOk { get; internal set; }
-            public string ErrorMessage { get; internal set; }
-            public byte[] ResultAsBytes { get; internal set; }
-            public string ResultAsString { get; internal set; }
-            public XElement ResultAsXml { get; internal set; }
+            public bool IsOk { get; set; }
+            public string ErrorMessage { get; set; }
+            public byte[] ResultAsBytes { get; set; }
+
+            public string ResultAsString => ResultAsBytes == null ? null : Encoding.UTF8.GetString(ResultAsBytes);
+
+            /// <summary>
+            /// The text parsed as xml; null when it is none.
+            /// </summary>
+            public XElement ResultAsXml
+            {
+                get
+                {
+                    try
+                    {
+                        return string.IsNullOrEmpty(ResultAsString) ? null : XElement.Parse(ResultAsString);
+                    }
+                    catch (Exception)
+                    {
+                        return null;
+                    }
+                }
+            }
         }
 
         private static readonly HttpClient _client = CreateClient();
@@ -47,149 +70,129 @@ namespace LanraVia
         /// </summary>
         public static Uri Server { get; set; }
 
+        /// <summary>
+        /// Services such as the OSM and weather servers refuse requests without a program name.
+        /// </summary>
         private static HttpClient CreateClient()
         {
-            var client = new HttpClient { Timeout = TimeSpan.FromSeconds(60) };
+            var client = new HttpClient();
             client.DefaultRequestHeaders.UserAgent.Add(new ProductInfoHeaderValue("LanraVia", "1.0"));
             return client;
-        }
-
-        /// <summary>
-        /// The app hands in how it knows that the network is there; without it every call is tried.
-        /// </summary>
-        public static void InitNetStuff(NetworkOk networkok)
-        {
-            _networkOk = networkok;
         }
 
         private static string Redirect(string url)
         {
             if (Server == null)
                 return url;
-            var b = new UriBuilder(url) { Scheme = Server.Scheme, Host = Server.Host, Port = Server.Port };
-            return b.Uri.AbsoluteUri;
+            return new UriBuilder(url) { Scheme = Server.Scheme, Host = Server.Host, Port = Server.Port }.Uri.AbsoluteUri;
         }
 
-        private static async Task<DownloadResult> SendAsync(HttpRequestMessage request, eWhat what)
+        public static void InitNetStuff(NetworkOk networkok)
         {
-            var result = new DownloadResult();
-            if (_networkOk != null && !_networkOk())
-            {
-                result.ErrorMessage = "No network";
-                return result;
-            }
+            _networkOk = networkok;
+        }
+
+        private static bool Offline => _networkOk != null && !_networkOk();
+
+        private static async Task<DownloadResult> Send(HttpRequestMessage request)
+        {
+            if (Offline)
+                return new DownloadResult { IsOk = false, ErrorMessage = "Network not available" };
             try
             {
                 using (var response = await _client.SendAsync(request).ConfigureAwait(false))
                 {
-                    result.ResultAsBytes = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
-                    if (what != eWhat.image)
-                        result.ResultAsString = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
-                    result.IsOk = response.IsSuccessStatusCode;
-                    if (!result.IsOk)
-                        result.ErrorMessage = (int)response.StatusCode + " " + response.ReasonPhrase;
+                    var bytes = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
+                    return new DownloadResult
+                    {
+                        IsOk = response.IsSuccessStatusCode,
+                        ResultAsBytes = bytes,
+                        ErrorMessage = response.IsSuccessStatusCode ? null : (int)response.StatusCode + " " + response.ReasonPhrase
+                    };
                 }
-                if (result.IsOk && what == eWhat.xml)
-                    result.ResultAsXml = XElement.Parse(result.ResultAsString);
             }
             catch (Exception ex)
             {
-                result.IsOk = false;
-                result.ErrorMessage = ex.Message;
+                return new DownloadResult { IsOk = false, ErrorMessage = ex.Message };
             }
-            return result;
+        }
+
+        private static HttpRequestMessage Request(HttpMethod method, string url, string authorization)
+        {
+            var request = new HttpRequestMessage(method, Redirect(url));
+            if (!string.IsNullOrEmpty(authorization))
+                request.Headers.TryAddWithoutValidation("Authorization", authorization);
+            return request;
         }
 
         public static Task<DownloadResult> DownloadAsyncResult(string url, eWhat what = eWhat.text, string authorization = null)
         {
-            var request = new HttpRequestMessage(HttpMethod.Get, Redirect(url));
-            if (!string.IsNullOrEmpty(authorization))
-                request.Headers.TryAddWithoutValidation("Authorization", authorization);
-            return SendAsync(request, what);
+            return Send(Request(HttpMethod.Get, url, authorization));
         }
 
-        public static Task<DownloadResult> DownloadAsyncPost(string url, string body, string contenttype)
+        public static Task<DownloadResult> DownloadAsyncPost(string url, string payload, string contenttype)
         {
-            var request = new HttpRequestMessage(HttpMethod.Post, Redirect(url))
-            {
-                Content = new StringContent(body ?? "", Encoding.UTF8, contenttype)
-            };
-            return SendAsync(request, eWhat.text);
+            var request = Request(HttpMethod.Post, url, null);
+            request.Content = new StringContent(payload ?? "", Encoding.UTF8);
+            request.Content.Headers.ContentType = MediaTypeHeaderValue.Parse(contenttype);
+            return Send(request);
         }
 
         /// <summary>
-        /// Posts a form and hands a good JSON answer to onresult; false when the post failed.
+        /// Posts form data and hands the json answer to onresult; false when the post failed.
         /// </summary>
-        public static async Task<bool> DownloadAsyncJsonPost(string url, Action<DownloadResult> onresult, string body, string authorization)
+        public static async Task<bool> DownloadAsyncJsonPost(string url, Action<DownloadResult> onresult, string postdata, string authorization)
         {
-            var request = new HttpRequestMessage(HttpMethod.Post, Redirect(url))
-            {
-                Content = new StringContent(body ?? "", Encoding.UTF8, "application/x-www-form-urlencoded")
-            };
-            request.Headers.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-            if (!string.IsNullOrEmpty(authorization))
-                request.Headers.TryAddWithoutValidation("Authorization", authorization);
-            var result = await SendAsync(request, eWhat.text).ConfigureAwait(false);
-            if (!result.IsOk)
-                return false;
-            onresult(result);
-            return true;
+            var request = Request(HttpMethod.Post, url, authorization);
+            request.Content = new StringContent(postdata ?? "", Encoding.UTF8, "application/x-www-form-urlencoded");
+            var result = await Send(request).ConfigureAwait(false);
+            if (result.IsOk)
+                onresult(result);
+            return result.IsOk;
         }
 
-        /// <summary>
-        /// The JSON text of the answer, or null when the request failed.
-        /// </summary>
         public static async Task<string> GetJsonAsync(string url, string authorization)
         {
-            var request = new HttpRequestMessage(HttpMethod.Get, Redirect(url));
-            request.Headers.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-            if (!string.IsNullOrEmpty(authorization))
-                request.Headers.TryAddWithoutValidation("Authorization", authorization);
-            var result = await SendAsync(request, eWhat.text).ConfigureAwait(false);
+            var result = await Send(Request(HttpMethod.Get, url, authorization)).ConfigureAwait(false);
             return result.IsOk ? result.ResultAsString : null;
         }
 
         /// <summary>
-        /// Copies the answer into dest; progress gets the percentage when reportpercent is set and
-        /// the size is known. False when the download failed or was stopped through progress.
+        /// Copies the file at url into the stream, reporting the progress in percent (or in bytes
+        /// when reportPercent is false); false on any error.
         /// </summary>
-        public static async Task<bool> DownloadFile(string url, Stream dest, ReportProgressDelegate progress, bool reportpercent = false)
+        public static async Task<bool> DownloadFile(string url, Stream stream, ReportProgressDelegate progress, bool reportPercent = true)
         {
-            if (_networkOk != null && !_networkOk())
-            {
-                progress?.Invoke("No network", eReportStatus.Error);
-                return false;
-            }
+            if (Offline) return false;
             try
             {
                 using (var response = await _client.GetAsync(Redirect(url), HttpCompletionOption.ResponseHeadersRead).ConfigureAwait(false))
                 {
-                    if (!response.IsSuccessStatusCode)
-                    {
-                        progress?.Invoke((int)response.StatusCode + " " + response.ReasonPhrase, eReportStatus.Error);
-                        return false;
-                    }
-                    long total = response.Content.Headers.ContentLength ?? 0, done = 0;
-                    using (var src = await response.Content.ReadAsStreamAsync().ConfigureAwait(false))
+                    if (!response.IsSuccessStatusCode) return false;
+                    long? total = response.Content.Headers.ContentLength;
+                    using (var source = await response.Content.ReadAsStreamAsync().ConfigureAwait(false))
                     {
                         var buffer = new byte[81920];
-                        int n;
-                        while ((n = await src.ReadAsync(buffer, 0, buffer.Length).ConfigureAwait(false)) > 0)
+                        long done = 0;
+                        int read;
+                        while ((read = await source.ReadAsync(buffer, 0, buffer.Length).ConfigureAwait(false)) > 0)
                         {
-                            await dest.WriteAsync(buffer, 0, n).ConfigureAwait(false);
-                            done += n;
-                            var percent = reportpercent && total > 0 ? (int)(done * 100 / total) : 0;
-                            if (progress != null && !progress(url, eReportStatus.Downloading, percent))
-                                return false;
+                            await stream.WriteAsync(buffer, 0, read).ConfigureAwait(false);
+                            done += read;
+                            if (progress != null)
+                            {
+                                if (reportPercent && total > 0)
+                                    progress(url, eReportStatus.Progress, (int)(done * 100 / total.Value));
+                                else if (!reportPercent)
+                                    progress(Geo.Units.FormatSizeMem(done), eReportStatus.Progress);
+                            }
                         }
                     }
                 }
-                progress?.Invoke("", eReportStatus.Done);
                 return true;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                progress?.Invoke(ex.Message, eReportStatus.Error);
                 return false;
             }
         }

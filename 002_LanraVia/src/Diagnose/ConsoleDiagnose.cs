@@ -5,30 +5,29 @@ using System.Linq;
 namespace LanraVia.Diagnose
 {
     /// <summary>
-    /// The log used when the app hands none in: keeps the events and writes each to the console.
+    /// The log used when the host program hands in none: keeps the events and writes them to the
+    /// console.
     /// </summary>
     public class ConsoleDiagnose : IDiagnose
     {
-        private readonly List<Event> _events = new List<Event>();
+        private readonly ConcurrentList<Event> _events = new ConcurrentList<Event>();
 
         public void AddEvent(string source, EventType mask, string data, bool forceView = false)
         {
             var ev = new Event(source, data, mask);
-            lock (_events)
-                _events.Add(ev);
+            _events.Add(ev);
             Console.WriteLine(ev.ToStringFull());
         }
 
         public string GetAllMessages(EventType em, string source)
         {
-            lock (_events)
-                return string.Join(Environment.NewLine, _events.Where(e => em.HasFlag(e.EventType) && (string.IsNullOrEmpty(source) || e.Source == source)).Select(e => e.ToStringFull()));
+            var results = _events.Where(e => em.HasFlag(e.EventType) && (string.IsNullOrEmpty(source) || e.Source.EqualCaseInvariant(source)));
+            return string.Join(Environment.NewLine + Environment.NewLine, results.Select(e => e.ToStringFull()));
         }
 
         public bool HasEvents(EventType em, string source)
         {
-            lock (_events)
-                return _events.Any(e => e.EventType == em && e.Source == source);
+            return _events.Any(e => e.EventType == em && e.Source.EqualCaseInvariant(source));
         }
     }
 }

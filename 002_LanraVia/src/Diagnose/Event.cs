@@ -3,26 +3,26 @@ using System;
 namespace LanraVia.Diagnose
 {
     /// <summary>
-    /// One entry of the log.
+    /// One diagnose event: where it came from, its text, its kind and when it happened.
     /// </summary>
     public class Event
     {
         public string Source { get; }
+        public string Data { get; }
         public EventType EventType { get; }
-        private readonly string _data;
-        private readonly DateTime _time;
+        public DateTime Timestamp { get; }
 
         public Event(string source, string data, EventType eventtype)
         {
             Source = source;
-            _data = data;
+            Data = data;
             EventType = eventtype;
-            _time = DateTime.Now;
+            Timestamp = DateTime.Now;
         }
 
         public string ToStringFull()
         {
-            return _time.ToString("yyyy-MM-dd HH:mm:ss") + " " + EventType + " " + Source + ": " + _data;
+            return Timestamp.ToString("yyyy-MM-dd HH:mm:ss") + " " + EventType + " " + Source + ": " + Data;
         }
     }
 }

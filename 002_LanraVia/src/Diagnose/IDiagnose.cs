@@ -1,7 +1,7 @@
 namespace LanraVia.Diagnose
 {
     /// <summary>
-    /// The program's log of events: added by every part, read back by type and source.
+    /// The program's log of events.
     /// </summary>
     public interface IDiagnose
     {

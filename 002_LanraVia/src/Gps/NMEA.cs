@@ -5,10 +5,13 @@ using LanraVia.Db;
 namespace LanraVia.Gps
 {
     /// <summary>
-    /// Reads positions out of the texts of position messages.
+    /// NMEA position data.
     /// </summary>
     public static class NMEA
     {
+        /// <summary>
+        /// State of a received position line.
+        /// </summary>
         public enum eStatus
         {
             no_fix,
@@ -18,9 +21,9 @@ namespace LanraVia.Gps
         static readonly Regex _latlon = new Regex(@"(-?\d+(?:\.\d+)?)\s*,\s*(-?\d+(?:\.\d+)?)");
 
         /// <summary>
-        /// Takes the first "lat,lon" pair of the text into pos: decimal degrees, or with nmea set
-        /// degrees and minutes as NMEA writes them (ddmm.mmmm, dddmm.mmmm). no_fix when the text
-        /// holds no pair or it lies outside the world.
+        /// Takes the first "lat,lon" pair of a position text into pos: decimal degrees, or with
+        /// nmea set degrees and minutes as NMEA writes them (ddmm.mmmm, dddmm.mmmm). no_fix when
+        /// the text holds no pair or it lies outside the world.
         /// </summary>
         public static eStatus ParseWp(Waypoint pos, string text, bool nmea)
         {

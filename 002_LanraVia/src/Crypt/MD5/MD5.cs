@@ -3,13 +3,10 @@ using System.Text;
 namespace LanraVia.Crypt.MD5
 {
     /// <summary>
-    /// MD5 of a text, as the tracking gateway expects its password.
+    /// MD5 hash of a text as hex digits.
     /// </summary>
     public static class MD5
     {
-        /// <summary>
-        /// The hash of the UTF-8 bytes as upper-case hex digits.
-        /// </summary>
         public static string GetHashString(string text)
         {
             var hash = System.Security.Cryptography.MD5.HashData(Encoding.UTF8.GetBytes(text ?? ""));
