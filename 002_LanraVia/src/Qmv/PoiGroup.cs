@@ -1,7 +1,8 @@
 namespace LanraVia.Qmv
 {
     /// <summary>
-    /// Groups that points of interest are sorted into; each POI source maps a group to its own keys.
+    /// A group of points of interest; the member names are the category keys of the poi sources
+    /// and render themes (parsed by name), None is "no group", All "no filter".
     /// </summary>
     public enum PoiGroup
     {
@@ -113,6 +114,6 @@ namespace LanraVia.Qmv
         sport,
         structure,
         telecommunication,
-        transport,
+        transport
     }
 }
