@@ -85,7 +85,7 @@ namespace LanraVia.Portal
             // download and parse
             var dr = await HelperWeb.DownloadAsyncResult(System.Uri.EscapeUriString(url), HelperWeb.eWhat.text);
             if (dr.IsOk)
-                thisSearchResult = Helper.ParseResult(dr.ResultAsString, search);
+                thisSearchResult = Google.Helper.ParseResult(dr.ResultAsString, search);
             else
                 thisSearchResult = new SearchResults { ErrorMessage = dr.ErrorMessage };
 

@@ -71,7 +71,7 @@ namespace LanraVia.Portal
             // not getting any name...
             if (query.Count == 1)
             {
-                var results = await new Nominatim(true).Search(new SearchJob(eSearchWhere.NominatimReverse)
+                var results = await ((IOnlinePortal)new Nominatim(true)).Search(new SearchJob(eSearchWhere.NominatimReverse)
                 {
                     Center = new Coordinate(poi.Lat, poi.Lon),
                     ZoomLevel = 16

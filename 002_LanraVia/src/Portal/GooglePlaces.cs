@@ -63,7 +63,7 @@ namespace LanraVia.Portal
                 HelperWeb.eWhat.text);
 
             if (dwr.IsOk)
-                result = Helper.ParseResult(dwr.ResultAsString, thissearch);
+                result = Google.Helper.ParseResult(dwr.ResultAsString, thissearch);
             else
                 result = new SearchResults { ErrorMessage = dwr.ErrorMessage };
 

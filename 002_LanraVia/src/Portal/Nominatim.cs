@@ -51,7 +51,7 @@ namespace LanraVia.Portal
 
         private bool _reverseGeocoding;
 
-        public Nominatim(bool reversegeocoding)
+        public Nominatim(bool reversegeocoding = false)
         {
             _reverseGeocoding = reversegeocoding;
         }

@@ -144,10 +144,10 @@ namespace LanraVia.Portal
             mp = new MultiSearch(allmydata);
             if (whichdbs == eSearchInWhichDbs.Qmvs)
             {
-               mp.AddVectormapSearch(searchtext: searchtext, center: center, radius_meter: radiusmeter, flags: searchdbflags);
+               mp.AddVectormapSearch(null, searchtext, center, radiusmeter, null, searchdbflags);
             }
             else
-                mp.AddDatabaseSearch(allmydata.AllDBs.ToList<ViewModel>(), searchtext: searchtext, key: key, center: center, which: whichdbs, flags: searchdbflags, area: area, radius: radiusmeter);
+                mp.AddDatabaseSearch(allmydata.AllDBs.ToList<ViewModel>(), searchtext, null, center, whichdbs, searchdbflags, area, radiusmeter);
 
             SearchResults result = await mp.AsyncSearchAllJobs();
             SearchTools.SortResult(result, sort);
@@ -202,14 +202,14 @@ namespace LanraVia.Portal
                     foreach (MapEx m in loadedqmvs)
                         if (!m.Hidden && m.VectorMap != null)
                         {
-                            mp.AddVectormapSearch(m.VectorMap, searchtext: searchtext, center: visarea.Center, radius_meter: radiusmeter, flags: searchdbflags);
+                            mp.AddVectormapSearch(m.VectorMap, searchtext, visarea.Center, radiusmeter, null, searchdbflags);
                         }
                 }
 
                 // search in additional entries local databases
                 if (whichdbsmap.HasFlag(eSearchInWhichDbsMappage.LocalDbs))
                 {
-                    mp.AddDatabaseSearch(searchindbs, searchtext, key: "", center: visarea.Center, which: whichdbs, flags: searchdbflags);
+                    mp.AddDatabaseSearch(searchindbs, searchtext, null, visarea.Center, whichdbs, searchdbflags);
                 }
 
 

@@ -110,8 +110,8 @@ namespace LanraVia.Portal.Geonames
                         {
                             Name = e.name,
                             Info = info.ToString(),
-                            Lat = e.lat,
-                            Lon = e.lng,
+                            Lat = (double)e.lat,
+                            Lon = (double)e.lng,
                             Source = "geonames.org",
                         };
                         // The alternate name with lang "link" carries a link, not a name.

@@ -109,7 +109,7 @@ namespace LanraVia.Portal.Weather
       {
         // The course carries the wind direction in degrees.
         waypoint.Course = (double) data.wind.deg;
-        waypoint.Symbol = Icons.GetWindIcon((double) data.wind.gust, (double) data.wind.speed);
+        waypoint.Symbol = Icons.GetWindIcon((float) data.wind.gust, (float) data.wind.speed);
         waypoint.Size1 = 100;
       }
       else if (what.HasFlag(eWhatWeather.IconRain))
