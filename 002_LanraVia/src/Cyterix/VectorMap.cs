@@ -1417,7 +1417,7 @@ namespace LanraVia.Qmv
 
 
                 _id = _connection.ExecuteScalar<int>($"select max({Line._Id}) from {Line.LinesTablename};");
-                _styleId = _connection.ExecuteScalar<int>($"select max({Line._Id}) from {LanraVia.Cyterix.StyleTags.StylesTablename};");
+                _styleId = _connection.ExecuteScalar<int>($"select max({Line._Id}) from {StyleTags.StylesTablename};");
             }
         }
 
@@ -1494,7 +1494,7 @@ namespace LanraVia.Qmv
         {
             var rule = CreateRulePoi(mark, icon);
 
-            var coords= mark.Coordinate();
+            var coords= mark.Coordinate;
 
             var poi = new Poi()
             {
