@@ -61,8 +61,31 @@ namespace LanraVia
             }
         }
 
-        private static readonly HttpClient _client = new HttpClient();
+        private static readonly HttpClient _client = CreateClient();
         private static NetworkOk _networkOk;
+
+        /// <summary>
+        /// When set, every request goes to this server (scheme, host and port) instead of the one
+        /// its URL names; path and query stay as they are.
+        /// </summary>
+        public static Uri Server { get; set; }
+
+        /// <summary>
+        /// Services such as the OSM and weather servers refuse requests without a program name.
+        /// </summary>
+        private static HttpClient CreateClient()
+        {
+            var client = new HttpClient();
+            client.DefaultRequestHeaders.UserAgent.Add(new ProductInfoHeaderValue("LanraVia", "1.0"));
+            return client;
+        }
+
+        private static string Redirect(string url)
+        {
+            if (Server == null)
+                return url;
+            return new UriBuilder(url) { Scheme = Server.Scheme, Host = Server.Host, Port = Server.Port }.Uri.AbsoluteUri;
+        }
 
         public static void InitNetStuff(NetworkOk networkok)
         {
@@ -96,7 +119,7 @@ namespace LanraVia
 
         private static HttpRequestMessage Request(HttpMethod method, string url, string authorization)
         {
-            var request = new HttpRequestMessage(method, url);
+            var request = new HttpRequestMessage(method, Redirect(url));
             if (!string.IsNullOrEmpty(authorization))
                 request.Headers.TryAddWithoutValidation("Authorization", authorization);
             return request;
@@ -143,7 +166,7 @@ namespace LanraVia
             if (Offline) return false;
             try
             {
-                using (var response = await _client.GetAsync(url, HttpCompletionOption.ResponseHeadersRead).ConfigureAwait(false))
+                using (var response = await _client.GetAsync(Redirect(url), HttpCompletionOption.ResponseHeadersRead).ConfigureAwait(false))
                 {
                     if (!response.IsSuccessStatusCode) return false;
                     long? total = response.Content.Headers.ContentLength;

@@ -68,6 +68,15 @@ namespace LanraVia.Db
             return area;
         }
 
+        /// <summary>
+        /// Distance in meters from one place to another. No route is planned here, so it is the
+        /// direct distance, whatever navigation options are given.
+        /// </summary>
+        public static Task<double> Distance(int navioptions, int moreoptions, string color, Coordinate from, Coordinate to)
+        {
+            return Task.FromResult(Calculations.CalcDistanceMeter(from, to));
+        }
+
         public override string ToString() => Mark?.Name;
 
         public int CompareTo(object obj) => string.Compare(Mark?.Name, (obj as IMarkEx)?.Mark?.Name, StringComparison.CurrentCulture);
