@@ -22,6 +22,9 @@ namespace LanraVia.Portal
 
         public static MapItem Map { get { return mapItem; } }
 
+        /// <summary>Keys of the POI categories shown at first: the service names none.</summary>
+        public static List<string> DefaultCategories => new List<string>();
+
         public List<Category> Categories => new List<Category>();
         public List<Category> Categories2 => null;
         public string Label2 => string.Empty;

@@ -1,0 +1,20 @@
+using System;
+
+namespace LanraVia.Db
+{
+    /// <summary>
+    /// Bits of the Flags of route points.
+    /// </summary>
+    public static class MarkpointFlags
+    {
+        /// <summary>
+        /// Bits the program sets on points it makes itself; they take the bit after those of
+        /// ePointFlags.
+        /// </summary>
+        [Flags]
+        public enum eInternatFlags
+        {
+            IsBingNaviDirection = 0x8
+        }
+    }
+}
