@@ -155,6 +155,8 @@ namespace LanraVia
             set => AddOrUpdateValue(nameof(LastBottomMenu), value);
         }
 
+        public bool SearchInfoVisible { get => GetValueOrDefault(nameof(SearchInfoVisible), true); set => AddOrUpdateValue(nameof(SearchInfoVisible), value); }
+
         public bool TracklogActive
         {
             get => GetValueOrDefault(nameof(TracklogActive), true);

@@ -30,6 +30,24 @@ namespace LanraVia
             return dots ? s.Substring(0, Math.Max(0, length - 3)) + "..." : s.Substring(0, length);
         }
 
+        /// <summary>The number in the text (dot or comma as decimal point); 0 when there is none.</summary>
+        public static double StringToDouble(this string s) => string.IsNullOrWhiteSpace(s) ? 0 : double.TryParse(s.Trim().Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out double d) ? d : 0;
+
+        /// <summary>The whole number in the text; 0 when there is none.</summary>
+        public static int StringToInt(this string s) => int.TryParse(s?.Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out int i) ? i : (int)Math.Round(s.StringToDouble());
+
+        /// <summary>True when the text holds html tags.</summary>
+        public static bool IsHtml(this string s) => s != null && System.Text.RegularExpressions.Regex.IsMatch(s, "<[a-zA-Z/][^>]*>");
+
+        /// <summary>The text as an html document; with newlines its line breaks become breaks of the page.</summary>
+        public static string ToHtml(this string s, bool newlines)
+        {
+            if (s == null) return null;
+            if (s.ContainsCaseInvariant("<html")) return s;
+            if (newlines) s = s.Replace("\r\n", "<br>").Replace("\n", "<br>");
+            return "<html><body>" + s + "</body></html>";
+        }
+
         /// <summary>True for an http or https address.</summary>
         public static bool IsWebUrl(this string s) => s.StartsWithCaseInvariant("http://") || s.StartsWithCaseInvariant("https://");
 

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Xml;
 using System.Xml.Serialization;
@@ -199,6 +200,55 @@ namespace LanraVia
                 }
             }
         }
+
+        /// <summary>The object as JSON in UTF-8 bytes (byte arrays inside as base64).</summary>
+        public static byte[] SerialiseJsonBinary(object data) => data == null ? null : Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(data));
+
+        /// <summary>The object written by SerialiseJsonBinary; default when there are no bytes.</summary>
+        public static T DeserialiseJsonBinary<T>(byte[] data) => data == null || data.Length == 0 ? default(T) : JsonConvert.DeserializeObject<T>(Encoding.UTF8.GetString(data));
+
+        /// <summary>The four bytes of an ARGB color: alpha, red, green, blue.</summary>
+        public static byte[] Color2Argb(int color) => new[] { (byte)(color >> 24), (byte)(color >> 16), (byte)(color >> 8), (byte)color };
+
+        /// <summary>Writes the text into the stream as UTF-8.</summary>
+        public static void CopyStringStream(string text, Stream stream)
+        {
+            var bytes = Encoding.UTF8.GetBytes(text ?? "");
+            stream.Write(bytes, 0, bytes.Length);
+        }
+
+        /// <summary>The rest of the stream as UTF-8 text.</summary>
+        public static string CopyStringStream(Stream stream)
+        {
+            using (var reader = new StreamReader(stream, Encoding.UTF8, true, 1024, true))
+                return reader.ReadToEnd();
+        }
+
+        public static double ToOADate(DateTime d) => d.ToOADate();
+
+        public static DateTime FromOADate(double d) => DateTime.FromOADate(d);
+
+        /// <summary>The text of an embedded resource (see FindResourceName for the name); null when there is none.</summary>
+        public static string ReadTextFromResource(string name, System.Reflection.Assembly assembly = null)
+        {
+            var bytes = ReadImageFromResource(FindResourceName(name, assembly) ?? name, assembly);
+            return bytes == null ? null : Encoding.UTF8.GetString(bytes);
+        }
+
+        /// <summary>Only the digits, signs and decimal points of the text, e.g. "ca. 12.5 m" gives "12.5".</summary>
+        public static string Filter_digit(string s) => s == null ? null : new string(s.Where(c => char.IsDigit(c) || c == '.' || c == '-' || c == '+').ToArray()).Trim('.');
+
+        /// <summary>Only the ASCII characters of the text.</summary>
+        public static string FilterOnlyASCII(string s) => s == null ? null : new string(s.Where(c => c < 128).ToArray());
+
+        /// <summary>Only the letters and digits of the text, and spaces and '+' where asked for.</summary>
+        public static string Filter_09azAZ(string s, bool keepspaces, bool keepplus) => s == null ? null : new string(s.Where(c => char.IsLetterOrDigit(c) || (keepspaces && c == ' ') || (keepplus && c == '+')).ToArray());
+
+        /// <summary>The parts of the text between separators, each kept once, e.g. "a+b+a" gives "a+b".</summary>
+        public static string FilterDoublettes(string s, string separator) => s == null ? null : string.Join(separator, s.Split(new[] { separator }, StringSplitOptions.RemoveEmptyEntries).Distinct());
+
+        /// <summary>True when the job was cancelled.</summary>
+        public static bool CheckCancelRequested(System.Threading.CancellationToken token, string source) => token.IsCancellationRequested;
 
         public static bool IsGerman => Localization.LocalizedStrings.IsGerman;
 

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System;
 using System.Threading;
 
@@ -50,6 +51,15 @@ namespace LanraVia.Db
 
         /// <summary>True when a synced mark keeps its stored dates on saving (IMarkSync.KeepDates).</summary>
         public static bool SyncKeepCreatedDate(this IMark mark) => (mark as IMarkSync)?.KeepDates ?? false;
+
+        /// <summary>The route points that are stops, without the points a route is only led through.</summary>
+        public static List<RouteWaypoint> JustStations(this List<RouteWaypoint> rwps) => RouteEx.JustStations(rwps);
+
+        /// <summary>True for a deleted record (marked Deleted, or kept under a negative id).</summary>
+        public static bool IsFromDeletedTable(this IMarkEx markex) => markex?.Mark != null && (markex.Mark.Deleted || markex.Mark.Id < 0);
+
+        /// <summary>The position of the mark of a wrapper (see Coordinate of IMark).</summary>
+        public static Geo.Coordinate Coordinate(this IMarkEx markex) => markex?.Mark.Coordinate();
 
         /// <summary>The kind of record a mark is.</summary>
         public static EnumsConsts.eDatatypes Datatype(this IMark mark) => DbHelper.Datatype(mark);

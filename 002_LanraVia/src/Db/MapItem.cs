@@ -713,6 +713,9 @@ namespace LanraVia.Db
         {
             _propertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
+        /// <summary>Table of a vector map file that holds the map's own record.</summary>
+        public const string MapInfoTablename = "MapItem";
+
         /// <summary>
         /// Put before the names of the maps that go through the program's own gateway.
         /// </summary>

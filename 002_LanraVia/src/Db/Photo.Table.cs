@@ -9,6 +9,12 @@ namespace LanraVia.Db
     public class Photo : IMark, IMarkStyle
     {
         /// <summary>The stored columns, for SQLiteConnectionEx's fast queries.</summary>
+        /// <summary>
+        /// Search condition over the photo's own texts (tags, place, file name) for a search text
+        /// already escaped for LIKE with '#'.
+        /// </summary>
+        public const string SqlExtraSearch = "(Tags LIKE '%{0}%' ESCAPE '#' OR City LIKE '%{0}%' ESCAPE '#' OR Country LIKE '%{0}%' ESCAPE '#' OR Filename LIKE '%{0}%' ESCAPE '#')";
+
         public static string SqlSelectAll => "Select Id,IdCat,Deleted,Name,Info,Visible,Summary,Source,Flags,Rating,Layer,Datetime,Created,Modified,Color1,Color2,Size1,Size2,Symbol,Flagstyle,MarkStyleExXml,LinksXml,Drive,Path,Filename,Lat,Lon,Alt,SizeBytes,Exif,Tags,Continent,CountryCode,Country,City,Thumb32,Thumb128,Thumb512,PhotoDataExXml FROM Photo";
 
         [PrimaryKey, AutoIncrement]

@@ -10,7 +10,7 @@ namespace LanraVia.Db
     /// <summary>
     /// A route with its database and its route points (RWPs), read from the database when first asked for.
     /// </summary>
-    public class RouteEx : IMarkEx, IComparable
+    public class RouteEx : IMarkWithPointsEx, IComparable
     {
         public RouteEx(Route mark, ViewModel viewmodel)
         {
@@ -66,6 +66,65 @@ namespace LanraVia.Db
             var area = new LocationArea();
             foreach (var p in RWPs) area.Join(p.Coordinate);
             return area;
+        }
+
+        public MoreData MoreData { get; set; }
+        public ITourPlanner TourPlanner { get; set; }
+        public UndoEdit Undo => _undo ?? (_undo = new UndoEdit(this));
+        UndoEdit _undo;
+
+        /// <summary>The way the route is planned for (kept with the route).</summary>
+        public Navi.Profiles.Profile Profile { get => (Mark as Route)?.Profile; set => ((Route)Mark).Profile = value; }
+
+        /// <summary>The navigation engine that planned the route; none until one is set.</summary>
+        public Navi.INavi Navi { get => _navi ?? (_navi = new Navi.NaviNone()); set => _navi = value; }
+        Navi.INavi _navi;
+
+        /// <summary>True when the next save must write the route points too.</summary>
+        public bool NeedFullsave { get; set; }
+
+        public int PointsCount => RWPs.Count;
+
+        /// <summary>
+        /// Puts a point into the route at insert_at, or at its end; a point that is no route point
+        /// is taken over as one. Always false: a route is never closed by a point.
+        /// </summary>
+        public bool AddPoint(IMarkPoint point, int insert_at = int.MaxValue)
+        {
+            if (point == null) return false;
+            var rwp = point as RouteWaypoint ?? new RouteWaypoint { Name = point.Name, Coordinate = point.Coordinate };
+            if (insert_at >= RWPs.Count)
+                RWPs.Add(rwp);
+            else
+                RWPs.Insert(Math.Max(0, insert_at), rwp);
+            return false;
+        }
+
+        public void ClearPoints() => RWPs.Clear();
+
+        public int CountPoints() => RWPs.Count;
+
+        /// <summary>Appends a route point.</summary>
+        public void AddRouteWp(RouteWaypoint rwp) => AddPoint(rwp);
+
+        /// <summary>The route points that are stops of the route, without the points it is only led through.</summary>
+        public List<RouteWaypoint> JustStations() => JustStations(RWPs);
+
+        public static List<RouteWaypoint> JustStations(List<RouteWaypoint> rwps) => rwps.Where(r => !r.IsIntermediatePoint).ToList();
+
+        /// <summary>
+        /// Plans the route offroad: the points are joined by straight lines, which become the
+        /// route's navigation track.
+        /// </summary>
+        public Task ApplyAndCalcOffroadProfile()
+        {
+            Profile = LanraVia.Navi.Profiles.Profile.CreateOffroadProfile;
+            Navi = new Navi.NaviOffroad((Route)Mark, RWPs);
+            var track = Navi.ResultTrack ?? new Segment();
+            ((Route)Mark).Navitrack = track.ToBlob();
+            Track = new Segments { track };
+            NeedFullsave = true;
+            return Task.CompletedTask;
         }
 
         /// <summary>

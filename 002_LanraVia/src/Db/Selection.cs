@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 
 namespace LanraVia.Db
 {
@@ -31,6 +32,9 @@ namespace LanraVia.Db
 
         /// <summary>The database of the first mark, where marks put into this selection go.</summary>
         public ViewModel DestViewmodel => MarkExFirstItem?.Viewmodel;
+
+        /// <summary>True when the selection holds marks that can be exported or sent (waypoints, routes, tracks, drawings, photos).</summary>
+        public bool CanExportSend => Count > 0 && this.All(m => (m.Datatype & (EnumsConsts.eDatatypes.Waypoint | EnumsConsts.eDatatypes.Route | EnumsConsts.eDatatypes.Track | EnumsConsts.eDatatypes.Drawing | EnumsConsts.eDatatypes.Photo)) != 0);
 
         /// <summary>
         /// True when the first mark is a waypoint, route, track, drawing or photo that is not

@@ -10,7 +10,7 @@ namespace LanraVia.Db
     /// <summary>
     /// A track with its database and its points (Track), read from the database when first asked for.
     /// </summary>
-    public class TrackEx : IMarkEx, IComparable
+    public class TrackEx : IMarkWithPointsEx, IComparable
     {
         public TrackEx(Track mark, ViewModel viewmodel)
         {
@@ -55,6 +55,74 @@ namespace LanraVia.Db
                     p.Id = 0;
                 }
                 Viewmodel.SavePointsAdd(Track.SelectMany(s => s).ToList());
+            }
+        }
+
+        public MoreData MoreData { get; set; }
+        public ITourPlanner TourPlanner { get; set; }
+        public UndoEdit Undo => _undo ?? (_undo = new UndoEdit(this));
+        UndoEdit _undo;
+
+        /// <summary>
+        /// Puts a point into the track at insert_at (over all segments), or at the end of the last
+        /// segment; a null point starts a new segment for the next one. Always false: a track is
+        /// never closed by a point.
+        /// </summary>
+        public bool AddPoint(IMarkPoint point, int insert_at = int.MaxValue)
+        {
+            if (point == null)
+            {
+                _newSegmentOnNextPoint = true;
+                return false;
+            }
+            var tp = point as Trackpoint ?? new Trackpoint { Coordinate = point.Coordinate, Datetime = point.Datetime };
+            if (_newSegmentOnNextPoint || Track.Count == 0)
+            {
+                Track.Add(new Segment());
+                _newSegmentOnNextPoint = false;
+            }
+            int offset = 0;
+            foreach (var segment in Track)
+            {
+                if (insert_at < offset + segment.Count)
+                {
+                    segment.Insert(Math.Max(0, insert_at - offset), tp);
+                    return false;
+                }
+                offset += segment.Count;
+            }
+            Track[Track.Count - 1].Add(tp);
+            return false;
+        }
+        bool _newSegmentOnNextPoint;
+
+        public void ClearPoints() => Track.Clear();
+
+        public int CountPoints() => Track.Sum(s => s.Count);
+
+        /// <summary>Sets the figures of the track (points, length, duration, start, climb) from its points.</summary>
+        public void UpdaeStatistik()
+        {
+            var track = (Track)Mark;
+            var points = Track.SelectMany(s => s).ToList();
+            double meters = 0, up = 0, down = 0;
+            foreach (var segment in Track)
+            {
+                for (int i = 1; i < segment.Count; i++)
+                {
+                    meters += Calculations.CalcDistanceMeter(segment[i - 1].Coordinate, segment[i].Coordinate);
+                    var climb = segment[i].Alt - segment[i - 1].Alt;
+                    if (climb > 0) up += climb; else down -= climb;
+                }
+            }
+            track.CountPoints = points.Count;
+            track.LengthMeters = meters;
+            track.AscentMeters = (int)up;
+            track.DescentMeters = (int)down;
+            if (points.Count > 0)
+            {
+                track.StartTime = points[0].Datetime;
+                track.DurationSeconds = (points[points.Count - 1].Datetime - points[0].Datetime).TotalSeconds;
             }
         }
 

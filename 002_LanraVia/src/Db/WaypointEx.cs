@@ -12,11 +12,12 @@ namespace LanraVia.Db
     /// </summary>
     public class WaypointEx : IMarkEx, IComparable
     {
-        public WaypointEx(Waypoint mark, ViewModel viewmodel = null)
+        /// <summary>A waypoint of a portal's result keeps the id the portal gives (id not 0).</summary>
+        public WaypointEx(IMark mark, ViewModel viewmodel = null, long id = 0)
         {
             Mark = mark;
             Viewmodel = viewmodel;
-            ID = DbExtensions.NewRandomID;
+            ID = id != 0 ? id : DbExtensions.NewRandomID;
         }
 
         public EnumsConsts.eDatatypes Datatype => EnumsConsts.eDatatypes.Waypoint;

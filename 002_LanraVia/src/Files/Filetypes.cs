@@ -11,6 +11,12 @@ namespace LanraVia.Files
     /// </summary>
     public static class Filetypes
     {
+        /// <summary>Routing file of the program (the route planner's road graph).</summary>
+        public const string QRTR_EXT = ".qmr";
+
+        /// <summary>List file naming the road data files of the older route planner.</summary>
+        public const string LANRAVIA_EXT = ".qgbf";
+
         public static string[] AllExtensions = new string[] { "" };
 
         /// <summary>

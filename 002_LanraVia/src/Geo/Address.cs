@@ -7,6 +7,15 @@ namespace LanraVia.Geo
 
     public class Address
     {
+        /// <summary>Google geocoding request: address, language, key.</summary>
+        public const string GoogleGeocodeUrl = "https://maps.googleapis.com/maps/api/geocode/json?address={0}&language={1}&key={2}";
+
+        /// <summary>Area to prefer in a geocoding request: south, west, north, east.</summary>
+        public const string GoogleGeocodeBounds = "&bounds={0},{1}|{2},{3}";
+
+        /// <summary>Google places request: type or keyword, latitude, longitude, radius in meters, language, key.</summary>
+        public const string GooglePlacesUrl = "https://maps.googleapis.com/maps/api/place/nearbysearch/json?{0}&location={1},{2}&radius={3}&language={4}&key={5}";
+
         public double Lat;
 
         public double Lon;

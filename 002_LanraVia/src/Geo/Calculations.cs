@@ -36,6 +36,36 @@ namespace LanraVia.Geo
         public static double MeterToDegree(double meter) => CalcDistanceDegreeFromMeter(meter);
 
         /// <summary>Plain distance in degrees, without the earth's curvature (for short ranges and sorting).</summary>
+        /// <summary>
+        /// Distance in meters from a point (lat, lon) to the line from 1 to 2. beyond tells where
+        /// the foot of the perpendicular falls: 0 on the line, 1 before point 1, 2 after point 2;
+        /// then the nearer end is the foot. The foot is returned as footX (latitude) and footY
+        /// (longitude).
+        /// </summary>
+        public static double CalcDistancePointLine(double lat1, double lon1, double lat2, double lon2, double lat, double lon, ref int beyond, ref double footX, ref double footY)
+        {
+            // Plane coordinates around the point: longitudes shrink with the cosine of the latitude.
+            double k = Math.Cos(lat * DegToRad);
+            double ax = lon1 * k, ay = lat1, bx = lon2 * k, by = lat2, px = lon * k, py = lat;
+            double dx = bx - ax, dy = by - ay;
+            double len2 = dx * dx + dy * dy;
+            double t = len2 == 0 ? 0 : ((px - ax) * dx + (py - ay) * dy) / len2;
+            beyond = t < 0 ? 1 : t > 1 ? 2 : 0;
+            t = Math.Max(0, Math.Min(1, t));
+            footX = lat1 + t * (lat2 - lat1);
+            footY = lon1 + t * (lon2 - lon1);
+            return CalcDistanceMeter(lat, lon, footX, footY);
+        }
+
+        /// <summary>The same for coordinates; the foot comes back as a coordinate.</summary>
+        public static double CalcDistancePointLine(Coordinate c1, Coordinate c2, Coordinate c, ref int beyond, ref Coordinate foot)
+        {
+            double fx = 0, fy = 0;
+            var d = CalcDistancePointLine(c1.Latitude, c1.Longitude, c2.Latitude, c2.Longitude, c.Latitude, c.Longitude, ref beyond, ref fx, ref fy);
+            foot = new Coordinate(fx, fy);
+            return d;
+        }
+
         public static double CalcDistDegreeQuick(double lat1, double lon1, double lat2, double lon2)
         {
             double dlat = lat2 - lat1;

@@ -29,6 +29,35 @@ namespace LanraVia.Geo
             this[Count - 1].Add(point);
         }
 
+        /// <summary>The point of all segments nearest to c, its coordinate and its distance in meters.</summary>
+        public void ClosestPoint(Coordinate c, out double dist, out Coordinate closest)
+        {
+            dist = double.MaxValue;
+            closest = null;
+            foreach (var segment in this)
+            {
+                int idx = segment.ClosestPoint(c, out double d);
+                if (idx >= 0 && d < dist)
+                {
+                    dist = d;
+                    closest = segment[idx].Coordinate;
+                }
+            }
+        }
+
+        /// <summary>Index (over all segments) of the first line that passes within delta of c; -1 when none does.</summary>
+        public int HitLine(Coordinate c, double delta, bool degrees)
+        {
+            int offset = 0;
+            foreach (var segment in this)
+            {
+                int idx = segment.HitLine(c, delta, degrees);
+                if (idx >= 0) return offset + idx;
+                offset += segment.Count;
+            }
+            return -1;
+        }
+
         /// <summary>All points of all segments as one segment.</summary>
         public Segment AllJoined()
         {

@@ -1,3 +1,5 @@
+using LanraVia.Qmv;
+
 // ReSharper disable once CheckNamespace
 namespace LanraVia.Db.Style
 {
@@ -11,6 +13,41 @@ namespace LanraVia.Db.Style
 
         /// <summary>Size of a symbol: size 100 draws 16 pixels, the size of the style icons.</summary>
         public static float StyleSizeToSymbolPixel(this int size) => size * 16 / 100f;
+
+        /// <summary>Traffic jam on a route: a red line.</summary>
+        public static SingleStyle StauStyle => new SingleStyle { Color = HelperX.Rgb2Color(255, 0, 0), Size = 6 };
+
+        /// <summary>Road works on a route: an orange line.</summary>
+        public static SingleStyle BaustelleStyle => new SingleStyle { Color = HelperX.Rgb2Color(255, 140, 0), Size = 6 };
+
+        /// <summary>Closed road on a route: a black line.</summary>
+        public static SingleStyle RoadClosedStyle => new SingleStyle { Color = HelperX.ColorBlack, Size = 6 };
+
+        /// <summary>Other traffic warning on a route: a yellow line.</summary>
+        public static SingleStyle WarnungStyle => new SingleStyle { Color = HelperX.Rgb2Color(255, 215, 0), Size = 6 };
+
+        /// <summary>The line a mark is drawn with: its first color and its width (dashed when its style says so).</summary>
+        public static SingleStyle ToInnerLineStyle(this IMarkStyle style, float scale)
+        {
+            var line = new SingleStyle { Color = style.Color1, Size = style.Size1.StyleSizeToLinePixel() * scale };
+            if (HelperX.IsFlagSet(style.Flagstyle, (int)EnumsConsts.eFlagsStyle.Dashed))
+                line.Dashes = new[] { 10, 10 };
+            return line;
+        }
+
+        public static SingleStyle ToInnerLineStyle(this IMark mark, float scale) => ToInnerLineStyle((IMarkStyle)mark, scale);
+
+        /// <summary>
+        /// The label of a mark's name: black text on a white halo, as the program's other labels;
+        /// none for a mark whose style hides its label.
+        /// </summary>
+        public static SingleStyle ToLabelStyleExtra(this IMark mark, int draworder, float scale)
+        {
+            var style = mark as IMarkStyle;
+            if (style != null && HelperX.IsFlagSet(style.Flagstyle, (int)Flagstyles.LabelFlag))
+                return SingleStyle.LabelDontRender;
+            return new SingleStyle { Color = HelperX.ColorBlack, Color2 = HelperX.ColorWhite, Size = 10 * scale, Size2 = 5 * scale, Flagstyle = 5, Draworder = draworder };
+        }
 
         /// <summary>
         /// Gives a style the default of its kind: always when force, else only when it is not set
