@@ -4,7 +4,7 @@ using System.Globalization;
 namespace LanraVia
 {
     /// <summary>Extension methods on strings and numbers used all over the program.</summary>
-    public static class Extensions
+    public static partial class Extensions
     {
         public const string CrLf = "\r\n";
 
@@ -30,6 +30,24 @@ namespace LanraVia
             return dots ? s.Substring(0, Math.Max(0, length - 3)) + "..." : s.Substring(0, length);
         }
 
+        /// <summary>The number in the text (dot or comma as decimal point); 0 when there is none.</summary>
+        public static double StringToDouble(this string s) => string.IsNullOrWhiteSpace(s) ? 0 : double.TryParse(s.Trim().Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out double d) ? d : 0;
+
+        /// <summary>The whole number in the text; 0 when there is none.</summary>
+        public static int StringToInt(this string s) => int.TryParse(s?.Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out int i) ? i : (int)Math.Round(s.StringToDouble());
+
+        /// <summary>True when the text holds html tags.</summary>
+        public static bool IsHtml(this string s) => s != null && System.Text.RegularExpressions.Regex.IsMatch(s, "<[a-zA-Z/][^>]*>");
+
+        /// <summary>The text as an html document; with newlines its line breaks become breaks of the page.</summary>
+        public static string ToHtml(this string s, bool newlines)
+        {
+            if (s == null) return null;
+            if (s.ContainsCaseInvariant("<html")) return s;
+            if (newlines) s = s.Replace("\r\n", "<br>").Replace("\n", "<br>");
+            return "<html><body>" + s + "</body></html>";
+        }
+
         /// <summary>True for an http or https address.</summary>
         public static bool IsWebUrl(this string s) => s.StartsWithCaseInvariant("http://") || s.StartsWithCaseInvariant("https://");
 
@@ -40,9 +58,6 @@ namespace LanraVia
             var regex = "^" + System.Text.RegularExpressions.Regex.Escape(pattern).Replace("\\?", ".").Replace("\\*", ".*") + "$";
             return System.Text.RegularExpressions.Regex.IsMatch(s, regex, System.Text.RegularExpressions.RegexOptions.Singleline);
         }
-
-        /// <summary>The file extension of a path or address, lower case with its dot.</summary>
-        public static string Extension(this string s) => s == null ? "" : System.IO.Path.GetExtension(s).ToLowerInvariant();
 
         /// <summary>True when the text is base64 data.</summary>
         public static bool IsBase64(this string s)
@@ -77,5 +92,26 @@ namespace LanraVia
             try { return System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(s)); }
             catch (FormatException) { return null; }
         }
+
+        public static string LocalizeEnum(this Enum value) => Localization.LocalizedStrings.LocalizeEnum(value);
+
+        /// <summary>The number with a dot as decimal separator, e.g. "6377397.155".</summary>
+        public static string ToStringDot(this double d) => d.ToString(CultureInfo.InvariantCulture);
+
+        /// <summary>Each word starting with a capital, e.g. "north america"; with restlower the other letters lower case.</summary>
+        public static string ToProperCase(this string s, bool restlower = false) => s == null ? null : CultureInfo.CurrentCulture.TextInfo.ToTitleCase(restlower ? s.ToLower() : s);
+
+        /// <summary>The extension of a file name in lower case, with its dot, e.g. ".qmv".</summary>
+        public static string Extension(this string filename) => System.IO.Path.GetExtension(filename)?.ToLowerInvariant();
+
+        /// <summary>The rest of the stream as UTF-8 text.</summary>
+        public static string ReadStringStream(this System.IO.Stream stream)
+        {
+            using (var reader = new System.IO.StreamReader(stream, System.Text.Encoding.UTF8, true, 1024, true))
+                return reader.ReadToEnd();
+        }
+
+        /// <summary>The UTF-8 bytes of the text.</summary>
+        public static byte[] ToByteArray(this string s) => s == null ? null : System.Text.Encoding.UTF8.GetBytes(s);
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Xml;
 using System.Xml.Serialization;
@@ -164,15 +165,6 @@ namespace LanraVia
             return null;
         }
 
-        /// <summary>True when the user interface language is German.</summary>
-        public static bool IsGerman => System.Globalization.CultureInfo.CurrentUICulture.TwoLetterISOLanguageName == "de";
-
-        /// <summary>An html link to url, showing text (or the url when text is empty).</summary>
-        public static string HtmlLink(string url, string text, bool newwindow)
-        {
-            return "<a href=\"" + url + "\"" + (newwindow ? " target=\"_blank\"" : "") + ">" + (string.IsNullOrEmpty(text) ? url : text) + "</a>";
-        }
-
         public static string TodayToString() => DateTime.Today.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
 
         public static string NowToString() => DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
@@ -207,6 +199,97 @@ namespace LanraVia
                     return ms.ToArray();
                 }
             }
+        }
+
+        /// <summary>The object as JSON in UTF-8 bytes (byte arrays inside as base64).</summary>
+        public static byte[] SerialiseJsonBinary(object data) => data == null ? null : Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(data));
+
+        /// <summary>The object written by SerialiseJsonBinary; default when there are no bytes.</summary>
+        public static T DeserialiseJsonBinary<T>(byte[] data) => data == null || data.Length == 0 ? default(T) : JsonConvert.DeserializeObject<T>(Encoding.UTF8.GetString(data));
+
+        /// <summary>The four bytes of an ARGB color: alpha, red, green, blue.</summary>
+        public static byte[] Color2Argb(int color) => new[] { (byte)(color >> 24), (byte)(color >> 16), (byte)(color >> 8), (byte)color };
+
+        /// <summary>Writes the text into the stream as UTF-8.</summary>
+        public static void CopyStringStream(string text, Stream stream)
+        {
+            var bytes = Encoding.UTF8.GetBytes(text ?? "");
+            stream.Write(bytes, 0, bytes.Length);
+        }
+
+        /// <summary>The rest of the stream as UTF-8 text.</summary>
+        public static string CopyStringStream(Stream stream)
+        {
+            using (var reader = new StreamReader(stream, Encoding.UTF8, true, 1024, true))
+                return reader.ReadToEnd();
+        }
+
+        public static double ToOADate(DateTime d) => d.ToOADate();
+
+        public static DateTime FromOADate(double d) => DateTime.FromOADate(d);
+
+        /// <summary>The text of an embedded resource (see FindResourceName for the name); null when there is none.</summary>
+        public static string ReadTextFromResource(string name, System.Reflection.Assembly assembly = null)
+        {
+            var bytes = ReadImageFromResource(FindResourceName(name, assembly) ?? name, assembly);
+            return bytes == null ? null : Encoding.UTF8.GetString(bytes);
+        }
+
+        /// <summary>Only the digits, signs and decimal points of the text, e.g. "ca. 12.5 m" gives "12.5".</summary>
+        public static string Filter_digit(string s) => s == null ? null : new string(s.Where(c => char.IsDigit(c) || c == '.' || c == '-' || c == '+').ToArray()).Trim('.');
+
+        /// <summary>Only the ASCII characters of the text.</summary>
+        public static string FilterOnlyASCII(string s) => s == null ? null : new string(s.Where(c => c < 128).ToArray());
+
+        /// <summary>Only the letters and digits of the text, and spaces and '+' where asked for.</summary>
+        public static string Filter_09azAZ(string s, bool keepspaces, bool keepplus) => s == null ? null : new string(s.Where(c => char.IsLetterOrDigit(c) || (keepspaces && c == ' ') || (keepplus && c == '+')).ToArray());
+
+        /// <summary>The parts of the text between separators, each kept once, e.g. "a+b+a" gives "a+b".</summary>
+        public static string FilterDoublettes(string s, string separator) => s == null ? null : string.Join(separator, s.Split(new[] { separator }, StringSplitOptions.RemoveEmptyEntries).Distinct());
+
+        /// <summary>True when the job was cancelled.</summary>
+        public static bool CheckCancelRequested(System.Threading.CancellationToken token, string source) => token.IsCancellationRequested;
+
+        public static bool IsGerman => Localization.LocalizedStrings.IsGerman;
+
+        /// <summary>An html link to url showing text (the url when text is null); null when url is no link (http, www., mailto:).</summary>
+        public static string HtmlLink(string url, string text = null, bool newwindow = true)
+        {
+            if (string.IsNullOrEmpty(url) || !(url.StartsWith("http") || url.StartsWith("www.") || url.StartsWith("mailto:"))) return null;
+            return "<a href=\"" + (url.StartsWith("www.") ? "http://" + url : url) + "\"" + (newwindow ? " target=\"_blank\"" : "") + ">" + (text ?? url) + "</a>";
+        }
+
+        /// <summary>Turns each word of s that starts with prefix into an html link.</summary>
+        public static void ReplaceLinkHtml(ref string s, string prefix)
+        {
+            if (string.IsNullOrEmpty(s)) return;
+            var words = s.Split(' ');
+            for (int i = 0; i < words.Length; i++)
+            {
+                if (words[i].StartsWith(prefix)) words[i] = HtmlLink(words[i], null, false) ?? words[i];
+            }
+            s = string.Join(" ", words);
+        }
+
+        /// <summary>The value of the ascending list closest to value.</summary>
+        public static double ArrayGetClosest(System.Collections.Generic.List<double> ascending, double value) => ArrayGetClosestWithFraction(ascending, value, out _);
+
+        /// <summary>
+        /// The value of the ascending list closest to value; fraction tells how far value lies below
+        /// it in parts of the gap to the next lower value (negative: above it, towards the next higher).
+        /// </summary>
+        public static double ArrayGetClosestWithFraction(System.Collections.Generic.List<double> ascending, double value, out double fraction)
+        {
+            int i = 0;
+            for (int n = 1; n < ascending.Count; n++)
+            {
+                if (Math.Abs(ascending[n] - value) < Math.Abs(ascending[i] - value)) i = n;
+            }
+            var closest = ascending[i];
+            fraction = 0;
+            if (value < closest && i > 0) fraction = (closest - value) / (closest - ascending[i - 1]);
+            else if (value > closest && i < ascending.Count - 1) fraction = -(value - closest) / (ascending[i + 1] - closest);
+            return closest;
         }
     }
 }
