@@ -48,6 +48,15 @@ namespace LanraVia
             return "<html><body>" + s + "</body></html>";
         }
 
+        public static bool IsBetween(this double v, double bound1, double bound2) => HelperX.IsBetween(v, bound1, bound2);
+
+        public static bool IsBetween(this float v, double bound1, double bound2) => HelperX.IsBetween(v, bound1, bound2);
+
+        public static string CreateExeptionMessage(this Exception e, bool stack = false, string title = null) => HelperX.CreateExeptionMessage(e, stack, title);
+
+        /// <summary>True when the time lies more than the given minutes in the past.</summary>
+        public static bool OlderThen(this DateTime d, double minutes) => (DateTime.Now - (d.Kind == DateTimeKind.Utc ? d.ToLocalTime() : d)).TotalMinutes > minutes;
+
         /// <summary>True for an http or https address.</summary>
         public static bool IsWebUrl(this string s) => s.StartsWithCaseInvariant("http://") || s.StartsWithCaseInvariant("https://");
 

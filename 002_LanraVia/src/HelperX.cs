@@ -67,6 +67,26 @@ namespace LanraVia
         public static int Argb2Color(int a, int r, int g, int b) => (a & 0xff) << 24 | (r & 0xff) << 16 | (g & 0xff) << 8 | (b & 0xff);
         public static int Rgb2Color(int r, int g, int b) => Argb2Color(0xff, r, g, b);
 
+        /// <summary>The object as xml with the given namespaces; null when it cannot be written.</summary>
+        public static string SerialiseXmlString<T>(T data, XmlSerializerNamespaces ns)
+        {
+            try
+            {
+                var serializer = new XmlSerializer(typeof(T));
+                using (var sw = new StringWriter())
+                {
+                    serializer.Serialize(sw, data, ns);
+                    return sw.ToString();
+                }
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
+
+        public static string SerialiseJsonString<T>(T data, bool typenames = false, Newtonsoft.Json.Formatting formatting = Newtonsoft.Json.Formatting.None, DefaultValueHandling defaults = DefaultValueHandling.Include) => SerialiseJsonString((object)data, typenames, formatting, defaults);
+
         public static string SerialiseXmlString<T>(T data, out Exception ex)
         {
             ex = null;

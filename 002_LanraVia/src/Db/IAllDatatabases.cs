@@ -31,10 +31,10 @@ namespace LanraVia.Db
         string DownloadDir { get; set; }
         bool GetFileExists(string file);
         Task<Stream> GetReadFileStream(string file);
-        bool GetDirExist(string dir, bool justAdmin);
+        bool GetDirExist(string dir, bool isCreateIfMissing = false);
         Task<Stream> GetWriteFileStream(string file);
         bool DeleteFile(string path);
-        bool DeleteFolder(string path, bool recursive);
+        bool DeleteFolder(string path, bool recursive = true);
         void SetFileLastWriteTime(string path, DateTime dateTime);
         ViewModel Import(string path);
         List<string> GetFiles(string dir, string searchPattern, bool returnDirectoriesInList);
@@ -49,7 +49,7 @@ namespace LanraVia.Db
         long GetFileSize(string filepath);
         ViewModel GetMapCache(string localPath);
         string GetMapCacheName(string title, out long minimumMbSqlite);
-        SQLiteConnectionEx OpenNewSqliteDb(string path, bool v);
+        SQLiteConnectionEx OpenNewSqliteDb(string path, bool v = false);
         ViewModel RenameDb(ViewModel db, string newTitle);
         void UpdateDBsInfo();
     }

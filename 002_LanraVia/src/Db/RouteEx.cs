@@ -12,9 +12,10 @@ namespace LanraVia.Db
     /// </summary>
     public class RouteEx : IMarkWithPointsEx, IComparable
     {
-        public RouteEx(Route mark, ViewModel viewmodel)
+        /// <summary>Without a route a new, empty one is made.</summary>
+        public RouteEx(Route mark = null, ViewModel viewmodel = null)
         {
-            Mark = mark;
+            Mark = mark ?? new Route();
             Viewmodel = viewmodel;
             ID = DbExtensions.NewRandomID;
         }
