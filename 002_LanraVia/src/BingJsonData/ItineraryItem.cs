@@ -9,6 +9,6 @@ namespace BingJsonData
         public Instruction instruction { get; set; }
         public Point maneuverPoint { get; set; }
         public double travelDistance { get; set; }
-        public double travelDuration { get; set; }
+        public int travelDuration { get; set; }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Threading;
 
 namespace LanraVia.Db
@@ -39,5 +40,8 @@ namespace LanraVia.Db
         {
             return markex?.Mark is Waypoint && HelperX.IsFlagSet(markex.Mark.Flags, EnumsConsts.eFlag.Shared);
         }
+
+        /// <summary>The stations among the route points (see RouteEx.JustStations).</summary>
+        public static List<RouteWaypoint> JustStations(this List<RouteWaypoint> rwps) => RouteEx.JustStations(rwps);
     }
 }

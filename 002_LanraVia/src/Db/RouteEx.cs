@@ -19,6 +19,11 @@ namespace LanraVia.Db
             ID = DbExtensions.NewRandomID;
         }
 
+        /// <summary>A new route that is not stored yet.</summary>
+        public RouteEx() : this(new Route(), null)
+        {
+        }
+
         public EnumsConsts.eDatatypes Datatype => EnumsConsts.eDatatypes.Route;
         public IMark Mark { get; set; }
         public ViewModel Viewmodel { get; set; }
@@ -67,6 +72,36 @@ namespace LanraVia.Db
             foreach (var p in RWPs) area.Join(p.Coordinate);
             return area;
         }
+
+        public Navi.Profiles.Profile Profile => (Mark as Route)?.Profile ?? new Navi.Profiles.Profile();
+
+        /// <summary>
+        /// The routing engine of the profile, made on first use; it starts from the stored result
+        /// (Summary, Navitrack) of the route.
+        /// </summary>
+        public Navi.INavi Navi { get => _navi ?? (_navi = CreateNavi()); set => _navi = value; }
+        Navi.INavi _navi;
+
+        Navi.INavi CreateNavi()
+        {
+            var route = Mark as Route;
+            switch (Profile.Engine)
+            {
+                case LanraVia.Navi.Profiles.OptionFlags.EngineOffroad: return new Navi.NaviOffroad(route, RWPs);
+                case LanraVia.Navi.Profiles.OptionFlags.EngineOnroadBing: return new Navi.NaviBing(route, RWPs);
+                case LanraVia.Navi.Profiles.OptionFlags.EngineOnroadGoogle: return new Navi.NaviGoogle(route, RWPs);
+                case LanraVia.Navi.Profiles.OptionFlags.EngineTomTom: return new Navi.NaviTomTom(route, RWPs);
+                case LanraVia.Navi.Profiles.OptionFlags.EngineOnroadQMR when PlatformDependant.CreateQmrNavi != null: return PlatformDependant.CreateQmrNavi(route, RWPs, Profile.RouterDb);
+                case LanraVia.Navi.Profiles.OptionFlags.EngineOnroadTelogis when PlatformDependant.CreateTelogisNavi != null: return PlatformDependant.CreateTelogisNavi(route, RWPs);
+                case LanraVia.Navi.Profiles.OptionFlags.EngineOnroadMicrosoft when PlatformDependant.CreateHereNavi != null: return PlatformDependant.CreateHereNavi(route, RWPs);
+                default: return new Navi.NaviNone();
+            }
+        }
+
+        /// <summary>The stations of the route points: the points the user set, not the directions of a calculated route.</summary>
+        public static List<RouteWaypoint> JustStations(List<RouteWaypoint> rwps) => rwps?.Where(p => p.IsRelevant).ToList() ?? new List<RouteWaypoint>();
+
+        public List<RouteWaypoint> JustStations() => JustStations(RWPs);
 
         public override string ToString() => Mark?.Name;
 

@@ -13,6 +13,10 @@ namespace LanraVia.Files
     {
         public static string[] AllExtensions = new string[] { "" };
 
+        /// <summary>Extension of the routing files (QMR) and of the Telogis routing files.</summary>
+        public const string QRTR_EXT = ".qmr";
+        public const string LANRAVIA_EXT = ".qgbf";
+
         /// <summary>
         /// List order matters: Find and the extension lookups return the first matching entry, so
         /// an earlier entry with a shared extension such as ZIP, MAP or SQLITEDB wins.
