@@ -1,8 +1,7 @@
 namespace LanraVia.Db
 {
     /// <summary>
-    /// Bits of RouteWaypoint.Flags. IsRelevant set marks a point the program made (a direction of
-    /// a calculated route); a station has it clear.
+    /// Bits of RouteWaypoint.Flags (EnumsConsts.eRoutewaynodes holds 0x1000).
     /// </summary>
     public static class ePointFlags
     {
