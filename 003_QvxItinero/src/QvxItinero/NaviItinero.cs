@@ -44,7 +44,7 @@ namespace QvxItinero
         public Action<NaviStatus> StatusAction { get; set; }
         public NaviStatus Status => _status;
         public Route ResultingRoute => _calculatedRoute;
-        public OptionFlags Engine => OptionFlags.Itinero;
+        public OptionFlags Engine => OptionFlags.EngineOnroadQMR;
 
         NaviStatus _status = new NaviStatus();
 
