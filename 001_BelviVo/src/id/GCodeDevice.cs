@@ -44,7 +44,7 @@ namespace id{
 			}
 		}
 		protected abstract void transmitCommandFast(String command);
-		protected abstract GCodeCommand sendCommand(ParsedCommand command);
+		protected abstract GCodeCommand sendCommand(Imaging.ParsedCommand command);
 		public abstract void Open(object parameter);
 		protected virtual GCodeCommand sendCommand(String command){
 			return sendCommand(parseCommand(command));
@@ -52,23 +52,23 @@ namespace id{
 		protected virtual void transmitCommandFast(GCodeCommand cmd){
 			transmitCommandFast(cmd.ToString());
 		}
-		protected virtual ParsedCommand parseCommand(string command) {
-			ParsedCommand gcode = new ParsedCommand();
-			gcode.RawText = command;
+		protected virtual Imaging.ParsedCommand parseCommand(string command) {
+			Imaging.ParsedCommand gcode = new Imaging.ParsedCommand();
+			gcode.SetLine(command);
 			// Splitting on single spaces keeps empty tokens, so "G1  X5" yields an empty argument
 			// between the two spaces; an empty command gives tokens[0] as "".
 			String[] tokens = command.Split(new char[] { ' ' });
 			String sCommand = tokens[0].ToUpperInvariant();
-			gcode.Command = sCommand;
+			gcode.SetVerb(sCommand);
 			List<String> args = new List<string>(tokens.Skip(1));
-			gcode.Arguments = args;
-			// DeviceCommand is the text after the first space rejoined with single spaces, e.g.
+			gcode.SetArguments(args);
+			// The payload is the text after the first space rejoined with single spaces, e.g.
 			// "g1 X5 Y2" gives "X5 Y2" and Command "G1".
-			gcode.DeviceCommand = String.Join(" ", tokens.Skip(1));
+			gcode.SetPayload(String.Join(" ", tokens.Skip(1)));
 			return gcode;
 		}
 		protected virtual void SocketClosed(){}
-		protected virtual void ReceivedCommand(ParsedCommand command) { }
+		protected virtual void ReceivedCommand(Imaging.ParsedCommand command) { }
 		protected virtual long transferStream(Stream input, Stream output, int bufferSize) {
 			byte[] buffer = new byte[bufferSize];
 			int read;
