@@ -28,15 +28,6 @@ namespace id
             this.nAS = c;
         }
 
-        /// <summary>
-        /// A rectangle turned by the angle c about its centre.
-        /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        public DfS(XfP a, float c)
-            : this(new vfg(a.X + a.Width / 2f, a.Y + a.BnM() / 2f), a.cnl(), c)
-        {
-        }
-
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool yAp()
         {
