@@ -1,3 +1,4 @@
+using cb;
 
 namespace cq
 {
@@ -31,11 +32,11 @@ namespace cq
         /// <summary>
         /// The first field goes to sre and the third goes to zrt, so the channel order is reversed.
         /// </summary>
-        public static void b7D(BUo<byte> source, ref Bgr<byte> target)
+        public static void b7D(BUo<byte> source, ref d5J<byte> target)
         {
-            target.R = source.p7X;
-            target.G = source.Y7p;
-            target.B = source.p70;
+            target.sre = source.p7X;
+            target.hrG = source.Y7p;
+            target.zrt = source.p70;
         }
     }
 }

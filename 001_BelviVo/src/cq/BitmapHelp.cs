@@ -11,34 +11,34 @@ namespace cq
 {
 	public partial class BitmapHelp
 	{
-        private Bgra<byte>[,] pixels;
+        private gUO<byte>[,] pixels;
 
-        public Bgra<byte>[,] Pixels
+        public gUO<byte>[,] Pixels
         {
 	        get => pixels;
 	        set => pixels = value;
         }
 
-        public int Width => BBD.Width<Bgra<byte>>(Pixels);
+        public int Width => BBD.Width<gUO<byte>>(Pixels);
 
-        public int Height => BBD.cF3<Bgra<byte>>(Pixels);
+        public int Height => BBD.cF3<gUO<byte>>(Pixels);
 
         public int BytesPerPixel => 4;
 
         // ReSharper disable once ArrangeModifierOrder
-        public BitmapHelp(Bgra<byte>[,] data)
+        public BitmapHelp(gUO<byte>[,] data)
         {
             Pixels = data;
         }
         // ReSharper disable once ArrangeModifierOrder
         public BitmapHelp(byte[] data)
         {
-            Pixels = (Bgra<byte>[,])aOM.w6T(data);
+            Pixels = (gUO<byte>[,])aOM.w6T(data);
         }
         // ReSharper disable once ArrangeModifierOrder
         public BitmapHelp(byte[] data, System.Drawing.Rectangle region)
         {
-	        Pixels = (Bgra<byte>[,])aOM.w6T(data);
+	        Pixels = (gUO<byte>[,])aOM.w6T(data);
 	        // An empty region keeps the whole decoded image.
 	        if (region.IsEmpty)
 	        {
@@ -57,48 +57,48 @@ namespace cq
         {
             // The callback frees the handle when the wrapped image is released, so the caller must
             // not free it as well. The stride is the pixel size times width.
-            var image = new rOG<Bgra<byte>>(handle.AddrOfPinnedObject(), width, height, S5Y.nvO<Bgra<byte>>().JvN() * width, handle, state => ((GCHandle)state).Free());
-            Pixels = (Bgra<byte>[,])RBU.e7C(image);
+            var image = new rOG<gUO<byte>>(handle.AddrOfPinnedObject(), width, height, S5Y.nvO<gUO<byte>>().JvN() * width, handle, state => ((GCHandle)state).Free());
+            Pixels = (gUO<byte>[,])RBU.e7C(image);
             ApplyOrientation(flip, swapRedBlue);
         }
         // ReSharper disable once ArrangeModifierOrder
         public void ApplyOrientation(bool flip, bool swapRedBlue)
         {
-	        if (flip)	Pixels = vwY.NdE<Bgra<byte>>(Pixels, pwP.FlipVertical);
-	        if (swapRedBlue)	Pixels = OwT.uFb<Bgra<byte>, Bgra<byte>>(Pixels, new pwF<Bgra<byte>, Bgra<byte>>(SwapRedBlue));
+	        if (flip)	Pixels = vwY.NdE<gUO<byte>>(Pixels, pwP.FlipVertical);
+	        if (swapRedBlue)	Pixels = OwT.uFb<gUO<byte>, gUO<byte>>(Pixels, new pwF<gUO<byte>, gUO<byte>>(SwapRedBlue));
         }
 
         /// <summary>
         /// Exchanges qrN and qrR and keeps Arl and Wri.
         /// </summary>
-        private void SwapRedBlue(Bgra<byte> source, ref Bgra<byte> target)
+        private void SwapRedBlue(gUO<byte> source, ref gUO<byte> target)
         {
-	        target.B = source.R;
-	        target.G = source.G;
-	        target.R = source.B;
-	        target.A = source.A;
+	        target.qrN = source.qrR;
+	        target.Arl = source.Arl;
+	        target.qrR = source.qrN;
+	        target.Wri = source.Wri;
         }
 
         // ReSharper disable once ArrangeModifierOrder
         public BitmapHelp(int width, int height)
         {
-            Pixels = new Bgra<byte>[height, width];
+            Pixels = new gUO<byte>[height, width];
         }
 
         // ReSharper disable once ArrangeModifierOrder
-        public BitmapHelp(int width, int height, Bgra<byte> color) : this(width, height)
+        public BitmapHelp(int width, int height, gUO<byte> color) : this(width, height)
         {
             Fill(color);
         }
 
-        public BitmapHelp Clone() =>										new BitmapHelp(BBD.gFm<Bgra<byte>>(Pixels));
+        public BitmapHelp Clone() =>										new BitmapHelp(BBD.gFm<gUO<byte>>(Pixels));
 
         public void DrawStretched(BitmapHelp image)
         {
 	        Draw(image, new Eto.Drawing.RectangleF(0, 0, Width, Height));
         }
 
-        public void DrawAt(BitmapHelp image, Point2I point, bool centered = false)
+        public void DrawAt(BitmapHelp image, qOi point, bool centered = false)
         {
 	        DrawAt(image, point.X, point.Y, centered);
         }
@@ -130,14 +130,14 @@ namespace cq
         /// outside. Pixels whose Wri is 255 are copied as they are, pixels whose Wri is 0 are
         /// skipped, and all others are blended over the existing pixel.
         /// </summary>
-        private void Blit(Bgra<byte>[,] source, int x, int y)
+        private void Blit(gUO<byte>[,] source, int x, int y)
         {
 	        var targetIndex = 0;
 	        var targetHeight = Height;
 	        var targetWidth = Width;
 	        var sourceIndex = 0;
-	        var sourceHeight = BBD.cF3<Bgra<byte>>(source);
-	        var sourceWidth = BBD.Width<Bgra<byte>>(source);
+	        var sourceHeight = BBD.cF3<gUO<byte>>(source);
+	        var sourceWidth = BBD.Width<gUO<byte>>(source);
 	        var columns = sourceWidth;
 	        var rows = sourceHeight;
 
@@ -203,11 +203,11 @@ namespace cq
 		        for (var column = 0; column < columns; column++)
 		        {
 			        var pixel = source[sourceRow, sourceColumn + column];
-			        if (pixel.A == 255)
+			        if (pixel.Wri == 255)
 			        {
 				        Pixels[targetRow, targetColumn + column] = pixel;
 			        }
-			        else if (pixel.A > 0)
+			        else if (pixel.Wri > 0)
 			        {
 				        Pixels[targetRow, targetColumn + column] = Blend(pixel, Pixels[targetRow, targetColumn + column]);
 			        }
@@ -219,15 +219,15 @@ namespace cq
 
         /// <summary>
         /// Draws a over b. The colour of b is weighted by both alphas, so 65025 = 255 * 255. With
-        /// a.A = 128, a.R = 200 and an opaque b with qrR = 100, qrR = 100 + 49 = 149 and Wri =
+        /// a.Wri = 128, a.qrR = 200 and an opaque b with qrR = 100, qrR = 100 + 49 = 149 and Wri =
         /// 128 + 127 = 255.
         /// </summary>
-        public static Bgra<byte> Blend(Bgra<byte> a, Bgra<byte> b) => new Bgra<byte>
+        public static gUO<byte> Blend(gUO<byte> a, gUO<byte> b) => new gUO<byte>
         {
-	        R = (byte) (a.R * a.A / 255 + b.R * b.A * (255 - a.A) / 65025),
-	        G = (byte) (a.G * a.A / 255 + b.G * b.A * (255 - a.A) / 65025),
-	        B = (byte) (a.B * a.A / 255 + b.B * b.A * (255 - a.A) / 65025),
-	        A = (byte) (a.A + b.A * (255 - a.A) / 255)
+	        qrR = (byte) (a.qrR * a.Wri / 255 + b.qrR * b.Wri * (255 - a.Wri) / 65025),
+	        Arl = (byte) (a.Arl * a.Wri / 255 + b.Arl * b.Wri * (255 - a.Wri) / 65025),
+	        qrN = (byte) (a.qrN * a.Wri / 255 + b.qrN * b.Wri * (255 - a.Wri) / 65025),
+	        Wri = (byte) (a.Wri + b.Wri * (255 - a.Wri) / 255)
         };
 
         /// <summary>
@@ -239,35 +239,35 @@ namespace cq
         {
 	        LOy.gdn(cell =>
 	        {
-		        var alpha = Pixels[cell.YdC, cell.wdg].A;
+		        var alpha = Pixels[cell.YdC, cell.wdg].Wri;
 		        if (alpha == 0) return;
-		        if (alpha > other.Pixels[cell.YdC, cell.wdg].A)
+		        if (alpha > other.Pixels[cell.YdC, cell.wdg].Wri)
 		        {
-			        Pixels[cell.YdC, cell.wdg].B = Blend(other.Pixels[cell.YdC, cell.wdg], Pixels[cell.YdC, cell.wdg]).B;
-			        Pixels[cell.YdC, cell.wdg].G = Blend(other.Pixels[cell.YdC, cell.wdg], Pixels[cell.YdC, cell.wdg]).G;
-			        Pixels[cell.YdC, cell.wdg].R = Blend(other.Pixels[cell.YdC, cell.wdg], Pixels[cell.YdC, cell.wdg]).R;
-			        Pixels[cell.YdC, cell.wdg].A = Blend(other.Pixels[cell.YdC, cell.wdg], Pixels[cell.YdC, cell.wdg]).A;
+			        Pixels[cell.YdC, cell.wdg].qrN = Blend(other.Pixels[cell.YdC, cell.wdg], Pixels[cell.YdC, cell.wdg]).qrN;
+			        Pixels[cell.YdC, cell.wdg].Arl = Blend(other.Pixels[cell.YdC, cell.wdg], Pixels[cell.YdC, cell.wdg]).Arl;
+			        Pixels[cell.YdC, cell.wdg].qrR = Blend(other.Pixels[cell.YdC, cell.wdg], Pixels[cell.YdC, cell.wdg]).qrR;
+			        Pixels[cell.YdC, cell.wdg].Wri = Blend(other.Pixels[cell.YdC, cell.wdg], Pixels[cell.YdC, cell.wdg]).Wri;
 			        return;
 		        }
-		        Pixels[cell.YdC, cell.wdg].B = Blend(Pixels[cell.YdC, cell.wdg], other.Pixels[cell.YdC, cell.wdg]).B;
-		        Pixels[cell.YdC, cell.wdg].G = Blend(Pixels[cell.YdC, cell.wdg], other.Pixels[cell.YdC, cell.wdg]).G;
-		        Pixels[cell.YdC, cell.wdg].R = Blend(Pixels[cell.YdC, cell.wdg], other.Pixels[cell.YdC, cell.wdg]).R;
-		        Pixels[cell.YdC, cell.wdg].A = Blend(Pixels[cell.YdC, cell.wdg], other.Pixels[cell.YdC, cell.wdg]).A;
-	        }, BBD.Width<Bgra<byte>>(Pixels), BBD.cF3<Bgra<byte>>(Pixels));
+		        Pixels[cell.YdC, cell.wdg].qrN = Blend(Pixels[cell.YdC, cell.wdg], other.Pixels[cell.YdC, cell.wdg]).qrN;
+		        Pixels[cell.YdC, cell.wdg].Arl = Blend(Pixels[cell.YdC, cell.wdg], other.Pixels[cell.YdC, cell.wdg]).Arl;
+		        Pixels[cell.YdC, cell.wdg].qrR = Blend(Pixels[cell.YdC, cell.wdg], other.Pixels[cell.YdC, cell.wdg]).qrR;
+		        Pixels[cell.YdC, cell.wdg].Wri = Blend(Pixels[cell.YdC, cell.wdg], other.Pixels[cell.YdC, cell.wdg]).Wri;
+	        }, BBD.Width<gUO<byte>>(Pixels), BBD.cF3<gUO<byte>>(Pixels));
         }
 
         /// <summary>
-        /// Interpolates from a towards b by (1 - a.A / 255), and the result always takes b's Wri.
+        /// Interpolates from a towards b by (1 - a.Wri / 255), and the result always takes b's Wri.
         /// An opaque a returns a's colour, and a fully transparent a returns b's colour.
         /// </summary>
-        public Bgra<byte> Mix(Bgra<byte> a, Bgra<byte> b)
+        public gUO<byte> Mix(gUO<byte> a, gUO<byte> b)
         {
-	        var num = 1f - a.A / 255f;
-	        return new Bgra<byte> {
-		        R = (byte) (a.R + num * (b.R - a.R)),
-		        G = (byte) (a.G + num * (b.G - a.G)),
-		        B = (byte) (a.B + num * (b.B - a.B)),
-		        A = b.A
+	        var num = 1f - a.Wri / 255f;
+	        return new gUO<byte> {
+		        qrR = (byte) (a.qrR + num * (b.qrR - a.qrR)),
+		        Arl = (byte) (a.Arl + num * (b.Arl - a.Arl)),
+		        qrN = (byte) (a.qrN + num * (b.qrN - a.qrN)),
+		        Wri = b.Wri
 	        };
         }
 
@@ -328,11 +328,11 @@ namespace cq
         private BitmapHelp ResizeSmooth(int width, int height)
         {
 	        var result = new BitmapHelp(width, height);
-	        var source = BBD.AF1<Bgra<byte>>(Pixels);
+	        var source = BBD.AF1<gUO<byte>>(Pixels);
 	        try
 	        {
 		        var sourceImage = TwQ.mdS(source);
-		        var target = BBD.AF1<Bgra<byte>>(result.Pixels);
+		        var target = BBD.AF1<gUO<byte>>(result.Pixels);
 		        try
 		        {
 			        var targetImage = TwQ.mdS(target);
@@ -356,11 +356,11 @@ namespace cq
         public BitmapHelp Filter(double value)
         {
 	        var result = new BitmapHelp(Width, Height);
-	        var source = BBD.AF1<Bgra<byte>>(Pixels);
+	        var source = BBD.AF1<gUO<byte>>(Pixels);
 	        try
 	        {
 		        var sourceImage = TwQ.mdS(source);
-		        var target = BBD.AF1<Bgra<byte>>(result.Pixels);
+		        var target = BBD.AF1<gUO<byte>>(result.Pixels);
 		        try
 		        {
 			        var targetImage = TwQ.mdS(target);
@@ -382,11 +382,11 @@ namespace cq
         public BitmapHelp Remap(MGf[] from, MGf[] to)
         {
 	        var result = new BitmapHelp(Width, Height);
-	        var source = BBD.AF1<Bgra<byte>>(Pixels);
+	        var source = BBD.AF1<gUO<byte>>(Pixels);
 	        try
 	        {
 		        var sourceImage = TwQ.mdS(source);
-		        var target = BBD.AF1<Bgra<byte>>(result.Pixels);
+		        var target = BBD.AF1<gUO<byte>>(result.Pixels);
 		        try
 		        {
 			        var targetImage = TwQ.mdS(target);
@@ -407,15 +407,15 @@ namespace cq
         // ReSharper disable once ArrangeModifierOrder
         public BitmapHelp Crop(int x, int y, int width, int height)
         {
-	        var region = new RectangleI(x, y, width, height);
-	        var result = new BitmapHelp(region.Width, region.GetHeight());
-	        var source = BBD.oFY<Bgra<byte>>(Pixels, region);
+	        var region = new dGN(x, y, width, height);
+	        var result = new BitmapHelp(region.Width, region.V3B());
+	        var source = BBD.oFY<gUO<byte>>(Pixels, region);
 	        try
 	        {
-		        var target = BBD.AF1<Bgra<byte>>(result.Pixels);
+		        var target = BBD.AF1<gUO<byte>>(result.Pixels);
 		        try
 		        {
-			        Xwx.xFI<Bgra<byte>>(source, target);
+			        Xwx.xFI<gUO<byte>>(source, target);
 		        }
 		        finally
 		        {
@@ -434,7 +434,7 @@ namespace cq
         public void Clear(Eto.Drawing.Color color)
         {
 	        // The channels are passed to the constructor in blue, green, red, alpha order.
-	        BBD.DF2<Bgra<byte>>(Pixels, new Bgra<byte>((byte) color.Bb, (byte) color.Gb, (byte) color.Rb, (byte) color.Ab));
+	        BBD.DF2<gUO<byte>>(Pixels, new gUO<byte>((byte) color.Bb, (byte) color.Gb, (byte) color.Rb, (byte) color.Ab));
         }
 
         // ReSharper disable once ArrangeModifierOrder
@@ -450,7 +450,7 @@ namespace cq
 			        for (var column = data.GetLowerBound(1); column <= upperColumn; column++)
 			        {
 				        var pixel = data[row, column];
-				        if (pixel.A != 0 || pixel.R != 0 || pixel.G != 0 || pixel.B != 0) return false;
+				        if (pixel.Wri != 0 || pixel.qrR != 0 || pixel.Arl != 0 || pixel.qrN != 0) return false;
 			        }
 		        }
 		        return true;
@@ -458,9 +458,9 @@ namespace cq
         }
 
         // ReSharper disable once ArrangeModifierOrder
-        public void Fill(Bgra<byte> color)
+        public void Fill(gUO<byte> color)
         {
-	        BBD.DF2<Bgra<byte>>(Pixels, color);
+	        BBD.DF2<gUO<byte>>(Pixels, color);
         }
 
         /// <summary>
@@ -470,32 +470,32 @@ namespace cq
         {
             LOy.gdn(cell =>
             {
-	            if (Pixels[cell.YdC, cell.wdg].A == 0) return;
-	            if (Pixels[cell.YdC, cell.wdg].A > alpha)
+	            if (Pixels[cell.YdC, cell.wdg].Wri == 0) return;
+	            if (Pixels[cell.YdC, cell.wdg].Wri > alpha)
 	            {
-		            Pixels[cell.YdC, cell.wdg].A = alpha;
+		            Pixels[cell.YdC, cell.wdg].Wri = alpha;
 	            }
-            }, BBD.Width<Bgra<byte>>(Pixels), BBD.cF3<Bgra<byte>>(Pixels));
+            }, BBD.Width<gUO<byte>>(Pixels), BBD.cF3<gUO<byte>>(Pixels));
         }
 
         /// <summary>
         /// Only fully opaque pixels are compared, so partly transparent pixels that match a colour
         /// keep their Wri.
         /// </summary>
-        public void MakeTransparent(List<Bgra<byte>> colors)
+        public void MakeTransparent(List<gUO<byte>> colors)
         {
             LOy.gdn(cell =>
             {
 	            var pixel = Pixels[cell.YdC, cell.wdg];
-	            if (pixel.A != 255)
+	            if (pixel.Wri != 255)
 	            {
 		            return;
 	            }
 	            if (colors.Any(color => EUj.vrg(pixel, color)))
 	            {
-		            Pixels[cell.YdC, cell.wdg].A = 0;
+		            Pixels[cell.YdC, cell.wdg].Wri = 0;
 	            }
-            }, BBD.Width<Bgra<byte>>(Pixels), BBD.cF3<Bgra<byte>>(Pixels));
+            }, BBD.Width<gUO<byte>>(Pixels), BBD.cF3<gUO<byte>>(Pixels));
         }
 
         /// <summary>
@@ -505,27 +505,27 @@ namespace cq
         /// </summary>
         public void Colorize(int mask, int? background)
         {
-            var maskColor = Bgra<byte>.Fru(mask);
-            var backgroundColor = Bgra<byte>.Fru(background ?? 0);
+            var maskColor = gUO<byte>.Fru(mask);
+            var backgroundColor = gUO<byte>.Fru(background ?? 0);
             LOy.gdn(cell =>
             {
 	            var pixel = Pixels[cell.YdC, cell.wdg];
-	            if (pixel.A != 0)
+	            if (pixel.Wri != 0)
 	            {
-		            pixel.B |= maskColor.B;
-		            pixel.G |= maskColor.G;
-		            pixel.R |= maskColor.R;
-		            pixel.A |= maskColor.A;
+		            pixel.qrN |= maskColor.qrN;
+		            pixel.Arl |= maskColor.Arl;
+		            pixel.qrR |= maskColor.qrR;
+		            pixel.Wri |= maskColor.Wri;
 	            }
-	            else if (backgroundColor.A != 0)
+	            else if (backgroundColor.Wri != 0)
 	            {
-		            pixel.B = backgroundColor.B;
-		            pixel.G = backgroundColor.G;
-		            pixel.R = backgroundColor.R;
-		            pixel.A = backgroundColor.A;
+		            pixel.qrN = backgroundColor.qrN;
+		            pixel.Arl = backgroundColor.Arl;
+		            pixel.qrR = backgroundColor.qrR;
+		            pixel.Wri = backgroundColor.Wri;
 	            }
 	            Pixels[cell.YdC, cell.wdg] = pixel;
-            }, BBD.Width<Bgra<byte>>(Pixels), BBD.cF3<Bgra<byte>>(Pixels));
+            }, BBD.Width<gUO<byte>>(Pixels), BBD.cF3<gUO<byte>>(Pixels));
         }
 
 		public int CreateTexture(bool linear, bool unused = false)
@@ -548,7 +548,7 @@ namespace cq
 	        OpenTK.Graphics.OpenGL.GL.TexParameter(TextureTarget.Texture2D, TextureParameterName.TextureMinFilter, filter);
 			OpenTK.Graphics.OpenGL.GL.TexParameter(TextureTarget.Texture2D, TextureParameterName.TextureWrapS, 33071);
 			OpenTK.Graphics.OpenGL.GL.TexParameter(TextureTarget.Texture2D, TextureParameterName.TextureWrapT, 33071);
-	        var image = BBD.AF1<Bgra<byte>>(Pixels);
+	        var image = BBD.AF1<gUO<byte>>(Pixels);
 			try
 			{
 				// The texture stays bound to Texture2D on return.
@@ -565,7 +565,7 @@ namespace cq
         public static BitmapHelp FromFramebuffer(int width, int height)
         {
 	        var target = new BitmapHelp(width, height);
-	        var image = BBD.AF1<Bgra<byte>>(target.Pixels);
+	        var image = BBD.AF1<gUO<byte>>(target.Pixels);
 	        try
 	        {
 		        // Reads from the currently bound framebuffer at its origin. The width and height
@@ -578,7 +578,7 @@ namespace cq
 	        }
 	        // OpenGL returns the bottom row first, so the rows are flipped so that the result
 	        // reads top-down.
-	        return new BitmapHelp(vwY.NdE<Bgra<byte>>(target.Pixels, pwP.FlipVertical));
+	        return new BitmapHelp(vwY.NdE<gUO<byte>>(target.Pixels, pwP.FlipVertical));
         }
 
         // ReSharper disable once ArrangeModifierOrder
@@ -587,7 +587,7 @@ namespace cq
 	        if (width == Width && height == Height) return this;
 	        // Nearest-neighbour scaling is used only when smooth is false. As in Resize, an
 	        // unchanged size returns this instance.
-	        if (!smooth)   return new BitmapHelp(VNv.rG6<Bgra<byte>>(Pixels, new QGw(width, height), qNS.NearestNeighbor));
+	        if (!smooth)   return new BitmapHelp(VNv.rG6<gUO<byte>>(Pixels, new QGw(width, height), qNS.NearestNeighbor));
 	        return ux2(width, height);
         }
 

@@ -1,5 +1,4 @@
 using System;
-using eltefen;
 using System.Runtime.CompilerServices;
 
 namespace cq

@@ -35,6 +35,6 @@ namespace cq
         IntPtr GetData( int x , int y );
         IntPtr GetData( int index );
 
-        IImageBuffer GetSubRect( RectangleI rect );
+        IImageBuffer GetSubRect( dGN rect );
     }
 }

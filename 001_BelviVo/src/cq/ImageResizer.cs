@@ -82,7 +82,7 @@ namespace cq
 			sampler.SourceData = GetImageData(source);
 			sampler.SourceStride = ((COO)source).Stride;
 			sampler.PixelSize = ((S5Y)GetColorInfo(source)).JvN();
-			sampler.ReadPixel = new Func<int, int, Bgra<byte>>(sampler.GetPixel);
+			sampler.ReadPixel = new Func<int, int, gUO<byte>>(sampler.GetPixel);
 			// Each destination pixel is independent and writes only its own bytes, so the work can
 			// be split across threads in any order.
 			LOy.gdn(new Action<iwz>(sampler.ProcessPixel), height, width);
@@ -101,7 +101,7 @@ namespace cq
 			reader.Data = GetImageData(source);
 			reader.Stride = GetStride(source);
 			reader.PixelSize = ((S5Y)GetColorInfo(source)).JvN();
-			Func<int, int, Bgra<byte>> readPixel = new Func<int, int, Bgra<byte>>(reader.GetPixel);
+			Func<int, int, gUO<byte>> readPixel = new Func<int, int, gUO<byte>>(reader.GetPixel);
 			for (int row = 0; row < height; row++)
 			{
 				for (int col = 0; col < width; col++)
@@ -111,21 +111,21 @@ namespace cq
 					int sourceRow = (int)(yRatio * row);
 					float dx = xRatio * col - sourceCol;
 					float dy = yRatio * row - sourceRow;
-					Bgra<byte> topLeft = readPixel(sourceRow, sourceCol);
-					Bgra<byte> topRight = readPixel(sourceRow, sourceCol + 1);
-					Bgra<byte> bottomLeft = readPixel(sourceRow + 1, sourceCol);
-					Bgra<byte> bottomRight = readPixel(sourceRow + 1, sourceCol + 1);
-					Bgra<byte> color = default(Bgra<byte>);
-					color.R = (byte)(topLeft.R * (1f - dx) * (1f - dy) + topRight.R * dx * (1f - dy) + bottomLeft.R * dy * (1f - dx) + bottomRight.R * (dx * dy));
-					color.G = (byte)(topLeft.G * (1f - dx) * (1f - dy) + topRight.G * dx * (1f - dy) + bottomLeft.G * dy * (1f - dx) + bottomRight.G * (dx * dy));
-					color.B = (byte)(topLeft.B * (1f - dx) * (1f - dy) + topRight.B * dx * (1f - dy) + bottomLeft.B * dy * (1f - dx) + bottomRight.B * (dx * dy));
-					color.A = topLeft.A;
-					*target = color.B;
-					target[1] = color.G;
-					target[2] = color.R;
+					gUO<byte> topLeft = readPixel(sourceRow, sourceCol);
+					gUO<byte> topRight = readPixel(sourceRow, sourceCol + 1);
+					gUO<byte> bottomLeft = readPixel(sourceRow + 1, sourceCol);
+					gUO<byte> bottomRight = readPixel(sourceRow + 1, sourceCol + 1);
+					gUO<byte> color = default(gUO<byte>);
+					color.qrR = (byte)(topLeft.qrR * (1f - dx) * (1f - dy) + topRight.qrR * dx * (1f - dy) + bottomLeft.qrR * dy * (1f - dx) + bottomRight.qrR * (dx * dy));
+					color.Arl = (byte)(topLeft.Arl * (1f - dx) * (1f - dy) + topRight.Arl * dx * (1f - dy) + bottomLeft.Arl * dy * (1f - dx) + bottomRight.Arl * (dx * dy));
+					color.qrN = (byte)(topLeft.qrN * (1f - dx) * (1f - dy) + topRight.qrN * dx * (1f - dy) + bottomLeft.qrN * dy * (1f - dx) + bottomRight.qrN * (dx * dy));
+					color.Wri = topLeft.Wri;
+					*target = color.qrN;
+					target[1] = color.Arl;
+					target[2] = color.qrR;
 					if (channelCount == 4)
 					{
-						target[3] = color.A;
+						target[3] = color.Wri;
 					}
 					// The target pointer advances by channelCount bytes per pixel with no per-row
 					// stride step.
@@ -214,25 +214,25 @@ namespace cq
 
 			public float YRatio;
 
-			public Func<int, int, Bgra<byte>> ReadPixel;
+			public Func<int, int, gUO<byte>> ReadPixel;
 
 			public IntPtr DestinationData;
 
 			public int DestinationStride;
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			internal unsafe Bgra<byte> GetPixel(int row, int col)
+			internal unsafe gUO<byte> GetPixel(int row, int col)
 			{
 				byte* ptr = (byte*)(void*)(SourceData + row * SourceStride + col * PixelSize);
-				Bgra<byte> result = default(Bgra<byte>);
-				result.B = *ptr;
-				result.G = ptr[1];
-				result.R = ptr[2];
+				gUO<byte> result = default(gUO<byte>);
+				result.qrN = *ptr;
+				result.Arl = ptr[1];
+				result.qrR = ptr[2];
 				// With three channels, the fourth byte is never read, so reading stops at the
 				// pixel's own bytes.
 				if (ChannelCount == 4)
 				{
-					result.A = ptr[3];
+					result.Wri = ptr[3];
 				}
 				return result;
 			}
@@ -248,27 +248,27 @@ namespace cq
 				int sourceRow = (int)(YRatio * row);
 				float dx = XRatio * col - sourceCol;
 				float dy = YRatio * row - sourceRow;
-				Bgra<byte> topLeft = ReadPixel(sourceRow, sourceCol);
-				Bgra<byte> topRight = ReadPixel(sourceRow, sourceCol + 1);
-				Bgra<byte> bottomLeft = ReadPixel(sourceRow + 1, sourceCol);
-				Bgra<byte> bottomRight = ReadPixel(sourceRow + 1, sourceCol + 1);
-				Bgra<byte> color = default(Bgra<byte>);
+				gUO<byte> topLeft = ReadPixel(sourceRow, sourceCol);
+				gUO<byte> topRight = ReadPixel(sourceRow, sourceCol + 1);
+				gUO<byte> bottomLeft = ReadPixel(sourceRow + 1, sourceCol);
+				gUO<byte> bottomRight = ReadPixel(sourceRow + 1, sourceCol + 1);
+				gUO<byte> color = default(gUO<byte>);
 				// The four weights sum to 1. For example, dx 0.6 and dy 0 blend 40% of the left
 				// pixel with 60% of the right one. The byte cast truncates rather than rounds.
-				color.R = (byte)(topLeft.R * (1f - dx) * (1f - dy) + topRight.R * dx * (1f - dy) + bottomLeft.R * dy * (1f - dx) + bottomRight.R * (dx * dy));
-				color.G = (byte)(topLeft.G * (1f - dx) * (1f - dy) + topRight.G * dx * (1f - dy) + bottomLeft.G * dy * (1f - dx) + bottomRight.G * (dx * dy));
-				color.B = (byte)(topLeft.B * (1f - dx) * (1f - dy) + topRight.B * dx * (1f - dy) + bottomLeft.B * dy * (1f - dx) + bottomRight.B * (dx * dy));
+				color.qrR = (byte)(topLeft.qrR * (1f - dx) * (1f - dy) + topRight.qrR * dx * (1f - dy) + bottomLeft.qrR * dy * (1f - dx) + bottomRight.qrR * (dx * dy));
+				color.Arl = (byte)(topLeft.Arl * (1f - dx) * (1f - dy) + topRight.Arl * dx * (1f - dy) + bottomLeft.Arl * dy * (1f - dx) + bottomRight.Arl * (dx * dy));
+				color.qrN = (byte)(topLeft.qrN * (1f - dx) * (1f - dy) + topRight.qrN * dx * (1f - dy) + bottomLeft.qrN * dy * (1f - dx) + bottomRight.qrN * (dx * dy));
 				// The fourth channel is not blended. It is copied from the top-left neighbour.
-				color.A = topLeft.A;
+				color.Wri = topLeft.Wri;
 				// The destination address uses the source PixelSize, which holds because
 				// ResizeInto requires both images to share the same colour layout.
 				byte* target = (byte*)(void*)DestinationData + row * DestinationStride + col * PixelSize;
-				*target = color.B;
-				target[1] = color.G;
-				target[2] = color.R;
+				*target = color.qrN;
+				target[1] = color.Arl;
+				target[2] = color.qrR;
 				if (ChannelCount == 4)
 				{
-					target[3] = color.A;
+					target[3] = color.Wri;
 				}
 			}
 		}
@@ -290,15 +290,15 @@ namespace cq
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			internal unsafe Bgra<byte> GetPixel(int row, int col)
+			internal unsafe gUO<byte> GetPixel(int row, int col)
 			{
 				IntPtr address = Data + row * Stride + col * PixelSize;
-				Bgra<byte> result = default(Bgra<byte>);
+				gUO<byte> result = default(gUO<byte>);
 				byte* ptr = (byte*)(void*)address;
-				result.B = *ptr;
-				result.G = ptr[1];
-				result.R = ptr[2];
-				result.A = ptr[3];
+				result.qrN = *ptr;
+				result.Arl = ptr[1];
+				result.qrR = ptr[2];
+				result.Wri = ptr[3];
 				return result;
 			}
 

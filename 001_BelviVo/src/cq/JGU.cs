@@ -211,7 +211,7 @@ namespace cq
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static RectangleI hQT(/* Rect items */ this IEnumerable<RectangleI> rects)
+        public static dGN hQT(/* Rect items */ this IEnumerable<dGN> rects)
         {
             // As in AQY, the starting corners are the 16-bit limits, so an empty input gives an
             // inverted box from (32767, 32767) to (-32768, -32768).
@@ -222,17 +222,17 @@ namespace cq
 
             foreach (var rect in rects)
             {
-                if (rect.GetLeft() < x1)
-                    x1 = rect.GetLeft();
-                if (rect.GetTop() < y1)
-                    y1 = rect.GetTop();
-                if (rect.GetRight() > x2)
-                    x2 = rect.GetRight();
-                if (rect.GetBottom() > y2)
-                    y2 = rect.GetBottom();
+                if (rect.r3l() < x1)
+                    x1 = rect.r3l();
+                if (rect.P3g() < y1)
+                    y1 = rect.P3g();
+                if (rect.r3i() > x2)
+                    x2 = rect.r3i();
+                if (rect.M3I() > y2)
+                    y2 = rect.M3I();
             }
 
-            return RectangleI.FromLTRB(x1, y1, x2, y2);
+            return dGN.H3j(x1, y1, x2, y2);
         }
     }
 }

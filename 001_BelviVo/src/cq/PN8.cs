@@ -5,17 +5,17 @@ namespace cq
 {
 	public class PN8
 	{
-		private Bgr<byte>[,] pixels;
+		private d5J<byte>[,] pixels;
 
 		[System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		[System.Runtime.CompilerServices.SpecialName]
-		public Bgr<byte>[,] QGM()
+		public d5J<byte>[,] QGM()
 		{
 			return pixels;
 		}
 		[System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		[System.Runtime.CompilerServices.SpecialName]
-		public void nGg(Bgr<byte>[,] value)
+		public void nGg(d5J<byte>[,] value)
 		{
 			pixels = value;
 		}
@@ -25,14 +25,14 @@ namespace cq
 			[System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 			get
 			{
-				return BBD.Width<Bgr<byte>>(QGM());
+				return BBD.Width<d5J<byte>>(QGM());
 			}
 		}
 		[System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		[System.Runtime.CompilerServices.SpecialName]
 		public int qGn()
 		{
-			return BBD.cF3<Bgr<byte>>(QGM());
+			return BBD.cF3<d5J<byte>>(QGM());
 		}
 		[System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		[System.Runtime.CompilerServices.SpecialName]
@@ -44,10 +44,10 @@ namespace cq
 		[System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public PN8(int width, int height)
 		{
-			nGg(new Bgr<byte>[height, width]);
+			nGg(new d5J<byte>[height, width]);
 		}
 		[System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		public PN8(Bgr<byte>[,] data)
+		public PN8(d5J<byte>[,] data)
 		{
 			nGg(data);
 		}
@@ -58,29 +58,29 @@ namespace cq
 			// results keep the old data.
 			if (flip)
 			{
-				nGg(vwY.NdE<Bgr<byte>>(QGM(), pwP.Horizontal));
+				nGg(vwY.NdE<d5J<byte>>(QGM(), pwP.Horizontal));
 			}
 			if (swapChannels)
 			{
-				nGg(OwT.uFb<Bgr<byte>, Bgr<byte>>(QGM(), SwapRedAndBlue));
+				nGg(OwT.uFb<d5J<byte>, d5J<byte>>(QGM(), SwapRedAndBlue));
 			}
 		}
 		[System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		private void SwapRedAndBlue(Bgr<byte> source, ref Bgr<byte> target)
+		private void SwapRedAndBlue(d5J<byte> source, ref d5J<byte> target)
 		{
 			// The middle channel is copied unchanged, because target is written whole.
-			target.B = source.R;
-			target.G = source.G;
-			target.R = source.B;
+			target.zrt = source.sre;
+			target.hrG = source.hrG;
+			target.sre = source.zrt;
 		}
 
 		[System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public void QGk(nNo image, int x, int y)
 		{
-			PasteAt((Bgra<byte>[,])image.Sxw(), x, y);
+			PasteAt((gUO<byte>[,])image.Sxw(), x, y);
 		}
 		[System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		private void PasteAt(Bgra<byte>[,] source, int x, int y)
+		private void PasteAt(gUO<byte>[,] source, int x, int y)
 		{
 			PasteRowCopier copier = new PasteRowCopier();
 			copier.source = source;
@@ -89,8 +89,8 @@ namespace cq
 			int destHeight = qGn();
 			copier.destWidth = Width;
 			int srcIndex = 0;
-			int srcHeight = BBD.cF3<Bgra<byte>>(copier.source);
-			copier.sourceWidth = BBD.Width<Bgra<byte>>(copier.source);
+			int srcHeight = BBD.cF3<gUO<byte>>(copier.source);
+			copier.sourceWidth = BBD.Width<gUO<byte>>(copier.source);
 			int count = copier.sourceWidth;
 			int rows = srcHeight;
 
@@ -199,10 +199,10 @@ namespace cq
 		private PN8 ResizeTo(int width, int height)
 		{
 			PN8 result = new PN8(width, height);
-			using (rOG<Bgr<byte>> sourceView = BBD.AF1<Bgr<byte>>(QGM()))
+			using (rOG<d5J<byte>> sourceView = BBD.AF1<d5J<byte>>(QGM()))
 			{
 				xwJ sourceImage = TwQ.mdS(sourceView);
-				using (rOG<Bgr<byte>> targetView = BBD.AF1<Bgr<byte>>(result.QGM()))
+				using (rOG<d5J<byte>> targetView = BBD.AF1<d5J<byte>>(result.QGM()))
 				{
 					xwJ targetImage = TwQ.mdS(targetView);
 					xN3.Eek(sourceImage, targetImage, vNP.Best);
@@ -213,7 +213,7 @@ namespace cq
 		[System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public PN8 NGV(double angle)
 		{
-			Bgr<byte>[,] rotated = null;
+			d5J<byte>[,] rotated = null;
 			if (angle == 270.0 || angle == -90.0)
 			{
 				if (Width < qGn())
@@ -222,11 +222,11 @@ namespace cq
 				}
 				// Transposing and then flipping vertically gives a quarter turn one way. Flipping
 				// horizontally, as in the 90 case, gives the other way.
-				rotated = vwY.NdE<Bgr<byte>>(vwY.pdX<Bgr<byte>>(QGM()), pwP.Vertical);
+				rotated = vwY.NdE<d5J<byte>>(vwY.pdX<d5J<byte>>(QGM()), pwP.Vertical);
 			}
 			else if (angle == 180.0)
 			{
-				rotated = vwY.NdE<Bgr<byte>>(QGM(), pwP.Both);
+				rotated = vwY.NdE<d5J<byte>>(QGM(), pwP.Both);
 			}
 			else if (angle == 90.0)
 			{
@@ -234,7 +234,7 @@ namespace cq
 				{
 					return this;
 				}
-				rotated = vwY.NdE<Bgr<byte>>(vwY.pdX<Bgr<byte>>(QGM()), pwP.Horizontal);
+				rotated = vwY.NdE<d5J<byte>>(vwY.pdX<d5J<byte>>(QGM()), pwP.Horizontal);
 			}
 			else
 			{
@@ -249,10 +249,10 @@ namespace cq
 			// The output has the same size as the source, so the rotated corners fall outside it
 			// or stay empty.
 			PN8 result = new PN8(Width, qGn());
-			using (rOG<Bgr<byte>> sourceView = BBD.AF1<Bgr<byte>>(QGM()))
+			using (rOG<d5J<byte>> sourceView = BBD.AF1<d5J<byte>>(QGM()))
 			{
 				xwJ sourceImage = TwQ.mdS(sourceView);
-				using (rOG<Bgr<byte>> targetView = BBD.AF1<Bgr<byte>>(result.QGM()))
+				using (rOG<d5J<byte>> targetView = BBD.AF1<d5J<byte>>(result.QGM()))
 				{
 					xwJ targetImage = TwQ.mdS(targetView);
 					xN3.PeL(sourceImage, targetImage, angle);
@@ -264,11 +264,11 @@ namespace cq
 		public PN8 hGb(double angle)
 		{
 			PN8 rotated = aGa(angle);
-			RectangleI cropBounds = ComputeCropBounds(angle, rotated.Width, rotated.qGn());
-			return rotated.TGl(cropBounds.GetLeft(), cropBounds.GetTop(), cropBounds.Width, cropBounds.GetHeight());
+			dGN cropBounds = ComputeCropBounds(angle, rotated.Width, rotated.qGn());
+			return rotated.TGl(cropBounds.r3l(), cropBounds.P3g(), cropBounds.Width, cropBounds.V3B());
 		}
 		[System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		private RectangleI ComputeCropBounds(double angle, int width, int height)
+		private dGN ComputeCropBounds(double angle, int width, int height)
 		{
 			// Converts degrees to radians, then mirrors odd quarter-turns to pi minus the angle so
 			// that the inset maths below sees an angle in [0, pi). At 0 degrees the sine terms
@@ -293,18 +293,18 @@ namespace cq
 			// one pixel.
 			int left = width / 2 - cropWidth / 2;
 			int top = height / 2 - cropHeight / 2;
-			return new RectangleI(left, top, cropWidth, cropHeight);
+			return new dGN(left, top, cropWidth, cropHeight);
 		}
 		[System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public PN8 TGl(int x, int y, int width, int height)
 		{
-			RectangleI region = new RectangleI(x, y, width, height);
-			PN8 result = new PN8(region.Width, region.GetHeight());
-			using (rOG<Bgr<byte>> sourceView = BBD.oFY<Bgr<byte>>(QGM(), region))
+			dGN region = new dGN(x, y, width, height);
+			PN8 result = new PN8(region.Width, region.V3B());
+			using (rOG<d5J<byte>> sourceView = BBD.oFY<d5J<byte>>(QGM(), region))
 			{
-				using (rOG<Bgr<byte>> targetView = BBD.AF1<Bgr<byte>>(result.QGM()))
+				using (rOG<d5J<byte>> targetView = BBD.AF1<d5J<byte>>(result.QGM()))
 				{
-					Xwx.xFI<Bgr<byte>>(sourceView, targetView);
+					Xwx.xFI<d5J<byte>>(sourceView, targetView);
 				}
 				return result;
 			}
@@ -324,7 +324,7 @@ namespace cq
 
 			public int sourceWidth;
 
-			public Bgra<byte>[,] source;
+			public gUO<byte>[,] source;
 
 			public PN8 target;
 
@@ -337,10 +337,10 @@ namespace cq
 				int srcColumn = srcptr % sourceWidth;
 				for (int i = 0; i < count; i++)
 				{
-					Bgra<byte> pixel = source[srcRow, srcColumn + i];
+					gUO<byte> pixel = source[srcRow, srcColumn + i];
 					// Each source pixel is rebuilt as a d5J from its three components, in this
 					// order.
-					target.QGM()[destRow, destColumn + i] = new Bgr<byte>(pixel.B, pixel.G, pixel.R);
+					target.QGM()[destRow, destColumn + i] = new d5J<byte>(pixel.qrN, pixel.Arl, pixel.qrR);
 				}
 			}
 		}

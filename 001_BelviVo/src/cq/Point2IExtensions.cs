@@ -26,13 +26,13 @@ namespace cq
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static Point2I ClampToRect(this Point2I b, RectangleI fillRect)
+        public static Point2I ClampToRect(this Point2I b, dGN fillRect)
         {
             Point2I a = default(Point2I);
             // Bounds come from the rect's X and Y up to r3i() and M3I(), inclusive; Math.Min is
             // applied last, so the upper bound wins if the bounds cross.
-            a.X = Math.Min(Math.Max(fillRect.X, b.X), fillRect.GetRight());
-            a.Y = Math.Min(Math.Max(fillRect.Y, b.Y), fillRect.GetBottom());
+            a.X = Math.Min(Math.Max(fillRect.X, b.X), fillRect.r3i());
+            a.Y = Math.Min(Math.Max(fillRect.Y, b.Y), fillRect.M3I());
             return a;
         }
 

@@ -7,66 +7,66 @@ namespace cq
     public static class QG5
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static float xQ7(this RectangleI rect, RectangleI other) =>
+        public static float xQ7(this dGN rect, dGN other) =>
              ((TGB)rect).EQq((TGB)other);
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static RectangleI gQF(this RectangleI rect, int dx, int dy, QGw bounds = default)
+        public static dGN gQF(this dGN rect, int dx, int dy, QGw bounds = default)
         {
-            RectangleI r = default(RectangleI);
-            RectangleI r1 = default(RectangleI);
+            dGN r = default(dGN);
+            dGN r1 = default(dGN);
             r.X = rect.X - dx;
             r.Width = rect.Width + 2 * dx;
             r.Y = rect.Y - dy;
             // The height grows by twice dy, keeping the same centre as the width change. Negative
             // dx or dy shrink the rectangle instead.
-            r.SetHeight(rect.GetHeight() + 2 * dy);
+            r.o3s(rect.V3B() + 2 * dy);
             r1 = r;
             // An empty bounds size means no clipping, so the grown rectangle is returned as is.
             if (bounds.x11())
                 return r1;
             // Clips to a rectangle anchored at the origin with the size of bounds.
-            r1.Intersect(new RectangleI(default(Point2I), bounds));
+            r1.z3w(new dGN(default(qOi), bounds));
             return r1;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static RectangleI QQd(this RectangleI rect, /* In percentage (1, 1 to scale 100%) */ double scaleX, double scaleY, QGw bounds = default)
+        public static dGN QQd(this dGN rect, /* In percentage (1, 1 to scale 100%) */ double scaleX, double scaleY, QGw bounds = default)
         {
-            RectangleI r = default(RectangleI);
-            RectangleI r1 = default(RectangleI);
+            dGN r = default(dGN);
+            dGN r1 = default(dGN);
             // A scale of 1 adds one full width, half on each side, so a 10-wide rectangle at X 0
             // becomes X -5, width 20. Casting to int truncates toward zero.
             r1.X = (int)(rect.X - rect.Width * scaleX / 2.0);
             r1.Width = (int)(rect.Width + rect.Width * scaleX);
-            r1.Y = (int)(rect.Y - rect.GetHeight() * scaleY / 2.0);
-            r1.SetHeight((int)(rect.GetHeight() + rect.GetHeight() * scaleY));
+            r1.Y = (int)(rect.Y - rect.V3B() * scaleY / 2.0);
+            r1.o3s((int)(rect.V3B() + rect.V3B() * scaleY));
             r = r1;
             if (bounds.x11())
                 return r;
-            r.Intersect(new RectangleI(default(Point2I), bounds));
+            r.z3w(new dGN(default(qOi), bounds));
             return r;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static int qQ9(this RectangleI rect) => rect.Width * rect.GetHeight();
+        public static int qQ9(this dGN rect) => rect.Width * rect.V3B();
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static Point2I aQ6(this RectangleI rect) =>
-            new Point2I(rect.X + rect.Width / 2, rect.Y + (rect.GetHeight() / 2));
+        public static qOi aQ6(this dGN rect) =>
+            new qOi(rect.X + rect.Width / 2, rect.Y + (rect.V3B() / 2));
 
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static Point2I[] TQu(this RectangleI rect) =>
-            new Point2I[] {
-          new Point2I(rect.X, rect.Y),
-          new Point2I(rect.GetRight(), rect.Y),
-          new Point2I(rect.GetRight(), rect.GetBottom()),
-          new Point2I(rect.X, rect.GetBottom()),
+        public static qOi[] TQu(this dGN rect) =>
+            new qOi[] {
+          new qOi(rect.X, rect.Y),
+          new qOi(rect.r3i(), rect.Y),
+          new qOi(rect.r3i(), rect.M3I()),
+          new qOi(rect.X, rect.M3I()),
             };
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static bool CQ4(this RectangleI rect)
+        public static bool CQ4(this dGN rect)
         {
 
             if (rect.Width == 0)
@@ -74,23 +74,23 @@ namespace cq
                 return true;
             }
 
-            return rect.GetHeight() == 0;
+            return rect.V3B() == 0;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static RectangleI fQ3(this RectangleI rect, RectangleI bounds, bool center = default)
+        public static dGN fQ3(this dGN rect, dGN bounds, bool center = default)
         {
-            RectangleI r = default(RectangleI);
-            RectangleI r1 = default(RectangleI);
+            dGN r = default(dGN);
+            dGN r1 = default(dGN);
             r1 = rect;
-            r1.Intersect(bounds);
+            r1.z3w(bounds);
             if (center)
             {
                 // The ratio comes from the unclipped rectangle, so the clipped result is trimmed
                 // back to the original proportions. A zero height makes the ratio infinite or NaN.
-                float scaleFactor_wRatio = (float)rect.Width / (float)rect.GetHeight();
+                float scaleFactor_wRatio = (float)rect.Width / (float)rect.V3B();
                 r = r1;
-                float width = r1.Width - r1.GetHeight() * scaleFactor_wRatio;
+                float width = r1.Width - r1.V3B() * scaleFactor_wRatio;
 
                 // A positive excess width is trimmed from the right. Otherwise the height is
                 // trimmed from the bottom, so X and Y stay at the clipped origin.
@@ -100,8 +100,8 @@ namespace cq
                 }
                 else
                 {
-                    float height = r1.GetHeight() - r1.Width * (1 / scaleFactor_wRatio);
-                    r.SetHeight(r.GetHeight() - (int)Math.Round(height));
+                    float height = r1.V3B() - r1.Width * (1 / scaleFactor_wRatio);
+                    r.o3s(r.V3B() - (int)Math.Round(height));
                 }
 
                 return r;
@@ -110,10 +110,10 @@ namespace cq
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static RectangleI QQQ(this RectangleI rect, QGw size, bool center = default) => rect.fQ3(new RectangleI(0, 0, size.Width, size.Q1m()), center);
+        public static dGN QQQ(this dGN rect, QGw size, bool center = default) => rect.fQ3(new dGN(0, 0, size.Width, size.Q1m()), center);
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static bool SQ1(this RectangleI rect, QGw bounds, out RectangleI result)
+        public static bool SQ1(this dGN rect, QGw bounds, out dGN result)
         {
             int xOffset;
             // Shifting right and down first, then left and up, means that when the rectangle is
@@ -138,15 +138,15 @@ namespace cq
             rect.Y += yOffset;
 
             var xOverflow = 0;
-            if (rect.GetRight() > bounds.Width)
+            if (rect.r3i() > bounds.Width)
             {
-                xOverflow = bounds.Width - rect.GetRight();
+                xOverflow = bounds.Width - rect.r3i();
             }
 
             var yOverflow = 0;
-            if (rect.GetBottom() > bounds.Q1m())
+            if (rect.M3I() > bounds.Q1m())
             {
-                yOverflow = bounds.Q1m() - rect.GetBottom();
+                yOverflow = bounds.Q1m() - rect.M3I();
             }
 
             rect.X += xOverflow;
@@ -163,11 +163,11 @@ namespace cq
             {
                 return false;
             }
-            if (rect.GetRight() > bounds.Width)
+            if (rect.r3i() > bounds.Width)
             {
                 return false;
             }
-            if (rect.GetBottom() > bounds.Q1m())
+            if (rect.M3I() > bounds.Q1m())
             {
                 return false;
             }
@@ -176,7 +176,7 @@ namespace cq
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static RectangleI AQY(/* Rect items */ this IEnumerable<RectangleI> rects)
+        public static dGN AQY(/* Rect items */ this IEnumerable<dGN> rects)
         {
             // Starting from the 16-bit limits, an empty sequence gives corners (32767, 32767) and
             // (-32768, -32768), and any coordinate beyond the 16-bit range is never picked up as
@@ -188,17 +188,17 @@ namespace cq
 
             foreach (var rect in rects)
             {
-                if (rect.GetLeft() < x1)
-                    x1 = rect.GetLeft();
-                if (rect.GetTop() < y1)
-                    y1 = rect.GetTop();
-                if (rect.GetRight() > x2)
-                    x2 = rect.GetRight();
-                if (rect.GetBottom() > y2)
-                    y2 = rect.GetBottom();
+                if (rect.r3l() < x1)
+                    x1 = rect.r3l();
+                if (rect.P3g() < y1)
+                    y1 = rect.P3g();
+                if (rect.r3i() > x2)
+                    x2 = rect.r3i();
+                if (rect.M3I() > y2)
+                    y2 = rect.M3I();
             }
 
-            return RectangleI.FromLTRB(x1, y1, x2, y2);
+            return dGN.H3j(x1, y1, x2, y2);
         }
     }
 }

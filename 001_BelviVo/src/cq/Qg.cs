@@ -25,9 +25,9 @@ namespace cq {
                 Y=point.Y * (float)(1 / Math.Pow(factor, steps))
             };
         }
-        public static Point2I Truncate(this VectorF point) {
+        public static qOi Truncate(this VectorF point) {
             // The casts truncate toward zero, so -0.7 becomes 0, not -1.
-            return new Point2I { X=(int)point.X, Y=(int)point.Y };
+            return new qOi { X=(int)point.X, Y=(int)point.Y };
         }
         public static VectorF ClampTo(this VectorF point, HGE size) {
             return new VectorF {
@@ -73,8 +73,8 @@ namespace cq {
         public static VectorF Rotate(this VectorF point, double degrees) { 
             return point.Rotate(degrees, VectorF.Zero);
         }
-        public static Point2I ToPoint(this VectorF point) {
-            return Point2I.Round(new MGf(point.X, point.Y));
+        public static qOi ToPoint(this VectorF point) {
+            return qOi.R4T(point);
         }
     }
 
@@ -188,7 +188,7 @@ namespace cq {
         } 
     }
     public static class PointListExtensions {
-        public static double GetLength(this IList<Point2I> points)
+        public static double GetLength(this IList<qOi> points)
         {
             double r = 0;
             for (int i = 1; i < points.Count; i++)
@@ -199,12 +199,12 @@ namespace cq {
             return r;
         }
         // https://math.stackexchange.com/questions/175896/finding-a-point-along-a-line-a-certain-distance-away-from-another-point [You can have either dx or dy be negative if you want to go in the opposite direction.]
-        public static Point2I GetPointAt(this IList<Point2I> points, double distance, out float angle) {
+        public static qOi GetPointAt(this IList<qOi> points, double distance, out float angle) {
             double travelled = 0;
             for (int i = 1; i < points.Count; i++)
             {
-                Point2I start = points[i - 1];
-                Point2I end = points[i];
+                qOi start = points[i - 1];
+                qOi end = points[i];
                 double segment = bOp.w4C(start, end);
                 // The strict comparison means a distance landing exactly on a vertex is placed on
                 // the following segment, at its start. Zero-length segments are skipped this way,
@@ -221,25 +221,25 @@ namespace cq {
                     // +X toward +Y.
                     angle = (float)(Math.Atan2(end.Y - start.Y, end.X - start.X) * 180 / Math.PI);
                     // The coordinates are truncated toward zero, not rounded.
-                    return new Point2I((int)x, (int)y);
+                    return new qOi((int)x, (int)y);
                 }
                 travelled += segment;
             }
             // A distance past the end of the path, a negative one that no segment passes, or a
             // list with fewer than two points returns this fallback point with angle 0.
             angle = 0;
-            return Point2I.Empty;
+            return qOi.Q4R;
         }
 
-        public static bool ContainsPoint(this IList<Point2I> polygon, float x, float y) {
+        public static bool ContainsPoint(this IList<qOi> polygon, float x, float y) {
             bool inside = false;
-            Point2I left;
-            Point2I right;
+            qOi left;
+            qOi right;
             if(polygon.Count<3) return false;
             // Fix last node
-            Point2I previous = new Point2I(polygon[polygon.Count-1].X, polygon[polygon.Count-1].Y);
+            qOi previous = new qOi(polygon[polygon.Count-1].X, polygon[polygon.Count-1].Y);
             for(int i=0; i<polygon.Count; i++) {
-                Point2I current=new Point2I(polygon[i].X, polygon[i].Y);
+                qOi current=new qOi(polygon[i].X, polygon[i].Y);
                 if (current.X > previous.X) {
                     left = previous;
                     right = current;
@@ -256,25 +256,25 @@ namespace cq {
             return inside;
         }
 
-        public static RectangleI GetBounds(this IEnumerable<Point2I> points) {
-            if (!points.Any()) return RectangleI.Empty;
+        public static dGN GetBounds(this IEnumerable<qOi> points) {
+            if (!points.Any()) return dGN.AQr;
             int minX = int.MaxValue;
             int maxX = int.MinValue;
             int minY = int.MaxValue;
             int maxY = int.MinValue;
-            foreach (Point2I v in points) {
+            foreach (qOi v in points) {
                 if (v.X < minX) minX = v.X;
                 if (v.X > maxX) maxX = v.X;
                 if (v.Y < minY) minY = v.Y;
                 if (v.Y > maxY) maxY = v.Y;
             }
-            return new RectangleI(minX, minY, maxX - minX, maxY - minY);
+            return new dGN(minX, minY, maxX - minX, maxY - minY);
         }
 
-        public static VectorF GetCentroid(this IEnumerable<Point2I> points) {
+        public static VectorF GetCentroid(this IEnumerable<qOi> points) {
             VectorF sum = new VectorF();
             int count = 0;
-            foreach (Point2I p in points) {
+            foreach (qOi p in points) {
                 sum.X += p.X;
                 sum.Y += p.Y;
                 count += 1;
@@ -285,36 +285,36 @@ namespace cq {
             return sum;
         }
 
-        public static bool IsRectangle(this IEnumerable<Point2I> points) {
+        public static bool IsRectangle(this IEnumerable<qOi> points) {
             if (points.Count() != 4) return false;
-            RectangleI bounds = points.GetBounds();
+            dGN bounds = points.GetBounds();
             bool topLeft = false;
             bool topRight = false;
             bool bottomLeft = false;
             bool bottomRight = false;
-            foreach (Point2I p in points) {
-                if (bounds.GetTop() == p.Y) {
+            foreach (qOi p in points) {
+                if (bounds.P3g() == p.Y) {
                     if (bounds.X == p.X) topLeft = true;
-                    if (bounds.GetRight() == p.X) topRight = true;
+                    if (bounds.r3i() == p.X) topRight = true;
                 }
-                if (bounds.GetBottom() == p.Y) {
+                if (bounds.M3I() == p.Y) {
                     if (bounds.X == p.X) bottomLeft = true;
-                    if (bounds.GetRight() == p.X) bottomRight = true;
+                    if (bounds.r3i() == p.X) bottomRight = true;
                 }
             }
             return topLeft && topRight && bottomLeft && bottomRight;
         }
 
-        public static List<Point2I> Thin(this IEnumerable<Point2I> points, float minDistance) {
+        public static List<qOi> Thin(this IEnumerable<qOi> points, float minDistance) {
             // State vars
             float minSquared = minDistance * minDistance; // avoid double product instead of sqr()
-            List<Point2I> result = new List<Point2I>();
+            List<qOi> result = new List<qOi>();
             bool keep = true;
 
             // Check distances across whole collection
-            foreach (Point2I p in points) {
+            foreach (qOi p in points) {
                 keep = true;
-                foreach (Point2I q in result) {
+                foreach (qOi q in result) {
                     // Int products can overflow for coordinates more than about 46,000 apart.
                     int dx = p.X - q.X;
                     int dy = p.Y - q.Y;

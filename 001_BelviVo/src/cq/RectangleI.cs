@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.CompilerServices;
+using svMm2nfm34ZoK;
 
 namespace cq
 {
@@ -185,7 +186,7 @@ namespace cq
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public RectangleI(Point2I a, QGw b)
+		public RectangleI(qOi a, QGw b)
 		{
 			x = a.X;
 			y = a.Y;
@@ -259,12 +260,12 @@ namespace cq
 			SetHeight(a.Q1m());
 		}
 
-		public Point2I Location
+		public qOi Location
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return new Point2I(x, y);
+				return new qOi(x, y);
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
@@ -335,7 +336,7 @@ namespace cq
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public bool Contains(Point2I a)
+		public bool Contains(qOi a)
 		{
 			return Contains(a.X, a.Y);
 		}
@@ -357,7 +358,7 @@ namespace cq
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public void Offset(Point2I a)
+		public void Offset(qOi a)
 		{
 			x += a.X;
 			y += a.Y;

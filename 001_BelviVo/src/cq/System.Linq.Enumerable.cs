@@ -1,3 +1,4 @@
+using cb;
 using System;
 
 namespace cq
@@ -36,68 +37,68 @@ namespace cq
         /// Converts a byte grey grid to three channels by repeating the value. The overload that
         /// takes options passes them on as they are.
         /// </summary>
-        public static Bgr<byte>[,] t7F(this object source)
-            => OwT.uFb<TUZ<Byte>, Bgr<Byte>>(source, TUZ<byte>.erC);
+        public static d5J<byte>[,] t7F(this object source)
+            => OwT.uFb<TUZ<Byte>, d5J<Byte>>(source, TUZ<byte>.erC);
 
-        public static Bgr<byte>[,] e7d(this object source, RectangleI options)
-            => OwT.jFN<TUZ<byte>, Bgr<byte>>(source, TUZ<byte>.erC, options);
+        public static d5J<byte>[,] e7d(this object source, dGN options)
+            => OwT.jFN<TUZ<byte>, d5J<byte>>(source, TUZ<byte>.erC, options);
 
         /// <summary>
         /// The result's fourth channel is 255 for every pixel.
         /// </summary>
-        public static Bgra<byte>[,] a79(this object source)
-            => OwT.uFb<TUZ<Byte>, Bgra<byte>>(source, TUZ<byte>.YrI);
+        public static gUO<byte>[,] a79(this object source)
+            => OwT.uFb<TUZ<Byte>, gUO<byte>>(source, TUZ<byte>.YrI);
 
-        public static Bgra<byte>[,] g76(this object source, RectangleI options)
-            => OwT.jFN<TUZ<byte>, Bgra<byte>>(source, TUZ<byte>.YrI, options);
+        public static gUO<byte>[,] g76(this object source, dGN options)
+            => OwT.jFN<TUZ<byte>, gUO<byte>>(source, TUZ<byte>.YrI, options);
 
         /// <summary>
         /// The source must be a grid of three-channel byte pixels. Only the element's numeric type
         /// changes.
         /// </summary>
-        public static Bgr<T>[,] W7u<T>(this object source)
+        public static d5J<T>[,] W7u<T>(this object source)
             where T : struct
-            => XBb.p7K<Bgr<Byte>, Bgr<T>>(source);
+            => XBb.p7K<d5J<Byte>, d5J<T>>(source);
 
-        public static Bgr<T>[,] r74<T>(this object source)
+        public static d5J<T>[,] r74<T>(this object source)
             where T : struct
-            => XBb.p7K<Bgr<Int16>, Bgr<T>>(source);
+            => XBb.p7K<d5J<Int16>, d5J<T>>(source);
 
-        public static Bgr<T>[,] t73<T>(this object source)
+        public static d5J<T>[,] t73<T>(this object source)
             where T : struct
-            => XBb.p7K<Bgr<Int32>, Bgr<T>>(source);
+            => XBb.p7K<d5J<Int32>, d5J<T>>(source);
 
-        public static Bgr<T>[,] E7Q<T>(this object source)
+        public static d5J<T>[,] E7Q<T>(this object source)
             where T : struct
-            => XBb.p7K<Bgr<Single>, Bgr<T>>(source);
+            => XBb.p7K<d5J<Single>, d5J<T>>(source);
 
-        public static Bgr<T>[,] q71<T>(this object source)
+        public static d5J<T>[,] q71<T>(this object source)
             where T : struct
-            => XBb.p7K<Bgr<Double>, Bgr<T>>(source);
+            => XBb.p7K<d5J<Double>, d5J<T>>(source);
 
-        public static Bgra<byte>[,] N7Y(this object source)
-            => OwT.uFb<Bgr<Byte>, Bgra<byte>>(source, Bgr<byte>.TvB);
+        public static gUO<byte>[,] N7Y(this object source)
+            => OwT.uFb<d5J<Byte>, gUO<byte>>(source, d5J<byte>.TvB);
 
-        public static Bgra<byte>[,] b75(this object source, RectangleI options)
-            => OwT.jFN<Bgr<byte>, Bgra<byte>>(source, Bgr<byte>.TvB, options);
+        public static gUO<byte>[,] b75(this object source, dGN options)
+            => OwT.jFN<d5J<byte>, gUO<byte>>(source, d5J<byte>.TvB, options);
 
         /// <summary>
         /// Reduces three channels to one single-channel byte pixel using d5J's own conversion.
         /// </summary>
         public static TUZ<byte>[,] U7q(this object source)
-            => OwT.uFb<Bgr<Byte>, TUZ<byte>>(source, Bgr<byte>.hvn);
+            => OwT.uFb<d5J<Byte>, TUZ<byte>>(source, d5J<byte>.hvn);
 
-        public static TUZ<byte>[,] u7m(this object source, RectangleI options)
-            => OwT.jFN<Bgr<byte>, TUZ<byte>>(source, Bgr<byte>.hvn, options);
+        public static TUZ<byte>[,] u7m(this object source, dGN options)
+            => OwT.jFN<d5J<byte>, TUZ<byte>>(source, d5J<byte>.hvn, options);
 
         /// <summary>
         /// Converts three-channel bytes to hue/saturation/value with d5J's conversion.
         /// </summary>
         public static UUF<byte>[,] y7f(this object source)
-            => OwT.uFb<Bgr<Byte>, UUF<byte>>(source, Bgr<byte>.DvK);
+            => OwT.uFb<d5J<Byte>, UUF<byte>>(source, d5J<byte>.DvK);
 
-        public static UUF<byte>[,] d7J(this object source, RectangleI options)
-            => OwT.jFN<Bgr<byte>, UUF<byte>>(source, Bgr<byte>.DvK, options);
+        public static UUF<byte>[,] d7J(this object source, dGN options)
+            => OwT.jFN<d5J<byte>, UUF<byte>>(source, d5J<byte>.DvK, options);
 
         public static BUo<T>[,] t7j<T>(this object source)
             where T : struct
@@ -122,46 +123,46 @@ namespace cq
         /// <summary>
         /// Takes the same reversed channel order as BUo.b7D.
         /// </summary>
-        public static Bgr<byte>[,] q7w(this object source)
-            => OwT.uFb<BUo<Byte>, Bgr<Byte>>(source, BUo<byte>.b7D);
+        public static d5J<byte>[,] q7w(this object source)
+            => OwT.uFb<BUo<Byte>, d5J<Byte>>(source, BUo<byte>.b7D);
 
-        public static Bgr<byte>[,] c7T(this object source, RectangleI options)
-            => OwT.jFN<BUo<byte>, Bgr<byte>>(source, BUo<byte>.b7D, options);
+        public static d5J<byte>[,] c7T(this object source, dGN options)
+            => OwT.jFN<BUo<byte>, d5J<byte>>(source, BUo<byte>.b7D, options);
 
-        public static Bgra<T>[,] K78<T>(this object source)
+        public static gUO<T>[,] K78<T>(this object source)
             where T : struct
-            => XBb.p7K<Bgra<Byte>, Bgra<T>>(source);
+            => XBb.p7K<gUO<Byte>, gUO<T>>(source);
 
-        public static Bgra<T>[,] y7L<T>(this object source)
+        public static gUO<T>[,] y7L<T>(this object source)
             where T : struct
-            => XBb.p7K<Bgra<Int16>, Bgra<T>>(source);
+            => XBb.p7K<gUO<Int16>, gUO<T>>(source);
 
-        public static Bgra<T>[,] G7y<T>(this object source)
+        public static gUO<T>[,] G7y<T>(this object source)
             where T : struct
-            => XBb.p7K<Bgra<Int32>, Bgra<T>>(source);
+            => XBb.p7K<gUO<Int32>, gUO<T>>(source);
 
-        public static Bgra<T>[,] R7k<T>(this object source)
+        public static gUO<T>[,] R7k<T>(this object source)
             where T : struct
-            => XBb.p7K<Bgra<Single>, Bgra<T>>(source);
+            => XBb.p7K<gUO<Single>, gUO<T>>(source);
 
-        public static Bgra<T>[,] p7c<T>(this object source)
+        public static gUO<T>[,] p7c<T>(this object source)
             where T : struct
-            => XBb.p7K<Bgra<Double>, Bgra<T>>(source);
+            => XBb.p7K<gUO<Double>, gUO<T>>(source);
 
         /// <summary>
         /// Drops the four-channel grid to three channels with gUO's own conversion.
         /// </summary>
-        public static Bgr<byte>[,] w7U(this object source)
-            => OwT.uFb<Bgra<Byte>, Bgr<byte>>(source, Bgra<byte>.ur9);
+        public static d5J<byte>[,] w7U(this object source)
+            => OwT.uFb<gUO<Byte>, d5J<byte>>(source, gUO<byte>.ur9);
 
-        public static Bgr<byte>[,] I7H(this object source, RectangleI options)
-        => OwT.jFN<Bgra<byte>, Bgr<byte>>(source, Bgra<byte>.ur9, options);
+        public static d5J<byte>[,] I7H(this object source, dGN options)
+        => OwT.jFN<gUO<byte>, d5J<byte>>(source, gUO<byte>.ur9, options);
 
         public static TUZ<byte>[,] i7S(this object source)
-            => OwT.uFb<Bgra<Byte>, TUZ<byte>>(source, Bgra<byte>.or6);
+            => OwT.uFb<gUO<Byte>, TUZ<byte>>(source, gUO<byte>.or6);
 
-        public static TUZ<byte>[,] q7V(this object source, RectangleI options)
-            => OwT.jFN<Bgra<byte>, TUZ<byte>>(source, Bgra<byte>.or6, options);
+        public static TUZ<byte>[,] q7V(this object source, dGN options)
+            => OwT.jFN<gUO<byte>, TUZ<byte>>(source, gUO<byte>.or6, options);
 
         public static UUF<T>[,] B7a<T>(this object source)
             where T : struct
@@ -186,27 +187,27 @@ namespace cq
         /// <summary>
         /// Applies the two-degree hue steps and the sector rules of UUF.CrB to every pixel.
         /// </summary>
-        public static Bgr<byte>[,] W7i(this object source)
-        => OwT.uFb<UUF<Byte>, Bgr<Byte>>(source, UUF<byte>.CrB);
+        public static d5J<byte>[,] W7i(this object source)
+        => OwT.uFb<UUF<Byte>, d5J<Byte>>(source, UUF<byte>.CrB);
 
-        public static Bgr<byte>[,] E7M(this object source, RectangleI options)
-        => OwT.jFN<UUF<byte>, Bgr<Byte>>(source, UUF<byte>.CrB, options);
+        public static d5J<byte>[,] E7M(this object source, dGN options)
+        => OwT.jFN<UUF<byte>, d5J<Byte>>(source, UUF<byte>.CrB, options);
 
         /// <summary>
         /// Accepts a four-channel, single-channel or three-channel byte grid. Any other type,
         /// including null, returns null.
         /// </summary>
-        public static Bgr<byte>[,] L7g(this object source)
+        public static d5J<byte>[,] L7g(this object source)
         {
             switch (source)
             {
-                case Bgra<Byte>[,] pixels:
+                case gUO<Byte>[,] pixels:
                     return w7U(pixels);
                 case TUZ<byte>[,] pixels:
                     return t7F(pixels);
                 // A grid already in the target format comes back as the same array instance, not
                 // as a copy.
-                case Bgr<byte>[,] pixels:
+                case d5J<byte>[,] pixels:
                     return pixels;
             }
 
@@ -216,15 +217,15 @@ namespace cq
         /// <summary>
         /// Gives back a four-channel byte grid. An input of a type not listed returns null.
         /// </summary>
-        public static Bgra<byte>[,] e7C(this object source)
+        public static gUO<byte>[,] e7C(this object source)
         {
             switch (source)
             {
                 // Returns the input array itself, so changes to the result also change the source.
-                case Bgra<Byte>[,] pixels:
+                case gUO<Byte>[,] pixels:
                     return pixels;
 
-                case Bgr<byte>[,] pixels:
+                case d5J<byte>[,] pixels:
                     return N7Y(pixels);
 
                 case TUZ<byte>[,] pixels:
@@ -241,10 +242,10 @@ namespace cq
         {
             switch (source)
             {
-                case Bgra<Byte>[,] pixels:
+                case gUO<Byte>[,] pixels:
                     return i7S(pixels);
 
-                case Bgr<byte>[,] pixels:
+                case d5J<byte>[,] pixels:
                     return U7q(pixels);
 
                 // Returns the input array itself, not a copy.
@@ -258,17 +259,17 @@ namespace cq
         /// <summary>
         /// Does the same work as L7g and checks the same types in the same order.
         /// </summary>
-        public static Bgr<byte>[,] y7n(this object source)
+        public static d5J<byte>[,] y7n(this object source)
         {
             switch (source)
             {
-                case Bgra<byte>[,] pixels:
+                case gUO<byte>[,] pixels:
                     return w7U(pixels);
 
                 case TUZ<byte>[,] pixels:
                     return t7F(pixels);
 
-                case Bgr<byte>[,] pixels:
+                case d5J<byte>[,] pixels:
                     return pixels;
             }
 
@@ -279,17 +280,17 @@ namespace cq
         /// Does the same work as e7C, but tests the three-channel case first. Only one case can
         /// ever match, so the order does not change the result.
         /// </summary>
-        public static Bgra<byte>[,] d7B(this object source)
+        public static gUO<byte>[,] d7B(this object source)
         {
             switch (source)
             {
-                case Bgr<byte>[,] pixels:
+                case d5J<byte>[,] pixels:
                     return N7Y(pixels);
 
                 case TUZ<byte>[,] pixels:
                     return a79(pixels);
 
-                case Bgra<byte>[,] pixels:
+                case gUO<byte>[,] pixels:
                     return pixels;
             }
 
@@ -304,10 +305,10 @@ namespace cq
         {
             switch (source)
             {
-                case Bgr<byte>[,] pixels:
+                case d5J<byte>[,] pixels:
                     return U7q(pixels);
 
-                case Bgra<byte>[,] pixels:
+                case gUO<byte>[,] pixels:
                     return i7S(pixels);
 
                 case TUZ<byte>[,] pixels:

@@ -1,3 +1,4 @@
+using cb;
 
 namespace cq
 {
@@ -32,13 +33,13 @@ namespace cq
         /// Converts a byte hue/saturation/value pixel to three channels. Hue counts in steps of two
         /// degrees.
         /// </summary>
-        public static void CrB(UUF<byte> source, ref Bgr<byte> target)
+        public static void CrB(UUF<byte> source, ref d5J<byte> target)
         {
             // With zero saturation there is no hue, so every channel takes the value and the hue
             // is ignored.
             if (0 == source.brK)
             {
-                target.B = target.G = target.R = source.srW;
+                target.zrt = target.hrG = target.sre = source.srW;
                 return;
             }
 
@@ -60,12 +61,12 @@ namespace cq
             // holds the ramp. Sectors above 4 all take the default branch.
             switch (sector)
             {
-                case 0: target.R = source.srW; target.G = rising; target.B = low; break;
-                case 1: target.R = falling; target.G = source.srW; target.B = low; break;
-                case 2: target.R = low; target.G = source.srW; target.B = rising; break;
-                case 3: target.R = low; target.G = falling; target.B = source.srW; break;
-                case 4: target.R = rising; target.G = low; target.B = source.srW; break;
-                default: target.R = source.srW; target.G = low; target.B = falling; break;
+                case 0: target.sre = source.srW; target.hrG = rising; target.zrt = low; break;
+                case 1: target.sre = falling; target.hrG = source.srW; target.zrt = low; break;
+                case 2: target.sre = low; target.hrG = source.srW; target.zrt = rising; break;
+                case 3: target.sre = low; target.hrG = falling; target.zrt = source.srW; break;
+                case 4: target.sre = rising; target.hrG = low; target.zrt = source.srW; break;
+                default: target.sre = source.srW; target.hrG = low; target.zrt = falling; break;
             }
         }
     }
@@ -75,9 +76,9 @@ namespace cq
         /// <summary>
         /// Returns a new three-channel pixel and leaves the source unchanged.
         /// </summary>
-        public static Bgr<byte> lrP(this UUF<byte> source)
+        public static d5J<byte> lrP(this UUF<byte> source)
         {
-            Bgr<byte> result = default(Bgr<byte>);
+            d5J<byte> result = default(d5J<byte>);
             UUF<byte>.CrB(source, ref result);
             return result;
         }

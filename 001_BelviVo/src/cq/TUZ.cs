@@ -1,3 +1,4 @@
+using cb;
 
 namespace cq
 {
@@ -37,22 +38,22 @@ namespace cq
         /// Copies the single value into all three channels, so the result is a grey pixel of the
         /// same intensity.
         /// </summary>
-        public static void erC(TUZ<T> source, ref Bgr<T> target)
+        public static void erC(TUZ<T> source, ref d5J<T> target)
         {
-            target.B = source.trn;
-            target.G = source.trn;
-            target.R = source.trn;
+            target.zrt = source.trn;
+            target.hrG = source.trn;
+            target.sre = source.trn;
         }
 
-        public static void YrI(TUZ<byte> source, ref Bgra<byte> target)
+        public static void YrI(TUZ<byte> source, ref gUO<byte> target)
         {
             // The one value fills all three colour channels.
-            target.B =
-                target.G =
-                target.R = source.trn;
+            target.qrN =
+                target.Arl =
+                target.qrR = source.trn;
             // The fourth channel is always set to 255, the largest byte value, whatever the source
             // holds.
-            target.A = 255;
+            target.Wri = 255;
         }
     }
 }

@@ -56,7 +56,7 @@ namespace cq {
             double shear, int thickness, rNW lineType);
 
 		[DllImport("opencv_world320", EntryPoint = "cvPutText", CallingConvention = CallingConvention.Cdecl)]
-		public unsafe static extern void PutText(xwJ* img, [MarshalAs(UnmanagedType.LPStr)] string text, Point2I origin, ref CvFont font, CvScalar color);
+		public unsafe static extern void PutText(xwJ* img, [MarshalAs(UnmanagedType.LPStr)] string text, qOi origin, ref CvFont font, CvScalar color);
 		
 		[DllImport("opencv_world320", EntryPoint = "cvGetTextSize", CallingConvention = CallingConvention.Cdecl)]
     	public unsafe static extern void GetTextSize( [MarshalAs(UnmanagedType.LPStr)] string text, ref CvFont font, ref QGw size, ref int baseline);
@@ -161,15 +161,15 @@ namespace cq {
             CvNative.Resize(&source, &destination, interpolation);
         }
         
-        public unsafe static void DrawPolylines(this  xwJ       image, List<Point2I[]> polylines, Bgra<byte> color, int thickness, bool closed) {
+        public unsafe static void DrawPolylines(this  xwJ       image, List<qOi[]> polylines, gUO<byte> color, int thickness, bool closed) {
             double backgroundWeight = 0.0;
             double alpha = 0.0;
             xwJ* background = null;
             // Translucency applies only when alpha is strictly between 0 and 255. At 0 or 255 no
             // clone is made and the draw stays fully opaque, so 0 does not mean invisible.
-            if (color.A > byte.MinValue && color.A < byte.MaxValue) {
+            if (color.Wri > byte.MinValue && color.Wri < byte.MaxValue) {
                 background = CvNative.CloneImage(&image);
-                alpha = color.A / 255.0;
+                alpha = color.Wri / 255.0;
                 backgroundWeight = 1.0 - alpha;
             }
             int[] pointCounts = new int[polylines.Count];
@@ -200,7 +200,7 @@ namespace cq {
         }
 
         
-        public  static unsafe void FillPolygons(this xwJ image, List<Point2I[]> polygons, Bgra<byte> color) {
+        public  static unsafe void FillPolygons(this xwJ image, List<qOi[]> polygons, gUO<byte> color) {
 		    int[] pointCounts = new int[polygons.Count];
 		    GCHandle[] handles = new GCHandle[polygons.Count];
 		    IntPtr[] pointers = new IntPtr[polygons.Count];
@@ -217,7 +217,7 @@ namespace cq {
             }
 	    }
         
-        public  static unsafe void DrawText(this xwJ image, object text, CvFont font, Point2I origin, Bgra<byte> color) {
+        public  static unsafe void DrawText(this xwJ image, object text, CvFont font, qOi origin, gUO<byte> color) {
             // The text is cast to string, so a non-string argument throws. It is marshalled as an
             // ANSI string, so characters outside the active code page may not survive.
             CvNative.PutText(&image, (string) text, origin, ref font, color.ToScalar());
@@ -233,16 +233,16 @@ namespace cq {
 		/// <summary>
 		/// Alpha is forced to 255 whatever the source colour holds.
 		/// </summary>
-		public static AN2 ToOpaqueScalar(this Bgr<byte> color) {
-            return new AN2{ue9 =  color.B, We6 =  color.G, Ceu =  color.R, pe4 =  byte.MaxValue};
+		public static AN2 ToOpaqueScalar(this d5J<byte> color) {
+            return new AN2{ue9 =  color.zrt, We6 =  color.hrG, Ceu =  color.sre, pe4 =  byte.MaxValue};
 		}
         
 		/// <summary>
 		/// The colour's own alpha is carried into the scalar's fourth channel. DrawPolylines reads
 		/// the same Wri field to decide on blending.
 		/// </summary>
-		public static AN2 ToScalar(this Bgra<byte> color) {
-            return new AN2{ue9 =  color.B, We6 =  color.G, Ceu =  color.R, pe4 =  color.A};
+		public static AN2 ToScalar(this gUO<byte> color) {
+            return new AN2{ue9 =  color.qrN, We6 =  color.Arl, Ceu =  color.qrR, pe4 =  color.Wri};
 		}
 
 

@@ -32,7 +32,7 @@ namespace cq
       public TResult vxW<TResult>(
          Func<TResult> function
       )
-         => ( (Func<TResult>)mvX.GetOrAdd(function , d => id.Memoizer.Memoize<TResult>(function)) )();
+         => ( (Func<TResult>)mvX.GetOrAdd(function , d => n5b.bvp<TResult>(function)) )();
 
       /// <summary>
       /// The cast back is valid because each key is only ever stored with a wrapper of its own
@@ -43,7 +43,7 @@ namespace cq
          Func<T , TResult> function ,
          T arg
       )
-         => ((Func<T , TResult>)mvX.GetOrAdd(function , d => id.Memoizer.Memoize<T , TResult>(function)))(arg);
+         => ((Func<T , TResult>)mvX.GetOrAdd(function , d => n5b.fv0<T , TResult>(function)))(arg);
 
       [MethodImpl(MethodImplOptions.NoInlining)]
       public TResult lxA<T1 , T2 , TResult>(
@@ -51,7 +51,7 @@ namespace cq
          T1 arg1 ,
          T2 arg2
       )
-         => ((Func<T1 , T2 , TResult>)mvX.GetOrAdd(function , d => id.Memoizer.Memoize<T1 , T2 , TResult>(function)))(arg1 , arg2);
+         => ((Func<T1 , T2 , TResult>)mvX.GetOrAdd(function , d => n5b.mvh<T1 , T2 , TResult>(function)))(arg1 , arg2);
 
       [MethodImpl(MethodImplOptions.NoInlining)]
       public TResult Txz<T1 , T2 , T3 , TResult>(
@@ -60,7 +60,7 @@ namespace cq
          T2 arg2 ,
          T3 arg3
       )
-         => ((Func<T1 , T2 , T3 , TResult>)mvX.GetOrAdd(function , d => id.Memoizer.Memoize<T1 , T2 , T3 , TResult>(function)))(arg1 , arg2 , arg3);
+         => ((Func<T1 , T2 , T3 , TResult>)mvX.GetOrAdd(function , d => n5b.evt<T1 , T2 , T3 , TResult>(function)))(arg1 , arg2 , arg3);
 
       [MethodImpl(MethodImplOptions.NoInlining)]
       public TResult FvE<T1 , T2 , T3 , T4 , TResult>(
@@ -70,6 +70,6 @@ namespace cq
          T3 arg3 ,
          T4 arg4
       )
-         => ((Func<T1 , T2 , T3 , T4 , TResult>)mvX.GetOrAdd(function , d => id.Memoizer.Memoize<T1 , T2 , T3 , T4 , TResult>(function)))(arg1 , arg2 , arg3 , arg4);
+         => ((Func<T1 , T2 , T3 , T4 , TResult>)mvX.GetOrAdd(function , d => n5b.kvG<T1 , T2 , T3 , T4 , TResult>(function)))(arg1 , arg2 , arg3 , arg4);
    }
 }

@@ -53,9 +53,9 @@ namespace cq
                 if (bits == 8)
                     result = ToPixelArray<TUZ<byte>>(bitmapData);
                 else if (bits == 24)
-                    result = ToPixelArray<Bgr<byte>>(bitmapData);
+                    result = ToPixelArray<d5J<byte>>(bitmapData);
                 else if (bits == 32)
-                    result = ToPixelArray<Bgra<byte>>(bitmapData);
+                    result = ToPixelArray<gUO<byte>>(bitmapData);
                 else
                     throw new NotSupportedException();
             }
@@ -66,18 +66,18 @@ namespace cq
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static Bgr<byte>[,] ToArrayRGB8(this object bitmap)
+        public static d5J<byte>[,] ToArrayRGB8(this object bitmap)
         {
             // The cast succeeds only when the conversion yields RGB8 elements. A bitmap of another
             // depth throws InvalidCastException here.
-            return (Bgr<byte>[,])RBU.y7n(bitmap.ToArray());
+            return (d5J<byte>[,])RBU.y7n(bitmap.ToArray());
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static Bgra<byte>[,] ToArrayBGRA32(this object bitmap)
+        public static gUO<byte>[,] ToArrayBGRA32(this object bitmap)
         {
             // The result is cast to a BGRA grid, so whatever the conversion returns must already
-            // be Bgra<byte>[,].
+            // be gUO<byte>[,].
             return RBU.d7B(bitmap.ToArray()).AsBGRA32Array();
         }
 
@@ -89,14 +89,14 @@ namespace cq
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static PN8 ToImageRGB8(this object bitmap)
         {
-            return new PN8((Bgr<byte>[,])bitmap.ToArrayRGB8());
+            return new PN8((d5J<byte>[,])bitmap.ToArrayRGB8());
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static Bgra<byte>[,] ConvertImageToBGRA32(this object imageObject)
+        public static gUO<byte>[,] ConvertImageToBGRA32(this object imageObject)
         {
             BitmapData bitmapData = null;
-            Bgra<byte>[,] result;
+            gUO<byte>[,] result;
             try
             {
                 // The lock is taken inside the try block, so a failed cast or lock still reaches
@@ -109,25 +109,25 @@ namespace cq
                     // Each palette index is expanded to a BGRA pixel with alpha forced to 255. The
                     // palette holds floats in 0..1, so Bb, Gb and Rb are read as the byte
                     // channels. An index past the palette's end throws.
-                    var convertFunc = new pwF<TUZ<byte>, Bgra<byte>>((TUZ<byte> value, ref Bgra<byte> cvresult) =>
+                    var convertFunc = new pwF<TUZ<byte>, gUO<byte>>((TUZ<byte> value, ref gUO<byte> cvresult) =>
                         {
                             //Bgra32 FCC "BGRA" 4 Blue, Green, Red, and Alpha data values (Byte)
-                            cvresult.B = (byte)palette[value.trn].Bb;
-                            cvresult.G = (byte)palette[value.trn].Gb;
-                            cvresult.R = (byte)palette[value.trn].Rb;
-                            cvresult.A = 255;
+                            cvresult.qrN = (byte)palette[value.trn].Bb;
+                            cvresult.Arl = (byte)palette[value.trn].Gb;
+                            cvresult.qrR = (byte)palette[value.trn].Rb;
+                            cvresult.Wri = 255;
                         });
-                    result = OwT.uFb<TUZ<byte>, Bgra<byte>>(ToPixelArray<TUZ<byte>>(bitmapData), convertFunc);
+                    result = OwT.uFb<TUZ<byte>, gUO<byte>>(ToPixelArray<TUZ<byte>>(bitmapData), convertFunc);
                 }
                 else if (bits == 24)
                 {
                     // Expands 24-bit pixels to the 32-bit BGRA layout, so all branches return the
                     // same element type.
-                    result = (Bgra<byte>[,])RBU.N7Y(ToPixelArray<Bgr<byte>>(bitmapData));
+                    result = (gUO<byte>[,])RBU.N7Y(ToPixelArray<d5J<byte>>(bitmapData));
                 }
                 else if (bits == 32)
                 {
-                    result = (Bgra<byte>[,])RBU.d7B(ToPixelArray<Bgra<byte>>(bitmapData));
+                    result = (gUO<byte>[,])RBU.d7B(ToPixelArray<gUO<byte>>(bitmapData));
                 }
                 else
                 {
@@ -220,13 +220,13 @@ namespace cq
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static Eto.Drawing.Bitmap ToBitmapRGB8(this rOG<Bgr<byte>> imageblock)
+        public static Eto.Drawing.Bitmap ToBitmapRGB8(this rOG<d5J<byte>> imageblock)
         {
             return CreateBitmap(imageblock, Eto.Drawing.PixelFormat.Format24bppRgb);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static Eto.Drawing.Bitmap ToBitmapBGRA32(this rOG<Bgra<byte>> imageblock)
+        public static Eto.Drawing.Bitmap ToBitmapBGRA32(this rOG<gUO<byte>> imageblock)
         {
             return CreateBitmap(imageblock, Eto.Drawing.PixelFormat.Format32bppRgba);
         }
@@ -256,7 +256,7 @@ namespace cq
         public static Eto.Drawing.Bitmap RGB8ArrayToBitmap(this object pixels)
         {
             Eto.Drawing.Bitmap result = null;
-            rOG<Bgr<byte>> imageBlock = BBD.AF1<Bgr<byte>>(pixels);
+            rOG<d5J<byte>> imageBlock = BBD.AF1<d5J<byte>>(pixels);
             try
             {
                 result = CreateBitmap(imageBlock, Eto.Drawing.PixelFormat.Format24bppRgb);
@@ -274,7 +274,7 @@ namespace cq
             Eto.Drawing.Bitmap result = null;
             // The input must already be a BGRA grid; any other array type fails this cast before
             // anything is allocated.
-            rOG<Bgra<byte>> imageBlock = BBD.AF1<Bgra<byte>>(pixels.AsBGRA32Array());
+            rOG<gUO<byte>> imageBlock = BBD.AF1<gUO<byte>>(pixels.AsBGRA32Array());
             try
             {
                 result = CreateBitmap(imageBlock, Eto.Drawing.PixelFormat.Format32bppRgba);
@@ -287,9 +287,9 @@ namespace cq
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private static Bgra<byte>[,] AsBGRA32Array(this object array)
+        private static gUO<byte>[,] AsBGRA32Array(this object array)
         {
-            return (Bgra<byte>[,])array;
+            return (gUO<byte>[,])array;
         }
 
         /// <summary>
@@ -297,12 +297,12 @@ namespace cq
         /// gives back the original pixel.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private static void SwapRedBlue(Bgra<byte> value, ref Bgra<byte> result)
+        private static void SwapRedBlue(gUO<byte> value, ref gUO<byte> result)
         {
-            result.B = value.R;
-            result.G = value.G;
-            result.R = value.B;
-            result.A = value.A;
+            result.qrN = value.qrR;
+            result.Arl = value.Arl;
+            result.qrR = value.qrN;
+            result.Wri = value.Wri;
         }
 
         /// <summary>
@@ -337,13 +337,13 @@ namespace cq
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static Eto.Drawing.Bitmap ToBitmapRGB8RowWise(this rOG<Bgr<byte>> imageblock)
+        public static Eto.Drawing.Bitmap ToBitmapRGB8RowWise(this rOG<d5J<byte>> imageblock)
         {
             return CreateBitmapRowWise(imageblock, Eto.Drawing.PixelFormat.Format24bppRgb);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static Eto.Drawing.Bitmap ToBitmapBGRA32RowWise(this rOG<Bgra<byte>> imageblock)
+        public static Eto.Drawing.Bitmap ToBitmapBGRA32RowWise(this rOG<gUO<byte>> imageblock)
         {
             return CreateBitmapRowWise(imageblock, Eto.Drawing.PixelFormat.Format32bppRgba);
         }

@@ -1,5 +1,4 @@
 using System;
-using cq;
 using System.Linq;
 
 namespace eltefen
@@ -30,21 +29,6 @@ namespace eltefen
 			h4E = dimension;
 			d4D = angle;
 
-		}
-
-		/// <summary>
-		/// A rectangle turned by the angle about its center.
-		/// </summary>
-		public QOl(
-		TGB rectangle,
-		float angle
-		)
-			: this(
-				new MGf(rectangle.X + rectangle.Width / 2f, rectangle.Y + rectangle.Q10() / 2f),
-				new HGE(rectangle.Width, rectangle.Q10()),
-				angle
-				)
-		{
 		}
 
 
@@ -135,7 +119,7 @@ namespace eltefen
 
 
 
-		public static implicit operator QOl(RectangleI value)
+		public static implicit operator QOl(dGN value)
 		{
 			return new QOl((TGB) value, 0.0f);
 		}

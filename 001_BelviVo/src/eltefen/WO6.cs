@@ -1,5 +1,4 @@
 using System;
-using cq;
 
 namespace eltefen
 {
@@ -16,15 +15,15 @@ namespace eltefen
 
 
 
-		public Point2I w4p()
+		public qOi w4p()
 		{
-			return new Point2I(
+			return new qOi(
 				n47,
 				t4F
 				);
 		}
 
-		public void r40(Point2I value)
+		public void r40(qOi value)
 		{
 			n47 = value.X;
 			t4F = value.Y;
@@ -51,7 +50,7 @@ namespace eltefen
 		/// <summary>
 		/// Zero on the edge; for radius 5 a point 3 away gives 2.
 		/// </summary>
-		public double H4X(Point2I point)
+		public double H4X(qOi point)
 		{
 			return Math.Abs(
 				bOp.w4C(w4p(), point)

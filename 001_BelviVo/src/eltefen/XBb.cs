@@ -19,7 +19,7 @@ namespace eltefen
 		{
 			// The rectangle starts at the origin and spans the full width and height, so the whole
 			// image is converted.
-			var b = new RectangleI( 0, 0, BBD.Width<TSource>( a ), BBD.cF3<TSource>( a ) );
+			var b = new dGN( 0, 0, BBD.Width<TSource>( a ), BBD.cF3<TSource>( a ) );
 
 			return S7W<TSource, TDestination>( a, b );
 		}
@@ -27,7 +27,7 @@ namespace eltefen
 		///  指定した範囲を指定した型に変換
 		/// </summary>
 		[MethodImpl( MethodImplOptions.NoInlining )]
-		public static TDestination[ , ] S7W<TSource, TDestination>( this object a, RectangleI b )
+		public static TDestination[ , ] S7W<TSource, TDestination>( this object a, dGN b )
 			where TSource : struct
 			where TDestination : struct
 		{
