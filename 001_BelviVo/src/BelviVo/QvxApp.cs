@@ -184,7 +184,7 @@ namespace BelviVo
             QvxUserIni = Path.Combine(HomeDir, StringResources.Get(216992));
 
             Diagnose = new Diagnose();
-            FileOperations = new RecycleBinFileOperations(HomeDir);
+            FileOperations = new QvxWin.Files.WindowsFileOperations();
             AccountManager = new LicenseManager(HomeDir);
 
             if (File.Exists(QvxIni))

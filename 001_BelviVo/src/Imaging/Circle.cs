@@ -36,6 +36,13 @@ namespace Imaging
 		/// collinear and neither chord may be vertical, or a slope or the denominator becomes
 		/// infinite or NaN.
 		/// </summary>
+		public Circle (float centerX, float centerY, float radius)
+		{
+			Bootstrap.Initialize();
+			this.CenterX = centerX;
+			this.CenterY = centerY;
+			this.Radius = radius;
+		}
 		public Circle (FloatPoint a, FloatPoint b, FloatPoint c)
 		{
 			double slopeAB, slopeBC, centerX, centerY;

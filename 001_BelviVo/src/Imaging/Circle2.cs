@@ -65,7 +65,7 @@ namespace Imaging
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public Double DistanceFromEdge(IntPoint point)
         {
-            return Math.Abs(PointExtensions.nmn(ToPoint(), point) - Radius);
+            return Math.Abs(PointExtensions.DistanceTo(ToPoint(), point) - Radius);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -132,7 +132,7 @@ namespace Imaging
         {
             // Source and destination need exactly the same colour layout, since the copy routine
             // reads both with one pixel size.
-            if (!MatchesColorInfo(GetColorInfo(a), GetColorInfo(b), TypeLayout.LayoutMatchMode.Strict))
+            if (!MatchesColorInfo(GetColorInfo(a), GetColorInfo(b), TypeLayout.LayoutMatchMode.All))
             {
                 throw new Exception(StringResources.Lookup(5696));
             }

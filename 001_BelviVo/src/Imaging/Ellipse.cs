@@ -43,7 +43,7 @@ namespace Imaging
             {
                 throw new ArgumentException (StringResources.Lookup(9306));
             }
-            return Fit(covMatrix[0, 0], Huh(covMatrix, 0, 1), Huh(covMatrix, 1, 1), center);
+            return Fit(covMatrix[0, 0], covMatrix[0, 1], covMatrix[1, 1], center);
         }
 		/// <summary>
 		/// The terms a, c and b are the variances and the covariance. Major and minor are the

@@ -585,6 +585,15 @@ namespace Imaging {
 			}
 			return Localize(ResponseMessages.TransferResult);
 		}
+		/// <summary>
+		/// A session that serves the files below root, starting in root itself.
+		/// </summary>
+		public FtpServer2(string root) {
+			rootPath = root;
+			currentPath = root;
+			culture = CultureInfo.CurrentCulture;
+			textEncoding = Encoding.ASCII;
+		}
 		static FtpServer2() {
 			invalidPathPattern = new Regex(string.Join(StringTable.Lookup(160992), Path.GetInvalidPathChars()
 				.Select(c => string.Format(CultureInfo.InvariantCulture, StringTable.Lookup(230720), (int)c))), RegexOptions.Compiled);

@@ -17,7 +17,7 @@ namespace Imaging
             // single-point path has length 0.
             for (int i = 1; i < path.Count; i++)
             {
-                length += PointExtensions.nmn(path[i - 1], path[i]);
+                length += PointExtensions.DistanceTo(path[i - 1], path[i]);
             }
 
             return length;
@@ -35,13 +35,13 @@ namespace Imaging
             {
                 IntPoint start = path[i - 1];
                 IntPoint end = path[i];
-                double segmentLength = PointExtensions.nmn(start, end);
+                double segmentLength = PointExtensions.DistanceTo(start, end);
                 // The strict comparison moves a distance that falls exactly on a vertex into the
                 // next segment, and a zero-length segment is never chosen, so the fraction below
                 // never divides by zero.
                 if (travelled + segmentLength > distance)
                 {
-                    double length = PointExtensions.nmn(start, end);
+                    double length = PointExtensions.DistanceTo(start, end);
                     // For a segment from (0,0) to (10,0) reached after 4 units of travel, the
                     // fraction is 0.4 and the point is (4,0).
                     double fraction = (distance - travelled) / length;
@@ -56,9 +56,9 @@ namespace Imaging
             }
 
             // A distance beyond the total length, a negative distance where no segment matches, or
-            // a path with fewer than two points returns IntPoint.imj with an angle of 0.
+            // a path with fewer than two points returns IntPoint.Empty with an angle of 0.
             angle = 0f;
-            return IntPoint.imj;
+            return IntPoint.Empty;
         }
 
         /// <summary>

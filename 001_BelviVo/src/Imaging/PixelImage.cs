@@ -297,7 +297,7 @@ namespace Imaging
             ParallelCopyState state = new ParallelCopyState();
             state.Owner = this;
             state.Source = mask;
-            VVC.CL6(new Action<PixelPoint>(state.CopyPixel), ImageFactory.Width<RgbaColor<byte>>(GetPixels()), ImageFactory.hwd<RgbaColor<byte>>(GetPixels()));
+            ParallelRunner.ForEachPixel(new Action<PixelPoint>(state.CopyPixel), ImageFactory.Width<RgbaColor<byte>>(GetPixels()), ImageFactory.hwd<RgbaColor<byte>>(GetPixels()));
         }
 
         /// <summary>
@@ -527,7 +527,7 @@ namespace Imaging
         /// </summary>
         public void SetAlpha(byte source)
         {
-            VVC.CL6(new Action<PixelPoint>(point =>
+            ParallelRunner.ForEachPixel(new Action<PixelPoint>(point =>
             {
                 if (GetPixels()[point.Y, point.X].Alpha == 0)
                 {
@@ -546,7 +546,7 @@ namespace Imaging
         /// </summary>
         public void ApplyMask(List<RgbaColor<byte>> maskColors)
         {
-            VVC.CL6(new Action<PixelPoint>(point =>
+            ParallelRunner.ForEachPixel(new Action<PixelPoint>(point =>
             {
                 RgbaColor<byte> pixel = GetPixels()[point.Y, point.X];
                 if (pixel.Alpha == 255 && maskColors.Any(c => RgbaExtensions.IsWithinTolerance(pixel, c)))
@@ -558,7 +558,7 @@ namespace Imaging
 
         public void Binarize()
         {
-            VVC.CL6(new Action<PixelPoint>(ClearMarkerPixel),
+            ParallelRunner.ForEachPixel(new Action<PixelPoint>(ClearMarkerPixel),
                 ImageFactory.Width<RgbaColor<byte>>(GetPixels()), ImageFactory.hwd<RgbaColor<byte>>(GetPixels()));
         }
 
@@ -572,7 +572,7 @@ namespace Imaging
             RgbaColor<byte> mask = RgbaColor<byte>.FromPackedInt(colorToMerge);
             RgbaColor<byte> value = RgbaColor<byte>.FromPackedInt(colorToAdd ?? 0);
 
-            VVC.CL6(new Action<PixelPoint>(point =>
+            ParallelRunner.ForEachPixel(new Action<PixelPoint>(point =>
             {
                 RgbaColor<byte> pixel = GetPixels()[point.Y, point.X];
                 if (pixel.Alpha != 0)

@@ -22,6 +22,15 @@ namespace Imaging
         }
 
         /// <summary>
+        /// The rectangle turned by angle about its centre.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public RotatedRect(FloatRect rect, Single angle)
+            : this(new FloatPoint(rect.X + rect.Width / 2f, rect.Y + rect.GetHeight() / 2f), rect.GetSize(), angle)
+        {
+        }
+
+        /// <summary>
         /// True only when every field equals default, so a zero-size rectangle away from the origin
         /// or with an angle is not empty.
         /// </summary>

@@ -129,7 +129,7 @@ namespace Imaging
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static IntPoint ToIntPoint(this FloatPoint point)
         {
-            return IntPoint.ymB(point);
+            return IntPoint.Round(point);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

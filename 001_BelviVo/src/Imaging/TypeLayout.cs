@@ -26,7 +26,7 @@ namespace Imaging
         /// <summary>
         /// Number of channels.
         /// </summary>
-        public int FieldCount { get => fieldCount; private set => fieldCount = value; }
+        public int FieldCount() => fieldCount;
 
         /// <summary>
         /// Number of bytes per element.
@@ -36,12 +36,12 @@ namespace Imaging
         /// <summary>
         /// Type of channel information.
         /// </summary>
-        public Type PrimitiveType { get => primitiveType; private set => primitiveType = value; }
+        public Type PrimitiveType() => primitiveType;
 
         /// <summary>
         /// Total size of the type in bytes.
         /// </summary>
-        public int ComputeTotalSize => Size * FieldCount;
+        public int ComputeTotalSize() => Size * FieldCount();
 
         /// <summary>
         /// Constructs type information for T.
@@ -73,8 +73,8 @@ namespace Imaging
             Type data;
             int channels;
             Deconstruct(type, out data, out channels);
-            info.FieldCount = channels;
-            info.PrimitiveType = data;
+            info.fieldCount = channels;
+            info.primitiveType = data;
             // Size is the byte size of one channel's primitive type, not of the whole struct. For
             // three byte channels, Size is 1 and ComputeTotalSize is 3.
             info.Size = Marshal.SizeOf(data);
@@ -146,25 +146,25 @@ namespace Imaging
                     return false;
                 }
 
-                return this.PrimitiveType == other.PrimitiveType;
+                return this.PrimitiveType() == other.PrimitiveType();
             }
 
             // Structure ignores the declared type, so two different structs with three byte
             // channels each match.
             if (fields == LayoutMatchMode.Structure)
             {
-                if (this.FieldCount != other.FieldCount)
+                if (this.FieldCount() != other.FieldCount())
                 {
                     return false;
                 }
 
-                return this.PrimitiveType == other.PrimitiveType;
+                return this.PrimitiveType() == other.PrimitiveType();
             }
 
             // Data compares only the channel type, so channel count may differ.
             if (fields == LayoutMatchMode.Data)
             {
-                return this.PrimitiveType == other.PrimitiveType;
+                return this.PrimitiveType() == other.PrimitiveType();
             }
 
             // Reached only for a mode value outside the three handled above.
@@ -176,7 +176,18 @@ namespace Imaging
         /// </summary>
         public override string ToString()
         {
-            return string.Format("{0}x{1}", DeclaredType.Name, PrimitiveType.Name);
+            return string.Format("{0}x{1}", DeclaredType.Name, PrimitiveType().Name);
+        }
+
+        /// <summary>
+        /// How strictly two layouts must agree: All compares the declared type, Structure the
+        /// channel count, Data only the channel type (see IsLayoutMatch).
+        /// </summary>
+        public enum LayoutMatchMode
+        {
+            All,
+            Structure,
+            Data
         }
     }
 }

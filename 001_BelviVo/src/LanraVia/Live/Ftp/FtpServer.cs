@@ -7,7 +7,7 @@ using LanraVia.Live.Ftp;
 namespace LanraVia.Live.Ftp
 {
   /// <summary>
-  /// Accepts TCP clients on one port and wraps each in an FtpClient; every client's file-added,
+  /// Accepts TCP clients on one port and wraps each in an FtpServer2 session; every client's file-added,
   /// file-deleted and message events are re-raised on this server's own events.
   /// </summary>
   public class FtpServer : IDisposable, IFtpServer
@@ -16,7 +16,7 @@ namespace LanraVia.Live.Ftp
 
 
         private static readonly object LOCK_OBJECT = new object();
-        private List<FtpClient> ftpClients;
+        private List<Imaging.FtpServer2> ftpClients;
         private List<System.Net.Sockets.TcpListener> TcpListeners;
         List<IPEndPoint> _endpoints;
         private bool _serverActive = false;
@@ -44,7 +44,7 @@ namespace LanraVia.Live.Ftp
 
             _root = root;
 
-            ftpClients = new List<FtpClient>();
+            ftpClients = new List<Imaging.FtpServer2>();
 
             try
             {
@@ -123,11 +123,11 @@ namespace LanraVia.Live.Ftp
             TcpClient client = TcpListener.EndAcceptTcpClient(res);
 
 
-            var fc = new FtpClient(_root);
+            var fc = new Imaging.FtpServer2(_root);
             // Subscribed before the connection is handed over so a client that is disposed at once
             // is still removed from the list.
             fc.Disposed += fc_disposed;
-            fc.Do_AcceptTcpClient(client);
+            fc.ReceiveData(client);
             fc.OnFileAdded += Client_OnFileAdded;
             fc.OnFileDeleted += Client_OnFileDeleted;
             fc.OnMessage += Client_OnMessage;
@@ -174,7 +174,7 @@ namespace LanraVia.Live.Ftp
             if (_disposing)
                 return;
 
-            var fc = (FtpClient)sender;
+            var fc = (Imaging.FtpServer2)sender;
             lock (LOCK_OBJECT)
             {
                 ftpClients.Remove(fc);
@@ -205,7 +205,7 @@ namespace LanraVia.Live.Ftp
 
                     lock (LOCK_OBJECT)
                     {
-                        foreach (FtpClient fc in ftpClients)
+                        foreach (Imaging.FtpServer2 fc in ftpClients)
                         {
                             if (fc != null)
                                 fc.Dispose();

@@ -1,0 +1,77 @@
+using System;
+using System.Runtime.CompilerServices;
+
+namespace Imaging;
+
+/// <summary>
+/// A rectangle of whole pixels: its top-left corner and its size.
+/// </summary>
+public struct ConversionContext
+{
+	public static readonly ConversionContext nUF;
+
+	private int x;
+	private int y;
+	private int width;
+	private int height;
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public ConversionContext(int x, int y, int width, int height)
+	{
+		this.x = x;
+		this.y = y;
+		this.width = width;
+		this.height = height;
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public ConversionContext(IntPoint location, IntSize size) : this(location.X, location.Y, size.Width, size.GetHeight())
+	{
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public static ConversionContext FromLTRB(int left, int top, int right, int bottom)
+	{
+		return new ConversionContext(left, top, right - left, bottom - top);
+	}
+
+	public int X { get { return x; } set { x = value; } }
+
+	public int Y { get { return y; } set { y = value; } }
+
+	public int Width { get { return width; } set { width = value; } }
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public int GetHeight() => height;
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public int OlN() => height;
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public void SetHeight(int a) => height = a;
+
+	public int Left() => x;
+
+	public int Top() => y;
+
+	public int Right() => x + width;
+
+	public int Bottom() => y + height;
+
+	public int Dlt() => Top();
+
+	public int Olc() => Right();
+
+	public int Vl8() => Bottom();
+
+	/// <summary>
+	/// Becomes the overlap of this and rect; no overlap leaves the empty rectangle.
+	/// </summary>
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public void IntersectWith(ConversionContext rect)
+	{
+		int left = Math.Max(Left(), rect.Left()), top = Math.Max(Top(), rect.Top());
+		int right = Math.Min(Right(), rect.Right()), bottom = Math.Min(Bottom(), rect.Bottom());
+		this = right >= left && bottom >= top ? FromLTRB(left, top, right, bottom) : nUF;
+	}
+}

@@ -1,0 +1,7 @@
+namespace Imaging;
+/// <summary>
+/// Marks a pixel of several channels.
+/// </summary>
+public interface IMultiChannel
+{
+}

@@ -1,0 +1,7 @@
+namespace Imaging;
+/// <summary>
+/// Marks a pixel struct whose instance fields are its channels (see TypeLayout).
+/// </summary>
+public interface IPixelValue
+{
+}
