@@ -1,20 +1,14 @@
-using System;
-
 namespace LanraVia.Db
 {
     /// <summary>
-    /// Bits of the Flags of route points.
+    /// Flags the program sets on route points it makes itself.
     /// </summary>
-    public static class MarkpointFlags
+    public class MarkpointFlags
     {
-        /// <summary>
-        /// Bits the program sets on points it makes itself; they take the bit after those of
-        /// ePointFlags.
-        /// </summary>
-        [Flags]
         public enum eInternatFlags
         {
-            IsBingNaviDirection = 0x8
+            /// <summary>A direction of a calculated route, not a station the user set.</summary>
+            IsBingNaviDirection = ePointFlags.IsRelevant,
         }
     }
 }
