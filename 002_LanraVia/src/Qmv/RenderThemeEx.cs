@@ -1,5 +1,4 @@
 #region using
-using LanraVia.Lorreren;
 using LanraVia.Portal;
 using LanraVia.Qmv.Xml.MapsForge;
 using System;
