@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.IO;
 using System.Text;
 using System.Xml;
@@ -240,6 +241,47 @@ namespace LanraVia
             if (value < closest && i > 0) fraction = (closest - value) / (closest - ascending[i - 1]);
             else if (value > closest && i < ascending.Count - 1) fraction = -(value - closest) / (ascending[i + 1] - closest);
             return closest;
+        }
+
+        /// <summary>The color's bytes as BitConverter gives them: [0] blue, [1] green, [2] red, [3] alpha.</summary>
+        public static byte[] Color2Argb(int color) => BitConverter.GetBytes(color);
+
+        /// <summary>Writes the text (UTF-8) into the stream.</summary>
+        public static void CopyStringStream(string text, System.IO.Stream stream)
+        {
+            var bytes = Encoding.UTF8.GetBytes(text ?? "");
+            stream.Write(bytes, 0, bytes.Length);
+        }
+
+        /// <summary>The whole stream read as UTF-8 text.</summary>
+        public static string CopyStringStream(System.IO.Stream stream)
+        {
+            using (var reader = new System.IO.StreamReader(stream, Encoding.UTF8))
+                return reader.ReadToEnd();
+        }
+
+        /// <summary>The date as OLE Automation date (days since 30 Dec 1899), as the tracking gateway counts.</summary>
+        public static double ToOADate(DateTime date) => date.ToOADate();
+
+        public static DateTime FromOADate(double oadate) => DateTime.FromOADate(oadate);
+
+        /// <summary>Only the letters a-z, A-Z and digits of s, with the spaces and the '+' kept when asked.</summary>
+        public static string Filter_09azAZ(string s, bool keepspaces, bool keepplus)
+        {
+            if (s == null) return null;
+            var sb = new StringBuilder(s.Length);
+            foreach (var c in s)
+                if ((c >= 'a' && c <= 'z') || (c >= 'A' && c <= 'Z') || (c >= '0' && c <= '9') || (keepspaces && c == ' ') || (keepplus && c == '+'))
+                    sb.Append(c);
+            return sb.ToString();
+        }
+
+        /// <summary>The parts of s between separators with each repeated part left out (the first stays).</summary>
+        public static string FilterDoublettes(string s, string separator)
+        {
+            if (s == null) return null;
+            var parts = s.Split(new[] { separator }, StringSplitOptions.RemoveEmptyEntries);
+            return string.Join(separator, parts.Distinct());
         }
     }
 }

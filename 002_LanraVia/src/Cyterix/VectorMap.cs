@@ -787,7 +787,7 @@ namespace LanraVia.Qmv
 
                 if (do_online_check)
                 {
-                    var canopenrequk = await QvShopCommercialMaps.OnlineCheckMap(_map.ModuleId, user);
+                    var canopenrequk = await QvShopCommercialMaps.OnlineCheckMap(_map.GetModuleId().Split('\t')[0], user);
 
                     if (!canopenrequk)
                     {

@@ -9,6 +9,9 @@ namespace LanraVia.Db
     public class Photo : IMark, IMarkStyle
     {
         /// <summary>The stored columns, for SQLiteConnectionEx's fast queries.</summary>
+        /// <summary>The photo columns a search text is also looked for in ({0}: the text, quotes doubled).</summary>
+        public static string SqlExtraSearch => "(Filename LIKE '%{0}%' ESCAPE '#' OR Path LIKE '%{0}%' ESCAPE '#' OR Tags LIKE '%{0}%' ESCAPE '#' OR City LIKE '%{0}%' ESCAPE '#' OR Country LIKE '%{0}%' ESCAPE '#')";
+
         public static string SqlSelectAll => "Select Id,IdCat,Deleted,Name,Info,Visible,Summary,Source,Flags,Rating,Layer,Datetime,Created,Modified,Color1,Color2,Size1,Size2,Symbol,Flagstyle,MarkStyleExXml,LinksXml,Drive,Path,Filename,Lat,Lon,Alt,SizeBytes,Exif,Tags,Continent,CountryCode,Country,City,Thumb32,Thumb128,Thumb512,PhotoDataExXml FROM Photo";
 
         [PrimaryKey, AutoIncrement]

@@ -12,7 +12,7 @@ namespace LanraVia.Db
     /// </summary>
     public class RouteEx : IMarkEx, IComparable
     {
-        public RouteEx(Route mark, ViewModel viewmodel)
+        public RouteEx(Route mark, ViewModel viewmodel = null)
         {
             Mark = mark;
             Viewmodel = viewmodel;
@@ -73,7 +73,16 @@ namespace LanraVia.Db
             return area;
         }
 
-        public Navi.Profiles.Profile Profile => (Mark as Route)?.Profile ?? new Navi.Profiles.Profile();
+        public Navi.Profiles.Profile Profile
+        {
+            get => (Mark as Route)?.Profile ?? new Navi.Profiles.Profile();
+            set { if (Mark is Route route) route.Profile = value; }
+        }
+
+        /// <summary>Set when the next save has to write the route points too.</summary>
+        public bool NeedFullsave { get; set; }
+
+        public int PointsCount => RWPs.Count;
 
         /// <summary>
         /// The routing engine of the profile, made on first use; it starts from the stored result

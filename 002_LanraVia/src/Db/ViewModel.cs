@@ -476,7 +476,7 @@ namespace LanraVia.Db
             return HasRoutes ? Datamodel.GetItems<Route>(catid, sort, where) : Enumerable.Empty<Route>();
         }
 
-        public IEnumerable<MapItem> GetMaps(int catid, string sort = null, string where = null)
+        public IEnumerable<MapItem> GetMaps(int catid = 0, string sort = null, string where = null)
         {
             return HasMaps ? Datamodel.GetItems<MapItem>(catid, sort, where) : Enumerable.Empty<MapItem>();
         }

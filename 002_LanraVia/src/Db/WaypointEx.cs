@@ -12,11 +12,17 @@ namespace LanraVia.Db
     /// </summary>
     public class WaypointEx : IMarkEx, IComparable
     {
-        public WaypointEx(Waypoint mark, ViewModel viewmodel)
+        public WaypointEx(Waypoint mark, ViewModel viewmodel = null)
         {
             Mark = mark;
             Viewmodel = viewmodel;
             ID = DbExtensions.NewRandomID;
+        }
+
+        /// <summary>With a fixed ID, so the same place always gives the same mark (e.g. from its coordinate's hash).</summary>
+        public WaypointEx(Waypoint mark, ViewModel viewmodel, long id) : this(mark, viewmodel)
+        {
+            ID = id;
         }
 
         public EnumsConsts.eDatatypes Datatype => EnumsConsts.eDatatypes.Waypoint;

@@ -7,6 +7,15 @@ namespace LanraVia.Geo
 
     public class Address
     {
+        /// <summary>Geocoding of an address ({0}: the address, {1}: language, {2}: key).</summary>
+        public const string GoogleGeocodeUrl = "https://maps.googleapis.com/maps/api/geocode/json?address={0}&language={1}&key={2}";
+
+        /// <summary>The box the geocoding prefers ({0} south, {1} west, {2} north, {3} east).</summary>
+        public const string GoogleGeocodeBounds = "&bounds={0},{1}|{2},{3}";
+
+        /// <summary>Places near a point ({0}: type and keyword, {1} lat, {2} lon, {3} radius in meters, {4} language, {5} key).</summary>
+        public const string GooglePlacesUrl = "https://maps.googleapis.com/maps/api/place/nearbysearch/json?{0}&location={1},{2}&radius={3}&language={4}&key={5}";
+
         public double Lat;
 
         public double Lon;

@@ -29,6 +29,25 @@ namespace LanraVia.Geo
             this[Count - 1].Add(point);
         }
 
+        /// <summary>
+        /// The point of all segments closest to c, and its distance in meters; closest stays null
+        /// without points.
+        /// </summary>
+        public void ClosestPoint(Coordinate c, out double dist, out Coordinate closest)
+        {
+            dist = double.MaxValue;
+            closest = null;
+            foreach (var segment in this)
+            {
+                int i = segment.ClosestPoint(c, out double d);
+                if (i >= 0 && d < dist)
+                {
+                    dist = d;
+                    closest = segment[i].Coordinate;
+                }
+            }
+        }
+
         /// <summary>All points of all segments as one segment.</summary>
         public Segment AllJoined()
         {

@@ -62,7 +62,7 @@ namespace LanraVia.Portal
                     foreach (var p in q.GetMaps().ToList())
                     {
                         var url = p.UrlLocal;
-                        var sqlcon = _allMyData.OpenNewSqliteDb(url);
+                        var sqlcon = _allMyData.OpenNewSqliteDb(url, true);
                         vecmap = new VectorMap(sqlcon);
                         vecmap.OpenForRead();
                         AddVectormapSearch(vecmap, query, center, radius_meter, where, flags);

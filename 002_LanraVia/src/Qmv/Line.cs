@@ -18,6 +18,11 @@ namespace LanraVia.Qmv
 
 	public class Line : IVectorMapItem
 	{
+		/// <summary>Table and columns of the lines in a vector map database (VectorMap).</summary>
+		public const string LinesTablename = "Lines";
+		public const string _Id = "_id";
+		public const string StyleColumnName = "style";
+
 		public long Id { get; set; }
 		public string Label { get; set; }
 		public byte[] Coords { get; set; }

@@ -5,6 +5,15 @@ namespace LanraVia.Qmv
 {
 	public class Poi : IVectorMapItem
 	{
+		/// <summary>Table and columns of the points of interest in a vector map database (VectorMap).</summary>
+		public const string PoisTablename = "Pois";
+		public const string MinMaxZ = "minz";
+		public const string LatColumnName = "lat";
+		public const string LonColumnName = "lon";
+		public const string InfoColumnName = "info";
+		public const string StyleColumnName = "style";
+		public const string BitmapIdColumnName = "flags";
+
 		public long Id { get; set; }		//DB id
 		public string Label { get; set; }
 		public string Info { get; set; }	//OTHER tags

@@ -13,6 +13,9 @@ namespace LanraVia.Qmv
     /// </summary>
     public class StyleTags
     {
+        /// <summary>The table of the styles in a vector map database (VectorMap).</summary>
+        public const string StylesTablename = "Styles";
+
         int _id = 0;
         public int Id { get => _id; set => _id = value; }
 

@@ -5,6 +5,11 @@ namespace LanraVia.Qmv
 {
 	public class Tile : IVectorMapItem
 	{
+		/// <summary>Table and columns of the raster tiles in a vector map database (VectorMap).</summary>
+		public const string TilesTablename = "Tiles";
+		public const string _Id = "_id";
+		public const string BitmapColumnName = "bitmap";
+
 		public long Id { get; set; }
 		public byte[] Bitmap { get; set; }
 		public float Top { get; set; }

@@ -4,6 +4,9 @@ namespace LanraVia.Qmv
 {
     public class RenderTheme
     {
+        /// <summary>The table of the render themes in a vector map database (VectorMap).</summary>
+        public const string RenderThemesTablename = "RenderThemes";
+
 		public RenderTheme()
 		{
 		}

@@ -165,7 +165,7 @@ namespace LanraVia.Portal.Geonames
                         // gives 2.0. It depends on the device clock and zone.
                         coo.More.CurrentTimezomeOffset = (float)Math.Round((dt - DateTime.Now).TotalHours, 1);
                     }
-                    else if (t.rawOffset.IsBetween(-24, 24))
+                    else if (HelperX.IsBetween(t.rawOffset, -24, 24))
                     {
                         coo.More.GmtTimezomeOffset = t.rawOffset;
                     }
