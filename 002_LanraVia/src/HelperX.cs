@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Xml;
 using System.Xml.Serialization;
@@ -201,6 +202,55 @@ namespace LanraVia
             }
         }
 
+        /// <summary>The object as JSON in UTF-8 bytes (byte arrays inside as base64).</summary>
+        public static byte[] SerialiseJsonBinary(object data) => data == null ? null : Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(data));
+
+        /// <summary>The object written by SerialiseJsonBinary; default when there are no bytes.</summary>
+        public static T DeserialiseJsonBinary<T>(byte[] data) => data == null || data.Length == 0 ? default(T) : JsonConvert.DeserializeObject<T>(Encoding.UTF8.GetString(data));
+
+        /// <summary>The four bytes of an ARGB color: alpha, red, green, blue.</summary>
+        public static byte[] Color2Argb(int color) => new[] { (byte)(color >> 24), (byte)(color >> 16), (byte)(color >> 8), (byte)color };
+
+        /// <summary>Writes the text into the stream as UTF-8.</summary>
+        public static void CopyStringStream(string text, Stream stream)
+        {
+            var bytes = Encoding.UTF8.GetBytes(text ?? "");
+            stream.Write(bytes, 0, bytes.Length);
+        }
+
+        /// <summary>The rest of the stream as UTF-8 text.</summary>
+        public static string CopyStringStream(Stream stream)
+        {
+            using (var reader = new StreamReader(stream, Encoding.UTF8, true, 1024, true))
+                return reader.ReadToEnd();
+        }
+
+        public static double ToOADate(DateTime d) => d.ToOADate();
+
+        public static DateTime FromOADate(double d) => DateTime.FromOADate(d);
+
+        /// <summary>The text of an embedded resource (see FindResourceName for the name); null when there is none.</summary>
+        public static string ReadTextFromResource(string name, System.Reflection.Assembly assembly = null)
+        {
+            var bytes = ReadImageFromResource(FindResourceName(name, assembly) ?? name, assembly);
+            return bytes == null ? null : Encoding.UTF8.GetString(bytes);
+        }
+
+        /// <summary>Only the digits, signs and decimal points of the text, e.g. "ca. 12.5 m" gives "12.5".</summary>
+        public static string Filter_digit(string s) => s == null ? null : new string(s.Where(c => char.IsDigit(c) || c == '.' || c == '-' || c == '+').ToArray()).Trim('.');
+
+        /// <summary>Only the ASCII characters of the text.</summary>
+        public static string FilterOnlyASCII(string s) => s == null ? null : new string(s.Where(c => c < 128).ToArray());
+
+        /// <summary>Only the letters and digits of the text, and spaces and '+' where asked for.</summary>
+        public static string Filter_09azAZ(string s, bool keepspaces, bool keepplus) => s == null ? null : new string(s.Where(c => char.IsLetterOrDigit(c) || (keepspaces && c == ' ') || (keepplus && c == '+')).ToArray());
+
+        /// <summary>The parts of the text between separators, each kept once, e.g. "a+b+a" gives "a+b".</summary>
+        public static string FilterDoublettes(string s, string separator) => s == null ? null : string.Join(separator, s.Split(new[] { separator }, StringSplitOptions.RemoveEmptyEntries).Distinct());
+
+        /// <summary>True when the job was cancelled.</summary>
+        public static bool CheckCancelRequested(System.Threading.CancellationToken token, string source) => token.IsCancellationRequested;
+
         public static bool IsGerman => Localization.LocalizedStrings.IsGerman;
 
         /// <summary>An html link to url showing text (the url when text is null); null when url is no link (http, www., mailto:).</summary>
@@ -241,47 +291,6 @@ namespace LanraVia
             if (value < closest && i > 0) fraction = (closest - value) / (closest - ascending[i - 1]);
             else if (value > closest && i < ascending.Count - 1) fraction = -(value - closest) / (ascending[i + 1] - closest);
             return closest;
-        }
-
-        /// <summary>The color's bytes as BitConverter gives them: [0] blue, [1] green, [2] red, [3] alpha.</summary>
-        public static byte[] Color2Argb(int color) => BitConverter.GetBytes(color);
-
-        /// <summary>Writes the text (UTF-8) into the stream.</summary>
-        public static void CopyStringStream(string text, System.IO.Stream stream)
-        {
-            var bytes = Encoding.UTF8.GetBytes(text ?? "");
-            stream.Write(bytes, 0, bytes.Length);
-        }
-
-        /// <summary>The whole stream read as UTF-8 text.</summary>
-        public static string CopyStringStream(System.IO.Stream stream)
-        {
-            using (var reader = new System.IO.StreamReader(stream, Encoding.UTF8))
-                return reader.ReadToEnd();
-        }
-
-        /// <summary>The date as OLE Automation date (days since 30 Dec 1899), as the tracking gateway counts.</summary>
-        public static double ToOADate(DateTime date) => date.ToOADate();
-
-        public static DateTime FromOADate(double oadate) => DateTime.FromOADate(oadate);
-
-        /// <summary>Only the letters a-z, A-Z and digits of s, with the spaces and the '+' kept when asked.</summary>
-        public static string Filter_09azAZ(string s, bool keepspaces, bool keepplus)
-        {
-            if (s == null) return null;
-            var sb = new StringBuilder(s.Length);
-            foreach (var c in s)
-                if ((c >= 'a' && c <= 'z') || (c >= 'A' && c <= 'Z') || (c >= '0' && c <= '9') || (keepspaces && c == ' ') || (keepplus && c == '+'))
-                    sb.Append(c);
-            return sb.ToString();
-        }
-
-        /// <summary>The parts of s between separators with each repeated part left out (the first stays).</summary>
-        public static string FilterDoublettes(string s, string separator)
-        {
-            if (s == null) return null;
-            var parts = s.Split(new[] { separator }, StringSplitOptions.RemoveEmptyEntries);
-            return string.Join(separator, parts.Distinct());
         }
     }
 }

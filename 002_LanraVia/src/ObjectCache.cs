@@ -18,6 +18,11 @@ namespace LanraVia
             _maxItems = maxitems;
         }
 
+        /// <summary>A cache without a size limit.</summary>
+        public ObjectCache() : this(int.MaxValue, "")
+        {
+        }
+
         public void Dispose()
         {
             foreach (var el in this.Values)

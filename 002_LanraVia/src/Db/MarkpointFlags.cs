@@ -1,14 +1,20 @@
+using System;
+
 namespace LanraVia.Db
 {
     /// <summary>
-    /// Flags the program sets on route points it makes itself.
+    /// Bits of the Flags of route points.
     /// </summary>
-    public class MarkpointFlags
+    public static class MarkpointFlags
     {
+        /// <summary>
+        /// Bits the program sets on points it makes itself; they take the bit after those of
+        /// ePointFlags.
+        /// </summary>
+        [Flags]
         public enum eInternatFlags
         {
-            /// <summary>A direction of a calculated route, not a station the user set.</summary>
-            IsBingNaviDirection = ePointFlags.IsRelevant,
+            IsBingNaviDirection = 0x8
         }
     }
 }

@@ -25,7 +25,7 @@ namespace LanraVia.Db
 
         public static void SetValue(ViewModel vm, string key, string value)
         {
-            vm.GetConenction().InsertOrReplace(new Meta { Key = key, Value = value, Created = DateTime.UtcNow });
+            vm.GetConenction().Execute("INSERT OR REPLACE INTO Meta (Key, Value, Created, IsCrypt) VALUES (?, ?, ?, ?)", key, value, DateTime.UtcNow, false);
         }
     }
 }
