@@ -12,7 +12,7 @@ namespace LanraVia
         private string _name;
         private int _maxItems;
 
-        public ObjectCache(int maxitems, string name)
+        public ObjectCache(int maxitems = 1000, string name = "")
         {
             _name = name;
             _maxItems = maxitems;

@@ -43,7 +43,8 @@ namespace LanraVia.Db
 
         /// <summary>The stations among the route points (see RouteEx.JustStations).</summary>
         public static List<RouteWaypoint> JustStations(this List<RouteWaypoint> rwps) => RouteEx.JustStations(rwps);
-            /// <summary>The device or cloud a mark comes from; null for marks of local files.</summary>
+
+        /// <summary>The device or cloud a mark comes from; null for marks of local files.</summary>
         public static IExternalDataProvider ExternalDataProvider(this IMarkEx markex)
         {
             return (markex?.Mark as FileItem)?.ExternalDataProvider ?? (markex?.Mark as GpsDevice)?.ExternalDataProvider;

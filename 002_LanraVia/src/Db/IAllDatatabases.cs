@@ -31,10 +31,10 @@ namespace LanraVia.Db
         string DownloadDir { get; set; }
         bool GetFileExists(string file);
         Task<Stream> GetReadFileStream(string file);
-        bool GetDirExist(string dir, bool justAdmin);
+        bool GetDirExist(string dir, bool isCreateIfMissing = false);
         Task<Stream> GetWriteFileStream(string file);
         bool DeleteFile(string path);
-        bool DeleteFolder(string path, bool recursive);
+        bool DeleteFolder(string path, bool recursive = true);
         void SetFileLastWriteTime(string path, DateTime dateTime);
         ViewModel Import(string path);
         List<string> GetFiles(string dir, string searchPattern, bool returnDirectoriesInList);

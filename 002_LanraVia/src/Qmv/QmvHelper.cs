@@ -147,7 +147,7 @@ namespace LanraVia.Qmv
 			return GetLabelK(nounicode ? HelperX.FilterOnlyASCII(item.Label) : item.Label, k);
 		}
 
-		public static string GetLabelK(string itemlabel, string k)
+		public static string GetLabelK(this string itemlabel, string k)
 		{
 			// Returns null on an empty label, and the whole label when it has no ':' or no key is
 			// given.

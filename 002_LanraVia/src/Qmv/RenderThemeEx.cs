@@ -931,7 +931,7 @@ namespace LanraVia.Qmv
             }
             else if (values.StartsWith("[]"))
             {
-                return NavlogTools.RenderThemeRuleMatch(values, v);
+                return LorrerenTools.RenderThemeRuleMatch(values, v);
             }
             else
             {
