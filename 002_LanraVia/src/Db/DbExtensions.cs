@@ -53,6 +53,9 @@ namespace LanraVia.Db
         /// <summary>The real path of a path relative to the program's root folder.</summary>
         public static string ToRealPath(this string qvmpath) => Files.Rootfolder.ToRealPath(qvmpath);
 
+        /// <summary>True when a synced mark keeps its stored dates on saving (IMarkSync.KeepDates).</summary>
+        public static bool SyncKeepCreatedDate(this IMark mark) => (mark as IMarkSync)?.KeepDates ?? false;
+
         /// <summary>The kind of record a mark is.</summary>
         public static EnumsConsts.eDatatypes Datatype(this IMark mark) => DbHelper.Datatype(mark);
 

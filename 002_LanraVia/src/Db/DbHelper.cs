@@ -647,7 +647,7 @@ namespace LanraVia.Db
 			return null;
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static IMarkEx NewMarkEx(IMark mark, ViewModel viewmodel, IDbOperations dboperations = null, IMarkEx parent = null)
+		public static IMarkEx NewMarkEx(IMark mark, ViewModel viewmodel = null, IDbOperations dboperations = null, IMarkEx parent = null)
 		{
 			if (mark != null)
 			{

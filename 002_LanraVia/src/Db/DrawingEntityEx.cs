@@ -53,6 +53,19 @@ namespace LanraVia.Db
             Viewmodel?.SavePoint(Mark as IMarkPoint);
         }
 
+        /// <summary>Puts a point into the entity's outline at insert_at, or at its end when that is past it.</summary>
+        public void AddPoint(IMarkPoint point, int insert_at = int.MaxValue)
+        {
+            var dre = (DrawingEntity)Mark;
+            if (dre.Segment == null) dre.Segment = new Segment();
+            if (insert_at >= dre.Segment.Count)
+                dre.Segment.Add(point);
+            else
+                dre.Segment.Insert(Math.Max(0, insert_at), point);
+        }
+
+        public int CountPoints() => (Mark as DrawingEntity)?.Segment?.Count ?? 0;
+
         public override string ToString() => Mark?.Name;
 
         public int CompareTo(object obj) => string.Compare(Mark?.Name, (obj as IMarkEx)?.Mark?.Name, StringComparison.CurrentCulture);

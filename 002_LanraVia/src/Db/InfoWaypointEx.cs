@@ -1,23 +1,22 @@
+using LanraVia.Geo;
+using LanraVia.Qmv;
+
 namespace LanraVia.Db
 {
     /// <summary>
-    /// A waypoint that only shows information found on the map (a traffic section, a poi) and is
-    /// stored in no database.
+    /// A waypoint made only to show an info (a traffic message, a POI) with the style it is drawn
+    /// in; it is not stored.
     /// </summary>
     public class InfoWaypointEx : WaypointEx
     {
-        public InfoWaypointEx(Geo.Coordinate coordinate, string name, string info, Qmv.SingleStyle style)
-            : base(new Waypoint { Name = name, Info = info }, null)
+        public InfoWaypointEx(Coordinate coordinate, string name, string info, SingleStyle style)
+            : base(new Waypoint { Name = name, Info = info })
         {
             if (coordinate != null)
-            {
-                ((Waypoint)Mark).Lat = coordinate.Latitude;
-                ((Waypoint)Mark).Lon = coordinate.Longitude;
-            }
+                ((Waypoint)Mark).Coordinate = coordinate;
             Style = style;
         }
 
-        /// <summary>How the information is drawn.</summary>
-        public Qmv.SingleStyle Style { get; }
+        public SingleStyle Style { get; }
     }
 }

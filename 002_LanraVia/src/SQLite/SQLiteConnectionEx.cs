@@ -561,7 +561,7 @@ namespace SQLite
             AutoCloseReset();
             lock (_lock)
             {
-                return _nativeConnection.CreateTable<T>(CreateFlags.None);
+                return (int)_nativeConnection.CreateTable<T>(CreateFlags.None);
             }
         }
 

@@ -121,10 +121,10 @@ namespace LanraVia.Search
                                    // here. Either the address found there is added as a mark, or
                                    // the map and cursor are moved to the position. The finished
                                    // event is raised directly because no jobs are run.
-                                   if (!searchwholeword_flag && Coordinatesystems.TryParse(texttosearch, out cooPos))
+                                   if (!searchwholeword_flag && Coordinatesystems.TryParse(texttosearch, ref cooPos))
                                    {
                                         var cursor = new MapCursor();
-                                        if (await cursor.SearchAddress(cooPos).ConfigureAwait(false) is Geo.Address adr)
+                                        if (await cursor.SearchAddress(cooPos, 15).ConfigureAwait(false) is Geo.Address adr)
                                         {
                                              Results.Marks.Add(new WaypointEx(cursor.ToWaypoint));
                                         }
@@ -234,7 +234,7 @@ namespace LanraVia.Search
 
                     // This replaces the results object created at the start. Marks added to the
                     // earlier object are therefore not part of what is returned.
-                    Results = await multisearch.AsyncSearchAllJobs(_status.ReportProgress, OnSearchFinished).ConfigureAwait(false);
+                    Results = await multisearch.AsyncSearchAllJobs(_status.ReportProgress, (s, r) => OnSearchFinished?.Invoke(this, r)).ConfigureAwait(false);
 
                     //another search during running search destroyes results
                     if (Results.SearchWasCancelled)
