@@ -1,4 +1,5 @@
 #region using
+using LanraVia.Lorreren;
 using LanraVia.Portal;
 using LanraVia.Qmv.Xml.MapsForge;
 using System;
@@ -930,7 +931,7 @@ namespace LanraVia.Qmv
             }
             else if (values.StartsWith("[]"))
             {
-                return NavlogTools.RenderThemeRuleMatch(values, v);
+                return LorrerenTools.RenderThemeRuleMatch(values, v);
             }
             else
             {
