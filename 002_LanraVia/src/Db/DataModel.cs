@@ -120,7 +120,7 @@ namespace LanraVia.Db
             else
             {
                 // Without an explicit sort, points come back in their stored route or track order.
-                sql += @" ORDER BY [position]";
+                sql += @" ORDER BY [pos]";
             }
             return _conn.Query<T>(sql, false);
         }
@@ -346,7 +346,7 @@ namespace LanraVia.Db
             {
                 var t = typeof(T);
 
-                var sql = string.Format(@"SELECT MAX(position) FROM {0} WHERE idparent = {1}", t.Name, parentid);
+                var sql = string.Format(@"SELECT MAX(pos) FROM {0} WHERE idparent = {1}", t.Name, parentid);
                 // MAX over no rows gives NULL, read as 0, so the first point gets position 1; a
                 // failed query also falls back to 1.
                 maxpos = _conn.ExecuteScalar<int>(sql);
@@ -397,7 +397,7 @@ namespace LanraVia.Db
                 var t = typeof(T);
                 // Shifts every point after pos by count to open a gap of count slots; e.g. pos 3,
                 // count 2 moves positions 4 and 5 to 6 and 7, leaving 4 and 5 free.
-                var sql = string.Format(@"UPDATE {0} SET position=position+{1} WHERE idparent={2} AND position>{3}", t.Name, count.ToString(), parentid.ToString(), pos.ToString());
+                var sql = string.Format(@"UPDATE {0} SET pos=pos+{1} WHERE idparent={2} AND pos>{3}", t.Name, count.ToString(), parentid.ToString(), pos.ToString());
                 _conn.Execute(sql);
             }
             catch (Exception e1)

@@ -12,14 +12,14 @@ namespace LanraVia.Db
         /// SqlSelectAll reads columns that SqlInsertInto never writes, and it leaves out the
         /// surface column that sqlite-net would map from the Surface property.
         /// </summary>
-        public static string SqlSelectAll => @"SELECT id, pos, idparent, deleted, lat, lon, alt, depth, course, speed, datetime, totalmeters, totalseconds, info, linksxml, flags, fp, heartbeatsperminute, stepsperminute, temperature, pressure FROM trackpoints";
+        public static string SqlSelectAll => @"SELECT id, pos, idparent, deleted, lat, lon, alt, depth, course, speed, datetime, totalmeters, totalseconds, info, linksxml, flags, fp, heartbeatsperminute, stepsperminute, temperature, pressure FROM Trackpoint";
 
         /// <summary>
         /// Column order here must match SqlInsertIntoArgs element by element, since the
         /// placeholders are positional; id and deleted are absent, so a replace never sets them
         /// from this list.
         /// </summary>
-        public static string SqlInsertInto => @"INSERT OR REPLACE INTO trackpoints (pos, idparent, lat, lon, alt, depth, course, speed, datetime, info, linksxml, flags, fp, heartbeatsperminute, stepsperminute, temperature, pressure, totalmeters, totalseconds) 
+        public static string SqlInsertInto => @"INSERT OR REPLACE INTO Trackpoint (pos, idparent, lat, lon, alt, depth, course, speed, datetime, info, linksxml, flags, fp, heartbeatsperminute, stepsperminute, temperature, pressure, totalmeters, totalseconds) 
 				VALUES (?,  ?,        ?,   ?,   ?,   ?,     ?,      ?,     ?,        ?,    ?,        ?,    ?,  ?, ?, ?,   ?,    ?, ?)";
 
         public object[] SqlInsertIntoArgs

@@ -75,7 +75,7 @@ namespace LanraVia.Db
                 return "REPLACE into Waypoint (idCat,lat,lon,alt,datetime,speed,course,flags,totalMeters,t" +
                     "otalSeconds,info,linksXml,name,color1,color2,size1,size2,symbol,flagstyle,visibl" +
                     "e,source,rating,modified,created,sketch,markStyleExXml,guid) Values (?,?,?,?,?,?" +
-                    ",?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?)";
+                    ",?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?)";
             }
         }
 
