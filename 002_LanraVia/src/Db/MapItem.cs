@@ -14,6 +14,9 @@ namespace LanraVia.Db
 
     public class MapItem : IMark, INotifyPropertyChanged
     {
+        /// <summary>The table holding the map's own record in a vector map database (VectorMap).</summary>
+        public const string MapInfoTablename = "MapInfo";
+
         int _id;
         int _idCat;
         bool _deleted;
@@ -713,9 +716,6 @@ namespace LanraVia.Db
         {
             _propertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
-        /// <summary>Table of a vector map file that holds the map's own record.</summary>
-        public const string MapInfoTablename = "MapItem";
-
         /// <summary>
         /// Put before the names of the maps that go through the program's own gateway.
         /// </summary>

@@ -41,6 +41,12 @@ namespace LanraVia.Db
             Vector = new LocationVector(Startpoint, coo);
         }
 
+        /// <summary>Recomputes the statistics of the track from its points.</summary>
+        public void UpdaeStatistik()
+        {
+            Statistic.StatsManager.UpdateTrackStatistic(Mark, Track);
+        }
+
         public async Task Save(bool full_save)
         {
             Viewmodel?.SaveMark(Mark);
@@ -99,32 +105,6 @@ namespace LanraVia.Db
         public void ClearPoints() => Track.Clear();
 
         public int CountPoints() => Track.Sum(s => s.Count);
-
-        /// <summary>Sets the figures of the track (points, length, duration, start, climb) from its points.</summary>
-        public void UpdaeStatistik()
-        {
-            var track = (Track)Mark;
-            var points = Track.SelectMany(s => s).ToList();
-            double meters = 0, up = 0, down = 0;
-            foreach (var segment in Track)
-            {
-                for (int i = 1; i < segment.Count; i++)
-                {
-                    meters += Calculations.CalcDistanceMeter(segment[i - 1].Coordinate, segment[i].Coordinate);
-                    var climb = segment[i].Alt - segment[i - 1].Alt;
-                    if (climb > 0) up += climb; else down -= climb;
-                }
-            }
-            track.CountPoints = points.Count;
-            track.LengthMeters = meters;
-            track.AscentMeters = (int)up;
-            track.DescentMeters = (int)down;
-            if (points.Count > 0)
-            {
-                track.StartTime = points[0].Datetime;
-                track.DurationSeconds = (points[points.Count - 1].Datetime - points[0].Datetime).TotalSeconds;
-            }
-        }
 
         Segments CopyOfTrack()
         {

@@ -38,18 +38,6 @@ namespace LanraVia.Db.Style
         public static SingleStyle ToInnerLineStyle(this IMark mark, float scale) => ToInnerLineStyle((IMarkStyle)mark, scale);
 
         /// <summary>
-        /// The label of a mark's name: black text on a white halo, as the program's other labels;
-        /// none for a mark whose style hides its label.
-        /// </summary>
-        public static SingleStyle ToLabelStyleExtra(this IMark mark, int draworder, float scale)
-        {
-            var style = mark as IMarkStyle;
-            if (style != null && HelperX.IsFlagSet(style.Flagstyle, (int)Flagstyles.LabelFlag))
-                return SingleStyle.LabelDontRender;
-            return new SingleStyle { Color = HelperX.ColorBlack, Color2 = HelperX.ColorWhite, Size = 10 * scale, Size2 = 5 * scale, Flagstyle = 5, Draworder = draworder };
-        }
-
-        /// <summary>
         /// Gives a style the default of its kind: always when force, else only when it is not set
         /// up yet.
         /// </summary>
@@ -59,6 +47,23 @@ namespace LanraVia.Db.Style
                 DefaultStyles.ApplyDefaultStyle((IMark)style);
             else
                 DefaultStyles.ApplyDefaultStyleIfMissing(style);
+        }
+
+        /// <summary>
+        /// The style of the name label of a mark: drawn in its first color with an outline in its
+        /// second, at its size times scale, in the given draw order.
+        /// </summary>
+        public static Qmv.SingleStyle ToLabelStyleExtra(this IMark mark, int draworder, float scale)
+        {
+            var style = mark as IMarkStyle;
+            return new Qmv.SingleStyle
+            {
+                Flagstyle = 2,
+                Draworder = draworder,
+                Color = style?.Color1 ?? 0,
+                Color2 = style?.Color2 ?? 0,
+                Size = (style?.Size1 ?? 100) * scale
+            };
         }
     }
 }
