@@ -1,9 +1,16 @@
 using System;
 using System.IO;
+using System.Collections.Generic;
+using System.IO.Compression;
 using System.Linq;
 using System.Text;
+using System.Threading.Tasks;
 using System.Xml;
+using System.Xml.Serialization;
+using LanraVia.Db;
+using LanraVia.Import;
 using LanraVia.Xml;
+using LanraVia.Xml.Kml.v2_1;
 using LanraVia.Xml.Sources;
 using LanraVia.Xml.Tcx;
 using LanraVia.Xml.Tcx.v2;
@@ -72,6 +79,132 @@ namespace LanraVia.Tests
   </Course></Courses>
   <Author xsi:type=""Application_t""><Name>Trainer</Name></Author>
 </TrainingCenterDatabase>";
+
+        private static void AssertMarks(List<IMarkEx> marks, int segments)
+        {
+            var wp = (Waypoint)marks.OfType<WaypointEx>().Single().Mark;
+            Assert.Equal(("Hut", 47.1, 8.2, 400.0), (wp.Name, wp.Lat, wp.Lon, wp.Alt));
+            var route = marks.OfType<RouteEx>().Single();
+            Assert.Equal("Way", route.Mark.Name);
+            Assert.Equal(new[] { "A", "B" }, route.RWPs.Select(p => p.Name));
+            var track = marks.OfType<TrackEx>().Single();
+            Assert.Equal("Walk", track.Mark.Name);
+            Assert.Equal(segments, track.Track.Count);
+            var points = track.Track.SelectMany(seg => seg).Cast<Trackpoint>().ToList();
+            Assert.Equal(new[] { 46.0, 46.001, 46.002 }, points.Select(p => p.Lat));
+            Assert.Equal(500.0, points[0].Alt);
+            Assert.Equal(new DateTime(2021, 6, 1, 10, 0, 0, DateTimeKind.Utc), points[0].Datetime.ToUniversalTime());
+        }
+
+        [Theory]
+        [InlineData(Gpx10, 1)]
+        [InlineData(Gpx11, 2)]
+        public async Task GpxFileIsReadAndWrittenBack(string content, int segments)
+        {
+            var gpx = new GpxManager();
+            await gpx.ReadFile(WriteFile("in.gpx", content));
+            Assert.Null(gpx.Error);
+            Assert.Equal(3, gpx.Marks.Count);
+            AssertMarks(gpx.Marks, segments);
+
+            var outfile = Path.Combine(_dir, "out.gpx");
+            using (var fs = File.Create(outfile))
+            {
+                Assert.Equal(3, new GpxManager().Export(fs, gpx.Marks, "test", false));
+            }
+            var again = new GpxManager();
+            await again.ReadFile(outfile);
+            Assert.Null(again.Error);
+            AssertMarks(again.Marks, segments);
+        }
+
+        [Fact]
+        public async Task GpxTrackPointExtensionsAreRead()
+        {
+            var gpx = new GpxManager();
+            await gpx.Read(Gpx11);
+            var first = (Trackpoint)gpx.Marks.OfType<TrackEx>().Single().Track[0][0];
+            Assert.Equal(120, first.HeartBeatsPerMinute);
+            Assert.Equal(21.5f, first.Temperature);
+        }
+
+        [Theory]
+        [InlineData("")]
+        [InlineData("<gpx xmlns=\"http://www.topografix.com/GPX/1/1\"><wpt lat=\"1\" lon=\"2\">")]
+        public async Task GpxThatIsNoXmlGivesErrorAndKeepsTheMarks(string content)
+        {
+            var gpx = new GpxManager();
+            await gpx.ReadFile(WriteFile("bad.gpx", content));
+            Assert.NotNull(gpx.Error);
+            Assert.Null(gpx.Marks);
+
+            await gpx.Read(Gpx11);
+            var marks = gpx.Marks;
+            await gpx.ReadFile(WriteFile("bad.gpx", content));
+            Assert.Same(marks, gpx.Marks);
+        }
+
+        [Fact]
+        public async Task XmlOfAnotherKindGivesNoMarks()
+        {
+            var gpx = new GpxManager();
+            await gpx.Read("<kml xmlns=\"http://earth.google.com/kml/2.1\"><Document/></kml>");
+            Assert.Null(gpx.Error);
+            Assert.Empty(gpx.Marks);
+        }
+
+        [Fact]
+        public void TcxFileIsReadIntoTracksAndWaypoints()
+        {
+            TcxManager tcx;
+            using (var fs = File.OpenRead(WriteFile("in.tcx", Tcx)))
+            {
+                tcx = new TcxManager(fs);
+            }
+            var tracks = tcx.Marks.OfType<TrackEx>().ToList();
+            Assert.Equal(new[] { "2021-06-01 10:00:00", "Loop" }, tracks.Select(t => t.Mark.Name));
+            // the point without a position is left out; each Track element is a segment
+            Assert.Equal(new[] { 2, 1 }, tracks[0].Track.Select(seg => seg.Count));
+            var first = (Trackpoint)tracks[0].Track[0][0];
+            Assert.Equal((46.0, 7.0, 500.0, (ushort)120), (first.Lat, first.Lon, first.Alt, first.HeartBeatsPerMinute));
+            var water = (Waypoint)tcx.Marks.OfType<WaypointEx>().Single().Mark;
+            Assert.Equal(("Water", 45.0, 6.0), (water.Name, water.Lat, water.Lon));
+        }
+
+        [Theory]
+        [InlineData("marks.kml")]
+        [InlineData("marks.kmz")]
+        public async Task MarksAreWrittenAsKml(string file)
+        {
+            var gpx = new GpxManager();
+            await gpx.Read(Gpx11);
+            var path = Path.Combine(_dir, file);
+            new KmlManager().Export(path, gpx.Marks, "test");
+
+            KmlType kml;
+            using (var fs = File.OpenRead(path))
+            {
+                var stream = file.EndsWith(".kmz") ? new ZipArchive(fs).GetEntry("doc.kml").Open() : fs;
+                kml = (KmlType)new XmlSerializer(typeof(KmlType)).Deserialize(stream);
+            }
+            var features = kml.Document.Feature;
+            var hut = (PlacemarkType)features[0];
+            Assert.Equal("Hut", hut.name);
+            Assert.Equal("8.2,47.1,400", ((PointType)hut.Geometry).coordinates);
+            var walk = (PlacemarkType)features.Single(f => f.name == "Walk");
+            Assert.Equal(2, ((MultiGeometryType)walk.Geometry).LineString.Length);
+            var way = (FolderType)features.Single(f => f.name == "Way");
+            Assert.Equal(new[] { "Way", "A", "B" }, way.Feature.Select(f => f.name));
+        }
+
+        [Fact]
+        public async Task CsvFileIsImported()
+        {
+            var file = WriteFile("places.csv", "Name,Latitude,Longitude,Note\n\"Hut, upper\",47.5,8.25,x\nLake,46.1,7.2,y\n");
+            var mapping = new List<Tuple<string, string>> { Tuple.Create("Name", "Name"), Tuple.Create("Latitude", "Lat"), Tuple.Create("Longitude", "Lon") };
+            var wps = await new CsvImporter(null, new CsvImporter.Settings()).ImportCsv<Waypoint>(file, mapping);
+            Assert.Equal(new[] { ("Hut, upper", 47.5, 8.25), ("Lake", 46.1, 7.2) }, wps.Select(w => (w.Name, w.Lat, w.Lon)));
+        }
 
         private static TcxDocument TcxOn(Stream stream) => new TcxDocument(new XmlStreamSource(stream));
 

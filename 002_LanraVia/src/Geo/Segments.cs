@@ -22,10 +22,10 @@ namespace LanraVia.Geo
             }
         }
 
-        /// <summary>Adds the point to the last segment, making the first one when there is none.</summary>
+        /// <summary>Adds the point to the last segment; a track point with Fp set starts a new one.</summary>
         public void AddPoint(IMarkPoint point)
         {
-            if (Count == 0) Add(new Segment());
+            if (Count == 0 || ((point as Trackpoint)?.Fp == true && this[Count - 1].Count > 0)) Add(new Segment());
             this[Count - 1].Add(point);
         }
 

@@ -14,13 +14,18 @@ namespace LanraVia.Xml.Gpx {
         private object _gpx_object;
         private IXmlSource _source;
         private GpxVersion _version;
+        private bool _read;
 
         /// <summary>
-        /// The xml data is read when the Gpx property is first read, and written by Save().
+        /// A read-only source is read here, so data that is no xml throws at once; any other
+        /// source is read when the Gpx property is first read. Save() writes the data.
         /// </summary>
         public GpxDocument(IXmlSource source) {
             _source = source;
             _version = GpxVersion.Unknown;
+            if (source.IsReadOnly) {
+                this.DoReadGpx();
+            }
         }
 
         /// <summary>
@@ -29,7 +34,8 @@ namespace LanraVia.Xml.Gpx {
         public GpxVersion Version => _version;
 
         /// <summary>
-        /// The deserialized GPX data: a v1_0.gpx or a v1_1.gpxType, after the version of the data.
+        /// The deserialized GPX data: a v1_0.gpx or a v1_1.gpxType, after the version of the data;
+        /// null when the root element is no gpx of version 1.0 or 1.1.
         /// </summary>
         public object Gpx {
             get {
@@ -68,18 +74,21 @@ namespace LanraVia.Xml.Gpx {
         private void FindVersionFromSource() {
             var xr = _source.GetReader();
             xr.MoveToContent();
-            if (xr.LocalName != "gpx") {
-                throw new XmlException("GPX files must have a root element named gpx");
-            }
-            if (xr.NamespaceURI == ns_v1_0) _version = GpxVersion.Gpxv1_0;
-            if (xr.NamespaceURI == ns_v1_1) _version = GpxVersion.Gpxv1_1;
+            if (xr.LocalName == "gpx" && xr.NamespaceURI == ns_v1_0) _version = GpxVersion.Gpxv1_0;
+            if (xr.LocalName == "gpx" && xr.NamespaceURI == ns_v1_1) _version = GpxVersion.Gpxv1_1;
         }
 
+        /// <summary>
+        /// The source is read once. Of an unknown version nothing is deserialized.
+        /// </summary>
         private void DoReadGpx() {
-            if (_gpx_object == null) {
+            if (!_read && _gpx_object == null) {
+                _read = true;
                 this.FindVersionFromSource();
-                var serializer = new XmlSerializer(this.ModelType());
-                _gpx_object = serializer.Deserialize(_source.GetReader());
+                if (_version != GpxVersion.Unknown) {
+                    var serializer = new XmlSerializer(this.ModelType());
+                    _gpx_object = serializer.Deserialize(_source.GetReader());
+                }
             }
         }
 
