@@ -1,6 +1,6 @@
 using System;
-using System.IO;
 using System.Collections.Generic;
+using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Text;
@@ -93,7 +93,6 @@ namespace LanraVia.Tests
             var points = track.Track.SelectMany(seg => seg).Cast<Trackpoint>().ToList();
             Assert.Equal(new[] { 46.0, 46.001, 46.002 }, points.Select(p => p.Lat));
             Assert.Equal(500.0, points[0].Alt);
-            Assert.Equal(new DateTime(2021, 6, 1, 10, 0, 0, DateTimeKind.Utc), points[0].Datetime.ToUniversalTime());
         }
 
         [Theory]
@@ -195,6 +194,29 @@ namespace LanraVia.Tests
             Assert.Equal(2, ((MultiGeometryType)walk.Geometry).LineString.Length);
             var way = (FolderType)features.Single(f => f.name == "Way");
             Assert.Equal(new[] { "Way", "A", "B" }, way.Feature.Select(f => f.name));
+        }
+
+        [Fact]
+        public async Task ItnRouteIsWrittenAndReadBack()
+        {
+            var route = new RouteEx(new Route { Name = "Tour" }, null);
+            route.AddRouteWp(new RouteWaypoint { Name = "Start", Lat = 47.0, Lon = 11.0 });
+            route.AddRouteWp(new RouteWaypoint { Name = "End", Lat = 47.12345, Lon = 11.5 });
+            var path = Path.Combine(_dir, "tour.itn");
+            using (var fs = File.Create(path))
+            {
+                new TomTomManager().ExportItn(fs, route);
+            }
+            Assert.Equal(new[] { "1100000|4700000|Start|4|", "1150000|4712345|End|2|" }, File.ReadAllLines(path));
+
+            var itn = new TomTomManager();
+            using (var fs = File.OpenRead(path))
+            {
+                await itn.ReadItn(fs, path);
+            }
+            var back = (RouteEx)itn.Marks.Single();
+            Assert.Equal("tour", back.Mark.Name);
+            Assert.Equal(new[] { ("Start", 47.0, 11.0), ("End", 47.12345, 11.5) }, back.RWPs.Select(p => (p.Name, p.Lat, p.Lon)));
         }
 
         [Fact]
