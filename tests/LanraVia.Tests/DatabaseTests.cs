@@ -33,7 +33,7 @@ namespace LanraVia.Tests
         }
 
         [Fact]
-        public void StoresListsRenamesAndDeletesMarks()
+        public async System.Threading.Tasks.Task StoresListsRenamesAndDeletesMarks()
         {
             var vm = Open("mydata.qvmdb");
             Assert.False(vm.CantUse);
@@ -44,13 +44,13 @@ namespace LanraVia.Tests
             var route = new RouteEx(new Route { Name = "Tour", IdCat = vm.GetOrCreateCategorie(eDatatypes.Route).Id }, vm);
             route.AddRouteWp(new RouteWaypoint { Name = "Start", Lat = 47.0, Lon = 11.0 });
             route.AddRouteWp(new RouteWaypoint { Name = "End", Lat = 47.1, Lon = 11.1 });
-            route.Save(true).Wait();
+            await route.Save(true);
 
             var track = new TrackEx(new Track { Name = "Walk", IdCat = vm.GetOrCreateCategorie(eDatatypes.Track).Id }, vm);
             track.AddPoint(new Trackpoint { Lat = 47.0, Lon = 11.0 });
             track.AddPoint(new Trackpoint { Lat = 47.001, Lon = 11.001 });
             track.AddPoint(new Trackpoint { Lat = 47.002, Lon = 11.002 });
-            track.Save(true).Wait();
+            await track.Save(true);
 
             // a second connection to the same file sees what was stored
             var again = Open("mydata.qvmdb");

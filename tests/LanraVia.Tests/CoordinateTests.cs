@@ -1,0 +1,55 @@
+using System.Collections.Generic;
+using LanraVia.Geo;
+using Xunit;
+
+namespace LanraVia.Tests
+{
+    public class CoordinateTests
+    {
+        [Fact]
+        public void ParsesAndFormatsCoordinates()
+        {
+            Coordinatesystems.Init(Units.eCoordinatesystem.DDDDD);
+            var coo = Coordinate.Empty;
+            Assert.True(Coordinatesystems.TryParse("47.5 11.25", ref coo));
+            Assert.Equal(47.5, coo.Latitude, 6);
+            Assert.Equal(11.25, coo.Longitude, 6);
+
+            // what the program writes, it reads back
+            var text = Coordinatesystems.ToStringCoo(new Coordinate(-33.8523, 151.2108));
+            var back = Coordinate.Empty;
+            Assert.True(Coordinatesystems.TryParse(text, ref back));
+            Assert.Equal(-33.8523, back.Latitude, 3);
+            Assert.Equal(151.2108, back.Longitude, 3);
+
+            // degrees, minutes and seconds are read whatever the current system
+            var dms = Coordinate.Empty;
+            Assert.True(Coordinatesystems.TryParse("47 30 0 11 15 0", ref dms));
+            Assert.Equal(47.5, dms.Latitude, 6);
+            Assert.Equal(11.25, dms.Longitude, 6);
+        }
+
+        [Fact]
+        public void AWrongCoordinateTextIsRefused()
+        {
+            Coordinatesystems.Init(Units.eCoordinatesystem.DDDDD);
+            var coo = new Coordinate(1, 2);
+            Assert.False(Coordinatesystems.TryParse("north of the lake", ref coo));
+            Assert.False(Coordinate.IsCoordinateOk(coo));
+            Assert.False(Coordinatesystems.TryParse("", ref coo));
+        }
+
+        [Fact]
+        public void FillsGapsOfAPointListUpToTheDistance()
+        {
+            // about 250 m between the two points: two points are put in between
+            var a = new Coordinate(47.0, 11.0);
+            var b = new Coordinate(47.0 + Calculations.MeterToDegree(250), 11.0);
+            var filled = CoordinateList.CreateListMaxdist(new List<Coordinate> { a, b }, 100);
+            Assert.Equal(4, filled.Count);
+            Assert.Same(a, filled[0]);
+            Assert.Same(b, filled[3]);
+            Assert.True(Calculations.CalcDistanceMeter(filled[1], filled[2]) <= 100);
+        }
+    }
+}
