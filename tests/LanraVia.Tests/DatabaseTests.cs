@@ -86,3 +86,60 @@ namespace LanraVia.Tests
         }
     }
 }
+
+namespace LanraVia.Tests
+{
+    public class DatabaseRulesTests : IDisposable
+    {
+        readonly string _dir = Path.Combine(Path.GetTempPath(), "lanravia-rules-" + Guid.NewGuid().ToString("N"));
+
+        public DatabaseRulesTests()
+        {
+            Directory.CreateDirectory(_dir);
+            PlatformDependant.IsLanraVia = true;
+        }
+
+        public void Dispose()
+        {
+            try { Directory.Delete(_dir, true); } catch (IOException) { }
+        }
+
+        [Fact]
+        public void AnEmptyFileBecomesANewDatabase()
+        {
+            var path = Path.Combine(_dir, "empty.qvmdb");
+            File.WriteAllBytes(path, new byte[0]);
+            var vm = new ViewModel(new SQLiteConnectionEx(path, false), path, "empty", eDatatypes.Waypoint);
+            Assert.False(vm.CantUse);
+            Assert.True(vm.IsNewDb);
+            vm.SaveWaypoint(new Waypoint { Name = "First", IdCat = vm.GetOrCreateCategorie(eDatatypes.Waypoint).Id });
+            Assert.Single(vm.GetWaypoints(0));
+        }
+
+        [Fact]
+        public void ADatabaseOfANewerVersionIsRefused()
+        {
+            var path = Path.Combine(_dir, "newer.qvmdb");
+            var conn = new SQLiteConnectionEx(path, false);
+            new ViewModel(conn, path, "newer", eDatatypes.Waypoint);
+            conn.Execute("PRAGMA user_version = 99999");
+
+            var vm = new ViewModel(new SQLiteConnectionEx(path, false), path, "newer", eDatatypes.Waypoint);
+            Assert.True(vm.CantUse);
+            Assert.False(string.IsNullOrEmpty(vm.CantUseReason));
+        }
+
+        [Fact]
+        public void AFileNameInUseGetsTheNextNumber()
+        {
+            var file = Path.Combine(_dir, "track.gpx");
+            Assert.Equal(file, Files.HelperFiles.RenumberFileIfExist(file, out var none));
+            Assert.Equal("", none);
+
+            File.WriteAllText(file, "");
+            File.WriteAllText(Path.Combine(_dir, "track_1.gpx"), "");
+            Assert.Equal(Path.Combine(_dir, "track_2.gpx"), Files.HelperFiles.RenumberFileIfExist(file, out var message));
+            Assert.NotEqual("", message);
+        }
+    }
+}
