@@ -313,16 +313,5 @@ namespace LanraVia
             return closest;
         }
 
-        /// <summary>An object as the UTF-8 bytes of its JSON.</summary>
-        public static byte[] SerialiseJsonBinary(object data) => data == null ? null : Encoding.UTF8.GetBytes(SerialiseJsonString(data));
-
-        /// <summary>Reads an object written by SerialiseJsonBinary; null bytes give default.</summary>
-        public static T DeserialiseJsonBinary<T>(byte[] data) => data == null ? default(T) : DeserialiseJsonString<T>(Encoding.UTF8.GetString(data), true);
-
-        /// <summary>The text without its characters outside ASCII.</summary>
-        public static string FilterOnlyASCII(string s) => s == null ? null : new string(System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Where(s, c => c < 128)));
-
-        /// <summary>The digits and decimal points of the text, e.g. "5" of "&lt;=5 t".</summary>
-        public static string Filter_digit(string s) => s == null ? null : new string(System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Where(s, c => char.IsDigit(c) || c == '.')));
     }
 }
