@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System;
-using System.Collections.Generic;
 using System.Threading;
 
 namespace LanraVia.Db
@@ -41,9 +40,6 @@ namespace LanraVia.Db
         {
             return markex?.Mark is Waypoint && HelperX.IsFlagSet(markex.Mark.Flags, EnumsConsts.eFlag.Shared);
         }
-
-        /// <summary>The stations among the route points (see RouteEx.JustStations).</summary>
-        public static List<RouteWaypoint> JustStations(this List<RouteWaypoint> rwps) => RouteEx.JustStations(rwps);
             /// <summary>The device or cloud a mark comes from; null for marks of local files.</summary>
         public static IExternalDataProvider ExternalDataProvider(this IMarkEx markex)
         {
@@ -78,12 +74,6 @@ namespace LanraVia.Db
             if (mark is Photo photo) return photo.Coordinate;
             return null;
         }
-
-        /// <summary>The position of the mark of a wrapper (see Coordinate(IMark)).</summary>
-        public static Geo.Coordinate Coordinate(this IMarkEx markex) => markex?.Mark?.Coordinate();
-
-        /// <summary>True for a mark that lies in the deleted records of its table.</summary>
-        public static bool IsFromDeletedTable(this IMarkEx markex) => markex?.Mark?.Deleted ?? false;
 
         /// <summary>Copies colors, sizes, symbol, style flags and extra style to another style.</summary>
         public static void CopyStyleToStyle(this IMarkStyle source, IMarkStyle dest)

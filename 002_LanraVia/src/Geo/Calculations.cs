@@ -73,32 +73,6 @@ namespace LanraVia.Geo
             return Math.Sqrt(dlat * dlat + dlon * dlon);
         }
 
-        /// <summary>
-        /// Meters from the point (lat, lon) to the line from point 1 to point 2, and the foot of
-        /// the perpendicular; beyond tells where the foot falls: 0 on the line, 1 before point 1, 2
-        /// behind point 2 (the foot is then that end point).
-        /// </summary>
-        public static double CalcDistancePointLine(double lat1, double lon1, double lat2, double lon2, double lat, double lon, ref int beyond, ref double footlat, ref double footlon)
-        {
-            double k = Math.Cos(lat * DegToRad);
-            double dx = (lon2 - lon1) * k, dy = lat2 - lat1;
-            double len2 = dx * dx + dy * dy;
-            double t = len2 == 0 ? 0 : ((lon - lon1) * k * dx + (lat - lat1) * dy) / len2;
-            beyond = t < 0 ? 1 : t > 1 ? 2 : 0;
-            t = Math.Max(0, Math.Min(1, t));
-            footlat = lat1 + t * (lat2 - lat1);
-            footlon = lon1 + t * (lon2 - lon1);
-            return CalcDistanceMeter(lat, lon, footlat, footlon);
-        }
-
-        public static double CalcDistancePointLine(Coordinate c1, Coordinate c2, Coordinate c, ref int beyond, ref Coordinate foot)
-        {
-            double footlat = 0, footlon = 0;
-            double d = CalcDistancePointLine(c1.Latitude, c1.Longitude, c2.Latitude, c2.Longitude, c.Latitude, c.Longitude, ref beyond, ref footlat, ref footlon);
-            foot = new Coordinate(footlat, footlon);
-            return d;
-        }
-
         /// <summary>Initial course from c1 to c2, 0 to 360 degrees.</summary>
         public static double CalcCourse(Coordinate c1, Coordinate c2)
         {

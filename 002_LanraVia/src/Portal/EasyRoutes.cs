@@ -172,7 +172,7 @@ public class EasyRoutes : IOnlinePortal
 
                 route.Info = info.ToHtml(false);
 
-                Db.RouteEx routeex = new RouteEx(route);
+                Db.RouteEx routeex = new RouteEx(route, null);
                 if (route.Source == null)
                 {
                     // Create default start point, if no searchable RWPs are available
