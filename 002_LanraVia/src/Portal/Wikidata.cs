@@ -219,7 +219,7 @@ namespace LanraVia.Portal
                     {
                         var tags = string.Join("<br/>", lines.ToArray());
                         var t = @"{0} <br/> {1}";
-                        m.Info = string.Format(t, m.Info.Replace("", ""), tags);
+                        m.Info = string.Format(t, m.Info, tags);
                     }
                     var wp = new WaypointEx(m);
                     result.Marks.Add(wp);
@@ -274,7 +274,7 @@ namespace LanraVia.Portal
                     {
                         var tags = string.Join("<br/>", lines.ToArray());
                         var t = @"{0} <br/> {1}";
-                        m.Info = string.Format(t, m.Info.Replace("", ""), tags);
+                        m.Info = string.Format(t, m.Info, tags);
                     }
 
                     if (string.IsNullOrEmpty(filter) == false)
