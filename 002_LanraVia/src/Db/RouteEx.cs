@@ -83,11 +83,16 @@ namespace LanraVia.Db
         }
 
         public Navi.Profiles.Profile Profile => (Mark as Route)?.Profile ?? new Navi.Profiles.Profile();
+
+        /// <summary>
         /// The routing engine of the profile, made on first use; it starts from the stored result
         /// (Summary, Navitrack) of the route.
+        /// </summary>
         public Navi.INavi Navi { get => _navi ?? (_navi = CreateNavi()); set => _navi = value; }
         Navi.INavi _navi;
+
         Navi.INavi CreateNavi()
+        {
             var route = Mark as Route;
             switch (Profile.Engine)
             {
@@ -100,9 +105,13 @@ namespace LanraVia.Db
                 case LanraVia.Navi.Profiles.OptionFlags.EngineOnroadMicrosoft when PlatformDependant.CreateHereNavi != null: return PlatformDependant.CreateHereNavi(route, RWPs);
                 default: return new Navi.NaviNone();
             }
+        }
+
         /// <summary>The stations of the route points: the points the user set, not the directions of a calculated route.</summary>
         public static List<RouteWaypoint> JustStations(List<RouteWaypoint> rwps) => rwps?.Where(p => p.IsRelevant).ToList() ?? new List<RouteWaypoint>();
+
         public List<RouteWaypoint> JustStations() => JustStations(RWPs);
+
         public override string ToString() => Mark?.Name;
 
         public int CompareTo(object obj) => string.Compare(Mark?.Name, (obj as IMarkEx)?.Mark?.Name, StringComparison.CurrentCulture);
