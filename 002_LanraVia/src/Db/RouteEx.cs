@@ -10,18 +10,14 @@ namespace LanraVia.Db
     /// <summary>
     /// A route with its database and its route points (RWPs), read from the database when first asked for.
     /// </summary>
-    public class RouteEx : IMarkEx, IComparable
+    public class RouteEx : IMarkWithPointsEx, IComparable
     {
-        public RouteEx(Route mark, ViewModel viewmodel)
+        /// <summary>Without a route a new, empty one is made.</summary>
+        public RouteEx(Route mark = null, ViewModel viewmodel = null)
         {
-            Mark = mark;
+            Mark = mark ?? new Route();
             Viewmodel = viewmodel;
             ID = DbExtensions.NewRandomID;
-        }
-
-        /// <summary>A new route that is not stored yet.</summary>
-        public RouteEx() : this(new Route(), null)
-        {
         }
 
         public EnumsConsts.eDatatypes Datatype => EnumsConsts.eDatatypes.Route;
@@ -73,16 +69,13 @@ namespace LanraVia.Db
             return area;
         }
 
-        /// <summary>
-        /// Distance in meters from one place to another. No route is planned here, so it is the
-        /// direct distance, whatever navigation options are given.
-        /// </summary>
-        public static Task<double> Distance(int navioptions, int moreoptions, string color, Coordinate from, Coordinate to)
-        {
-            return Task.FromResult(Calculations.CalcDistanceMeter(from, to));
-        }
+        public MoreData MoreData { get; set; }
+        public ITourPlanner TourPlanner { get; set; }
+        public UndoEdit Undo => _undo ?? (_undo = new UndoEdit(this));
+        UndoEdit _undo;
 
-        public Navi.Profiles.Profile Profile => (Mark as Route)?.Profile ?? new Navi.Profiles.Profile();
+        /// <summary>The way the route is planned for (kept with the route).</summary>
+        public Navi.Profiles.Profile Profile { get => (Mark as Route)?.Profile ?? new Navi.Profiles.Profile(); set => ((Route)Mark).Profile = value; }
 
         /// <summary>
         /// The routing engine of the profile, made on first use; it starts from the stored result
@@ -107,10 +100,61 @@ namespace LanraVia.Db
             }
         }
 
+        /// <summary>True when the next save must write the route points too.</summary>
+        public bool NeedFullsave { get; set; }
+
+        public int PointsCount => RWPs.Count;
+
+        /// <summary>
+        /// Puts a point into the route at insert_at, or at its end; a point that is no route point
+        /// is taken over as one. Always false: a route is never closed by a point.
+        /// </summary>
+        public bool AddPoint(IMarkPoint point, int insert_at = int.MaxValue)
+        {
+            if (point == null) return false;
+            var rwp = point as RouteWaypoint ?? new RouteWaypoint { Name = point.Name, Coordinate = point.Coordinate };
+            if (insert_at >= RWPs.Count)
+                RWPs.Add(rwp);
+            else
+                RWPs.Insert(Math.Max(0, insert_at), rwp);
+            return false;
+        }
+
+        public void ClearPoints() => RWPs.Clear();
+
+        public int CountPoints() => RWPs.Count;
+
+        /// <summary>Appends a route point.</summary>
+        public void AddRouteWp(RouteWaypoint rwp) => AddPoint(rwp);
+
         /// <summary>The stations of the route points: the points the user set, not the directions of a calculated route.</summary>
         public static List<RouteWaypoint> JustStations(List<RouteWaypoint> rwps) => rwps?.Where(p => p.IsRelevant).ToList() ?? new List<RouteWaypoint>();
 
         public List<RouteWaypoint> JustStations() => JustStations(RWPs);
+
+        /// <summary>
+        /// Plans the route offroad: the points are joined by straight lines, which become the
+        /// route's navigation track.
+        /// </summary>
+        public Task ApplyAndCalcOffroadProfile()
+        {
+            Profile = LanraVia.Navi.Profiles.Profile.CreateOffroadProfile;
+            Navi = new Navi.NaviOffroad((Route)Mark, RWPs);
+            var track = Navi.ResultTrack ?? new Segment();
+            ((Route)Mark).Navitrack = track.ToBlob();
+            Track = new Segments { track };
+            NeedFullsave = true;
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Distance in meters from one place to another. No route is planned here, so it is the
+        /// direct distance, whatever navigation options are given.
+        /// </summary>
+        public static Task<double> Distance(int navioptions, int moreoptions, string color, Coordinate from, Coordinate to)
+        {
+            return Task.FromResult(Calculations.CalcDistanceMeter(from, to));
+        }
 
         public override string ToString() => Mark?.Name;
 
