@@ -38,6 +38,17 @@ namespace LanraVia.Qmv
 
 		public LatLon FirstPoint => Count > 0 ? this[0] : LatLon.Empty;
 
+		/// <summary>
+		/// For a line of several rings (an area with holes): the index of each ring's first point,
+		/// then the count of points; null for a single ring.
+		/// </summary>
+		public int[] OuterInnerIdx { get; set; }
+
+		/// <summary>
+		/// The mean position of the points.
+		/// </summary>
+		public LatLon Center => Count > 0 ? new LatLon() { Lat = System.Linq.Enumerable.Average(this, p => p.Lat), Lon = System.Linq.Enumerable.Average(this, p => p.Lon) } : LatLon.Empty;
+
 		public static ListLatLon CreateFromBytes(byte[] bytes)
 		{
 			var list = new ListLatLon();
