@@ -10,7 +10,7 @@ namespace LanraVia.Db
     /// <summary>
     /// A shape of a drawing, with the drawing it belongs to.
     /// </summary>
-    public class DrawingEntityEx : IMarkEx, IComparable
+    public class DrawingEntityEx : IMarkPointEx, IComparable
     {
         public DrawingEntityEx(DrawingEntity mark, ViewModel viewmodel)
         {
@@ -25,6 +25,7 @@ namespace LanraVia.Db
         }
 
         public DrawingEx Parent { get; set; }
+        IMarkEx IMarkPointEx.Parent => Parent;
 
         public EnumsConsts.eDatatypes Datatype => EnumsConsts.eDatatypes.DrawingEntity;
         public IMark Mark { get; set; }
@@ -51,6 +52,19 @@ namespace LanraVia.Db
         {
             Viewmodel?.SavePoint(Mark as IMarkPoint);
         }
+
+        /// <summary>Puts a point into the entity's outline at insert_at, or at its end when that is past it.</summary>
+        public void AddPoint(IMarkPoint point, int insert_at = int.MaxValue)
+        {
+            var dre = (DrawingEntity)Mark;
+            if (dre.Segment == null) dre.Segment = new Segment();
+            if (insert_at >= dre.Segment.Count)
+                dre.Segment.Add(point);
+            else
+                dre.Segment.Insert(Math.Max(0, insert_at), point);
+        }
+
+        public int CountPoints() => (Mark as DrawingEntity)?.Segment?.Count ?? 0;
 
         public override string ToString() => Mark?.Name;
 
