@@ -1,4 +1,5 @@
 //QvSize
+using System.Drawing;
 namespace mp
 {
     public static class QvSize

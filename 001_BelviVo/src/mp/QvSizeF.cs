@@ -1,4 +1,5 @@
 //QvSizeF
+using System.Drawing;
 namespace mp
 {
     public static class QvSizeF
