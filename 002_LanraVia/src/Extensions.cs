@@ -4,7 +4,7 @@ using System.Globalization;
 namespace LanraVia
 {
     /// <summary>Extension methods on strings and numbers used all over the program.</summary>
-    public static class Extensions
+    public static partial class Extensions
     {
         public const string CrLf = "\r\n";
 
@@ -13,16 +13,50 @@ namespace LanraVia
         public static bool EndsWithCaseInvariant(this string s, string part) => s != null && part != null && s.EndsWith(part, StringComparison.OrdinalIgnoreCase);
         public static bool EqualCaseInvariant(this string s, string other) => string.Equals(s, other, StringComparison.OrdinalIgnoreCase);
         public static int IndexOfCaseInvariant(this string s, string part) => s == null || part == null ? -1 : s.IndexOf(part, StringComparison.OrdinalIgnoreCase);
-        public static string ReplaceCaseInvariant(this string s, string old, string replacement) => s?.Replace(old, replacement, StringComparison.OrdinalIgnoreCase);
+        public static string ReplaceCaseInvariant(this string s, string old, string replacement, StringComparison comparison = StringComparison.OrdinalIgnoreCase) => s?.Replace(old, replacement, comparison);
 
         public static bool IsFlagSet(this int value, int flag) => HelperX.IsFlagSet(value, flag);
         public static bool IsFlagNotSet(this int value, int flag) => HelperX.IsFlagNotSet(value, flag);
 
-        /// <summary>The text cut to length characters, ending in "..." when it was longer.</summary>
-        public static string Ellipse(this string s, int length)
+        /// <summary>
+        /// The text cut to length characters, ending in "..." (when dots) if it was longer; with
+        /// oneline its line breaks become spaces first.
+        /// </summary>
+        public static string Ellipse(this string s, int length, bool oneline = false, bool dots = true)
         {
-            if (s == null || s.Length <= length) return s;
-            return s.Substring(0, Math.Max(0, length - 3)) + "...";
+            if (s == null) return s;
+            if (oneline) s = s.Replace("\r\n", " ").Replace('\n', ' ').Replace('\r', ' ');
+            if (s.Length <= length) return s;
+            return dots ? s.Substring(0, Math.Max(0, length - 3)) + "..." : s.Substring(0, length);
+        }
+
+        /// <summary>True for an http or https address.</summary>
+        public static bool IsWebUrl(this string s) => s.StartsWithCaseInvariant("http://") || s.StartsWithCaseInvariant("https://");
+
+        /// <summary>Matches a pattern in which '?' stands for one character and '*' for any run.</summary>
+        public static bool Like(this string s, string pattern)
+        {
+            if (s == null || pattern == null) return false;
+            var regex = "^" + System.Text.RegularExpressions.Regex.Escape(pattern).Replace("\\?", ".").Replace("\\*", ".*") + "$";
+            return System.Text.RegularExpressions.Regex.IsMatch(s, regex, System.Text.RegularExpressions.RegexOptions.Singleline);
+        }
+
+        /// <summary>True when the text is base64 data.</summary>
+        public static bool IsBase64(this string s)
+        {
+            if (string.IsNullOrEmpty(s) || s.Length % 4 != 0) return false;
+            try { Convert.FromBase64String(s); return true; }
+            catch (FormatException) { return false; }
+        }
+
+        public static byte[] ArrayFromBase64String(this string s) => s == null ? null : Convert.FromBase64String(s);
+
+        /// <summary>True when the bytes are an SVG image.</summary>
+        public static bool IsSvg(this byte[] data)
+        {
+            if (data == null) return false;
+            var head = System.Text.Encoding.UTF8.GetString(data, 0, Math.Min(data.Length, 1024));
+            return head.ContainsCaseInvariant("<svg");
         }
 
         public static string SerialiseXmlString<T>(this T data, out Exception ex) => HelperX.SerialiseXmlString(data, out ex);
@@ -40,5 +74,26 @@ namespace LanraVia
             try { return System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(s)); }
             catch (FormatException) { return null; }
         }
+
+        public static string LocalizeEnum(this Enum value) => Localization.LocalizedStrings.LocalizeEnum(value);
+
+        /// <summary>The number with a dot as decimal separator, e.g. "6377397.155".</summary>
+        public static string ToStringDot(this double d) => d.ToString(CultureInfo.InvariantCulture);
+
+        /// <summary>Each word starting with a capital, e.g. "north america"; with restlower the other letters lower case.</summary>
+        public static string ToProperCase(this string s, bool restlower = false) => s == null ? null : CultureInfo.CurrentCulture.TextInfo.ToTitleCase(restlower ? s.ToLower() : s);
+
+        /// <summary>The extension of a file name in lower case, with its dot, e.g. ".qmv".</summary>
+        public static string Extension(this string filename) => System.IO.Path.GetExtension(filename)?.ToLowerInvariant();
+
+        /// <summary>The rest of the stream as UTF-8 text.</summary>
+        public static string ReadStringStream(this System.IO.Stream stream)
+        {
+            using (var reader = new System.IO.StreamReader(stream, System.Text.Encoding.UTF8, true, 1024, true))
+                return reader.ReadToEnd();
+        }
+
+        /// <summary>The UTF-8 bytes of the text.</summary>
+        public static byte[] ToByteArray(this string s) => s == null ? null : System.Text.Encoding.UTF8.GetBytes(s);
     }
 }

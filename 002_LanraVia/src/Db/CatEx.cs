@@ -12,7 +12,7 @@ namespace LanraVia.Db
     /// </summary>
     public class CatEx : IMarkEx, IComparable
     {
-        public CatEx(Categorie mark, ViewModel viewmodel)
+        public CatEx(IMark mark, ViewModel viewmodel)
         {
             Mark = mark;
             Viewmodel = viewmodel;

@@ -3,7 +3,6 @@ using LanraVia.Qmv;
 using SQLite;
 using System;
 using System.Xml.Serialization;
-using LanraVia.Db.Qmd;
 
 namespace LanraVia.Db
 {
@@ -36,7 +35,7 @@ namespace LanraVia.Db
                 {
                     if (Info.Contains("na:"))
                     {
-                        _name = Info.GetLabelK("na:").Ellipse(40, false, true);
+                        _name = QmvHelper.GetLabelK(Info, "na:").Ellipse(40, false, true);
                     }
 
                     // Covers both a missing "na:" label and a label that comes back empty, so Name
@@ -54,7 +53,7 @@ namespace LanraVia.Db
                 // as the getter; null clears the cache so the next read derives it again.
                 if (value != null && value.Contains("na:"))
                 {
-                    _name = value.GetLabelK("na:").Ellipse(40, false, true);
+                    _name = QmvHelper.GetLabelK(value, "na:").Ellipse(40, false, true);
                 }
                 else
                 {

@@ -12,7 +12,7 @@ namespace LanraVia.Db
     /// </summary>
     public class WaypointEx : IMarkEx, IComparable
     {
-        public WaypointEx(Waypoint mark, ViewModel viewmodel)
+        public WaypointEx(Waypoint mark, ViewModel viewmodel = null)
         {
             Mark = mark;
             Viewmodel = viewmodel;

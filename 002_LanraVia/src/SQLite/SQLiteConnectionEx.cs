@@ -7,6 +7,8 @@ using LanraVia.Qmv;
 using LanraVia.Db;
 using System.Threading;
 
+using LanraVia;
+
 namespace SQLite
 {
     /// <summary>
@@ -559,7 +561,7 @@ namespace SQLite
             AutoCloseReset();
             lock (_lock)
             {
-                return _nativeConnection.CreateTable<T>(CreateFlags.None);
+                return (int)_nativeConnection.CreateTable<T>(CreateFlags.None);
             }
         }
 
