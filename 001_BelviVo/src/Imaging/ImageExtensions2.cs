@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
 namespace Imaging;
 
 public static partial class ImageExtensions2
@@ -367,5 +368,42 @@ public static partial class ImageExtensions2
 	public static GrayPixel<byte>[,] ToRgbaPixelGrid(this object image)
 	{
 		return NTi<GrayPixel<byte>>(image, ImageLoadOptions.Grayscale);
+	}
+
+	/// <summary>
+	/// Encodes the pixel array (of TColor) into the file format the extension names, with the
+	/// encoder's option list (or none).
+	/// </summary>
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	private unsafe static byte[] hTX<TColor>(object image, object extension, int[] parameters) where TColor : struct, IPixelValue
+	{
+		using ArrayBox<TColor> box = ImageFactory.mwh<TColor>(image);
+		PinnedBuffer buffer = PinnedPool.jL5(box);
+		NativeMethods.EncodedMatrix* matrix;
+		fixed (int* options = parameters)
+		{
+			matrix = NativeMethods.EncodeImage((string)extension, &buffer, options);
+		}
+		try
+		{
+			byte[] result = new byte[matrix->Rows * matrix->Cols];
+			Marshal.Copy(matrix->Data, result, 0, result.Length);
+			return result;
+		}
+		finally
+		{
+			NativeMethods.ReleaseMat(ref matrix);
+		}
+	}
+
+	/// <summary>
+	/// Loads the picture file in the given mode into a new array of TColor; null when it is not of
+	/// that pixel type.
+	/// </summary>
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	private static TColor[,] NTi<TColor>(object image, ImageLoadOptions mode) where TColor : struct
+	{
+		using IRasterImage decoded = Decode(image, mode);
+		return decoded is ArrayBox<TColor> box ? ArrayUnwrapper.iwn<TColor>(box) : null;
 	}
 }

@@ -1,0 +1,8 @@
+namespace Imaging;
+/// <summary>
+/// Fonts of the native text drawing.
+/// </summary>
+public enum FontFace
+{
+    CV_FONT_HERSHEY_DUPLEX = 2
+}

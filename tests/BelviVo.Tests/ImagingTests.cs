@@ -1,0 +1,48 @@
+using System;
+using Imaging;
+using Xunit;
+
+namespace BelviVo.Tests
+{
+    public class ImagingTests
+    {
+        [Fact]
+        public void PictureIsConvertedToGrayHalvedAndWidened()
+        {
+            // A 4 x 4 colour picture whose rows are red, green, blue and white.
+            var picture = new RgbTriple<byte>[4, 4];
+            var rows = new[] { new RgbTriple<byte>(0, 0, 255), new RgbTriple<byte>(0, 255, 0), new RgbTriple<byte>(255, 0, 0), new RgbTriple<byte>(255, 255, 255) };
+            for (int y = 0; y < 4; y++)
+                for (int x = 0; x < 4; x++)
+                    picture[y, x] = rows[y];
+
+            GrayPixel<byte>[,] gray = picture.RgbToGrayArray();
+            Assert.Equal(new byte[] { 63, 159, 31, 255 }, new[] { gray[0, 0].Value, gray[1, 3].Value, gray[2, 1].Value, gray[3, 2].Value });
+
+            // One halving step keeps every second row and column (nearest neighbour).
+            GrayPixel<byte>[,] half = gray.Scale<GrayPixel<byte>>();
+            Assert.Equal(2, half.GetLength(0));
+            Assert.Equal(2, half.GetLength(1));
+            Assert.Equal(new byte[] { 63, 63, 31, 31 }, new[] { half[0, 0].Value, half[0, 1].Value, half[1, 0].Value, half[1, 1].Value });
+
+            GrayPixel<float>[,] wide = half.ToPixelArray<GrayPixel<byte>, GrayPixel<float>>();
+            Assert.Equal(31f, wide[1, 1].Value);
+        }
+
+        [Fact]
+        public void ConversionRulesHoldForSameTypesRegionsAndMixedChannels()
+        {
+            var gray = new GrayPixel<byte>[3, 5];
+            gray[2, 4] = 200;
+            // Converting to the same type gives no copy, and no reduction step hands back the source itself.
+            Assert.Null(gray.ToPixelArray<GrayPixel<byte>, GrayPixel<byte>>());
+            Assert.Same(gray, gray.Scale<GrayPixel<byte>>(0));
+            // A rectangle is converted on its own.
+            GrayPixel<short>[,] corner = gray.ToPixelArrayInRect<GrayPixel<byte>, GrayPixel<short>>(new ConversionContext(3, 1, 2, 2));
+            Assert.Equal(2, corner.GetLength(0));
+            Assert.Equal((short)200, corner[1, 1].Value);
+            // A different channel count is refused.
+            Assert.Throws<NotSupportedException>(() => gray.ToPixelArray<GrayPixel<byte>, RgbTriple<float>>());
+        }
+    }
+}
