@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Threading;
 
 namespace LanraVia.Db
@@ -39,6 +40,9 @@ namespace LanraVia.Db
         {
             return markex?.Mark is Waypoint && HelperX.IsFlagSet(markex.Mark.Flags, EnumsConsts.eFlag.Shared);
         }
+
+        /// <summary>The stations among the route points (see RouteEx.JustStations).</summary>
+        public static List<RouteWaypoint> JustStations(this List<RouteWaypoint> rwps) => RouteEx.JustStations(rwps);
             /// <summary>The device or cloud a mark comes from; null for marks of local files.</summary>
         public static IExternalDataProvider ExternalDataProvider(this IMarkEx markex)
         {
@@ -47,6 +51,9 @@ namespace LanraVia.Db
 
         /// <summary>The real path of a path relative to the program's root folder.</summary>
         public static string ToRealPath(this string qvmpath) => Files.Rootfolder.ToRealPath(qvmpath);
+
+        /// <summary>True when a synced mark keeps its stored dates on saving (IMarkSync.KeepDates).</summary>
+        public static bool SyncKeepCreatedDate(this IMark mark) => (mark as IMarkSync)?.KeepDates ?? false;
 
         /// <summary>The kind of record a mark is.</summary>
         public static EnumsConsts.eDatatypes Datatype(this IMark mark) => DbHelper.Datatype(mark);

@@ -20,6 +20,12 @@ namespace SQLite
         }
 
         /// <summary>A query with its column list written out (see Waypoint.SqlSelectAll); rows are read by column name.</summary>
+        /// <summary>The lines of a vector map that the query selects, read one by one.</summary>
+        public static IEnumerable<LanraVia.Qmv.Line> DeferredQueryLines(this SQLiteConnection conn, string query, params object[] args) => conn.DeferredQuery<LanraVia.Qmv.Line>(query, args);
+
+        /// <summary>The POIs of a vector map that the query selects, read one by one.</summary>
+        public static IEnumerable<LanraVia.Qmv.Poi> DeferredQueryPois(this SQLiteConnection conn, string query, params object[] args) => conn.DeferredQuery<LanraVia.Qmv.Poi>(query, args);
+
         public static IEnumerable<T> DeferredQueryFAST<T>(this SQLiteConnection conn, string query) where T : new()
         {
             return conn.DeferredQuery<T>(query);
