@@ -4,7 +4,7 @@ using System.Linq;
 
 using Newtonsoft.Json;
 using LanraVia.Localization;
-using QvxUserShared;
+using User = QvxUserShared.User;
 
 namespace Imaging
 {

@@ -1,6 +1,7 @@
 using Newtonsoft.Json;
 using LanraVia;
 using QvxUserShared.User;
+using Imaging;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,7 +16,7 @@ namespace QvxWin.Licensing
 
 		private string fingerprint;
 
-		private List<fn> modules;
+		private List<ModuleLicense> modules;
 
 		private string clientName;
 
@@ -73,7 +74,7 @@ namespace QvxWin.Licensing
 		}
 
 		[JsonProperty("Modules")]
-		public List<fn> Modules
+		public List<ModuleLicense> Modules
 		{
 			get
 			{
@@ -191,7 +192,7 @@ namespace QvxWin.Licensing
 
 		public void RemoveUselessModules()
 		{
-			List<fn> modules = default(List<fn>);
+			List<ModuleLicense> modules = default(List<ModuleLicense>);
 			modules = (from m in Modules
 				where m.ActivationStatus != ModuleActivationStatus.Useless
 				select m).ToList();
@@ -229,7 +230,7 @@ namespace QvxWin.Licensing
 			}
 			return new UserLicense
 			{
-				Modules = new List<fn>()
+				Modules = new List<ModuleLicense>()
 			};
 		}
 
@@ -242,7 +243,7 @@ namespace QvxWin.Licensing
 		{
 			UserLicense license = new UserLicense
 			{
-				Modules = new List<fn>()
+				Modules = new List<ModuleLicense>()
 			};
 			try
 			{
@@ -253,8 +254,8 @@ namespace QvxWin.Licensing
 					license.Verified = true;
 					for (int i = 1; i < list.Count; i++)
 					{
-						List<fn> modules = license.Modules;
-						fn module = new fn();
+						List<ModuleLicense> modules = license.Modules;
+						ModuleLicense module = new ModuleLicense();
 						module.QvArticleNo = list[i][0];
 						module.Serial = list[i][1];
 						module.Name = list[i][2];
@@ -290,9 +291,9 @@ namespace QvxWin.Licensing
 		{
 			string qDj = string.Empty;
 			LanraVia.HelperX.AddToString(ref qDj, Environment.NewLine, Clientname);
-			foreach (fn Modul in Modules)
+			foreach (ModuleLicense Modul in Modules)
 			{
-				LanraVia.HelperX.AddToString(ref qDj, Environment.NewLine, Modul.Kk());
+				LanraVia.HelperX.AddToString(ref qDj, Environment.NewLine, Modul.GetSerialSummary());
 			}
 			return qDj;
 		}

@@ -23,7 +23,7 @@ namespace QvxWin.Shop {
 			list.Files = new List<File> ();
 			list.OriginalUrl = hHR.fIHj (25746);
 
-			foreach (H1 module in BelviVo.QvxApp.AccountManager.uV5 ().Modules.Where (IsDownloadable)) {
+			foreach (Imaging.ModuleLicense module in BelviVo.QvxApp.AccountManager.uV5 ().Modules.Where (IsDownloadable)) {
 				var file = new File ();
 				file.Name = module.QvArticleNo + hHR.fIHj (25806) + module.Name;
 				file.ModuleID = module.QvArticleNo;
@@ -47,7 +47,7 @@ namespace QvxWin.Shop {
 		/// <summary>
 		/// A module needs a non-empty download link and one of two article number prefixes.
 		/// </summary>
-		private static bool IsDownloadable (H1 module) {
+		private static bool IsDownloadable (Imaging.ModuleLicense module) {
 			if (string.IsNullOrEmpty (module.DownloadLink))
 				return false;
 			if (module.QvArticleNo.StartsWith (hHR.fIHj (38088)))
@@ -74,9 +74,9 @@ namespace QvxWin.Shop {
 	}
 
 	public class DeviceIdentity {
-		private static wF current;
+		private static Imaging.TokenPath current;
 
-		internal static wF Current {
+		internal static Imaging.TokenPath Current {
 			get { return current; }
 			private set { current = value; }
 		}
@@ -86,15 +86,15 @@ namespace QvxWin.Shop {
 			List<string> ids = BelviVo.HelperSystem.esP ();
 			var hardwareId = (string) BelviVo.Native.Hardware.Kav ();
 			var language = CultureInfo.CurrentUICulture.TwoLetterISOLanguageName;
-			Current = new wF (ids, hardwareId, language);
+			Current = new Imaging.TokenPath (ids, hardwareId, language);
 		}
 
 		internal static bool Matches (object key) {
 			// An empty or null key never matches this device.
 			if (string.IsNullOrEmpty ((string) key))
 				return false;
-			var other = new wF ((string) key);
-			return Current.jI (other, 1);
+			var other = new Imaging.TokenPath ((string) key);
+			return Current.SharesAtLeast (other, 1);
 		}
 	}
 }
