@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Globalization;
+using System.Threading;
 using LanraVia.Geo;
 using Xunit;
 
@@ -50,6 +52,29 @@ namespace LanraVia.Tests
             Assert.Same(a, filled[0]);
             Assert.Same(b, filled[3]);
             Assert.True(Calculations.CalcDistanceMeter(filled[1], filled[2]) <= 100);
+        }
+
+        [Fact]
+        public void FormatsDistancesAndAreasInTheChosenUnits()
+        {
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
+            try
+            {
+                Units.Init(Units.eUnits.Metric);
+                Assert.Equal("850 m", Units.ToStringDist(850));
+                Assert.Equal("1.5 km", Units.ToStringDist(1500));
+                Units.Init(Units.eUnits.Imperial);
+                Assert.Equal("1 mi", Units.ToStringDist(1609.344));
+                Units.Init(Units.eUnits.Hectare);
+                Assert.Equal("2.5 ha", Units.ToStringArea(25000));
+            }
+            finally
+            {
+                Units.Init(Units.eUnits.Metric);
+                Units.Init(Units.eUnits.SquareKilometer);
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
     }
 }
