@@ -295,16 +295,16 @@ namespace LanraVia
             set => AddOrUpdateValue(nameof(CursorInfoVisible), value);
         }
 
-        public bool SearchInfoVisible
-        {
-            get => GetValueOrDefault(nameof(SearchInfoVisible), false);
-            set => AddOrUpdateValue(nameof(SearchInfoVisible), value);
-        }
-
         public bool NaviInfoVisible
         {
             get => GetValueOrDefault(nameof(NaviInfoVisible), false);
             set => AddOrUpdateValue(nameof(NaviInfoVisible), value);
+        }
+
+        public bool SearchInfoVisible
+        {
+            get => GetValueOrDefault(nameof(SearchInfoVisible), false);
+            set => AddOrUpdateValue(nameof(SearchInfoVisible), value);
         }
 
         public string SearchLast

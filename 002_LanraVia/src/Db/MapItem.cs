@@ -17,7 +17,6 @@ namespace LanraVia.Db
         /// <summary>The table holding the map's own record in a vector map database (VectorMap).</summary>
         public const string MapInfoTablename = "MapInfo";
 
-
         int _id;
         int _idCat;
         bool _deleted;

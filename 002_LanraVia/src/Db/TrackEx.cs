@@ -41,6 +41,12 @@ namespace LanraVia.Db
             Vector = new LocationVector(Startpoint, coo);
         }
 
+        /// <summary>Recomputes the statistics of the track from its points.</summary>
+        public void UpdaeStatistik()
+        {
+            Statistic.StatsManager.UpdateTrackStatistic(Mark, Track);
+        }
+
         public async Task Save(bool full_save)
         {
             Viewmodel?.SaveMark(Mark);
@@ -56,12 +62,6 @@ namespace LanraVia.Db
                 }
                 Viewmodel.SavePointsAdd(Track.SelectMany(s => s).ToList());
             }
-        }
-
-        /// <summary>Recomputes the statistics of the track from its points.</summary>
-        public void UpdaeStatistik()
-        {
-            Statistic.StatsManager.UpdateTrackStatistic(Mark, Track);
         }
 
         public MoreData MoreData { get; set; }
