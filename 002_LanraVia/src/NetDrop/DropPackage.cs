@@ -12,14 +12,16 @@ namespace LanraVia.NetDrop
 {
     /// <summary>
     /// What one NetDrop send carries: the marks of the selection (each with its type), as
-    /// gzip-compressed JSON. Only mark types of this library are read back.
+    /// gzip-compressed JSON of their settable properties (computed views such as
+    /// Waypoint.ToPoiMark are left out). Only mark types of this library are read back.
     /// </summary>
     public class DropPackage
     {
         static readonly JsonSerializerSettings _json = new JsonSerializerSettings
         {
             TypeNameHandling = TypeNameHandling.Auto,
-            SerializationBinder = new MarkBinder()
+            SerializationBinder = new MarkBinder(),
+            ContractResolver = new DataOnly()
         };
 
         [JsonProperty]
@@ -57,6 +59,14 @@ namespace LanraVia.NetDrop
             using (var gz = new GZipStream(new MemoryStream(data), CompressionMode.Decompress))
             using (var reader = new StreamReader(gz, Encoding.UTF8))
                 return JsonConvert.DeserializeObject<DropPackage>(reader.ReadToEnd(), _json);
+        }
+
+        private class DataOnly : DefaultContractResolver
+        {
+            protected override IList<JsonProperty> CreateProperties(Type type, MemberSerialization memberSerialization)
+            {
+                return base.CreateProperties(type, memberSerialization).Where(p => p.Writable).ToList();
+            }
         }
 
         private class MarkBinder : DefaultSerializationBinder

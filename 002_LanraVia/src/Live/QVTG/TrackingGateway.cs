@@ -203,6 +203,8 @@ namespace LanraVia.Live.QVTG
                         }
                     }
                 }
+                if (status == eStatus.qvpos_ok)
+                    pos.Datetime = timestamp;
             }
             if (status == eStatus.qvpos_ok)
             {
