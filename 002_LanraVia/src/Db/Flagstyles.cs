@@ -1,11 +1,13 @@
 namespace LanraVia.Db
 {
     /// <summary>
-    /// Bits of IMarkStyle.Flagstyle named by their use (the default styles use 1 for size, 2 for
-    /// width, 16 for tinted). LabelFlag marks a symbol shown without its name label.
+    /// Bits of IMarkStyle.Flagstyle.
     /// </summary>
     public enum Flagstyles
     {
-        LabelFlag = 4
+        /// <summary>
+        /// The mark shows no name label (LabelStyleControl, the map's mark renderer).
+        /// </summary>
+        LabelFlag = 2
     }
 }

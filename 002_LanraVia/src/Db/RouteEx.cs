@@ -12,9 +12,10 @@ namespace LanraVia.Db
     /// </summary>
     public class RouteEx : IMarkWithPointsEx, IComparable
     {
-        public RouteEx(Route mark, ViewModel viewmodel)
+        /// <summary>Without a route a new, empty one is made.</summary>
+        public RouteEx(Route mark = null, ViewModel viewmodel = null)
         {
-            Mark = mark;
+            Mark = mark ?? new Route();
             Viewmodel = viewmodel;
             ID = DbExtensions.NewRandomID;
         }
@@ -74,11 +75,30 @@ namespace LanraVia.Db
         UndoEdit _undo;
 
         /// <summary>The way the route is planned for (kept with the route).</summary>
-        public Navi.Profiles.Profile Profile { get => (Mark as Route)?.Profile; set => ((Route)Mark).Profile = value; }
+        public Navi.Profiles.Profile Profile { get => (Mark as Route)?.Profile ?? new Navi.Profiles.Profile(); set => ((Route)Mark).Profile = value; }
 
-        /// <summary>The navigation engine that planned the route; none until one is set.</summary>
-        public Navi.INavi Navi { get => _navi ?? (_navi = new Navi.NaviNone()); set => _navi = value; }
+        /// <summary>
+        /// The routing engine of the profile, made on first use; it starts from the stored result
+        /// (Summary, Navitrack) of the route.
+        /// </summary>
+        public Navi.INavi Navi { get => _navi ?? (_navi = CreateNavi()); set => _navi = value; }
         Navi.INavi _navi;
+
+        Navi.INavi CreateNavi()
+        {
+            var route = Mark as Route;
+            switch (Profile.Engine)
+            {
+                case LanraVia.Navi.Profiles.OptionFlags.EngineOffroad: return new Navi.NaviOffroad(route, RWPs);
+                case LanraVia.Navi.Profiles.OptionFlags.EngineOnroadBing: return new Navi.NaviBing(route, RWPs);
+                case LanraVia.Navi.Profiles.OptionFlags.EngineOnroadGoogle: return new Navi.NaviGoogle(route, RWPs);
+                case LanraVia.Navi.Profiles.OptionFlags.EngineTomTom: return new Navi.NaviTomTom(route, RWPs);
+                case LanraVia.Navi.Profiles.OptionFlags.EngineOnroadQMR when PlatformDependant.CreateQmrNavi != null: return PlatformDependant.CreateQmrNavi(route, RWPs, Profile.RouterDb);
+                case LanraVia.Navi.Profiles.OptionFlags.EngineOnroadTelogis when PlatformDependant.CreateTelogisNavi != null: return PlatformDependant.CreateTelogisNavi(route, RWPs);
+                case LanraVia.Navi.Profiles.OptionFlags.EngineOnroadMicrosoft when PlatformDependant.CreateHereNavi != null: return PlatformDependant.CreateHereNavi(route, RWPs);
+                default: return new Navi.NaviNone();
+            }
+        }
 
         /// <summary>True when the next save must write the route points too.</summary>
         public bool NeedFullsave { get; set; }
@@ -107,10 +127,10 @@ namespace LanraVia.Db
         /// <summary>Appends a route point.</summary>
         public void AddRouteWp(RouteWaypoint rwp) => AddPoint(rwp);
 
-        /// <summary>The route points that are stops of the route, without the points it is only led through.</summary>
-        public List<RouteWaypoint> JustStations() => JustStations(RWPs);
+        /// <summary>The stations of the route points: the points the user set, not the directions of a calculated route.</summary>
+        public static List<RouteWaypoint> JustStations(List<RouteWaypoint> rwps) => rwps?.Where(p => p.IsRelevant).ToList() ?? new List<RouteWaypoint>();
 
-        public static List<RouteWaypoint> JustStations(List<RouteWaypoint> rwps) => rwps.Where(r => !r.IsIntermediatePoint).ToList();
+        public List<RouteWaypoint> JustStations() => JustStations(RWPs);
 
         /// <summary>
         /// Plans the route offroad: the points are joined by straight lines, which become the
