@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System;
+using System.Collections.Generic;
 using System.Threading;
 
 namespace LanraVia.Db
@@ -69,6 +70,12 @@ namespace LanraVia.Db
             if (mark is Photo photo) return photo.Coordinate;
             return null;
         }
+
+        /// <summary>The position of the mark of a wrapper (see Coordinate(IMark)).</summary>
+        public static Geo.Coordinate Coordinate(this IMarkEx markex) => markex?.Mark?.Coordinate();
+
+        /// <summary>True for a mark that lies in the deleted records of its table.</summary>
+        public static bool IsFromDeletedTable(this IMarkEx markex) => markex?.Mark?.Deleted ?? false;
 
         /// <summary>Copies colors, sizes, symbol, style flags and extra style to another style.</summary>
         public static void CopyStyleToStyle(this IMarkStyle source, IMarkStyle dest)

@@ -1,4 +1,5 @@
 #region using
+using LanraVia.Lorreren;
 using LanraVia.Portal;
 using LanraVia.Qmv.Xml.MapsForge;
 using System;

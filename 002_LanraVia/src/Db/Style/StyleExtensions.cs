@@ -65,13 +65,5 @@ namespace LanraVia.Db.Style
                 Size = (style?.Size1 ?? 100) * scale
             };
         }
-        /// <summary>The line style of a mark: its inner color at its width, scaled.</summary>
-        public static Qmv.SingleStyle ToInnerLineStyle(this IMarkStyle style, float scale) => new Qmv.SingleStyle { Color = style.Color1, Size = style.Size1.StyleSizeToLinePixel() * scale, Flagstyle = 0 };
-
-        /// <summary>The styles of the traffic sections of a route: congestion, construction, closed road and other warnings.</summary>
-        public static Qmv.SingleStyle StauStyle => new Qmv.SingleStyle { Color = HelperX.Rgb2Color(255, 0, 0), Size = 6, Flagstyle = 0 };
-        public static Qmv.SingleStyle BaustelleStyle => new Qmv.SingleStyle { Color = HelperX.Rgb2Color(255, 140, 0), Size = 6, Flagstyle = 0 };
-        public static Qmv.SingleStyle RoadClosedStyle => new Qmv.SingleStyle { Color = HelperX.Rgb2Color(0, 0, 0), Size = 6, Flagstyle = 0, Dashes = new[] { 4, 4 } };
-        public static Qmv.SingleStyle WarnungStyle => new Qmv.SingleStyle { Color = HelperX.Rgb2Color(255, 215, 0), Size = 6, Flagstyle = 0 };
     }
 }
