@@ -14,13 +14,15 @@ namespace LanraVia.NetDrop
     {
         private IPAddress _address;
         private int _port;
+        private IWorkerPlatform _platform;
 
-        public DropDestination(string name, string info, IPAddress address, int port)
+        public DropDestination(string name, string info, IPAddress address, int port, IWorkerPlatform platform = null)
         {
             Name = name;
             StatusText = info;
             _address = address;
             _port = port;
+            _platform = platform;
         }
 
         public string Name { get; }
@@ -31,6 +33,14 @@ namespace LanraVia.NetDrop
         public string StatusText { get; }
 
         public Capabilities Capabilities => Capabilities.UploadWP | Capabilities.UploadRoutes | Capabilities.UploadTracks | Capabilities.UploadMaps | Capabilities.UploadDatabases;
+
+        /// <summary>
+        /// The app's control that tells where the other app puts the data.
+        /// </summary>
+        public object SendParameterControl(Selection selection, ReportProgressDelegate progress)
+        {
+            return _platform?.CreateSendParameterControl(StatusText);
+        }
 
         public Task<List<IMarkEx>> Receive()
         {

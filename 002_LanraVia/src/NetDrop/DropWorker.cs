@@ -125,7 +125,7 @@ namespace LanraVia.NetDrop
                     else if (parts.Length == 3 && parts[0] == Answer)
                     {
                         lock (Devices)
-                            Devices.Add(new DropDestination(parts[1], parts[2], from, _settings.Port));
+                            Devices.Add(new DropDestination(parts[1], parts[2], from, _settings.Port, _platform));
                     }
                 }
             }
