@@ -33,7 +33,7 @@ namespace LanraVia.Tests
         }
 
         [Fact]
-        public void StoresListsRenamesAndDeletesMarks()
+        public async System.Threading.Tasks.Task StoresListsRenamesAndDeletesMarks()
         {
             var vm = Open("mydata.qvmdb");
             Assert.False(vm.CantUse);
@@ -44,13 +44,13 @@ namespace LanraVia.Tests
             var route = new RouteEx(new Route { Name = "Tour", IdCat = vm.GetOrCreateCategorie(eDatatypes.Route).Id }, vm);
             route.AddRouteWp(new RouteWaypoint { Name = "Start", Lat = 47.0, Lon = 11.0 });
             route.AddRouteWp(new RouteWaypoint { Name = "End", Lat = 47.1, Lon = 11.1 });
-            route.Save(true).Wait();
+            await route.Save(true);
 
             var track = new TrackEx(new Track { Name = "Walk", IdCat = vm.GetOrCreateCategorie(eDatatypes.Track).Id }, vm);
             track.AddPoint(new Trackpoint { Lat = 47.0, Lon = 11.0 });
             track.AddPoint(new Trackpoint { Lat = 47.001, Lon = 11.001 });
             track.AddPoint(new Trackpoint { Lat = 47.002, Lon = 11.002 });
-            track.Save(true).Wait();
+            await track.Save(true);
 
             // a second connection to the same file sees what was stored
             var again = Open("mydata.qvmdb");
@@ -83,6 +83,63 @@ namespace LanraVia.Tests
             Assert.True(track.Undo.UndoLast());
             Assert.Equal(2, track.CountPoints());
             Assert.False(track.Undo.CanUndo);
+        }
+    }
+}
+
+namespace LanraVia.Tests
+{
+    public class DatabaseRulesTests : IDisposable
+    {
+        readonly string _dir = Path.Combine(Path.GetTempPath(), "lanravia-rules-" + Guid.NewGuid().ToString("N"));
+
+        public DatabaseRulesTests()
+        {
+            Directory.CreateDirectory(_dir);
+            PlatformDependant.IsLanraVia = true;
+        }
+
+        public void Dispose()
+        {
+            try { Directory.Delete(_dir, true); } catch (IOException) { }
+        }
+
+        [Fact]
+        public void AnEmptyFileBecomesANewDatabase()
+        {
+            var path = Path.Combine(_dir, "empty.qvmdb");
+            File.WriteAllBytes(path, new byte[0]);
+            var vm = new ViewModel(new SQLiteConnectionEx(path, false), path, "empty", eDatatypes.Waypoint);
+            Assert.False(vm.CantUse);
+            Assert.True(vm.IsNewDb);
+            vm.SaveWaypoint(new Waypoint { Name = "First", IdCat = vm.GetOrCreateCategorie(eDatatypes.Waypoint).Id });
+            Assert.Single(vm.GetWaypoints(0));
+        }
+
+        [Fact]
+        public void ADatabaseOfANewerVersionIsRefused()
+        {
+            var path = Path.Combine(_dir, "newer.qvmdb");
+            var conn = new SQLiteConnectionEx(path, false);
+            new ViewModel(conn, path, "newer", eDatatypes.Waypoint);
+            conn.Execute("PRAGMA user_version = 99999");
+
+            var vm = new ViewModel(new SQLiteConnectionEx(path, false), path, "newer", eDatatypes.Waypoint);
+            Assert.True(vm.CantUse);
+            Assert.False(string.IsNullOrEmpty(vm.CantUseReason));
+        }
+
+        [Fact]
+        public void AFileNameInUseGetsTheNextNumber()
+        {
+            var file = Path.Combine(_dir, "track.gpx");
+            Assert.Equal(file, Files.HelperFiles.RenumberFileIfExist(file, out var none));
+            Assert.Equal("", none);
+
+            File.WriteAllText(file, "");
+            File.WriteAllText(Path.Combine(_dir, "track_1.gpx"), "");
+            Assert.Equal(Path.Combine(_dir, "track_2.gpx"), Files.HelperFiles.RenumberFileIfExist(file, out var message));
+            Assert.NotEqual("", message);
         }
     }
 }
