@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 
 namespace LanraVia.Db
 {
@@ -33,6 +34,100 @@ namespace LanraVia.Db
         /// <summary>Waypoints, routes or tracks (all of one kind), which can be exported, printed as a list or sent.</summary>
         public bool CanExportSend => Count > 0 && this.All(m => m.Datatype == Datatype)
             && (Datatype == EnumsConsts.eDatatypes.Waypoint || Datatype == EnumsConsts.eDatatypes.Route || Datatype == EnumsConsts.eDatatypes.Track);
+
+        /// <summary>A selection of nothing.</summary>
+        public static Selection Empty => new Selection();
+
+        /// <summary>The marks of the selection.</summary>
+        public IEnumerable<IMarkEx> Items => this;
+
+        /// <summary>True when something changed that is not saved yet.</summary>
+        public bool Dirty { get; set; }
+
+        public bool IsEmpty => Count == 0;
+
+        public bool IsSingle => Count == 1;
+
+        public bool IsAllSameDatatype => this.All(m => m.Datatype == Datatype);
+
+        bool IsAll(EnumsConsts.eDatatypes datatype) => Count > 0 && IsAllSameDatatype && Datatype == datatype;
+
+        public bool IsTracks => IsAll(EnumsConsts.eDatatypes.Track);
+        public bool IsRoutes => IsAll(EnumsConsts.eDatatypes.Route);
+        public bool IsDbs => IsAll(EnumsConsts.eDatatypes.Database);
+        public bool IsFolders => IsAll(EnumsConsts.eDatatypes.Folder);
+        public bool IsConnection => IsAll(EnumsConsts.eDatatypes.Connection);
+        public bool IsPhotos => IsAll(EnumsConsts.eDatatypes.Photo);
+        public bool IsCategories => IsAll(EnumsConsts.eDatatypes.Categorie);
+        public bool IsGpsDevice => IsAll(EnumsConsts.eDatatypes.GpsDevice);
+        public bool IsSingleRoute => IsSingle && IsRoutes;
+        public bool IsSingleFolder => IsSingle && IsFolders;
+        public bool IsSingleDrawing => IsSingle && Datatype == EnumsConsts.eDatatypes.Drawing;
+        public bool IsSingleCategorie => IsSingle && IsCategories;
+        public bool IsSingleMap => IsSingle && Datatype == EnumsConsts.eDatatypes.Map;
+
+        /// <summary>True when the first mark is not stored yet (Id 0).</summary>
+        public bool IsNewMark => MarkFirstItem != null && MarkFirstItem.Id == 0;
+
+        /// <summary>True when no mark of the selection lies in a read-only database.</summary>
+        public bool IsWritable => Count > 0 && this.All(m => !m.IsReadOnly);
+
+        /// <summary>The kind of records of the category that the selection holds first.</summary>
+        public EnumsConsts.eDatatypes CategorieDatatype => (MarkFirstItem as Categorie)?.Datatype ?? EnumsConsts.eDatatypes.None;
+
+        /// <summary>The mark that holds the first mark (its category, route, track or folder).</summary>
+        public Selection Parent => new Selection(DbHelper.GetParent(MarkExFirstItem));
+
+        /// <summary>The id of the first mark across databases.</summary>
+        public UID UidFirstItem => UID.Create(MarkExFirstItem);
+
+        /// <summary>The area all marks lie in.</summary>
+        public Geo.LocationArea BoundingBox
+        {
+            get
+            {
+                var area = new Geo.LocationArea();
+                foreach (var m in this)
+                    if (m.BoundingBox != null) area.Join(m.BoundingBox);
+                return area;
+            }
+        }
+
+        /// <summary>True when a mark is in both selections.</summary>
+        public bool Intersects(Selection other) => this.Any(m => other.Any(o => DbExtensions.IsSame(m, o)));
+
+        /// <summary>The summaries of the marks, one a line.</summary>
+        public string JoinedSummary() => string.Join(System.Environment.NewLine, this.Select(m => m.Mark?.Summary).Where(x => !string.IsNullOrEmpty(x)));
+
+        /// <summary>Saves every mark; afterwards nothing is unsaved.</summary>
+        public async Task Save(bool full_save)
+        {
+            foreach (var m in this)
+                await m.Save(full_save);
+            Dirty = false;
+        }
+
+        /// <summary>
+        /// Deletes every mark from its database; a database file goes through the file operations
+        /// (to the recycle bin where the platform has one). False when one could not be deleted.
+        /// </summary>
+        public bool Delete(DeleteMode deletemode, Files.IFileOperations fileoperations)
+        {
+            bool ok = true;
+            foreach (var m in this)
+            {
+                if (m is FileEx)
+                {
+                    if (fileoperations == null) { ok = false; continue; }
+                    fileoperations.DeleteToTrashbin(m.Mark.Source);
+                }
+                else if (m.Viewmodel != null)
+                    ok &= m.Viewmodel.DeleteItem(m.Mark, deletemode) > 0;
+                else
+                    ok = false;
+            }
+            return ok;
+        }
 
         /// <summary>The database of the first mark, where marks put into this selection go.</summary>
         public ViewModel DestViewmodel => MarkExFirstItem?.Viewmodel;
