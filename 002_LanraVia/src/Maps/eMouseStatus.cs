@@ -1,17 +1,20 @@
 namespace LanraVia.Maps
 {
     /// <summary>
-    /// State of the mouse buttons and wheel in a map view.
+    /// State of the mouse buttons and wheel in a map view. The values are those the map control
+    /// sets: 0 moving without a button, 2/3 left/right button down, 4/5 left/right button up, 6
+    /// moving with a button down, 11 wheel.
     /// </summary>
     public enum eMouseStatus
     {
-        None,
-        Mouse,
-        Down,
-        LMDown,
-        LMUp,
-        RMDown,
-        RMUp,
-        ZoomWheel
+        None = 0,
+        Mouse = 1,
+        LMDown = 2,
+        RMDown = 3,
+        LMUp = 4,
+        RMUp = 5,
+        Drag = 6,
+        Down = 7,
+        ZoomWheel = 11
     }
 }
