@@ -49,7 +49,7 @@ namespace LanraVia.Db
         long GetFileSize(string filepath);
         ViewModel GetMapCache(string localPath);
         string GetMapCacheName(string title, out long minimumMbSqlite);
-        SQLiteConnectionEx OpenNewSqliteDb(string path, bool v);
+        SQLiteConnectionEx OpenNewSqliteDb(string path, bool v = false);
         ViewModel RenameDb(ViewModel db, string newTitle);
         void UpdateDBsInfo();
     }

@@ -1,11 +1,13 @@
-// ReSharper disable once CheckNamespace
 namespace LanraVia.Db.Style
 {
     /// <summary>
-    /// Kinds of images a style symbol can hold.
+    /// The kind of image a mark's Symbol holds, as its Flagstyle records it.
     /// </summary>
     public enum KnownImageType
     {
-        Base64stringPng
+        /// <summary>
+        /// The symbol is a PNG as a Base64 string (a web icon loaded by LoadWebIconAsBase64).
+        /// </summary>
+        Base64stringPng = 0x40000
     }
 }
