@@ -301,6 +301,12 @@ namespace LanraVia
             set => AddOrUpdateValue(nameof(NaviInfoVisible), value);
         }
 
+        public bool SearchInfoVisible
+        {
+            get => GetValueOrDefault(nameof(SearchInfoVisible), false);
+            set => AddOrUpdateValue(nameof(SearchInfoVisible), value);
+        }
+
         public string SearchLast
         {
             get => GetValueOrDefault(nameof(SearchLast), "");

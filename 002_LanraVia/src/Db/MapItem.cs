@@ -14,6 +14,8 @@ namespace LanraVia.Db
 
     public class MapItem : IMark, INotifyPropertyChanged
     {
+        /// <summary>The table holding the map's own record in a vector map database (VectorMap).</summary>
+        public const string MapInfoTablename = "MapInfo";
 
         int _id;
         int _idCat;

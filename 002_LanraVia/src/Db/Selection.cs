@@ -30,6 +30,10 @@ namespace LanraVia.Db
         /// <summary>The kind of the first mark; None for an empty selection.</summary>
         public EnumsConsts.eDatatypes Datatype => MarkExFirstItem?.Datatype ?? EnumsConsts.eDatatypes.None;
 
+        /// <summary>Waypoints, routes or tracks (all of one kind), which can be exported, printed as a list or sent.</summary>
+        public bool CanExportSend => Count > 0 && this.All(m => m.Datatype == Datatype)
+            && (Datatype == EnumsConsts.eDatatypes.Waypoint || Datatype == EnumsConsts.eDatatypes.Route || Datatype == EnumsConsts.eDatatypes.Track);
+
         /// <summary>The database of the first mark, where marks put into this selection go.</summary>
         public ViewModel DestViewmodel => MarkExFirstItem?.Viewmodel;
 

@@ -41,6 +41,12 @@ namespace LanraVia.Db
             Vector = new LocationVector(Startpoint, coo);
         }
 
+        /// <summary>Recomputes the statistics of the track from its points.</summary>
+        public void UpdaeStatistik()
+        {
+            Statistic.StatsManager.UpdateTrackStatistic(Mark, Track);
+        }
+
         public async Task Save(bool full_save)
         {
             Viewmodel?.SaveMark(Mark);

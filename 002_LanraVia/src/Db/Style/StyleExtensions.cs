@@ -48,5 +48,22 @@ namespace LanraVia.Db.Style
             else
                 DefaultStyles.ApplyDefaultStyleIfMissing(style);
         }
+
+        /// <summary>
+        /// The style of the name label of a mark: drawn in its first color with an outline in its
+        /// second, at its size times scale, in the given draw order.
+        /// </summary>
+        public static Qmv.SingleStyle ToLabelStyleExtra(this IMark mark, int draworder, float scale)
+        {
+            var style = mark as IMarkStyle;
+            return new Qmv.SingleStyle
+            {
+                Flagstyle = 2,
+                Draworder = draworder,
+                Color = style?.Color1 ?? 0,
+                Color2 = style?.Color2 ?? 0,
+                Size = (style?.Size1 ?? 100) * scale
+            };
+        }
     }
 }
