@@ -120,7 +120,7 @@ namespace LanraVia
                 return reader.ReadToEnd();
         }
 
-        /// <summary>The UTF-8 bytes of the text.</summary>
-        public static byte[] ToByteArray(this string s) => s == null ? null : System.Text.Encoding.UTF8.GetBytes(s);
+        /// <summary>The bytes of the text as it is held in memory (UTF-16), so XML written to a string reads back from them.</summary>
+        public static byte[] ToByteArray(this string s) => s == null ? null : System.Text.Encoding.Unicode.GetBytes(s);
     }
 }

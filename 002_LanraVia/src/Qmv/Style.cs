@@ -60,13 +60,13 @@ namespace LanraVia.Qmv
             Unknown = false;
             switch (way_or_node_or_tile)
             {
-                case "way_styles":
+                case "way":
                     HasWayStyles = true;
                     break;
-                case "node_styles":
+                case "node":
                     HasNodeStyles = true;
                     break;
-                case "tile_styles":
+                case "tile":
                     HasTileStyles = true;
                     break;
             }

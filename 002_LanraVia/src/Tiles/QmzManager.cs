@@ -133,11 +133,12 @@ namespace LanraVia.Tiles
 								}
 								if (ext != null)
 								{
-									// Assumes a backslash-separated "root\z\x\y.ext" layout; a
-									// name with no backslash makes Substring throw.
-									var posend = entry.Name.IndexOf("\\");
+									// Assumes a "root\z\x\y.ext" layout; the zip library writes the
+									// separators as '/', so the one the entry holds is used.
+									var sep = entry.Name.Contains("\\") ? "\\" : "/";
+									var posend = entry.Name.IndexOf(sep);
 									var pref = entry.Name.Substring(0, posend);
-									_tilePath = pref + "\\{0}\\{1}\\{2}" + ext;
+									_tilePath = pref + sep + "{0}" + sep + "{1}" + sep + "{2}" + ext;
 									searchpath = false;
 								}
 							}

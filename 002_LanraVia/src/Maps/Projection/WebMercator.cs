@@ -81,7 +81,7 @@ namespace LanraVia.Maps.Projection
             double lat_rad = (lat * (Math.PI / 180.0));
             x = ((lon + 180) / 360.0) * _radius;
             // Example with _radius 1: lat 0 gives y 0.5, lon 0 gives x 0.5.
-            y = (1.0 - ((Math.Log(Math.Tan(lat_rad) + (1.0 / Math.Cos(lat_rad))) / Math.PI)) / 2.0) * _radius;
+            y = ((1.0 - (Math.Log(Math.Tan(lat_rad) + (1.0 / Math.Cos(lat_rad))) / Math.PI)) / 2.0) * _radius;
         }
 
         /// <summary>
