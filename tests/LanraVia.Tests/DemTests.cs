@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Threading.Tasks;
+using LanraVia.Dems;
+using LanraVia.Geo;
 using LanraVia.Dems.Gmg;
 using SylaNor.Maps.Dems.Gmg;
 using Xunit;
@@ -86,6 +89,29 @@ namespace LanraVia.Tests
             streams.ForEach(s => s.Dispose());
             File.Delete(meters);
             File.Delete(decimeters);
+        }
+
+        [Fact]
+        public async Task ActiveLocalDemGivesAltitudesAndGrids()
+        {
+            var path = WriteGmg(0);
+            var dem = new LocalDem { LocalPath = path, Name = "grid" };
+            DemTools.LocalDems = new List<LocalDem> { new LocalDem { LocalPath = "other.gmg" }, dem };
+            DemTools.SetActive(dem);
+            Assert.Same(dem, DemTools.ActiveDem);
+
+            var c = new Coordinate(50.0, 10.3);
+            Assert.True(await DemTools.GetElevation(c));
+            Assert.Equal(205, c.Altitude);
+
+            // 2 x 2 cells over the east tile, rows from the north: the cell centers are its samples
+            var grid = DemTools.CalcElevations(new LocationArea(50.05, 10.15, 49.85, 10.35), 2, 2, dem.Reader);
+            Assert.Equal(new float[] { 200, 205, 212, 202 }, grid);
+            Assert.Throws<NotSupportedException>(() => DemTools.CreateDemReader("map.jpg"));
+
+            dem.Reader.Dispose();
+            DemTools.LocalDems = null;
+            File.Delete(path);
         }
     }
 }

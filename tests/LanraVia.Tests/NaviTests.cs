@@ -59,5 +59,25 @@ namespace LanraVia.Tests
             route.RWPs.Add(new RouteWaypoint { Lat = 48.03, Lon = 11.0, Flags = (int)MarkpointFlags.eInternatFlags.IsBingNaviDirection });
             Assert.Equal(3, route.JustStations().Count);
         }
+
+        [Fact]
+        public void SimulatorWalksAlongTheRouteInTime()
+        {
+            var route = Route(OptionFlags.EngineOffroad | OptionFlags.VehicleWalking);
+            route.Track = new Segments { new Segment(route.RWPs.ConvertAll(p => p.Coordinate)) };
+            var seen = new List<Coordinate>();
+            using (var simulator = new Simulator(route, null) { SpeedFactor = 400 })
+            {
+                simulator.OnSimulatedLocation += c => seen.Add(c);
+                Assert.Equal(SimulatorMode.FollowRoute, simulator.Mode);
+                simulator.Start();
+                simulator.OneShot();   // 400 s at 5 km/h: about 556 m, halfway to B
+                simulator.OneShot();
+            }
+            Assert.Equal(48.0, seen[0].Latitude, 6);
+            Assert.InRange(seen[1].Latitude, 48.0049, 48.0051);
+            Assert.InRange(seen[2].Latitude, 48.0099, 48.0101);
+            Assert.Null(seen[3]);   // the end of the simulation
+        }
     }
 }
