@@ -9,6 +9,15 @@ namespace LanraVia.Db
     public class Trackpoint : IMarkPoint
     {
         /// <summary>
+        /// Flags of the points a routing engine makes.
+        /// </summary>
+        public enum eFlags
+        {
+            /// <summary>A turn of a calculated route, not a station the user set.</summary>
+            IsNotProfileRes = ePointFlags.IsRelevant,
+        }
+
+        /// <summary>
         /// SqlSelectAll reads columns that SqlInsertInto never writes, and it leaves out the
         /// surface column that sqlite-net would map from the Surface property.
         /// </summary>

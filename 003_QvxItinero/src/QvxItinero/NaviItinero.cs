@@ -461,13 +461,13 @@ namespace QvxItinero
             switch (instr.Type)
             {
                 case "start":
-                    return eManeuver.start;
+                    return eManeuver.Start;
                 case "intermediatestop":
-                    return eManeuver.viastation;
+                    return eManeuver.IntermidiateDest;
                 case "stop":
-                    return eManeuver.end;
+                    return eManeuver.Destination;
                 case "roundabout":
-                    return eManeuver.roundabout;
+                    return eManeuver.RoundAbout;
                 case "turn":
                     break;
                 default:
@@ -475,16 +475,16 @@ namespace QvxItinero
             }
             if (instr.Text.ContainsCaseInvariant("slightlyleft") ||
                 instr.Text.ContainsCaseInvariant("halb links"))
-                return eManeuver.halfleft;
+                return eManeuver.HalfLeft;
             if (instr.Text.ContainsCaseInvariant("slightlyright") ||
                 instr.Text.ContainsCaseInvariant("halb rechts"))
-                return eManeuver.halfright;
+                return eManeuver.HalfRight;
             if (instr.Text.ContainsCaseInvariant("left") ||
                 instr.Text.ContainsCaseInvariant("links"))
-                return eManeuver.left;
+                return eManeuver.Left;
             if (instr.Text.ContainsCaseInvariant("right") ||
                 instr.Text.ContainsCaseInvariant("rechts"))
-                return eManeuver.right;
+                return eManeuver.Right;
 
             return eManeuver.None;
 
