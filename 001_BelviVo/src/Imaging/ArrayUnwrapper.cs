@@ -3,7 +3,8 @@ using System.Runtime.CompilerServices;
 namespace Imaging
 {
     /// <summary>
-    /// Copies the pixels of an image into a new array indexed [row, column].
+    /// Copies the pixels of images: into a new array indexed [row, column], into another image,
+    /// or between raw buffers row by row.
     /// </summary>
     public static class ArrayUnwrapper
     {
@@ -18,6 +19,41 @@ namespace Imaging
                     System.Buffer.MemoryCopy((void*)image.GetData(row), (void*)target.GetData(row), rowBytes, rowBytes);
             }
             return result;
+        }
+
+        /// <summary>
+        /// Copies the pixels of one image into another of the same size, row by row.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static unsafe void Copy<T>(ArrayBox<T> source, ArrayBox<T> target) where T : struct
+        {
+            int rowBytes = source.Width * source.ColorInfo.ComputeTotalSize();
+            for (int row = 0; row < source.Height; row++)
+                System.Buffer.MemoryCopy((void*)source.GetData(row), (void*)target.GetData(row), rowBytes, rowBytes);
+        }
+
+        /// <summary>
+        /// Copies rows between two buffers of different row lengths (strides); each row copies as
+        /// many bytes as the shorter row holds.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static unsafe void Ew0(System.IntPtr source, System.IntPtr target, int sourceStride, int targetStride, int rows)
+        {
+            int rowBytes = System.Math.Min(sourceStride, targetStride);
+            for (int row = 0; row < rows; row++)
+                System.Buffer.MemoryCopy((void*)(source + row * sourceStride), (void*)(target + row * targetStride), rowBytes, rowBytes);
+        }
+
+        /// <summary>
+        /// As Ew0, but each row copies only the pixels of the given width (the source row's pixel
+        /// size times width), not any padding at its end.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static unsafe void Swc(System.IntPtr source, System.IntPtr target, int sourceStride, int targetStride, int width, int rows)
+        {
+            int rowBytes = System.Math.Min(sourceStride / width * width, targetStride);
+            for (int row = 0; row < rows; row++)
+                System.Buffer.MemoryCopy((void*)(source + row * sourceStride), (void*)(target + row * targetStride), rowBytes, rowBytes);
         }
     }
 }

@@ -397,6 +397,26 @@ public static partial class ImageExtensions2
 	}
 
 	/// <summary>
+	/// Decodes a picture file's bytes (as stored) into a new array of RGBA pixels.
+	/// </summary>
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public unsafe static RgbaColor<byte>[,] KTB(object data)
+	{
+		byte[] bytes = (byte[])data;
+		fixed (byte* start = bytes)
+		{
+			// A one-row matrix of bytes (continuous, one 8-bit channel) over the file's bytes.
+			NativeMethods.EncodedMatrix matrix = new NativeMethods.EncodedMatrix { Type = 0x42424000, Step = bytes.Length, Data = (IntPtr)start, Rows = 1, Cols = bytes.Length };
+			PinnedBuffer* pointer = NativeMethods.DecodeImage(&matrix, ImageLoadOptions.Unchanged);
+			using IRasterImage image = PinnedPool.LLs(*pointer, delegate
+			{
+				NativeMethods.tF6(ref pointer);
+			});
+			return ArrayConversions.CoerceToRgbaArray(image);
+		}
+	}
+
+	/// <summary>
 	/// Loads the picture file in the given mode into a new array of TColor; null when it is not of
 	/// that pixel type.
 	/// </summary>

@@ -19,6 +19,9 @@ public int ChannelCount()
 public PixelImage2( RgbTriple<byte>[,] pixels )
 { SetPixels( pixels ); }
 
+public PixelImage2( int width, int height )
+{ SetPixels( new RgbTriple<byte>[height, width] ); }
+
 public PixelImage2( byte[] data )
 { SetPixels( (RgbTriple<byte>[,])ImageExtensions2.ToGrayPixelGrid( data ) ); }
 
@@ -166,7 +169,7 @@ public PixelImage2 ScaleToFit( int a )
    public PixelImage2 RotateToFit( double angle )
    { var rotated = RotateArbitrary( angle );
      ConversionContext bounds = ComputeBounds( angle, rotated.Width, rotated.Height() );
-     return rotated.CropTo( bounds.X(), bounds.Y(), bounds.Width, bounds.Height() );
+     return rotated.CropTo( bounds.X, bounds.Y, bounds.Width, bounds.GetHeight() );
    }
 
    private ConversionContext ComputeBounds( double angle, int v1, int u1 )
@@ -207,7 +210,7 @@ public PixelImage2 ScaleToFit( int a )
 
  public PixelImage2 CropTo( int a, int b, int c, int d )
  { ConversionContext bounds = new ConversionContext( a, b, c, d );
-   PixelImage2 e = new PixelImage2( bounds.Width, bounds.Height() );
+   PixelImage2 e = new PixelImage2( bounds.Width, bounds.GetHeight() );
    using (ArrayBox<RgbTriple<byte>> region = ImageFactory.WrapRegion<RgbTriple<byte>>( GetPixels(), bounds ))
    using (ArrayBox<RgbTriple<byte>> target = ImageFactory.Wrap<RgbTriple<byte>>( e.GetPixels() ))
    { ArrayUnwrapper.Copy<RgbTriple<byte>>( region, target );

@@ -1,4 +1,4 @@
-using LanraVia.Db.EnumsConsts;
+using static LanraVia.Db.EnumsConsts;
 using BelviVo;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

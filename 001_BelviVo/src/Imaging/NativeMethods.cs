@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 namespace Imaging
 {
     /// <summary>
-    /// Picture file and encoder entry points of the native imaging library (the library of OpenCvNative).
+    /// Picture file, decoder and encoder entry points of the native imaging library (the library of OpenCvNative).
     /// </summary>
     internal static unsafe class NativeMethods
     {
@@ -19,6 +19,9 @@ namespace Imaging
 
         [DllImport("opencv_world320", EntryPoint = "cvEncodeImage", CallingConvention = CallingConvention.Cdecl)]
         public static extern EncodedMatrix* EncodeImage([MarshalAs(UnmanagedType.LPStr)] string extension, PinnedBuffer* image, int* parameters);
+
+        [DllImport("opencv_world320", EntryPoint = "cvDecodeImage", CallingConvention = CallingConvention.Cdecl)]
+        public static extern PinnedBuffer* DecodeImage(EncodedMatrix* buffer, ImageLoadOptions mode);
 
         [DllImport("opencv_world320", EntryPoint = "cvReleaseMat", CallingConvention = CallingConvention.Cdecl)]
         public static extern void ReleaseMat(ref EncodedMatrix* matrix);

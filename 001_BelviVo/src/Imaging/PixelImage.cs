@@ -86,7 +86,7 @@ namespace Imaging
         {
             if (flip)
             {
-                this.SetPixels(zVN.iwA<RgbaColor<byte>>(this.GetPixels(), XVF.FlipVertical));
+                this.SetPixels(ArrayTransforms.Flip<RgbaColor<byte>>(this.GetPixels(), FlipMode.Vertical));
             }
             if (swapRedBlue)
             {
@@ -456,7 +456,7 @@ namespace Imaging
             using (ArrayBox<RgbaColor<byte>> sourceBitmap = ImageFactory.kwx<RgbaColor<byte>>(this.GetPixels(), extractionPlan))
             using (ArrayBox<RgbaColor<byte>> targetBitmap = ImageFactory.mwh<RgbaColor<byte>>(GetPixelsOf(targetRaster)))
             {
-                ArrayUnwrapper.Jw8<RgbaColor<byte>>(sourceBitmap, targetBitmap);
+                ArrayUnwrapper.Copy<RgbaColor<byte>>(sourceBitmap, targetBitmap);
             }
             return targetRaster;
         }
@@ -642,7 +642,7 @@ namespace Imaging
                 ReadPixelsRaw(0, 0, width, height, ToPixelFormat(32), PixelType.UnsignedByte, buffer.ImageData);
             }
 
-            return new PixelImage(zVN.iwA<RgbaColor<byte>>(GetPixelsOf(target), XVF.FlipVertical));
+            return new PixelImage(ArrayTransforms.Flip<RgbaColor<byte>>(GetPixelsOf(target), FlipMode.Vertical));
         }
 
         /// <summary>
@@ -660,7 +660,7 @@ namespace Imaging
                 return ResizeBilinear(desiredWidth, desiredHeight);
             }
 
-            return new PixelImage(MatrixSamplingExtensions.ResampleKuWTyped<RgbaColor<byte>>(GetPixels(), new IntSize(desiredWidth, desiredHeight), default(Is)));
+            return new PixelImage(MatrixSamplingExtensions.ResampleKuWTyped<RgbaColor<byte>>(GetPixels(), new IntSize(desiredWidth, desiredHeight), default(ResampleMethod)));
         }
 
         private PixelImage ResizeBilinear(int desiredWidth, int desiredHeight)
@@ -872,6 +872,14 @@ namespace Imaging
             internal static object GetPixels(object d)
             {
                 return ((PixelImage)d).GetPixels();
+            }
+
+            /// <summary>
+            /// Copies the source's pixel at the point into the owner.
+            /// </summary>
+            internal void CopyPixel(PixelPoint point)
+            {
+                ((RgbaColor<byte>[,])GetPixels(Owner))[point.Y, point.X] = ((RgbaColor<byte>[,])GetPixels(Source))[point.Y, point.X];
             }
         }
     }

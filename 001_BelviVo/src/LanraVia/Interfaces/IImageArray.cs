@@ -11,8 +11,8 @@ namespace LanraVia.Interfaces
 		/// Rows can be padded, so step from row to row by Stride, not by Width times pixel size.
 		/// </summary>
 		int Stride { get; }           // bytes of one row
-		ImageBounds Size { get; }
-		IPixelRectangleInfo ColorInfo { get; }
+		Imaging.IntSize Size { get; }
+		Imaging.TypeLayout ColorInfo { get; }
 
 		/// <summary>
 		/// These return raw pointers into the buffer, so they are only usable while the array is
@@ -20,7 +20,7 @@ namespace LanraVia.Interfaces
 		/// </summary>
 		IntPtr GetData(int x, int y);
 		IntPtr GetData(int row);
-		IImageArray GetSubRect(ImageRegion rect);
+		IImageArray GetSubRect(Imaging.ConversionContext rect);
 	}
 
 }
