@@ -14,6 +14,7 @@ namespace LanraVia.Db
 
     public class MapItem : IMark, INotifyPropertyChanged
     {
+
         int _id;
         int _idCat;
         bool _deleted;
