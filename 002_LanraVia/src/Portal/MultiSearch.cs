@@ -144,9 +144,9 @@ namespace LanraVia.Portal
                 // A zero flags value searches the name field, so a call with no field flags still
                 // matches on name.
                 if (flags.HasFlag(eSearchDbFieldsFlags.Name) || flags == 0)  
-                    wherelist.Add($"mn LIKE '%{findsql}%' ESCAPE '#'");
+                    wherelist.Add($"Name LIKE '%{findsql}%' ESCAPE '#'");
                 if (flags.HasFlag(eSearchDbFieldsFlags.Info))
-                    wherelist.Add($"ma LIKE '%{findsql}%' ESCAPE '#'");
+                    wherelist.Add($"Info LIKE '%{findsql}%' ESCAPE '#'");
                 if (flags.HasFlag(eSearchDbFieldsFlags.SqlWhere))
                     wherelist.Add(find);
                 if (whichdbs == eSearchInWhichDbs.Photos)
@@ -164,11 +164,11 @@ namespace LanraVia.Portal
                 // SUBSTR with a start of 0 yields four characters in SQLite, so this compares the
                 // first four characters of ur with 'http'.
                 var filter = $"NOT(SUBSTR(ur,0,5) = 'http')";
-                HelperX.AddToString(ref wherex, "AND", filter);
+                HelperX.AddToString(ref wherex, " AND ", filter);
             }
             // add and whereFilter
             if (!string.IsNullOrWhiteSpace(andfilter))
-                HelperX.AddToString(ref wherex, "AND", andfilter);
+                HelperX.AddToString(ref wherex, " AND ", andfilter);
 
             //---- search within area ---
 
@@ -189,8 +189,8 @@ namespace LanraVia.Portal
                     // decimal commas into dots, e.g. 47,5 to 47.5, but it also rewrites every
                     // comma in the string.
                     var filterpoints = string.Format("lat BETWEEN {1} AND {0} AND lon BETWEEN {3} AND {2}",
-                        area.South, area.North, area.West, area.East).Replace(",", ".");
-                    HelperX.AddToString(ref wherepoints, "AND", filterpoints);
+                        area.North, area.South, area.East, area.West).Replace(",", ".");
+                    HelperX.AddToString(ref wherepoints, " AND ", filterpoints);
                 }
                 else if (whichdbs.HasFlag(eSearchInWhichDbs.Maps))
                 {
@@ -201,7 +201,7 @@ namespace LanraVia.Portal
                     // the area test.
                     var filterAre = $"(( {filterNorthSouth} AND {filterWestEast}) OR (mlat = 0))";
 
-                    HelperX.AddToString(ref where, "AND", filterAre);
+                    HelperX.AddToString(ref where, " AND ", filterAre);
                 }
             }
 

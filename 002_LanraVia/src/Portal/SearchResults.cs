@@ -56,7 +56,8 @@ namespace LanraVia.Portal
         {
             // Done is checked first, so an unfinished search shows the searching text even if an
             // error or cancellation is already set.
-            var status_words = AppResources.FindHits.Split('|');
+            // Without the texts (no resources) the five words are empty.
+            var status_words = (AppResources.FindHits ?? "||||").Split('|');
             if (!Done)
                 Status = status_words[0];
             else if (SearchWasCancelled)
@@ -72,7 +73,7 @@ namespace LanraVia.Portal
                 if (radius_meter > 0)
                     Status += String.Format(" ({0} {1})", status_words[4], Units.ToStringDist(radius_meter));
                 if (MaybeMoreHits)
-                    Status += String.Format(AppResources.FindTooMuch, "");
+                    Status += String.Format(AppResources.FindTooMuch ?? "", "");
             }
         }
 

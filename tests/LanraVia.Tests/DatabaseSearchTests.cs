@@ -1,0 +1,54 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using LanraVia.Db;
+using LanraVia.Geo;
+using LanraVia.Portal;
+using SQLite;
+using Xunit;
+using static LanraVia.Db.EnumsConsts;
+
+namespace LanraVia.Tests
+{
+    public class DatabaseSearchTests : IDisposable
+    {
+        readonly string _dir = Path.Combine(Path.GetTempPath(), "lanravia-search-" + Guid.NewGuid().ToString("N"));
+
+        public DatabaseSearchTests()
+        {
+            Directory.CreateDirectory(_dir);
+            PlatformDependant.IsLanraVia = true;
+        }
+
+        public void Dispose()
+        {
+            try { Directory.Delete(_dir, true); } catch (IOException) { }
+        }
+
+        [Fact]
+        public async Task NameSearchInTheDatabaseWithinARadius()
+        {
+            var path = Path.Combine(_dir, "search.qvmdb");
+            var vm = new ViewModel(new SQLiteConnectionEx(path, false), path, "search", eDatatypes.Waypoint);
+            int cat = vm.GetOrCreateCategorie(eDatatypes.Waypoint).Id;
+            vm.SaveWaypoint(new Waypoint { Name = "Summit cross", IdCat = cat, Lat = 47.42, Lon = 10.98 });
+            vm.SaveWaypoint(new Waypoint { Name = "Summit far away", IdCat = cat, Lat = 48.5, Lon = 12.0 });
+            vm.SaveWaypoint(new Waypoint { Name = "Hut", Info = "below the summit", IdCat = cat, Lat = 47.41, Lon = 10.97 });
+
+            var search = new MultiSearch();
+            search.AddDatabaseSearch(new System.Collections.Generic.List<ViewModel> { vm }, "summit", null, new Coordinate(47.42, 10.98),
+                eSearchInWhichDbs.Wps, eSearchDbFieldsFlags.Name, null, 5000);
+            var result = await search.AsyncSearchAllJobs();
+
+            Assert.Null(result.ErrorMessage);
+            Assert.Equal(new[] { "Summit cross" }, result.Marks.Select(m => m.Mark.Name));
+
+            search = new MultiSearch();
+            search.AddDatabaseSearch(new System.Collections.Generic.List<ViewModel> { vm }, "summit", null, null,
+                eSearchInWhichDbs.Wps, eSearchDbFieldsFlags.Name | eSearchDbFieldsFlags.Info);
+            result = await search.AsyncSearchAllJobs();
+            Assert.Equal(3, result.Marks.Count);
+        }
+    }
+}
