@@ -14,6 +14,12 @@ namespace LanraVia.Tests
 {
     public class NetDropTests
     {
+        public NetDropTests()
+        {
+            // the own address is found by the route to this machine, not to the LAN
+            Tools.ProbeAddress = "127.0.0.1";
+        }
+
         /// <summary>
         /// The host program's side of NetDrop (NetDropWorkerQvx in the app): keeps what arrives.
         /// </summary>

@@ -8,6 +8,12 @@ namespace LanraVia.NetDrop
 {
     public class Tools
     {
+        /// <summary>
+        /// The address whose route tells the own address (nothing is sent to it); a test points it
+        /// at this machine.
+        /// </summary>
+        public static string ProbeAddress { get; set; } = "10.0.2.4";
+
         public static string GeOwnName()
         {
             // The ".lan" suffix is removed so a name like "host.lan" becomes "host".
@@ -46,7 +52,7 @@ namespace LanraVia.NetDrop
                     {
                         // Connecting a UDP socket sends nothing but makes the OS pick the local
                         // address it would route from.
-                        sock.Connect("10.0.2.4", 65530);
+                        sock.Connect(ProbeAddress, 65530);
                         return (sock.LocalEndPoint as IPEndPoint).Address;
                     }
                 }
