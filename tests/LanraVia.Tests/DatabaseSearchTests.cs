@@ -50,5 +50,24 @@ namespace LanraVia.Tests
             result = await search.AsyncSearchAllJobs();
             Assert.Equal(3, result.Marks.Count);
         }
+
+        [Fact]
+        public async Task MapsWhoseAreaMeetsTheSearchArea()
+        {
+            var path = Path.Combine(_dir, "maps.qvmdb");
+            var vm = new ViewModel(new SQLiteConnectionEx(path, false), path, "maps", eDatatypes.Map);
+            int cat = vm.GetOrCreateCategorie(eDatatypes.Map).Id;
+            vm.SaveMap(new MapItem { Name = "Alps map", IdCat = cat, Url = "alps.qmv", AreaNorth = 48, AreaSouth = 46, AreaWest = 10, AreaEast = 12 });
+            vm.SaveMap(new MapItem { Name = "Alps online", IdCat = cat, Url = "https://tiles/{z}/{x}/{y}", AreaNorth = 48, AreaSouth = 46, AreaWest = 10, AreaEast = 12 });
+            vm.SaveMap(new MapItem { Name = "Alaska map", IdCat = cat, Url = "alaska.qmv", AreaNorth = 70, AreaSouth = 60, AreaWest = -160, AreaEast = -140 });
+
+            var search = new MultiSearch();
+            search.AddDatabaseSearch(new System.Collections.Generic.List<ViewModel> { vm }, "", null, new Coordinate(47, 11),
+                eSearchInWhichDbs.Maps, eSearchDbFieldsFlags.NoOnlinemaps, null, 10000);
+            var result = await search.AsyncSearchAllJobs();
+
+            Assert.Null(result.ErrorMessage);
+            Assert.Equal(new[] { "Alps map" }, result.Marks.Select(m => m.Mark.Name));
+        }
     }
 }

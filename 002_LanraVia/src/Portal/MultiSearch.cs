@@ -162,8 +162,8 @@ namespace LanraVia.Portal
             if (flags.HasFlag(eSearchDbFieldsFlags.NoOnlinemaps) && whichdbs.HasFlag(eSearchInWhichDbs.Maps))
             {
                 // SUBSTR with a start of 0 yields four characters in SQLite, so this compares the
-                // first four characters of ur with 'http'.
-                var filter = $"NOT(SUBSTR(ur,0,5) = 'http')";
+                // first four characters of Url with 'http'.
+                var filter = $"NOT(SUBSTR(Url,0,5) = 'http')";
                 HelperX.AddToString(ref wherex, " AND ", filter);
             }
             // add and whereFilter
@@ -194,12 +194,12 @@ namespace LanraVia.Portal
                 }
                 else if (whichdbs.HasFlag(eSearchInWhichDbs.Maps))
                 {
-                    var filterNorthSouth = $"NOT (minlat > {(Units.FormatDouble5US(area.North))} OR maxlat < {(Units.FormatDouble5US(area.South))})";
-                    var filterWestEast = $"NOT (minlon > {Units.FormatDouble5US(area.East)} OR maxlon < {Units.FormatDouble5US(area.West)}) ";
+                    var filterNorthSouth = $"NOT (AreaSouth > {(Units.FormatDouble5US(area.North))} OR AreaNorth < {(Units.FormatDouble5US(area.South))})";
+                    var filterWestEast = $"NOT (AreaWest > {Units.FormatDouble5US(area.East)} OR AreaEast < {Units.FormatDouble5US(area.West)}) ";
                     // Keeps a map whose bounding box overlaps the area: it is dropped only when it
-                    // lies wholly north, south, east or west of it. Rows with mlat = 0 always pass
+                    // lies wholly north, south, east or west of it. Rows with AreaNorth = 0 always pass
                     // the area test.
-                    var filterAre = $"(( {filterNorthSouth} AND {filterWestEast}) OR (mlat = 0))";
+                    var filterAre = $"(( {filterNorthSouth} AND {filterWestEast}) OR (AreaNorth = 0))";
 
                     HelperX.AddToString(ref where, " AND ", filterAre);
                 }
