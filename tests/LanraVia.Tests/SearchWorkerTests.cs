@@ -1,0 +1,66 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using LanraVia.Db;
+using LanraVia.Portal;
+using LanraVia.Geo;
+using LanraVia.Maps;
+using LanraVia.Search;
+using Xunit;
+using static LanraVia.Db.EnumsConsts;
+
+namespace LanraVia.Tests
+{
+    public class SearchWorkerTests
+    {
+        /// <summary>The map window the worker moves: its centre and cursor, no loaded maps.</summary>
+        class MapControl : IMapControlQvm3
+        {
+            public Coordinate Center { get; set; } = new Coordinate(50, 11);
+            public Coordinate CursorLocation { get; set; } = new Coordinate(50, 11);
+            public LocationArea CurrentVisibleMapDetail => null;
+            public List<IMarkEx> GetLoadedMarks(eDatatypes eMapDatatype) => new List<IMarkEx>();
+        }
+
+        /// <summary>The progress line of the search screen: keeps what it is told.</summary>
+        class Status : IReportProgressControl
+        {
+            public List<string> Messages { get; } = new List<string>();
+            public bool ReportProgress(string message, eReportStatus status = eReportStatus.InProgress, int percent = 0)
+            {
+                Messages.Add(message);
+                return true;
+            }
+            public void Restart() { }
+        }
+
+        [Fact]
+        public async Task ACoordinateTextMovesTheMapThere()
+        {
+            // no network: the address of the place cannot be asked for
+            HelperWeb.InitNetStuff(() => false);
+            Coordinatesystems.Init(Units.eCoordinatesystem.DDDDD);
+            var map = new MapControl();
+            var status = new Status();
+            var worker = new Worker(map, status, new List<ViewModel>(), null, 0, "", "", null, false);
+            SearchResults finished = null;
+            worker.OnSearchFinished += (sender, results) => finished = results;
+
+            var result = await worker.Run(new SearchParameter { What = SearchParameter.eWhat.Coordinates, TextToSearch = "47.5 11.25" });
+
+            Assert.Equal(SearchParameter.eSearchResult.Ok, result);
+            Assert.Equal(47.5, map.Center.Latitude, 6);
+            Assert.Equal(11.25, map.CursorLocation.Longitude, 6);
+            Assert.NotNull(finished);
+            Assert.Contains(status.Messages, m => m.StartsWith("Cursor @"));
+        }
+
+        [Fact]
+        public async Task AWorkerWithoutMapRefusesToSearch()
+        {
+            var status = new Status();
+            var worker = new Worker(null, status, new List<ViewModel>(), null, 0, "", "", null, false);
+            var result = await worker.Run(new SearchParameter { What = SearchParameter.eWhat.Coordinates, TextToSearch = "47.5 11.25" });
+            Assert.Equal(SearchParameter.eSearchResult.InsufficentParameter, result);
+        }
+    }
+}
