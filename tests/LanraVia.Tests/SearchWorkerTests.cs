@@ -10,6 +10,8 @@ using static LanraVia.Db.EnumsConsts;
 
 namespace LanraVia.Tests
 {
+    /// <summary>Any address lookup goes to a server on 127.0.0.1 (HelperWeb.Server) that knows no address.</summary>
+    [Collection("web")]
     public class SearchWorkerTests
     {
         /// <summary>The map window the worker moves: its centre and cursor, no loaded maps.</summary>
@@ -36,8 +38,7 @@ namespace LanraVia.Tests
         [Fact]
         public async Task ACoordinateTextMovesTheMapThere()
         {
-            // no network: the address of the place cannot be asked for
-            HelperWeb.InitNetStuff(() => false);
+            using var web = new LoopbackWeb("", 404);
             Coordinatesystems.Init(Units.eCoordinatesystem.DDDDD);
             var map = new MapControl();
             var status = new Status();
