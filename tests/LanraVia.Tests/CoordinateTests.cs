@@ -76,5 +76,14 @@ namespace LanraVia.Tests
                 Thread.CurrentThread.CurrentCulture = culture;
             }
         }
+
+        [Fact]
+        public void MoonAgeFollowsTheLunarMonth()
+        {
+            // new moon on 11 January 2024, full moon on 25 January 2024
+            var atnew = SunMonnRiseSet.moon_age(2024, 1, 11);
+            Assert.True(atnew < 1.5 || atnew > 28.5, atnew.ToString());
+            Assert.InRange(SunMonnRiseSet.moon_age(2024, 1, 25), 13.5, 16);
+        }
     }
 }
