@@ -283,7 +283,7 @@ namespace LanraVia
         /// <summary>Turns each word of s that starts with prefix into an html link.</summary>
         public static void ReplaceLinkHtml(ref string s, string prefix)
         {
-            if (string.IsNullOrEmpty(s)) return;
+            if (string.IsNullOrEmpty(s) || string.IsNullOrEmpty(prefix)) return;
             var words = s.Split(' ');
             for (int i = 0; i < words.Length; i++)
             {

@@ -15,7 +15,7 @@ namespace LanraVia.Db
     public class MapItem : IMark, INotifyPropertyChanged
     {
         /// <summary>The table holding the map's own record in a vector map database (VectorMap).</summary>
-        public const string MapInfoTablename = "MapInfo";
+        public const string MapInfoTablename = "MapItem";
 
         int _id;
         int _idCat;
@@ -765,7 +765,7 @@ namespace LanraVia.Db
         static MapItem()
         {
             _sqlInsert = "INSERT INTO MapItem (IdCat, Name, Info, Visible, Source, Flags, Rating, Layer, Datetime, Modified, Url, Params,MinZoomLevel,MaxZoomLevel, AreaNorth, AreaSouth,AreaWest,AreaEast, ModuleId, Scale ) VALUES (?1,?2,?3,?4,?5,?6,?7,?8,?9,?10,?11,?12,?13,?14,?15,?16,?17,?18,?19,?20)";
-            _sqlCreateTable = "CREATE TABLE IF NOT EXISTS 'MapItem' ('Id' INTEGER PRIMARY KEY AUTOINCREMENT NOT NULL,'IdCat' INTEGER NOT NULL,'Deleted' INTEGER DEFAULT (0) NOT NULL,'Name' TEXT NOT NULL,'Info' TEXT,'Visible' INTEGER NOT NULL,'Source' TEXT,'Flags' INTEGER NOT NULL,'Rating' INTEGER NOT NULL,'Layer' INTEGER NOT NULL,'Datetime' DATETIME NOT NULL,'Created' DATETIME NOT NULL,'Modified' DATETIME NOT NULL,'LinksXml' NOT NULL,'ModuleId' BLOB,'Url' TEXT,'Params' TEXT,'MinZoomLevel' INTEGER NOT NULL,'MaxZoomLevel' INTEGER NOT NULL,'AreaNorth' REAL NOT NULL,'AreaSouth' REAL NOT NULL,'AreaWest' REAL NOT NULL,'AreaEast' REAL NOT NULL,'CalibrationInfoXml' NOT NULL,'SettingsXml' NOT NULL,'Scale' INTEGER NOT NULL);\r\n\r\nCREATE INDEX IF NOT EXISTS  'MapItem_IdCat' ON MapItem ('IdCat');\r\nCREATE INDEX IF NOT EXISTS  'MapItem_Deleted' ON MapItem ('Deleted');\r\nCREATE INDEX IF NOT EXISTS  'MapItem_Name' ON MapItem ('Name');\r\nCREATE INDEX IF NOT EXISTS  'MapItem_Visible' ON MapItem ('Visible');";
+            _sqlCreateTable = "CREATE TABLE IF NOT EXISTS 'MapItem' ('Id' INTEGER PRIMARY KEY AUTOINCREMENT NOT NULL,'IdCat' INTEGER NOT NULL,'Deleted' INTEGER DEFAULT (0) NOT NULL,'Name' TEXT NOT NULL,'Info' TEXT,'Visible' INTEGER NOT NULL,'Source' TEXT,'Flags' INTEGER NOT NULL,'Rating' INTEGER NOT NULL,'Layer' INTEGER NOT NULL,'Datetime' DATETIME NOT NULL,'Created' DATETIME DEFAULT (0) NOT NULL,'Modified' DATETIME NOT NULL,'LinksXml' DEFAULT ('') NOT NULL,'ModuleId' BLOB,'Url' TEXT,'Params' TEXT,'MinZoomLevel' INTEGER NOT NULL,'MaxZoomLevel' INTEGER NOT NULL,'AreaNorth' REAL NOT NULL,'AreaSouth' REAL NOT NULL,'AreaWest' REAL NOT NULL,'AreaEast' REAL NOT NULL,'CalibrationInfoXml' DEFAULT ('') NOT NULL,'SettingsXml' DEFAULT ('') NOT NULL,'Scale' INTEGER NOT NULL);\r\n\r\nCREATE INDEX IF NOT EXISTS  'MapItem_IdCat' ON MapItem ('IdCat');\r\nCREATE INDEX IF NOT EXISTS  'MapItem_Deleted' ON MapItem ('Deleted');\r\nCREATE INDEX IF NOT EXISTS  'MapItem_Name' ON MapItem ('Name');\r\nCREATE INDEX IF NOT EXISTS  'MapItem_Visible' ON MapItem ('Visible');";
         }
     }
 }

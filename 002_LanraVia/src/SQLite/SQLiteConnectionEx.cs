@@ -277,6 +277,13 @@ namespace SQLite
 
             lock (_lock)
             {
+                // A PRAGMA that answers with a row (mmap_size, journal_mode) is run as a query,
+                // since the package's Execute accepts no rows.
+                if (command.TrimStart().StartsWith("PRAGMA", StringComparison.OrdinalIgnoreCase))
+                {
+                    _nativeConnection.ExecuteScalar<string>(command, args);
+                    return 0;
+                }
                 return _nativeConnection.Execute(command, args);
             }
         }
