@@ -118,7 +118,7 @@ namespace QvxItinero.Tests
             var (routex, status) = await PlanAsync(qmr, Station("West", 50.0001, 7.001), Station("Top", 50.0101, 7.019));
 
             Assert.True(status.ResultOk, status.ResultSummary);
-            Assert.InRange(status.LengthMeters, 2350, 2450); // 643 m east, 1112 m north, 643 m east, less the ends
+            Assert.InRange(status.LengthMeters, 2350, 2450); // 644 m east, 1112 m north, 644 m east
             var track = routex.Navi.ResultTrack;
             Assert.Equal(50.0, track.First().Lat, 3);
             Assert.Equal(7.001, track.First().Lon, 3);
