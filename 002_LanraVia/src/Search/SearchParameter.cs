@@ -113,6 +113,27 @@ namespace LanraVia.Search
 		public SearchParameter SecondTry { get; set; }
 		public List<eResultColumns> ResultColumns { get; set; } = new List<eResultColumns> { eResultColumns.Name, eResultColumns.Info, eResultColumns.Distance, eResultColumns.Source };
 
+		/// <summary>Text that tells the user what the search is for (the title of its dialog).</summary>
+		public string Hint { get; set; }
+
+		/// <summary>True when the search starts as soon as its screen opens.</summary>
+		public bool AutoRun { get; set; }
+
+		/// <summary>The mark to select among the results.</summary>
+		public Db.IMarkEx SelectInResults { get; set; }
+
+		/// <summary>The result column that takes the free width; -1 for none.</summary>
+		public int FillColumn { get; set; } = -1;
+
+		/// <summary>What the user may pick from, and whether the pickers and the text box are shown.</summary>
+		public List<eWhat> WhatPickerOptions { get; set; } = new List<eWhat>((eWhat[])Enum.GetValues(typeof(eWhat)));
+		public bool WhatPickerOptionsVisible { get; set; } = true;
+		public List<eWhere> WherePickerOptions { get; set; } = new List<eWhere>((eWhere[])Enum.GetValues(typeof(eWhere)));
+		public bool WherePickerOptionsVisible { get; set; } = true;
+		public List<eFilter> FilterPickerOptions { get; set; } = new List<eFilter>((eFilter[])Enum.GetValues(typeof(eFilter)));
+		public bool FilterPickerOptionsVisible { get; set; } = true;
+		public bool TextToSearchVisible { get; set; } = true;
+
 		/// <summary>
 		/// True when the marks of the databases are searched.
 		/// </summary>
