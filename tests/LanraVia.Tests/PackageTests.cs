@@ -1,0 +1,93 @@
+using System;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
+using System.Xml.Serialization;
+using LanraVia.Db;
+using LanraVia.Packages;
+using Xunit;
+
+namespace LanraVia.Tests
+{
+    public class PackageTests
+    {
+        /// <summary>The program's data folders as plain folders under one root (test helper).</summary>
+        public class LocalFolders : DispatchProxy
+        {
+            string _root;
+
+            public static IAllDatatabases Create(string root)
+            {
+                var folders = Create<IAllDatatabases, LocalFolders>();
+                ((LocalFolders)(object)folders)._root = root;
+                return folders;
+            }
+
+            protected override object Invoke(MethodInfo method, object[] a)
+            {
+                switch (method.Name)
+                {
+                    case "get_RootFolderPackages": return _root;
+                    case "GetFileExists": return File.Exists((string)a[0]);
+                    case "GetReadFileStream": return Task.FromResult<Stream>(File.OpenRead((string)a[0]));
+                    case "GetDirExist":
+                        if ((bool)a[1]) Directory.CreateDirectory((string)a[0]);
+                        return Directory.Exists((string)a[0]);
+                    case "GetFiles": return Directory.GetFiles((string)a[0], (string)a[1]).ToList();
+                    case "DeleteFile": File.Delete((string)a[0]); return true;
+                    case "DeleteFolder": Directory.Delete((string)a[0], (bool)a[1]); return true;
+                    default: throw new NotSupportedException(method.Name);
+                }
+            }
+        }
+
+        static void WriteInfo(Stream stream, PackageInfo info)
+        {
+            using (stream) new XmlSerializer(typeof(PackageInfo)).Serialize(stream, info);
+        }
+
+        [Fact]
+        public async Task PackageIsOpenedCheckedAndRemoved()
+        {
+            var root = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            Directory.CreateDirectory(root);
+            var qmp = Path.Combine(root, "alps.qmp");
+            using (var zip = ZipFile.Open(qmp, ZipArchiveMode.Create))
+            {
+                using (var s = zip.CreateEntry("Alps/Alps.qmv").Open()) s.Write(new byte[100], 0, 100);
+                WriteInfo(zip.CreateEntry("Alps.xml").Open(), new PackageInfo { MyDataMapTable = "Maps" });
+            }
+            PackageManager.AnalyzeQmp(qmp, out long size, out var files);
+            Assert.Equal(new[] { "Alps.qmv", "Alps.xml" }, files);
+            Assert.True(size > 100);
+
+            var packages = new PackageManager(LocalFolders.Create(root), (text, status, percent) => true);
+            await packages.OpenPackage(qmp);
+            Assert.Equal("Maps", packages.Info.MyDataMapTable);
+            packages.Dispose();
+
+            // installed on the 1st of March: a package of April is an update, one of February not
+            var folder = packages.GetDestPath("maps/alps.qmv", true);
+            Assert.Equal(Path.Combine(root, "Alps"), folder);
+            WriteInfo(File.Create(Path.Combine(folder, "Alps.xml")), new PackageInfo { DateInstalled = new DateTime(2026, 3, 1) });
+            File.WriteAllBytes(Path.Combine(folder, "Alps.qmv"), new byte[10]);
+            var april = new QvFiles.File { Url = "maps/alps.qmv", SizeMB = 5, Date = new DateTime(2026, 4, 1) };
+            var february = new QvFiles.File { Url = "maps/alps.qmv", SizeMB = 5, Date = new DateTime(2026, 2, 1) };
+            var link = new QvFiles.File { Url = "maps/alps.qmv", SizeMB = 0 };
+            await packages.CheckPackageStatus(april);
+            await packages.CheckPackageStatus(february);
+            await packages.CheckPackageStatus(link);
+            Assert.Equal(PackageManager.eNewPackageStatus.UPDATE, april.VersionInfo);
+            Assert.Equal(PackageManager.eNewPackageStatus.INSTALLED, february.VersionInfo);
+            Assert.Equal(PackageManager.eNewPackageStatus.Link, link.VersionInfo);
+
+            Assert.Equal(2, packages.GetInstalledFiles("maps/alps.qmv").Count);
+            Assert.Null(packages.DeleteFiles("maps/alps.qmv"));
+            Assert.False(Directory.Exists(folder));
+            Assert.Null(packages.GetInstalledFiles("maps/alps.qmv"));
+            Directory.Delete(root, true);
+        }
+    }
+}
