@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using LanraVia.Db;
 using LanraVia.Geo;
@@ -78,6 +79,58 @@ namespace LanraVia.Tests
             Assert.InRange(seen[1].Latitude, 48.0049, 48.0051);
             Assert.InRange(seen[2].Latitude, 48.0099, 48.0101);
             Assert.Null(seen[3]);   // the end of the simulation
+        }
+
+        [Fact]
+        public void CalculatedRouteIsFollowedAlongItsTrack()
+        {
+            // a stored Bing result: 1.1 km north, then right for 0.75 km
+            var track = new Segment(new[] { new Coordinate(48.0, 11.0), new Coordinate(48.005, 11.0), new Coordinate(48.01, 11.0), new Coordinate(48.01, 11.005), new Coordinate(48.01, 11.01) });
+            var route = new RouteEx(new Route { Name = "Drive", Flags = (int)(OptionFlags.EngineOnroadBing | OptionFlags.VehicleCar), Summary = "1.9 km", Navitrack = track.ToBlob() }, null);
+            route.RWPs = new List<RouteWaypoint>
+            {
+                new RouteWaypoint { Lat = 48.0, Lon = 11.0, Info = "Start", ManeuverType = eManeuver.Start },
+                new RouteWaypoint { Lat = 48.01, Lon = 11.0, Info = "Right", ManeuverType = eManeuver.Right, TotalMeters = 1112 },
+                new RouteWaypoint { Lat = 48.01, Lon = 11.01, Info = "Destination", ManeuverType = eManeuver.Destination, TotalMeters = 1856 },
+            };
+            var navi = route.Navi;
+            Assert.IsType<NaviBing>(navi);
+            Assert.True(navi.Status.ResultOk);
+            navi.Status.DontTalk = true;
+
+            var status = navi.ProcessNewLocation(new Coordinate(48.008, 11.0, 0, 0, 0));
+            Assert.Equal(1, status.NextManeuverIndex);
+            Assert.Equal("Right", status.NextDirectionText);
+            Assert.InRange(status.NextDistMeter, 200, 245);
+            Assert.InRange(status.DestDistMeter, 940, 990);
+
+            status = navi.ProcessNewLocation(new Coordinate(48.0101, 11.003, 0, 90, 0));
+            Assert.Equal(2, status.NextManeuverIndex);
+            Assert.False(status.Arrived);
+            status = navi.ProcessNewLocation(new Coordinate(48.01, 11.0099, 0, 90, 0));
+            Assert.True(status.Arrived);
+        }
+
+        [Fact]
+        public void ProfilesKeepTheEnginesThePickerAndSettingsStore()
+        {
+            // the routing provider picker lists these values; each is an engine of its own
+            var picker = new[] { 16, 2097152, 2, 16384, 32, 67108864, 4, 4194304 };
+            Assert.Equal(picker.Length, picker.Select(f => new Profile(f).Engine).Distinct().Count());
+            Assert.All(picker, f => Assert.Equal((OptionFlags)f, new Profile(f).Engine));
+            Assert.True(new Profile(4).IsTelogis);
+
+            // the stored defaults of the navi settings: engine, car, fastest; the roundtrip: engine, fastest, curvy motorcycle
+            var navi = new Profile(4194688);
+            Assert.Equal(OptionFlags.VehicleCar | OptionFlags.VehicleFastest, navi.Vehicle);
+            Assert.True(new Profile(134217858).HasFlag(OptionFlags.VehicleMotorcycleCurvy));
+
+            // without an engine a profile is line of sight, shortest
+            var vehicleonly = new Profile(OptionFlags.VehicleCar);
+            Assert.True(vehicleonly.IsOffroad);
+            Assert.Equal(OptionFlags.VehicleShortest, vehicleonly.Vehicle);
+            Assert.True(new Profile(OptionFlags.EngineTomTom | OptionFlags.VehicleTruck).IsTruck);
+            Assert.False(new Profile(OptionFlags.EngineOnroadBing | OptionFlags.VehicleTruck).IsTruck);
         }
     }
 }
