@@ -1,5 +1,4 @@
 #region using
-using LanraVia.Lorreren;
 using LanraVia.Portal;
 using LanraVia.Qmv.Xml.MapsForge;
 using System;
@@ -931,7 +930,7 @@ namespace LanraVia.Qmv
             }
             else if (values.StartsWith("[]"))
             {
-                return NavlogTools.RenderThemeRuleMatch(values, v);
+                return LorrerenTools.RenderThemeRuleMatch(values, v);
             }
             else
             {
