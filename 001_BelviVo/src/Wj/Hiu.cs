@@ -26,10 +26,6 @@ namespace Wj
             this.height = height;
         }
 
-        public Hiu(viE location, si0 size) : this(location.X, location.Y, size.Width, size.imI())
-        {
-        }
-
         public int f7l() => height;
 
         public void o7A(int value) => height = value;

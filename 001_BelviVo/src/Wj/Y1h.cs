@@ -1,9 +1,0 @@
-namespace Wj
-{
-    /// <summary>
-    /// Marks a pixel colour type.
-    /// </summary>
-    public interface Y1h
-    {
-    }
-}
