@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Threading.Tasks;
 using LanraVia.Geo;
 using LanraVia.Maps;
@@ -22,14 +21,7 @@ namespace LanraVia.Db
         }
 
         /// <summary>The folder that holds the file; null when the path has none.</summary>
-        public FolderEx ParentFolder
-        {
-            get
-            {
-                var parent = string.IsNullOrEmpty(Mark?.Source) ? null : Path.GetDirectoryName(Mark.Source);
-                return string.IsNullOrEmpty(parent) ? null : new FolderEx(new FolderItem { Source = parent, Name = Path.GetFileName(parent) }, _dboperations);
-            }
-        }
+        public FolderEx ParentFolder => new FolderEx(new FolderItem { Source = Mark?.Source }, _dboperations).ParentFolder;
 
         public EnumsConsts.eDatatypes Datatype => EnumsConsts.eDatatypes.Database;
         public IMark Mark { get; set; }
