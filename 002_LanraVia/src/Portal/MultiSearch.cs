@@ -144,9 +144,9 @@ namespace LanraVia.Portal
                 // A zero flags value searches the name field, so a call with no field flags still
                 // matches on name.
                 if (flags.HasFlag(eSearchDbFieldsFlags.Name) || flags == 0)  
-                    wherelist.Add($"mn LIKE '%{findsql}%' ESCAPE '#'");
+                    wherelist.Add($"Name LIKE '%{findsql}%' ESCAPE '#'");
                 if (flags.HasFlag(eSearchDbFieldsFlags.Info))
-                    wherelist.Add($"ma LIKE '%{findsql}%' ESCAPE '#'");
+                    wherelist.Add($"Info LIKE '%{findsql}%' ESCAPE '#'");
                 if (flags.HasFlag(eSearchDbFieldsFlags.SqlWhere))
                     wherelist.Add(find);
                 if (whichdbs == eSearchInWhichDbs.Photos)
@@ -162,13 +162,13 @@ namespace LanraVia.Portal
             if (flags.HasFlag(eSearchDbFieldsFlags.NoOnlinemaps) && whichdbs.HasFlag(eSearchInWhichDbs.Maps))
             {
                 // SUBSTR with a start of 0 yields four characters in SQLite, so this compares the
-                // first four characters of ur with 'http'.
-                var filter = $"NOT(SUBSTR(ur,0,5) = 'http')";
-                HelperX.AddToString(ref wherex, "AND", filter);
+                // first four characters of Url with 'http'.
+                var filter = $"NOT(SUBSTR(Url,0,5) = 'http')";
+                HelperX.AddToString(ref wherex, " AND ", filter);
             }
             // add and whereFilter
             if (!string.IsNullOrWhiteSpace(andfilter))
-                HelperX.AddToString(ref wherex, "AND", andfilter);
+                HelperX.AddToString(ref wherex, " AND ", andfilter);
 
             //---- search within area ---
 
@@ -189,19 +189,19 @@ namespace LanraVia.Portal
                     // decimal commas into dots, e.g. 47,5 to 47.5, but it also rewrites every
                     // comma in the string.
                     var filterpoints = string.Format("lat BETWEEN {1} AND {0} AND lon BETWEEN {3} AND {2}",
-                        area.South, area.North, area.West, area.East).Replace(",", ".");
-                    HelperX.AddToString(ref wherepoints, "AND", filterpoints);
+                        area.North, area.South, area.East, area.West).Replace(",", ".");
+                    HelperX.AddToString(ref wherepoints, " AND ", filterpoints);
                 }
                 else if (whichdbs.HasFlag(eSearchInWhichDbs.Maps))
                 {
-                    var filterNorthSouth = $"NOT (minlat > {(Units.FormatDouble5US(area.North))} OR maxlat < {(Units.FormatDouble5US(area.South))})";
-                    var filterWestEast = $"NOT (minlon > {Units.FormatDouble5US(area.East)} OR maxlon < {Units.FormatDouble5US(area.West)}) ";
+                    var filterNorthSouth = $"NOT (AreaSouth > {(Units.FormatDouble5US(area.North))} OR AreaNorth < {(Units.FormatDouble5US(area.South))})";
+                    var filterWestEast = $"NOT (AreaWest > {Units.FormatDouble5US(area.East)} OR AreaEast < {Units.FormatDouble5US(area.West)}) ";
                     // Keeps a map whose bounding box overlaps the area: it is dropped only when it
-                    // lies wholly north, south, east or west of it. Rows with mlat = 0 always pass
+                    // lies wholly north, south, east or west of it. Rows with AreaNorth = 0 always pass
                     // the area test.
-                    var filterAre = $"(( {filterNorthSouth} AND {filterWestEast}) OR (mlat = 0))";
+                    var filterAre = $"(( {filterNorthSouth} AND {filterWestEast}) OR (AreaNorth = 0))";
 
-                    HelperX.AddToString(ref where, "AND", filterAre);
+                    HelperX.AddToString(ref where, " AND ", filterAre);
                 }
             }
 
