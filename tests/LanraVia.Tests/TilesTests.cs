@@ -1,3 +1,7 @@
+using System;
+using System.IO;
+using System.Threading;
+using System.Threading.Tasks;
 using LanraVia.Tiles;
 using Xunit;
 
@@ -25,6 +29,32 @@ namespace LanraVia.Tests
             Assert.Equal(20, ZoomLevel.FromMeterpixelWithFraction(0.01), 3);
             Assert.Equal(5, ZoomLevel.FromLevel(5).Level);
             Assert.Equal(20, ZoomLevel.FromLevel(25).Level);
+        }
+
+        [Fact]
+        public async Task LocalTileFolderIsImportedAsAMap()
+        {
+            var root = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            foreach (var (x, y, b) in new[] { (5, 1, (byte)1), (6, 1, (byte)2) })
+            {
+                Directory.CreateDirectory(Path.Combine(root, "3", x.ToString()));
+                File.WriteAllBytes(Path.Combine(root, "3", x.ToString(), y + ".png"), new[] { b });
+            }
+            Directory.CreateDirectory(Path.Combine(root, "2", "2"));
+            File.WriteAllBytes(Path.Combine(root, "2", "2", "0.png"), new byte[] { 9 });
+
+            var tiles = new LocalWebTileManager();
+            var map = tiles.Import(root);
+            // the deepest zoom folder gives the level and the area
+            Assert.Equal(3, map.MaxZoomLevel);
+            Assert.Equal(45, map.AreaWest, 6);
+            Assert.Equal(135, map.AreaEast, 6);
+            Assert.Equal(79.171, map.AreaNorth, 3);
+            Assert.Equal(66.513, map.AreaSouth, 3);
+
+            Assert.Equal(new byte[] { 2 }, await new LocalWebTileManager(map).GetTile(6, 1, 3, CancellationToken.None));
+            Assert.Null(await tiles.GetTile(7, 1, 3, CancellationToken.None));
+            Directory.Delete(root, true);
         }
     }
 }
