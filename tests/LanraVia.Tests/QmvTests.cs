@@ -28,6 +28,9 @@ namespace LanraVia.Tests
                 var poi = reader.GetPoisByLabel("Hut").Single();
                 Assert.Equal(47.5, poi.Lat, 4);
                 Assert.Equal(11.5, poi.Lon, 4);
+                // found by its area (north, south, east, west), not outside it
+                Assert.Single(reader.GetPoisInArea(48, 47, 12, 11, 32));
+                Assert.Empty(reader.GetPoisInArea(48, 47, 11.4, 11, 32));
 
                 var theme = new RenderThemeEx(reader.GetAllStyles());
                 theme.SetRenderTheme(reader.GetRenderTheme("Tour", false));

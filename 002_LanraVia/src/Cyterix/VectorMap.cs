@@ -503,7 +503,8 @@ namespace LanraVia.Qmv
         /// </summary>
         public IEnumerable<Line> GetLinesInArea(double north, double south, double east, double west, double level, bool fully_inside, string extra_where = null, bool just_ids = false)
         {
-            object[] args = new object[] { north, south, east, west, level };
+            // x is the longitude, y the latitude of the index (as AddLine, AddPoi and AddTile write it)
+            object[] args = fully_inside ? new object[] { west, east, south, north, level } : new object[] { east, west, north, south, level };
 
             string query;
             if (fully_inside)
@@ -519,7 +520,8 @@ namespace LanraVia.Qmv
 
         public int GetLinesInAreaCount(double north, double south, double east, double west, double level, bool fully_inside, string extra_where = null)
         {
-            object[] args = new object[] { north, south, east, west, level };
+            // x is the longitude, y the latitude of the index (as AddLine, AddPoi and AddTile write it)
+            object[] args = fully_inside ? new object[] { west, east, south, north, level } : new object[] { east, west, north, south, level };
 
             string query;
 
@@ -535,7 +537,7 @@ namespace LanraVia.Qmv
         {
             try
             {
-                object[] args = new object[] { north, south, east, west, level };
+                object[] args = new object[] { east, west, north, south, level }; // x is the longitude, y the latitude
                 var query = "SELECT * FROM [Tiles] WHERE minx<? AND maxx>? AND miny<? AND maxy>? AND minz<=? LIMIT 1;";
 
                 var iii = _connection.QueryVec<Tile>(query, args).ToList();
@@ -561,7 +563,7 @@ namespace LanraVia.Qmv
 
             try
             {
-                object[] args = new object[] { north, south, east, west, level };
+                object[] args = new object[] { east, west, north, south, level }; // x is the longitude, y the latitude
                 var query = "SELECT * FROM [Tiles] WHERE minx<? AND maxx>? AND miny<? AND maxy>? AND minz<=? LIMIT 1;";
 
                 if (MaxLevel==0)
@@ -646,7 +648,7 @@ namespace LanraVia.Qmv
             // own placeholders.
             if (HasPoiRTree)
             {
-                object[] args = new object[] { north, south, east, west, level };
+                object[] args = new object[] { east, west, north, south, level }; // x is the longitude, y the latitude
 
                 string query = "select * from Pois where [_id] IN ( select [_id] from [PoisIndex] where [minx] <= ? AND   [maxx] >= ? AND     [miny] <= ? AND     [maxy] >= ? AND     [minz] <= ? ) ";
                 query += PoiQuery(poifilter, extra_where);
@@ -673,7 +675,7 @@ namespace LanraVia.Qmv
 
             if (HasPoiRTree)
             {
-                object[] args = new object[] { north, south, east, west, level };
+                object[] args = new object[] { east, west, north, south, level }; // x is the longitude, y the latitude
 
                 string query = poifilter != null ?
                  "SELECT Count(*) FROM Pois WHERE [_id] IN ( SELECT  [_id] FROM [PoisIndex] WHERE [minx] <= ? AND [maxx] >= ? AND [miny] <= ? AND  [maxy] >= ? AND [minz] <= ? ) " :
