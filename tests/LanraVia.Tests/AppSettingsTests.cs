@@ -12,7 +12,7 @@ namespace LanraVia.Tests
         /// The store a platform hands in: here a dictionary that outlives the settings object, as
         /// the platform's settings file does.
         /// </summary>
-        class StoredSettings : AppSettings
+        internal class StoredSettings : AppSettings
         {
             readonly Dictionary<string, object> _store;
             public StoredSettings(Dictionary<string, object> store) { _store = store; }

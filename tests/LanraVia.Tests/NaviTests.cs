@@ -132,5 +132,24 @@ namespace LanraVia.Tests
             Assert.True(new Profile(OptionFlags.EngineTomTom | OptionFlags.VehicleTruck).IsTruck);
             Assert.False(new Profile(OptionFlags.EngineOnroadBing | OptionFlags.VehicleTruck).IsTruck);
         }
+
+        [Fact]
+        public void ActiveRouteIsKeptInTheSettings()
+        {
+            var settings = new AppSettingsTests.StoredSettings(new Dictionary<string, object>());
+            var active = new ActiveNavi(settings, null);
+            Assert.False(active.IsNavigating);          // an empty route without an engine
+            Assert.Empty(active.ActiveRoute.RWPs);
+
+            var flags = OptionFlags.EngineOffroad | OptionFlags.VehicleShortest;
+            active.ActiveRoute = Route(flags);
+            Assert.True(active.IsNavigating);
+            Assert.Equal((int)flags, settings.NaviOptions);
+            Assert.True(settings.NaviInfoVisible);
+            Assert.False(settings.CursorInfoVisible);
+
+            active.ActiveRoute = null;
+            Assert.False(active.IsNavigating);
+        }
     }
 }
