@@ -53,6 +53,5 @@ namespace SOLNOZO
             this = right >= left && bottom >= top ? rwQ(left, top, right, bottom) : default(RM4);
         }
 
-        public static explicit operator QMT(RM4 rect) => new QMT(rect.X, rect.Y, rect.Width, rect.height);
     }
 }
