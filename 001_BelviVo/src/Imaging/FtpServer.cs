@@ -110,9 +110,10 @@ namespace Imaging
             }
             if (clients != null)
             {
-                // This loop ends only if each client's Dispose takes it out of the list through
-                // ClientDisposed.
-                while (clients.Count > 0)
+                // Each client's Dispose takes it out of the list through ClientDisposed; while this
+                // server is disposing ClientDisposed leaves the list alone, so the loop stops and
+                // Dispose(bool) disposes the rest.
+                while (clients.Count > 0 && !isDisposing)
                 {
                     clients[0].Dispose();
                 }
