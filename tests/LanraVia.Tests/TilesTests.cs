@@ -1,3 +1,7 @@
+using System;
+using System.IO;
+using System.Threading;
+using System.Threading.Tasks;
 using LanraVia.Tiles;
 using Xunit;
 
@@ -12,6 +16,45 @@ namespace LanraVia.Tests
             BingTiles.QuadKeyToTileXY("213", out int x, out int y, out int level);
             Assert.Equal((3, 5, 3), (x, y, level));
             Assert.Throws<System.ArgumentException>(() => BingTiles.QuadKeyToTileXY("24", out _, out _, out _));
+        }
+
+        [Fact]
+        public void ZoomLevelFollowsMetersPerPixel()
+        {
+            // 100 m/pixel lies between level 10 (152.746) and 11 (76.373), nearer to 11
+            Assert.Equal(11, ZoomLevel.FromMeterpixel(100).Level);
+            Assert.InRange(ZoomLevel.FromMeterpixelWithFraction(100), 10.6f, 10.8f);
+            // fewer meters per pixel: past level 11 towards 12
+            Assert.InRange(ZoomLevel.FromMeterpixelWithFraction(60), 11.3f, 11.5f);
+            Assert.Equal(20, ZoomLevel.FromMeterpixelWithFraction(0.01), 3);
+            Assert.Equal(5, ZoomLevel.FromLevel(5).Level);
+            Assert.Equal(20, ZoomLevel.FromLevel(25).Level);
+        }
+
+        [Fact]
+        public async Task LocalTileFolderIsImportedAsAMap()
+        {
+            var root = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            foreach (var (x, y, b) in new[] { (5, 1, (byte)1), (6, 1, (byte)2) })
+            {
+                Directory.CreateDirectory(Path.Combine(root, "3", x.ToString()));
+                File.WriteAllBytes(Path.Combine(root, "3", x.ToString(), y + ".png"), new[] { b });
+            }
+            Directory.CreateDirectory(Path.Combine(root, "2", "2"));
+            File.WriteAllBytes(Path.Combine(root, "2", "2", "0.png"), new byte[] { 9 });
+
+            var tiles = new LocalWebTileManager();
+            var map = tiles.Import(root);
+            // the deepest zoom folder gives the level and the area
+            Assert.Equal(3, map.MaxZoomLevel);
+            Assert.Equal(45, map.AreaWest, 6);
+            Assert.Equal(135, map.AreaEast, 6);
+            Assert.Equal(79.171, map.AreaNorth, 3);
+            Assert.Equal(66.513, map.AreaSouth, 3);
+
+            Assert.Equal(new byte[] { 2 }, await new LocalWebTileManager(map).GetTile(6, 1, 3, CancellationToken.None));
+            Assert.Null(await tiles.GetTile(7, 1, 3, CancellationToken.None));
+            Directory.Delete(root, true);
         }
     }
 }
