@@ -18,15 +18,15 @@ using eDatatypes = LanraVia.Db.EnumsConsts.eDatatypes;
 namespace SylaNor.Maps
 {
 	/// <summary>
-	/// Adapter that forwards IMapControlQvm3 calls to an IMapControlLanravia1. Members that throw
+	/// Adapter that forwards IMapControlQvm3 calls to an IMapControlQvx1. Members that throw
 	/// NotSupportedException have no counterpart here, so callers must not use them with this
 	/// control.
 	/// </summary>
 	public class WorldMapControl : IMapControlQvm3
   {
-    private IMapControlLanravia1 _mapControlLanravia1;
+    private IMapControlQvx1 _mapControlLanravia1;
 
-    public WorldMapControl(IMapControlLanravia1 mapControl)
+    public WorldMapControl(IMapControlQvx1 mapControl)
     {
       _mapControlLanravia1 = mapControl;
     }
@@ -341,7 +341,7 @@ namespace SylaNor.Maps
 
 				foreach (IMarkEx item in selection)
 				{
-					LanraviaApp.XplorerManager.InfoDialogs.CloseDetailsForm(item);
+					QvxApp.XplorerManager.InfoDialogs.CloseDetailsForm(item);
 				}
 			}
 			else

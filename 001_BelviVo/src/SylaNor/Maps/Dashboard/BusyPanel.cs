@@ -20,7 +20,7 @@ namespace SylaNor.Maps.Dashboard
         private bool _busy1;
         private string _lasttext;
 
-        public override async Task RunAsync(params object[] parameter)
+        public override async Task ExecutePopupFunc(params object[] parameter)
         {
             // Expects [0] the map control, [1] the text, [2] the status.
             var status = (LanraVia.eReportStatus)parameter[2];
@@ -52,7 +52,7 @@ namespace SylaNor.Maps.Dashboard
                 _closeTimer = new Timer(OnCloseTimer, null, 5000, 0);
 
                 Hidden = false;
-                Ltc(_text);
+                SetText(_text);
                 return;
             }
 
@@ -86,7 +86,7 @@ namespace SylaNor.Maps.Dashboard
                     break;
 
                 default:
-                    Ltc(_text);
+                    SetText(_text);
                     break;
             }
         }
@@ -109,7 +109,7 @@ namespace SylaNor.Maps.Dashboard
             // Animation frame ++ 
             _aniCount++;
 
-            Ltc(text);
+            SetText(text);
 
             // neu zeichnen  
             Hidden = false;
@@ -123,7 +123,7 @@ namespace SylaNor.Maps.Dashboard
             // Cleared so that empty-text reports are no longer held back.
             _closeTimer = null;
 
-            Ltc("");
+            SetText("");
             Hidden = true;
             // Lets later reports through again.
             _busy1 = false;

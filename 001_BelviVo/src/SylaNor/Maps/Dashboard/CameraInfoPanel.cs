@@ -34,7 +34,7 @@ namespace SylaNor.Maps.Dashboard
             text1 = string.Empty;
             text4 = string.Empty;
 
-            Ltc(StringResources.aJl2(148958));
+            SetText(StringResources.aJl2(148958));
             _foreColor = RgbaColor<byte>.D3b();
 
             //defaults
@@ -51,7 +51,7 @@ namespace SylaNor.Maps.Dashboard
 
         public override List<DashElementInfos> AvailableInfos => availableinfos;
 
-        public override async Task UpdateAsync(params object[] parameter)
+        public override async Task ExecutePopupFunc(params object[] parameter)
         {
             string result;
 
@@ -107,7 +107,7 @@ namespace SylaNor.Maps.Dashboard
             result = text4;
             HelperX.AddToString(ref result, StringResources.aJl2(1378), text1);
 
-            Ltc(result);
+            SetText(result);
         }
     }
 }

@@ -66,7 +66,7 @@ public class CompassPanel : DashTextPanel
 		_shouldgo = shouldgo;
 		Func<MarkStyle, double, PixelImage> func = delegate(MarkStyle ms, double rotation)
 		{
-			PixelImage symbolImage = new PixelImage((RgbaColor<byte>[,])BitmapConverter.ToBgraArray(LanraviaApp.StyleFactory.GetBitmap(ms, -1f, ""))).Resize(_scaledsize, IconSize, true);
+			PixelImage symbolImage = new PixelImage((RgbaColor<byte>[,])BitmapConverter.ToBgraArray(QvxApp.StyleFactory.GetBitmap(ms, -1f, ""))).Resize(_scaledsize, IconSize, true);
 			if (rotation == 0.0)
 			{
 				return symbolImage;
@@ -100,7 +100,7 @@ public class CompassPanel : DashTextPanel
 		return image;
 	}
 
-	public override async Task UpdateAsync(params object[] parameter)
+	public override async Task ExecutePopupFunc(params object[] parameter)
 	{
 		// Leaves room for two text lines under the square icon. For example, a width of 64 and a
 		// font size of 12 give 88.
@@ -126,17 +126,17 @@ public class CompassPanel : DashTextPanel
 				image = Draw(eManeuver2, (int)obj.Course, mapviewrotation, (int)naviStatus.LostBackCourse);
 				if (image != null)
 				{
-					Et0(image);
+					SetIcon(image);
 				}
-				Ltc(StringResources.aJl2(1378) + Units.ToStringDist(naviStatus.LostBackDist, false, false, false, false));
+				SetText(StringResources.aJl2(1378) + Units.ToStringDist(naviStatus.LostBackDist, false, false, false, false));
 				return;
 			}
 			image = Draw(naviStatus.Symbol, (int)obj.Course, mapviewrotation, (int)naviStatus.NextBearingDegree);
 			if (image != null)
 			{
-				Et0(image);
+				SetIcon(image);
 			}
-			Ltc(StringResources.aJl2(1378) + (naviStatus.OffroadNavi ? naviStatus.NextInfo2 : naviStatus.NextInfo3));
+			SetText(StringResources.aJl2(1378) + (naviStatus.OffroadNavi ? naviStatus.NextInfo2 : naviStatus.NextInfo3));
 			// A lighter background is used when the next maneuver is 1000 m or more away.
 			_backColor = ((naviStatus.NextDistMeter >= 1000.0) ? RgbaColor<byte>.LightCyan() : RgbaColor<byte>.Cyan());
 		}
@@ -145,8 +145,8 @@ public class CompassPanel : DashTextPanel
 			PixelImage image = Draw(eManeuver.Arrow, (int)obj.Course, mapviewrotation);
 			if (image != null)
 			{
-				Et0(image);
-				Ltc(StringResources.aJl2(1378) + Units.ToStringCourse(obj.Course));
+				SetIcon(image);
+				SetText(StringResources.aJl2(1378) + Units.ToStringCourse(obj.Course));
 			}
 		}
 	}

@@ -31,7 +31,7 @@ namespace SylaNor.Maps.Dashboard
                 DashElementInfos.ElevationOnline,
                 DashElementInfos.DistLocationCursor
             };
-            Ltc(LookupString(33006));
+            SetText(LookupString(33006));
             Allign = PanelAllign.DynamicWidth|PanelAllign.DynamicHeight;
             ElementInfos = DashElementInfos.Coordinates | DashElementInfos.AddresseOnline | DashElementInfos.ElevationOnline | DashElementInfos.RoadsurfaceOnline;
             X = 0;
@@ -55,7 +55,7 @@ namespace SylaNor.Maps.Dashboard
             return Imaging.StringResources.aJl2(id);
         }
 
-        public async override Task RunAsync(params object[] parameter)
+        public async override Task ExecutePopupFunc(params object[] parameter)
         {
             // A call carrying this marker only flags the texture for redraw and returns before
             // parameter[0] is read, so such calls need no coordinate.
@@ -104,7 +104,7 @@ namespace SylaNor.Maps.Dashboard
 
             // The offline text is shown before any await, so the panel updates at once; each
             // online result then appends to the same text and re-renders.
-            Ltc(text);
+            SetText(text);
             if (!isValid)
                 return;
 
@@ -112,7 +112,7 @@ namespace SylaNor.Maps.Dashboard
                 var online = await GeoNamesTimezones.GetTimezone(cursorLocation);
                 if (online) {
                     HelperX.AddToString(ref text, LookupString(588), Units.ToStringTimeOffset(cursorLocation));
-                    Ltc(text);
+                    SetText(text);
                     QvxApp.MapsManager.RequestRenderAll(eRenderLoopFlags.Render);
                 }
             }
@@ -124,7 +124,7 @@ namespace SylaNor.Maps.Dashboard
                 if (address != null) {
                     cursorLocation.More.Address = address;
                     HelperX.AddLine(ref text, Extensions.Ellipse(cursorLocation.More.Address.Long, 50, false, true));
-                    Ltc(text);
+                    SetText(text);
                     QvxApp.MapsManager.RequestRenderAll(eRenderLoopFlags.Render);
                 }
             }
@@ -138,7 +138,7 @@ namespace SylaNor.Maps.Dashboard
                     string markText = text.Contains(mark.Name) ? "" : mark.Name;
                     HelperX.AddToString(ref markText, LookupString(8468), mark.Info);
                     HelperX.AddLine(ref text, markText);
-                    Ltc(text);
+                    SetText(text);
                     QvxApp.MapsManager.RequestRenderAll(eRenderLoopFlags.Render);
                 }
             }
@@ -161,7 +161,7 @@ namespace SylaNor.Maps.Dashboard
                     else
                         placeholder = LookupString(227776);
                     text = text.Replace(placeholder, LookupString(588) + Units.ToStringAlt(cursorLocation.Altitude, false, false));
-                    Ltc(text);
+                    SetText(text);
                     QvxApp.MapsManager.RequestRenderAll(eRenderLoopFlags.Render);
                 }
             }

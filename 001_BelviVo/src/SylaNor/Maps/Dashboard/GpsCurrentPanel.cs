@@ -1,5 +1,4 @@
 using Imaging;
-using QvL;
 using LanraVia;
 using LanraVia.Geo;
 using System.Collections.Generic;
@@ -23,7 +22,7 @@ namespace SylaNor.Maps.Dashboard
         /// parameter must hold at least one element. A Coordinate rebuilds both parts, a string
         /// replaces only the status part, and any other type just redraws the text already held.
         /// </summary>
-        public override async Task RunAsync(params object[] parameter)
+        public override async Task ExecutePopupFunc(params object[] parameter)
         {
             if (parameter[0] is Coordinate)
             {
@@ -84,13 +83,13 @@ namespace SylaNor.Maps.Dashboard
             // string arrived.
             string text = texts;
             HelperX.AddToString(ref text, StringResources.aJl2(1378), textc);
-            Ltc(text);
+            SetText(text);
         }
         string textc = string.Empty;
         string texts = string.Empty;
         public GpsCurrentPanel()
         {
-            Ltc(StringResources.aJl2(31454));
+            SetText(StringResources.aJl2(31454));
             _foreColor = RgbaColor<byte>.D3b();
             _backColor = RgbaColor<byte>.LightCyan();
             FontSize = 20;

@@ -1,8 +1,6 @@
 using Imaging;
 using LanraVia.Db;
 using LanraVia.Geo;
-using LanraVia.Gui;
-using LanraVia.Native;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -23,7 +21,7 @@ namespace SylaNor.Maps.Dashboard
             _textc = string.Empty;
             _texts = string.Empty;
 
-            Ltc(StringResources.aJl2(149462));
+            SetText(StringResources.aJl2(149462));
             _backColor = RgbaColor<byte>.LightCyan();
             _foreColor = RgbaColor<byte>.D3b();
 
@@ -46,7 +44,7 @@ namespace SylaNor.Maps.Dashboard
         /// <summary>
         /// Contains no await, so it completes synchronously on the caller's thread.
         /// </summary>
-        public override async Task RunAsync(params object[] parameter)
+        public override async Task ExecutePopupFunc(params object[] parameter)
         {
             var me = this;
 
@@ -62,7 +60,7 @@ namespace SylaNor.Maps.Dashboard
             var duration = DateTime.UtcNow - mark.Datetime;
             var s = Units.ToStringDist(mark.LengthMeters, false, false, false, false) + StringResources.aJl2(1378) + Units.ToStringDuration(duration.TotalSeconds, true);
 
-            me.Ltc(s);
+            me.SetText(s);
         }
     }
 }

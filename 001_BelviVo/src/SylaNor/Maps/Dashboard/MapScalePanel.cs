@@ -27,7 +27,7 @@ namespace SylaNor.Maps.Dashboard
 
         internal static MapScalePanel Instance = null;
 
-        async public override Task RefreshAsync(params object[] parameter)
+        async public override Task ExecutePopupFunc(params object[] parameter)
         {
             if ((int)parameter[0] == 0) // All enabled Renderer should be removed first
             {

@@ -451,7 +451,7 @@ namespace SylaNor.Maps.Dashboard
             Alpha = source.Alpha;
             for (var i = 0; i < Panels.Count; ++i)
             {
-                DashTextPanel.itj(source.Panels[i], Panels[i], false);
+                DashTextPanel.CopyPanelState(source.Panels[i], Panels[i], false);
             }
             // Resends every stored element parameter, so panels show their data again with the
             // copied settings applied.
@@ -528,7 +528,7 @@ namespace SylaNor.Maps.Dashboard
             var otherpanel = Panels.Find(p => p.Element == frompanel.Element);
             if (otherpanel == null) return;
             // Passes true here, whereas CopySettingsFrom passes false to the same call.
-            DashTextPanel.itj(frompanel, otherpanel, true);
+            DashTextPanel.CopyPanelState(frompanel, otherpanel, true);
         }
         #endregion
         #region IRenderObject

@@ -7,8 +7,7 @@ using Imaging;
 
 namespace SylaNor.Maps.Dashboard {
     public class MouseInfoPanel : DashTextPanel {
-        private readonly DashElement element = new DashElement(StringResources.aJl2(588),
-            StringResources.aJl2(620), 200, 20, DashElement.ePlacement.xByY, 480, 320, true, 1, false, PanelAllign.Right, 0, 150, 40, 10);
+        private readonly DashElement element = DashElement.Mouse;
 
         private readonly List<DashElementInfos> availableInfos = new List<DashElementInfos>() {
             DashElementInfos.Coordinates, DashElementInfos.Elevation, DashElementInfos.DistMouseCursor
@@ -21,7 +20,7 @@ namespace SylaNor.Maps.Dashboard {
         /// parameter[0] is the reference position and parameter[1] is the point under the mouse
         /// cursor.
         /// </summary>
-        public override async Task RunAsync(params object[] parameter) {
+        public override async Task ExecutePopupFunc(params object[] parameter) {
             var panel = this;
             var coordinate = parameter[0] as Coordinate;
             var mouseCoordinate = parameter[1] as Coordinate;
@@ -56,7 +55,7 @@ namespace SylaNor.Maps.Dashboard {
                         distCourseStr + StringResources.aJl2(588) + altitudeDiffStr);
                 }
             }
-            panel.Ltc(infoStr);
+            panel.SetText(infoStr);
         }
     }
 }

@@ -1,5 +1,4 @@
 using Imaging;
-using QvL;
 using LanraVia;
 using LanraVia.Navi;
 using BelviVo;
@@ -21,11 +20,11 @@ namespace SylaNor.Maps.Dashboard
         /// A string is shown as given. Otherwise exactly two parameters are expected, and only the
         /// first, a NaviStatus, is read. Any other count leaves the panel unchanged.
         /// </summary>
-        public override async Task RunAsync(params object[] parameter)
+        public override async Task ExecutePopupFunc(params object[] parameter)
         {
             if (parameter[0] is string)
             {
-                Ltc(parameter[0] as string);
+                SetText(parameter[0] as string);
             }
             else if (parameter.Length == 2)
             {
@@ -61,7 +60,7 @@ namespace SylaNor.Maps.Dashboard
                     // Marks the status as silent while this panel does not offer speech.
                     status.DontTalk = true;
                 }
-                Ltc(text);
+                SetText(text);
             }
         }
     }

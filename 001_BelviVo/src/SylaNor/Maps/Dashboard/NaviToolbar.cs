@@ -1,6 +1,5 @@
 using Imaging;
 using LanraVia;
-using LanraVia.Gui;
 using BelviVo.UI;
 using BelviVo.UI.Icons;
 using System.Collections.Generic;
@@ -31,13 +30,13 @@ namespace SylaNor.Maps.Dashboard
             _availableDashElementInfos = new List<DashElementInfos>();
         }
 
-        public override bool HandlePointer(int x, int y, ref List<object> arguments)
+        public override bool HitTest(int x, int y, ref List<object> arguments)
         {
             int i;
             // Cleared first so a tap outside the panel leaves no stale command.
             PopupFuncParams = null;
 
-            if (base.HandlePointer(x, y, ref arguments))
+            if (base.HitTest(x, y, ref arguments))
             {
                 // Rows are counted up from the bottom edge. With a 60 px slot and Height 300, y -
                 // Y = 250 gives (300 - 250) / 60 = 0.
@@ -92,8 +91,8 @@ namespace SylaNor.Maps.Dashboard
             // Five entries, one per row; per HandlePointer, index 0 belongs to the bottom row.
             _command = new string[] { StringResources.aJl2(25568), StringResources.aJl2(25520), StringResources.aJl2(25552), StringResources.aJl2(25536), StringResources.aJl2(25382) };
 
-            Ltc(StringResources.aJl2(120));
-            Et0(rf);
+            SetText(StringResources.aJl2(120));
+            SetIcon(rf);
         }
     }
 }

@@ -22,8 +22,9 @@ namespace SylaNor.Maps.Dashboard
 		private readonly DashElement _element;
 
 		public ToolTipPanel()
-			: base(PanelAllign.TopLeft, "ToolTipPanel")
 		{
+			_element = DashElement.Tooltip;
+			Allign = PanelAllign.TopLeft;
 			FontSize = 10;
 		}
 
@@ -32,7 +33,7 @@ namespace SylaNor.Maps.Dashboard
 			get { return _element; }
 		}
 
-		public override async Task ProcessAsync(params object[] parameter)
+		public override async Task ExecutePopupFunc(params object[] parameter)
 		{
 			if (parameter == null)
 			{

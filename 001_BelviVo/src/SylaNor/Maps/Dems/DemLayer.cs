@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using LanraVia.Dems;
 using SylaNor.Maps.World;
 
 namespace SylaNor.Maps.Dems
@@ -52,7 +53,7 @@ namespace SylaNor.Maps.Dems
         [MethodImpl(MethodImplOptions.NoInlining)]
 		public float ACL(double value, double level)
         {
-            float num = _active.iYSO(value, level);
+            float num = _active.GetAlt(value, level);
             // Heights below 0 or above 90000 are treated as invalid and become 0, so -5 gives 0
             // and 120000 gives 0.
             if (num < 0f)

@@ -25,7 +25,7 @@ namespace SylaNor.Maps.Export
       _parameter = parameter;
     }
 
-    async Task IDestination.PrepareExport(MapExportParameter param, IMapControlLanravia1 mapcontrol)
+    async Task IDestination.PrepareExport(MapExportParameter param, IMapControlQvx1 mapcontrol)
     {
       _parameter = param;
       ((Preparation)_parameter.Prepare).MaxAreaPixelPage = LocationArea.MaxPixel;
@@ -51,7 +51,7 @@ namespace SylaNor.Maps.Export
       return false;
     }
 
-    async Task IDestination.Export(IMapControlLanravia1 mapcontrol)
+    async Task IDestination.Export(IMapControlQvx1 mapcontrol)
     {
       // Stays disabled after a failed export and is re-enabled only on success.
       btnOpenResult.Enabled = false;
@@ -128,7 +128,7 @@ namespace SylaNor.Maps.Export
       }
     }
 
-    bool IDestination.TryGetOutputPath(IMapControlLanravia1 mapcontrol, out String reason)
+    bool IDestination.TryGetOutputPath(IMapControlQvx1 mapcontrol, out String reason)
     {
       reason = "";
       if (String.IsNullOrEmpty(_filePicker.Value))
@@ -146,7 +146,7 @@ namespace SylaNor.Maps.Export
 
     void OnOpenResultClick(object sender, EventArgs e)
     {
-      LanraviaApp.CommandManager.ShowFileInExplorer(_filePicker.Value);
+      QvxApp.CommandManager.ShowFileInExplorer(_filePicker.Value);
     }
 
   }

@@ -1,11 +1,10 @@
-using GeoBase;
 using Imaging;
 using Newtonsoft.Json;
 using SylaNor.Maps.Source;
 using LanraVia;
 using LanraVia.Db;
 using LanraVia.Geo;
-using LanraVia.Geo.Units;
+using static LanraVia.Geo.Units;
 using System;
 using System.Collections.Generic;
 

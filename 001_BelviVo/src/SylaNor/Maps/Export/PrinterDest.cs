@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 using LanraVia;
 using LanraVia.Db;
 using LanraVia.Geo;
-using LanraVia.Geo.Units;
+using static LanraVia.Geo.Units;
 using LanraVia.Localization;
 using LanraVia.Tiles;
 using SylaNor.Maps.World;

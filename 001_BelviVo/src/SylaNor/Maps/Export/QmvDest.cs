@@ -82,9 +82,9 @@ namespace SylaNor.Maps.Export
             // cleared.
             _parameter.Prepare.MaxAreaPixelPage = LocationArea.MaxPixel;
             _parameter.Prepare.SizeOnePageMM = null;
-            await mapcontrol.Qxyv(parameter, true);
+            await mapcontrol.ExportMap(parameter, true);
         }
-        bool IDestination.wxvr(out string errormessage)
+        bool IDestination.TryGetDefaultName(out string errormessage)
         {
             errormessage = string.Empty;
             try
@@ -101,7 +101,7 @@ namespace SylaNor.Maps.Export
                 return false;
             }
         }
-        bool IDestination.Pxvn(IMapControlQvx1 mapcontrol, out string errormessage)
+        bool IDestination.TryGetOutputPath(IMapControlQvx1 mapcontrol, out string errormessage)
         {
             // _filePicker is null until ParameterControl has been read. A null picker is treated
             // like an empty path.
@@ -222,8 +222,8 @@ namespace SylaNor.Maps.Export
                     _parameter.ExportLevel = level;
                     // The true pass is the same call PrepareExport makes. It recomputes the pages
                     // for the new level before the false pass runs with them.
-                    await mapcontrol.Qxyv(_parameter, true);
-                    await mapcontrol.Qxyv(_parameter, false);
+                    await mapcontrol.ExportMap(_parameter, true);
+                    await mapcontrol.ExportMap(_parameter, false);
                     _vecMap.Connection.Execute(StringResources.aJl2(232504));
                     if (_parameter.Status == ExportStatus.Cancelled) break;
                 }

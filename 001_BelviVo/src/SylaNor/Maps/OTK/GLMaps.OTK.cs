@@ -11,11 +11,11 @@ using OpenTK;
 using OpenTK.Graphics;
 using OpenTK.Graphics.OpenGL;
 using QvLoc;
-using QvwMapDroid;
 using QvxItinero;
 using Color = System.Drawing.Color;
 using Point = Eto.Drawing.Point;
 using PixelFormat = OpenTK.Graphics.OpenGL.PixelFormat;
+using Boolean = System.Boolean;
 #pragma warning disable 1591
 
 namespace SylaNor.Maps.OTK

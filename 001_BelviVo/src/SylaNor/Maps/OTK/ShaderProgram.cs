@@ -15,6 +15,12 @@ namespace SylaNor.Maps.OTK
         private int _handle;
         private Dictionary<string, int> _uniformLocations;
 
+        /// <summary>
+        /// The attribute names of the line shader sets (see ShaderPolylinesUni, ShaderPolylinesColors).
+        /// </summary>
+        public const string VertexPosition = "in_Position";
+        public const string VertexColour = "in_Color";
+
         #region Ctors
 
         /// <summary>

@@ -4,13 +4,18 @@ using OpenTK.Graphics.OpenGL;
 namespace SylaNor.Maps.OTK
 {
     /// <summary>
-    /// No constructor assigns Shaders or Uniforms. The getters point to the ShaderNoTex_*.glsl
-    /// files.
+    /// The getters point to the ShaderNoTex_*.glsl files.
     /// </summary>
     public sealed class ShaderSimpleColorWorld : IShaders
     {
         public List<Shader> Shaders { get; private set; }
         public List<string> Uniforms { get; private set; }
+
+        public ShaderSimpleColorWorld()
+        {
+            Shaders = new List<Shader> { GetVertexShader(), GetFragmentShader() };
+            Uniforms = new List<string> { "in_Position", "in_Color" };
+        }
 
         private Shader GetVertexShader()
         {

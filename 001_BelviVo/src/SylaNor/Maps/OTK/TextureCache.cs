@@ -34,7 +34,7 @@ namespace SylaNor.Maps.OTK
             // and size.
             if (!((ConcurrentDictionary<string, Tuple<Int32, SizeF>>)_textureCache).ContainsKey(key))
             {
-                Bitmap bitmap = BelviVo.LanraviaApp.StyleFactory.GetBitmap((IMarkStyle)style, 0f, "");
+                Bitmap bitmap = BelviVo.QvxApp.StyleFactory.GetBitmap((IMarkStyle)style, 0f, "");
                 int textureId = HelperOGL.CreateTexture(bitmap, false, true);
                 _textureCache.AddItem(key, Tuple.Create<Int32, SizeF>(textureId, new SizeF(GetImageWidth(bitmap), bitmap.Height)));
             }

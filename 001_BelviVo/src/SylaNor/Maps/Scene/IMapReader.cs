@@ -37,7 +37,7 @@ namespace SylaNor.Maps.Scene
 		/// <summary>
 		/// This is usually first method called after constructor(s)
 		/// </summary>
-		void Init(IMarkEx mapInfo, IMapControlLanravia1 control, ReportProgressDelegate progress);
+		void Init(IMarkEx mapInfo, IMapControlQvx1 control, ReportProgressDelegate progress);
 
 		/// <summary>
 		/// Called if e.g. DEMs change

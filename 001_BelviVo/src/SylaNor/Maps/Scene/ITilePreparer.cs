@@ -1,5 +1,4 @@
 using LanraVia.Db;
-using LanraVia.Drawing;
 using LanraVia.Geo;
 using SkiaSharp;
 using System;

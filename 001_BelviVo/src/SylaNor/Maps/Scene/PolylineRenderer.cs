@@ -3,15 +3,16 @@ using LanraVia.Db.Style;
 using LanraVia.Geo;
 using LanraVia.Navi;
 using SylaNor.Maps.OTK;
-using static BelviVo.LanraviaApp;
+using static BelviVo.QvxApp;
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using Imaging;
 using OpenTK;
 using OpenTK.Graphics.OpenGL;
+using Boolean = System.Boolean;
 using static LanraVia.Db.EnumsConsts;
-using static SylaNor.Maps.World;
+using SylaNor.Maps.World;
 
 namespace SylaNor.Maps.Scene
   {
@@ -20,7 +21,7 @@ namespace SylaNor.Maps.Scene
     private IVertexArray _vertexArray;
     private IVertexArray _newVA;
     private ShaderProgram _shader;
-    private IMapControlLanravia1 _mapControl;
+    private IMapControlQvx1 _mapControl;
  private IMarkStyle _style;
  private bool _isOutside = false;
     private bool _segmentedColors;

@@ -1,4 +1,3 @@
-using SylaNor.Maps.GL;
 using Imaging;
 using LanraVia.Db;
 using LanraVia.Qmv;

@@ -142,7 +142,7 @@ namespace SylaNor.Maps.Scene
 					if (!_dontUseTree)
 					{
 					// if already plotted, don't plot again, use this check in disrimnative view only
-					if (rtree.IsOverlapping(te.Point1.X, te.Point1.Y, te.Label.Length * 20, 20, "", RTreeOverlap.eCheckMode.CHECKMODE_COLLISSION, true, true))
+					if (rtree.IsOverlapping(te.Point1.X, te.Point1.Y, te.Label.Length * 20, 20, "", RTreeOverlap.eCheckMode.None, true, true))
 						continue;
 					}
 

@@ -395,7 +395,7 @@ namespace SylaNor.Maps.Scene {
             string key = style.ImageSrc;
             // Icons are tested in sorted element order, so the order decides which of two
             // overlapping icons is drawn. An icon reported as overlapping is skipped entirely.
-            if (_rtreeOverlap.IsOverlapping(se.Point1.X, se.Point1.Y, poi.Width, poi.GetHeight(), key, RTreeOverlap.eCheckMode.CheckBeforeAppend, true, true)) {
+            if (_rtreeOverlap.IsOverlapping(se.Point1.X, se.Point1.Y, poi.Width, poi.GetHeight(), key, RTreeOverlap.eCheckMode.None, true, true)) {
                 return false;
             }
             gr.DrawCentered(poi, (int)se.Point1.X, (int)se.Point1.Y, true);

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using LanraVia;
 using Imaging;
 using Eto.Drawing;
-using SylaNor.Maps.Tiled;
 using System.Threading.Tasks;
 using SylaNor.Maps.Scene;
 

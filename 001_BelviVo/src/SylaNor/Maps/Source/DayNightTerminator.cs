@@ -2,7 +2,6 @@ using LanraVia;
 using LanraVia.Db;
 using LanraVia.Db.Style;
 using LanraVia.Geo;
-using LanraVia.Geo.Astro;
 using LanraVia.Qmv;
 using BelviVo;
 using System;

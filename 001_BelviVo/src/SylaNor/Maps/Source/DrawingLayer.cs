@@ -2,7 +2,6 @@ using LanraVia;
 using LanraVia.Db;
 using LanraVia.Geo;
 using LanraVia.Maps;
-using LanraVia.Props;
 using SylaNor.Maps.Scene;
 using SylaNor.Maps.World;
 using System.Collections.Generic;

@@ -19,7 +19,7 @@ namespace SylaNor.Maps.Source
         private bool _visible;
         public override bool Visible { get => _visible; set => _visible = value; }
 
-        public override void Init(IMarkEx mark, IMapControlLanravia1 mapControl, ReportProgressDelegate reportProgress)
+        public override void Init(IMarkEx mark, IMapControlQvx1 mapControl, ReportProgressDelegate reportProgress)
         {
             _mapControl = mapControl;
             _reportProgress = reportProgress;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using LanraVia;
-using LanraVia.Base;
 using LanraVia.Db;
 using LanraVia.Geo;
 using LanraVia.Maps;

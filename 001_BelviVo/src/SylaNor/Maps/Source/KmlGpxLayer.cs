@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 using Imaging;
 using LanraVia;
 using LanraVia.Db;
-using LanraVia.Db.EnumsConsts;
+using static LanraVia.Db.EnumsConsts;
 using LanraVia.Db.Style;
 using LanraVia.Files;
 using LanraVia.Geo;

@@ -1,9 +1,7 @@
 using LanraVia;
 using LanraVia.Db;
 using LanraVia.Geo;
-using LanraVia.Maps.PixelMatching;
 using LanraVia.Maps.Projection;
-using LanraVia.Maps.Tiles;
 using LanraVia.Tiles;
 using BelviVo;
 
@@ -13,7 +11,7 @@ namespace SylaNor.Maps.Source {
 
     #region Implemented from base
 
-    public override void Init(IMarkEx markex, IMapControlLanravia1 mapcontrol, ReportProgressDelegate rp) {
+    public override void Init(IMarkEx markex, IMapControlQvx1 mapcontrol, ReportProgressDelegate rp) {
       var map = (MapItem) markex.Mark;
       _url = map.Url;
       _reportProgress = rp;

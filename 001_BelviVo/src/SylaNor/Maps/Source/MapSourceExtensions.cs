@@ -4,7 +4,7 @@ using LanraVia;
 using LanraVia.Db;
 using LanraVia.Files;
 using LanraVia.Geo;
-using LanraVia.Geo.Units;
+using static LanraVia.Geo.Units;
 using LanraVia.Localization;
 using LanraVia.Maps.Projection;
 using BelviVo;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using LanraVia;
 using LanraVia.Db;
-using LanraVia.DbFiles;
 using LanraVia.Dems;
 using LanraVia.Map;
 using LanraVia.Qmv;

@@ -143,7 +143,7 @@ namespace SylaNor.Maps.Source
             if (fet == null)
             {
                 var markstyle = new MarkStyle() { Symbol = "target" };
-                fet = BelviVo.LanraviaApp.StyleFactory.GetBitmap(markstyle, markerSize, "");
+                fet = BelviVo.QvxApp.StyleFactory.GetBitmap(markstyle, markerSize, "");
             }
 
             // The fallback is cached under the same key; a null result is not cached, so the next
@@ -177,7 +177,7 @@ namespace SylaNor.Maps.Source
             if (style != null || style2_description != null)
             {
                 var latlng = new Coordinate(pointOfInterest.Position.Latitude, pointOfInterest.Position.Longitude);
-                var location = ((IMapControlLanravia1)imapControlWpf).WorldShape.Project4326(latlng);
+                var location = ((IMapControlQvx1)imapControlWpf).WorldShape.Project4326(latlng);
                 ((MapmarksRendererWorld)areaMarksRendererWorld).AddSingleStylePoi(style, style2_description, label, latlng, location, b, c, (string)zoomDirectory, "", true, 0L);
                 // Only styled POIs are recorded, so unstyled ones are looked up again on every
                 // call and return false.

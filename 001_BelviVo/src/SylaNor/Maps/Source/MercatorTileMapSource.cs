@@ -7,15 +7,14 @@ using System.Linq;
 using LanraVia;
 using LanraVia.Db;
 using LanraVia.Geo;
-using LanraVia.Geo.Units;
+using static LanraVia.Geo.Units;
 using LanraVia.Maps.Projection;
 using LanraVia.Localization;
 using LanraVia.Tiles;
 using LanraVia.Maps;
-using LanraVia.Db.EnumsConsts;
+using static LanraVia.Db.EnumsConsts;
 using System.Threading;
 using BelviVo.UI;
-using Img32;
 using SylaNor.Maps.Scene;
 using Imaging;
 

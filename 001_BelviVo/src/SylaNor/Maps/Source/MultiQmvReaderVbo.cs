@@ -8,7 +8,6 @@ using System.Threading.Tasks;
 using LanraVia;
 using LanraVia.Db;
 using LanraVia.Geo;
-using LanraVia.GraphicsWin;
 using LanraVia.Helper;
 using LanraVia.Maps.Projection;
 using LanraVia.Qmv;

@@ -1,7 +1,3 @@
-using QvLoc2;
-using LanraVia.Display;
-using LanraVia.Misc;
-using QvXf;
 
 namespace SylaNor.Maps.Source
 {

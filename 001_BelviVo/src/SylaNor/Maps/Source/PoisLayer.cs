@@ -4,7 +4,6 @@ using System.Collections.Concurrent;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Threading;
-using LanraVia.Cameo;
 using LanraVia.Pois;
 using SylaNor.Maps.World;
 using LanraVia.Portal;

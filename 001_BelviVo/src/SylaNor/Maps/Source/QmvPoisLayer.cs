@@ -5,13 +5,10 @@ using System.Threading.Tasks;
 using OpenTK;
 using LanraVia.Db;
 using LanraVia.Geo;
-using LanraVia.MapSource;
 using LanraVia.Maps;
-using LanraVia.Navlog;
 using LanraVia.Pois;
 using LanraVia.Portal;
 using LanraVia.Qmv;
-using LanraVia.Scenes;
 
 
 namespace SylaNor.Maps.Source

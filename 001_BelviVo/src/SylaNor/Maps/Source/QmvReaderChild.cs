@@ -12,7 +12,6 @@ namespace SylaNor.Maps.Source
     using System.Linq;
     using System.Collections.Generic;
     using System.Threading.Tasks;
-    using BelviVo.Controls;
     using Imaging;
 
     /// <summary>

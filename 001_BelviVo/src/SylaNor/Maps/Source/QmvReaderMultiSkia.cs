@@ -27,7 +27,7 @@ namespace SylaNor.Maps.Source
             _wayCache = new ObjectCache<long, Line>(100000, "QvZMapDataCache.qmvdata");
 		}
 
-        public override void Init(LanraVia.Db.IMarkEx marks, IMapControlLanravia1 mapControl, LanraVia.ReportProgressDelegate reportProgress)
+        public override void Init(LanraVia.Db.IMarkEx marks, IMapControlQvx1 mapControl, LanraVia.ReportProgressDelegate reportProgress)
         {
             base.Init(marks, mapControl, reportProgress);
 			// Each map control gets its own named tile cache of up to 1000 images.
@@ -185,7 +185,7 @@ namespace SylaNor.Maps.Source
 
         public override void ClearTiles()
         {
-			if (LanraviaApp.Settings.Maps.QmvExpertEditMode)
+			if (QvxApp.Settings.Maps.QmvExpertEditMode)
             {
                 int cntPois = _allQmv.Sum(q => q.PoisLayer._poisRenderer.Count);
                 int cntPoisCached = _allQmv.Sum(q => q.PoisLayer._poisRenderer.CountTexturesForRender);
@@ -327,7 +327,7 @@ namespace SylaNor.Maps.Source
 			if (!styleRender.HasWayStyles)
 				return;
 
-			if (styleRender.Unknown && !LanraviaApp.Settings.Maps.QmvRenderUmknown)
+			if (styleRender.Unknown && !QvxApp.Settings.Maps.QmvRenderUmknown)
 				return;
 
 			// This pre-check skips the pixel conversion when no style applies at this zoom.

@@ -3,10 +3,7 @@ using System.IO;
 using LanraVia;
 using LanraVia.Db;
 using LanraVia.Geo;
-using LanraVia.LOVAG;
-using LanraVia.Maps.PixelMatching;
 using LanraVia.Maps.Projection;
-using LanraVia.Maps.Tiles;
 using LanraVia.Tiles;
 using BelviVo;
 
@@ -18,9 +15,9 @@ namespace SylaNor.Maps.Source {
     /// The archive stream is opened here and handed to the manager, which becomes this source's
     /// tile loader.
     /// </summary>
-    public override void Init(IMarkEx markex, IMapControlLanravia1 mapcontrol, ReportProgressDelegate rp) {
+    public override void Init(IMarkEx markex, IMapControlQvx1 mapcontrol, ReportProgressDelegate rp) {
       var map = (MapItem) markex.Mark;
-      var qmzkey = LanraviaApp.Settings.Maps.QmzKey;
+      var qmzkey = QvxApp.Settings.Maps.QmzKey;
       var tileman = new QmzManager(File.OpenRead(map.Url), null, qmzkey, rp);
       // The loader is set before base.Init runs, so the base initialises with it in place.
       SetTileLoader(tileman);
@@ -34,7 +31,7 @@ namespace SylaNor.Maps.Source {
 
     public MapItem Import(string file, ReportProgressDelegate reportprogress) {
       MapItem map;
-      var qmzkey = LanraviaApp.Settings.Maps.QmzKey;
+      var qmzkey = QvxApp.Settings.Maps.QmzKey;
       using (var qmz = new QmzManager(File.OpenRead(file), null, qmzkey, reportprogress)) {
         // MapInfo is read while the manager is still open.
         map = qmz.MapInfo;

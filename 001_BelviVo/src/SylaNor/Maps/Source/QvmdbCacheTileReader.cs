@@ -3,21 +3,15 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using QvxCore;
-using QvxCore.Visualisation.Drawing;
-using QvxCore.Visualisation.Drawing.Map;
-using QvxCore.Utils;
 using LanraVia;
 using LanraVia.Db;
 using LanraVia.Files;
 using LanraVia.Geo;
 using LanraVia.Maps;
 using LanraVia.Maps.Projection;
-using LanraVia.Maps.Tiles;
 using LanraVia.Tiles;
-using LanraVia.Wpd;
 using BelviVo;
 using SylaNor.Maps.Source.Sqlite;
-using SylaNor.MapSearch;
 using SQLite;
 
 namespace SylaNor.Maps.Source

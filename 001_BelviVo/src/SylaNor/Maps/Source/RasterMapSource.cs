@@ -3,7 +3,7 @@ using Imaging;
 using LanraVia;
 using LanraVia.Db;
 using LanraVia.Geo;
-using LanraVia.Geo.Units;
+using static LanraVia.Geo.Units;
 using LanraVia.Maps;
 using LanraVia.Maps.Projection;
 using LanraVia.Qmv;
@@ -75,7 +75,7 @@ namespace SylaNor.Maps.Source
 		public IMarkEx MarkEx { get; private set; }
 		public IJobQueue TilePreparer { get; private set; }
 
-		protected IMapControlLanravia1 _mapControl;
+		protected IMapControlQvx1 _mapControl;
 		protected LocationArea _tile;
 		protected ReportProgressDelegate _reportProgress;
 		protected CalibrationPointInterpolation _calPointInterpolator;
@@ -124,7 +124,7 @@ namespace SylaNor.Maps.Source
 		/// <param name="markex"></param>
 		/// <param name="mapControl"></param>
 		/// <param name="progress"></param>
-		public virtual void Init(IMarkEx markex, IMapControlLanravia1 mapControl, ReportProgressDelegate progress)
+		public virtual void Init(IMarkEx markex, IMapControlQvx1 mapControl, ReportProgressDelegate progress)
 		{
 			DebugInfoLayer.DoNothing(null, null);
 			_mapControl = mapControl;

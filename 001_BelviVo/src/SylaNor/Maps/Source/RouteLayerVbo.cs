@@ -24,7 +24,7 @@ namespace SylaNor.Maps.Source
 
         public override LocationArea Boundingbox => MarkEx.BoundingBox;
 
-        public override void Init(IMarkEx mark, IMapControlLanravia1 mapcontrol, ReportProgressDelegate reportProgress)
+        public override void Init(IMarkEx mark, IMapControlQvx1 mapcontrol, ReportProgressDelegate reportProgress)
         {
             _mapControl = mapcontrol;
             _reportProgress = reportProgress;

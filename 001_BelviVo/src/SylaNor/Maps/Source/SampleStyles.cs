@@ -1,5 +1,4 @@
 using LanraVia;
-using LanraVia.Base;
 using LanraVia.Db;
 using LanraVia.Qmv;
 using SylaNor.Maps.Scene;

@@ -7,10 +7,8 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Imaging;
-using QvWin.QvZoomSlider;
 using LanraVia.Db;
 using LanraVia.Geo;
-using QvXM.Util;
 using SylaNor.Maps;
 using SylaNor.Maps.Scene;
 
@@ -41,12 +39,12 @@ namespace SylaNor.Maps.Source
 
     }
 
-    public override async Task<bool> ReadTileAsync(  LocationArea tile,  IGraphicsRendererImg32 graphics,  IMapLayer mainlayer, CancellationToken cancellationtoken)
+    public override async Task<bool> RenderAreaAsync(  LocationArea tile,  IGraphicsRendererImg32 graphics,  IMapLayer mainlayer, CancellationToken cancellationtoken)
     {
       
             // Stop at once when the base class rejects the tile; _sourceRect is only used after
             // this check.
-            if (!await base.ReadTileAsync(tile, graphics, mainlayer, cancellationtoken).ConfigureAwait(false))
+            if (!await base.RenderAreaAsync(tile, graphics, mainlayer, cancellationtoken).ConfigureAwait(false))
                 return false;
 
 

@@ -37,7 +37,7 @@ namespace SylaNor.Maps.Source
             _cache?.Dispose();
         }
 
-        public override void Init(IMarkEx mktemp, IMapControlLanravia1 map, ReportProgressDelegate reportProgressDelegate)
+        public override void Init(IMarkEx mktemp, IMapControlQvx1 map, ReportProgressDelegate reportProgressDelegate)
         {
             _cache = new BitmapPageCache(_sourceBitmapPath, map, reportProgressDelegate, this, _bpp, 1000);
             BitmapSizePixel = new Rectangle(_cache.BitmapSize);

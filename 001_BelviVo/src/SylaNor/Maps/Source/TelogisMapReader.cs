@@ -8,7 +8,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using SylaNor.Maps.Scene;
 using LanraVia.Geo;
-using LanraVia.Geo.Units;
+using static LanraVia.Geo.Units;
 using LanraVia.Db;
 using LanraVia.Qmv;
 using LanraVia;

@@ -74,7 +74,7 @@ namespace SylaNor.Maps.Source
             _cache?.Dispose();
         }
 
-        public override void Init(IMarkEx pMarkup, IMapControlLanravia1 mapView, ReportProgressDelegate reportProgress)
+        public override void Init(IMarkEx pMarkup, IMapControlQvx1 mapView, ReportProgressDelegate reportProgress)
         {
             _cache = new ObjectCache<long, PixelImage>(50, "TiffMapReader");
 
@@ -311,7 +311,7 @@ namespace SylaNor.Maps.Source
 
             if (GeoLibTIFF.GetGeoInfos(item.Url, width, height, ref ssparams, ref tiePoints, ref latLon, ref EpsgCode, ref GCSCode, ref datumCode, ref ellipsoidCode, ref error))
             {
-                ProjParamsEx pparams = new ProjParamsEx((ProjParams)null, LanraviaApp.DatabaseFactory.ProjectionsDb);
+                ProjParamsEx pparams = new ProjParamsEx((ProjParams)null, QvxApp.DatabaseFactory.ProjectionsDb);
                 var cParams = (ProjParams)pparams.FindEpsg(EpsgCode);
 
                 // A projection string from the EPSG database takes precedence over the one built

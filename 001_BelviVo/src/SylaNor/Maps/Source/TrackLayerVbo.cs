@@ -20,7 +20,7 @@ public class TrackLayerVbo : VectorMapSource
 
     public override LocationArea Boundingbox => MarkEx.BoundingBox;
 
-    public override void Init(IMarkEx mark, IMapControlLanravia1 mapControl, ReportProgressDelegate reportProgress)
+    public override void Init(IMarkEx mark, IMapControlQvx1 mapControl, ReportProgressDelegate reportProgress)
     {
         _mapControl     = mapControl;
         _reportProgress = reportProgress;

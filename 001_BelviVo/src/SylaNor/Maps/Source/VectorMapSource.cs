@@ -7,7 +7,7 @@ using LanraVia;
 using LanraVia.Db;
 using LanraVia.Db.Style;
 using LanraVia.Geo;
-using LanraVia.Geo.Units;
+using static LanraVia.Geo.Units;
 using LanraVia.Qmv;
 using LanraVia.Tiles;
 using SylaNor.Maps.Scene;

@@ -7,8 +7,6 @@ using LanraVia;
 using LanraVia.Db;
 using LanraVia.Geo;
 using LanraVia.Maps.Projection;
-using LanraVia.Maps.VectorTiling;
-using SylaNor.Maps.Io;
 using SylaNor.Maps.Scene;
 
 namespace SylaNor.Maps.Source

@@ -3,7 +3,6 @@ using LanraVia.Db;
 using LanraVia.Geo;
 using LanraVia.Portal;
 using LanraVia.Portal.Weather;
-using SylaNor.Maps.Place;
 using SylaNor.Maps.Scene;
 using SylaNor.Maps.World;
 using System;

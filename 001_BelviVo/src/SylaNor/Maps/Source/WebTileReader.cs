@@ -2,9 +2,7 @@ using System;
 using LanraVia;
 using LanraVia.Db;
 using LanraVia.Geo;
-using LanraVia.Maps.PixelMatching;
 using LanraVia.Maps.Projection;
-using LanraVia.Maps.Tiles;
 using LanraVia.Tiles;
 using BelviVo;
 
@@ -14,7 +12,7 @@ namespace SylaNor.Maps.Source {
 
     #region Overriding Normal Things
 
-    public override void Init(IMarkEx markex, IMapControlLanravia1 mapcontrol, ReportProgressDelegate rp) {
+    public override void Init(IMarkEx markex, IMapControlQvx1 mapcontrol, ReportProgressDelegate rp) {
       var map = (MapItem) markex.Mark;
       _flags = map.Flags;
       // Set before init, which passes it to the WebTileManager.
@@ -44,7 +42,7 @@ namespace SylaNor.Maps.Source {
       // With caching on, the manager gets this map's tile cache from the database factory.
       // Otherwise it gets null and has no cache.
       if (map.UseCache) {
-        var cache = LanraviaApp.DatabaseFactory.GetTileCache(map);
+        var cache = QvxApp.DatabaseFactory.GetTileCache(map);
         tileman = new WebTileManager(map, cache, _reportProgress, false);
       }
       else {

@@ -12,16 +12,13 @@ using Imaging;
 using BelviVo;
 using BelviVo.Live;
 using BelviVo.Settings;
-using BelviVo.Shapes;
 using SylaNor;
 using SylaNor.Maps;
 using SylaNor.Maps.Export;
 using SylaNor.Maps.OTK;
-using SylaNor.Maps.RenderObj;
 using SylaNor.Maps.Scene;
 using SylaNor.Maps.World;
 using SylaNor.Maps.World.Shape;
-using SylaNor.Shapes;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -186,7 +183,7 @@ namespace SylaNor.Maps.World
 				sp = new FloatSize(StyleExtensions.SYMBOL100, StyleExtensions.SYMBOL100);
 			}
 
-			return !_rtree.IsOverlapping((double)xpos, (double)ypos, (double)sp.Width, (double)sp.rQs(), "", RTreeOverlap.eCheckMode.All, true, true);
+			return !_rtree.IsOverlapping((double)xpos, (double)ypos, (double)sp.Width, (double)sp.rQs(), "", RTreeOverlap.eCheckMode.None, true, true);
 		}
 
 		private void AddMmTexturesForRender(Mapmark mm)

@@ -12,7 +12,6 @@ using LanraVia.Db.Style;
 using LanraVia.Geo;
 using LanraVia.Qmv;
 using SylaNor.Maps.OTK;
-using CybeVik.Rep;
 using EnableCap = OpenTK.Graphics.OpenGL.EnableCap;
 
 namespace SylaNor.Maps.World {
@@ -23,7 +22,7 @@ namespace SylaNor.Maps.World {
 		// Dashed / Striped Lines
 		ShaderProgram _shaderDashed;
 
-		IMapControlLanravia1 _mapControl;
+		IMapControlQvx1 _mapControl;
 		ConversionContext _viewportRect;
 
 		long _isHighlight;
@@ -233,10 +232,10 @@ namespace SylaNor.Maps.World {
 
 		// sortieren, shader betanken
 		private void PrepareRender() {
-			if (_shader == null) _shader = ShaderCache.GetOrCreateProgram(_mapControl.UniqueId, typeof(SimpleLineShader)) as ShaderProgram;
+			if (_shader == null) _shader = ShaderCache.GetOrCreateProgram(_mapControl.UniqueId, typeof(ShaderPointsLinesPlain)) as ShaderProgram;
 			if (_shaderDashed == null)
 				_shaderDashed =
-					ShaderCache.GetOrCreateProgram(_mapControl.UniqueId, typeof(DashedLineShader)) as ShaderProgram;
+					ShaderCache.GetOrCreateProgram(_mapControl.UniqueId, typeof(ShaderDashedLinePlain)) as ShaderProgram;
 
 			// List.Sort is not stable, so ways with equal draworder may swap places between sorts.
 			if (_needsort || _sortedWays == null) {

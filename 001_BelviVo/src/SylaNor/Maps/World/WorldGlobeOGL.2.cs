@@ -269,14 +269,6 @@ namespace SylaNor.Maps.World
 				RenderObjectTools.RefreshMarkers(layer.RenderObjectsWorld);
 		}
 
-		struct sAnimation
-		{
-			public int Mode;
-			public Vector3 RotationAxis;
-			public Vector3 RotationCenter;
-			public float RotationAngle;
-		}
-
 		private void StartCameraAnimation(OpenTK.Vector3 axis, OpenTK.Vector3 rot_center, float angle)
 		{
 			_aniCurrent.RotationAxis = axis;

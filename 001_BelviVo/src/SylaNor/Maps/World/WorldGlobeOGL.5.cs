@@ -27,7 +27,7 @@ using Vector3 = OpenTK.Vector3;
 
 namespace SylaNor.Maps.World
 {
-  public partial class WorldGlobeOGL : IMapControlLanravia1
+  public partial class WorldGlobeOGL : IMapControlQvx1
   {
     #region geo ObjectsUnderMouse
 
@@ -47,7 +47,7 @@ namespace SylaNor.Maps.World
             RefreshMapsManager(GetMapsManager());
             // The handler is copied to a local first, so an unsubscribe between the null check and
             // the call cannot make the call fail.
-            MapControlContentChangedDelegate removedHandler = ibu;
+            MapControlContentChangedDelegate removedHandler = contentChangedHandler;
             if (removedHandler != null)
             {
               InvokeMapControlChanged(removedHandler);
@@ -66,7 +66,7 @@ namespace SylaNor.Maps.World
           _myLocationMark = (WaypointEx) GetLocationMarkInMap();
           _wpsLayer.MapmarksRenderer.AddMark(_myLocationMark, true, true);
           RefreshMapsManager(GetMapsManager());
-          MapControlContentChangedDelegate addedHandler = ibu;
+          MapControlContentChangedDelegate addedHandler = contentChangedHandler;
           if (addedHandler != null)
           {
             InvokeMapControlChanged(addedHandler);
@@ -168,7 +168,7 @@ namespace SylaNor.Maps.World
         items.Add((MenuItem) GetMapControlToolbar(((AllControls<MapControlWithToolbar>) GetMapsManager()).Active));
         AddMenuItem(items, CreateCommandMenuItem(((AllControls<MapControlWithToolbar>) GetMapsManager()).Active.SaveCursorCommand));
 
-        AddMenuItem(items, BelviVo.LanraviaApp.MyLocationManager.GotoCursorCommand.CreateMenuItem());
+        AddMenuItem(items, BelviVo.QvxApp.MyLocationManager.GotoCursorCommand.CreateMenuItem());
 
         PopupMenuCommandEx command = new PopupMenuCommandEx(OnCopyCursorClick) {MenuText = (string) GetResourceString()};
         SetCommandImage(command, IconFactory.GetToolbarBitmap(GetLocalizedString(30954), 0, 2));
@@ -251,7 +251,7 @@ namespace SylaNor.Maps.World
               clickHandler.MenuOwner = builder;
               if (HasMarkMenu(mark))
               {
-                Bitmap styleBitmap = BelviVo.LanraviaApp.StyleFactory.GetBitmap(mark.Mark as IMarkStyle, 0, "");
+                Bitmap styleBitmap = BelviVo.QvxApp.StyleFactory.GetBitmap(mark.Mark as IMarkStyle, 0, "");
                 // When the style has no bitmap, the item is shown without an image.
                 Bitmap image = styleBitmap != null ? new Bitmap(styleBitmap, default, default, ImageInterpolation.Default) : null;
 
@@ -268,7 +268,7 @@ namespace SylaNor.Maps.World
           }
         }
 
-        menu.ShowMenu(BelviVo.LanraviaApp.MapsManager.Active);
+        menu.ShowMenu(BelviVo.QvxApp.MapsManager.Active);
       }
     }
 
@@ -436,7 +436,7 @@ namespace SylaNor.Maps.World
     [MethodImpl(MethodImplOptions.NoInlining)]
     internal static object GetAppSettings()
     {
-      return BelviVo.LanraviaApp.Settings;
+      return BelviVo.QvxApp.Settings;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -448,7 +448,7 @@ namespace SylaNor.Maps.World
     [MethodImpl(MethodImplOptions.NoInlining)]
     internal static void InitVectorMapSource(object source, object mark, object mapControl, object reportProgress)
     {
-      ((VectorMapSource) source).Init((IMarkEx) mark, (IMapControlLanravia1) mapControl, (ReportProgressDelegate) reportProgress);
+      ((VectorMapSource) source).Init((IMarkEx) mark, (IMapControlQvx1) mapControl, (ReportProgressDelegate) reportProgress);
     }
 
     /// <summary>
@@ -599,7 +599,7 @@ namespace SylaNor.Maps.World
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    internal static void SetBlendFunc(BlendingFactor source, BlendingFactor destination)
+    internal static void SetBlendFunc(BlendingFactorSrc source, BlendingFactorDest destination)
     {
       GL.BlendFunc(source, destination);
     }

@@ -7,7 +7,7 @@ using Keys = System.Windows.Forms.Keys;
 
 namespace SylaNor.Maps.World
 {
-  public partial class WorldGlobeOGL : IMapControlLanravia1
+  public partial class WorldGlobeOGL : IMapControlQvx1
   {
      /// <summary>
      /// Runs on each idle tick. Held keys (keypressed) repeat every tick; otherwise single presses
@@ -114,8 +114,8 @@ namespace SylaNor.Maps.World
           }
           else if (_keys.Key((int)Keys.Space))
           {
-            if (LanraviaApp.MyLocationManager.IsActive)
-              LanraviaApp.MyLocationManager.CenterLocatonCommand.Execute();
+            if (QvxApp.MyLocationManager.IsActive)
+              QvxApp.MyLocationManager.CenterLocatonCommand.Execute();
           }
           else if (_keys.Key('N'))
           {

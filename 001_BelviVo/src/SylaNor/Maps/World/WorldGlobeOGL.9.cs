@@ -4,8 +4,6 @@ using OpenTK;
 using QvWpd;
 using BelviVo;
 using BelviVo.Settings;
-using QvxLib;
-using SylaNor.MapEntities;
 using SylaNor.Maps.Dashboard;
 using System;
 using System.Collections.Generic;

@@ -18,6 +18,7 @@ using LanraVia.Maps;
 using BelviVo;
 using SylaNor.Maps;
 using Imaging;
+using Timer = System.Threading.Timer;
 
 namespace SylaNor.Maps.World {
 	/// <summary>

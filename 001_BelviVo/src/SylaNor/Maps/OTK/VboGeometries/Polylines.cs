@@ -110,7 +110,7 @@ namespace SylaNor.Maps.OTK.VboGeometries
                 vb,
                 new VertexAttribute(ShaderProgram.VertexPosition, 3, VertexAttribPointerType.Float, UniVertex.Size, 0)
             )
-            { IShaderType = typeof(ShaderW) };
+            { IShaderType = typeof(ShaderSimpleColorWorld) };
         }
         #endregion
 
@@ -168,7 +168,7 @@ namespace SylaNor.Maps.OTK.VboGeometries
                 vb,
                 new VertexAttribute(ShaderProgram.VertexPosition, 3, VertexAttribPointerType.Float, UniVertex.Size, 0)
             )
-            { IShaderType = typeof(ShaderWG) };
+            { IShaderType = typeof(ShaderPolylinesUni) };
         }
         #endregion
 
@@ -205,7 +205,7 @@ namespace SylaNor.Maps.OTK.VboGeometries
                 vb,
                 new VertexAttribute(ShaderProgram.VertexPosition, 3, VertexAttribPointerType.Float, UniVertex.Size, 0)
             )
-            { IShaderType = typeof(ShaderI) };
+            { IShaderType = typeof(ShaderPointsLinesPlain) };
         }
         #endregion
 
@@ -254,7 +254,7 @@ namespace SylaNor.Maps.OTK.VboGeometries
                 new VertexAttribute(ShaderProgram.VertexPosition, 3, VertexAttribPointerType.Float, ColouredVertex.Size, 0),
                 new VertexAttribute(ShaderProgram.VertexColour, 4, VertexAttribPointerType.Float, ColouredVertex.Size, 12)
             )
-            { IShaderType = typeof(ShaderC) };
+            { IShaderType = typeof(ShaderPolylinesColors) };
         }
         #endregion
 
@@ -291,7 +291,7 @@ namespace SylaNor.Maps.OTK.VboGeometries
                 vb,
                 new VertexAttribute(ShaderProgram.VertexPosition, 3, VertexAttribPointerType.Float, UniVertex.Size, 0)
             )
-            { IShaderType = typeof(ShaderWR) };
+            { IShaderType = typeof(ShaderPolylineArrows) };
         }
 
         /// <summary>
@@ -323,7 +323,7 @@ namespace SylaNor.Maps.OTK.VboGeometries
                 vb,
                 new VertexAttribute(ShaderProgram.VertexPosition, 3, VertexAttribPointerType.Float, UniVertex.Size, 0)
             )
-            { IShaderType = typeof(ShaderWR) };
+            { IShaderType = typeof(ShaderPolylineDots) };
         }
         #endregion
 

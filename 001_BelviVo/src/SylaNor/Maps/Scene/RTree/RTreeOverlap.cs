@@ -1,4 +1,4 @@
-namespace SylaNor.Maps.Scene.RTree
+namespace LanraVia.Geo.RTree
 {
     public class RTreeOverlap : RTreeMemoryIndex<string>
     {
@@ -12,7 +12,7 @@ namespace SylaNor.Maps.Scene.RTree
         /// Returns true on the first counted hit; otherwise records the box unless
         /// checkIntersectOnly is false, and returns false.
         /// </summary>
-        public bool GEq(double x, double y, double w, double h, string obj, eCheckMode checkMode, bool setAndCheck = true, bool checkIntersectOnly = true)
+        public bool IsOverlapping(double x, double y, double w, double h, string obj, eCheckMode checkMode, bool setAndCheck = true, bool checkIntersectOnly = true)
         {
             // Here x, y is the centre: w 10, h 4 at (50, 20) gives (45, 18) to (55, 22).
             if (setAndCheck)

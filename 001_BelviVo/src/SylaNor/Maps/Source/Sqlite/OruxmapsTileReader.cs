@@ -1,11 +1,9 @@
 using Eto.Drawing;
 using Imaging;
 using LanraVia;
-using LanraVia.Bitmaps;
 using LanraVia.Db;
 using LanraVia.Export;
 using LanraVia.Geo;
-using LanraVia.Maps.Derive;
 using LanraVia.Maps.Projection;
 using LanraVia.Tiles;
 using SylaNor;
@@ -100,7 +98,7 @@ namespace SylaNor.Maps.Source.Sqlite
       return _tableinfo.Count == 2 && _tableinfo[0].name == "z_32_23_55" && _tableinfo[1].name == "android_metadata";
     }
 
-    public override void Init(IMarkEx db, IMapControlLanravia1 ctrl, ReportProgressDelegate progress)
+    public override void Init(IMarkEx db, IMapControlQvx1 ctrl, ReportProgressDelegate progress)
     {
       base.Init(db, ctrl, progress);
  

@@ -8,7 +8,6 @@ using LanraVia.Geo;
 using LanraVia.Localization;
 using LanraVia.Maps;
 using BelviVo;
-using BelviVo.Maps.Loader;
 using BelviVo.Settings;
 using BelviVo.UI;
 using BelviVo.UI.Maps;

@@ -1,11 +1,8 @@
-using SylaNor.Maps.CS.Import;
 using SylaNor.Maps.OTK;
-using SylaNor.Shared.BIL;
-using SylaNor.Shared.Utils;
 using Imaging;
 using LanraVia;
 using LanraVia.Geo;
-using LanraVia.Geo.Units;
+using static LanraVia.Geo.Units;
 using LanraVia.Maps;
 using System;
 using static SylaNor.Maps.OTK.HelperOGL;
@@ -77,7 +74,7 @@ namespace SylaNor.Maps.World.Shape
             // The cached aspect ratio is also used by the ShowArea query, so that query reflects
             // the last projection built.
             _ar = (float)sz.Width / (float)sz.OlN();
-            _fovy = _defaults.cjo(sz.OlN());
+            _fovy = _defaults.Fovy(sz.OlN());
             return OpenTK.Matrix4.CreatePerspectiveFieldOfView(_fovy * (float)Math.PI / 180.0f, _ar, _defaults.ZNear, _defaults.ZFar);
         }
  
@@ -279,7 +276,7 @@ namespace SylaNor.Maps.World.Shape
                         { 
                             dist = GetDistanceForArea(gbg);
                         }
-                        _defaults.qjN(ref dist);
+                        _defaults.LimitAltWorld(ref dist);
                         Resch.Position = ToWorldPosition((Coordinate)gbg.Center);
                         Resch.Position.Z = (float)(dist * _factor);
                         Resch.Lookat = ProjectToSurface(Resch.Position);

@@ -1,7 +1,7 @@
 using Imaging;
 using OpenTK;
 using LanraVia.Geo;
-using LanraVia.Geo.Units;
+using static LanraVia.Geo.Units;
 
 namespace SylaNor.Maps.World.Shape
 {

@@ -1,0 +1,11 @@
+namespace SylaNor.Maps.Export
+{
+    /// <summary>
+    /// The image format of the tiles of an exported QMZ map; its name is the encoder's format.
+    /// </summary>
+    public enum QmzImageFormat
+    {
+        Png,
+        Jpg,
+    }
+}
