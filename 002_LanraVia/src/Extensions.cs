@@ -14,6 +14,7 @@ namespace LanraVia
         public static bool EqualCaseInvariant(this string s, string other) => string.Equals(s, other, StringComparison.OrdinalIgnoreCase);
         public static int IndexOfCaseInvariant(this string s, string part) => s == null || part == null ? -1 : s.IndexOf(part, StringComparison.OrdinalIgnoreCase);
         public static string ReplaceCaseInvariant(this string s, string old, string replacement, StringComparison comparison = StringComparison.OrdinalIgnoreCase) => s?.Replace(old, replacement, comparison);
+        public static string AddMore(this string s) => s + Localization.AppResources.More;
 
         public static bool IsFlagSet(this int value, int flag) => HelperX.IsFlagSet(value, flag);
         public static bool IsFlagNotSet(this int value, int flag) => HelperX.IsFlagNotSet(value, flag);

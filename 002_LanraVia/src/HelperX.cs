@@ -134,6 +134,12 @@ namespace LanraVia
             });
         }
 
+        /// <summary>Writes an object as indented JSON with all its values.</summary>
+        public static string SerialiseJsonStringFull<T>(T data)
+        {
+            return SerialiseJsonString(data, false, Newtonsoft.Json.Formatting.Indented);
+        }
+
         /// <summary>Reads an object from JSON; with ignoreerrors a broken text gives default instead of throwing.</summary>
         public static T DeserialiseJsonString<T>(string json, bool ignoreerrors = false)
         {

@@ -5,11 +5,9 @@ using Eto.Forms;
 using Eto.Drawing;
 
 using LanraVia;
-using LanraVia.MetaData;
 using LanraVia.Localization;
 
 using BelviVo.UI;
-using BelviVo.Services;
 using BelviVo.UI.Icons;
 using Imaging;
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Imaging;
-using LanraVia.Packages.QvFiles;
+using static LanraVia.Packages.QvFiles;
 using Path = System.IO.Path;
 
 namespace BelviVo

@@ -12,8 +12,6 @@ using LanraVia.Db;
 using LanraVia.Diagnose;
 using LanraVia.Files;
 using LanraVia.Localization;
-using BelviVo.Association;
-using BelviVo.Extensions;
 using BelviVo.UI;
 
 namespace BelviVo

@@ -108,7 +108,7 @@ public partial class KmlExporter
         Uri u;
         if (b)
         {
-            var z = BelviVo.UI.EtoHelper.SBl(BelviVo.QvxApp.StyleFactory.GetBitmap(a, 0f, ""), Eto.Drawing.ImageFormat.Tiff);
+            var z = BelviVo.UI.EtoHelper.ToByteArray(BelviVo.QvxApp.StyleFactory.GetBitmap(a, 0f, ""), Eto.Drawing.ImageFormat.Tiff);
             // The entry name is built from the first 30 characters of the style string, so marks
             // sharing that prefix share one embedded image; a shorter style string makes Substring
             // throw.

@@ -120,7 +120,7 @@ namespace MeltaLia
 			{
 				if (IsRaw(file))
 				{
-					if (LanraviaApp.Settings.PhotoSettings.UseLibRaw)
+					if (QvxApp.Settings.PhotoSettings.UseLibRaw)
 						image = (PixelImage2)LibRAW.RawTools.RawToImage(file);
 					else
 						image = (PixelImage2)BitmapConverter.ToGrayscaleWrapper(new Bitmap(file));
@@ -140,12 +140,12 @@ namespace MeltaLia
 
 			// Previews are rebuilt whenever a preview size is set; with no preview size, only
 			// photos that have no 32px thumbnail yet are decoded, at a 256px limit.
-			if (LanraviaApp.Settings.PhotoSettings.PreviewSize > 0 || photo.Thumb32 == null)
+			if (QvxApp.Settings.PhotoSettings.PreviewSize > 0 || photo.Thumb32 == null)
 			{
 				var image = LoadFromFile(photo.PathFile);
 				if (image != null)
 				{
-					int max = LanraviaApp.Settings.PhotoSettings.PreviewSize > 0 ? LanraviaApp.Settings.PhotoSettings.PreviewSize : 256;
+					int max = QvxApp.Settings.PhotoSettings.PreviewSize > 0 ? QvxApp.Settings.PhotoSettings.PreviewSize : 256;
 					// Scale before rotating so the quarter turns work on the small image, not the
 					// full-resolution one.
 					image = image.ScaleToFit(max);
@@ -185,13 +185,13 @@ namespace MeltaLia
 				// Thumb128, anything larger uses Thumb512, and each is scaled to the requested
 				// size.
 				if (size <= 32)
-					thumb = EtoHelper.AsImage(photo.Thumb32, "", size);
+					thumb = EtoHelper.CreateBitmap(photo.Thumb32, "", size);
 
 				else if (size <= 128)
-					thumb = EtoHelper.AsImage(photo.Thumb128, "", size);
+					thumb = EtoHelper.CreateBitmap(photo.Thumb128, "", size);
 
 				else
-					thumb = EtoHelper.AsImage(photo.Thumb512, "", size);
+					thumb = EtoHelper.CreateBitmap(photo.Thumb512, "", size);
 			}
 			catch (Exception)
 			{

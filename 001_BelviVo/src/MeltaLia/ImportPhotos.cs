@@ -36,7 +36,7 @@ namespace MeltaLia
             // photo metadata. Otherwise each import creates a table in a new database named from
             // dbnamecontrol.
             bool destisphototable = destination.IsSingleCategorie && destination.CategorieDatatype == eDatatypes.PhotoMeta;
-            string startfolder = LanraviaApp.Settings.PhotoSettings.ImportFolder;
+            string startfolder = QvxApp.Settings.PhotoSettings.ImportFolder;
             string dbpath = destination.IsSingleFolder ? destination.MarkFirstItem.Source : ConnectionManager.RootConnection.Source;
             string subtitle = destisphototable ? string.Format(AppResources.PhotoImportTable, destination.ToString()) : string.Format(AppResources.PhotoImportNewDb, dbpath);
             LabelTextbox dbnamecontrol = new LabelTextbox(StringResources.GetString(0), "", labelwidth, 0, false, true, "") { Visible = !destisphototable };
@@ -52,10 +52,10 @@ namespace MeltaLia
             StackLayout layout = null;
             // Without the import licence, layout stays null and the dialog is built with no
             // content.
-            if (((IProductEdition)LanraviaApp.ActualVersion).HasFeature(LicenseFeature.ImportOther))
+            if (((IProductEdition)QvxApp.ActualVersion).HasFeature(LicenseFeature.ImportOther))
             {
                 layout = StandardLayouts.VerticalControl(toplayout,
-                    LanraviaApp.Settings.PhotoSettings.GetEditorControl(labelwidth), StandardLayouts.HorizontalControl(new StackLayoutItem((Control)dbnamecontrol, true)),
+                    QvxApp.Settings.PhotoSettings.GetEditorControl(labelwidth), StandardLayouts.HorizontalControl(new StackLayoutItem((Control)dbnamecontrol, true)),
                     StandardLayouts.LeftLayout(btnImport), progresspanel, new StackLayoutItem((Control)txtResults, HorizontalAlignment.Stretch, true), HorizontalAlignment.Stretch);
             }
 
@@ -101,7 +101,7 @@ namespace MeltaLia
                         try
                         {
                             Thread.Sleep(50);
-                            List<string> found = LanraviaApp.FileOperations.GetFiles(startfolder, filter, false, true).Select((p) => p.LocalPathFile).ToList();
+                            List<string> found = QvxApp.FileOperations.GetFiles(startfolder, filter, false, true).Select((p) => p.LocalPathFile).ToList();
                             if (found != null && found.Count > 0)
                             {
                                 files.AddRange(found);
@@ -125,7 +125,7 @@ namespace MeltaLia
                 if (folder != null)
                 {
                     startfolder = folder;
-                    LanraviaApp.Settings.PhotoSettings.ImportFolder = startfolder;
+                    QvxApp.Settings.PhotoSettings.ImportFolder = startfolder;
                     searchaction();
                 }
             };
@@ -139,7 +139,7 @@ namespace MeltaLia
                 if (files.Count > 0)
                 {
                     startfolder = Path.GetDirectoryName(files[0]);
-                    LanraviaApp.Settings.PhotoSettings.ImportFolder = startfolder;
+                    QvxApp.Settings.PhotoSettings.ImportFolder = startfolder;
                 }
                 searchdoneaction();
             };
@@ -191,7 +191,7 @@ namespace MeltaLia
                             await importmanager.DoImport(fname, eDatatypes.PhotoMeta, null, null, false);
                             // importedtable keeps only the table from the last file imported. That
                             // table is the one opened after the loop.
-                            importedtable = importmanager.CreateTable(dbname, LanraviaApp.ConnectionManager.RootAsSelection, searchfolder);
+                            importedtable = importmanager.CreateTable(dbname, QvxApp.ConnectionManager.RootAsSelection, searchfolder);
                         }
                         else
                         {
@@ -203,7 +203,7 @@ namespace MeltaLia
                         importedrecords++;
                         if (importedrecords == 2 & importedrecords % 5 == 0)
                         {
-                            await LanraviaApp.CommandManager.UpdateAfterNew(destination, true);
+                            await QvxApp.CommandManager.UpdateAfterNew(destination, true);
                         }
                     }
                 }
@@ -217,12 +217,12 @@ namespace MeltaLia
                 // be found.
                 if (destisphototable)
                 {
-                    await LanraviaApp.CommandManager.UpdateAfterNew(destination, true);
+                    await QvxApp.CommandManager.UpdateAfterNew(destination, true);
                 }
                 else if (importedtable != null)
                 {
-                    await LanraviaApp.ConnectionManager.Reset();
-                    await LanraviaApp.XplorerManager.ShowPageInTab(importedtable);
+                    await QvxApp.ConnectionManager.Reset();
+                    await QvxApp.XplorerManager.ShowPageInTab(importedtable);
                 }
                 string duration = Units.ToStringDuration(DateTime.Now - now);
                 progress.ReportProgress("", eReportStatus.Normal, 0);

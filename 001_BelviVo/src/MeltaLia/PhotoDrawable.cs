@@ -79,7 +79,7 @@ namespace MeltaLia
 			else
 			{
 				_photo = photos.MarkExFirstItem as PhotoEx;
-				var loaded = await HelperPhotos.LoadImage(_photo.Mark as Photo, LanraviaApp.Settings.PhotoSettings.LoadFullImage, _progress);
+				var loaded = await HelperPhotos.LoadImage(_photo.Mark as Photo, QvxApp.Settings.PhotoSettings.LoadFullImage, _progress);
 				_image = loaded.Item1;
 			}
 
@@ -95,7 +95,7 @@ namespace MeltaLia
 		{
 			// Reloading applies only to the single shown photo.
 			if (_photo == null) return;
-			LanraviaApp.Settings.PhotoSettings.LoadFullImage = fullphoto;
+			QvxApp.Settings.PhotoSettings.LoadFullImage = fullphoto;
 			Selection selection = new Selection();
 			selection.Add(_photo);
 			await SetPhotos(selection);
@@ -111,7 +111,7 @@ namespace MeltaLia
 			}
 			
 			// One change notification after all photos are refreshed, not one per photo.
-			await LanraviaApp.CommandManager.UpdateAfterChange(_photos, null, WhatsChanging.MarkFieldValue);
+			await QvxApp.CommandManager.UpdateAfterChange(_photos, null, WhatsChanging.MarkFieldValue);
 
 			_progress.ReportProgress("", eReportStatus.Done);
 		}
@@ -132,7 +132,7 @@ namespace MeltaLia
 
 			Action showondiscaction = () =>
 			{
-				LanraviaApp.CommandManager.DkI((_photos.MarkFirstItem as Photo).PathFile);
+				QvxApp.CommandManager.DkI((_photos.MarkFirstItem as Photo).PathFile);
 			};
 
 			PopupMenuCommandEx mishowondisc = new PopupMenuCommandEx(delegate (object s, EventArgs e) {
@@ -151,10 +151,10 @@ namespace MeltaLia
 			#region Full resolution
 			PopupMenuCheckCommand miFullResolution = new PopupMenuCheckCommand(async delegate (object s, EventArgs e)
 			{
-				LanraviaApp.Settings.PhotoSettings.LoadFullImage = ((CheckCommand)s).Checked;
-				await ChangeFullPhotoSettings(LanraviaApp.Settings.PhotoSettings.LoadFullImage);
+				QvxApp.Settings.PhotoSettings.LoadFullImage = ((CheckCommand)s).Checked;
+				await ChangeFullPhotoSettings(QvxApp.Settings.PhotoSettings.LoadFullImage);
 			})
-			{ Text = AppResources.PhotoLoadOriginal, Checked = LanraviaApp.Settings.PhotoSettings.LoadFullImage };
+			{ Text = AppResources.PhotoLoadOriginal, Checked = QvxApp.Settings.PhotoSettings.LoadFullImage };
 			#endregion
 			
 			#region Export photo
@@ -307,7 +307,7 @@ namespace MeltaLia
 				case Keys.Right:
 				{
 					// Arrow keys step the explorer list selection instead of panning.
-					LanraviaApp.XplorerManager.Active.ListControl.V5P((e.Key == Keys.Left) ? -1 : 1);
+					QvxApp.XplorerManager.Active.ListControl.V5P((e.Key == Keys.Left) ? -1 : 1);
 					return;
 				}
 			}

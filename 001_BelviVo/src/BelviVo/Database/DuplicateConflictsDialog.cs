@@ -3,7 +3,7 @@ using BelviVo.Settings.Controls;
 using System;
 using System.Collections.Generic;
 using BelviVo.UI;
-using LanraVia.Db.DuplicateConflicts;
+using static LanraVia.Db.DuplicateConflicts;
 using LanraVia.Db;
 using Imaging;
 

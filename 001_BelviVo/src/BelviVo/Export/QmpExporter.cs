@@ -3,9 +3,7 @@ using LanraVia;
 using LanraVia.Db;
 using LanraVia.Export;
 using LanraVia.Packages;
-using BelviVo.UI.Glo.Icons;
 using BelviVo.UI.Xplorer.Dialogs;
-using BelviVo.UI.Xplorer.ExportImport;
 using System.Threading.Tasks;
 
 namespace BelviVo.Export

@@ -4,8 +4,6 @@ using LanraVia;
 using System.IO;
 using LanraVia.Db;
 using LanraVia.Export;
-using LanraVia.Qmp;
-using LanraVia.Qvf;
 using LanraVia.Xml;
 using System.Threading.Tasks;
 using BelviVo.UI.Xplorer.Dialogs;

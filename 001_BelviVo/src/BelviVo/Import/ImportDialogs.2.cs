@@ -1,7 +1,7 @@
 using Eto.Forms;
 using LanraVia;
 using LanraVia.Db;
-using LanraVia.Db.EnumsConsts;
+using static LanraVia.Db.EnumsConsts;
 using LanraVia.Files;
 using LanraVia.Localization;
 using LanraVia.Navi;

@@ -1,6 +1,5 @@
 using LanraVia;
 using LanraVia.Db;
-using BelviVo.CustomUIElements;
 using BelviVo.UI;
 using BelviVo.UI.Xplorer.Dialogs;
 using LanraVia.Localization;

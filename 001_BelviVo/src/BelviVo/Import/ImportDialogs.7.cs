@@ -9,12 +9,8 @@ using Eto.Forms;
 using QvLoc;
 using LanraVia;
 using LanraVia.Localization;
-using LanraVia.QvDataLink;
-using LanraVia.QvServices;
-using BelviVo.Actions;
 using BelviVo.Search;
 using BelviVo.UI;
-using QvxFrameworkWindows;
 using QvxWin;
 using Icon = Eto.Drawing.Icon;
 

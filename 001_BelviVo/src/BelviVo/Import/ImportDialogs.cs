@@ -3,9 +3,7 @@ using Eto.Drawing;
 using Eto.Forms;
 using LanraVia.Db;
 using LanraVia.Files;
-using LanraviaApp;
 using BelviVo.Database;
-using BelviVo.Model;
 using BelviVo.UI;
 using System;
 using System.Collections.Generic;
@@ -18,7 +16,7 @@ namespace BelviVo.Import
     {
         private static readonly Action<Selection> refreshAction = async s =>
         {
-            await LanraviaApp.CommandManager.UpdateAfterNew(s, true);
+            await QvxApp.CommandManager.UpdateAfterNew(s, true);
         };
 
         static Action<Selection> RefreshAction 
@@ -35,14 +33,14 @@ namespace BelviVo.Import
             {
                 // If the current selection is not exactly one folder, imports go into a new folder
                 // mark on the root connection's source.
-                if (!LanraviaApp.CommandManager.Selection.IsSingleFolder)
+                if (!QvxApp.CommandManager.Selection.IsSingleFolder)
                 {
                     var f = new FolderItem { Source = ConnectionManager.RootConnection.Source };
 
-                    return new Selection(DbHelper.NewMarkEx(f, null, LanraviaApp.DatabaseFactory, null));
+                    return new Selection(DbHelper.NewMarkEx(f, null, QvxApp.DatabaseFactory, null));
                 }
 
-                return LanraviaApp.CommandManager.Selection;
+                return QvxApp.CommandManager.Selection;
             }
         }
 
@@ -63,13 +61,13 @@ namespace BelviVo.Import
                 switch (mark.Datatype)
                 {
                     case EnumsConsts.eDatatypes.VectorLayer:
-                        await LanraviaApp.Workflows.Import.AddVectorLayerAsync(selection, destination);
+                        await QvxApp.Workflows.Import.AddVectorLayerAsync(selection, destination);
                         break;
                     case EnumsConsts.eDatatypes.RasterLayer:
-                        await LanraviaApp.Workflows.Import.AddRasterLayerAsync(selection, destination);
+                        await QvxApp.Workflows.Import.AddRasterLayerAsync(selection, destination);
                         break;
                     case EnumsConsts.eDatatypes.Database:
-                        await LanraviaApp.Workflows.Import.AddDatabaseLayers(selection, destination);
+                        await QvxApp.Workflows.Import.AddDatabaseLayers(selection, destination);
                         break;
                     case EnumsConsts.eDatatypes.GeoPackage:
                         break;
@@ -77,7 +75,7 @@ namespace BelviVo.Import
 
                 // The destination is refreshed after every mark, not once at the end, so each
                 // added layer shows up as soon as it is imported.
-                await LanraviaApp.CommandManager.UpdateAfterNew(destination);
+                await QvxApp.CommandManager.UpdateAfterNew(destination);
             }
         }
 
@@ -100,7 +98,7 @@ namespace BelviVo.Import
 
                 foreach (var f in fileProperties)
                 {
-                    var mark = LanraviaApp.DatabaseFactory.NewMarkEx(f.LocalPathFile, f.DatatypeDatabaseFile, ProviderString: f.Provider);
+                    var mark = QvxApp.DatabaseFactory.NewMarkEx(f.LocalPathFile, f.DatatypeDatabaseFile, ProviderString: f.Provider);
 
                     mark.Size = f.FilesizeInByte;
 

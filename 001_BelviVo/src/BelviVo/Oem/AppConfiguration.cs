@@ -1,21 +1,16 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using LanraVia.Cartography;
-using LanraVia.CommandLine;
-using LanraVia.Common;
 using LanraVia.Db;
-using LanraVia.Db.DefaultDbs;
+using static LanraVia.Db.DefaultDbs;
 using LanraVia.Localization;
 using LanraVia.Navi;
 using LanraVia.Navi.Profiles;
 using LanraVia.Packages;
-using LanraVia.Packages.QvFiles;
+using static LanraVia.Packages.QvFiles;
 using LanraVia.Portal;
-using LanraVia.Position.Audio;
 using LanraVia.Search;
 using LanraVia.User;
-using BelviVo.UI.Forms;
 using BelviVo.UI.Map;
 // ReSharper disable once CheckNamespace
 using BelviVo;
@@ -48,6 +43,34 @@ namespace BelviVo.Oem
         private readonly int maxCountDbs;
         private List<IMarkEx> maps;
         private readonly SearchParameter defaultSearchParameter;
+        private readonly IProductEdition trialVersion;
+
+        /// <summary>
+        /// The editions start with the one that has no capabilities (only Basic); a licence read
+        /// later replaces it through ModuleCatalog.FromLicense.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public AppConfiguration()
+        {
+            Initialize();
+            none = new BasicEdition2();
+            trialVersion = new TrialVersion();
+            allQvxVersions = new List<IProductEdition> { new BasicEdition(), new StandardEdition(), new ProEdition(), new PremiumEdition(), new LimitedEdition(), new CustomEdition() };
+            appName = nameof(BelviVo);
+            rootFolder = appName;
+            standardDbs = new List<DbType> { DbType.MyData, DbType.GpsOnline, DbType.SharedLocations, DbType.OnlineMapsPois, DbType.MyMaps };
+            maxCountDbs = new StandardEdition().MaxCountDbs;
+            defaultSearchParameter = new SearchParameter();
+            instance = this;
+        }
+
+        public IProductEdition TrialVersion => trialVersion;
+
+        public string TrialKey => null;
+
+        public string Homepage => null;
+
+        public string[] ShopProductIds => new string[0];
 
         public IProductEdition None => none;
 

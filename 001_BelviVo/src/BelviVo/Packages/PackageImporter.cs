@@ -3,7 +3,7 @@ using LanraVia.Db;
 using LanraVia.Localization;
 using LanraVia.Navi;
 using LanraVia.Packages;
-using LanraVia.Packages.QvFiles;
+using static LanraVia.Packages.QvFiles;
 using BelviVo.Database;
 using BelviVo.Import;
 using BelviVo.Renderthemes;
@@ -78,8 +78,8 @@ namespace BelviVo.Packages
                             var dbname = DbHelper.GetDatabaseName(exp.MarkExFirstItem, true);
                             reportprogress?.Invoke(string.Format(AppResources.ImportSuccessful + Imaging.StringResources.aJl2(218262), exp.ToString(), dbname), eReportStatus.None, 0);
 
-                            await LanraviaApp.CommandManager.UpdateAfterNew(exp, false);
-                            await LanraviaApp.XplorerManager.ActivateListview(exp.MarkExFirstItem);
+                            await QvxApp.CommandManager.UpdateAfterNew(exp, false);
+                            await QvxApp.XplorerManager.ActivateListview(exp.MarkExFirstItem);
                         }
 
                         // This replaces the selection collected so far rather than adding to it.
@@ -108,7 +108,7 @@ namespace BelviVo.Packages
                             categorie.Name = tablename;
                         }
 
-                        await LanraviaApp.DatabaseFactory.CheckStandardDbAndTable(mapex, DefaultDbs.DbType.Maps, categorie);
+                        await QvxApp.DatabaseFactory.CheckStandardDbAndTable(mapex, DefaultDbs.DbType.Maps, categorie);
                         DbHelper.NewMarkOverwriteIfExist(mapex);
                         await mapex.Save(true);
                         Imported.Add(mapex);
@@ -126,7 +126,7 @@ namespace BelviVo.Packages
             {
                 // Files in the temp directory are shown by name only, other paths in full.
                 reportprogress?.Invoke(Imaging.StringResources.aJl2(217524) +
-                    (packagefile.StartsWithCaseInvariant(LanraviaApp.TempDir) ? System.IO.Path.GetFileName(packagefile) : packagefile),
+                    (packagefile.StartsWithCaseInvariant(QvxApp.TempDir) ? System.IO.Path.GetFileName(packagefile) : packagefile),
                     eReportStatus.None, 0);
 
                 if (RouterDbFactory.IsRouterDb(packagefile))
@@ -141,12 +141,12 @@ namespace BelviVo.Packages
 
                 if (await QvMapSetup.ImportFromPath(packagefile))
                 {
-                    return await QvMapSetup.Import(LanraviaApp.PackageRoot, importaction, reportprogress);
+                    return await QvMapSetup.Import(QvxApp.PackageRoot, importaction, reportprogress);
                 }
 
                 if (DbHelper.IsPackageFile(packagefile) || DbHelper.IsZipfile(packagefile))
                 {
-                    manager = new PackageManager(new AllMyData(LanraviaApp.DatabaseFactory, LanraviaApp.FileOperations, LanraviaApp.HomeDir), reportprogress);
+                    manager = new PackageManager(new AllMyData(QvxApp.DatabaseFactory, QvxApp.FileOperations, QvxApp.HomeDir), reportprogress);
                     await manager.OpenPackage(packagefile);
 
                     // An empty package info skips the question; declining it ends with false.

@@ -1,5 +1,5 @@
 using Eto.Forms;
-using LanraVia.Packages.QvFiles;
+using static LanraVia.Packages.QvFiles;
 using System;
 using Eto.Drawing;
 using BelviVo;

@@ -10,7 +10,6 @@ namespace BelviVo.Planning
     using  BelviVo;
     using  BelviVo.Settings;
     using  BelviVo.UI;
-    using  BelviVo.UI.Maps.Dialogs;
     using  SylaNor.Maps.Export;
     
     /// <summary>
@@ -44,12 +43,12 @@ namespace BelviVo.Planning
             // The format is forced before the export control is built, so that control receives
             // the settings object already set to the raster format. Through Instance this runs
             // once, so toggling ToPrinter later is not applied here.
-            if (LanraviaApp.Settings.MapExportParameterExport.ToPrinter)
+            if (QvxApp.Settings.MapExportParameterExport.ToPrinter)
             {
-                LanraviaApp.Settings.MapExportParameterExport.Format = MapExportFormat.Raster_Qmz;
+                QvxApp.Settings.MapExportParameterExport.Format = MapExportFormat.Raster_Qmz;
             }
             // With no active map instance, the export control is given a null map control.
-            _mapExportControl = new MapExportControl(LanraviaApp.MapsManager.ActiveInstance?._mapControlQvm3, LanraviaApp.Settings.MapExportParameterExport);
+            _mapExportControl = new MapExportControl(QvxApp.MapsManager.ActiveInstance?._mapControlQvm3, QvxApp.Settings.MapExportParameterExport);
             this.Rows.Add(new TableRow(TourPlanning.CreateBurgerToolbar(AppResources.MapExport)));
             TableRow row = new TableRow(_mapExportControl);
             // Only this row stretches, so the toolbar keeps its natural height and the export
@@ -83,14 +82,14 @@ namespace BelviVo.Planning
                 // Awaited first, so the map layout appears only after Start completes; if Start
                 // throws, the centre layout is left unchanged.
                 await _mapExportControl.Start();
-                LanraviaApp.MainWindow.ShowCenterLayout(MainWindowLayoutCenterMapOrDb.Map);
+                QvxApp.MainWindow.ShowCenterLayout(MainWindowLayoutCenterMapOrDb.Map);
             }
             else
             {
                 // Nothing is awaited here, so the previous centre layout is restored within this
                 // call.
                 _mapExportControl.tKb();
-                LanraviaApp.MainWindow.RestoreCenterLayout();
+                QvxApp.MainWindow.RestoreCenterLayout();
             }
         }
         

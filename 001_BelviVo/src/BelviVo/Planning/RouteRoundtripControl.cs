@@ -12,10 +12,9 @@ using QvxApp = BelviVo.QvxApp;
 using BelviVo.UI;
 using BelviVo.UI.Xplorer;
 using LanraVia.Navi.Profiles;
-using BelviVo.UI.SplitMode;
 using BelviVo.UI.Maps;
 using LanraVia.Maps;
-using LanraVia.Maps.MapHelpers;
+using static LanraVia.Maps.MapHelpers;
 using SylaNor.Maps;
 using SylaNor.Maps.World.Draw;
 

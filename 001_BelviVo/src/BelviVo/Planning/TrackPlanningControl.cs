@@ -67,7 +67,7 @@ namespace BelviVo.Planning
 		{
 			// The undo record is taken before the point is added, so undoing removes that point.
 			// The callback then points MarkEx at the undone selection's track.
-			QvxApp.UndoManager.TrackChanged(MarkEx, WhatsChanging.Points, s =>
+			QvxApp.UndoManager.RecordChange(MarkEx, WhatsChanging.Points, s =>
 			{
 				MarkEx = s.MarkExFirstItem as TrackEx;
 				afterundoaction?.Invoke(s);

@@ -5,7 +5,6 @@ using BelviVo.UI.Maps;
 using BelviVo.UI.Xplorer;
 using LanraVia;
 using LanraVia.Db;
-using LanraVia.FileFormats;
 using LanraVia.Localization;
 using LanraVia.Maps;
 using BelviVo.UI;
@@ -37,7 +36,7 @@ namespace BelviVo.Planning
     {
       _uniqueId = DbExtensions.NewNextID;
 
-      _details = (DetailsControl)LanraviaApp.XplorerManager.InfoDialogs.CreateDetails(LanraVia.Localization.AppResources.RoundtripHint1);
+      _details = (DetailsControl)QvxApp.XplorerManager.InfoDialogs.CreateDetails(LanraVia.Localization.AppResources.RoundtripHint1);
       base.Content = _details;
     }
 
@@ -75,7 +74,7 @@ namespace BelviVo.Planning
         await _details.InitializeAsync();
       }
 
-      (LanraviaApp.MapsManager.ActiveInstance?._mapControlQvm3.PerformCommand(LanraVia.Maps.MapHelpers.Commands.MapEngine) as IMapControlLanravia1)?.DrawInMap
+      (QvxApp.MapsManager.ActiveInstance?._mapControlQvm3.PerformCommand(LanraVia.Maps.MapHelpers.Commands.MapEngine) as IMapControlLanravia1)?.DrawInMap
         ?.ApplyMagnetAndPlanner(active, this);
     }
 

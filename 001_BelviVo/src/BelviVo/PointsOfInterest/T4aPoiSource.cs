@@ -1,10 +1,8 @@
-using geobase.Api;
 
 
 
 using System.Net.Http;
 
-using GarLib;
 
 using QvLoc;
 
@@ -14,55 +12,39 @@ using Eto.Forms;
 
 using Eto.Drawing;
 
-using QvAdmin;
 
-using QvIndex;
 
 using System.Collections.Generic;
 
-using QvxWinGui;
 
 using QvxItinero;
 
 
 
-using QvxWinGui.Osm4;
 
-using QvWin.WindowsLib;
 
 using Newtonsoft.Json;
 
-using QvUi;
 
 using System.Windows;
 
 using BelviVo;
 
-using QvxShopItems;
 
 using Windows.Media.Ocr;
 
-using QvWin.RouteLib;
 
 using System.Net.WebSockets;
 
 using Eto;
 
-using QvWin.Gui;
 
-using QvxMenuEvent;
 
-using QvItem;
 
-using T4;
 
-using QvGpsPos;
 
-using QvxHttpServer;
 
-using QvRouteWindow;
 
-using QvWin.UiApi;
 
 using System.ComponentModel;
 
@@ -76,7 +58,6 @@ using QvxXod = LanraVia.Qmv;
 
 using mp;
 
-using T4.a;
 
 
 

@@ -1,6 +1,5 @@
 using Eto.Drawing;
 using LanraVia.Db;
-using LanraVia.Db.QvItems;
 using LanraVia.Geo;
 using LanraVia.Localization;
 using BelviVo.UI.Xplorer;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-using LanraVia.Geo.TrackProzessor;
+using static LanraVia.Geo.TrackProzessor;
 
 using BelviVo.UI.Xplorer.Dialogs;
 

@@ -78,7 +78,7 @@ namespace BelviVo.Settings
                 {
                     // The new culture is stored first, then the user is told to restart, because
                     // the language change applies only after a restart.
-                    LanraviaApp.Settings.SetCulture(Culture);
+                    QvxApp.Settings.SetCulture(Culture);
                     Helper.ShowMessage(string.Format(AppResources.PleaseRestartAppSetting, Culture), MessageBoxType.Information);
                 },false, LocalizedStrings.AllSupportedCultureFlagResources);
             return StandardLayouts.CreateHorizontalStack(new object[] { pr, new Padding(0), Colors.LightYellow });

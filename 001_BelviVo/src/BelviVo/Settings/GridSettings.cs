@@ -1,5 +1,4 @@
-using LanraVia.Geo.Projection;
-using LanraVia.Geo.Units;
+using static LanraVia.Geo.Units;
 
 namespace BelviVo.Settings;
 

@@ -12,10 +12,7 @@ using LanraVia.Dems;
 using LanraVia.Geo;
 using LanraVia.Localization;
 using LanraVia.Maps;
-using QvXap.Resources;
 using BelviVo.Settings.Controls;
-using BelviVo.Singletons;
-using BelviVo.Spheroid;
 using BelviVo.UI;
 using BelviVo.UI.Xplorer;
 using SylaNor.Maps;
@@ -443,7 +440,7 @@ namespace BelviVo.Settings
 	        {
 	            get
 	            {
-	                return Worldmodes.Flat;
+	                return Worldmodes.Usual;
 	            }
 	        }
 
@@ -618,8 +615,8 @@ namespace BelviVo.Settings
             /// </summary>
             public Eto.Forms.GroupBox BuildDemControls(Action<object, object> f)
             {
-                var g1 = new NumericStepperSettingControl(QvXap.Resources.Resources7.r2235, this, "MeshSegments", 4, 64, 0, 4, 0, 110, 60) {ValueChangedAction = f};
-                var g2 = new NumericStepperSettingControl(QvXap.Resources.Resources7.r2701, this, "ElevationFactorPercent", 10, 1000, 0, 10, 0, 110, 60) { ValueChangedAction = f };
+                var g1 = new NumericStepperSettingControl(QvLoc.Resources.Resources7.r2235, this, "MeshSegments", 4, 64, 0, 4, 0, 110, 60) {ValueChangedAction = f};
+                var g2 = new NumericStepperSettingControl(QvLoc.Resources.Resources7.r2701, this, "ElevationFactorPercent", 10, 1000, 0, 10, 0, 110, 60) { ValueChangedAction = f };
 
                 // The whole group is hidden unless the product licence allows module usage. The
                 // values remain stored either way.

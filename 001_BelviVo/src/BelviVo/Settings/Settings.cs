@@ -247,7 +247,7 @@ namespace BelviVo.Settings
 		/// <returns>Serialized string</returns>
 		internal string Save(bool appquit = false)
 		{
-			return this.SerialiseJsonStringFull();
+			return HelperX.SerialiseJsonStringFull(this);
 		}
 
 		internal void SetCulture(string culturename)

@@ -9,8 +9,7 @@ using LanraVia.Localization;
 using LanraVia.NetDrop;
 using BelviVo.Settings.Controls;
 using BelviVo.UI;
-using BelviVo.UI.Xplorer.ListColumns;
-using BelviVo.UI.Xplorer.Tables;
+using static BelviVo.UI.Xplorer.ListColumns;
 
 using static BelviVo.UI.StandardLayouts;
 

@@ -1,7 +1,5 @@
 using Eto.Forms;
 using Imaging;
-using BelviVo.Core;
-using BelviVo.Localization;
 using System;
 using System.Collections.Generic;
 

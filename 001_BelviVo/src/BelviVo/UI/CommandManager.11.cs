@@ -5,7 +5,6 @@ using Eto.Forms;
 using LanraVia;
 using LanraVia.Db;
 using LanraVia.DragDrop;
-using QvXLib.BaseModels;
 using BelviVo.UI.Maps;
 using BelviVo.UI.Xplorer;
 

@@ -9,7 +9,6 @@ using Eto.Forms;
 using LanraVia;
 using LanraVia.Db;
 using LanraVia.DragDrop;
-using LanraVia.UI;
 using LanraVia.Maps;
 
 using Imaging;
@@ -18,14 +17,10 @@ using BelviVo;
 using BelviVo.UI;
 using BelviVo.UI.Xplorer;
 using BelviVo.UI.Xplorer.Dialogs;
-using static LanraVia.Maps.MapInterChange;
 using static LanraVia.Db.EnumsConsts;
 using static LanraVia.Db.SelectionCreator;
 using static LanraVia.Dems.DemTools;
-using BelviVo.GeoTools;
 using BelviVo.UI.Maps;
-using BelviVo.GeoTools.Vector;
-using BelviVo.GeoTools.Raster;
 
 namespace BelviVo.UI
 {

@@ -7,7 +7,7 @@ using LanraVia.Maps;
 using BelviVo.Native;
 using BelviVo.UI.Xplorer;
 using BelviVo.UI.Xplorer.Dialogs;
-using CybeVik;
+using Access = Imaging;
 using System;
 using System.Runtime.CompilerServices;
 
@@ -221,11 +221,11 @@ namespace BelviVo.UI
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetButtonText(object button, object text) { ((StatusButtonEx)button).Text = (string)text; }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetMapsManager() { return LanraviaApp.MapsManager; }
+        internal static object GetMapsManager() { return QvxApp.MapsManager; }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetEmptySelection() { return LanraVia.Db.Selection.Empty; }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetXplorerManager() { return LanraviaApp.XplorerManager; }
+        internal static object GetXplorerManager() { return QvxApp.XplorerManager; }
         /// <summary>
         /// The cast is to the toolbar control collection type. Passing any other collection throws
         /// instead of reporting empty.
@@ -325,11 +325,11 @@ namespace BelviVo.UI
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object RemoveMapSelection(object mapControl, object selection) { return ((IMapControlQvm3)mapControl).RemoveSelection((LanraVia.Db.Selection)selection); }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetLiveManager() { return LanraviaApp.LiveManager; }
+        internal static object GetLiveManager() { return QvxApp.LiveManager; }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetMarkParent(object mark) { return ((IMarkPointEx)mark).Parent; }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetUndoManager() { return LanraviaApp.UndoManager; }
+        internal static object GetUndoManager() { return QvxApp.UndoManager; }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void AddInfoMark(object infoDialogs, object mark) { ((Xplorer.InfoDialogManager)infoDialogs).OpenDetails((IMarkEx)mark); }
     }

@@ -1,6 +1,5 @@
 using BelviVo.Settings;
 using BelviVo.UI.Maps;
-using LanraVia.ExtensionMethods;
 using static LanraVia.Extensions;
 using LanraVia.Export;
 using LanraVia.Import;
@@ -14,8 +13,6 @@ using Eto.Drawing;
 using BelviVo.Properties;
 using BelviVo.Export;
 using LanraVia.Db;
-using qvxlib;
-using BelviVo.Languages;
 using Imaging;
 using Keys = Eto.Forms.Keys;
 
@@ -33,8 +30,7 @@ namespace BelviVo.UI
             QvxApp.MapsManager.Active.ShowSelectionInMap(s, MapSettings.ShowInMapParameters.JustAddToMapCurrent);
         }
 
-        public CommandManager()
-            : base()
+        private void InitializeMoreCommands()
         {
             // The async handler returns at the first await, so the export runs without blocking
             // the menu.

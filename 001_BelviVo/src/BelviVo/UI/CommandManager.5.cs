@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using BelviVo.Platform;
 using BelviVo.Import;
 using Eto.Forms;
 using LanraVia.Db;

@@ -3,7 +3,6 @@
 namespace BelviVo.UI
 {
     using Nav = LanraVia.Navi;
-    using Radios;
     using System;
     using System.IO.Ports;
     using Timer = System.Windows.Forms.Timer;
@@ -33,7 +32,7 @@ namespace BelviVo.UI
 
             trackex.NeedRecalc = true;
 
-            var progress_report = progress ?? new LanraVia.ReportProgressDelegate(QvxApp.MainWindow.ProgressIndicator);
+            var progress_report = progress ?? new LanraVia.ReportProgressDelegate(QvxApp.MainWindow.ShowStatus);
 
             QvxApp.XplorerManager.InfoDialogs.OpenDetails(markex);
 

@@ -56,6 +56,7 @@ namespace BelviVo.UI
             _moreUpdater = new List<ISelectionUpdater>();
 
             InitializeCommands();
+            InitializeMoreCommands();
         }
 
 
@@ -151,7 +152,7 @@ namespace BelviVo.UI
 
         private void InitializeCommands()
         {
-            this.CutCommand = new StatusButtonEx(new EventHandler<EventArgs>(OnCutClick)) { Text = (string)GetCutText() };
+            this.CutCommand = new StatusButtonEx(new EventHandler<EventArgs>(Cut_Click)) { Text = (string)GetCutText() };
             this.CutCommand.Shortcut = ControlKey | Eto.Forms.Keys.X;
             this.CutCommand.Image = (Eto.Drawing.Image)Icons.IconFactory.GetToolbarBitmap(ResolveMapLabel(30944), 0, 2);
             this.CutCommand.ToolbarGroup = (string)ResolveMapLabel(29606);
@@ -159,7 +160,7 @@ namespace BelviVo.UI
             // no license gate here.
             this.CutCommand.Allowed = LicenseFeature.WriteableDbs;
 
-            this.CopyCommand = new StatusButtonEx(new EventHandler<EventArgs>(OnCopyClick)) { Text = (string)GetCopyText() };
+            this.CopyCommand = new StatusButtonEx(new EventHandler<EventArgs>(Copy_Click)) { Text = (string)GetCopyText() };
             this.CopyCommand.Shortcut = ControlKey | Eto.Forms.Keys.C;
             this.CopyCommand.Image = (Eto.Drawing.Image)Icons.IconFactory.GetToolbarBitmap(ResolveMapLabel(30954), 0, 2);
             this.CopyCommand.ToolbarGroup = (string)ResolveMapLabel(29606);
@@ -172,7 +173,7 @@ namespace BelviVo.UI
             this.PasteCommand.ToolbarGroup = (string)ResolveMapLabel(29606);
             this.PasteCommand.Allowed = LicenseFeature.WriteableDbs;
 
-            this.DeleteCommand = new StatusButtonEx(new EventHandler<EventArgs>(OnDeleteClick));
+            this.DeleteCommand = new StatusButtonEx(new EventHandler<EventArgs>(DeleteSelection_Click));
             this.DeleteCommand.Text = (string)GetDeleteButtonText() + (string)ResolveMapLabel(32);
             this.DeleteCommand.Shortcut = Eto.Forms.Keys.Delete;
             this.DeleteCommand.Image = (Eto.Drawing.Image)Icons.IconFactory.GetToolbarBitmap(ResolveMapLabel(30980), 0, 2);

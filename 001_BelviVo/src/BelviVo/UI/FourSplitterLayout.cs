@@ -15,6 +15,35 @@ public class FourSplitterLayout : Panel
 
     double[] _relPositions;
 
+    /// <summary>
+    /// Five panels: left, right and bottom around the two centre panels. The centre panels are
+    /// handed to the explorer (left) and map (right) managers, whose controls they show.
+    /// </summary>
+    public FourSplitterLayout(MainWindowLayout a)
+    {
+        _relPositions = a.SplitterRelativePositions ?? new double[] { 0.2, 0.5, 0.8 };
+        _left = new MultiControlPanel(a.MultiControlPanelMode);
+        _right = new MultiControlPanel(a.MultiControlPanelMode);
+        _bottom = new MultiControlPanel(a.MultiControlPanelMode);
+        _centerSplitter = new Splitter
+        {
+            Panel1 = new MultiControlPanel(a.MultiControlPanelMode),
+            Panel2 = new MultiControlPanel(a.MultiControlPanelMode),
+            RelativePosition = _relPositions[1]
+        };
+        _leftSplitter = new Splitter { Panel1 = _left, Panel2 = _centerSplitter, RelativePosition = _relPositions[0] };
+        _rightSplitter = new Splitter { Panel1 = _leftSplitter, Panel2 = _right, RelativePosition = _relPositions[2] };
+
+        var table = new TableLayout();
+        table.Rows.Add(new TableRow(_rightSplitter) { ScaleHeight = true });
+        table.Rows.Add(new TableRow(_bottom));
+        Content = table;
+        SizeChanged += ResizeCenterSplitter;
+
+        QvxApp.XplorerManager.ControlContainer = CenterLeftPanel;
+        QvxApp.MapsManager.ControlContainer = CenterRightPanel;
+    }
+
     void ResizeCenterSplitter(object a, EventArgs b)
     {
         Orientation o;

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using Eto.Forms;
 using Eto.Drawing;
 
-using LanraviaApp = BelviVo.LanraviaApp;
 using AppResources = LanraVia.Localization.AppResources;
 using StringResources = Imaging.StringResources;
 using SyncButton = Imaging.SyncButton;
@@ -26,12 +25,12 @@ namespace BelviVo.UI
 		{
 			// Starts on the page shown last time. Only InitTab.Search overrides this, and its
 			// numeric value 3 is then used as the id.
-			int tab = LanraviaApp.Settings.SettingsControlTab;
+			int tab = QvxApp.Settings.SettingsControlTab;
 			if (inittab == InitTab.Search)
 			{
 				tab = (int)inittab;
 			}
-			MainSettings mainSettings = new MainSettings(LanraviaApp.Settings, tab);
+			MainSettings mainSettings = new MainSettings(QvxApp.Settings, tab);
 			string caption = AppResources.MainSettingsPageTitle;
 			string message = AppResources.MainSettingsPageTitle;
 			DialogEx dialog = new DialogEx(caption, message, mainSettings, StringResources.aJl2(222228))
@@ -51,7 +50,7 @@ namespace BelviVo.UI
 		/// </summary>
 		private static void OnDialogClosing(object sender, CancelEventArgs e)
 		{
-			LanraviaApp.SaveAllSettings(false);
+			QvxApp.SaveAllSettings(false);
 		}
 
 		private SettingsTreeGridItem CreateGeneralItem(BelviVo.Settings.Settings settings)
@@ -279,22 +278,22 @@ namespace BelviVo.UI
 			/// </summary>
 			internal void OnExpertModeChanged(object s, EventArgs e)
 			{
-				LanraviaApp.MapsManager.RequestRenderAll(SylaNor.Maps.World.eRenderLoopFlags.RedrawAllTiles);
-				((AllControls<Xplorer.XplorerControlWithToolbar>)LanraviaApp.XplorerManager).Active.DetailsControl.ResetSelection();
+				QvxApp.MapsManager.RequestRenderAll(SylaNor.Maps.World.eRenderLoopFlags.RedrawAllTiles);
+				((AllControls<Xplorer.XplorerControlWithToolbar>)QvxApp.XplorerManager).Active.DetailsControl.ResetSelection();
 			}
 
 			internal void OnDashboardChanged(object s, EventArgs e)
 			{
-				LanraviaApp.MapsManager.RequestRenderAll(SylaNor.Maps.World.eRenderLoopFlags.QmvRefresh);
+				QvxApp.MapsManager.RequestRenderAll(SylaNor.Maps.World.eRenderLoopFlags.QmvRefresh);
 			}
 
 			/// <summary>
-			/// Applies the whole profile to LanraviaApp.Settings.Navi rather than to a settings
+			/// Applies the whole profile to QvxApp.Settings.Navi rather than to a settings
 			/// object handed to a page.
 			/// </summary>
 			internal void OnParameterChanged(LanraVia.Navi.Profiles.Profile profile)
 			{
-				LanraviaApp.Settings.Navi.ApplyProfile(profile);
+				QvxApp.Settings.Navi.ApplyProfile(profile);
 			}
 
 			/// <summary>
@@ -303,19 +302,19 @@ namespace BelviVo.UI
 			/// </summary>
 			internal void OnSearchChanged(object s, object v)
 			{
-				LanraviaApp.MapsManager.UpdateAllMaps();
-				((Xplorer.XplorerManager)LanraviaApp.XplorerManager).CloseAllControls();
-				((MainWindow)LanraviaApp.MainWindow).ApplyToolbarSettings();
+				QvxApp.MapsManager.UpdateAllMaps();
+				((Xplorer.XplorerManager)QvxApp.XplorerManager).CloseAllControls();
+				((MainWindow)QvxApp.MainWindow).ApplyToolbarSettings();
 			}
 
 			internal void OnMapViewChanged(object s, object v)
 			{
-				LanraviaApp.MapsManager.RequestRenderAll(SylaNor.Maps.World.eRenderLoopFlags.MeshDirty);
+				QvxApp.MapsManager.RequestRenderAll(SylaNor.Maps.World.eRenderLoopFlags.MeshDirty);
 			}
 
 			internal void OnMapSettingsChanged(object s, object v)
 			{
-				LanraviaApp.MapsManager.RequestRenderAll(SylaNor.Maps.World.eRenderLoopFlags.DashSettingsChanged);
+				QvxApp.MapsManager.RequestRenderAll(SylaNor.Maps.World.eRenderLoopFlags.DashSettingsChanged);
 			}
 
 			/// <summary>
@@ -359,7 +358,7 @@ namespace BelviVo.UI
 			{
 				// The routing control works on the app-wide navigation settings. Its changes come
 				// back through OnParameterChanged as a profile.
-				Routing.RoutingParameterControl routingParameterControl = new Routing.RoutingParameterControl(LanraviaApp.Settings.Navi, false);
+				Routing.RoutingParameterControl routingParameterControl = new Routing.RoutingParameterControl(QvxApp.Settings.Navi, false);
 				routingParameterControl.OnParameterChanged += PageHandlers.ParameterChanged ?? (PageHandlers.ParameterChanged = PageHandlers.Instance.OnParameterChanged);
 				return StandardLayouts.CreateTableFromRows(new object[] { StandardLayouts.CreateTitledPanel(AppResources.NaviPageTitle, 0), routingParameterControl.BuildLayout(true), settings.Navi.BuildLayout() });
 			}
@@ -701,9 +700,9 @@ namespace BelviVo.UI
 				appGroup.Text = AppResources.AppUI;
 				appGroup.Content = (Control)StandardLayouts.CreateVerticalStack(new object[] { settings.MainWindowLayout.CreateToolbarSettingsLayout(labelWidth, fieldWidth), cultureControl });
 				Control backupControl = settings.XPlorer.CreateBackupPanel();
-				Control cloudControl = (Control)LanraviaApp.SettingsUser.CreateCloudCredentialsGroup();
+				Control cloudControl = (Control)QvxApp.SettingsUser.CreateCloudCredentialsGroup();
 				Control appInfoControl = (Control)AppInfo.gdO();
-				return StandardLayouts.CreateTableFromRows(new object[] { StandardLayouts.CreateTitledPanel(AppResources.TextGeneral, 0), appGroup, LanraviaApp.NetDropManager.SettingsControl, updateControl, backupControl, cloudControl, appInfoControl, null });
+				return StandardLayouts.CreateTableFromRows(new object[] { StandardLayouts.CreateTitledPanel(AppResources.TextGeneral, 0), appGroup, QvxApp.NetDropManager.SettingsControl, updateControl, backupControl, cloudControl, appInfoControl, null });
 			}
 		}
 

@@ -3,7 +3,6 @@ using Eto.Forms;
 using Imaging;
 using BelviVo.UI.Maps;
 using LanraVia.Localization;
-using QvxWin.Settings;
 using System;
 using System.Collections.Generic;
 using System.Linq;

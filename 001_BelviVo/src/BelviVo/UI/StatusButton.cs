@@ -1,7 +1,6 @@
 using Eto;
 using Eto.Drawing;
 using Eto.Forms;
-using BelviVo.UI.GUI;
 using Color = Eto.Drawing.Color;
 using Rectangle = Eto.Drawing.Rectangle;
 

@@ -80,6 +80,16 @@ namespace BelviVo.UI
 
 		public StatusButtonEx UndoCommand;
 
+		/// <summary>
+		/// Keeps at most maxItems undo entries.
+		/// </summary>
+		public UndoManager(int maxItems)
+		{
+			_maxItems = maxItems;
+			_prev = new List<PreviousState>();
+			InitializeUndoCommand();
+		}
+
 		public bool CanUndo
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]

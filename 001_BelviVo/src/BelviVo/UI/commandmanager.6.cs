@@ -32,8 +32,8 @@ namespace BelviVo.UI
                 // Paste targets the selection's parent; a parent that is not a Selection throws
                 // here and is reported below.
                 var pasteTo = (Selection) Selection.Parent;
-                var action = await CopyPasteSelections.Paste(Selection, pasteTo, DropAction.Copy, -1, QvxApp.MainWindow.LongTaskProgress);
-                await DropSelectionAsync(null, pasteTo, action);
+                var action = await CopyPasteSelections.Paste(Selection, pasteTo, DropAction.Copy, -1, QvxApp.MainWindow.ShowStatus);
+                await UpdateAfterPaste(pasteTo, action, null);
             }
             catch (Exception ex)
             {

@@ -55,7 +55,7 @@ namespace BelviVo.UI
 				if (sourceselection.IsWaypoints && coordinator.destselection.CategorieDatatype == EnumsConsts.eDatatypes.waypoints)
 				{
 					Selection selwps = await MeltaLia.HelperPhotos.SelectionFromWps(
-						sourceselection, new ReportProgressDelegate(QvxApp.MainWindow.Efl));
+						sourceselection, new ReportProgressDelegate(QvxApp.MainWindow.ShowStatus));
 					
 					// A null or empty conversion pastes nothing but still returns true.
 					if (selwps != null && selwps.Count > 0)
@@ -67,9 +67,9 @@ namespace BelviVo.UI
 				}
 				
 				await CopyPasteSelections.Paste(
-					sourceselection, coordinator.destselection, pasteaction, -1, new ReportProgressDelegate(QvxApp.MainWindow.Efl));
+					sourceselection, coordinator.destselection, pasteaction, -1, new ReportProgressDelegate(QvxApp.MainWindow.ShowStatus));
 				
-				await QvxApp.CommandManager.DropSelectionAsync(sourceselection, coordinator.destselection, pasteaction);
+				await QvxApp.CommandManager.UpdateAfterPaste(coordinator.destselection, pasteaction, sourceselection);
 				
 				return true;
 			}

@@ -195,7 +195,7 @@ namespace MeltaLia.MediaDataExtractor
 			}
 			// A missing or unparsable offset falls back to the default zone from settings, or zero
 			// hours when there are no settings.
-			var tzd = BelviVo.LanraviaApp.Settings == null ? 0f : BelviVo.LanraviaApp.Settings.PhotoSettings.DefaultTimeZoneHours;
+			var tzd = BelviVo.QvxApp.Settings == null ? 0f : BelviVo.QvxApp.Settings.PhotoSettings.DefaultTimeZoneHours;
 			return TimeSpan.FromHours (tzd);
 		}
 	}

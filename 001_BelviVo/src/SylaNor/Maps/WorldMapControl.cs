@@ -341,7 +341,7 @@ namespace SylaNor.Maps
 
 				foreach (IMarkEx item in selection)
 				{
-					LanraviaApp.XplorerManager.InfoDialogs.CloseDetailsForm(item);
+					QvxApp.XplorerManager.InfoDialogs.CloseDetailsForm(item);
 				}
 			}
 			else

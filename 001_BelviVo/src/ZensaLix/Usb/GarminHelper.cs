@@ -97,7 +97,7 @@ namespace ZensaLix.Usb
 
       // An unrecognised model is logged and gets the small default of 50 route points with no
       // shaping points.
-      LanraviaApp.Diagnose.AddEvent(LookupString(9792), EventType.I, LookupString(11790) + dt + LookupString(11852), false);
+      QvxApp.Diagnose.AddEvent(LookupString(9792), EventType.I, LookupString(11790) + dt + LookupString(11852), false);
 
       gl.MaxRoutePts = 50;
       gl.MaxShapingPtsBetweenVias = 0;

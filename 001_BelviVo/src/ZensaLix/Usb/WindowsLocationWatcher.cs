@@ -181,13 +181,13 @@ namespace ZensaLix.Usb
             Name = LanraVia.Localization.AppResources.WindowsLocationService1 + " " + Status + "...";
           }
 
-          BelviVo.LanraviaApp.Diagnose.AddEvent("WindowsLocationService", LanraVia.Diagnose.EventType.Info, Status, false);
+          BelviVo.QvxApp.Diagnose.AddEvent("WindowsLocationService", LanraVia.Diagnose.EventType.Info, Status, false);
           result = true;
         }
       }
       catch (Exception ex)
       {
-        BelviVo.LanraviaApp.Diagnose.AddEvent("WindowsLocationService", LanraVia.Diagnose.EventType.Exception, ex.Message, false);
+        BelviVo.QvxApp.Diagnose.AddEvent("WindowsLocationService", LanraVia.Diagnose.EventType.Exception, ex.Message, false);
       }
       finally
       {
@@ -296,7 +296,7 @@ namespace ZensaLix.Usb
     {
       try
       {
-        if (BelviVo.LanraviaApp.Settings.Gps.LogNmea)
+        if (BelviVo.QvxApp.Settings.Gps.LogNmea)
 
         {
           if (e != null)

@@ -6,7 +6,7 @@ using Eto.Drawing;
 using LanraVia.Db;
 using LanraVia.Localization;
 using BelviVo.UI.Xplorer;
-using LanraVia.Db.EnumsConsts;
+using static LanraVia.Db.EnumsConsts;
 using System.Collections.Generic;
 
 namespace BelviVo.UI.Calibration
@@ -146,7 +146,7 @@ namespace BelviVo.UI.Calibration
                 query += $" AND (code LIKE '%{safeFilter}%' OR name LIKE '%{safeFilter}%')";
             }
 
-            var cur = new QueryCursor(QvxApp.MainWindow.Efl, CancellationToken.None);
+            var cur = new QueryCursor(QvxApp.MainWindow.ShowStatus, CancellationToken.None);
             cur.SetQuery<ProjParams>(db.GetConenction(), Consts.Projections, 0, query);
             _list.DataStore = cur;
 

@@ -1,11 +1,8 @@
-using BelviVo.Interfaces;
 using BelviVo.UI.Icons;
 using Eto.Drawing;
 using Eto.Forms;
 using System;
 using System.Collections.Concurrent;
-using QvXInterfaces;
-using GK;
 
 
 namespace BelviVo.UI.Controls

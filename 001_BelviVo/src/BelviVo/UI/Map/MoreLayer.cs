@@ -5,8 +5,8 @@ using Eto.Forms;
 using Imaging;
 using LanraVia;
 using LanraVia.Db;
-using LanraVia.Db.DefaultDbs;
-using LanraVia.Db.EnumsConsts;
+using static LanraVia.Db.DefaultDbs;
+using static LanraVia.Db.EnumsConsts;
 using LanraVia.Localization;
 using LanraVia.Maps;
 

@@ -9,8 +9,6 @@ using LanraVia.Portal;
 using LanraVia.Search;
 using BelviVo.Search;
 using BelviVo.Settings;
-using BelviVo.UI.Commands;
-using BelviVo.UI.Controller;
 using BelviVo.UI.Icons;
 using BelviVo.UI.Maps;
 using BelviVo.UI.Xplorer;

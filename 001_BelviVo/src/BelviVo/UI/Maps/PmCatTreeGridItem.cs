@@ -5,7 +5,6 @@ using LanraVia.Db;
 using LanraVia.Localization;
 using LanraVia.Portal;
 using BelviVo.UI.Xplorer;
-using QvXShared;
 using System;
 using System.Collections.Concurrent;
 

@@ -3,7 +3,6 @@ using Eto.Forms;
 using LanraVia;
 using LanraVia.Db;
 using LanraVia.Localization;
-using LanraVia.Support;
 using BelviVo.UI.Xplorer;
 using SylaNor.Maps;
 

@@ -10,7 +10,7 @@ using LanraVia.Db;
 using LanraVia.DragDrop;
 using LanraVia.Geo;
 using LanraVia.Localization;
-using LanraVia.Maps.MapHelpers;
+using static LanraVia.Maps.MapHelpers;
 using BelviVo.Settings;
 using BelviVo.UI.Controls;
 using BelviVo.UI.Xplorer;

@@ -8,7 +8,6 @@ using LanraVia;
 using LanraVia.Db;
 using LanraVia.Interfaces;
 using LanraVia.Navi;
-using LanraVia.Windows;
 using LanraVia.Localization;
 using LanraVia.Navi.Profiles;
 using BelviVo.Settings;

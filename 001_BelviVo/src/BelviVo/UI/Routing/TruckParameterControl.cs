@@ -4,8 +4,6 @@ using Newtonsoft.Json.Linq;
 using LanraVia.Geo;
 using LanraVia.Localization;
 using LanraVia.Navi.Profiles;
-using LanraVia.UI;
-using LanraVia.Widgets;
 using System;
 
 namespace BelviVo.UI.Routing

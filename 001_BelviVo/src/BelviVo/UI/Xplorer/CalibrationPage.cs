@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using LanraVia.Db;
 using LanraVia.Maps.Projection;
 using BelviVo.UI.Calibration;
-using BelviVo.UI.Xplorer.DescriptionPane;
 using LanraVia.Localization;
 
 namespace BelviVo.UI.Xplorer

@@ -2,13 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using LanraVia.Db;
-using LanraVia.Db.Selections;
 using LanraVia.Db.Style;
 using Eto.Forms;
 using Eto.Drawing;
 using LanraVia.Localization;
 using LanraVia;
-using LanraVia.Db.EnumsConsts;
+using static LanraVia.Db.EnumsConsts;
 
 namespace BelviVo.UI.Xplorer
 {

@@ -2,7 +2,6 @@ using Eto.Drawing;
 using Eto.Forms;
 using LanraVia;
 using LanraVia.Db;
-using LanraVia.ExternalDataCommon;
 using LanraVia.Files;
 using LanraVia.Live.Cloud;
 using System;

@@ -2,31 +2,14 @@ using Eto.Forms;
 using Eto.Drawing;
 using System;
 using System.Windows;
-using IxneNex;
-using Geo;
-using Geo.Export;
-using Geo.Geometries;
-using Geo.Gps;
-using Geo.Utils;
-using Geo.Views;
 using Itinero;
 using Microsoft.WindowsAPICodePack.Sensors;
 using LanraVia.Db;
-using LanraVia.Forms;
-using LanraVia.Global;
 using LanraVia.Localization;
 using LanraVia.Maps;
 using LanraVia.Maps.Projection;
-using LanraVia.Misc;
-using LanraVia.Track;
-using LanraVia.Track.Edit;
-using LanraVia.UI;
-using LanraVia.Wpd;
 using BelviVo.UI.Controls;
 using Splitter = Eto.Forms.Splitter;
-using LanraVia.Query;
-using LanraVia.Views;
-using QvxSid;
 
 namespace BelviVo.UI.Xplorer
 {

@@ -1,9 +1,6 @@
 using Eto.Drawing;
 using Eto.Forms;
 using LanraVia;
-using LanraVia.Base;
-using LanraVia.Base.Script;
-using LanraVia.Data;
 using LanraVia.Db;
 using BelviVo.Planning;
 using System;

@@ -38,7 +38,7 @@ namespace BelviVo.UI.Xplorer
                     _ = zGE(false, true);
                 }
 
-                QvxApp.MainWindow.Efl(AppResources.AppBarSaveText, eReportStatus.Task);
+                QvxApp.MainWindow.ShowStatus(AppResources.AppBarSaveText, eReportStatus.Task);
                 if (_selection.IsNewMark)
                 {
                     await QvxApp.CommandManager.UpdateAfterNew(_selection, false);
@@ -62,7 +62,7 @@ namespace BelviVo.UI.Xplorer
                 // The selection's own Dirty flag decides the panel state afterwards, so a save
                 // that failed and was caught above still leaves the panel marked as changed.
                 _ = zGE(_selection.Dirty); // restore from selected's state
-                QvxApp.MainWindow.Efl("", eReportStatus.Idle);
+                QvxApp.MainWindow.ShowStatus("", eReportStatus.Idle);
             };
         }
 

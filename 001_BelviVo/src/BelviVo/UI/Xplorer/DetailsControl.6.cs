@@ -3,7 +3,7 @@ using System;
 using System.Threading.Tasks;
 using Eto.Forms;
 using LanraVia.Db;
-using LanraVia.Db.EnumsConsts;
+using static LanraVia.Db.EnumsConsts;
 using Imaging;
 #endregion
 

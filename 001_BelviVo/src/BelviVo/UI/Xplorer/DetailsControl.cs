@@ -6,14 +6,11 @@ using System.Threading.Tasks;
 using Eto.Forms;
 using Eto.Drawing;
 using LanraVia;
-using QvxApp;
 using LanraVia.Db;
 using BelviVo.UI.Controls;
 using BelviVo.UI.Icons;
-using BelviVo.UI.Lineage;
 using BelviVo.Settings;
 using LanraVia.Localization;
-using BelviVo.UI.Tools;
 using BelviVo.UI.Maps;
 using Imaging;
 

@@ -3,7 +3,6 @@
 using System.Collections.Generic;
 using LanraVia.Db;
 using LanraVia.Localization;
-using LanraVia.Localization.UI;
 
 #endregion
 

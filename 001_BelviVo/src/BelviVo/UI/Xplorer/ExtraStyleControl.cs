@@ -2,7 +2,6 @@ using System.Linq;
 using Eto.Forms;
 using LanraVia.Db;
 using LanraVia.Db.Style;
-using LanraVia.Splatterings;
 using Eto.Drawing;
 using LanraVia.Localization;
 

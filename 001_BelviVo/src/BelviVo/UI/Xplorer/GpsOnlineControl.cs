@@ -2,7 +2,6 @@ using Eto.Drawing;
 using Eto.Forms;
 using LanraVia;
 using LanraVia.Db;
-using LanraVia.Forms;
 using LanraVia.Geo;
 using LanraVia.Gps;
 using System.Collections.Generic;

@@ -29,7 +29,7 @@ public class GridImages
     {
         Image image = GetItemImage(o);
         Bitmap bitmap = IconFactory.GetXplorerBitmap(opt);
-        return LanraviaApp.StyleFactory.MergeIconOnImage((Bitmap)image, bitmap);
+        return QvxApp.StyleFactory.MergeIconOnImage((Bitmap)image, bitmap);
     }
 
     // Returning images for grid usage
@@ -71,15 +71,15 @@ public class GridImages
         // fixed icon.
         if (mapItem is LanraVia.Db.Waypoint || mapItem is LanraVia.Db.Route || mapItem is LanraVia.Db.Track)
         {
-            return LanraviaApp.StyleFactory.GetBitmap(mapItem as LanraVia.Db.IMarkStyle, 16f, "");
+            return QvxApp.StyleFactory.GetBitmap(mapItem as LanraVia.Db.IMarkStyle, 16f, "");
         }
         if (mapItem is LanraVia.Db.Photo)
         {
-            return MeltaLia.HelperPhotos.LoadThumb(mapItem as LanraVia.Db.Photo, LanraviaApp.Settings.PhotoSettings.ListThumbnailSize);
+            return MeltaLia.HelperPhotos.LoadThumb(mapItem as LanraVia.Db.Photo, QvxApp.Settings.PhotoSettings.ListThumbnailSize);
         }
         if (mapItem is LanraVia.Db.RouteWaypoint)
         {
-            return LanraviaApp.StyleFactory.GetBitmap(mapItem as LanraVia.Db.IMarkStyle, 16f, "");
+            return QvxApp.StyleFactory.GetBitmap(mapItem as LanraVia.Db.IMarkStyle, 16f, "");
         }
         if (mapItem is LanraVia.Gps.IGpsDataProvider)
         {
@@ -246,7 +246,7 @@ public class GridImages
         else
         {
             Bitmap overlayBitmap = IconFactory.GetXplorerBitmap(overlay);
-            Bitmap merged = LanraviaApp.StyleFactory.MergeIconOnImage(bitmap, overlayBitmap);
+            Bitmap merged = QvxApp.StyleFactory.MergeIconOnImage(bitmap, overlayBitmap);
             _cache.AddItem(key, merged);
         }
         return _cache[key];

@@ -1,11 +1,7 @@
 using Eto.Forms;
 using Eto.Drawing;
-using QvXlib;
-using QvXlib.Db;
 using LanraVia.Db;
-using Geobase.Adf;
 using QvLoc;
-using QvWin;
 using System.Drawing.Printing;
 
 namespace BelviVo.UI.Xplorer

@@ -119,7 +119,7 @@ namespace BelviVo.UI.Xplorer
 		{
 			if (listItem == null) return;
 			// The undo record is taken before the removal, so it holds the list as it was.
-			LanraviaApp.UndoManager.RecordSelectionChange(_details._selection, WhatsChanging.SomethingDel, null);
+			QvxApp.UndoManager.RecordSelectionChange(_details._selection, WhatsChanging.SomethingDel, null);
 			((_list.DataStore as TreeGridItemCollection)).Remove(listItem);
 			_list.ReloadData();
 			_details.UpdateFromSelection(true, true);
@@ -156,7 +156,7 @@ namespace BelviVo.UI.Xplorer
 			{
 				var link = currentlistitemA as LinkTreeGridItem;
 				if (link?.Link == null) return;
-				LanraviaApp.CommandManager.ShowOnDisc(link.Link.Address);
+				QvxApp.CommandManager.ShowOnDisc(link.Link.Address);
 			})
 			{
 				MenuText = AppResources.TextShowOnDisc,

@@ -6,7 +6,6 @@ using Eto.Drawing;
 using Eto.Forms;
 using LanraVia.Files;
 using BelviVo;
-using BelviVo.DbQlikview.DataPresenter;
 using BelviVo.Gps;
 using BelviVo.UI.DragDrop;
 using BelviVo.UI.Maps;

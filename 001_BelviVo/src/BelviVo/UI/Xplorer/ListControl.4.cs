@@ -49,9 +49,9 @@ namespace BelviVo.UI.Xplorer
             try
             {
                 await CopyPasteSelections.Paste(sourceselection, _treeSelection, pasteaction, insertindex,
-                                    QvxApp.MainWindow.Efl);
+                                    QvxApp.MainWindow.ShowStatus);
 
-                await QvxApp.CommandManager.DropSelectionAsync(sourceselection, _treeSelection, pasteaction);
+                await QvxApp.CommandManager.UpdateAfterPaste(_treeSelection, pasteaction, sourceselection);
             }
             catch (Exception ex)
             {

@@ -6,8 +6,6 @@ using Eto.Forms;
 using LanraVia;
 using LanraVia.Db;
 using LanraVia.DragDrop;
-using LanraVia.Gui;
-using QvxLib;
 
 namespace BelviVo.UI.Xplorer
 {

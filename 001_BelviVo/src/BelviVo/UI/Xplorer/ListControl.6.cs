@@ -1,14 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using LanraVia.Base;
 using LanraVia.Db;
 using Eto.Forms;
 using Eto.Drawing;
-using BelviVo.UI.Xplorer.Filter;
 using DataObject = Eto.Forms.DataObject;
 using LanraVia.DragDrop;
-using KmlBase;
 
 namespace BelviVo.UI.Xplorer
 {

@@ -1,8 +1,6 @@
 using Eto.Forms;
 using LanraVia.Db;
 using LanraVia.Localization;
-using LanraVia.MapObjects;
-using LanraVia.UiApi.Windows;
 using System;
 using System.Collections;
 using System.Collections.Generic;

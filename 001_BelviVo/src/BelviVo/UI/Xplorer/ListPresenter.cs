@@ -121,7 +121,7 @@ namespace BelviVo.UI.Xplorer
                     if (n != null)
                     {
                         n.MarkEx = item;
-                        EtoHelper.XBL(this, n, false);
+                        EtoHelper.RefreshItem(this, n, false);
                     }
                 }
 
@@ -150,7 +150,7 @@ namespace BelviVo.UI.Xplorer
                     foreach (var n in nodes)
                     {
                         n.MarkEx = item;
-                        EtoHelper.XBL(this, n, false);
+                        EtoHelper.RefreshItem(this, n, false);
                     }
                 }
 
@@ -451,11 +451,11 @@ namespace BelviVo.UI.Xplorer
                     OnExpanding(e);
                 else
                     OnCollapsing(e);
-                EtoHelper.XBL(this, item, true);
+                EtoHelper.RefreshItem(this, item, true);
             }
             else
             {
-                EtoHelper.XBL(this, item, expand);
+                EtoHelper.RefreshItem(this, item, expand);
             }
         }
 

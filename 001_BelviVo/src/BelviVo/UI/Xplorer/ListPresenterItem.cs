@@ -2,7 +2,7 @@ using System.Threading.Tasks;
 using Eto.Drawing;
 using Eto.Forms;
 using LanraVia.Db;
-using LanraVia.Db.EnumsConsts;
+using static LanraVia.Db.EnumsConsts;
 using System.ComponentModel;
 using System;
 

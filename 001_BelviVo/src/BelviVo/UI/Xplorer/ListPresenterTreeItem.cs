@@ -70,7 +70,7 @@ namespace BelviVo.UI.Xplorer
 				if (CanHaveTreeChildren && !ContentUnknown)
 				{
 					await AddChildren();
-					EtoHelper.XBL(tree, this, true);
+					EtoHelper.RefreshItem(tree, this, true);
 				}
 			}
 			catch (Exception qv)

@@ -5,7 +5,7 @@ using LanraVia;
 using LanraVia.Db;
 using LanraVia.DragDrop;
 using LanraVia.Localization;
-using LanraVia.Maps.MapHelpers;
+using static LanraVia.Maps.MapHelpers;
 using LanraVia.Tiles;
 using BelviVo.Settings;
 using BelviVo.UI.Maps;

@@ -1,5 +1,4 @@
 using LanraVia.Db;
-using LanraVia.WinForms;
 using Eto.Drawing;
 using Eto.Forms;
 using LanraVia.Localization;

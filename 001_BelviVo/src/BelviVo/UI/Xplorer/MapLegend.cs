@@ -2,7 +2,6 @@ using Eto.Drawing;
 using Eto.Forms;
 using LanraVia;
 using LanraVia.Db;
-using LanraVia.Db.ToolProxy;
 using System;
 using System.Collections.Generic;
 using System.Linq;

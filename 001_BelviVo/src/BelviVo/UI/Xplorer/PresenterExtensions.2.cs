@@ -4,14 +4,12 @@ using System.Text;
 using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using LanraVia.Db.Statistic;
-using LanraVia.Base;
 using LanraVia.Db;
 using QvWpd;
 using Eto.Drawing;
 
 using Q = QvxWin.Quat;
 using LanraVia.Localization;
-using LanraVia.UI;
 
 namespace BelviVo.UI.Xplorer
 {

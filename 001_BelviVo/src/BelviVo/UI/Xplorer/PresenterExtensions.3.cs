@@ -1,13 +1,8 @@
 using System;
 using Eto.Forms;
-using LanraVia.ViewModels;
 using Eto.Drawing;
-using QvW;
-using QvXGeodesy;
 using LanraVia.Db.Statistic;
-using QvXItinero.GoogHereNetGrid.Presenter;
 using LanraVia.Localization;
-using DigitalMapboxTilesGrid;
 
 namespace BelviVo.UI.Xplorer
 {

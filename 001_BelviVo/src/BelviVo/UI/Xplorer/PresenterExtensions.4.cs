@@ -6,7 +6,6 @@ using LanraVia.Files;
 using LanraVia.Geo;
 using Eto.Forms;
 using LanraVia.Localization;
-using LanraVia.Text;
 
 namespace BelviVo.UI.Xplorer
 {

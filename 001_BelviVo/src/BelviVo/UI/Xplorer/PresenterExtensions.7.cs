@@ -6,7 +6,6 @@ using LanraVia;
 using LanraVia.Db;
 using LanraVia.Geo;
 using LanraVia.Maps.Projection;
-using LanraVia.Xface.Presenter;
 
 namespace BelviVo.UI.Xplorer
 {
@@ -217,11 +216,11 @@ namespace BelviVo.UI.Xplorer
 					ListPresenterItem found = await FindItemAsync(child as ListPresenterItem, uid, only_expanded_node, parent);
 					if (found != null)
 					{
-						// Only a node this call opened itself is passed to EtoHelper.XBL on the
+						// Only a node this call opened itself is passed to EtoHelper.RefreshItem on the
 						// way back up.
 						if (shouldExpand)
 						{
-							EtoHelper.XBL(parent, startitem, true);
+							EtoHelper.RefreshItem(parent, startitem, true);
 						}
 						return found;
 					}

@@ -6,12 +6,10 @@ using System.ComponentModel;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
-using System.Runtime.Remoting.Messaging;
 using System.Threading;
 using LanraVia;
 using LanraVia.Db;
 using LanraVia.Diagnose;
-using QvxApp;
 using SQLite;
 
 namespace BelviVo.UI.Xplorer

@@ -8,9 +8,7 @@ using Eto.Drawing;
 using System.IO.Compression;
 using LanraVia.Db;
 using LanraVia;
-using LanraVia.Db.EnumsConsts;
-using LanraVia.QvRenders;
-using LanraVia.QvSymbols;
+using static LanraVia.Db.EnumsConsts;
 using System.Runtime.CompilerServices;
 
 

@@ -26,7 +26,7 @@ public class SelectTable
 		model.dialog = null;
 		TreeGridItemCollection items = new TreeGridItemCollection();
 		TreeGridItem selectedItem = null;
-		List<ViewModel> viewModels = await LanraviaApp.ConnectionManager.Mg8(LanraviaApp.DatabaseFactory.StandardDb(DefaultDbs.DbType.geodb));
+		List<ViewModel> viewModels = await QvxApp.ConnectionManager.Mg8(QvxApp.DatabaseFactory.StandardDb(DefaultDbs.DbType.geodb));
 		foreach (ViewModel viewModel in viewModels)
 		{
 			List<Categorie> categories = viewModel.GetCategories(model.selection.Datatype);
@@ -112,7 +112,7 @@ public class SelectTable
 			{
 				return;
 			}
-			XplorerControlWithToolbar activeXplorer = LanraviaApp.XplorerManager.ActiveInstance;
+			XplorerControlWithToolbar activeXplorer = QvxApp.XplorerManager.ActiveInstance;
 			if (activeXplorer == null)
 			{
 				return;

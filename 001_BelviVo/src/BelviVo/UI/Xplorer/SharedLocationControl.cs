@@ -1,9 +1,7 @@
 using Imaging;
 using LanraVia;
-using LanraVia.App;
 using LanraVia.Db;
 using LanraVia.Db.Style;
-using LanraVia.Fw;
 using LanraVia.Localization;
 using System;
 using System.Collections.Generic;

@@ -10,7 +10,7 @@ using Eto.Forms;
 using Imaging;
 using LanraVia;
 using LanraVia.Db;
-using LanraVia.Db.EnumsConsts;
+using static LanraVia.Db.EnumsConsts;
 using LanraVia.Localization;
 using LanraVia.Pois;
 using SylaNor.Maps.Source;

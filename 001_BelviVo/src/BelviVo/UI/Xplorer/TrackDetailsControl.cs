@@ -52,7 +52,7 @@ namespace BelviVo.UI.Xplorer
                     // The undo step is recorded before the fetch, so it holds the geometry as it
                     // was. It is recorded even when the fetch returns false and nothing is marked
                     // changed.
-                    LanraviaApp.UndoManager.RecordSelectionChange(this._details._selection, WhatsChanging.GeometryChanged, null);
+                    QvxApp.UndoManager.RecordSelectionChange(this._details._selection, WhatsChanging.GeometryChanged, null);
                     if (await elevationonlineButton.GetElevationsAsync(details._selection))
                     {
                         this.MarkGeometryChanged();
@@ -84,8 +84,8 @@ namespace BelviVo.UI.Xplorer
 
         private Control CreateReducePanel()
         {
-            var pointsStepper = new LabelNumericStepper("", ((DialogSettings)LanraviaApp.Settings.Dialogs).TrackReducePoints);
-            var usermeterStepper = new LabelNumericStepper("", ((DialogSettings)LanraviaApp.Settings.Dialogs).TrackReduceUserMeters);
+            var pointsStepper = new LabelNumericStepper("", ((DialogSettings)QvxApp.Settings.Dialogs).TrackReducePoints);
+            var usermeterStepper = new LabelNumericStepper("", ((DialogSettings)QvxApp.Settings.Dialogs).TrackReduceUserMeters);
             var reducemodePicker = new OptionPicker<LanraVia.Geo.TrackProzessor.ReduceMode>(AppResources.TrprocResolution)
             {
                 ValueLabels = new List<String> { "Modets" + AppResources.TextPoints, AppResources.TracklogResolutionLow, AppResources.TracklogResolutionMed, AppResources.TracklogResolutionFine, "Modest" },
@@ -100,7 +100,7 @@ namespace BelviVo.UI.Xplorer
                 pointsStepper.Visible = v == LanraVia.Geo.TrackProzessor.ReduceMode.ScanStream;
                 usermeterStepper.Visible = v == LanraVia.Geo.TrackProzessor.ReduceMode.Modest;
             };
-            reducemodePicker.SelectedItem = ((DialogSettings)LanraviaApp.Settings.Dialogs).TrackreduceMode;
+            reducemodePicker.SelectedItem = ((DialogSettings)QvxApp.Settings.Dialogs).TrackreduceMode;
 
             var reduceButton = new SyncButton { Text = AppResources.TrprocReduce };
             reduceButton.Click += async (s, e) =>
@@ -108,12 +108,12 @@ namespace BelviVo.UI.Xplorer
                 this._status.ReportProgress(AppResources.TrprocReduce + AppResources.MultiSelet + AppResources.TrprocResolution + this._details._selection, LanraVia.eReportStatus.Started);
                 // Undo is captured before reducing. The chosen mode and stepper values are stored
                 // in the settings only after ReduceAsync completes.
-                LanraviaApp.UndoManager.RecordSelectionChange(this._details._selection, WhatsChanging.GeometryChanged, null);
+                QvxApp.UndoManager.RecordSelectionChange(this._details._selection, WhatsChanging.GeometryChanged, null);
                 // Both stepper values are passed whatever the mode.
                 await TrackProzessor.ReduceAsync(this._details._selection, reducemodePicker.SelectedItem, (int)pointsStepper.Value, (int)usermeterStepper.Value);
-                ((DialogSettings)LanraviaApp.Settings.Dialogs).TrackreduceMode = reducemodePicker.SelectedItem;
-                ((DialogSettings)LanraviaApp.Settings.Dialogs).TrackReducePoints = (int)pointsStepper.Value;
-                ((DialogSettings)LanraviaApp.Settings.Dialogs).TrackReduceUserMeters = (int)usermeterStepper.Value;
+                ((DialogSettings)QvxApp.Settings.Dialogs).TrackreduceMode = reducemodePicker.SelectedItem;
+                ((DialogSettings)QvxApp.Settings.Dialogs).TrackReducePoints = (int)pointsStepper.Value;
+                ((DialogSettings)QvxApp.Settings.Dialogs).TrackReduceUserMeters = (int)usermeterStepper.Value;
                 this.MarkGeometryChanged();
                 this._status.ReportProgress("", LanraVia.eReportStatus.Ready);
                 this.Refresh();
@@ -125,7 +125,7 @@ namespace BelviVo.UI.Xplorer
         private async void OnCloseFpsClicked(object sender, EventArgs e)
         {
             this._status.ReportProgress(((((Button)sender).Text) + AppResources.MultiSelet + this._details._selection), LanraVia.eReportStatus.Started);
-            LanraviaApp.UndoManager.RecordSelectionChange(this._details._selection, WhatsChanging.GeometryChanged, null);
+            QvxApp.UndoManager.RecordSelectionChange(this._details._selection, WhatsChanging.GeometryChanged, null);
             // An undo step was already recorded, even when no gaps get closed. Only a count above
             // zero marks the geometry as changed.
             var count = await TrackProzessor.CloseFpsAsync(this._details._selection);
@@ -143,7 +143,7 @@ namespace BelviVo.UI.Xplorer
             // Joining records no undo step and does not mark the geometry as changed. The result
             // is handed on to the info dialog.
             var mark = await TrackProzessor.JoinTracksAsync(this._details._selection);
-            LanraviaApp.XplorerManager.InfoDialogs.kG3(mark, null, null, null, null, null);
+            QvxApp.XplorerManager.InfoDialogs.kG3(mark, null, null, null, null, null);
             this._status.ReportProgress("", LanraVia.eReportStatus.Ready);
         }
 
@@ -164,7 +164,7 @@ namespace BelviVo.UI.Xplorer
         private async void OnCalcSpeedClicked(object a, EventArgs b)
         {
             this._status.ReportProgress(((((Button)a).Text) + AppResources.MultiSelet + this._details._selection), LanraVia.eReportStatus.Started);
-            LanraviaApp.UndoManager.RecordSelectionChange(this._details._selection, WhatsChanging.GeometryChanged, null);
+            QvxApp.UndoManager.RecordSelectionChange(this._details._selection, WhatsChanging.GeometryChanged, null);
             if (await TrackProzessor.CalcSpeedCourse(this._details._selection))
             {
                 this.MarkGeometryChanged();
@@ -180,14 +180,14 @@ namespace BelviVo.UI.Xplorer
             // before it is shown.
             var sel = await TrackProzessor.ToRoute(this._details._selection);
             DefaultTables.AssignDefaultViewmodelAndCat(sel);
-            LanraviaApp.XplorerManager.InfoDialogs.PGL(sel, null, null, null, null, null, null);
+            QvxApp.XplorerManager.InfoDialogs.PGL(sel, null, null, null, null, null, null);
             this._status.ReportProgress("", LanraVia.eReportStatus.Ready);
         }
 
         private async void OnElevationOnlineClicked(object sender, EventArgs e)
         {
             this._status.ReportProgress(((((Button)sender).Text) + AppResources.MultiSelet + this._details._selection), LanraVia.eReportStatus.Started);
-            LanraviaApp.UndoManager.RecordSelectionChange(this._details._selection, WhatsChanging.GeometryChanged, null);
+            QvxApp.UndoManager.RecordSelectionChange(this._details._selection, WhatsChanging.GeometryChanged, null);
             var sel = await TrackProzessor.ElevationOnlineAsync(this._details._selection);
             if (!string.IsNullOrEmpty(sel))
             {

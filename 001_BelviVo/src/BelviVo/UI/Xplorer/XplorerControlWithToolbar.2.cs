@@ -1,13 +1,10 @@
 using LanraVia.Db;
-using LanraVia.UI;
 using System;
 using System.Collections.Generic;
 using System.Windows.Input;
 using Eto.Drawing;
 using Eto.Forms;
-using LanraVia.Controls;
 using LanraVia.Localization;
-using QvXw;
 using Imaging;
 using BelviVo.UI.Icons;
 

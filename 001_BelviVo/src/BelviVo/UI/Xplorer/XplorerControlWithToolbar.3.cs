@@ -1,4 +1,3 @@
-using Access;
 using Eto.Forms;
 
 namespace BelviVo.UI.Xplorer

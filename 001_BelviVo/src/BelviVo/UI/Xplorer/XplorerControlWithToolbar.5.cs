@@ -3,16 +3,11 @@ using System.Threading.Tasks;
 using Eto.Forms;
 using Imaging;
 using LanraVia.Db;
-using LanraVia.Db.Client.Rest;
-using LanraVia.Db.Validators;
 using LanraVia.Localization;
 using LanraVia.Navi.Profiles;
 using BelviVo.Database;
-using BelviVo.Graphics;
 using BelviVo.Import;
 using BelviVo.UI.Xplorer.Dialogs;
-using BelviVo.Views;
-using QvxBase;
 
 namespace BelviVo.UI.Xplorer
 {

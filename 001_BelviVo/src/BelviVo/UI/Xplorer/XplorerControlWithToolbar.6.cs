@@ -1,13 +1,11 @@
 using System;
 using System.Threading.Tasks;
-using geoLib.Extensions;
 using LanraVia.Db;
 using Eto;
 using Eto.Forms;
 using Eto.Drawing;
 using System.IO;
 using System.Runtime.ExceptionServices;
-using LanraVia.Db.Dialogs;
 using BelviVo.UI.Xplorer;
 
 

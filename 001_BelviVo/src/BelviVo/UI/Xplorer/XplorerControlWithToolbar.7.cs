@@ -7,12 +7,10 @@ namespace BelviVo.UI.Xplorer
     using System.Windows.Threading;
 
     using Imaging;
-    using Eto.Wpf;
     using System.Threading.Tasks;
     using LanraVia.Db;
     using System.Windows.Interop;
     using System.Windows.Media.TextFormatting;
-    using geobase;
 
     public partial class XplorerControlWithToolbar : Eto.Forms.TableLayout, IControl, ISelectionUpdater
     {

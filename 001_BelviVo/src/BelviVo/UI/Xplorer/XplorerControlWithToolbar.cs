@@ -69,7 +69,7 @@ namespace BelviVo.UI.Xplorer
         public void Close()
         {
             ((BelviVo.Settings.Settings)GetSettings()).XPlorer.ListDetailsRelativePosition = GetSplitterRelativePosition(this._splitContainer2);
-            SetTreeListRelativePosition(LanraviaApp.Settings.XPlorer, GetSplitterRelativePosition(this._splitContainer1));
+            SetTreeListRelativePosition(QvxApp.Settings.XPlorer, GetSplitterRelativePosition(this._splitContainer1));
         }
         public void SetFocus() { }
 

@@ -66,7 +66,7 @@ public class CompassPanel : DashTextPanel
 		_shouldgo = shouldgo;
 		Func<MarkStyle, double, PixelImage> func = delegate(MarkStyle ms, double rotation)
 		{
-			PixelImage symbolImage = new PixelImage((RgbaColor<byte>[,])BitmapConverter.ToBgraArray(LanraviaApp.StyleFactory.GetBitmap(ms, -1f, ""))).Resize(_scaledsize, IconSize, true);
+			PixelImage symbolImage = new PixelImage((RgbaColor<byte>[,])BitmapConverter.ToBgraArray(QvxApp.StyleFactory.GetBitmap(ms, -1f, ""))).Resize(_scaledsize, IconSize, true);
 			if (rotation == 0.0)
 			{
 				return symbolImage;

@@ -146,7 +146,7 @@ namespace SylaNor.Maps.Export
 
     void OnOpenResultClick(object sender, EventArgs e)
     {
-      LanraviaApp.CommandManager.ShowFileInExplorer(_filePicker.Value);
+      QvxApp.CommandManager.ShowFileInExplorer(_filePicker.Value);
     }
 
   }

@@ -90,7 +90,7 @@ namespace SylaNor.Maps.Export
 					var mapitem = new LanraVia.Db.MapItem();
 					mapitem.Name = Path.GetFileNameWithoutExtension(f);
 					mapitem.Url = Path.GetFileName(f);
-					mapitem.Info = Imaging.StringResources.aJl2(232372) + BelviVo.LanraviaApp.NameVersion + Imaging.StringResources.aJl2(588) + DateTime.Now.ToString();
+					mapitem.Info = Imaging.StringResources.aJl2(232372) + BelviVo.QvxApp.NameVersion + Imaging.StringResources.aJl2(588) + DateTime.Now.ToString();
 					// The lowest level is capped at the export level, so with ExportLevel 15 and
 					// QmzMinLevel 12 levels 12 to 15 are written, and with QmzMinLevel 17 only
 					// level 15 is.
@@ -220,7 +220,7 @@ namespace SylaNor.Maps.Export
 				};
 				btnOpenResult.Click += (sender, e) =>
 				{
-					BelviVo.LanraviaApp.CommandManager.DkI(_filePicker.Value);
+					BelviVo.QvxApp.CommandManager.DkI(_filePicker.Value);
 				};
 
 

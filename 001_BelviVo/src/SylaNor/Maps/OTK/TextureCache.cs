@@ -34,7 +34,7 @@ namespace SylaNor.Maps.OTK
             // and size.
             if (!((ConcurrentDictionary<string, Tuple<Int32, SizeF>>)_textureCache).ContainsKey(key))
             {
-                Bitmap bitmap = BelviVo.LanraviaApp.StyleFactory.GetBitmap((IMarkStyle)style, 0f, "");
+                Bitmap bitmap = BelviVo.QvxApp.StyleFactory.GetBitmap((IMarkStyle)style, 0f, "");
                 int textureId = HelperOGL.CreateTexture(bitmap, false, true);
                 _textureCache.AddItem(key, Tuple.Create<Int32, SizeF>(textureId, new SizeF(GetImageWidth(bitmap), bitmap.Height)));
             }
@@ -52,7 +52,7 @@ namespace SylaNor.Maps.OTK
 
             if (!((ConcurrentDictionary<string, Tuple<Int32, SizeF>>)_textureCache).ContainsKey(key))
             {
-                Bitmap bitmap = BelviVo.UI.EtoHelper.cBh(singleStyle.Image, singleStyle.ImageSrc, size);
+                Bitmap bitmap = BelviVo.UI.EtoHelper.CreateBitmap(singleStyle.Image, singleStyle.ImageSrc, size);
                 // The bitmap is released whether or not texture creation throws. Only the texture
                 // id and the size are kept.
                 try

@@ -3,7 +3,7 @@ using LanraVia.Db.Style;
 using LanraVia.Geo;
 using LanraVia.Navi;
 using SylaNor.Maps.OTK;
-using static BelviVo.LanraviaApp;
+using static BelviVo.QvxApp;
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;

@@ -136,14 +136,14 @@ namespace SylaNor.Maps.Source
                 var im = style?.Image;
                 if (im != null)
                 {
-                    fet = EtoHelper.GetStaticMarkerIconImage(style.Image, style.ImageSrc, markerSize);
+                    fet = EtoHelper.CreateBitmap(style.Image, style.ImageSrc, markerSize);
                 }
             }
 
             if (fet == null)
             {
                 var markstyle = new MarkStyle() { Symbol = "target" };
-                fet = BelviVo.LanraviaApp.StyleFactory.GetBitmap(markstyle, markerSize, "");
+                fet = BelviVo.QvxApp.StyleFactory.GetBitmap(markstyle, markerSize, "");
             }
 
             // The fallback is cached under the same key; a null result is not cached, so the next

@@ -185,7 +185,7 @@ namespace SylaNor.Maps.Source
 
         public override void ClearTiles()
         {
-			if (LanraviaApp.Settings.Maps.QmvExpertEditMode)
+			if (QvxApp.Settings.Maps.QmvExpertEditMode)
             {
                 int cntPois = _allQmv.Sum(q => q.PoisLayer._poisRenderer.Count);
                 int cntPoisCached = _allQmv.Sum(q => q.PoisLayer._poisRenderer.CountTexturesForRender);
@@ -327,7 +327,7 @@ namespace SylaNor.Maps.Source
 			if (!styleRender.HasWayStyles)
 				return;
 
-			if (styleRender.Unknown && !LanraviaApp.Settings.Maps.QmvRenderUmknown)
+			if (styleRender.Unknown && !QvxApp.Settings.Maps.QmvRenderUmknown)
 				return;
 
 			// This pre-check skips the pixel conversion when no style applies at this zoom.

@@ -20,7 +20,7 @@ namespace SylaNor.Maps.Source {
     /// </summary>
     public override void Init(IMarkEx markex, IMapControlLanravia1 mapcontrol, ReportProgressDelegate rp) {
       var map = (MapItem) markex.Mark;
-      var qmzkey = LanraviaApp.Settings.Maps.QmzKey;
+      var qmzkey = QvxApp.Settings.Maps.QmzKey;
       var tileman = new QmzManager(File.OpenRead(map.Url), null, qmzkey, rp);
       // The loader is set before base.Init runs, so the base initialises with it in place.
       SetTileLoader(tileman);
@@ -34,7 +34,7 @@ namespace SylaNor.Maps.Source {
 
     public MapItem Import(string file, ReportProgressDelegate reportprogress) {
       MapItem map;
-      var qmzkey = LanraviaApp.Settings.Maps.QmzKey;
+      var qmzkey = QvxApp.Settings.Maps.QmzKey;
       using (var qmz = new QmzManager(File.OpenRead(file), null, qmzkey, reportprogress)) {
         // MapInfo is read while the manager is still open.
         map = qmz.MapInfo;

@@ -311,7 +311,7 @@ namespace SylaNor.Maps.Source
 
             if (GeoLibTIFF.GetGeoInfos(item.Url, width, height, ref ssparams, ref tiePoints, ref latLon, ref EpsgCode, ref GCSCode, ref datumCode, ref ellipsoidCode, ref error))
             {
-                ProjParamsEx pparams = new ProjParamsEx((ProjParams)null, LanraviaApp.DatabaseFactory.ProjectionsDb);
+                ProjParamsEx pparams = new ProjParamsEx((ProjParams)null, QvxApp.DatabaseFactory.ProjectionsDb);
                 var cParams = (ProjParams)pparams.FindEpsg(EpsgCode);
 
                 // A projection string from the EPSG database takes precedence over the one built

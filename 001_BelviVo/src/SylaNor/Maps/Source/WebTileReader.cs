@@ -44,7 +44,7 @@ namespace SylaNor.Maps.Source {
       // With caching on, the manager gets this map's tile cache from the database factory.
       // Otherwise it gets null and has no cache.
       if (map.UseCache) {
-        var cache = LanraviaApp.DatabaseFactory.GetTileCache(map);
+        var cache = QvxApp.DatabaseFactory.GetTileCache(map);
         tileman = new WebTileManager(map, cache, _reportProgress, false);
       }
       else {

@@ -168,7 +168,7 @@ namespace SylaNor.Maps.World
         items.Add((MenuItem) GetMapControlToolbar(((AllControls<MapControlWithToolbar>) GetMapsManager()).Active));
         AddMenuItem(items, CreateCommandMenuItem(((AllControls<MapControlWithToolbar>) GetMapsManager()).Active.SaveCursorCommand));
 
-        AddMenuItem(items, BelviVo.LanraviaApp.MyLocationManager.GotoCursorCommand.CreateMenuItem());
+        AddMenuItem(items, BelviVo.QvxApp.MyLocationManager.GotoCursorCommand.CreateMenuItem());
 
         PopupMenuCommandEx command = new PopupMenuCommandEx(OnCopyCursorClick) {MenuText = (string) GetResourceString()};
         SetCommandImage(command, IconFactory.GetToolbarBitmap(GetLocalizedString(30954), 0, 2));
@@ -251,7 +251,7 @@ namespace SylaNor.Maps.World
               clickHandler.MenuOwner = builder;
               if (HasMarkMenu(mark))
               {
-                Bitmap styleBitmap = BelviVo.LanraviaApp.StyleFactory.GetBitmap(mark.Mark as IMarkStyle, 0, "");
+                Bitmap styleBitmap = BelviVo.QvxApp.StyleFactory.GetBitmap(mark.Mark as IMarkStyle, 0, "");
                 // When the style has no bitmap, the item is shown without an image.
                 Bitmap image = styleBitmap != null ? new Bitmap(styleBitmap, default, default, ImageInterpolation.Default) : null;
 
@@ -268,7 +268,7 @@ namespace SylaNor.Maps.World
           }
         }
 
-        menu.ShowMenu(BelviVo.LanraviaApp.MapsManager.Active);
+        menu.ShowMenu(BelviVo.QvxApp.MapsManager.Active);
       }
     }
 
@@ -436,7 +436,7 @@ namespace SylaNor.Maps.World
     [MethodImpl(MethodImplOptions.NoInlining)]
     internal static object GetAppSettings()
     {
-      return BelviVo.LanraviaApp.Settings;
+      return BelviVo.QvxApp.Settings;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]

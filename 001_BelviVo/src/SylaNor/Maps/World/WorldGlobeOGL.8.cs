@@ -114,8 +114,8 @@ namespace SylaNor.Maps.World
           }
           else if (_keys.Key((int)Keys.Space))
           {
-            if (LanraviaApp.MyLocationManager.IsActive)
-              LanraviaApp.MyLocationManager.CenterLocatonCommand.Execute();
+            if (QvxApp.MyLocationManager.IsActive)
+              QvxApp.MyLocationManager.CenterLocatonCommand.Execute();
           }
           else if (_keys.Key('N'))
           {

@@ -1,12 +1,7 @@
 using Eto.Forms;
-using BelviVo.Model;
-using BelviVo.UI.Widgets.LayoutTables;
 using LanraVia.Db;
 using LanraVia.Geo;
 using LanraVia.Localization;
-using LanraVia.Record;
-using LanraVia.UI;
-using LanraVia.Utils;
 using LanraVia.Xml;
 using System;
 using System.IO;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using LanraVia.Db.EnumsConsts;
+using static LanraVia.Db.EnumsConsts;
 using BelviVo.Settings;
 
 namespace BelviVo.UI.Xplorer.Dialogs

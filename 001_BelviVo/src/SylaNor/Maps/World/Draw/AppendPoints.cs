@@ -247,20 +247,20 @@ namespace SylaNor.Maps.World.Draw
                             TrackEx te = _parent as TrackEx;
                             // The change is recorded before the insert so that undo can return to
                             // the state before this point.
-                            BelviVo.LanraviaApp.UndoManager.RecordChange(te, LanraVia.Db.WhatsChanging.Insert | LanraVia.Db.WhatsChanging.Restyled, onSelectionChanged);
+                            BelviVo.QvxApp.UndoManager.RecordChange(te, LanraVia.Db.WhatsChanging.Insert | LanraVia.Db.WhatsChanging.Restyled, onSelectionChanged);
                             te.InsertPoint(tp, _insertIdx);
-                            LanraviaApp.CommandManager.EXF(te, false, false);
+                            QvxApp.CommandManager.EXF(te, false, false);
                         }
                         else if (_parent is LanraVia.Db.DrawingEx de)
                         {
                             Trackpoint tp = new LanraVia.Db.Trackpoint { Coordinate = coo };
                             magnet.CopySnappedPointTo(tp);
 
-                            BelviVo.LanraviaApp.UndoManager.RecordChange(_parent, LanraVia.Db.WhatsChanging.Insert | LanraVia.Db.WhatsChanging.Restyled, onSelectionChanged);
+                            BelviVo.QvxApp.UndoManager.RecordChange(_parent, LanraVia.Db.WhatsChanging.Insert | LanraVia.Db.WhatsChanging.Restyled, onSelectionChanged);
                             // A true result means the drawing closed itself, and the rubber band
                             // is hidden below.
                             closed = (_parent as IMarkWithPointsEx).AddPoint(tp, _insertIdx);
-                            LanraviaApp.CommandManager.cXr(_parent);
+                            QvxApp.CommandManager.cXr(_parent);
                             // Later preview segments use the drawing's style and entity type for
                             // new entities.
                             _col4 = HelperOGL.ColorFromArgb(de.NewEntityStyle.Color1);
@@ -273,11 +273,11 @@ namespace SylaNor.Maps.World.Draw
                             magnet.CopySnappedPointTo(rtp);
 
                             RouteEx re = _parent as RouteEx;
-                            BelviVo.LanraviaApp.UndoManager.RecordChange(re, LanraVia.Db.WhatsChanging.Insert | LanraVia.Db.WhatsChanging.Restyled, onSelectionChanged);
+                            BelviVo.QvxApp.UndoManager.RecordChange(re, LanraVia.Db.WhatsChanging.Insert | LanraVia.Db.WhatsChanging.Restyled, onSelectionChanged);
                             if (isRoundtrip)
                                 re.ClearPoints();
                             re.InsertRouteWp(rtp, _insertIdx, false);
-                            await LanraviaApp.CommandManager.vXw(re, _manager.ReportProgress, true);
+                            await QvxApp.CommandManager.vXw(re, _manager.ReportProgress, true);
                         }
                         else if (_parent is WaypointEx)
                         {
@@ -288,14 +288,14 @@ namespace SylaNor.Maps.World.Draw
                             newWaypoint.IdCat = _parent.Mark.IdCat;
                             magnet.CopySnappedPointTo(newWaypoint);
 
-                            await BelviVo.LanraviaApp.Settings.Gps.SetWaypointNameAsync(newWaypoint);
+                            await BelviVo.QvxApp.Settings.Gps.SetWaypointNameAsync(newWaypoint);
                             var wp = new WaypointEx(newWaypoint, _parent.Viewmodel);
                             // The waypoint is saved before it is recorded for undo, since it is a
                             // new entity rather than a change to the parent.
                             await wp.Save(true);
-                            BelviVo.LanraviaApp.UndoManager.RecordChange(wp, LanraVia.Db.WhatsChanging.Insert, null);
-                            await LanraviaApp.CommandManager.UpdateAfterNew(new Selection(wp), false);
-                            BelviVo.LanraviaApp.MapsManager.ActiveInstance?.ShowSelectionInMap(new Selection(wp), BelviVo.Settings.MapSettings.ShowInMapParameters.JustAddToMapCurrent);
+                            BelviVo.QvxApp.UndoManager.RecordChange(wp, LanraVia.Db.WhatsChanging.Insert, null);
+                            await QvxApp.CommandManager.UpdateAfterNew(new Selection(wp), false);
+                            BelviVo.QvxApp.MapsManager.ActiveInstance?.ShowSelectionInMap(new Selection(wp), BelviVo.Settings.MapSettings.ShowInMapParameters.JustAddToMapCurrent);
                             if (_tourPlanner != null)
                                 await _tourPlanner.AddPoint(newWaypoint, null, null);
                         }

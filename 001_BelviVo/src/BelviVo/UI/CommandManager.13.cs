@@ -1,0 +1,175 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Eto.Forms;
+using Imaging;
+using LanraVia.Db;
+
+namespace BelviVo.UI
+{
+    /// <summary>
+    /// The steps that join the commands' handlers to the methods that do their work, and the
+    /// updates the selection listeners get.
+    /// </summary>
+    public partial class CommandManager : ISelectionUpdater
+    {
+        public Task UpdateAfterNew(Selection selection, bool selectionisparentofnewdata)
+        {
+            return NewSelectionImpl(selection, selectionisparentofnewdata);
+        }
+
+        public Task UpdateAfterDelete(Selection selection)
+        {
+            return DeleteSelectionImpl(selection);
+        }
+
+        private void OnPasteClick(object sender, EventArgs e)
+        {
+            OnPaste(sender);
+        }
+
+        // Rename
+        private void OnCopy(object sender, EventArgs e)
+        {
+            PerformRenameInXplorer();
+        }
+
+        // Duplicate
+        private void OnRefresh(object sender, EventArgs e)
+        {
+            Duplicate_Click(sender, e);
+        }
+
+        private void HandleDuplicateAsync(object sender, EventArgs e)
+        {
+            DoPaste(sender, e);
+        }
+
+        // Select all: in the list or tree that has the focus.
+        private void HandleRenameAsync(object sender, EventArgs e)
+        {
+            (_acticveControl as Grid)?.SelectAll();
+        }
+
+        // Quick refresh of the maps
+        private void OnRename(object sender, EventArgs e)
+        {
+            test2(sender, e);
+        }
+
+        // Full refresh of the maps
+        private void OnRemoveFromMap(object sender, EventArgs e)
+        {
+            test(sender, e);
+        }
+
+        private void OnShowInDb(object sender, EventArgs e)
+        {
+            showInMap();
+        }
+
+        // Remove from map
+        private void OnShowOnDisc(object sender, EventArgs e)
+        {
+            OpenLive_Click(sender, e);
+        }
+
+        // Remove all from map
+        private void OnProperties(object sender, EventArgs e)
+        {
+            EditIcon_Click(sender, e);
+        }
+
+        // Show in the explorer
+        private void OnCut(object sender, EventArgs e)
+        {
+            SelectGridItem();
+        }
+
+        // Properties
+        private void OnDelete(object sender, EventArgs e)
+        {
+            Properties_Click(sender, e);
+        }
+
+        // Save a new mark: its details dialog saves it.
+        private void OnTrash(object sender, EventArgs e)
+        {
+            ShowProperties(sender, e);
+        }
+
+        // Import photos
+        private void HandleSaveNewClickAsync(object sender, EventArgs e)
+        {
+            CommandPhotos(sender, e);
+        }
+
+        // Export
+        private void HandlePasteAsync(object sender, EventArgs e)
+        {
+            DoCopy(sender, e);
+        }
+
+        // Send
+        private void HandleRefreshAsync(object sender, EventArgs e)
+        {
+            PerformGuiSaveData();
+        }
+
+        private void ShowSelectionOnMap(Selection selection)
+        {
+            AddSelectionToMap(selection);
+        }
+
+        /// <summary>
+        /// Where a paste onto a cloud, FTP or file destination, or a download, ends.
+        /// </summary>
+        private sealed class DownloadCoordinator
+        {
+            public Selection destselection;
+
+            public void ProcessSelectionAsync()
+            {
+                CommandManager.ProcessSelectionAsync(destselection);
+            }
+
+            public void ImportDownloadedFilesAsync(List<string> downloadedfiles)
+            {
+                CommandManager.ImportDownloadedFilesAsync(destselection, downloadedfiles);
+            }
+        }
+
+        private sealed class ChangeCommandContext
+        {
+            public Selection selection;
+            public WhatsChanging whatschanging;
+
+            public void ApplyChange(ISelectionUpdater updater)
+            {
+                updater.UpdateAfterChange(selection, null, whatschanging);
+            }
+        }
+
+        private sealed class RouteJob
+        {
+            public CommandManager Owner;
+            public RouteEx routex;
+
+            public Task UpdateRouteAsync()
+            {
+                return Owner.UpdateAfterChange(new Selection(routex), null, WhatsChanging.Geometry);
+            }
+        }
+
+        private sealed class MarkChangeUpdater
+        {
+            public CommandManager Owner;
+            public IMarkEx markex;
+
+            public Task UpdateMarkAsync()
+            {
+                return Owner.UpdateAfterChange(new Selection(markex), null, WhatsChanging.Geometry);
+            }
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using Eto.Forms;
+using BelviVo;
+
+namespace Imaging
+{
+    /// <summary>
+    /// The program's name and version, as the status bar and the settings show them.
+    /// </summary>
+    public static class AppInfo
+    {
+        public static string Info => QvxApp.NameVersion;
+
+        /// <summary>
+        /// A label with the program's name and version for the settings page.
+        /// </summary>
+        public static Control gdO()
+        {
+            return new Label { Text = Info };
+        }
+    }
+}
