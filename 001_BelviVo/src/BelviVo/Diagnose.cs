@@ -24,7 +24,7 @@ namespace BelviVo
                 ((IDiagnose)this).AddEvent(Imaging.StringResources.aJl2(11516), EventType.Info, Imaging.StringResources.aJl2(21192), false);
                 ((IDiagnose)this).AddEvent(Imaging.StringResources.aJl2(21412), EventType.Info, HelperAssemblies.AllAssemblyInfos, false);
                 ((IDiagnose)this).AddEvent(Imaging.StringResources.aJl2(21412), EventType.Info, QvxApp.AboutInfo, false);
-                ((IDiagnose)this).AddEvent(Imaging.StringResources.aJl2(16366), EventType.Info, Imaging.UserLocale.Current().Join(), false);
+                ((IDiagnose)this).AddEvent(Imaging.StringResources.aJl2(16366), EventType.Info, Imaging.UserLocale.Current.Join, false);
             }
         }
         public string LogFile { get { return _log._file; } }

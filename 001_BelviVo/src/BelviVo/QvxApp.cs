@@ -86,7 +86,7 @@ namespace BelviVo
                       // The lambda reads ActualVersion when it runs, not when it is queued, so a
                       // later change made before it runs is the one applied.
                       PlatformDependant.WriteableDbs = ActualVersion.HasFeature(LicenseFeature.WriteableDbs);
-                      MenuGuard.Apply(ActualVersion);
+                      MenuGuard.ApplyEdition(ActualVersion);
                       // MainWindow is null until OnInitialized assigns MainForm, or if MainForm is
                       // not a MainWindow; the title update is then skipped.
                       MainWindow?.UpdateTitle();

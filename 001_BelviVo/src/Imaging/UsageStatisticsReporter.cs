@@ -12,7 +12,8 @@ namespace Imaging {
 
             nd3050=20998,
             nd5050 ,
-            nd9002, nd9005, nd9050, Anonymous=999, Essential=1000
+            nd9002, nd9005, nd9050, Anonymous=999, Essential=1000,
+            AppStart, AppStop, Button, ButtonClick, Call, Check, DialogShown, Feature, LogMenuItemClick, LogMessageBox, LogUserActivity, MapAdd, MapRemove
 
         };
 

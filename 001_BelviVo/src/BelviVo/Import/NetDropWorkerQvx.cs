@@ -22,7 +22,7 @@ namespace BelviVo.Import
             // off on this settings object.
             SettingsInstance = settings;
             AllowedInitially = LicenseFeature.NetDrop; //Normally set on MM, but often needed on RM, because then NetDrop can be activated (and is usable) before MM is opened
-            MenuGuard.Sb5(this);
+            MenuGuard.Register(this);
         }
 
         private NetDrop.DropSettings _settingsInstance;

@@ -3,6 +3,7 @@ using Eto.Drawing;
 
 using BelviVo.Settings.Controls;
 
+using BelviVo.UI;
 using static BelviVo.UI.StandardLayouts;
 
 using LanraVia;

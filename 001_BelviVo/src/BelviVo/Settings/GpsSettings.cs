@@ -1,6 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Threading.Tasks;
+using Eto.Forms;
 using LanraVia.Db;
+using LanraVia.Localization;
+using BelviVo.Settings.Controls;
+using BelviVo.UI;
 
 namespace BelviVo.Settings
 {
@@ -43,6 +48,39 @@ namespace BelviVo.Settings
         public int MobNameMode { get; set; }
         public int MobNameNextNumber { get; set; } = 1;
         public string MobNameFormat { get; set; } = "000";
+
+        public StackLayout BuildTracklogLayout()
+        {
+            return StandardLayouts.CreateVerticalStack(
+                new BoolSettingControl(AppResources.SaveTracklog, this, nameof(TracklogSaveInDb)),
+                new BoolSettingControl(AppResources.TextShowInMap, this, nameof(TracklogShowInMap)),
+                new NumericStepperSettingControl(AppResources.TracklogResolution, this, nameof(TracklogResolution), 1, 1000));
+        }
+
+        public StackLayout BuildMapLayout()
+        {
+            return StandardLayouts.CreateVerticalStack(
+                new BoolSettingControl(AppResources.SettingsAutoCenter, this, nameof(AutoCenterLocation)),
+                new PickerSettingControl<MapOrientation>(AppResources.TextOrientation, this, nameof(MapOrientation),
+                    new List<MapOrientation> { MapOrientation.NorthUp, MapOrientation.HeadingUpAlways, MapOrientation.RouteUp }, null),
+                new PickerSettingControl<MapCenter>(AppResources.TextCenter, this, nameof(MapCenter),
+                    new List<MapCenter> { MapCenter.CenterOnMap, MapCenter.CenterForwardOnMap }, null));
+        }
+
+        public StackLayout BuildPortLayout()
+        {
+            return StandardLayouts.CreateVerticalStack(
+                new BoolSettingControl(AppResources.WindowsLocationService1, this, nameof(IgnoreWindowsLocationService)),
+                new BoolSettingControl(AppResources.SettingsGpsLogNmea, this, nameof(LogNmea)),
+                new BoolSettingControl(AppResources.TouchscreenToolbar, this, nameof(AlwaysActivateTouchscreenmode)));
+        }
+
+        public StackLayout BuildNumberingLayout()
+        {
+            return StandardLayouts.CreateVerticalStack(
+                new NumericSettingControl<string>(AppResources.TextName, this, nameof(MobNameFormat)),
+                new NumericStepperSettingControl(AppResources.MOB, this, nameof(MobNameNextNumber), 0, int.MaxValue));
+        }
 
         /// <summary>
         /// Names a new waypoint by the MOB naming mode; the counter is not advanced here.

@@ -10,7 +10,7 @@ namespace BelviVo.UI
         {
             if (Items.Count == 0) return;
 
-            PrepareMenuItems(Items);
+            Imaging.MenuGuard.FilterMenuItems(Items);
             // Checked again because preparing the entries may leave none, and an empty menu is
             // never shown.
             if (Items.Count == 0) return;

@@ -169,6 +169,23 @@ namespace BelviVo.UI
             return result;
         }
 
+        /// <summary>
+        /// The image with every visible pixel in one colour, its transparency kept.
+        /// </summary>
+        public static Image SameColor(this Image image, Color color)
+        {
+            var source = image as Bitmap ?? new Bitmap(image);
+            var result = new Bitmap(source.Width, source.Height, PixelFormat.Format32bppRgba);
+            using (var from = source.Lock())
+            using (var to = result.Lock())
+            {
+                for (int y = 0; y < source.Height; y++)
+                    for (int x = 0; x < source.Width; x++)
+                        to.SetPixel(x, y, new Color(color, from.GetPixel(x, y).A));
+            }
+            return result;
+        }
+
         public static byte[] ToByteArray(Bitmap bitmap, ImageFormat format)
         {
             return bitmap.ToByteArray(format);

@@ -23,6 +23,29 @@ namespace BelviVo.UI
         bool _hasValue;
 
         /// <summary>
+        /// A caption (when label is not empty, width wide), the text of the set flags and the
+        /// button that opens the popup.
+        /// </summary>
+        public FlagsPicker(string label, int width = 0, int valuewidth = 0)
+        {
+            Orientation = Orientation.Horizontal;
+            Spacing = 6;
+            VerticalContentAlignment = VerticalAlignment.Center;
+            if (!string.IsNullOrEmpty(label))
+            {
+                var caption = new Label { Text = label };
+                if (width > 0) caption.Width = width;
+                Items.Add(caption);
+            }
+            _label = new Label { Text = AppResources.TextNone };
+            if (valuewidth > 0) _label.Width = valuewidth;
+            _button = new Button { Text = AppResources.More };
+            _button.Click += OnPickerClicked;
+            Items.Add(new StackLayoutItem(_label, true));
+            Items.Add(_button);
+        }
+
+        /// <summary>
         /// Shows a popup with one checkable item per selectable value.
         /// </summary>
         private void OnPickerClicked(object sender, EventArgs args)
@@ -83,7 +106,7 @@ namespace BelviVo.UI
                 {
                     _valueLabels = new Dictionary<T, string>();
                     foreach (var v in _values)
-                        _valueLabels.Add(v, ((object)v as Enum).LocalizeEnum());
+                        _valueLabels.Add(v, LocalizedStrings.LocalizeEnum((object)v as Enum));
                 }
                 // An empty list clears the value, which shows the "none" text.
                 if (_values.Count == 0)

@@ -23,7 +23,7 @@ namespace BelviVo.UI
                 Coordinate value = null;
                 // Returns null whenever the text does not parse as a coordinate, so callers must
                 // check for null.
-                if (Coordinatesystems.TryParse(Text, out value)) return value;
+                if (Coordinatesystems.TryParse(Text, ref value)) return value;
                 return null;
             }
             set {

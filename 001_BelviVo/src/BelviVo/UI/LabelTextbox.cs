@@ -35,6 +35,30 @@ namespace BelviVo.UI
         }
         private EnterPressedDelegate _EscPressed;
 
+        /// <summary>
+        /// A caption (labelwidth wide when above 0) and a text box (a text area when multiline,
+        /// textwidth wide when above 0, else filling the row); hint is its placeholder.
+        /// </summary>
+        public LabelTextbox(String label, String text, int labelwidth = 0, int textwidth = 0, Boolean multiline = false, Boolean writable = true, String hint = "")
+        {
+            _label = new Label { Text = label, VerticalAlignment = VerticalAlignment.Center };
+            if (labelwidth > 0) _label.Width = labelwidth;
+            if (multiline)
+                _textBox = new TextArea { Wrap = true };
+            else
+                _textBox = new TextBox { PlaceholderText = hint };
+            _textBox.Text = text;
+            if (textwidth > 0) _textBox.Width = textwidth;
+            Writable = writable;
+            var relay = new TextEventRelay { owner = this, multiline = multiline };
+            _textBox.TextChanged += relay.OnTextChanged;
+            _textBox.KeyDown += relay.OnKeyDown;
+            Orientation = Orientation.Horizontal;
+            Spacing = 6;
+            Items.Add(new StackLayoutItem(_label, VerticalAlignment.Center));
+            Items.Add(new StackLayoutItem(_textBox, textwidth <= 0));
+        }
+
         public String Text
         {
             get { return _textBox.Text;  }

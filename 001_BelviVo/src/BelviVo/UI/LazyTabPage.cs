@@ -151,7 +151,7 @@ namespace BelviVo.UI
 
         [MethodImpl(MethodImplOptions.NoInlining)] internal static object GetActualVersion() { return QvxApp.ActualVersion; }
 
-        [MethodImpl(MethodImplOptions.NoInlining)] internal static void RegisterWithHost(object page) { MenuGuard.Sb5(page); }
+        [MethodImpl(MethodImplOptions.NoInlining)] internal static void RegisterWithHost(object page) { MenuGuard.Register(page); }
 
         [MethodImpl(MethodImplOptions.NoInlining)] internal static bool CheckAllowed(object edition, LicenseFeature feature) { return ((IProductEdition)edition).HasFeature(feature); }
 

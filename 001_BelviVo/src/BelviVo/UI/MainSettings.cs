@@ -53,6 +53,46 @@ namespace BelviVo.UI
 			QvxApp.SaveAllSettings(false);
 		}
 
+		/// <summary>
+		/// The pages in a tree on the left and the selected page on the right. The page with the
+		/// id tab is selected first; each selection is stored as the settings' tab.
+		/// </summary>
+		public MainSettings(BelviVo.Settings.Settings settings, int tab)
+		{
+			var items = new TreeGridItemCollection
+			{
+				CreateGeneralItem(settings), CreateUnitsItem(settings), CreateDatabaseItem(settings), CreateMarksItem(settings),
+				CreateRenderMapItem(settings), CreateAdminDebugItem(settings), CreateRenderThemeItem(settings), CreateSearchItem(settings),
+				CreateNaviItem(settings), CreatePhotoDbItem(settings), CreateGpsItem(settings), CreateToolbarItem(settings),
+				CreateMapItem(settings), CreateDashboardItem(settings), CreateSearchHistoryItem(settings)
+			};
+			var tree = new TreeGridView { DataStore = items, ShowHeader = false, Width = 160 };
+			tree.Columns.Add(new GridColumn { DataCell = new TextBoxCell { Binding = Binding.Property<SettingsTreeGridItem, string>(i => i.Name) } });
+			var page = new Panel();
+			tree.SelectedItemChanged += (s, e) =>
+			{
+				if (!(tree.SelectedItem is SettingsTreeGridItem item) || item.SettingsControl == null)
+					return;
+				page.Content = new Scrollable { Content = item.SettingsControl, Border = BorderType.None };
+				settings.SettingsControlTab = item.Id;
+			};
+			tree.SelectedItem = FindItemById(items, tab) ?? items[0];
+			Content = new TableLayout(new TableRow(tree, new TableCell(page, true)));
+		}
+
+		private static SettingsTreeGridItem FindItemById(TreeGridItemCollection items, int id)
+		{
+			foreach (SettingsTreeGridItem item in items)
+			{
+				if (item.Id == id)
+					return item;
+				var child = FindItemById(item.Children, id);
+				if (child != null)
+					return child;
+			}
+			return null;
+		}
+
 		private SettingsTreeGridItem CreateGeneralItem(BelviVo.Settings.Settings settings)
 		{
 			GeneralPage page = new GeneralPage();
@@ -370,7 +410,7 @@ namespace BelviVo.UI
 
 			internal Control CreatePhotoDbControls()
 			{
-				return StandardLayouts.CreateTableFromRows(new object[] { StandardLayouts.CreateTitledPanel(AppResources.TextDbPhotos, 0), settings.PhotoSettings.ayJ(0), null });
+				return StandardLayouts.CreateTableFromRows(new object[] { StandardLayouts.CreateTitledPanel(AppResources.TextDbPhotos, 0), settings.PhotoSettings.CreateListThumbnailControls(0), null });
 			}
 		}
 

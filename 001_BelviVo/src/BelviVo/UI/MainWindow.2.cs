@@ -332,7 +332,7 @@ namespace BelviVo.UI
                 // to the menu bar.
                 if (QvxApp.ActualVersion.IsFeatureEnabled(menu.Allowed))
                 {
-                    MenuGuard.mbW(menu.Items);
+                    MenuGuard.FilterMenuItems(menu.Items);
                     _mainMenu.Items.Add(menu);
                 }
             }

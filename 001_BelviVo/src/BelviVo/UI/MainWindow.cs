@@ -42,7 +42,7 @@ namespace BelviVo.UI
 				Execute();
 			};
 			Allowed = allowed;
-		  MenuGuard.WithLabel(this);
+		  MenuGuard.Register(this);
     }
 
 		public bool IsChecked { get => Checked; }
@@ -103,7 +103,7 @@ namespace BelviVo.UI
 		bool _ok = true;
 		public MainMenuItemEx()
 		{
-			MenuGuard.WithLabel(this);
+			MenuGuard.Register(this);
 		}
 
 		public bool Enabled { 

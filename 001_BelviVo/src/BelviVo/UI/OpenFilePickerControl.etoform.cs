@@ -21,8 +21,8 @@ namespace BelviVo.UI
 		public OpenFilePickerControl(FileDialogPurpose purpose)
 		{
 
-			_filename = new LabelTextbox(true) { Text = "" };
-			_filename.cFA = true;
+			_filename = new LabelTextbox("", "") { Text = "" };
+			_filename.Writable = true;
 
 			var fileOpen = new Button() { Text = AppResources.MenuFile, Width = 40 };
 			fileOpen.Click += (object sender, EventArgs e) =>
@@ -38,7 +38,7 @@ namespace BelviVo.UI
 					OnNewValue(this);
 			};
 
-			Content = StandardLayouts.HPanel(new Control[] {
+			Content = StandardLayouts.CreateHorizontalStack(new Control[] {
 							_filename,
 							fileOpen });
 		}

@@ -47,7 +47,7 @@ namespace BelviVo.UI
             _values = new List<T>();
 
             // Padding applies on the left only, so padding 8 gives (8,0,0,0).
-            Padding = padding == 0 ? Padding.Empty : new Padding(padding, 0, 0, 0);
+            Padding = padding == 0 ? Eto.Drawing.Padding.Empty : new Eto.Drawing.Padding(padding, 0, 0, 0);
             _picker.SelectedIndexChanged += OnSelectedIndexChanged;
         }
 
@@ -102,7 +102,7 @@ namespace BelviVo.UI
 
                 // Enumerations without labels get translated labels.
                 if (ValueLabels == null && typeof(T).IsEnum)
-                    ValueLabels = _values.Select(v => (v as Enum).LocalizeEnum()).ToList();
+                    ValueLabels = _values.Select(v => LanraVia.Localization.LocalizedStrings.LocalizeEnum(v as Enum)).ToList();
 
                 _picker.Items.Clear();
                 // Each image takes the label at the same index, so ValueLabels must hold at least

@@ -40,6 +40,30 @@ namespace BelviVo.UI
 
     DialogEx _modalDialog;
 
+    /// <summary>
+    /// A label with a busy indicator (a progress bar in percent mode), an optional cancel button,
+    /// and a label background that marks errors when highlighting is on.
+    /// </summary>
+    public ReportProgressControl(bool percentmode = false, bool highlightonerror = false, bool cancelbutton = false)
+    {
+      _percentmode = percentmode;
+      _highlightOnError = highlightonerror;
+      _busyMessages = new Dictionary<int, String>();
+      _label = new Label { VerticalAlignment = VerticalAlignment.Center };
+      _background = _label.BackgroundColor;
+      _activity = percentmode ? new ProgressBar { MinValue = 0, MaxValue = 100 } : new ProgressBar { Indeterminate = true };
+      _activity.Visible = false;
+      _activity.Enabled = false;
+      var row = new TableRow(new TableCell(_label, true), _activity);
+      if (cancelbutton)
+      {
+        _cancelButton = new Button { Text = AppResources.Cancel, Visible = false };
+        _cancelButton.Click += _cancelButton_Click;
+        row.Cells.Add(_cancelButton);
+      }
+      Rows.Add(row);
+    }
+
     public bool IsRunning { get { return _activity.Enabled; } }
     public bool WasCancelled { get { return _cancelPending; } }
 

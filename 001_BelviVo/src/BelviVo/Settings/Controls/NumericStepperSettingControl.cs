@@ -8,7 +8,7 @@ namespace BelviVo.Settings.Controls {
         private Action<ISettingsControl, object> _valueChangedAction;
         public Action<ISettingsControl, object> ValueChangedAction { private get => _valueChangedAction; set => _valueChangedAction = value; }
 
-        public NumericStepperSettingControl(string label, object settingsclass, string propertyname, int minimumvalue, int maximumvalue, int decimalplaces, int stepincrement,
+        public NumericStepperSettingControl(string label, object settingsclass, string propertyname, int minimumvalue, int maximumvalue, int decimalplaces = 0, int stepincrement = 1,
             int gap = 0, int labelwidth = 0, int controlwidth = 0) {
 
             // GetProperty returns null for an unknown or non-public name, and the next line then

@@ -9,7 +9,7 @@ namespace BelviVo.Settings.Controls
     {
         public Action<ISettingsControl, object> ValueChangedAction { private get; set; }
         public SliderSettingControl(string text, object settingsclass, string property, int labelwidth = 0, int minvalue = 0, int maxvalue = 100, int tickFrequency = 1)
-             : base(text, labelwidth, minvalue, maxvalue, tickFrequency)
+             : base(text, ValueMode.Value, minvalue, maxvalue, minvalue)
         {
             var prop = settingsclass.GetType().GetProperty(property);
             {
@@ -20,7 +20,7 @@ namespace BelviVo.Settings.Controls
             }
             // Subscribed after the initial Value is set, so loading the setting does not write it
             // back or notify.
-            this.ValueChanged += (s, e) => WriteSetting(s);
+            this.OnNewValue += s => WriteSetting(s);
 
             void WriteSetting(Control s)
 

@@ -79,7 +79,7 @@ namespace BelviVo.UI.Xplorer
 			// Datatype must be set before the required feature is looked up, and the licence must
 			// be checked before registering and building children.
 			Datatype = _cat.Datatype;
-			Allowed = MenuGuard.GetRequiredFeature(Datatype);
+			Allowed = MenuGuard.ToFeature(Datatype);
 			SetAllowed(QvxApp.ActualVersion);
 			MenuGuard.Register(this);
 			RebuildChildren();
