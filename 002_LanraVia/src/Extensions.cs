@@ -14,8 +14,6 @@ namespace LanraVia
         public static bool EqualCaseInvariant(this string s, string other) => string.Equals(s, other, StringComparison.OrdinalIgnoreCase);
         public static int IndexOfCaseInvariant(this string s, string part) => s == null || part == null ? -1 : s.IndexOf(part, StringComparison.OrdinalIgnoreCase);
         public static string ReplaceCaseInvariant(this string s, string old, string replacement, StringComparison comparison = StringComparison.OrdinalIgnoreCase) => s?.Replace(old, replacement, comparison);
-        public static string AddMore(this string s) => s + Localization.AppResources.More;
-
         /// <summary>The text with the prefix put in front (when on, once) or taken away (when off).</summary>
         public static string TogglePrefix(this string s, string prefix, bool on)
         {

@@ -51,6 +51,34 @@ namespace LanraVia.Db
             return (markex?.Mark as FileItem)?.ExternalDataProvider ?? (markex?.Mark as GpsDevice)?.ExternalDataProvider;
         }
 
+        /// <summary>A copy of the mark with all its data.</summary>
+        public static IMarkEx FullClone(this IMarkEx markex) => markex.Clone;
+
+        /// <summary>A copy of the mark with all its data and its points.</summary>
+        public static IMarkEx FullCloneWithPoints(this IMarkEx markex) => markex.Clone;
+
+        /// <summary>A copy of the mark as its database holds it (before unsaved edits); a mark not stored yet is copied as it is.</summary>
+        public static IMarkEx FullCloneFromDb(this IMarkEx markex)
+        {
+            var copy = markex.Clone;
+            var vm = markex.Viewmodel;
+            var id = markex.Mark?.Id ?? 0;
+            if (vm == null || id == 0)
+                return copy;
+            IMark stored = markex.Mark switch
+            {
+                RouteWaypoint _ => vm.GetRouteWaypoint(id),
+                Waypoint _ => vm.GetWaypoint(id),
+                Track _ => vm.GetTrack(id),
+                Route _ => vm.GetRoute(id),
+                MapItem _ => vm.GetMap(id),
+                _ => null
+            };
+            if (stored != null)
+                copy.Mark = stored;
+            return copy;
+        }
+
         /// <summary>The real path of a path relative to the program's root folder.</summary>
         public static string ToRealPath(this string qvmpath) => Files.Rootfolder.ToRealPath(qvmpath);
 

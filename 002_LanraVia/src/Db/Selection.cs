@@ -129,6 +129,34 @@ namespace LanraVia.Db
             return ok;
         }
 
+        /// <summary>The control or source that made this selection.</summary>
+        public SelectionCreator Creator { get; set; }
+
+        /// <summary>Set once a change of this selection was recorded for undo.</summary>
+        public bool HasUndoPoint { get; set; }
+
+        public bool IsWaypoints => IsAll(EnumsConsts.eDatatypes.Waypoint);
+
+        public bool IsInternalLayer => Count > 0 && this.All(m => DbHelper.IsInternalLayer(m.Mark));
+
+        public bool IsGpsDeviceList => Count > 0 && this.All(m => m.Mark is GpsDeviceListItem);
+
+        /// <summary>True when every mark lies outside the databases: in a cloud, on FTP, in a file or on a device.</summary>
+        public bool IsCloudOrFtpOrFile => Count > 0 && this.All(m => m.ExternalDataProvider() != null);
+
+        /// <summary>True when the first mark's place outside the databases lets it be downloaded.</summary>
+        public bool CanDownload => MarkExFirstItem?.ExternalDataProvider()?.CanDownload() ?? false;
+
+        /// <summary>The selection with its POIs as waypoints; other marks stay as they are.</summary>
+        public Selection ToWaypointsIfPois() => new Selection(this.Select(m => m.Mark is PoiMark poi ? new WaypointEx(poi, m.Viewmodel) : m));
+
+        /// <summary>Takes back the deletion of marks their databases only flagged as deleted.</summary>
+        public void Restore()
+        {
+            foreach (var m in this)
+                m.Viewmodel?.RestoreItem(m.Mark);
+        }
+
         /// <summary>The database of the first mark, where marks put into this selection go.</summary>
         public ViewModel DestViewmodel => MarkExFirstItem?.Viewmodel;
 

@@ -116,9 +116,16 @@ namespace BelviVo.UI
             PerformGuiSaveData();
         }
 
+        // The name chosen in the list of the selection's names selects that mark in the explorer.
+        private async Task HandleSubSelectNameSelectionChangedAsync(object sender, EventArgs e)
+        {
+            if ((sender as DropDown)?.SelectedValue is IMarkEx markex)
+                await QvxApp.XplorerManager.SelectMarkAsync(markex);
+        }
+
         private void ShowSelectionOnMap(Selection selection)
         {
-            AddSelectionToMap(selection);
+            QvxApp.MapsManager.Active.ShowSelectionInMap(selection, BelviVo.Settings.MapSettings.ShowInMapParameters.JustAddToMapCurrent);
         }
 
         /// <summary>
@@ -147,28 +154,6 @@ namespace BelviVo.UI
             public void ApplyChange(ISelectionUpdater updater)
             {
                 updater.UpdateAfterChange(selection, null, whatschanging);
-            }
-        }
-
-        private sealed class RouteJob
-        {
-            public CommandManager Owner;
-            public RouteEx routex;
-
-            public Task UpdateRouteAsync()
-            {
-                return Owner.UpdateAfterChange(new Selection(routex), null, WhatsChanging.Geometry);
-            }
-        }
-
-        private sealed class MarkChangeUpdater
-        {
-            public CommandManager Owner;
-            public IMarkEx markex;
-
-            public Task UpdateMarkAsync()
-            {
-                return Owner.UpdateAfterChange(new Selection(markex), null, WhatsChanging.Geometry);
             }
         }
     }

@@ -1,5 +1,6 @@
 using BelviVo.Settings;
 using BelviVo.UI.Maps;
+using QvX.ExtensionMethods;
 using static LanraVia.Extensions;
 using LanraVia.Export;
 using LanraVia.Import;
@@ -13,6 +14,8 @@ using Eto.Drawing;
 using BelviVo.Properties;
 using BelviVo.Export;
 using LanraVia.Db;
+using qvxlib;
+using BelviVo.Languages;
 using Imaging;
 using Keys = Eto.Forms.Keys;
 
@@ -30,7 +33,8 @@ namespace BelviVo.UI
             QvxApp.MapsManager.Active.ShowSelectionInMap(s, MapSettings.ShowInMapParameters.JustAddToMapCurrent);
         }
 
-        private void InitializeMoreCommands()
+        public CommandManager()
+            : base()
         {
             // The async handler returns at the first await, so the export runs without blocking
             // the menu.

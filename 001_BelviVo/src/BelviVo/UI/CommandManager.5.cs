@@ -36,7 +36,7 @@ namespace BelviVo.UI {
 
             bool canexportsend = selection.CanExportSend;
 
-            QvxApp.MyLocationManager.IqG(selection);
+            QvxApp.MyLocationManager.UpdateGotoSelection(selection);
             this.UpdateCommandStates(selection);
 
             this.ShowOnDiskCommand.Enabled = isfoldersordbs && ( ! iscloudorftporfile );

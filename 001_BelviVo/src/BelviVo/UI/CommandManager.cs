@@ -5,6 +5,7 @@ using LanraVia.Localization;
 using LanraVia.Maps;
 using LanraVia.DragDrop;
 using LanraVia.Db;
+using LanraVia;
 
 namespace BelviVo.UI
 {
@@ -56,7 +57,6 @@ namespace BelviVo.UI
             _moreUpdater = new List<ISelectionUpdater>();
 
             InitializeCommands();
-            InitializeMoreCommands();
         }
 
 
@@ -73,7 +73,7 @@ namespace BelviVo.UI
 
             // A null selection leaves status null, so no suffix is added. Otherwise the suffix is
             // the selection's text passed through Limit with 40.
-            object status = selection is null ? null : selection.ToString().Limit(40, false, true);
+            object status = selection is null ? null : selection.ToString().Ellipse(40, false, true);
 
             if (!IsTextEmpty(status))
                 this.InfoCommand.Text = $"{this.InfoCommand.Text}: {status}";
@@ -282,7 +282,7 @@ namespace BelviVo.UI
             // Only the first item of the selection is used. The cast throws if that item is not an
             // IMark.
             IMark mark = (IMark)GetMarkFirstItem(Selection);
-            ShowPathOnDisk((string)GetMarkSource(mark));
+            ProcessFileSystemItem((string)GetMarkSource(mark));
         }
 
         private void OnCopySelection(object sender, EventArgs e)

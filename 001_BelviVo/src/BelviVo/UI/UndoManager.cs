@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
 using Imaging;
 using BelviVo.UI.Icons;
 
@@ -197,6 +198,32 @@ namespace BelviVo.UI
 			// Invoke runs the update on the UI thread, so changes can be recorded from other
 			// threads.
 			Eto.Forms.Application.Instance.Invoke<bool>(() => UndoCommand.Enabled = CanUndo);
+		}
+
+		/// <summary>
+		/// Records the selection's geometry for undo, then runs the named operation on the mark's
+		/// points ("markremovedupes" drops each point that lies where the point before it lies),
+		/// saves the mark when asked and updates the views.
+		/// </summary>
+		public async Task DoUndoableGpxOp(IMark mark, string operation, Selection selection, bool save)
+		{
+			RecordSelectionChange(selection, WhatsChanging.Geometry);
+			var markex = selection.Find(m => m.Mark == mark);
+			if (markex == null || operation != "markremovedupes" || markex.Track == null)
+				return;
+			foreach (var segment in markex.Track)
+			{
+				for (int i = segment.Count - 1; i > 0; i--)
+				{
+					var a = segment[i].Coordinate;
+					var b = segment[i - 1].Coordinate;
+					if (a != null && b != null && a.Latitude == b.Latitude && a.Longitude == b.Longitude)
+						segment.RemoveAt(i);
+				}
+			}
+			if (save)
+				await markex.Save(true);
+			await QvxApp.CommandManager.UpdateAfterChange(selection, null, WhatsChanging.Geometry);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

@@ -13,7 +13,7 @@ namespace BelviVo.UI
         private async Task RoutesClearSimilar(Selection selection)
         {
             // Routed through the undo manager so the cleanup can be undone.
-            await QvxApp.UndoManager.DoUndoableGpxOp(selection.MarkExFirstItem.Mark.Mark, "markremovedupes", Selection, true);
+            await QvxApp.UndoManager.DoUndoableGpxOp(selection.MarkExFirstItem.Mark, "markremovedupes", Selection, true);
         }
 
 
