@@ -136,7 +136,7 @@ namespace SylaNor.Maps.Source
                 var im = style?.Image;
                 if (im != null)
                 {
-                    fet = EtoHelper.GetStaticMarkerIconImage(style.Image, style.ImageSrc, markerSize);
+                    fet = EtoHelper.CreateBitmap(style.Image, style.ImageSrc, markerSize);
                 }
             }
 
