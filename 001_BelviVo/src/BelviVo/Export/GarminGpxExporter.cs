@@ -33,6 +33,12 @@ namespace BelviVo.Export
         OptionPicker<int> _modelPicker;
         CheckBox _chkFillupPoints;
 
+        public GarminGpxExporter(MarksExportParameter parameter, ReportProgressDelegate progress)
+        {
+            _parameter = parameter;
+            _progress = progress;
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public async Task Export(Selection selection, object moreparameter)
         {

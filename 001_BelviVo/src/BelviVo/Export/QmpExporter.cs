@@ -26,7 +26,7 @@ namespace BelviVo.Export
             PackageManager.Export(selection, _parameter.File);
         }
 
-        public Control CreateControl()
+        public Control CreateContent()
         {
             // An empty label gives the export dialog a non-null options panel, since this export
             // has no settings.

@@ -6,6 +6,7 @@ using Eto.Drawing;
 using Eto.Forms;
 using LanraVia.Db;
 using LanraVia.Export;
+using LanraVia;
 using LanraVia.Qmv;
 using BelviVo.UI;
 using BelviVo.UI.Xplorer.Dialogs;
@@ -69,7 +70,7 @@ namespace BelviVo.Export
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public Control BuildOptionsPanel()
+        public Control CreateContent()
         {
             var minlevelpicker = new LabelNumericStepper( AppResources.minzoomlevel, _minLevel, 0, 18, 1, 80 );
             // The handler reads the stepper's current value rather than its argument, and the

@@ -8,6 +8,7 @@ using BelviVo.UI;
 using System;
 using System.IO;
 using System.Threading.Tasks;
+using NetDrop = LanraVia.NetDrop;
 
 namespace BelviVo.Import
 {
@@ -22,7 +23,7 @@ namespace BelviVo.Import
             // off on this settings object.
             SettingsInstance = settings;
             AllowedInitially = LicenseFeature.NetDrop; //Normally set on MM, but often needed on RM, because then NetDrop can be activated (and is usable) before MM is opened
-            MenuGuard.Sb5(this);
+            MenuGuard.Register(this);
         }
 
         private NetDrop.DropSettings _settingsInstance;
@@ -91,7 +92,7 @@ namespace BelviVo.Import
                     // Each package is written to a temp file for the importer and deleted after
                     // its import.
                     string file = fe.WriteBytesToFile(QvxApp.TempDir);
-                    if (await imp.vE1(file, report.AppendSummaryLine, null, null, true))
+                    if (await imp.ImportPackage(file, report.AppendSummaryLine, null, null, true))
                         imported = true;
                     File.Delete(file);
                 }
