@@ -16,6 +16,16 @@ namespace LanraVia
         public static string ReplaceCaseInvariant(this string s, string old, string replacement, StringComparison comparison = StringComparison.OrdinalIgnoreCase) => s?.Replace(old, replacement, comparison);
         public static string AddMore(this string s) => s + Localization.AppResources.More;
 
+        /// <summary>The text with the prefix put in front (when on) or taken off (when off).</summary>
+        public static string TogglePrefix(this string s, string prefix, bool on)
+        {
+            var bare = s.StartsWith(prefix) ? s.Substring(prefix.Length) : s;
+            return on ? prefix + bare : bare;
+        }
+
+        /// <summary>A lookup of the program's hidden texts: it gives the number as text.</summary>
+        public static string TtS(this int id) => id.ToString();
+
         public static bool IsFlagSet(this int value, int flag) => HelperX.IsFlagSet(value, flag);
         public static bool IsFlagNotSet(this int value, int flag) => HelperX.IsFlagNotSet(value, flag);
 

@@ -10,6 +10,9 @@ namespace Imaging
     {
         public static string Info => QvxApp.NameVersion;
 
+        /// <summary>True when the edition in use has the live features.</summary>
+        public static bool HasFeatureAccess() => QvxApp.ActualVersion.HasFeature(LicenseFeature.Live);
+
         /// <summary>
         /// A label with the program's name and version for the settings page.
         /// </summary>

@@ -20,6 +20,110 @@ namespace LanraVia.Db
             ID = DbExtensions.NewRandomID;
         }
 
+        /// <summary>
+        /// A new route to a mark, planned with the given navigation profile: a route or a track
+        /// gives its points, any other mark (a waypoint) becomes the destination.
+        /// </summary>
+        public RouteEx(IMark mark, ViewModel viewmodel, int profileflags, int moreoptions, string routerdb, Navi.Profiles.Truck truck) : this(null, viewmodel)
+        {
+            Mark.Name = mark.Name;
+            Profile = new Navi.Profiles.Profile(profileflags, routerdb, truck) { MoreOptions = (Navi.Profiles.MoreOptionFlags)moreoptions };
+            IEnumerable<IMarkPoint> points = mark is IMarkPoint point ? new[] { point }
+                : mark is Route ? viewmodel?.GetRouteWaypoints(mark) : viewmodel?.GetSegments(mark).SelectMany(s => s);
+            foreach (var p in points ?? Enumerable.Empty<IMarkPoint>())
+                RWPs.Add(new RouteWaypoint { Name = p.Name, Coordinate = p.Coordinate });
+        }
+
+        /// <summary>The name of the last station, where the route leads to.</summary>
+        public string Destination
+        {
+            get => JustStations().LastOrDefault()?.Name;
+            set { var last = JustStations().LastOrDefault(); if (last != null) last.Name = value; }
+        }
+
+        /// <summary>A new route over the stations in reverse order, to be planned again.</summary>
+        public RouteEx CloneReverted()
+        {
+            var copy = new RouteEx(Mark?.Clone as Route, Viewmodel) { RWPs = JustStations().Select(p => (RouteWaypoint)p.Clone).Reverse().ToList() };
+            copy.NeedRecalc = true;
+            return copy;
+        }
+
+        /// <summary>
+        /// The way back over the points of the route; offroad it is planned at once along them
+        /// (straight lines), as for the way back along a track.
+        /// </summary>
+        public IMarkEx GetBackRoute(bool offroad)
+        {
+            var back = CloneReverted();
+            if (offroad)
+                back.ApplyAndCalcOffroadProfile();
+            return back;
+        }
+
+        /// <summary>
+        /// A copy of the route for planning it again from a position (or from the next position
+        /// when null): the start the navigation put in and the stations passed are left out.
+        /// </summary>
+        public IMarkEx GetRecalcRoute(Coordinate from)
+        {
+            var passed = Navi.Status?.LastRwpPosPassed ?? 0;
+            var copy = new RouteEx(Mark?.Clone as Route, Viewmodel) { RWPs = JustStations().Skip(1).Where(p => p.Pos > passed).Select(p => (RouteWaypoint)p.Clone).ToList() };
+            if (from != null)
+                copy.RWPs.Insert(0, new RouteWaypoint { Name = Mark?.Name, Coordinate = from });
+            copy.NeedRecalc = true;
+            return copy;
+        }
+
+        /// <summary>
+        /// When the way to a route starts somewhere along it, the points before the station
+        /// nearest to the location are left out, so that the navigation does not lead back to the
+        /// route's start; only for a route as destination.
+        /// </summary>
+        public void ModifyStartIfAlreadyHalfway(IMarkEx dest, Coordinate location, bool juststations)
+        {
+            if (!(dest is RouteEx) || location == null)
+                return;
+            var candidates = juststations ? JustStations() : RWPs;
+            if (candidates.Count < 2)
+                return;
+            var nearest = candidates.OrderBy(p => Calculations.CalcDistanceMeter(p.Coordinate, location)).First();
+            RWPs.RemoveRange(0, RWPs.IndexOf(nearest));
+        }
+
+        /// <summary>Marks the first point as the start of the route.</summary>
+        public void SetStartInstruction()
+        {
+            if (RWPs.Count == 0)
+                return;
+            RWPs[0].MakeStation();
+            RWPs[0].ManeuverType = LanraVia.Navi.eManeuver.Start;
+        }
+
+        /// <summary>
+        /// Plans the route with the engine of its profile, or restricted offroad (straight lines),
+        /// and keeps the result: the directions become the route points, the calculated line the
+        /// navigation track.
+        /// </summary>
+        public async Task<Navi.NaviStatus> CalculateAsync(ReportProgressDelegate progress, bool restricted)
+        {
+            var navi = restricted ? new Navi.NaviOffroad((Route)Mark, RWPs) : Navi;
+            var status = await navi.CalcRouteAsync(RWPs, Profile, progress);
+            if (status.ResultOk)
+            {
+                Navi = navi;
+                if (navi.ResultDirectons != null)
+                    RWPs = navi.ResultDirectons;
+                var track = navi.ResultTrack ?? new Segment();
+                ((Route)Mark).Navitrack = track.ToBlob();
+                ((Route)Mark).Summary = status.ResultSummary;
+                Track = new Segments { track };
+                NeedRecalc = false;
+                NeedFullsave = true;
+            }
+            return status;
+        }
+
         public EnumsConsts.eDatatypes Datatype => EnumsConsts.eDatatypes.Route;
         public IMark Mark { get; set; }
         public ViewModel Viewmodel { get; set; }

@@ -54,6 +54,7 @@ namespace LanraVia.Db
 
         public bool IsTracks => IsAll(EnumsConsts.eDatatypes.Track);
         public bool IsRoutes => IsAll(EnumsConsts.eDatatypes.Route);
+        public bool IsWaypoints => IsAll(EnumsConsts.eDatatypes.Waypoint);
         public bool IsDbs => IsAll(EnumsConsts.eDatatypes.Database);
         public bool IsFolders => IsAll(EnumsConsts.eDatatypes.Folder);
         public bool IsConnection => IsAll(EnumsConsts.eDatatypes.Connection);
@@ -65,6 +66,9 @@ namespace LanraVia.Db
         public bool IsSingleDrawing => IsSingle && Datatype == EnumsConsts.eDatatypes.Drawing;
         public bool IsSingleCategorie => IsSingle && IsCategories;
         public bool IsSingleMap => IsSingle && Datatype == EnumsConsts.eDatatypes.Map;
+
+        /// <summary>A single waypoint, route or track, which the navigation can lead to.</summary>
+        public bool CanNavigate => IsSingle && (Datatype == EnumsConsts.eDatatypes.Waypoint || Datatype == EnumsConsts.eDatatypes.Route || Datatype == EnumsConsts.eDatatypes.Track);
 
         /// <summary>True when the first mark is not stored yet (Id 0).</summary>
         public bool IsNewMark => MarkFirstItem != null && MarkFirstItem.Id == 0;
@@ -136,12 +140,15 @@ namespace LanraVia.Db
         /// True when the first mark is a waypoint, route, track, drawing or photo that is not
         /// stored yet (Id 0).
         /// </summary>
-        public bool IsBasicDatabaseMarkNew
+        public bool IsBasicDatabaseMarkNew => IsBasicDatabaseMark && MarkFirstItem.Id == 0;
+
+        /// <summary>True when the first mark is a waypoint, route, track, drawing or photo.</summary>
+        public bool IsBasicDatabaseMark
         {
             get
             {
                 var basic = EnumsConsts.eDatatypes.Waypoint | EnumsConsts.eDatatypes.Route | EnumsConsts.eDatatypes.Track | EnumsConsts.eDatatypes.Drawing | EnumsConsts.eDatatypes.Photo;
-                return MarkFirstItem != null && MarkFirstItem.Id == 0 && (Datatype & basic) != 0;
+                return MarkFirstItem != null && (Datatype & basic) != 0;
             }
         }
     }

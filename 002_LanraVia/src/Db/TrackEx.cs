@@ -102,6 +102,27 @@ namespace LanraVia.Db
         }
         bool _newSegmentOnNextPoint;
 
+        /// <summary>
+        /// Logs a position: a first point starts a new segment, any other is taken only when it
+        /// lies at least resolution meters from the last point. With save the point is written to
+        /// the database at once. Returns the point taken, or null.
+        /// </summary>
+        public Trackpoint AppendPoint(Coordinate location, bool firstpoint, int resolution, bool save, Action<Trackpoint> added)
+        {
+            var last = Track.LastOrDefault()?.LastOrDefault();
+            if (!firstpoint && last != null && Calculations.CalcDistanceMeter(last.Coordinate, location) < resolution)
+                return null;
+            var tp = new Trackpoint { Coordinate = location, Fp = firstpoint || last == null, Pos = CountPoints() + 1 };
+            Track.AddPoint(tp);
+            if (save && Viewmodel != null && Mark.Id != 0 && !Viewmodel.IsReadOnly)
+            {
+                tp.IdParent = Mark.Id;
+                Viewmodel.SavePointsAdd(new List<Trackpoint> { tp });
+            }
+            added?.Invoke(tp);
+            return tp;
+        }
+
         public void ClearPoints() => Track.Clear();
 
         public int CountPoints() => Track.Sum(s => s.Count);

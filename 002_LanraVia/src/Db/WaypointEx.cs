@@ -46,6 +46,24 @@ namespace LanraVia.Db
             Viewmodel?.SaveMark(Mark);
         }
 
+        /// <summary>The track of a shared location's positions, when one is kept with it.</summary>
+        public TrackEx SharedLocationTrackEx { get; set; }
+
+        /// <summary>The label of a shared location as last made by GetSharedLabel.</summary>
+        public string SharedLabel { get; private set; }
+
+        /// <summary>
+        /// The label of a shared location from its live service (the one of its Source when
+        /// server is null), or its name; it is kept as SharedLabel.
+        /// </summary>
+        public string GetSharedLabel(Live.ILiveLocation server)
+        {
+            var wp = Mark as Waypoint;
+            server = server ?? Live.LiveLocation.GetServer(wp?.Source);
+            SharedLabel = (server != null && wp != null ? server.GetLabel(wp) : null) ?? Mark?.Name;
+            return SharedLabel;
+        }
+
         public override string ToString() => Mark?.Name;
 
         public int CompareTo(object obj) => string.Compare(Mark?.Name, (obj as IMarkEx)?.Mark?.Name, StringComparison.CurrentCulture);

@@ -73,6 +73,17 @@ namespace LanraVia.Geo
             return Math.Sqrt(dlat * dlat + dlon * dlon);
         }
 
+        public static double CalcDistanceDegree(Coordinate c1, Coordinate c2) => CalcDistDegreeQuick(c1.Latitude, c1.Longitude, c2.Latitude, c2.Longitude);
+
+        /// <summary>
+        /// The map centre that shows a position ahead of it: a quarter of the visible height
+        /// forward along the course, so the position sits in the lower part of the view.
+        /// </summary>
+        public static Coordinate CenterForward(Coordinate location, double course, LocationArea detail)
+        {
+            return CalcPointDistCourse(location, detail.Height / 4 * MeterPerDegree, course);
+        }
+
         /// <summary>Initial course from c1 to c2, 0 to 360 degrees.</summary>
         public static double CalcCourse(Coordinate c1, Coordinate c2)
         {

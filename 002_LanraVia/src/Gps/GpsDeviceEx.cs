@@ -17,6 +17,11 @@ namespace LanraVia.Gps
             ID = DbExtensions.NewRandomID;
         }
 
+        /// <summary>The record of a GPS provider: its name, info, source and state.</summary>
+        public GpsDeviceEx(IGpsDataProvider provider) : this(new GpsDevice { Name = provider.Name, Info = provider.Info, Source = provider.Source, Summary = provider.StatusText })
+        {
+        }
+
         public EnumsConsts.eDatatypes Datatype => EnumsConsts.eDatatypes.GpsDevice;
         public IMark Mark { get; set; }
         public ViewModel Viewmodel { get; set; }

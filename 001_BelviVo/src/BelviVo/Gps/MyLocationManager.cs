@@ -308,7 +308,7 @@ namespace BelviVo.Gps
 
             // The track is saved but kept as TrackLog. A reconnect continues it, and ConnectGps
             // makes its next point start a new segment.
-            StatsManager.UpdateTrackStatistic(this.TrackLog);
+            StatsManager.UpdateTrackStatistic(this.TrackLog.Mark, this.TrackLog.Track);
             this.TrackLog.Save(false);
             QvxApp.CommandManager.UpdateAfterChange(new Selection(this.TrackLog), null, WhatsChanging.Content);
         }
@@ -359,7 +359,7 @@ namespace BelviVo.Gps
 
                     if (this.TrackLog == null)
                     {
-                        var curDb = QvxApp.DatabaseFactory.StandardDb(DefaultDbs.DbType.CurrentDatabase);
+                        var curDb = QvxApp.DatabaseFactory.StandardDb(DefaultDbs.DbType.GpsOnline);
                         var track = curDb.GetOnlineTrack(QvxApp.Settings.Gps.TracklogPrefix, true);
                         this.TrackLog = new TrackEx(track, curDb);
 
@@ -367,7 +367,7 @@ namespace BelviVo.Gps
                         // own-track style, is saved and is announced as a new mark.
                         if (track.Color1 == 0)
                         {
-                            DefaultStyles.ApplyDefaultStyle(DefaultStyles.StyleTypes.TrackMyself, track);
+                            DefaultStyles.ApplyDefaultStyle(DefaultStyles.StyleTypes.TracklogStyle, track);
                             this.TrackLog.Save(false);
                             await QvxApp.CommandManager.UpdateAfterNew(new Selection(this.TrackLog), false);
                         }
@@ -846,9 +846,9 @@ namespace BelviVo.Gps
             mob.Coordinate = this.Location;
             mob.Datetime = DateTime.UtcNow;
             await QvxApp.Settings.Gps.SetWaypointNameAsync(mob);
-            DefaultStyles.ApplyDefaultStyle(DefaultStyles.StyleTypes.PointMyself, mob); // special style
+            DefaultStyles.ApplyDefaultStyle(DefaultStyles.StyleTypes.MobStyle, mob); // special style
             var n = new WaypointEx(mob, null);
-            await QvxApp.DatabaseFactory.CheckStandardDbAndTable(n, DefaultDbs.DbType.CurrentDatabase, DefaultDbs.GetTable(DefaultDbs.TableType.POIs));
+            await QvxApp.DatabaseFactory.CheckStandardDbAndTable(n, DefaultDbs.DbType.GpsOnline, DefaultDbs.GetTable(DefaultDbs.TableType.Mobs));
             QvxApp.XplorerManager.InfoDialogs.ShowDetailsFor(n, onCompleteEdit, AppResources.NewMarkHintLocation, null, null, null);
         }
 
@@ -998,7 +998,7 @@ namespace BelviVo.Gps
             try
             {
                 Waypoint wp = QvxApp.MapsManager.Active._mapControlQvm3.CursorLocation.ToWp(GetStringById(33006));
-                DefaultStyles.ApplyDefaultStyle(DefaultStyles.StyleTypes.PointTarget, wp);
+                DefaultStyles.ApplyDefaultStyle(DefaultStyles.StyleTypes.WaypointStyle, wp);
                 await this.NaviManagerCreate.CalculateRouteAsync(new WaypointEx(wp, null), false);
             }
             catch (Exception)

@@ -367,13 +367,13 @@ namespace BelviVo.Gps
                     _gobackRoute.RWPs.RemoveAt(0);
                 }
 
-                await QvxApp.DatabaseFactory.CheckStandardDbAndTable(activecopy, DefaultDbs.DbType.TrackAndRoutes, DefaultDbs.GetTable(DefaultDbs.TableType.Active));
+                await QvxApp.DatabaseFactory.CheckStandardDbAndTable(activecopy, DefaultDbs.DbType.GpsOnline, DefaultDbs.GetTable(DefaultDbs.TableType.ActiveRoute));
 
                 // The existing prefix is stripped so repeated recalculations never stack it. For
                 // example, "(@Recalc) Home" stays "(@Recalc) Home".
                 activecopy.Mark.Name = "(@Recalc) " + dest.Mark.Name.Replace("(@Recalc) ", "");
                 activecopy.Mark.Flags |= RecalcRouteFlag; // mark as recalc for now
-                DefaultStyles.ApplyDefaultStyle(DefaultStyles.StyleTypes.Route, activecopy.Mark);
+                DefaultStyles.ApplyDefaultStyle(DefaultStyles.StyleTypes.ActiveRouteStyle, activecopy.Mark);
 
                 // The route is calculated without a dialog and started only when the result is OK.
                 // On failure the previous navigation stays active.

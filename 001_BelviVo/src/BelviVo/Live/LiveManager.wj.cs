@@ -223,7 +223,7 @@ namespace BelviVo.Live
 		{
 			var mainWindow = QvxApp.MainWindow as BelviVo.UI.MainWindow;
 
-			if (AppInfo.HasFeatureAccess())
+			if (!AppInfo.HasFeatureAccess())
 			{
 				mainWindow.ShowStatus("", eReportStatus.None, 0);
 				return;

@@ -128,32 +128,13 @@ namespace BelviVo.Live
 
                 if (QvxApp.DatabaseFactory != null)
                 {
-                    var dt = wp.Datetime;
-
-                    var ok2 = await WaypointQueryPresenter.CheckQueryDb();
-
-                    if (!ok2.Ok)
-                    {
-                        reportprogress("Query form" + " " + ok2.Message, eReportStatus.error);
-                        // A failed query database check ends the whole lookup, and stops saved
-                        // before it stay stored.
-                        return;
-                    }
-
-                    wp.Name = "Query form" + " " + wp.Name.TakaSte();
-
-                    // The time read before renaming is written back before saving, so the stored
-                    // stop keeps the time the service reported.
-                    wp.Datetime = dt;
-                    var route = wp.Save();
-
-                    LanraVia.Db.Style.DefaultStyles.ApplyDefaultStyle(DefaultStyles.StyleTypes.agentshort, route);
-
-                    var mex = DbHelper.NewMarkEx(route, QvxApp.ViewModel, QvxApp.DbOperations, null);
-                    var chkOk = await QvxApp.DbOperations.CheckStandardDbAndTable(mex, DefaultDbs.DbType.errorIntegrity);
-                    // The queue call runs on a worker thread, and the rest of the loop does not
-                    // return to the captured context.
-                    await Task.Run(() => QvxApp.DbOperations.Queue(eQueueType.add, mex, true)).ConfigureAwait(false);
+                    // The stop is stored with the shared locations, in the style of a shared
+                    // position, and announced as a new mark.
+                    LanraVia.Db.Style.DefaultStyles.ApplyDefaultStyle(DefaultStyles.StyleTypes.SharedIconStyle, wp);
+                    var mex = new WaypointEx(wp, null);
+                    await QvxApp.DatabaseFactory.CheckStandardDbAndTable(mex, DefaultDbs.DbType.SharedLocations, DefaultDbs.GetTable(DefaultDbs.TableType.SharedLocations));
+                    await mex.Save(true);
+                    await QvxApp.CommandManager.UpdateAfterNew(new Selection(mex), false);
                 }
                 else
                 {
