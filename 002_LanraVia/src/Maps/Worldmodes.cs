@@ -1,15 +1,6 @@
 namespace LanraVia.Maps
 {
     /// <summary>
-<<<<<<< HEAD
-    /// How the map world is shown: the usual flat map, the 3-D globe, or a virtual world.
-    /// </summary>
-    public enum Worldmodes
-    {
-        Usual,
-        Globe,
-        Virtual
-=======
     /// How a map window shows the world: flat (the usual 2-D map), as a globe (3-D), or as a
     /// virtual world of bitmap maps. The other names are those the windows use for the same modes.
     /// </summary>
@@ -23,6 +14,5 @@ namespace LanraVia.Maps
         View3d = Globe,
         World = Globe,
         Virtual = 2,
->>>>>>> sylanor
     }
 }
