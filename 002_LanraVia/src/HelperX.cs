@@ -178,24 +178,10 @@ namespace LanraVia
         /// <summary>Opaque blue as an ARGB int.</summary>
         public const int ColorBlue = unchecked((int)0xFF0000FF);
 
-        /// <summary>The file name with the current time before its extension ("a.db" gives "a_20240131_154500.db").</summary>
-        public static string AddNowToFilename(string filename)
-        {
-            return System.IO.Path.GetFileNameWithoutExtension(filename) + "_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + System.IO.Path.GetExtension(filename);
-        }
-
         /// <summary>A date as text: for a file name (year-month-day) or in the current culture's short form.</summary>
         public static string DateToString(DateTime date, bool forfilename)
         {
             return forfilename ? date.ToString("yyyy-MM-dd") : date.ToString("d");
-        }
-
-        /// <summary>The name with every character a file name can't hold replaced by '_'.</summary>
-        public static string ProperFilename(string name)
-        {
-            foreach (var c in System.IO.Path.GetInvalidFileNameChars())
-                name = name.Replace(c, '_');
-            return name;
         }
 
         /// <summary>The assembly's version as text.</summary>

@@ -139,8 +139,6 @@ namespace LanraVia.Db
         /// <summary>Set once a change of this selection was recorded for undo.</summary>
         public bool HasUndoPoint { get; set; }
 
-        public bool IsWaypoints => IsAll(EnumsConsts.eDatatypes.Waypoint);
-
         public bool IsInternalLayer => Count > 0 && this.All(m => DbHelper.IsInternalLayer(m.Mark));
 
         public bool IsGpsDeviceList => Count > 0 && this.All(m => m.Mark is GpsDeviceListItem);
