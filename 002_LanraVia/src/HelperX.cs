@@ -283,7 +283,7 @@ namespace LanraVia
         /// <summary>Turns each word of s that starts with prefix into an html link.</summary>
         public static void ReplaceLinkHtml(ref string s, string prefix)
         {
-            if (string.IsNullOrEmpty(s)) return;
+            if (string.IsNullOrEmpty(s) || string.IsNullOrEmpty(prefix)) return;
             var words = s.Split(' ');
             for (int i = 0; i < words.Length; i++)
             {
@@ -312,6 +312,5 @@ namespace LanraVia
             else if (value > closest && i < ascending.Count - 1) fraction = -(value - closest) / (ascending[i + 1] - closest);
             return closest;
         }
-
     }
 }

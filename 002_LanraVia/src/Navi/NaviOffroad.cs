@@ -30,22 +30,20 @@ namespace LanraVia.Navi
 
         /// <summary>
         /// Joins the points by straight lines: the directions are copies of the points (first the
-        /// start, last the destination), the track their coordinates.
+        /// start, last the destination) with their meters from the start, the track their
+        /// coordinates.
         /// </summary>
         public static void QuickCalc(List<RouteWaypoint> rwps, Profile profile, ReportProgressDelegate progress, ref NaviStatus status, ref List<RouteWaypoint> directions, ref Segment track)
         {
             directions = rwps.Select(p => (RouteWaypoint)p.Clone).ToList();
+            double meters = 0;
             for (int i = 0; i < directions.Count; i++)
             {
+                if (i > 0) meters += Calculations.CalcDistanceMeter(directions[i - 1].Coordinate, directions[i].Coordinate);
+                directions[i].TotalMeters = meters;
                 directions[i].ManeuverType = i == 0 ? eManeuver.Start : i == directions.Count - 1 ? eManeuver.Destination : eManeuver.IntermidiateDest;
             }
             track = new Segment(rwps.Select(p => p.Coordinate));
-
-            double meters = 0;
-            for (int i = 1; i < rwps.Count; i++)
-            {
-                meters += Calculations.CalcDistanceMeter(rwps[i - 1].Coordinate, rwps[i].Coordinate);
-            }
             status.TotalDistMeter = meters;
             status.ResultSummary = Units.ToStringDist(meters);
             status.IsBusy = false;

@@ -1,0 +1,145 @@
+using System;
+using System.IO;
+using System.Linq;
+using LanraVia.Db;
+using LanraVia.Geo;
+using SQLite;
+using Xunit;
+using static LanraVia.Db.EnumsConsts;
+
+namespace LanraVia.Tests
+{
+    public class DatabaseTests : IDisposable
+    {
+        readonly string _dir = Path.Combine(Path.GetTempPath(), "lanravia-db-" + Guid.NewGuid().ToString("N"));
+
+        public DatabaseTests()
+        {
+            Directory.CreateDirectory(_dir);
+            // the LanraVia host names its default categories by a fixed pattern, not from the texts
+            PlatformDependant.IsLanraVia = true;
+        }
+
+        public void Dispose()
+        {
+            try { Directory.Delete(_dir, true); } catch (IOException) { }
+        }
+
+        ViewModel Open(string file)
+        {
+            var path = Path.Combine(_dir, file);
+            return new ViewModel(new SQLiteConnectionEx(path, false), path, Path.GetFileNameWithoutExtension(path),
+                eDatatypes.Waypoint | eDatatypes.Route | eDatatypes.RouteWP | eDatatypes.Track | eDatatypes.Trackpoint);
+        }
+
+        [Fact]
+        public async System.Threading.Tasks.Task StoresListsRenamesAndDeletesMarks()
+        {
+            var vm = Open("mydata.qvmdb");
+            Assert.False(vm.CantUse);
+            var wpcat = vm.GetOrCreateCategorie(eDatatypes.Waypoint);
+            var wp = new Waypoint { Name = "Summit", IdCat = wpcat.Id, Lat = 47.42, Lon = 10.98 };
+            vm.SaveWaypoint(wp);
+
+            var route = new RouteEx(new Route { Name = "Tour", IdCat = vm.GetOrCreateCategorie(eDatatypes.Route).Id }, vm);
+            route.AddRouteWp(new RouteWaypoint { Name = "Start", Lat = 47.0, Lon = 11.0 });
+            route.AddRouteWp(new RouteWaypoint { Name = "End", Lat = 47.1, Lon = 11.1 });
+            await route.Save(true);
+
+            var track = new TrackEx(new Track { Name = "Walk", IdCat = vm.GetOrCreateCategorie(eDatatypes.Track).Id }, vm);
+            track.AddPoint(new Trackpoint { Lat = 47.0, Lon = 11.0 });
+            track.AddPoint(new Trackpoint { Lat = 47.001, Lon = 11.001 });
+            track.AddPoint(new Trackpoint { Lat = 47.002, Lon = 11.002 });
+            await track.Save(true);
+
+            // a second connection to the same file sees what was stored
+            var again = Open("mydata.qvmdb");
+            var stored = again.GetWaypoints(0).Single();
+            Assert.Equal("Summit", stored.Name);
+            Assert.Equal(47.42, stored.Lat, 6);
+            var storedroute = again.GetRoutes(0).Single();
+            Assert.Equal(new[] { "Start", "End" }, new RouteEx(storedroute, again).RWPs.Select(p => p.Name));
+            Assert.Equal(3, new TrackEx(again.GetTracks(0).Single(), again).CountPoints());
+
+            Rename.RenameSelection(new IMark[] { stored }, new Rename { Prefix = "Peak ", Start = 1, Increment = 1 });
+            again.SaveWaypoint(stored);
+            Assert.Equal("Peak 1", Open("mydata.qvmdb").GetWaypoints(0).Single().Name);
+
+            again.DeleteItem(stored, DeleteMode.Delete);
+            Assert.Empty(Open("mydata.qvmdb").GetWaypoints(0));
+        }
+
+        [Fact]
+        public void UndoBringsBackTheEditedPoints()
+        {
+            var track = new TrackEx(new Track { Name = "Edit" }, null);
+            track.AddPoint(new Trackpoint { Lat = 1, Lon = 1 });
+            track.AddPoint(new Trackpoint { Lat = 2, Lon = 2 });
+
+            UndoEdit.SaveUndoState(track);
+            track.AddPoint(new Trackpoint { Lat = 3, Lon = 3 });
+            Assert.Equal(3, track.CountPoints());
+
+            Assert.True(track.Undo.UndoLast());
+            Assert.Equal(2, track.CountPoints());
+            Assert.False(track.Undo.CanUndo);
+        }
+    }
+}
+
+namespace LanraVia.Tests
+{
+    public class DatabaseRulesTests : IDisposable
+    {
+        readonly string _dir = Path.Combine(Path.GetTempPath(), "lanravia-rules-" + Guid.NewGuid().ToString("N"));
+
+        public DatabaseRulesTests()
+        {
+            Directory.CreateDirectory(_dir);
+            PlatformDependant.IsLanraVia = true;
+        }
+
+        public void Dispose()
+        {
+            try { Directory.Delete(_dir, true); } catch (IOException) { }
+        }
+
+        [Fact]
+        public void AnEmptyFileBecomesANewDatabase()
+        {
+            var path = Path.Combine(_dir, "empty.qvmdb");
+            File.WriteAllBytes(path, new byte[0]);
+            var vm = new ViewModel(new SQLiteConnectionEx(path, false), path, "empty", eDatatypes.Waypoint);
+            Assert.False(vm.CantUse);
+            Assert.True(vm.IsNewDb);
+            vm.SaveWaypoint(new Waypoint { Name = "First", IdCat = vm.GetOrCreateCategorie(eDatatypes.Waypoint).Id });
+            Assert.Single(vm.GetWaypoints(0));
+        }
+
+        [Fact]
+        public void ADatabaseOfANewerVersionIsRefused()
+        {
+            var path = Path.Combine(_dir, "newer.qvmdb");
+            var conn = new SQLiteConnectionEx(path, false);
+            new ViewModel(conn, path, "newer", eDatatypes.Waypoint);
+            conn.Execute("PRAGMA user_version = 99999");
+
+            var vm = new ViewModel(new SQLiteConnectionEx(path, false), path, "newer", eDatatypes.Waypoint);
+            Assert.True(vm.CantUse);
+            Assert.False(string.IsNullOrEmpty(vm.CantUseReason));
+        }
+
+        [Fact]
+        public void AFileNameInUseGetsTheNextNumber()
+        {
+            var file = Path.Combine(_dir, "track.gpx");
+            Assert.Equal(file, Files.HelperFiles.RenumberFileIfExist(file, out var none));
+            Assert.Equal("", none);
+
+            File.WriteAllText(file, "");
+            File.WriteAllText(Path.Combine(_dir, "track_1.gpx"), "");
+            Assert.Equal(Path.Combine(_dir, "track_2.gpx"), Files.HelperFiles.RenumberFileIfExist(file, out var message));
+            Assert.NotEqual("", message);
+        }
+    }
+}
