@@ -9,7 +9,7 @@ namespace BelviVo.Native
     /// </summary>
     public static class Recycle
     {
-        public static void wHo(object path)
+        public static void jUd(object path)
         {
             string p = (string)path;
             if (!File.Exists(p) && !Directory.Exists(p)) return;
@@ -38,6 +38,6 @@ namespace BelviVo.Native
                 Directory.Move(p, Path.Combine(files, target));
         }
 
-        public static void KOn(object path) => wHo(path);
+        public static void KOn(object path) => jUd(path);
     }
 }
