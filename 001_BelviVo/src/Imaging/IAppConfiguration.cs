@@ -1,8 +1,8 @@
 using Eto.Forms;
 using LanraVia.Db;
-using LanraVia.Db.DefaultDbs;
+using static LanraVia.Db.DefaultDbs;
 using LanraVia.Navi.Profiles;
-using LanraVia.Packages.QvFiles;
+using static LanraVia.Packages.QvFiles;
 using LanraVia.Search;
 using LanraVia.User;
 using System.Collections.Generic;

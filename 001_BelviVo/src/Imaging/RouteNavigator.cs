@@ -3,7 +3,6 @@ using LanraVia.Db;
 using LanraVia.Geo;
 using LanraVia.Localization;
 using LanraVia.Navi;
-using LanraVia.Navi.Normalizers;
 using LanraVia.Navi.Profiles;
 using System;
 using System.Collections.Generic;

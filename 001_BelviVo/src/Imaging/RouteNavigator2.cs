@@ -97,6 +97,14 @@ namespace Imaging
 			cb(_status);
 		}
 
+		/// <summary>
+		/// This navigator calculates only through CalcRouteAsync.
+		/// </summary>
+		public void CalcRoute(List<RouteWaypoint> rwps, Profile profile)
+		{
+			throw new NotSupportedException();
+		}
+
 		public async Task<NaviStatus> CalcRouteAsync(List<RouteWaypoint> rwps, Profile profile, ReportProgressDelegate progress)
 		{
 			this.rwps = rwps;

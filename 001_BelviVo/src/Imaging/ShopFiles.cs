@@ -4,7 +4,7 @@ using System.Linq;
 using LanraVia;
 using LanraVia.Geo;
 using LanraVia.Localization;
-using LanraVia.Packages.QvFiles;
+using static LanraVia.Packages.QvFiles;
 using BelviVo;
 
 namespace Imaging

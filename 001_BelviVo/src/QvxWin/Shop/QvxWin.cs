@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using LanraVia.Localization;
-using LanraVia.Packages.QvFiles;
+using static LanraVia.Packages.QvFiles;
 
 namespace QvxWin.Shop {
 	public class MyPurchases {
