@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using LanraVia.DeveloperAPI;
 using LanraVia.User;
 using System;
 using System.Linq;
@@ -18,10 +17,10 @@ namespace Imaging
             // its prefix and its suffix.
             return await RemoveDeviceAsync(new ClientMachine
             {
-                Fingerprint = deviceid.Join(),
+                Fingerprint = deviceid.Join,
                 Mashinename = mashinename,
-                Os = deviceid.Prefix(),
-                Lang = deviceid.Suffix()
+                Os = deviceid.Prefix,
+                Lang = deviceid.Suffix
             });
 
         }

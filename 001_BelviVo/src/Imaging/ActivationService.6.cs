@@ -39,7 +39,7 @@ namespace Imaging
         {
             // Segments are joined with commas and then escaped as a whole, so commas reach the
             // server percent-encoded.
-            var localisation = Uri.EscapeDataString(String.Join(",", deviceid.Segments()));
+            var localisation = Uri.EscapeDataString(String.Join(",", deviceid.Segments));
             var query = String.Format("gbs/search/1/combined?atlocation={0}&key={1}", localisation, LicenseSource);
             var res = await HelperWeb.DownloadAsyncPost(StringTable.Lookup(215106), query, StringTable.Lookup(215184));
             if (!res.IsOk)

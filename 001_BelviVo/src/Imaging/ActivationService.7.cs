@@ -20,17 +20,17 @@ namespace Imaging
 			{
 				return new List<ModuleLicense>();
 			}
-			// One batched activation query covers every licence, keyed by the joined Vehicleid
+			// One batched activation query covers every licence, keyed by the joined licence ids
 			// values.
-			string codes = string.Join((string)StringResources.Lookup(12044), serials.Select((ModuleLicense _) => _.Vehicleid));
+			string codes = string.Join((string)StringResources.Lookup(12044), serials.Select((ModuleLicense _) => _.Id));
 			ModuleActivation[] orderList = await QueryAsync<ModuleActivation[]>(StringResources.Lookup(215656), codes);
 			foreach (ModuleLicense item2 in serials)
 			{
 				ModuleLicense item = item2;
-				// Activations are matched to each licence by Vehicleid, so a licence with no
+				// Activations are matched to each licence by its id, so a licence with no
 				// matching activation, or a failed activation query, gets an empty list rather
 				// than null.
-				item.SetActivations((orderList == null) ? new List<ModuleActivation>() : orderList.Where((ModuleActivation _) => _.Vehicleid == item.Vehicleid).ToList());
+				item.SetActivations((orderList == null) ? new List<ModuleActivation>() : orderList.Where((ModuleActivation _) => _.ModuleId == item.Id).ToList());
 				// Lock state takes precedence: any nonzero Locked gives one status regardless of
 				// the key, and only unlocked licences are split by KeyValidator.IsValidKey.
 				item.OrderStatus = (string)((item.Locked == 0) ? (KeyValidator.IsValidKey(item.Serial) ? StringResources.Lookup(14020) : StringResources.Lookup(14040)) : StringResources.Lookup(14076));

@@ -8,246 +8,100 @@ namespace Imaging
 {
 	internal partial class ActivationService
 	{
-		[AsyncStateMachine(typeof(ActivationService.AuthenticateStateMachine))]
 		internal static Task<int> AuthenticateAsync(object a, int b)
 		{
-            // State -1 marks the machine as not yet started. The first MoveNext begins at the top
-            // of the body. Every entry point below uses the same -1 start value.
-            AuthenticateStateMachine stateMachine = new()
-            {
-                Builder = AsyncTaskMethodBuilder<int>.Create(),
-                auth = (LanraVia.User.Authentification)a,
-                jtlkunde = b,
-                State = -1
-            };
-            // The builder is copied to a local so Start gets its own receiver. Start runs MoveNext
-            // on the calling thread up to the first await that has not already completed. Any code
-            // before that await therefore runs before this method returns.
-            AsyncTaskMethodBuilder<int> builder = stateMachine.Builder;
-			builder.Start<AuthenticateStateMachine>(ref stateMachine);
-			// The Task is read from the struct's field after Start, not from the local copy. The
-			// machine completes the builder stored in its own field, so that field is the one that
-			// carries the result.
-			return stateMachine.Builder.Task;
+			// The body of this call is the async method it hands on to.
+			return AuthenticateAsync((LanraVia.User.Authentification)a, b);
 		}
 
-		[AsyncStateMachine(typeof(ActivationService.ClientUploadMachine))]
 		private static Task<int> InitializeClientAsync(object a)
 		{
-            ClientUploadMachine stateMachine = new()
-            {
-                builder = AsyncTaskMethodBuilder<int>.Create(),
-                client = (UserAccount)a,
-                state = -1
-            };
-            AsyncTaskMethodBuilder<int> builder = stateMachine.builder;
-			builder.Start<ClientUploadMachine>(ref stateMachine);
-			return stateMachine.builder.Task;
+			// The body of this call is the async method it hands on to.
+			return CreateNewClient((UserAccount)a);
 		}
 
-		[AsyncStateMachine(typeof(ActivationService.ClientSubmitter))]
 		private static Task<int> ShutdownClientAsync(object a)
 		{
-            ClientSubmitter stateMachine = new()
-            {
-                Builder = AsyncTaskMethodBuilder<int>.Create(),
-                client = (UserAccount)a,
-                State = -1
-            };
-            AsyncTaskMethodBuilder<int> builder = stateMachine.Builder;
-			builder.Start<ClientSubmitter>(ref stateMachine);
-			return stateMachine.Builder.Task;
+			// The body of this call is the async method it hands on to.
+			return updateuserdata((UserAccount)a);
 		}
 
-		[AsyncStateMachine(typeof(ActivationService.CustomerRegistrationStateMachine))]
 		internal static Task<bool> ValidatePersonalDataAsync(object a, object b)
 		{
-            CustomerRegistrationStateMachine stateMachine = new()
-            {
-                Builder = AsyncTaskMethodBuilder<bool>.Create(),
-                personaldata = (ClientActivation)a,
-                auth = (LanraVia.User.Authentification)b,
-                State = -1
-            };
-            AsyncTaskMethodBuilder<bool> builder = stateMachine.Builder;
-			builder.Start<CustomerRegistrationStateMachine>(ref stateMachine);
-			return stateMachine.Builder.Task;
+			// The body of this call is the async method it hands on to.
+			return RegisterCustomerAsync((ClientActivation)a, (LanraVia.User.Authentification)b);
 		}
 
-		[AsyncStateMachine(typeof(ActivationService.DeviceInfoStateMachine))]
 		internal static Task<ClientMachine> RegisterDeviceAsync(object a, object b)
 		{
-            DeviceInfoStateMachine stateMachine = new()
-            {
-                Builder = AsyncTaskMethodBuilder<ClientMachine>.Create(),
-                deviceid = (TokenPath)a,
-                creator = (string)b,
-                State = -1
-            };
-            AsyncTaskMethodBuilder<ClientMachine> builder = stateMachine.Builder;
-			builder.Start<DeviceInfoStateMachine>(ref stateMachine);
-			return stateMachine.Builder.Task;
+			// The body of this call is the async method it hands on to.
+			return isCellar((string)b, (TokenPath)a);
 		}
 
-		[AsyncStateMachine(typeof(ActivationService.LoadModuleStateMachine))]
 		internal static Task<ModuleLicense> LoadModuleAsync(object a)
 		{
-            LoadModuleStateMachine stateMachine = new()
-            {
-                Builder = AsyncTaskMethodBuilder<ModuleLicense>.Create(),
-                devicerecord = (ClientMachine)a,
-                State = -1
-            };
-            AsyncTaskMethodBuilder<ModuleLicense> builder = stateMachine.Builder;
-			builder.Start<LoadModuleStateMachine>(ref stateMachine);
-			return stateMachine.Builder.Task;
+			// The body of this call is the async method it hands on to.
+			return LoadModuleAsync((ClientMachine)a);
 		}
 
-		[AsyncStateMachine(typeof(ActivationService.DeviceLookup))]
 		private static Task<ClientMachine> FindDeviceAsync(object a)
 		{
-            DeviceLookup stateMachine = new()
-            {
-                Builder = AsyncTaskMethodBuilder<ClientMachine>.Create(),
-                deviceid = (TokenPath)a,
-                State = -1
-            };
-            AsyncTaskMethodBuilder<ClientMachine> builder = stateMachine.Builder;
-			builder.Start<DeviceLookup>(ref stateMachine);
-			return stateMachine.Builder.Task;
+			// The body of this call is the async method it hands on to.
+			return FindClientMachine((TokenPath)a);
 		}
 
-		[AsyncStateMachine(typeof(ActivationService.DeviceUploadMachine))]
 		private static Task<int> RenameDeviceAsync(object a, object b)
 		{
-            DeviceUploadMachine stateMachine = new()
-            {
-                builder = AsyncTaskMethodBuilder<int>.Create(),
-                deviceid = (TokenPath)a,
-                mashinename = (string)b,
-                state = -1
-            };
-            AsyncTaskMethodBuilder<int> builder = stateMachine.builder;
-			builder.Start<DeviceUploadMachine>(ref stateMachine);
-			return stateMachine.builder.Task;
+			// The body of this call is the async method it hands on to.
+			return UploadDevice((TokenPath)a, (string)b);
 		}
 
-		[AsyncStateMachine(typeof(ActivationService.DeviceRecordSaveMachine))]
 		private static Task<int> RemoveDeviceAsync(object a)
 		{
-            DeviceRecordSaveMachine stateMachine = new()
-            {
-                builder = AsyncTaskMethodBuilder<int>.Create(),
-                devicerecord = (ClientMachine)a,
-                state = -1
-            };
-            AsyncTaskMethodBuilder<int> builder = stateMachine.builder;
-			builder.Start<DeviceRecordSaveMachine>(ref stateMachine);
-			return stateMachine.builder.Task;
+			// The body of this call is the async method it hands on to.
+			return RemoveDeviceAsync((ClientMachine)a);
 		}
 
-		[AsyncStateMachine(typeof(ActivationService.SaveModulesMachine))]
 		internal static Task SyncPersonalDataAsync(object a, object b)
 		{
-            SaveModulesMachine stateMachine = new()
-            {
-                Builder = CreateBuilder(),
-                personaldata = (ClientActivation)a,
-                State = -1
-            };
-            AsyncTaskMethodBuilder builder = stateMachine.Builder;
-			builder.Start<SaveModulesMachine>(ref stateMachine);
-			return stateMachine.Builder.Task;
+			// The body of this call is the async method it hands on to.
+			return SaveModulesAsync((ClientActivation)a);
 		}
 
-		[AsyncStateMachine(typeof(ActivationService.ActivationStateMachine))]
 		internal static Task<string> GenerateActivationKeyAsync(object a, object b, object c)
 		{
-            ActivationStateMachine stateMachine = new()
-            {
-                Builder = AsyncTaskMethodBuilder<string>.Create(),
-                serialno = (string)a,
-                qvarticleno = (string)b,
-                personaldata = (ClientActivation)c,
-                State = -1
-            };
-            AsyncTaskMethodBuilder<string> builder = stateMachine.Builder;
-			builder.Start<ActivationStateMachine>(ref stateMachine);
-			return stateMachine.Builder.Task;
+			// The body of this call is the async method it hands on to.
+			return QplugClick((string)b, (string)a, (ClientActivation)c);
 		}
 
-		[AsyncStateMachine(typeof(ActivationService.CanActivateModuleState))]
 		internal static Task<bool> CanActivateModuleAsync(object a, int b, int c, List<ModuleLicense> d)
 		{
-            CanActivateModuleState stateMachine = new()
-            {
-                Builder = AsyncTaskMethodBuilder<bool>.Create(),
-                module = (ModuleLicense)a,
-                clientid = b,
-                deviceid = c,
-                State = -1
-            };
-            AsyncTaskMethodBuilder<bool> builder = stateMachine.Builder;
-			builder.Start<CanActivateModuleState>(ref stateMachine);
-			return stateMachine.Builder.Task;
+			// The body of this call is the async method it hands on to.
+			return CanActivateModuleAsync((ModuleLicense)a, b, c, d);
 		}
 
-		[AsyncStateMachine(typeof(ActivationService.ModuleListSyncStateMachine))]
 		internal static Task SaveModulesAsync(List<ModuleLicense> a)
 		{
-            ModuleListSyncStateMachine stateMachine = new()
-            {
-                Builder = AsyncTaskMethodBuilder.Create(),
-                modules = a,
-                State = -1
-            };
-            AsyncTaskMethodBuilder builder = stateMachine.Builder;
-			builder.Start<ModuleListSyncStateMachine>(ref stateMachine);
-			return stateMachine.Builder.Task;
+			// The body of this call is the async method it hands on to.
+			return SyncModuleListAsync(a);
 		}
 
-		[AsyncStateMachine(typeof(ActivationService.ActivateDeviceStateMachine))]
 		private static Task ActivateDeviceAsync(object a, int b, int c)
 		{
-            ActivateDeviceStateMachine stateMachine = new()
-            {
-                module = (ModuleLicense)a,
-                State = -1,
-                clientid = b,
-                deviceid = c,
-                Builder = CreateBuilder()
-            };
-            AsyncTaskMethodBuilder builder = stateMachine.Builder;
-			builder.Start<ActivateDeviceStateMachine>(ref stateMachine);
-			return stateMachine.Builder.Task;
+			// The body of this call is the async method it hands on to.
+			return UpdateModuleVersion((ModuleLicense)a, b, c);
 		}
 
-		[AsyncStateMachine(typeof(ActivationService.DeactivateStateMachine))]
 		private static Task<int> DeactivateAsync(object a)
 		{
-            DeactivateStateMachine stateMachine = new()
-            {
-                Builder = AsyncTaskMethodBuilder<int>.Create(),
-                activation = (ModuleActivation)a,
-                State = -1
-            };
-            AsyncTaskMethodBuilder<int> builder = stateMachine.Builder;
-			builder.Start<DeactivateStateMachine>(ref stateMachine);
-			return stateMachine.Builder.Task;
+			// The body of this call is the async method it hands on to.
+			return InitActivationInDb((ModuleActivation)a);
 		}
 
-		[AsyncStateMachine(typeof(ActivationService.ClientSerialsStateMachine))]
 		internal static Task<List<ModuleLicense>> GetModulesAsync(int a)
 		{
-            ClientSerialsStateMachine stateMachine = new()
-            {
-                Builder = AsyncTaskMethodBuilder<List<ModuleLicense>>.Create(),
-                clientid = a,
-                State = -1
-            };
-            AsyncTaskMethodBuilder<List<ModuleLicense>> builder = stateMachine.Builder;
-			builder.Start<ClientSerialsStateMachine>(ref stateMachine);
-			return stateMachine.Builder.Task;
+			// The body of this call is the async method it hands on to.
+			return GetClientSerialsAsync(a);
 		}
 
 		/// <summary>
@@ -275,118 +129,52 @@ namespace Imaging
 			return list;
 		}
 
-		[AsyncStateMachine(typeof(ActivationService.CountActivationsStateMachine))]
 		public static Task<int> CountActivationsAsync(object a)
 		{
-            CountActivationsStateMachine stateMachine = new()
-            {
-                builder = AsyncTaskMethodBuilder<int>.Create(),
-                module = (ModuleLicense)a,
-                state = -1
-            };
-            AsyncTaskMethodBuilder<int> builder = stateMachine.builder;
-			builder.Start<CountActivationsStateMachine>(ref stateMachine);
-			return stateMachine.builder.Task;
+			// The body of this call is the async method it hands on to.
+			return updatemoduleusage((ModuleLicense)a);
 		}
 
-		[AsyncStateMachine(typeof(ActivationService.FindModuleStateMachine))]
 		private static Task<ModuleLicense> FindModuleAsync(object a)
 		{
-            FindModuleStateMachine stateMachine = new()
-            {
-                Builder = AsyncTaskMethodBuilder<ModuleLicense>.Create(),
-                serialno = (string)a,
-                State = -1
-            };
-            AsyncTaskMethodBuilder<ModuleLicense> builder = stateMachine.Builder;
-			builder.Start<FindModuleStateMachine>(ref stateMachine);
-			return stateMachine.Builder.Task;
+			// The body of this call is the async method it hands on to.
+			return FindModuleAsync((string)a);
 		}
 
-		[AsyncStateMachine(typeof(ActivationService.ProcessQueueStateMachine))]
 		public static Task<int> ProcessQueueAsync()
 		{
-            ProcessQueueStateMachine stateMachine = new()
-            {
-                builder = AsyncTaskMethodBuilder<int>.Create(),
-                state = -1
-            };
-            AsyncTaskMethodBuilder<int> builder = stateMachine.builder;
-			builder.Start<ProcessQueueStateMachine>(ref stateMachine);
-			return stateMachine.builder.Task;
+			// The body of this call is the async method it hands on to.
+			return ProcessQueue();
 		}
 
-		[AsyncStateMachine(typeof(ActivationService.CheckConnectionStateMachine))]
 		public static Task<int> CheckConnectionAsync()
 		{
-            CheckConnectionStateMachine stateMachine = new()
-            {
-                builder = AsyncTaskMethodBuilder<int>.Create(),
-                state = -1
-            };
-            AsyncTaskMethodBuilder<int> builder = stateMachine.builder;
-			builder.Start<CheckConnectionStateMachine>(ref stateMachine);
-			return stateMachine.builder.Task;
+			// The body of this call is the async method it hands on to.
+			return CheckConnection();
 		}
 
-		[AsyncStateMachine(typeof(ActivationService.SendDeviceVersionStateMachine))]
 		internal static Task SendNotificationAsync(int a, bool b)
 		{
-            SendDeviceVersionStateMachine stateMachine = new()
-            {
-                Builder = CreateBuilder(),
-                deviceid = a,
-                ok = b,
-                State = -1
-            };
-            AsyncTaskMethodBuilder builder = stateMachine.Builder;
-			builder.Start<SendDeviceVersionStateMachine>(ref stateMachine);
-			return stateMachine.Builder.Task;
+			// The body of this call is the async method it hands on to.
+			return SendAlive(a, b);
 		}
 
-		[AsyncStateMachine(typeof(ActivationService.QueryDownloader<>))]
 		private static Task<TResult> QueryAsync<TResult>(object a, object b)
 		{
-            QueryDownloader<TResult> stateMachine = new()
-            {
-                Builder = AsyncTaskMethodBuilder<TResult>.Create(),
-                query = (string)a,
-                data = (string)b,
-                State = -1
-            };
-            AsyncTaskMethodBuilder<TResult> builder = stateMachine.Builder;
-			builder.Start<QueryDownloader<TResult>>(ref stateMachine);
-			return stateMachine.Builder.Task;
+			// The body of this call is the async method it hands on to.
+			return QueryAsync<TResult>((string)a, (string)b);
 		}
 
-		[AsyncStateMachine(typeof(ActivationService.DownloadStringStateMachine))]
 		internal static Task<string> ExecuteQueryAsync(object a, object b)
 		{
-            DownloadStringStateMachine stateMachine = new()
-            {
-                Builder = AsyncTaskMethodBuilder<string>.Create(),
-                query = (string)a,
-                data = (string)b,
-                State = -1
-            };
-            AsyncTaskMethodBuilder<string> builder = stateMachine.Builder;
-			builder.Start<DownloadStringStateMachine>(ref stateMachine);
-			return stateMachine.Builder.Task;
+			// The body of this call is the async method it hands on to.
+			return PostJsonAsync((string)b, (string)a);
 		}
 
-		[AsyncStateMachine(typeof(ActivationService.DownloadStateMachine))]
 		internal static Task<int> WriteDataAsync(object a, object b)
 		{
-            DownloadStateMachine stateMachine = new()
-            {
-                Builder = AsyncTaskMethodBuilder<int>.Create(),
-                query = (string)a,
-                data = (string)b,
-                State = -1
-            };
-            AsyncTaskMethodBuilder<int> builder = stateMachine.Builder;
-			builder.Start<DownloadStateMachine>(ref stateMachine);
-			return stateMachine.Builder.Task;
+			// The body of this call is the async method it hands on to.
+			return PostQueryAsync((string)a, (string)b);
 		}
 
 		public ActivationService()
@@ -624,7 +412,7 @@ namespace Imaging
 		}
 
 		[StructLayout(LayoutKind.Auto)]
-		private partial struct CanActivateModuleState : IAsyncStateMachine
+		private partial struct CanActivateModuleState
 		{
 			public int State;
 

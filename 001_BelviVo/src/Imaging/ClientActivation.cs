@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using LanraVia;
-using QvxUserShared;
+using User = QvxUserShared.User;
 using Newtonsoft.Json;
 
 namespace Imaging

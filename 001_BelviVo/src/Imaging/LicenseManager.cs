@@ -475,7 +475,7 @@ namespace Imaging
 			}
 			// LastOrDefault picks the last matching edition in catalogue order. With no match,
 			// edition is null, and both shop arguments are passed as null.
-			IProductEdition edition = Enumerable.LastOrDefault<IProductEdition>(ModuleCatalog.kb0(), new Func<IProductEdition, bool>(filter.Matches));
+			IProductEdition edition = Enumerable.LastOrDefault<IProductEdition>(ModuleCatalog.GetAllEditions(), new Func<IProductEdition, bool>(filter.Matches));
 			object orig_Issuer_article = edition != null ? GetProductArticleNo(edition) : null;
 			object orig_Issuer_name = edition != null ? GetProductName(edition) : null;
 			AccountPanel.PromptGotoShop(orig_Issuer_article, orig_Issuer_name, filter.Criteria);

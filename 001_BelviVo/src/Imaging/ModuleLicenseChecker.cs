@@ -260,7 +260,7 @@ namespace Imaging
 			// demo use is allowed; if both are off, the list is empty and null is returned.
 			if (client.Verified)
 			{
-				list.AddRange(ModuleCatalog.kb0());
+				list.AddRange(ModuleCatalog.GetAllEditions());
 			}
 			if (QvxApp.OemConfig.AllowDemo)
 			{
@@ -548,7 +548,7 @@ namespace Imaging
 
 		internal static List<ModuleLicense> GetModules()
 		{
-			return ModuleSyncService.GetCachedModules();
+			return ModuleSyncService.AllModules;
 		}
 
 		private static ModuleLicense CreateModule(int importStatus, object articleNo, object name)
