@@ -1,6 +1,6 @@
 using BelviVo.Settings;
 using BelviVo.UI.Maps;
-using LanraVia.ExtensionMethods;
+using QvX.ExtensionMethods;
 using static LanraVia.Extensions;
 using LanraVia.Export;
 using LanraVia.Import;
