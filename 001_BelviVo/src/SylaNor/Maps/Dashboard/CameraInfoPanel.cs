@@ -35,7 +35,7 @@ namespace SylaNor.Maps.Dashboard
             text4 = string.Empty;
 
             SetText(StringResources.aJl2(148958));
-            _foreColor = RgbaColor<byte>.D3b();
+            _foreColor = RgbaColor<byte>.Black;
 
             //defaults
             Allign = PanelAllign.Right | PanelAllign.DynamicWidth | PanelAllign.DynamicHeight;

@@ -138,7 +138,7 @@ public class CompassPanel : DashTextPanel
 			}
 			SetText(StringResources.aJl2(1378) + (naviStatus.OffroadNavi ? naviStatus.NextInfo2 : naviStatus.NextInfo3));
 			// A lighter background is used when the next maneuver is 1000 m or more away.
-			_backColor = ((naviStatus.NextDistMeter >= 1000.0) ? RgbaColor<byte>.LightCyan() : RgbaColor<byte>.Cyan());
+			_backColor = ((naviStatus.NextDistMeter >= 1000.0) ? RgbaColor<byte>.LightCyan : RgbaColor<byte>.Cyan);
 		}
 		else if (ElementInfos.HasFlag(DashElementInfos.GpsCourse))
 		{

@@ -40,8 +40,8 @@ namespace SylaNor.Maps.Dashboard
             Width = 300;
             Height = 45;
             FontSize = 11;
-            _backColor = Imaging.RgbaColor<byte>.LightMagenta();
-            _foreColor = Imaging.RgbaColor<byte>.D3b();
+            _backColor = Imaging.RgbaColor<byte>.LightMagenta;
+            _foreColor = Imaging.RgbaColor<byte>.Black;
         }
 
         public override DashElement Element => _element;

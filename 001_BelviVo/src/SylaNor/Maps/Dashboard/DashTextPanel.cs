@@ -21,7 +21,7 @@ namespace SylaNor.Maps.Dashboard
 		ShaderProgram _shader;
 
 		protected Imaging.RgbaColor<byte> _backColor = new Imaging.RgbaColor<byte>(255, 255, 255, 200);
-        protected Imaging.RgbaColor<byte> _foreColor = Imaging.RgbaColor<byte>.D3b();
+        protected Imaging.RgbaColor<byte> _foreColor = Imaging.RgbaColor<byte>.Black;
 		protected bool _dontRender;
 		protected int _padding = 2;
 

@@ -90,8 +90,8 @@ namespace SylaNor.Maps.Dashboard
         public GpsCurrentPanel()
         {
             SetText(StringResources.aJl2(31454));
-            _foreColor = RgbaColor<byte>.D3b();
-            _backColor = RgbaColor<byte>.LightCyan();
+            _foreColor = RgbaColor<byte>.Black;
+            _backColor = RgbaColor<byte>.LightCyan;
             FontSize = 20;
             Allign = PanelAllign.Top | PanelAllign.DynamicWidth | PanelAllign.DynamicHeight;
             // Accuracy and satellite lines are offered in AvailableInfos but are off by default.

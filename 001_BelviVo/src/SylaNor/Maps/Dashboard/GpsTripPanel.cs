@@ -22,8 +22,8 @@ namespace SylaNor.Maps.Dashboard
             _texts = string.Empty;
 
             SetText(StringResources.aJl2(149462));
-            _backColor = RgbaColor<byte>.LightCyan();
-            _foreColor = RgbaColor<byte>.D3b();
+            _backColor = RgbaColor<byte>.LightCyan;
+            _foreColor = RgbaColor<byte>.Black;
 
             FontSize = 20;
             Allign = PanelAllign.Top | PanelAllign.DynamicWidth | PanelAllign.DynamicHeight;

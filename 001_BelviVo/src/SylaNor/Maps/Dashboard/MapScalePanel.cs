@@ -14,7 +14,7 @@ namespace SylaNor.Maps.Dashboard
 
         public MapScalePanel()
         {
-            this._backColor = RgbaColor<byte>.LightCyan();
+            this._backColor = RgbaColor<byte>.LightCyan;
             this.Allign = PanelAllign.Right | PanelAllign.DynamicHeight | PanelAllign.CenterTextHorizontally | PanelAllign.CenterTextVertically;
             this.X = 0;
             this.Y = 0;

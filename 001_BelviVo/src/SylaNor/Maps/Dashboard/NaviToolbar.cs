@@ -54,8 +54,8 @@ namespace SylaNor.Maps.Dashboard
 
         internal override void Init()
         {
-            _foreColor = RgbaColor<byte>.D3b();
-            _backColor = RgbaColor<byte>.LightCyan();
+            _foreColor = RgbaColor<byte>.Black;
+            _backColor = RgbaColor<byte>.LightCyan;
             X = 0;
             Y = 0;
             TopOffset = 210;

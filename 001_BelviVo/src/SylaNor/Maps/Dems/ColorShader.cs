@@ -289,7 +289,7 @@ namespace SylaNor.Maps.Dems
 
                         if (values[ij] == noelevationvalue) //keine Höhendatum
                         {
-                            pixels[i - 1, j - 1] = RgbaColor<byte>.Transparent();
+                            pixels[i - 1, j - 1] = RgbaColor<byte>.Transparent;
                             continue;
                         }
 
@@ -352,7 +352,7 @@ namespace SylaNor.Maps.Dems
 
                         if (values[ij] == noelevationvalue) //keine Höhendatum
                         {
-                            pixels[i - 1, j - 1] = RgbaColor<byte>.Transparent();
+                            pixels[i - 1, j - 1] = RgbaColor<byte>.Transparent;
                             continue;
                         }
 
@@ -420,7 +420,7 @@ namespace SylaNor.Maps.Dems
 
                         if (values[ji] == noelevationvalue) //kein Höhenwert
                         {
-                            pixels[i - 1, j - 1] = RgbaColor<byte>.Transparent();
+                            pixels[i - 1, j - 1] = RgbaColor<byte>.Transparent;
                             continue;
                         }
 

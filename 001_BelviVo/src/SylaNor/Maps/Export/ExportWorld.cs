@@ -65,7 +65,7 @@ namespace SylaNor.Maps.Export
             int targetTileCount = 30;
 
             Preparation.Page firstPage = prepare.Pages.First();
-            List<LocationArea> rootTiles = baselayer.Cxas();
+            List<LocationArea> rootTiles = baselayer.GetAreas();
 
             // Only the first page's area decides the level. The other pages are assumed to be
             // about the same size.
@@ -123,7 +123,7 @@ namespace SylaNor.Maps.Export
             foreach (Preparation.Page page in prepare.Pages)
             {
                 List<LocationArea> pageTiles = new List<LocationArea>();
-                foreach (LocationArea tile in baselayer.Cxas())
+                foreach (LocationArea tile in baselayer.GetAreas())
                 {
                     CollectAreas(tile, page.areapixel, exportlevel, ref pageTiles, maxtiles);
                 }

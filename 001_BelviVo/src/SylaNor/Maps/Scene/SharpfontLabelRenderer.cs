@@ -181,7 +181,7 @@ namespace SylaNor.Maps.Scene
 				FTBitmap outlineBitmap = outlineGlyph.ToBitmapGlyph().Bitmap;
 				// The halo is solid white: any nonzero coverage becomes full white, with no
 				// antialiasing.
-				bitmap = new BitmapEx(_fontFace.Glyph, outlineBitmap, RgbaColor<byte>.White(), true);
+				bitmap = new BitmapEx(_fontFace.Glyph, outlineBitmap, RgbaColor<byte>.White, true);
 			}
 
 

@@ -79,7 +79,7 @@ namespace SylaNor.Maps.Scene {
 
         public void RemoveEntity(int backcolor) {
             // 0 means a transparent background. Any other value is read as a packed color.
-            if (backcolor == 0) _backColor = RgbaColor<byte>.Transparent(); // Transparent
+            if (backcolor == 0) _backColor = RgbaColor<byte>.Transparent; // Transparent
             else _backColor = RgbaColor<byte>.FromPackedInt(backcolor);
         }
 

@@ -14,13 +14,13 @@ namespace SylaNor.Maps.Source
             int tilesize = 128;
             PixelImage rf = new PixelImage(tilesize, tilesize);
 
-            rf.FillWith(RgbaColor<byte>.LightGray());
+            rf.FillWith(RgbaColor<byte>.LightGray);
             string s = string.Format("Loading tile {0}/{1}/{2}", x,y,z);
             
             SharpfontLabelRenderer sfr = new SharpfontLabelRenderer();
             // Font size is a tenth of the tile: 128 / 10 gives 12 with integer division.
             sfr.SetStyle(tilesize / 10, 1, 0f);
-            PixelImage lbl = sfr.RenderMultiline(s, RgbaColor<byte>.Red());
+            PixelImage lbl = sfr.RenderMultiline(s, RgbaColor<byte>.PureRed);
             
             rf.DrawCentered(lbl,4,4,false);
             return rf;
@@ -33,7 +33,7 @@ namespace SylaNor.Maps.Source
         public static PixelImage CreateBlankBitmap(int size)
         {
             PixelImage rf = new PixelImage(size,size);
-            rf.FillWith(RgbaColor<byte>.Transparent());
+            rf.FillWith(RgbaColor<byte>.Transparent);
             return rf;
         }
         
@@ -46,7 +46,7 @@ namespace SylaNor.Maps.Source
                 //pixels are allocated with memory. Create a single bitmap that can be used for each
                 //empty tile.
                 RgbaColor<byte>[,] data = new RgbaColor<byte>[10,10];
-                ImageFactory.Fill(data, RgbaColor<byte>.White());
+                ImageFactory.Fill(data, RgbaColor<byte>.White);
                 _empty = new PixelImage(data);
             }
             return _empty;

@@ -155,7 +155,7 @@ namespace SylaNor.Maps.Source
                 return 1;
 
             // First() throws when the source has no areas.
-            var locationArea = ((IMapLayer)mapSource).Cxas().First();
+            var locationArea = ((IMapLayer)mapSource).GetAreas().First();
             // Example: an area 768 high and 1024 wide gives 0.75.
             var result = locationArea.Height / locationArea.Width;
             if (locationArea.Unit != eUnits.kUnitGooglePixels)

@@ -61,7 +61,7 @@ namespace SylaNor.Maps.Source
             ProjectionMap.ValidGeoArea = LanraVia.Maps.Projection.WebMercator.World;
 
             // The whole bitmap as one level-0 area in local tile pixels, with North at the bitmap
-            // height and South at 0; Cxas returns this list.
+            // height and South at 0; GetAreas returns this list.
             LocationArea locationArea = new LocationArea(BitmapSizePixel.Height, 0, 0, BitmapSizePixel.Width);
             locationArea.Level = 0;
             locationArea.Unit = LanraVia.Geo.Units.eUnits.eUnitLocalTilePixel;
@@ -77,7 +77,7 @@ namespace SylaNor.Maps.Source
             _calPointInterpolator = new CalibrationPointInterpolation(calibrationInfo, ProjectionMap, MarkEx.Mark.Name);
         }
 
-        public override List<LanraVia.Geo.LocationArea> Cxas()
+        public override List<LanraVia.Geo.LocationArea> GetAreas()
         {
             return _globe;
         }

@@ -25,8 +25,8 @@ namespace SylaNor.Maps.Source {
     }
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    public override List<LocationArea> Cxas() {
-      return base.Cxas();
+    public override List<LocationArea> GetAreas() {
+      return base.GetAreas();
     }
 
     public MapItem Import(string file, ReportProgressDelegate reportprogress) {

@@ -180,7 +180,7 @@ namespace SylaNor.Maps.Source
 			if (Boundingbox.IsGlobal)
 				return;
 
-			var quadAreas = GetGlobeTiles();
+			var quadAreas = GetAreas();
 			if (quadAreas == null)
 				return;
 
@@ -581,7 +581,7 @@ namespace SylaNor.Maps.Source
 		/// Cache is used here
 		/// </summary>
 		/// <returns></returns>
-		public virtual List<LocationArea> GetGlobeTiles()
+		public virtual List<LocationArea> GetAreas()
 		{
 			// Built from BitmapSizePixel and MinLevel on the first call and never rebuilt
 			// afterwards.

@@ -271,7 +271,7 @@ namespace SylaNor.Maps.Source
         {
         }
 
-        public virtual List<LocationArea> Cxas()
+        public virtual List<LocationArea> GetAreas()
         {
             // This is built lazily only when uncalibrated. Otherwise it returns what
             // InitializeProjection built, which may be null.

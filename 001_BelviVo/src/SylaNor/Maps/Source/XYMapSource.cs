@@ -10,6 +10,8 @@ using SylaNor.Maps.World;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 
 namespace SylaNor.Maps.Source
 {
@@ -135,6 +137,32 @@ namespace SylaNor.Maps.Source
         public void CheckReady(out bool v) { v = false; }
         public virtual void Reset() { }
         public virtual void ClearTiles() { } 
+
+        // The graph is drawn straight into a scene (ApplyStyleAndRender), so as a map layer it
+        // has no tiles, marks or projection of its own.
+        public IJobQueue TilePreparer => null;
+        public void Init(IMarkEx markEx, IMapControlQvx1 mapControl, ReportProgressDelegate reportProgress) { MarkEx = markEx; }
+        public void Refresh() { }
+        public void OnDataChanged(IMarkEx markEx, WhatsChanging whatChanged) { }
+        public Task LoadMarksAsync(object sender, List<IMarkEx> marks) => Task.CompletedTask;
+        public string RenderStatistic => string.Empty;
+        public bool Contains(IMarkEx markEx) => MarkEx != null && DbExtensions.IsSame(MarkEx, markEx);
+        public Task<bool> RenderAreaAsync(LocationArea area, IGraphicsRendererImg32 renderer, IMapLayer layer, CancellationToken cancellationToken) => Task.FromResult(false);
+        public string MetaInfo => string.Empty;
+        public string Copyright => string.Empty;
+        public List<string> ModuleIds => new List<string>();
+        public Coordinate ProjectCoordinate(Coordinate coordinate) => coordinate;
+        public LanraVia.Maps.Projection.IMapProjection ProjectionMap { get; set; }
+        public Rectangle BitmapSizePixel { get; set; }
+        public bool Visible { get; set; } = true;
+        public int DrawOrder { get; set; }
+        public int MinLevel => 0;
+        public int MaxLevel => 0;
+        public IMarkEx MarkEx { get; private set; }
+        public LocationArea Boundingbox { get; set; }
+        public List<LocationArea> GetAreas() => new List<LocationArea>();
+        public List<LocationArea> GetTileAreasFor(LocationArea area) => new List<LocationArea> { area };
+        public Size OriginalTilePixelSize => Size.Empty;
         public void Dispose()
         {
             var eh = Disposed;

@@ -221,7 +221,7 @@ namespace SylaNor.Maps.World
                 {
                     // The white base is created only when the first layer image is copied.
                     if ( graphicsgenerator.Image == null )
-                        graphicsgenerator.Image = new PixelImage( size.Width, size.Height, RgbaColor<byte>.White() );
+                        graphicsgenerator.Image = new PixelImage( size.Width, size.Height, RgbaColor<byte>.White );
 
                     graphicsgenerator.Image.CopyTo( img );
                 }

@@ -1069,6 +1069,24 @@ namespace SylaNor.Maps.World
 		}
 
 		public bool IsMouseOver {	get;set;}
+
+		/// <summary>
+		/// Adds the mark of every shown icon or label under the screen position to hits, each mark
+		/// once.
+		/// </summary>
+		public bool HitTest(OpenTK.Vector3 position, Coordinate coordinate, ref List<object> hits)
+		{
+			bool hit = false;
+			foreach (Texture texture in _texturesForRender.ToList())
+			{
+				if (texture.mm == null || texture.IsMmHidden || !texture.ScreenRect.Contains(position.X, position.Y))
+					continue;
+				if (!hits.Contains(texture.mm.Markex))
+					hits.Add(texture.mm.Markex);
+				hit = true;
+			}
+			return hit;
+		}
 		#endregion
 
 		public bool IsChanging { get; set; }

@@ -99,7 +99,7 @@ namespace SylaNor.Maps.World
 									parameter.AreaWgs = globe._mainLayer.Boundingbox;
 								}
 							}
-							taskAwaiter = new ExportWorld(globe).JtL(parameter, prepare).GetAwaiter();
+							taskAwaiter = new ExportWorld(globe).ExportMapAsync(parameter, prepare).GetAwaiter();
 							if (!taskAwaiter.IsCompleted)
 							{
 								// Stores the awaiter and returns; the builder calls MoveNext again

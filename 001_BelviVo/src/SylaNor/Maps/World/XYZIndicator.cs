@@ -294,6 +294,15 @@ namespace SylaNor.Maps.World
           }
         }
 
+        public bool IsMouseOver { get; set; }
+
+        /// <summary>
+        /// The indicator draws no source data, so a source change does not touch it.
+        /// </summary>
+        public void OnSourceChanged(object sender, LanraVia.Db.WhatsChanging what)
+        {
+        }
+
         #endregion
 
     }

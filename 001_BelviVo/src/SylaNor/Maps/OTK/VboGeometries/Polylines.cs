@@ -397,7 +397,7 @@ namespace SylaNor.Maps.OTK.VboGeometries
 
         #region LatLonPoint
         /// <summary>
-        /// Only Lat and Lon carry data. The other members exist to satisfy IMarkPoint.
+        /// Only Lat and Lon carry data. The other members exist to satisfy IMarkPoint (and its IMark).
         /// </summary>
         private class LatLonPoint : IMarkPoint
         {
@@ -419,6 +419,23 @@ namespace SylaNor.Maps.OTK.VboGeometries
             /// Built fresh from Lat and Lon on every read. Assigned values are ignored.
             /// </summary>
             public Coordinate Coordinate { get { return new Coordinate(Lat, Lon); } set { } }
+            public int IdCat { get; set; }
+            public bool Deleted { get; set; }
+            public string Name { get; set; }
+            public string Info { get; set; }
+            public bool Visible { get; set; }
+            public bool Selected { get; set; }
+            public string Summary { get; set; }
+            public string Source { get; set; }
+            public int Flags { get; set; }
+            public int Rating { get; set; }
+            public int Layer { get; set; }
+            public DateTime Created { get; set; }
+            public DateTime Modified { get; set; }
+            public DateTime DatetimeLocal => Datetime;
+            public IMark Clone => (IMark)MemberwiseClone();
+            public Links Links { get; set; }
+            public string LinksXml { get; set; }
             #endregion
         }
         #endregion

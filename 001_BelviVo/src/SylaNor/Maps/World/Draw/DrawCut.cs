@@ -131,6 +131,14 @@ namespace SylaNor.Maps.World.Draw
 
 
         /// <summary>
+        /// Cuts at the given point at once, as a click there would.
+        /// </summary>
+        public async Task StartDrawing(List<IMarkEx> objects, Rubberband rubberband, Magnet magnet, Coordinate coo)
+        {
+            await ProcessPointAsync(new CurrentMouseKeysStatus { state = eMouseStatus.Down }, coo, objects, rubberband, magnet);
+        }
+
+        /// <summary>
         /// Beim Überfahren wird der Punkt gesucht, an dem geschnitten werden kann.
         /// Beim Klick wird der zugehörige Track bzw. die Route dort geschnitten.
         /// </summary>

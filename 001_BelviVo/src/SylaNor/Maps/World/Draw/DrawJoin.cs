@@ -84,6 +84,14 @@ namespace SylaNor.Maps.World.Draw
         IMarkEx mx;
         IMarkEx mx1;
         IMarkEx mx2;
+        /// <summary>
+        /// Joins at the given point at once, as a click there would.
+        /// </summary>
+        public async Task StartDrawing(List<IMarkEx> objects, Rubberband rubberband, Magnet magnet, Coordinate coo)
+        {
+            await ProcessPointAsync(new CurrentMouseKeysStatus { state = eMouseStatus.Pressed }, coo, objects, rubberband, magnet);
+        }
+
         public async Task<bool> ProcessPointAsync(CurrentMouseKeysStatus mouse, Coordinate coo, List<IMarkEx> objects, Rubberband rubberband, Magnet magnet)
         {
             if (!IsActive) return false;

@@ -47,6 +47,19 @@ namespace SylaNor.Maps.World.Draw
         }
 
         /// <summary>
+        /// Draws with nothing and starts nothing.
+        /// </summary>
+        public bool CanDrawWith(List<IMarkEx> selmarks)
+        {
+            return false;
+        }
+
+        public Task StartDrawing(List<IMarkEx> selmarks, Rubberband rubberband, Magnet magnet, Coordinate usePointGeo)
+        {
+            return Task.FromResult(0);
+        }
+
+        /// <summary>
         /// Always returns false and ignores every argument, so each click is reported as not
         /// handled.
         /// </summary>
