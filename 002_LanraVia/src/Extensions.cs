@@ -8,6 +8,14 @@ namespace LanraVia
     {
         public const string CrLf = "\r\n";
 
+        /// <summary>
+        /// Whether the path names an SVG image.
+        /// </summary>
+        public static bool IsSvgFile(string path)
+        {
+            return !string.IsNullOrEmpty(path) && path.EndsWith(".svg", System.StringComparison.OrdinalIgnoreCase);
+        }
+
         public static bool ContainsCaseInvariant(this string s, string part) => s != null && part != null && s.IndexOf(part, StringComparison.OrdinalIgnoreCase) >= 0;
         public static bool StartsWithCaseInvariant(this string s, string part) => s != null && part != null && s.StartsWith(part, StringComparison.OrdinalIgnoreCase);
         public static bool EndsWithCaseInvariant(this string s, string part) => s != null && part != null && s.EndsWith(part, StringComparison.OrdinalIgnoreCase);

@@ -105,6 +105,36 @@ namespace LanraVia.Geo
         }
 
         /// <summary>Seconds since 1970-01-01 UTC as a UTC time.</summary>
+        /// <summary>
+        /// The angle in degrees of the screen line from (x1, y1) to (x2, y2), 0 along the x axis.
+        /// </summary>
+        public static double CalAngleCourse(double x1, double y1, double x2, double y2)
+        {
+            return Math.Atan2(y2 - y1, x2 - x1) * RadToDeg;
+        }
+
+        /// <summary>
+        /// How far one sees over a sphere of the given radius from the given height above it, as
+        /// the angle in degrees from the point below to the horizon.
+        /// </summary>
+        public static double SichtweiteDegree(double radius, double height)
+        {
+            if (height <= 0) return 0;
+            return Math.Acos(radius / (radius + height)) * RadToDeg;
+        }
+
+        /// <summary>
+        /// The foot of the perpendicular from c on the line from a to b; beyond tells where it
+        /// lies, as CalcDistancePointLine gives it.
+        /// </summary>
+        public static Coordinate FindClosestPoint(Coordinate c, out int beyond, Coordinate a, Coordinate b)
+        {
+            beyond = 0;
+            Coordinate foot = null;
+            CalcDistancePointLine(a, b, c, ref beyond, ref foot);
+            return foot;
+        }
+
         public static DateTime ConvertUnixtime(long seconds)
         {
             return new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddSeconds(seconds);

@@ -121,6 +121,46 @@ namespace LanraVia.Geo
             return -1;
         }
 
+        /// <summary>
+        /// Index of the first point within delta (degrees, on each axis) of c; -1 when none is.
+        /// </summary>
+        public int HitPoint(Coordinate c, double delta)
+        {
+            return FindIndex(p => Math.Abs(p.Lat - c.Latitude) <= delta && Math.Abs(p.Lon - c.Longitude) <= delta);
+        }
+
+        /// <summary>
+        /// The line cut into pieces of the given length in degrees, from its start; the last
+        /// piece ends at the last point.
+        /// </summary>
+        public List<Tuple<Coordinate, Coordinate>> SubDivideDegree(double step)
+        {
+            var pieces = new List<Tuple<Coordinate, Coordinate>>();
+            if (Count < 2 || step <= 0)
+                return pieces;
+            Coordinate from = this[0].Coordinate;
+            double left = step;
+            for (int i = 1; i < Count; i++)
+            {
+                Coordinate a = this[i - 1].Coordinate, b = this[i].Coordinate;
+                double len = Math.Sqrt((b.Latitude - a.Latitude) * (b.Latitude - a.Latitude) + (b.Longitude - a.Longitude) * (b.Longitude - a.Longitude));
+                double done = 0;
+                while (len - done >= left)
+                {
+                    done += left;
+                    var to = Coordinate.Interpolate(a, b, done / len);
+                    pieces.Add(Tuple.Create(from, to));
+                    from = to;
+                    left = step;
+                }
+                left -= len - done;
+            }
+            var last = this[Count - 1].Coordinate;
+            if (from.Latitude != last.Latitude || from.Longitude != last.Longitude)
+                pieces.Add(Tuple.Create(from, last));
+            return pieces;
+        }
+
         /// <summary>Sets each point's distance from the start (TotalMeters) and its course to the next point.</summary>
         public void RecalcDistanceCourse()
         {

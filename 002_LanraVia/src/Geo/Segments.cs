@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using LanraVia.Db;
@@ -59,6 +60,91 @@ namespace LanraVia.Geo
         }
 
         /// <summary>All points of all segments as one segment.</summary>
+        /// <summary>
+        /// The number of points of all segments.
+        /// </summary>
+        public int CountPoints => this.Sum(s => s.Count);
+
+        /// <summary>
+        /// The point with this index, counted over all segments; null past the end.
+        /// </summary>
+        public IMarkPoint GetPoint(int index)
+        {
+            foreach (var segment in this)
+            {
+                if (index < segment.Count) return index >= 0 ? segment[index] : null;
+                index -= segment.Count;
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Index (over all segments) of the first point within delta degrees of c; -1 when none is.
+        /// </summary>
+        public int HitPoint(Coordinate c, double delta)
+        {
+            int offset = 0;
+            foreach (var segment in this)
+            {
+                int idx = segment.HitPoint(c, delta);
+                if (idx >= 0) return offset + idx;
+                offset += segment.Count;
+            }
+            return -1;
+        }
+
+        /// <summary>
+        /// The segments with the points thinned out: a point is kept when it lies more than delta
+        /// degrees (on one axis) from the last kept one; the first and last point of a segment
+        /// stay. count is the number of points kept.
+        /// </summary>
+        public Segments ReducedSimple(double delta, out int count)
+        {
+            var result = new Segments();
+            count = 0;
+            foreach (var segment in this)
+            {
+                var reduced = new Segment();
+                for (int i = 0; i < segment.Count; i++)
+                {
+                    var p = segment[i];
+                    var last = reduced.Count > 0 ? reduced[reduced.Count - 1] : null;
+                    if (last == null || i == segment.Count - 1 || Math.Abs(p.Lat - last.Lat) > delta || Math.Abs(p.Lon - last.Lon) > delta)
+                        reduced.Add(p);
+                }
+                count += reduced.Count;
+                result.Add(reduced);
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// The part ahead: from the point with this index (over all segments) on, as far as the
+        /// given distance in meters.
+        /// </summary>
+        public Segments ClipSegment(int fromIndex, double meters)
+        {
+            var result = new Segments();
+            double dist = 0;
+            int index = 0;
+            IMarkPoint previous = null;
+            foreach (var segment in this)
+            {
+                var part = new Segment();
+                foreach (var p in segment)
+                {
+                    if (index++ < fromIndex) continue;
+                    if (previous != null) dist += Calculations.CalcDistanceMeter(previous.Coordinate, p.Coordinate);
+                    previous = p;
+                    part.Add(p);
+                    if (dist > meters) break;
+                }
+                if (part.Count > 0) result.Add(part);
+                if (dist > meters) break;
+            }
+            return result;
+        }
+
         public Segment AllJoined()
         {
             return new Segment(this.SelectMany(s => s));

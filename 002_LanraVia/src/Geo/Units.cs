@@ -47,6 +47,21 @@ namespace LanraVia.Geo
             // names the settings use
             defaults = Metric,
             meter = Meter,
+
+            // names the map engine uses
+            DEGREE = CoordinateWgs84,
+            deg = CoordinateWgs84,
+            ideg = CoordinateWgs84,
+            KDeg = CoordinateWgs84,
+            eUnitsGeographic = CoordinateWgs84,
+            MAPPIXEL = CoordinatePixel,
+            Pixel = CoordinatePixel,
+            pixel = CoordinatePixel,
+            kUnitGooglePixels = CoordinatePixel,
+            PixelTile = eUnitLocalTilePixel,
+            METERS = CoordinateMeter,
+            RAD = 0x80000,
+            mm = 0x100000,
         }
 
         /// <summary>Coordinate systems a coordinate can be shown in (see Coordinatesystems).</summary>

@@ -26,6 +26,12 @@ namespace SylaNor.Maps.Dems
             public Color Col { get { return Color.FromArgb(A, R, G, B); } }
             public byte A, R, G, B;
             public float Value;
+
+            public sColorValue(Color color, float value)
+            {
+                A = color.A; R = color.R; G = color.G; B = color.B;
+                Value = value;
+            }
         }
 
         public enum ShaderType

@@ -352,22 +352,22 @@ namespace SylaNor.Maps.OTK
 			// The view is missed only when the screen box lies wholly to one side on X or Y; the
 			// strict comparisons mean a box whose edge just touches a bound still counts as
 			// intersecting.
-			if (tmpHBox.MaxX < tileBounds.Olc())
+			if (tmpHBox.MaxX < tileBounds.Left())
 			{
 				return false;
 			}
 
-			if (tmpHBox.MinX > tileBounds.ylS())
+			if (tmpHBox.MinX > tileBounds.Right())
 			{
 				return false;
 			}
 
-			if (tmpHBox.MaxY < tileBounds.Vl8())
+			if (tmpHBox.MaxY < tileBounds.Top())
 			{
 				return false;
 			}
 
-			if (tmpHBox.MinY > tileBounds.Dlt())
+			if (tmpHBox.MinY > tileBounds.Bottom())
 			{
 				return false;
 			}

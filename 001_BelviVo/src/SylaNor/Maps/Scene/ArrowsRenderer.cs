@@ -63,7 +63,7 @@ namespace SylaNor.Maps.Scene
             foreach (Segment segment in _segments)
                 tupleList.AddRange(segment.SubDivideDegree(suToDegree));
             // The new array is only staged here. Render swaps it in on its next call.
-            _newVA = VboGeometries.Polylines.BuildSegmentPairLines(tupleList, _mapControl.WorldShape);
+            _newVA = OTK.VboGeometries.Polylines.BuildSegmentPairLines(tupleList, _mapControl.WorldShape);
         }
 
         private bool UpdateShader()
@@ -93,7 +93,7 @@ namespace SylaNor.Maps.Scene
                 return;
             var tupel = new Tuple<string, object>("MapOffset", _mapControl.WorldShape.Offset);
             _shader.SetUniforms(shader_params, new Tuple<string, object>[] { tupel });
-            VboGeometries.Polylines.ApplyPointStyle(_shader, _vertexArray, _style, 1f, 3f);
+            OTK.VboGeometries.Polylines.ApplyPointStyle(_shader, _vertexArray, _style, 1f, 3f);
         }
 
         public void Dispose()

@@ -36,7 +36,7 @@ namespace SylaNor.Maps.Scene
             for (int i = 1; i < segments.Count; i++)
                 if (segments[i - 1].Count > 0 && segments[i].Count > 0)
                     gaps.Add(Tuple.Create(segments[i - 1][segments[i - 1].Count - 1].Coordinate, segments[i][0].Coordinate));
-            _newVA = gaps.Count == 0 ? null : VboGeometries.Polylines.BuildSegmentPairLines(gaps, _mapControl.WorldShape);
+            _newVA = gaps.Count == 0 ? null : OTK.VboGeometries.Polylines.BuildSegmentPairLines(gaps, _mapControl.WorldShape);
         }
 
         public void AddChild(IRenderObject ncso, ConversionContext context, bool clicked)
@@ -56,7 +56,7 @@ namespace SylaNor.Maps.Scene
             if (_vertexArray == null || Hidden)
                 return;
             _shader.SetUniforms(shader_params, new Tuple<string, object>("MapOffset", _mapControl.WorldShape.Offset));
-            VboGeometries.Polylines.ApplyLineStyle(_shader, _vertexArray, _style, 1f, _mapControl.ViewportSize);
+            OTK.VboGeometries.Polylines.ApplyLineStyle(_shader, _vertexArray, _style, 1f, _mapControl.ViewportSize);
         }
 
         public void Dispose()

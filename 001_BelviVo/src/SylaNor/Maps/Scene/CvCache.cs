@@ -35,7 +35,7 @@ namespace SylaNor.Maps.Scene
 			string key = singleStyle.ImageSrc + "_" + singleStyle.Size + "_" + scale;
 			if (!_imgCache.ContainsKey(key))
 			{
-				PixelImage image = new PixelImage((byte[])singleStyle.Image);
+				PixelImage image = new PixelImage((byte[])singleStyle.Image, System.Drawing.Rectangle.Empty);
 				// Resize only when the decoded width differs from Size times scale; the result is
 				// square.
 				if (scale * singleStyle.Size != image.Width)

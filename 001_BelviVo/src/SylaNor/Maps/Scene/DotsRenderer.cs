@@ -69,7 +69,7 @@ namespace SylaNor.Maps.Scene
 				var s = _segments.ReducedSimple(deg_for1Pixel, out noOfRendered); // there are none, it's segments
 
 				// Kept pending; process() binds it and disposes the previous array.
-				_newVA = VboGeometries.Polylines.BuildPointCloud(s, _mapControl.WorldShape); // generate dots from segments
+				_newVA = OTK.VboGeometries.Polylines.BuildPointCloud(s, _mapControl.WorldShape); // generate dots from segments
 
 			}
 			public void Render(List<Tuple<string, object>> shader_params)
@@ -80,7 +80,7 @@ namespace SylaNor.Maps.Scene
 				var pm = new Tuple<string, object>("offset", _mapControl.WorldShape.Offset);
 				_shader.SetUniforms (shader_params, new[] { pm });
 
-				VboGeometries.Polylines.ApplyPointStyle(_shader, _vertexArray, _style, 1, 3);
+				OTK.VboGeometries.Polylines.ApplyPointStyle(_shader, _vertexArray, _style, 1, 3);
 
 			}
 

@@ -45,9 +45,21 @@ namespace SylaNor.Maps.Scene
         {
         }
 
+        /// <summary>
+        /// A blank image of the given size, drawn in tiles cut into the given number of segments.
+        /// </summary>
+        public GraphicsRendererImg32OpenCv(int width, int height, int segments, bool needBackground)
+        {
+            Width = width;
+            Height = height;
+            Segments = segments;
+            NeedBackground = needBackground;
+            Image = new PixelImage(width, height);
+        }
+
         public void SetImageData(byte[] image)
         {
-            PixelImage mat = new PixelImage(image);
+            PixelImage mat = new PixelImage(image, Rectangle.Empty);
             // The decoded bytes are resized to the tile size and replace the current Image.
             Image = mat.Resize(Width, Height, true);
         }

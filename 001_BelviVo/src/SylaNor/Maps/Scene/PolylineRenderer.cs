@@ -31,6 +31,11 @@ namespace SylaNor.Maps.Scene
     private DotsRenderer _dotsRenderer;
     private BreaksRenderer _breaksRenderer;
     private bool _needFullsegments;
+
+    public PolylineRenderer(IMapControlQvx1 mapControl)
+      {
+      _mapControl = mapControl;
+      }
     
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void OnSourceChanged(Object a, WhatsChanging b)

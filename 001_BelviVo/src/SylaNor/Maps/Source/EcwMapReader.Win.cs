@@ -24,6 +24,21 @@ namespace SylaNor.Maps.Source
 		private NCSFileInfo _fileInfo;
 		private uint[] _bands;
 
+		/// <summary>
+		/// Opens a view of the ECW file with the decoder library and reads its file information.
+		/// </summary>
+		public EcwMapReader(string file)
+		{
+			EnsureInitialized();
+			NCSFunctions.ThrowIfError(NCSFunctions.NCSOpenFileView(file, out _fileViewPointer, IntPtr.Zero), file);
+			NCSFunctions.ThrowIfError(NCSFunctions.NCSGetViewFileInfo(_fileViewPointer, out IntPtr info), file);
+			_fileInfo = System.Runtime.InteropServices.Marshal.PtrToStructure<NCSFileInfo>(info);
+			_bands = new uint[_fileInfo.nBands];
+			for (uint i = 0; i < _bands.Length; i++)
+				_bands[i] = i;
+			ReadInfo();
+		}
+
 		internal static void EnsureInitialized()
 		{
 			// The decoder is started once per process. Shutdown clears the flag so it can be

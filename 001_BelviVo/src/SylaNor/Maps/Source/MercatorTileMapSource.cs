@@ -170,7 +170,7 @@ namespace SylaNor.Maps.Source
                         // Missing tiles are drawn as a placeholder labelled with their X, Y and
                         // level.
                         PixelImage tileImage = result != null
-                            ? new PixelImage(result)
+                            ? new PixelImage(result, System.Drawing.Rectangle.Empty)
                             : (PixelImage)EmptyBitmap.CreateLabeledBitmap(webTile.X, webTile.Y, tile.Level);
 
                         tileSet.DrawScaled(tileImage, tileRect);

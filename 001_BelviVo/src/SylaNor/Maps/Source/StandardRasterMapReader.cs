@@ -17,6 +17,15 @@ namespace SylaNor.Maps.Source
         string _sourceBitmapPath;
         int _bpp;
 
+        /// <summary>
+        /// A map of one image file (striped, not tiled) with the given bits per sample.
+        /// </summary>
+        public StandardRasterMapReader(string sourceBitmapPath, int bitsPerSample)
+        {
+            _sourceBitmapPath = sourceBitmapPath;
+            _bpp = bitsPerSample;
+        }
+
         public void ApplyCalibration(MapItem m)
         {
             // A calibrated map keeps its stored pixel size, so the image is opened only for

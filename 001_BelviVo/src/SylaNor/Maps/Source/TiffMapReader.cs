@@ -53,6 +53,15 @@ namespace SylaNor.Maps.Source
                 return new StandardRasterMapReader((string)source, BitsPerSample);
         }
 
+        /// <summary>
+        /// Opens a tiled TIFF file and reads its tags, pages and tiles.
+        /// </summary>
+        public TiffMapReader(string source)
+        {
+            _tiff = LibTIFF.Open(source, "r");
+            ReadMetaInfo();
+        }
+
         public void FillMapItem(MapItem item)
         {
             // Must run first: it can overwrite item.Info, and MetaInfo is then appended after it.

@@ -29,6 +29,18 @@ namespace SylaNor.Maps.World
 
         bool _dontNeedAnymore;
 
+        /// <summary>
+        /// A tile of the given area; its mesh and its texture are built when it is first drawn.
+        /// </summary>
+        public GlobeTile( LocationArea area, int segments, IMapControlQvx1 mapControl )
+        {
+            _area = area;
+            _segments = segments;
+            _mapControlQvx1 = mapControl;
+            _needTextureUpdate = true;
+            _needMeshUpdate = true;
+        }
+
         private Dictionary<IMapLayer, IGraphicsRendererImg32> _graphicsCache = new Dictionary<IMapLayer, IGraphicsRendererImg32>();
 
         private PixelImage _image;

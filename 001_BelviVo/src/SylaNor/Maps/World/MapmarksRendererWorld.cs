@@ -47,6 +47,19 @@ namespace SylaNor.Maps.World
 		private CancellationTokenSource _updateCancelTokenSource;
 
 		/// <summary>
+		/// The marks renderer of a layer; the name tells it apart from the other layers'.
+		/// </summary>
+		public MapmarksRendererWorld(IMapControlQvx1 mapControl, string name)
+		{
+			_mapControl = mapControl;
+			Name = name;
+			_mapmarks = new ConcurrentList<Mapmark>();
+			_texturesForRender = new ConcurrentList<Texture>();
+			_newTexturesForRender = new List<Texture>();
+			_poiIndex = new Dictionary<long, bool>();
+		}
+
+		/// <summary>
 		/// Called from every Render. Background work starts only when a change has set
 		/// _needVisibleCheck. The flag is cleared before starting, so a change made during the pass
 		/// sets it again and triggers one more pass.

@@ -61,6 +61,13 @@ namespace SylaNor.Maps.World {
 		// draworder ImMemory hat sich geändert
 		bool _needsort = false;
 
+		public WaysRenderer(IMapControlQvx1 mapControl) {
+			_mapControl = mapControl;
+			_index = new ConcurrentDictionary<long, byte>();
+			_ways = new ConcurrentBag<Way>();
+			LayerFactor = 1f;
+		}
+
 		public bool ContainsWay(long id) {
 			return _index.ContainsKey(id);
 		}
@@ -95,7 +102,7 @@ namespace SylaNor.Maps.World {
 		}
 
 		public void AddEntity(DrawingEntity entity, float widthFactor = 1f, int draworder = 0) {
-			var va = VboGeometries.Polylines.BuildReducedStrip(entity.SegmentFullGeometrie().AsSegments(), _mapControl.WorldShape);
+			var va = OTK.VboGeometries.Polylines.BuildReducedStrip(entity.SegmentFullGeometrie().AsSegments(), _mapControl.WorldShape);
 			var w = new Way {
 				col = HelperOGL.ToVector4(HelperOGL.ColorFromArgb((entity as IMarkStyle).Color1)),
 				width = (entity as IMarkStyle).Size1.StyleSizeToLinePixel() * widthFactor,
@@ -116,7 +123,7 @@ namespace SylaNor.Maps.World {
 				id = segments.GetHashCode();
 			}
 
-			var va = VboGeometries.Polylines.BuildReducedStrip(segments, _mapControl.WorldShape);
+			var va = OTK.VboGeometries.Polylines.BuildReducedStrip(segments, _mapControl.WorldShape);
 			var w = new Way {
 				col = HelperOGL.ToVector4(HelperOGL.ColorFromArgb(style.Color)),
 				width = style.Size * widthFactor,
@@ -173,14 +180,14 @@ namespace SylaNor.Maps.World {
 
 				if (sstyle.Dashes != null && sstyle.Dashes.Length > 0) {
 					if (vb == null) {
-						vb = VboGeometries.Polylines.BuildPointArray(line, _mapControl.WorldShape);
+						vb = OTK.VboGeometries.Polylines.BuildPointArray(line, _mapControl.WorldShape);
 					}
 
 					w.va = vb;
 					w.dashes = sstyle.Dashes;
 				} else {
 					if (va == null) {
-						va = VboGeometries.Polylines.BuildReducedArray(line, _mapControl.WorldShape);
+						va = OTK.VboGeometries.Polylines.BuildReducedArray(line, _mapControl.WorldShape);
 					}
 
 					w.va = va;

@@ -336,7 +336,7 @@ namespace SylaNor.Maps.OTK.VboGeometries
         /// <param name="ms">Mark Style</param>
         /// <param name="quality">Map Quality (1 = Good, 2 = Better, 3 = Best)</param>
         /// <param name="widthFactor">Additional width of the outer polyline</param>
-        internal static void ApplyPointStyle(ShaderProgram p, VertexArray<UniVertex> vaw, IMarkStyle ms, float quality, float widthFactor)
+        internal static void ApplyPointStyle(ShaderProgram p, IVertexArray vaw, IMarkStyle ms, float quality, float widthFactor)
         {
             // Worked example: a size of 3 px, a render scale factor of 1.5 and quality 2 give 9
             // px. A width of zero ends the call before any buffer work.

@@ -230,7 +230,7 @@ namespace SylaNor.Maps.Source.Sqlite
       OruxmapsTile tile = Connection.QueryVec<OruxmapsTile>(selectStatement).FirstOrDefault();
       if (tile != null)
       {
-        return new PixelImage(tile.image);
+        return new PixelImage(tile.image, System.Drawing.Rectangle.Empty);
       }
 
       return EmptyBitmap.CreateLabeledBitmap(x, y, zoom);
