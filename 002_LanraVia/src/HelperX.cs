@@ -49,6 +49,12 @@ namespace LanraVia
             if (v > max) v = max;
         }
 
+        public static void Clip(ref float v, float min, float max)
+        {
+            if (v < min) v = min;
+            if (v > max) v = max;
+        }
+
         public static void Clip(ref int v, int min, int max)
         {
             if (v < min) v = min;

@@ -23,5 +23,9 @@ namespace QvxSidWrapper
         {
             return new byte[0];
         }
+
+        public void Close()
+        {
+        }
     }
 }

@@ -28,7 +28,7 @@ namespace LanraVia.Db
         private MouseHit mouseHit;
         #endregion
 
-        public DrawingEx(Drawing drawing, ViewModel viewmodel)
+        public DrawingEx(Drawing drawing, ViewModel viewmodel = null)
         {
             Mark = drawing;
             Viewmodel = viewmodel;

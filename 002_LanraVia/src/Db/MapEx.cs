@@ -46,7 +46,7 @@ namespace LanraVia.Db
 
 		public long ID { get; set; }
 
-		public MapEx(MapItem map, ViewModel viewmodel)
+		public MapEx(MapItem map, ViewModel viewmodel = null)
 		{
 			Viewmodel = viewmodel;
 			Mark = map;

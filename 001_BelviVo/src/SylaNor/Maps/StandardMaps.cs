@@ -82,6 +82,12 @@ namespace SylaNor.Maps
       /// the same values in Flags, so this test matches those items.
       /// </summary>
       public static bool IsInternalLayer(IMark a, InternalLayer layer) { return HelperX.IsFlagSet(a.Flags, (int) layer); }
+      /// <summary>
+      /// The program's own layers and marks (BIT31 set); the user neither edits nor lists them.
+      /// </summary>
+      public static bool IsInternal(IMark a) { return HelperX.IsFlagSet(a.Flags, unchecked((int) 0x80000000)); }
+      public static bool IsEmptyWorld(IMark a) { return IsInternalLayer(a, InternalLayer.BaseMapLayer); }
+      public static bool IsDebugInfo(IMark a) { return IsInternalLayer(a, InternalLayer.DebugTileDataLayer); }
       #endregion
 
       /// <summary>

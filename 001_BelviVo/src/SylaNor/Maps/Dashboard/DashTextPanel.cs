@@ -209,7 +209,7 @@ namespace SylaNor.Maps.Dashboard
             {
                 // Both the texture and the quad are rebuilt when the viewport changes, because the
                 // alignment is computed from the viewport size.
-                if (!(value != _r))
+                if (value.Equals(_r))
                     return;
                 _r = value;
                 _needTextureUpdate = true;

@@ -43,7 +43,7 @@ namespace SylaNor.Maps.Dashboard
 
             if ((int)parameter[0] == 2)
             {
-                this.UpdateTextAndForceRedraw((string)parameter[1]);
+                this.SetText((string)parameter[1]);
                 _needUpdate = true;
                 return;
             }
@@ -87,10 +87,10 @@ namespace SylaNor.Maps.Dashboard
             if (this.Width < 10 || this.Width > ViewportSize.Width / 2 || s == "")
             {
                 this.Width = 80;
-                s = Localization.AppResources.MapScale1.Replace((string)StringResources.aJl2(227794), "");
+                s = LanraVia.Localization.AppResources.MapScale1.Replace((string)StringResources.aJl2(227794), "");
             }
 
-            this.UpdateTextAndForceRedraw(s);
+            this.SetText(s);
             _needUpdate = false;
         }
     }

@@ -58,7 +58,7 @@ namespace SylaNor.Maps.Scene
 				_resolutionDP = _mapControl.ResolutionDegreePerPixel; // Local one includes zoom lader renderscale. The one without doesn't
 
 				// use style for making point size as well
-				float min_pointsize = Style.StyleExtensions.StyleSizeToLinePixel (_style.Size1) * QvxApp.Settings.Maps.RenderScaleFactor;
+				float min_pointsize = LanraVia.Db.Style.StyleExtensions.StyleSizeToLinePixel (_style.Size1) * QvxApp.Settings.Maps.RenderScaleFactor;
 				min_pointsize *= 5;
 
 				// For example, 0.0001 degrees per pixel with a point size of 10 gives 0.001

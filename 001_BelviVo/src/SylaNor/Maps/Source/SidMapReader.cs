@@ -68,7 +68,7 @@ namespace SylaNor.Maps.Source
             var bmp = new PixelImage((RgbaColor<byte>[,])ArrayConversions.CoerceToRgbaArray(ArrayBox<RgbTriple<byte>>.DFv(returnbmp, (int)_sidInterop.SceneWidth)));
             
             if(_needReproject)
-                ReprojectMercator_Straight(tile, graphics, _sourceRect, bmp);
+                DrawTileWithTransparency(tile, graphics, _sourceRect, bmp);
             else
             {
             var gr = (PixelImage)graphics.Image;

@@ -50,7 +50,7 @@ namespace SylaNor.Maps.Source
         {
             _cache = new BitmapPageCache(_sourceBitmapPath, map, reportProgressDelegate, this, _bpp, 1000);
             BitmapSizePixel = new Rectangle(_cache.BitmapSize);
-            var tiles = fulls();
+            var tiles = GetAreas();
             OriginalTilePixelSize= new Size((int)tiles[0].Width, (int)tiles[0].Height);
             // Halves both sides together, keeping the aspect ratio, until neither side exceeds
             // 500; for example, a 1000x800 tile becomes 500x400, and 1200x300 becomes 600x150 then

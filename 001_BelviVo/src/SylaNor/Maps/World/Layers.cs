@@ -80,7 +80,7 @@ namespace SylaNor.Maps.World {
             // Removing first keeps the layer from appearing twice when it is already in the list.
             base.Remove(layer);
             _InvalidateCache();
-            base.Insert(layer, 0);
+            base.Insert(0, layer);
             if (layer.MarkEx.Datatype == EnumsConsts.eDatatypes.Map)
                 _CalcBasemap();    // basically check if its visible
         }

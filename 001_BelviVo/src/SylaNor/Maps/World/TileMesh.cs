@@ -147,7 +147,7 @@ namespace SylaNor.Maps.World
           float altitude = 0;
           // Metric areas query the DEM at the map layer's projected position. Other units query it
           // at the grid coordinate directly.
-          if (area.Unit == Unit.Meter)
+          if (area.Unit == Units.eUnits.METERS)
           {
             var pos = maplayer.ProjectCoordinate(new Coordinate(latitude, longitude));
             // Elevation is scaled by a percentage setting. For example, 150 makes the terrain 1.5

@@ -20,6 +20,13 @@ namespace SylaNor.Maps.World.Draw
         StatusButton _button;
         DrawManager _manager;
         string _defaultCursor;
+
+        public DrawJoin(StatusButton button, DrawManager manager)
+        {
+            _manager = manager;
+            _button = button;
+        }
+
         string cursor;
         public string CursorName { get => cursor; private set { cursor = value; _manager.UpdateCursorName(); } }
         public string UsePointCommandLabel => "Join";

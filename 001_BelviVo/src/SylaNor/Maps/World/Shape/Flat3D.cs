@@ -48,7 +48,7 @@ namespace SylaNor.Maps.World.Shape
             this._offset = OpenTK.Vector3.Zero;
             _ar = 1;
             _mainLayer = ml;
-            _bb = new LocationArea(ml.Boundingbox);
+            _bb = ml.Boundingbox.Clone();
             _defaults.AltWorldMax = (float)(Math.Max(_bb.Width, (_bb.Height)) * 2);
             _altScale = 1;
             int l = 0;
