@@ -99,6 +99,8 @@ namespace LanraVia
 
         public static string ArrayToBase64String(this byte[] data) => data == null ? null : Convert.ToBase64String(data);
 
+        public static string ByteArrayToString(this byte[] data) => data == null ? null : System.Text.Encoding.UTF8.GetString(data);
+
         /// <summary>The text as base64 of its UTF-8 bytes.</summary>
         public static string Base64Encode(this string s) => s == null ? null : Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(s));
 

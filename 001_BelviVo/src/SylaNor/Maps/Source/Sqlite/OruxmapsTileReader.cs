@@ -95,7 +95,7 @@ namespace SylaNor.Maps.Source.Sqlite
     public bool TryLoadTables(List<TableItem> _tableinfo)
     {
       // The database is recognised only by exactly these two tables in this order.
-      return _tableinfo.Count == 2 && _tableinfo[0].name == "z_32_23_55" && _tableinfo[1].name == "android_metadata";
+      return _tableinfo.Count == 2 && _tableinfo[0].name == "tiles" && _tableinfo[1].name == "android_metadata";
     }
 
     public override void Init(IMarkEx db, IMapControlQvx1 ctrl, ReportProgressDelegate progress)

@@ -100,7 +100,7 @@ namespace SylaNor.Maps.Source.Sqlite
             var tables = connection.GetTables().ToList();
             // Order matters: the first type whose TryLoadTables accepts the tables wins, so later
             // types are tried only if earlier ones reject.
-            var types = new List<Type> { typeof(GeoPackageMapType), typeof(MbTilesMapType), typeof(OruxMapsCalibrationType), typeof(OruxMapsDatabaseType) };
+            var types = new List<Type> { typeof(GeoPackageMapType), typeof(MbTilesMapType), typeof(OruxmapsTileReader) };
             foreach (var t in types)
             {
                 var mapType = Activator.CreateInstance(t) as ISqliteMapType;
