@@ -1,9 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading;
+using System.Threading.Tasks;
 using LanraVia;
 using LanraVia.Db;
+using LanraVia.Tiles;
+using SQLite;
 using SylaNor.Maps.Dems;
 using SylaNor.Maps.Source;
 using Xunit;
@@ -31,7 +37,7 @@ namespace BelviVo.Tests
             File.WriteAllBytes(Path.Combine(dir, "12", "2200", "1343.png"), tile);
             var map = new MapItem { Url = Path.Combine(dir, "{0}", "{1}", "{2}.png") };
 
-            using (var source = new LocalWebTileManager(map))
+            using (var source = new SylaNor.Maps.Source.LocalWebTileManager(map))
             {
                 Assert.Equal(tile, source.GetTile(2200, 1343, 12, CancellationToken.None).Result);
                 // a tile the folder does not hold reads as none
@@ -39,6 +45,64 @@ namespace BelviVo.Tests
                 Assert.Same(map, source.MapInfo);
             }
             Directory.Delete(dir, true);
+        }
+
+        [Fact]
+        public void OnlineTilesComeFromTheirServerUnlessTheCacheHoldsThem()
+        {
+            // a tile server on this machine that answers every request with one tile
+            var tile = new byte[] { 137, 80, 78, 71, 9 };
+            var requests = new List<string>();
+            var free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            int port = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            var listener = new HttpListener();
+            listener.Prefixes.Add($"http://127.0.0.1:{port}/");
+            listener.Start();
+            Task.Run(async () =>
+            {
+                while (listener.IsListening)
+                {
+                    HttpListenerContext ctx;
+                    try { ctx = await listener.GetContextAsync(); } catch (Exception) { return; }
+                    lock (requests) requests.Add(ctx.Request.Url.PathAndQuery);
+                    await ctx.Response.OutputStream.WriteAsync(tile, 0, tile.Length);
+                    ctx.Response.Close();
+                }
+            });
+            HelperWeb.Server = new Uri($"http://127.0.0.1:{port}/");
+            try
+            {
+                var map = new MapItem { Url = "http://{0}.tiles.example/{3}/{1}/{2}.png?key={apikey}", Params = "apikey=K1" };
+                using (var online = new WebTileManager(map, null, null, false))
+                {
+                    Assert.Equal(tile, online.GetTile(2200, 1343, 12, CancellationToken.None).Result);
+                    Assert.Equal("/12/2200/1343.png?key=K1", requests.Single());
+                }
+
+                // a tile cache database answers without asking the server
+                var dir = TempDir();
+                var cachePath = Path.Combine(dir, "cache.qvmdb");
+                var cached = new byte[] { 1, 2, 3 };
+                using (var db = new SQLiteConnection(cachePath))
+                {
+                    db.CreateTable<MapTile>();
+                    db.Insert(new MapTile { Z = 12, X = 2200, Y = 1343, Tile = cached });
+                }
+                using (var cache = new SQLiteConnectionEx(cachePath, true))
+                using (var fromCache = new WebTileManager(cache))
+                {
+                    Assert.Equal(cached, fromCache.GetTile(2200, 1343, 12, CancellationToken.None).Result);
+                    Assert.Null(fromCache.GetTile(2201, 1343, 12, CancellationToken.None).Result);
+                }
+                Assert.Single(requests);
+            }
+            finally
+            {
+                HelperWeb.Server = null;
+                listener.Stop();
+            }
         }
 
         // A Global Mapper grid of 4 x 2 samples, 0.1 degree each, north-west sample at 50N 10E,
