@@ -8,6 +8,14 @@ namespace LanraVia
     {
         public const string CrLf = "\r\n";
 
+        /// <summary>
+        /// Whether the path names an SVG image.
+        /// </summary>
+        public static bool IsSvgFile(string path)
+        {
+            return !string.IsNullOrEmpty(path) && path.EndsWith(".svg", System.StringComparison.OrdinalIgnoreCase);
+        }
+
         public static bool ContainsCaseInvariant(this string s, string part) => s != null && part != null && s.IndexOf(part, StringComparison.OrdinalIgnoreCase) >= 0;
         public static bool StartsWithCaseInvariant(this string s, string part) => s != null && part != null && s.StartsWith(part, StringComparison.OrdinalIgnoreCase);
         public static bool EndsWithCaseInvariant(this string s, string part) => s != null && part != null && s.EndsWith(part, StringComparison.OrdinalIgnoreCase);
@@ -102,6 +110,8 @@ namespace LanraVia
         public static T DeserialiseXmlString<T>(this string xml, out Exception ex) => HelperX.DeserialiseXmlString<T>(xml, out ex);
 
         public static string ArrayToBase64String(this byte[] data) => data == null ? null : Convert.ToBase64String(data);
+
+        public static string ByteArrayToString(this byte[] data) => data == null ? null : System.Text.Encoding.UTF8.GetString(data);
 
         /// <summary>The text as base64 of its UTF-8 bytes.</summary>
         public static string Base64Encode(this string s) => s == null ? null : Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(s));

@@ -29,6 +29,18 @@ namespace SylaNor.Maps.World
 
         bool _dontNeedAnymore;
 
+        /// <summary>
+        /// A tile of the given area; its mesh and its texture are built when it is first drawn.
+        /// </summary>
+        public GlobeTile( LocationArea area, int segments, IMapControlQvx1 mapControl )
+        {
+            _area = area;
+            _segments = segments;
+            _mapControlQvx1 = mapControl;
+            _needTextureUpdate = true;
+            _needMeshUpdate = true;
+        }
+
         private Dictionary<IMapLayer, IGraphicsRendererImg32> _graphicsCache = new Dictionary<IMapLayer, IGraphicsRendererImg32>();
 
         private PixelImage _image;
@@ -221,7 +233,7 @@ namespace SylaNor.Maps.World
                 {
                     // The white base is created only when the first layer image is copied.
                     if ( graphicsgenerator.Image == null )
-                        graphicsgenerator.Image = new PixelImage( size.Width, size.Height, RgbaColor<byte>.White() );
+                        graphicsgenerator.Image = new PixelImage( size.Width, size.Height, RgbaColor<byte>.White );
 
                     graphicsgenerator.Image.CopyTo( img );
                 }
