@@ -60,7 +60,7 @@ namespace BelviVo
             tabLayout.Padding = 6;
             tabLayout.Spacing = new Size (5,5);
 
-            var bitmap = IconFactory.GetBitmap (QvxApp.ActualVersion.MaxIconSize(), 0);
+            var bitmap = IconFactory.GetBitmap (QvxApp.OemConfig.Icon, 0);
             var logoView = new ImageView { Image = bitmap};
 
             tabLayout.Rows.Add (logoView);

@@ -26,6 +26,20 @@ namespace Imaging
         string tileCacheFolder;
         ViewModel projectionsDb;
 
+        /// <summary>
+        /// Databases live in dbfolder, tile caches in tilecachefolder; the standard databases of
+        /// the program's configuration are opened (and created when missing) at once.
+        /// </summary>
+        public DatabaseManager(string homefolder, string dbfolder, string tilecachefolder, IFileOperations fileoperations, LanraVia.Diagnose.IDiagnose diagnose)
+        {
+            context = homefolder;
+            dbFolder = dbfolder;
+            tileCacheFolder = tilecachefolder;
+            fileOperations = fileoperations;
+            databases = new ObjectCache<string, ViewModel>();
+            OpenStandardDbs();
+        }
+
         void OpenStandardDbs()
         {
             foreach (var dbType in QvxApp.OemConfig.StandardDbs)

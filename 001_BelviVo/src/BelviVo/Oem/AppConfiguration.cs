@@ -179,10 +179,10 @@ namespace BelviVo.Oem
                     // internal layer.
                     var layers = new List<IMarkEx>
                     {
-                        MoreLayer.Wis("audioWeather"), // Weather
-                        MoreLayer.Wis("audioRadarIcons"), // Marker
-                        MoreLayer.Wis("audioCongestion"), // Congestions
-                        MoreLayer.Wis("audioCapture")  // Capture
+                        MoreLayer.GetMapMark("audioWeather"), // Weather
+                        MoreLayer.GetMapMark("audioRadarIcons"), // Marker
+                        MoreLayer.GetMapMark("audioCongestion"), // Congestions
+                        MoreLayer.GetMapMark("audioCapture")  // Capture
                     };
                     var target = layers;
                     var drawingEx = new DrawingEx(
@@ -200,7 +200,7 @@ namespace BelviVo.Oem
                     // marker. Code that iterates Maps must tolerate null elements, and removing it
                     // shifts every later index by one.
                     layers.Add(null);
-                    layers.Add(MoreLayer.Wis("audioHandMarker")); // HandMarker
+                    layers.Add(MoreLayer.GetMapMark("audioHandMarker")); // HandMarker
                     layers.Add(new DrawingEx(new Drawing()
                     {
                         Name = unchecked((EnumsConsts.InternalLayer)0x80400000).ToString(),

@@ -257,7 +257,7 @@ namespace BelviVo.Settings
             {
                 get
                 {
-                    ViewModel db = QvxApp.DatabaseFactory.StandardDb(DefaultDbs.DbType.User);
+                    ViewModel db = QvxApp.DatabaseFactory.StandardDb(DefaultDbs.DbType.MyData);
 
                     var screen = EtoHelper.MainScreen;
                     RectangleF sizeO = screen.Bounds;
@@ -773,7 +773,7 @@ namespace BelviVo.Settings
         /// the previous choice while this instance lives.
         /// </summary>
         [JsonIgnore]
-        private StyleTypes _choice = StyleTypes.Line;
+        private StyleTypes _choice = StyleTypes.DrawingLine;
 
 
 	    /// <summary>

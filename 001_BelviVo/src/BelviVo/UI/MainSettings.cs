@@ -62,7 +62,7 @@ namespace BelviVo.UI
 			var items = new TreeGridItemCollection
 			{
 				CreateGeneralItem(settings), CreateUnitsItem(settings), CreateDatabaseItem(settings), CreateMarksItem(settings),
-				CreateRenderMapItem(settings), CreateAdminDebugItem(settings), CreateRenderThemeItem(settings), CreateSearchItem(settings),
+				CreateRenderMapItem(settings), CreateRenderThemeItem(settings), CreateSearchItem(settings),
 				CreateNaviItem(settings), CreatePhotoDbItem(settings), CreateGpsItem(settings), CreateToolbarItem(settings),
 				CreateMapItem(settings), CreateDashboardItem(settings), CreateSearchHistoryItem(settings)
 			};
@@ -309,7 +309,9 @@ namespace BelviVo.UI
 
 			internal Control CreateAdminDebugControl()
 			{
-				return (Control)new AdminDebugSettings().BuildLayout();
+				// The admin page (AdminDebugSettings, an override of the licensed edition) stays out
+				// of the build, so this page has no content.
+				return null;
 			}
 
 			/// <summary>

@@ -64,6 +64,11 @@ namespace BelviVo.UI
       Rows.Add(row);
     }
 
+    /// <summary>
+    /// Draws the busy indicator in blue.
+    /// </summary>
+    public bool GoBlue { set { _activity.BackgroundColor = value ? Colors.Blue : _background; } }
+
     public bool IsRunning { get { return _activity.Enabled; } }
     public bool WasCancelled { get { return _cancelPending; } }
 

@@ -7,11 +7,23 @@ namespace BelviVo.UI.Controls
 	{
 		bool _restorePosition;
 
+		/// <summary>
+		/// A window with the given content; with restoreposition it opens where a window of its
+		/// type was last closed.
+		/// </summary>
+		public FormEx(string title, Control content, bool restoreposition, bool resizable)
+		{
+			Title = title;
+			Content = content;
+			_restorePosition = restoreposition;
+			Resizable = resizable;
+		}
+
 		protected override void OnPreLoad(EventArgs e)
 		{
 			base.OnPreLoad(e);
 			if (_restorePosition)
-				this.ReStorePos();
+				EtoHelper.LoadWindowPosition(this);
 		}
 		protected override void OnSizeChanged(EventArgs e)
 		{
@@ -22,7 +34,7 @@ namespace BelviVo.UI.Controls
 			base.OnClosing(e);
 			// Saving on close lets the next OnPreLoad reopen the form where it was.
 			if (_restorePosition)
-				this.StorePos();
+				EtoHelper.SaveWindowPosition(this);
 		}
 	}
 }
