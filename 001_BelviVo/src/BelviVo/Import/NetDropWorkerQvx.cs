@@ -14,9 +14,9 @@ namespace BelviVo.Import
     /// <summary>
     /// Implementation of NetDrop functionality for QVX apps
     /// </summary>
-    public class NetDropWorkerQvx : NetDrop.IWorkerPlatform, IFeatureAccess
+    public class NetDropWorkerQvx : LanraVia.NetDrop.IWorkerPlatform, IFeatureAccess
     {
-        public NetDropWorkerQvx(NetDrop.DropSettings settings)
+        public NetDropWorkerQvx(LanraVia.NetDrop.DropSettings settings)
         {
             // Must be assigned before AllowedInitially, because that setter can switch Listening
             // off on this settings object.
@@ -25,9 +25,9 @@ namespace BelviVo.Import
             MenuGuard.Register(this);
         }
 
-        private NetDrop.DropSettings _settingsInstance;
+        private LanraVia.NetDrop.DropSettings _settingsInstance;
         private bool _ok;
-        public NetDrop.DropSettings SettingsInstance { get { return _settingsInstance; }
+        public LanraVia.NetDrop.DropSettings SettingsInstance { get { return _settingsInstance; }
             set { _settingsInstance = value; }
         }
 
@@ -62,7 +62,7 @@ namespace BelviVo.Import
         /// Called once a package is received
         /// </summary>
         /// <returns>Summary</returns>
-        public async Task<string> DoImport(NetDrop.DropPackage package)
+        public async Task<string> DoImport(LanraVia.NetDrop.DropPackage package)
         {
             string summary = "";
             Selection sel = package.Selection;
@@ -121,7 +121,7 @@ namespace BelviVo.Import
                 }));
             });
 
-            QvxApp.NetDropManager.OnWorkerStatusChanged += new NetDrop.StatusChangedDelegate(delegate(string s)
+            QvxApp.NetDropManager.OnWorkerStatusChanged += new LanraVia.NetDrop.StatusChangedDelegate(delegate(string s)
             {
                 statusaction(s);
             });

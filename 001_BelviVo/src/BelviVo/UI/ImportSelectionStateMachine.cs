@@ -4,7 +4,7 @@ using System.Runtime.CompilerServices;
 namespace BelviVo.UI
 {
     /// <summary>
-    /// The async body of a command handler of CommandManager: the GPS device's data imported (backup of the device).
+    /// The async body of a command handler of CommandManager: the GPS device's files downloaded into the default database (backup of the device).
     /// </summary>
     internal struct ImportSelectionStateMachine : IAsyncStateMachine
     {
@@ -19,7 +19,7 @@ namespace BelviVo.UI
             {
                 if (state != 0)
                 {
-                    awaiter = Import.ImportDialogs.SetDeviceAsync(owner.Selection).GetAwaiter();
+                    awaiter = Import.ImportDialogs.DownloadFile(owner.Selection).GetAwaiter();
                     if (!awaiter.IsCompleted)
                     {
                         state = 0;

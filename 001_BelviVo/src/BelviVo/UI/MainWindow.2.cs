@@ -782,7 +782,7 @@ namespace BelviVo.UI
 
         internal void AccountSettingsClick(object s, EventArgs a)
         {
-            AccountPanel.StartSetupAsync();
+            AccountPanel.ShowAccountDialogAsync();
         }
 
         internal void SyncXplorerCommand()

@@ -112,7 +112,7 @@ namespace BelviVo.UI
         {
             if (c == null)
             {
-                c = _list.mRo(1);
+                c = _list.Columns[1];
             }
 
             // The list is built from the cached items of the last load, so filtering and sorting
@@ -350,7 +350,7 @@ namespace BelviVo.UI
             // Only folder-based sets have a file column worth showing.
             _list.Columns[2].Visible = _currentSymbolSet is FolderSymbolSet;
 
-            _list.nRS();
+            _list.ReloadAll();
 
             progress2.ReportProgress("", LanraVia.eReportStatus.RefreshingData, 0);
 
