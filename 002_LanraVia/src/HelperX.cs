@@ -148,18 +148,24 @@ namespace LanraVia
             });
         }
 
-        /// <summary>Writes an object as indented JSON with all its values.</summary>
+        /// <summary>
+        /// Writes an object as indented JSON with all its values; a value kept under an interface
+        /// or base type (a dashboard's panels, a style) carries its type, so it reads back.
+        /// </summary>
         public static string SerialiseJsonStringFull<T>(T data)
         {
-            return SerialiseJsonString(data, false, Newtonsoft.Json.Formatting.Indented);
+            return SerialiseJsonString(data, true, Newtonsoft.Json.Formatting.Indented);
         }
 
-        /// <summary>Reads an object from JSON; with ignoreerrors a broken text gives default instead of throwing.</summary>
+        /// <summary>
+        /// Reads an object from JSON, values with a written type as that type; with ignoreerrors a
+        /// broken text gives default instead of throwing.
+        /// </summary>
         public static T DeserialiseJsonString<T>(string json, bool ignoreerrors = false)
         {
             try
             {
-                return JsonConvert.DeserializeObject<T>(json);
+                return JsonConvert.DeserializeObject<T>(json, new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto });
             }
             catch (Exception) when (ignoreerrors)
             {
