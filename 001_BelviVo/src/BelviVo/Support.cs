@@ -12,6 +12,18 @@ namespace BelviVo
 		private static readonly StatusButtonEx supportCommand;
 		private static readonly StatusButtonEx wikiCommand;
 
+		/// <summary>
+		/// The support command sends a support request, the wiki command opens the online manual.
+		/// </summary>
+		static Support()
+		{
+			RefreshState();
+			supportCommand = new StatusButtonEx(SupportHandlers.Shared.OnSupportClicked);
+			SetButtonText(supportCommand, GetReportProblemText());
+			wikiCommand = new StatusButtonEx(SupportHandlers.Shared.OnHelpClicked);
+			SetButtonText(wikiCommand, GetOnlineManualText());
+		}
+
 		internal static StatusButtonEx SupoortCommand
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]

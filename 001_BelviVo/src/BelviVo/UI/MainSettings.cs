@@ -59,38 +59,20 @@ namespace BelviVo.UI
 		/// </summary>
 		public MainSettings(BelviVo.Settings.Settings settings, int tab)
 		{
-			var items = new TreeGridItemCollection
+			var navigator = new SettingsNavigator { settings = settings };
+			navigator.allsettings = new TreeGridItemCollection
 			{
 				CreateGeneralItem(settings), CreateUnitsItem(settings), CreateDatabaseItem(settings), CreateMarksItem(settings),
 				CreateRenderMapItem(settings), CreateRenderThemeItem(settings), CreateSearchItem(settings),
 				CreateNaviItem(settings), CreatePhotoDbItem(settings), CreateGpsItem(settings), CreateToolbarItem(settings),
 				CreateMapItem(settings), CreateDashboardItem(settings), CreateSearchHistoryItem(settings)
 			};
-			var tree = new TreeGridView { DataStore = items, ShowHeader = false, Width = 160 };
-			tree.Columns.Add(new GridColumn { DataCell = new TextBoxCell { Binding = Binding.Property<SettingsTreeGridItem, string>(i => i.Name) } });
-			var page = new Panel();
-			tree.SelectedItemChanged += (s, e) =>
-			{
-				if (!(tree.SelectedItem is SettingsTreeGridItem item) || item.SettingsControl == null)
-					return;
-				page.Content = new Scrollable { Content = item.SettingsControl, Border = BorderType.None };
-				settings.SettingsControlTab = item.Id;
-			};
-			tree.SelectedItem = FindItemById(items, tab) ?? items[0];
-			Content = new TableLayout(new TableRow(tree, new TableCell(page, true)));
-		}
-
-		private static SettingsTreeGridItem FindItemById(TreeGridItemCollection items, int id)
-		{
-			foreach (SettingsTreeGridItem item in items)
-			{
-				if (item.Id == id)
-					return item;
-				var child = FindItemById(item.Children, id);
-				if (child != null)
-					return child;
-			}
-			return null;
+			navigator.tree = new TreeGridView { DataStore = navigator.allsettings, ShowHeader = false, Width = 160 };
+			navigator.tree.Columns.Add(new GridColumn { DataCell = new TextBoxCell { Binding = Binding.Property<SettingsTreeGridItem, string>(i => i.Name) } });
+			navigator.scroll = new Scrollable { Border = BorderType.None };
+			navigator.tree.SelectedItemChanged += navigator.OnSelectionChanged;
+			navigator.tree.SelectedItem = navigator.FindItemById(tab);
+			Content = new TableLayout(new TableRow(navigator.tree, new TableCell(navigator.scroll, true)));
 		}
 
 		private SettingsTreeGridItem CreateGeneralItem(BelviVo.Settings.Settings settings)
