@@ -168,7 +168,7 @@ namespace Imaging
 
         internal static void ShowError(object a)
         {
-            Helper.BEF(a);
+            Helper.OpenUrl(a);
         }
 
         internal static object GetVersionNeededText()
@@ -636,7 +636,7 @@ namespace Imaging
 
             internal static void ShowMessage(object a)
             {
-                Helper.BEF(a);
+                Helper.OpenUrl(a);
             }
         }
 

@@ -38,7 +38,7 @@ namespace Imaging
                 }
                 catch (Exception ex)
                 {
-                    BelviVo.Helper.wEp(ex, false, null);
+                    BelviVo.Helper.ShowException(ex, false, null);
                     submitButton.ReportProgress(StringTable.Lookup(35442), LanraVia.eReportStatus.Fail, 0);
                     // BusyChanged(false) is raised only on failure; on success the busy state is
                     // not cleared here.
@@ -76,7 +76,7 @@ namespace Imaging
                 catch (Exception ex)
                 {
                     // Validation errors are shown to the user as a warning rather than logged.
-                    BelviVo.Helper.oEH(ex.Message, MessageBoxType.Warning);
+                    BelviVo.Helper.ShowMessage(ex.Message, MessageBoxType.Warning);
                     RefreshButton.ReportProgress(StringTable.Lookup(35442), LanraVia.eReportStatus.Fail, 0);
                     BusyChanged(false);
                 }
@@ -101,7 +101,7 @@ namespace Imaging
                     {
                         Notifier.yH1(LanraVia.HelperX.CreateExeptionMessage(ex, true, null), StringTable.Lookup(231388), true);
                     }
-                    BelviVo.Helper.wEp(ex, false, null);
+                    BelviVo.Helper.ShowException(ex, false, null);
                     SaveButton.ReportProgress(StringTable.Lookup(35442), LanraVia.eReportStatus.Fail, 0);
                     BusyChanged(false);
                 }

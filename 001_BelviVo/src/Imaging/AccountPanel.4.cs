@@ -71,7 +71,7 @@ namespace Imaging
 				}
 				catch (Exception ex)
 				{
-					Helper.HandleException(ex, false, null);
+					Helper.ShowException(ex, false, null);
 					DeactivateButton.ReportProgress(StringTable.Lookup(35442), eReportStatus.Error, 0);
 				}
 			}

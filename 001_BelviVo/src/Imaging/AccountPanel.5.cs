@@ -17,7 +17,7 @@ namespace Imaging
             {
                 // The dialog defaults to Cancel, so a dismissed or declined prompt returns before
                 // any progress is shown.
-                if(!Helper.jEb(AppResources.LicDeactivateAllThisDevice, null, MessageBoxDefaultButton.Cancel))
+                if(!Helper.AskYesNo(AppResources.LicDeactivateAllThisDevice, null, MessageBoxDefaultButton.Cancel))
                     return;
                 try
                 {
@@ -32,7 +32,7 @@ namespace Imaging
                 }
                 catch(Exception ex)
                 {
-                    Helper.wEp(ex, false, null);
+                    Helper.ShowException(ex, false, null);
                     // Errors are reported with a fixed localized message rather than the exception
                     // text.
                     DeactivateButton.ReportProgress(StringTable.Lookup(35442), eReportStatus.NotOk, 0);
@@ -41,7 +41,7 @@ namespace Imaging
 
             internal async void OnDeactivateAllDevices()
             {
-                if(!Helper.jEb(AppResources.LicDeactivateAllDevices, null, MessageBoxDefaultButton.Cancel))
+                if(!Helper.AskYesNo(AppResources.LicDeactivateAllDevices, null, MessageBoxDefaultButton.Cancel))
                     return;
                 try
                 {
@@ -52,7 +52,7 @@ namespace Imaging
                 }
                 catch(Exception ex)
                 {
-                    Helper.wEp(ex, false, null);
+                    Helper.ShowException(ex, false, null);
                     DeactivateButton.ReportProgress(StringTable.Lookup(35442), eReportStatus.NotOk, 0);
                 }
             }

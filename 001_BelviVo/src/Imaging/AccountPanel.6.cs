@@ -69,7 +69,7 @@ namespace Imaging
             {
                 // Failures are logged and shown on the button, so the exception never escapes this
                 // async void handler.
-                Helper.wEp(ex);
+                Helper.ShowException(ex);
                 VerifyButton.ReportProgress(String.Format(AppResources.AccountFailedChange, ex.Message), eReportStatus.Error, 0);
             }
         }
@@ -94,7 +94,7 @@ namespace Imaging
             }
             catch (Exception ex)
             {
-                Helper.wEp(ex);
+                Helper.ShowException(ex);
                 ActionButton.ReportProgress(String.Format(AppResources.AccountFailedChange, ex.Message), eReportStatus.Error, 0);
             }
         }

@@ -45,7 +45,7 @@ namespace Imaging
             // Format arguments: {0} article id, {1} article name, {2} usage value, {3} feature
             // name, which stays empty for the default Navi feature so no feature text is added for
             // it.
-            if (BelviVo.Helper.uEh(FormatWithArray(ConcatFourStrings(GetArticleNoLicFoundText(), StringTable.Lookup(17108), GetGotoShopText(), GetLocalizedText(17138)), new object[] { articleId, articleName, usage.ToString(), feature == LicenseFeature.Navi ? "" : feature.ToString() }), null, MessageBoxDefaultButton.Yes))
+            if (BelviVo.Helper.ConfirmAction(FormatWithArray(ConcatFourStrings(GetArticleNoLicFoundText(), StringTable.Lookup(17108), GetGotoShopText(), GetLocalizedText(17138)), new object[] { articleId, articleName, usage.ToString(), feature == LicenseFeature.Navi ? "" : feature.ToString() }), null, MessageBoxDefaultButton.Yes))
             {
                 // A Yes answer opens the shop text with the article id appended.
                 ShowError(string.Concat((string)GetLocalizedText(17168), (string)articleId));
@@ -56,9 +56,9 @@ namespace Imaging
         {
             // Arguments are passed in the order feature, article id, article name, and the format
             // text must use its placeholders in that order.
-            if (BelviVo.Helper.uEh(FormatFourArgs(ConcatThreeStrings(GetVersionNeededText(), GetLocalizedText(15008), LanraVia.Localization.AppResources.AccountAskGotoShop), feature, articleId, articleName), null, MessageBoxDefaultButton.Yes))
+            if (BelviVo.Helper.ConfirmAction(FormatFourArgs(ConcatThreeStrings(GetVersionNeededText(), GetLocalizedText(15008), LanraVia.Localization.AppResources.AccountAskGotoShop), feature, articleId, articleName), null, MessageBoxDefaultButton.Yes))
             {
-                BelviVo.Helper.BEF(ConcatTwoStrings(GetLocalizedText(17168), articleId));
+                BelviVo.Helper.OpenUrl(ConcatTwoStrings(GetLocalizedText(17168), articleId));
             }
         }
 
@@ -84,7 +84,7 @@ namespace Imaging
             // One pending article gets the singular text; any higher count is formatted into the
             // plural text, e.g. 3 gives the "are new" text with 3 filled in.
             object articleText = pendingCount == 1 ? GetArticleIsNewText() : FormatOneArg(GetArticlesAreNewText(), pendingCount);
-            if (BelviVo.Helper.uEh(FormatThreeArgs(GetNotActivatedText(), articleText, GetSpeData(GetAccountManagerInstance())), null, MessageBoxDefaultButton.Yes))
+            if (BelviVo.Helper.ConfirmAction(FormatThreeArgs(GetNotActivatedText(), articleText, GetSpeData(GetAccountManagerInstance())), null, MessageBoxDefaultButton.Yes))
             {
                 InitializeStatics();
             }
@@ -101,7 +101,7 @@ namespace Imaging
             ((LicenseManager)GetAccountManagerInstance()).IsVersionSupported();
             string str = (string)FormatThreeArgs(GetNotActivatedHint(), GetPendingCount(GetAccountManagerInstance()), GetCancelText());
             bool flag;
-            flag = BelviVo.Helper.jEb(str, null, MessageBoxDefaultButton.Yes);
+            flag = BelviVo.Helper.AskYesNo(str, null, MessageBoxDefaultButton.Yes);
             // The cancel flag is the inverse of the answer, so confirming the hint lets the action
             // continue and declining it cancels the action.
             SetCancelFlag(e, !flag);
@@ -120,7 +120,7 @@ namespace Imaging
             if (!IsAccountValid(GetAccountManagerInstance()))
             {
                 string oemKey = (string)GetLocalizedText(17256);
-                if (BelviVo.Helper.uEh(string.Format(LanraVia.Localization.AppResources.NoLicenceViewerHint, GetAppName(GetOemConfigInstance()), GetShopName(GetOemConfigInstance())), null, MessageBoxDefaultButton.Yes))
+                if (BelviVo.Helper.ConfirmAction(string.Format(LanraVia.Localization.AppResources.NoLicenceViewerHint, GetAppName(GetOemConfigInstance()), GetShopName(GetOemConfigInstance())), null, MessageBoxDefaultButton.Yes))
                 {
                     ShowError(GetOemValue(GetOemConfigInstance(), oemKey));
                 }

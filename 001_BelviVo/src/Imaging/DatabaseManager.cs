@@ -70,7 +70,7 @@ namespace Imaging
             {
                 QvxApp.OemConfig.ResolveText(viewModel, isNew, out var text);
                 if (!string.IsNullOrEmpty(text))
-                    BelviVo.Helper.oEH(string.Format(AppResources.OnlineMapsAdded, AppResources.DbOnlineMapsPois, text), MessageBoxType.Information);
+                    BelviVo.Helper.ShowMessage(string.Format(AppResources.OnlineMapsAdded, AppResources.DbOnlineMapsPois, text), MessageBoxType.Information);
             }
             // The connection manager is notified only when no existing file was found, meaning a
             // new database file is created at the primary path.
@@ -213,7 +213,7 @@ namespace Imaging
                 // message reports only the configured maximum.
                 if (databases.Count >= QvxApp.OemConfig.MaxCountDbs + 5)
                 {
-                    BelviVo.Helper.oEH(string.Format(StringResources.Lookup(161118), QvxApp.OemConfig.MaxCountDbs), MessageBoxType.Information);
+                    BelviVo.Helper.ShowMessage(string.Format(StringResources.Lookup(161118), QvxApp.OemConfig.MaxCountDbs), MessageBoxType.Information);
                     return null;
                 }
                 // Files whose content does not match the database subtype return null without
@@ -334,7 +334,7 @@ namespace Imaging
             // An existing destination is never overwritten; the user is told and nothing changes.
             if (fileOperations.FileExists(Dest))
             {
-                BelviVo.Helper.oEH(AppResources.MessageFileExists + StringResources.Lookup(1378) + Dest, MessageBoxType.Information);
+                BelviVo.Helper.ShowMessage(AppResources.MessageFileExists + StringResources.Lookup(1378) + Dest, MessageBoxType.Information);
                 return false;
             }
             // The connection is closed before the file copy so that the file is not held open; on

@@ -44,9 +44,9 @@ namespace Imaging
 				{
 					string text = string.Format(AppResources.Maintenance1 + StringTable.Lookup(1378) + AppResources.Maintenance2, v, supportInfo.Expires, latestVersion.BuildDownloadPath());
 					ShowSupportMessage(text, supportInfo.QvArticleNo, "");
-					if (Helper.uEh(string.Format(AppResources.Maintenance3, latestVersion.BuildDownloadPath()), null, MessageBoxDefaultButton.OK))
+					if (Helper.ConfirmAction(string.Format(AppResources.Maintenance3, latestVersion.BuildDownloadPath()), null, MessageBoxDefaultButton.OK))
 					{
-						Helper.BEF(latestVersion.BuildDownloadPath());
+						Helper.OpenUrl(latestVersion.BuildDownloadPath());
 					}
 					// Replaces the active licence, so later checks in this session see the basic
 					// edition.
@@ -130,9 +130,9 @@ namespace Imaging
 			{
 				result = result + StringTable.Lookup(15008) + string.Format(AppResources.Maintenance6, coupon);
 			}
-			if (Helper.uEh(result, null, MessageBoxDefaultButton.OK))
+			if (Helper.ConfirmAction(result, null, MessageBoxDefaultButton.OK))
 			{
-				Helper.BEF(QvxApp.OemConfig.Localize(articleNo));
+				Helper.OpenUrl(QvxApp.OemConfig.Localize(articleNo));
 			}
 		}
 	}

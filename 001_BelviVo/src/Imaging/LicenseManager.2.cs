@@ -218,7 +218,7 @@ namespace Imaging
             }
             catch (Exception ex)
             {
-                BelviVo.Helper.oEH(LanraVia.HelperX.CreateExeptionMessage(ex, false, null), MessageBoxType.Information);
+                BelviVo.Helper.ShowMessage(LanraVia.HelperX.CreateExeptionMessage(ex, false, null), MessageBoxType.Information);
             }
         }
 

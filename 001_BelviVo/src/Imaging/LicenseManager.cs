@@ -381,7 +381,7 @@ namespace Imaging
             {
                 return false;
             }
-            if (!Helper.uEh(GetResourceString(16250), null, MessageBoxDefaultButton.Yes))
+            if (!Helper.ConfirmAction(GetResourceString(16250), null, MessageBoxDefaultButton.Yes))
             {
                 return false;
             }
@@ -445,13 +445,13 @@ namespace Imaging
 			// the error and trial prompt, and the call fails with no trial offered.
 			if (modules2.Any(new Func<ModuleLicense, bool>(IsModuleNotActivated)))
 			{
-				Helper.oEH(LanraVia.Localization.AppResources.ActivationHint1 + Environment.NewLine + Environment.NewLine + userArticleNo + StringTable.Lookup(588) + userSerial, MessageBoxType.Information);
+				Helper.ShowMessage(LanraVia.Localization.AppResources.ActivationHint1 + Environment.NewLine + Environment.NewLine + userArticleNo + StringTable.Lookup(588) + userSerial, MessageBoxType.Information);
 				return false;
 			}
 			AccountPanel.ShowModuleError(userArticleNo, userSerial, releaseUnlockType, LicenseFeature.Navi);
 			// Same trial rule as CheckModuleLicense: a valid session is needed, and the user must
 			// confirm. Yes is the default button.
-			if (this.HasValidSession() && Helper.uEh(StringTable.Lookup(16250), null, MessageBoxDefaultButton.Yes))
+			if (this.HasValidSession() && Helper.ConfirmAction(StringTable.Lookup(16250), null, MessageBoxDefaultButton.Yes))
 			{
 				this.isTrialAccepted = true;
 				return true;

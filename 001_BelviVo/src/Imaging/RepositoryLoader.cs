@@ -141,7 +141,7 @@ namespace Imaging
 			string secondaryOutput;
 			// Any non-zero result stops here, and the code becomes part of the exception message;
 			// the cleanup below runs only after success.
-			int result = BelviVo.Helper.jEL(source, out primaryOutput, out secondaryOutput, filter, true, false, targetDirectory);
+			int result = BelviVo.Helper.ExecuteProcess(source, out primaryOutput, out secondaryOutput, filter, true, false, targetDirectory);
 			if (result != 0)
 			{
 				throw new Exception(StringTable.Lookup(168042) + result);

@@ -179,6 +179,8 @@ namespace LanraVia.Db
         UndoEdit _undo;
 
         /// <summary>The way the route is planned for (kept with the route).</summary>
+        /// <summary>True when the route's profile goes on roads, so a routing engine calculates it; otherwise its legs are straight lines.</summary>
+        public bool AutoCalcRoute => Profile.IsOnroad;
         public Navi.Profiles.Profile Profile { get => (Mark as Route)?.Profile ?? new Navi.Profiles.Profile(); set => ((Route)Mark).Profile = value; }
 
         /// <summary>

@@ -156,5 +156,27 @@ namespace BelviVo.UI
                 updater.UpdateAfterChange(selection, null, whatschanging);
             }
         }
+
+        private sealed class RouteJob
+        {
+            public CommandManager Owner;
+            public RouteEx routex;
+
+            public Task UpdateRouteAsync()
+            {
+                return Owner.UpdateAfterChange(new Selection(routex), null, WhatsChanging.Geometry);
+            }
+        }
+
+        private sealed class MarkChangeUpdater
+        {
+            public CommandManager Owner;
+            public IMarkEx markex;
+
+            public Task UpdateMarkAsync()
+            {
+                return Owner.UpdateAfterChange(new Selection(markex), null, WhatsChanging.Geometry);
+            }
+        }
     }
 }

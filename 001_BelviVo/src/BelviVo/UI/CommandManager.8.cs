@@ -17,7 +17,7 @@ namespace BelviVo.UI
 
     public partial class CommandManager : ISelectionUpdater
     {
-        private async Task showRoute(LanraVia.Db.IMarkEx markex, LanraVia.ReportProgressDelegate progress, bool save)
+        public async Task showRoute(LanraVia.Db.IMarkEx markex, LanraVia.ReportProgressDelegate progress, bool save)
         {
             var trackex = (RouteEx)markex;
             var job = new RouteJob { Owner = this, routex = trackex };

@@ -135,7 +135,7 @@ namespace BelviVo.UI.Map
                             null,
                             MessageBoxDefaultButton.Yes))
                 {
-                    Helper.OpenHelp("Google_Earth.htm");
+                    Helper.OpenHelpPage("Google_Earth.htm");
                 }
             }
         }

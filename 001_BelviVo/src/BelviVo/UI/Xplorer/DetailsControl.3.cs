@@ -42,7 +42,7 @@ namespace BelviVo.UI.Xplorer
 				// the same error again.
 				_save = false; // prevent cyclic once again error. It is already broken
 				LazyUnLoad(true, false);
-				Helper.HandleException(ex, false, null);
+				Helper.ShowException(ex, false, null);
 			}
 			finally
 			{

@@ -55,7 +55,7 @@ namespace BelviVo.UI.Xplorer
             }
             catch (Exception ex)
             {
-                Helper.wEp(ex, false, null);
+                Helper.ShowException(ex, false, null);
             }
             finally
             {
@@ -75,7 +75,7 @@ namespace BelviVo.UI.Xplorer
             if (_selection == null) return false;
             if (_selection.Dirty)
             {
-                switch (Helper.sEx(AppResources.AskSaveChanged + ": " + _selection.ToString(), "Selection has changed. ", MessageBoxDefaultButton.Cancel))
+                switch (Helper.ShowChoice(AppResources.AskSaveChanged + ": " + _selection.ToString(), "Selection has changed. ", MessageBoxDefaultButton.Cancel))
                 {
                     case DialogResult.Yes:
                         System.Diagnostics.Debug.WriteLine("Save changes please");

@@ -249,7 +249,7 @@ namespace SylaNor.Maps.World.Draw
                             // the state before this point.
                             BelviVo.QvxApp.UndoManager.RecordChange(te, LanraVia.Db.WhatsChanging.Insert | LanraVia.Db.WhatsChanging.Restyled, onSelectionChanged);
                             te.InsertPoint(tp, _insertIdx);
-                            QvxApp.CommandManager.EXF(te, false, false);
+                            QvxApp.CommandManager.ShowRouteAsync(te, false, false);
                         }
                         else if (_parent is LanraVia.Db.DrawingEx de)
                         {
@@ -277,7 +277,7 @@ namespace SylaNor.Maps.World.Draw
                             if (isRoundtrip)
                                 re.ClearPoints();
                             re.InsertRouteWp(rtp, _insertIdx, false);
-                            await QvxApp.CommandManager.vXw(re, _manager.ReportProgress, true);
+                            await QvxApp.CommandManager.showRoute(re, _manager.ReportProgress, true);
                         }
                         else if (_parent is WaypointEx)
                         {

@@ -178,8 +178,8 @@ namespace SylaNor.Maps.World.Draw
 
                         // Routes refresh both halves asynchronously, while tracks refresh only the
                         // parent, synchronously.
-                        await BelviVo.QvxApp.CommandManager.RefreshObjectAsync(parent, _manager.ReportProgress, true);
-                        await BelviVo.QvxApp.CommandManager.RefreshObjectAsync(newPart, _manager.ReportProgress, true);
+                        await BelviVo.QvxApp.CommandManager.showRoute(parent, _manager.ReportProgress, true);
+                        await BelviVo.QvxApp.CommandManager.showRoute(newPart, _manager.ReportProgress, true);
                     }
 
                     else if (_cutObject is TrackpointEx && parent is TrackEx trk)
@@ -190,7 +190,7 @@ namespace SylaNor.Maps.World.Draw
 
                         newPart = TrackProzessor.Cut(trk, _cutObject.Mark as Trackpoint);
 
-                        BelviVo.QvxApp.CommandManager.RefreshObject(parent, false, true);
+                        BelviVo.QvxApp.CommandManager.ShowRouteAsync(parent, false, true);
                     }
 
                     else

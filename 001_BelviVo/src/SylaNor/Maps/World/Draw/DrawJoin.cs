@@ -156,12 +156,12 @@ namespace SylaNor.Maps.World.Draw
             if (newTrack is TrackEx)
             {
                 TrackProzessor.JoinTracks(newTrack as TrackEx, mx1.Mark as Trackpoint, deadTrack as TrackEx, mx2.Mark as Trackpoint);
-                QvxApp.CommandManager.EXF(newTrack, false, true);
+                QvxApp.CommandManager.ShowRouteAsync(newTrack, false, true);
             }
             else if (newTrack is RouteEx)
             {
                 TrackProzessor.JoinRoutes(newTrack as RouteEx, mx1.Mark as RouteWaypoint, deadTrack as RouteEx, mx2.Mark as RouteWaypoint);
-                await QvxApp.CommandManager.vXw(newTrack, _manager.ReportProgress, true);
+                await QvxApp.CommandManager.showRoute(newTrack, _manager.ReportProgress, true);
             }
             // The delete is recorded before the merged-in item is removed, while it still exists.
             QvxApp.UndoManager.RecordChange(deadTrack, WhatsChanging.Delete, null);

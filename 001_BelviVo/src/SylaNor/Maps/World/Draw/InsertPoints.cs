@@ -195,14 +195,14 @@ namespace SylaNor.Maps.World.Draw
 				// The undo record is taken before the insert so that it holds the earlier points.
 				QvxApp.UndoManager.RecordChange(route, WhatsChanging.points, null);
 				route.InsertNewStation(_movingObject.Mark as RouteWaypoint, _insertIdx, true);
-				await QvxApp.CommandManager.vXw(route, _manager.ReportProgress, true);
+				await QvxApp.CommandManager.showRoute(route, _manager.ReportProgress, true);
 			}
 			else if (_insertableObject is TrackEx)
 			{
 				var track = _insertableObject as TrackEx;
 				QvxApp.UndoManager.RecordChange(track, WhatsChanging.points, null);
 				track.InsertPoint(_movingObject.Mark as Trackpoint, _insertIdx);
-				QvxApp.CommandManager.EXF(track, false, false);
+				QvxApp.CommandManager.ShowRouteAsync(track, false, false);
 			}
 			CursorName = _defaultCursor;
 			_movingObject = null;
