@@ -333,7 +333,7 @@ namespace Imaging
 
         internal static void SelectTab(object a, int b)
         {
-            ((LazyTabControl)a).wBN(b);
+            ((LazyTabControl)a).SelectTabIndex(b);
         }
 
         internal static void SetPadding(object a, Padding b)

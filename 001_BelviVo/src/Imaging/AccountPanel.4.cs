@@ -51,7 +51,7 @@ namespace Imaging
 				var ctx = new ContextMenuEx();
 				ctx.Items.Add(strDeacLicensesForThisTerrain);
 				ctx.Items.Add(btnShowDeacLicenses);
-				ctx.ShowAt(DeactivateButton);
+				ctx.ShowMenu(DeactivateButton);
 			}
 
 			/// <summary>

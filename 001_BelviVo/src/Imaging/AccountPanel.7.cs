@@ -41,7 +41,7 @@ namespace Imaging {
 
             cachedLicence.Size = new global::Eto.Drawing.Size(fullWidth, 600);
             cachedLicence.Resizable = true;
-            cachedLicence.gXz();
+            cachedLicence.HideKeepOpen();
 
 
             // Handlers are attached once per new dialog, so closing never runs them twice.

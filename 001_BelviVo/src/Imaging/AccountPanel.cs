@@ -135,17 +135,17 @@ namespace Imaging
         /// Each tab builds its control only through the given factory; only the action tab passes
         /// false as the last flag.
         /// </summary>
-        private LazyTabPage CreateAccountTab() => LazyTabPage.iBA(new Func<Control>(BuildAccountControl), GetAccountText(), true);
+        private LazyTabPage CreateAccountTab() => LazyTabPage.For(new Func<Control>(BuildAccountControl), GetAccountText(), true);
 
-        private LazyTabPage CreateLicenceTab() => LazyTabPage.iBA(new Func<Control>(BuildLicenceControl), GetLocalizedText(17280), true);
+        private LazyTabPage CreateLicenceTab() => LazyTabPage.For(new Func<Control>(BuildLicenceControl), GetLocalizedText(17280), true);
 
-        private LazyTabPage CreatePasswordTab() => LazyTabPage.iBA(new Func<Control>(BuildPasswordControl), GetLocalizedText(17304), true);
+        private LazyTabPage CreatePasswordTab() => LazyTabPage.For(new Func<Control>(BuildPasswordControl), GetLocalizedText(17304), true);
 
-        private LazyTabPage CreateHelpTab() => LazyTabPage.iBA(new Func<Control>(BuildLayout), StringTable.Lookup(17328), true);
+        private LazyTabPage CreateHelpTab() => LazyTabPage.For(new Func<Control>(BuildLayout), StringTable.Lookup(17328), true);
 
-        private LazyTabPage CreateActionTab() => LazyTabPage.iBA(new Func<Control>(BuildActionControl), GetMyLicensesText(), false);
+        private LazyTabPage CreateActionTab() => LazyTabPage.For(new Func<Control>(BuildActionControl), GetMyLicensesText(), false);
 
-        private LazyTabPage CreateManualImportTab() => LazyTabPage.iBA(new Func<Control>(BuildManualImportControl), LanraVia.Localization.AppResources.AccountManualImport, true);
+        private LazyTabPage CreateManualImportTab() => LazyTabPage.For(new Func<Control>(BuildManualImportControl), LanraVia.Localization.AppResources.AccountManualImport, true);
 
         private Control BuildAccountControl()
         {

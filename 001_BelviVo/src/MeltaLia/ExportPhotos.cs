@@ -153,7 +153,7 @@ namespace MeltaLia
             {
                 StandardLayouts.eBO(btnSelectFolder, lblFolder),
                 btnShowOnDisc,
-                QvxApp.Settings.PhotoSettings.vy4(0),
+                QvxApp.Settings.PhotoSettings.CreateExportControls(0),
                 StandardLayouts.LBg(btnStart),
                 progress
             });
@@ -163,7 +163,7 @@ namespace MeltaLia
                 Size = new Size(350, 350)
             };
 
-            dialog.gXz();
+            dialog.HideKeepOpen();
 
             await dialog.ShowModalAsync();
             #endregion

@@ -55,7 +55,7 @@ namespace MeltaLia
             if (((IProductEdition)QvxApp.ActualVersion).HasFeature(LicenseFeature.ImportOther))
             {
                 layout = StandardLayouts.VerticalControl(toplayout,
-                    QvxApp.Settings.PhotoSettings.GetEditorControl(labelwidth), StandardLayouts.HorizontalControl(new StackLayoutItem((Control)dbnamecontrol, true)),
+                    QvxApp.Settings.PhotoSettings.CreateImageControls(labelwidth), StandardLayouts.HorizontalControl(new StackLayoutItem((Control)dbnamecontrol, true)),
                     StandardLayouts.LeftLayout(btnImport), progresspanel, new StackLayoutItem((Control)txtResults, HorizontalAlignment.Stretch, true), HorizontalAlignment.Stretch);
             }
 

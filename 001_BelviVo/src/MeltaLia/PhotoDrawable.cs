@@ -182,7 +182,7 @@ namespace MeltaLia
 			cmenu.Items.Add(mirefresh, 0);
 			cmenu.Items.Add(new SeparatorMenuItem());
 			cmenu.Items.Add(AssignCoordinatesMenuEx, 0);
-			cmenu.ayg();
+			cmenu.ShowMenuWithoutAnchor();
 		}
 
 		public void Zoom(float newfactor, float zoom_center_x = 0, float zoom_center_y = 0, float scroll_offset_x = 0, float scroll_offset_y = 0)

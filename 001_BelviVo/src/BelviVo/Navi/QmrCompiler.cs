@@ -103,7 +103,7 @@ namespace BelviVo.Navi
             // changes.
             checkparameter();
 
-            var layout = new TableLayout { Padding = 6, Spacing = new Size(5, 5), Rows = { chkDriving, chkBicycle, chkWalking, chkContract, chkJoin, start, txtResults.qXU() } };
+            var layout = new TableLayout { Padding = 6, Spacing = new Size(5, 5), Rows = { chkDriving, chkBicycle, chkWalking, chkContract, chkJoin, start, txtResults.CreateRow() } };
 
             dialog = new BelviVo.UI.Controls.FormEx(LanraVia.Localization.AppResources.QmrNew, LanraVia.Localization.AppResources.QmrHint, layout, Texts.XpSl(223788), null, true, true) { Minimizable = true, ShowInTaskbar = true, Size = new Size(650, 400) };
 

@@ -75,7 +75,7 @@ namespace BelviVo.UI.Routing
                           if (OnNewValue != null) OnNewValue(_parameter);
                       }, true, true);
 
-                dialog.gXz();
+                dialog.HideKeepOpen();
                 await dialog.ShowModalAsync();
 
             };

@@ -135,9 +135,9 @@ namespace BelviVo.UI.Xplorer
 
             // An explicit tab wins over the one remembered for this kind.
             if (selectedtab != null)
-                _lazyTabControl.nBo(selectedtab);
+                _lazyTabControl.SelectPageOfType(selectedtab);
             else if (_lastTabIndex.TryGetValue(_selection.Datatype, out int index))
-                _lazyTabControl.wBN(index);
+                _lazyTabControl.SelectTabIndex(index);
 
             // SelectedIndex is -1 when no page is selected, and then nothing is remembered.
             if (_lazyTabControl.SelectedIndex > -1)

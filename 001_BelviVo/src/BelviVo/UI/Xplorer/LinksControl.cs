@@ -95,7 +95,7 @@ namespace BelviVo.UI.Xplorer
 			if (Links.IsSame(links, _details._selection.MarkExFirstItem.Mark.Links)) return;
 			_details._selection.MarkExFirstItem.Mark.Links = links;
 			// After writing, this tab is selected so it stays in view.
-			_details._lazyTabControl.SelectTab(typeof(LinksControl));
+			_details._lazyTabControl.SelectPageOfType(typeof(LinksControl));
 		}
 
 		async Task<bool> IPresenterExtra.ProcessSelectionChanged(Selection sel)

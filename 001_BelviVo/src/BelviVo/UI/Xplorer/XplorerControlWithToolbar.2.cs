@@ -47,7 +47,7 @@ namespace BelviVo.UI.Xplorer
 
 
             // The menu is anchored to the sender; a sender that is not a Control yields null here.
-            menu.ShowInMainThread(sender as Control);
+            menu.ShowMenu(sender as Control);
         }
 
         private async void RefreshAsync(object sender, EventArgs e)
@@ -179,7 +179,7 @@ namespace BelviVo.UI.Xplorer
 
 
             // Anchored to the sender only when it is a Button; any other sender gives null.
-            m.ShowInMainThread(sender as Button);
+            m.ShowMenu(sender as Button);
 
         }
 
@@ -221,7 +221,7 @@ namespace BelviVo.UI.Xplorer
 
 
             // Anchored to the arrange panels button whatever raised the event.
-            m.ShowInMainThread((Control) GetButton(_arrangePanels));
+            m.ShowMenu((Control) GetButton(_arrangePanels));
         }
 
         private void OnNormalModeClick(object sender, EventArgs e)

@@ -159,7 +159,7 @@ namespace SylaNor.Maps.Export
 
             // If the picker rejects the path, the export ends here with no database created and
             // Status left unchanged.
-            if (!_filePicker.kfL(filename, out string pfad)) return;
+            if (!_filePicker.TryConfirmFilename(filename, out string pfad)) return;
 
             MapItem newmapdestination = new MapItem() { Name = Path.GetFileNameWithoutExtension(pfad) };
             newmapdestination.Url = Path.GetFileName(pfad);

@@ -140,7 +140,7 @@ namespace SylaNor.Maps.World
           TourPlanning.D9B(contextmenu.Items, target, Owner.ReportProgress);
         }
         // Built items are shown only after every conditional group has been added.
-        contextmenu.hys(null);
+        contextmenu.ShowMenu(null);
       }
     }
 

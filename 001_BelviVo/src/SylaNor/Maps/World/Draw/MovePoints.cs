@@ -109,7 +109,7 @@ namespace SylaNor.Maps.World.Draw
                   IMarkPointEx mp = _movableObject as IMarkPointEx;
                   // The inline assignment makes this point the moving one, and the rubberband
                   // starts at its current coordinate, from which later deltas are measured.
-                  rubberband.StartMove(_movingObject = _movableObject, QvxApp.Settings.MapDashbord.KeepSelection, ((IMarkPoint)mp.Mark).Coordinate);
+                  rubberband.StartMove(_movingObject = _movableObject, QvxApp.Settings.Maps.MapDashbord.KeepSelection, ((IMarkPoint)mp.Mark).Coordinate);
                   _newCoordinate = new Coordinate();
                }
                else
