@@ -48,7 +48,7 @@ namespace MeltaLia
             };
             btnShowOnDisc.Click += (s, e) =>
             {
-                ((CommandManager)QvxApp.CommandManager).DkI(QvxApp.Settings.PhotoSettings.ExportFolder);
+                CommandManager.ProcessFileSystemItem(QvxApp.Settings.PhotoSettings.ExportFolder);
             };
             #endregion
 

@@ -132,7 +132,7 @@ namespace MeltaLia
 
 			Action showondiscaction = () =>
 			{
-				QvxApp.CommandManager.DkI((_photos.MarkFirstItem as Photo).PathFile);
+				CommandManager.ProcessFileSystemItem((_photos.MarkFirstItem as Photo).PathFile);
 			};
 
 			PopupMenuCommandEx mishowondisc = new PopupMenuCommandEx(delegate (object s, EventArgs e) {

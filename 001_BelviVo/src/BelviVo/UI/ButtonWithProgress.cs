@@ -28,6 +28,20 @@ namespace BelviVo.UI
             Items.Add(_button);
         }
 
+        /// <summary>
+        /// A button with the given text, icontype pixels wide when above 0, stretched over the
+        /// row with expand_size, and enabled as button_enabled says.
+        /// </summary>
+        public ButtonWithProgress(string text, int icontype = 0, bool expand_size = false, bool button_enabled = true) : this()
+        {
+            _button.Text = text;
+            if (icontype > 0)
+                _button.Width = icontype;
+            if (expand_size)
+                HorizontalContentAlignment = HorizontalAlignment.Stretch;
+            _button.Enabled = button_enabled;
+        }
+
         public event EventHandler<EventArgs> Click;
 
         public LanraVia.ReportProgressDelegate ReportProgress { get { return _progress.ReportProgress; } }

@@ -31,7 +31,7 @@ namespace BelviVo.UI.Xplorer
 				// point, the change is recorded in that entry.
 				if (!_selection.HasUndoPoint)
 				{
-					((UndoManager)QvxApp.UndoManager).AddSingleEditingEntry(_selection, whatsChanging, _actionAfterSave);
+					((UndoManager)QvxApp.UndoManager).RecordSelectionChange(_selection, whatsChanging, _actionAfterSave);
 				}
 				_selection.Save(whatsChanging == WhatsChanging.Datum);
 				await QvxApp.CommandManager.UpdateAfterChange(_selection, this, whatsChanging);

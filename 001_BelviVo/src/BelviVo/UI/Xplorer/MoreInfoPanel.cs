@@ -82,7 +82,7 @@ namespace BelviVo.UI.Xplorer
 
         private void _btnShowOnDisc_Click(object sender, EventArgs e)
         {
-            QvxApp.CommandManager.DkI((_details._selection.MarkExFirstItem.Mark as FileItem).Source);
+            CommandManager.ProcessFileSystemItem((_details._selection.MarkExFirstItem.Mark as FileItem).Source);
         }
 
         public override void Refresh()
@@ -168,7 +168,7 @@ namespace BelviVo.UI.Xplorer
         private void _btnShowOnDisc_Click(object sender, EventArgs e)
         {
             string folder_path = (_details._selection.MarkExFirstItem.Mark as FolderItem).Source;
-            QvxApp.CommandManager.DkI(folder_path);
+            CommandManager.ProcessFileSystemItem(folder_path);
         }
 
         public override void Refresh()

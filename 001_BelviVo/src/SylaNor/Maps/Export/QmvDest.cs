@@ -45,7 +45,7 @@ namespace SylaNor.Maps.Export
                 btnOpenResult = new LinkButton { Text = AppResources.TextShowOnDisc };
                 btnOpenResult.Enabled = false;
                 btnOpenResult.Height = 25; // bisschen kleiner
-                btnOpenResult.Click += (s, e) => { QvxApp.CommandManager.DkI(_filePicker.Value); };
+                btnOpenResult.Click += (s, e) => { CommandManager.ProcessFileSystemItem(_filePicker.Value); };
 
                 int labelwidth = 65;
                 var exportlevelpicker = new LabelNumericStepper(StringResources.aJl2(147922), _parameter.QmzMinLevel, 0, 18, 1, labelwidth);

@@ -220,7 +220,7 @@ namespace SylaNor.Maps.Export
 				};
 				btnOpenResult.Click += (sender, e) =>
 				{
-					BelviVo.QvxApp.CommandManager.DkI(_filePicker.Value);
+					BelviVo.UI.CommandManager.ProcessFileSystemItem(_filePicker.Value);
 				};
 
 
