@@ -14,6 +14,13 @@ namespace LanraVia
         public static bool EqualCaseInvariant(this string s, string other) => string.Equals(s, other, StringComparison.OrdinalIgnoreCase);
         public static int IndexOfCaseInvariant(this string s, string part) => s == null || part == null ? -1 : s.IndexOf(part, StringComparison.OrdinalIgnoreCase);
         public static string ReplaceCaseInvariant(this string s, string old, string replacement, StringComparison comparison = StringComparison.OrdinalIgnoreCase) => s?.Replace(old, replacement, comparison);
+        /// <summary>The text with the prefix put in front (when on) or taken off (when off).</summary>
+        public static string TogglePrefix(this string s, string prefix, bool on)
+        {
+            var bare = s.StartsWith(prefix) ? s.Substring(prefix.Length) : s;
+            return on ? prefix + bare : bare;
+        }
+
         /// <summary>A web address with its characters escaped as a URI needs them.</summary>
         public static string EscapeUriStringEx(this string s) => Uri.TryCreate(s, UriKind.Absolute, out var uri) ? uri.AbsoluteUri : s;
 
