@@ -89,7 +89,7 @@ namespace Imaging
 
             // The order of the arguments here is the order shown on screen; the refresh button and
             // status label are passed as one grouped row.
-            return StandardLayouts.cB0(lblLogin, layout.ServerSetting, NichtAktiviertArticleNo, TxtActivationNo, LblNichtAktiviertArticleNo, layout.OutputBox, BtnActivate, lblNotActivated, layout.AccountNameBox, StandardLayouts.gB8(btnShop, layout.StatusLabel));
+            return StandardLayouts.CreateTableFromRows(lblLogin, layout.ServerSetting, NichtAktiviertArticleNo, TxtActivationNo, LblNichtAktiviertArticleNo, layout.OutputBox, BtnActivate, lblNotActivated, layout.AccountNameBox, StandardLayouts.CreateHorizontalStack(btnShop, layout.StatusLabel));
         }
         /// <summary>
         /// Shared handler for both setting controls; the sender and value it receives are ignored,

@@ -197,7 +197,7 @@ namespace Imaging
             // Applies the current busy state straight away, so a verification already running
             // disables the controls when the tab opens.
             controls.BusyChanged(IsGpiPresent(GetAccountManagerInstance()));
-            return StandardLayouts.cB0(new object[] { welcomeLabel, emailControl, passwordControl, controls.RefreshButton, controls.StatusLabel, deviceTextbox, controls.SaveButton, submitButton });
+            return StandardLayouts.CreateTableFromRows(new object[] { welcomeLabel, emailControl, passwordControl, controls.RefreshButton, controls.StatusLabel, deviceTextbox, controls.SaveButton, submitButton });
         }
 
         private Control BuildActionControl()
@@ -245,7 +245,7 @@ namespace Imaging
             AddVerifyingHandler(GetAccountManagerInstance(), new LicenseManager.BusyCallback(loader.SetBusy));
             InvokeAction(loader.RefreshAction);
             loader.ActionButton.Click += new EventHandler<EventArgs>(loader.OnRefreshRequested);
-            return StandardLayouts.cB0(new object[] { hintLabel, StandardLayouts.gB8(new object[] { loader.EmailTextbox, loader.EmailStatusLabel }), loader.ConfirmCodeTextbox, loader.ActionButton, loader.VerifyHintLabel });
+            return StandardLayouts.CreateTableFromRows(new object[] { hintLabel, StandardLayouts.CreateHorizontalStack(new object[] { loader.EmailTextbox, loader.EmailStatusLabel }), loader.ConfirmCodeTextbox, loader.ActionButton, loader.VerifyHintLabel });
         }
 
         private Control BuildLicenceControl()
@@ -273,7 +273,7 @@ namespace Imaging
             workflow.LoadButton = new ButtonWithProgress(LanraVia.Localization.AppResources.AccountReadLic7, 150, true, false);
             workflow.LoadButton.Click += new EventHandler<EventArgs>(workflow.OnLoaded);
             // The empty labels act as spacers between the load and verify groups.
-            return StandardLayouts.cB0(new object[] { hintLabel, new Label(), workflow.LoadButton, workflow.HintLabel, new Label(), workflow.VerifyButton, workflow.StatusLabel });
+            return StandardLayouts.CreateTableFromRows(new object[] { hintLabel, new Label(), workflow.LoadButton, workflow.HintLabel, new Label(), workflow.VerifyButton, workflow.StatusLabel });
         }
 
         private Control BuildPasswordControl()
@@ -288,7 +288,7 @@ namespace Imaging
             LinkButton notifyLink = new LinkButton();
             notifyLink.Text = string.Concat((string)GetNewLine(), (string)GetLocalizedText(17554));
             notifyLink.Click += new EventHandler<EventArgs>(DelegateCache.ModuleDelegates.OnNotifyClicked);
-            return StandardLayouts.cB0(new object[] { infoLabel, userControl, passwordControl, notifyLink });
+            return StandardLayouts.CreateTableFromRows(new object[] { infoLabel, userControl, passwordControl, notifyLink });
         }
 
         private void OnLicenceAccepted(object sender, object e)

@@ -214,7 +214,7 @@ namespace Imaging
             catch (CryptographicException)
             {
                 new SecureProfileStore((string)configSource).Reset();
-                BelviVo.QvxApp.we8(AppResources.AccountErrorReadingLic);
+                BelviVo.QvxApp.StartCloseTimer(AppResources.AccountErrorReadingLic);
             }
             catch (Exception ex)
             {

@@ -102,7 +102,7 @@ namespace Imaging
             };
             Rows.Add(new TableRow() { ScaleHeight = true, Cells = { (listPresenter as Control) } });
 
-            Rows.Add(new TableRow() { ScaleHeight = false, Cells = { StandardLayouts.gB8(projectButton, null, a) } });
+            Rows.Add(new TableRow() { ScaleHeight = false, Cells = { StandardLayouts.CreateHorizontalStack(projectButton, null, a) } });
 
             // Subscribing to the shared account manager keeps this presenter reachable from it, so
             // the handler is removed again in OnUnLoad.

@@ -149,12 +149,12 @@ namespace MeltaLia
             #endregion
 
             #region dialog code
-            var dialogContent = StandardLayouts.cB0(new object[]
+            var dialogContent = StandardLayouts.CreateTableFromRows(new object[]
             {
-                StandardLayouts.eBO(btnSelectFolder, lblFolder),
+                StandardLayouts.CreateHorizontalStack(btnSelectFolder, lblFolder),
                 btnShowOnDisc,
                 QvxApp.Settings.PhotoSettings.CreateExportControls(0),
-                StandardLayouts.LBg(btnStart),
+                StandardLayouts.CreateSingleStack(btnStart),
                 progress
             });
 

@@ -102,7 +102,7 @@ namespace BelviVo.UI.Map
 
                 GroupedButtonToolbar groupedButtonToolbar = new GroupedButtonToolbar(0.85f, radiobuttons.Select(item => item.Value.Button).ToArray());
                 _label = new Label();
-                StackLayout content = StandardLayouts.m14(groupedButtonToolbar, _label, new Padding(0));
+                StackLayout content = StandardLayouts.CreateVerticalStack(groupedButtonToolbar, _label, new Padding(0));
                 _ui = new FormEx(id.Kc9.XpSl(52230), content, true, true);
             }
             // Runs on every call so that the label follows the current _drex after NBY swaps it.

@@ -193,8 +193,8 @@ namespace BelviVo.UI.Xplorer
 
             _txtName = new LabelTextbox("", "", 0, 0, false, true, "");
             _txtName.AllowDrop = false;
-            _txtName.ValueChanged += HandleNameEdited;
-            _txtName.EnterPressed += OnNameEditedAsync;
+            _txtName.OnNewValue += HandleNameEdited;
+            _txtName.OnEnterPressed += OnNameEditedAsync;
             SubscribeLabelEscPressed(_txtName, new LabelTextbox.EnterPressedDelegate(DelegateCache.Instance.ApplyTextAsync));
 
             _ratingControl = new RatingControl();

@@ -269,7 +269,7 @@ namespace BelviVo.UI.Xplorer
 		{
 			int insertindex = -1;
 			// Files are imported into the tree selection; the item dropped on is not used.
-			QvxApp.ProjectManager.Instance.ActionImportFilesAdd(files, _treeSelection, insertindex);
+			BelviVo.UI.Maps.ProjectManagerControl.Instance.ActionImportFilesAdd(files, _treeSelection, insertindex);
 		}
 
 		void AutoSizeColumns(object sender, EventArgs ev)

@@ -173,7 +173,7 @@ namespace BelviVo.UI.Xplorer
 			_txtUrl.OnNewValue += t_OnNewValue;
 			_stepperScale = new LabelNumericStepper(AppResources.MapScale1, 0, 0, 100000000, 5000,widthChar,widthEdit,"",0,"* 1.0E-8");
 			_stepperScale.OnNewValue += _stepperMaxlevel_OnNewValue;
-			_stepperMaxlevel = new LabelNumericStepper(QvxApp.Strings[36694], 0, 0, 32, 1,widthChar,widthChar);
+			_stepperMaxlevel = new LabelNumericStepper(Imaging.StringResources.aJl2(36694), 0, 0, 32, 1,widthChar,widthChar);
 			_stepperMaxlevel.OnNewValue += _stepperMaxlevel_OnNewValue;
             _txtExtents = new LabelTextbox(AppResources.TextExtents,"",widthChar,0,false,false);
             _btnShowOnDisc.Click += _btnShowOnDisc_Click;

@@ -63,7 +63,7 @@ namespace SylaNor.Maps.Export
 
                 int padding = 45;
                 _filePicker = new SaveFilePickerControl((FileDialogPurpose)_parameter.Format, padding);
-                _control = StandardLayouts.EBW
+                _control = StandardLayouts.CreateTableFromRows
                     (
                         _filePicker,
                         btnOpenResult,
