@@ -47,7 +47,7 @@ namespace LanraVia.Db
         public Links Links { get => Links.Create(LinksXml); set => LinksXml = value?.ToXml(); }
         public string LinksXml { get; set; }
 
-        public int Connectiontype { get; set; }
+        public ConnectionType Connectiontype { get; set; }
         public int Cloudprovider { get; set; }
 
         public override string ToString() => Name;

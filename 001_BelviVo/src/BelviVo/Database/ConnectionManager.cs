@@ -400,7 +400,7 @@ namespace BelviVo.Database
 
 		private async void NewFtpConnectionHandler(object sender, EventArgs e)
 		{
-			await NewConnection.ConnectAsync(ConnectionType.Ftp, HandleNewFtpConnection);
+			await NewConnection.ConnectAsync(ConnectionType.FTP, HandleNewFtpConnection);
 		}
 
 		private async void FtpServerHandler(object sender, EventArgs e)

@@ -9,7 +9,6 @@ using MetadataExtractor;
 using LanraVia;
 using LanraVia.Db;
 using LanraVia.Pois;
-using ExtensionMethods = LanraVia.Db.ExtensionMethods;
 
 namespace BelviVo.UI.Xplorer
 {

@@ -8,7 +8,6 @@ using LanraVia.Db;
 using QvWpd;
 using Eto.Drawing;
 
-using Q = QvxWin.Quat;
 using LanraVia.Localization;
 
 namespace BelviVo.UI.Xplorer

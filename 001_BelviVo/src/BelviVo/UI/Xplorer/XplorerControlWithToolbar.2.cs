@@ -226,17 +226,17 @@ namespace BelviVo.UI.Xplorer
 
         private void OnNormalModeClick(object sender, EventArgs e)
         {
-            ArrangePanels(XplorerPanelsMode.Normal);
+            ApplyPanelsMode(XplorerPanelsMode.ListDetailsUnderneath);
         }
 
         private void OnDetailsOnlyClick(object sender, EventArgs e)
         {
-            ArrangePanels(XplorerPanelsMode.DetailsOnly);
+            ApplyPanelsMode(XplorerPanelsMode.DetailsOnly);
         }
 
         private void OnListDetailsClick(object sender, EventArgs e)
         {
-            ArrangePanels(XplorerPanelsMode.ListDetailsSideBySide);
+            ApplyPanelsMode(XplorerPanelsMode.ListDetailsSideBySide);
         }
 
         private void OnAddMenuClick(object sender, EventArgs e)

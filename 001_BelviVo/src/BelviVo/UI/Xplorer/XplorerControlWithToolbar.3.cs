@@ -1,4 +1,5 @@
 using Eto.Forms;
+using Imaging;
 
 namespace BelviVo.UI.Xplorer
 {
