@@ -128,37 +128,7 @@ namespace BelviVo.UI.Xplorer
 		
 
 		#region Presenter items from _treeSelection
-		public async Task<bool> SelectWithOptionsAsync(Selection selection, Control control=null, bool keepselecteditems=true)
-		{
-			var selectedindex = -1;
-			// The index is taken from the rows present before the store is replaced, then applied
-			// to the new rows below.
-			if (control!=null && _xplorer.DrawItem!=null && keepselecteditems)
-				selectedindex = FindRowIndex(_xplorer.DrawItem.Source);
-			_list.DataStore = new ListPresenterGridController(selection);
-			SelectFirstRow();
 
-			// The first row stays selected when the call has no control, keepselecteditems is
-			// false or the drawn item is not listed.
-			if (selectedindex < 0)
-				return false;
-			SelectRow4(selectedindex);
-			return true;
-		}
-
-		public async Task ApplySelectionAsync(Selection selection)
-		{
-			var selectedindex = -1;
-
-			// The drawn item is searched after the store is replaced, so the index refers to the
-			// new rows; SelectFirstRow is not used, so change reporting stays on.
-			_list.DataStore = new ListPresenterGridController(selection);
-
-			if (_xplorer.DrawItem != null)
-				selectedindex = FindRowIndex(_xplorer.DrawItem.Source);
-
-			_list.SelectRow(selectedindex);
-		}
 
 		public async Task<bool> SelectByNameAsync(string searchtext)
 		{

@@ -60,19 +60,5 @@ namespace BelviVo.UI.Xplorer
             });
         }
 
-        /// <summary>
-        /// Async void, so callers move on before the processing finishes and cannot observe its
-        /// exceptions.
-        /// </summary>
-        public async void BuildColumns()
-        {
-            var parent = _selection.Parent;
-            var coun = parent.Count;
-            // An empty parent processes nothing.
-            if (coun > 0)
-            {
-                await QvxApp.XplorerManager.ProcessMarkAsync(parent.MarkExFirstItem);
-            }
-        }
     }
 }

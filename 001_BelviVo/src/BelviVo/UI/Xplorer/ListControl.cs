@@ -306,17 +306,6 @@ public partial class ListControl : Panel, IDragDrop
         }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
-    private async void OnColumnHeaderClick(object sender, GridColumnEventArgs e)
-    {
-        if (_treeItem.Busy)
-        {
-            return;
-        }
-        await _treeItem.ChildList.ForEachAsync(async item => item.itempres.ExpandCheckFalse = -1);
-
-        return;
-    }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void ShowContextMenu()

@@ -26,7 +26,7 @@ namespace BelviVo.UI.Xplorer.Dialogs
             LabelTextbox textboxAddress = new LabelTextbox(StringResources.aJl2(42848), HelperSystem.zeD(), 60, 160, false, false, "");
             LabelTextbox textboxPort = new LabelTextbox(StringResources.aJl2(42888), StringResources.aJl2(42900), 60, 160, false, true, "");
             report = new ReportProgressControl(false, false, false);
-            FtpImport._ftpServer = new FtpServer();
+            FtpImport._ftpServer = new Imaging.FtpServer();
             FtpImport._ftpServer.OnMessage += ReportMessage;
             FtpImport._ftpServer.OnFileAdded += FileAdded;
             FtpImport._ftpServer.OnFileDeleted += FileDeleted;
@@ -116,7 +116,7 @@ namespace BelviVo.UI.Xplorer.Dialogs
             report.ReportProgress(StringResources.aJl2(224878) + Environment.NewLine + file, eReportStatus.Start, 0);
         }
 
-        static FtpServer _ftpServer;
+        static Imaging.FtpServer _ftpServer;
         static ReportProgressControl report;
         static Action add_action;
         static Action<Selection> delete_action;
