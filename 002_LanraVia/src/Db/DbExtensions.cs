@@ -8,7 +8,7 @@ namespace LanraVia.Db
     /// <summary>Ids and comparisons of marks.</summary>
     public static class DbExtensions
     {
-        static long _nextId;
+        static int _nextId;
         static readonly Random _random = new Random();
 
         /// <summary>A random positive id for a mark that is not (yet) stored.</summary>
@@ -21,13 +21,13 @@ namespace LanraVia.Db
         }
 
         /// <summary>Ids counting up from 1, for marks made while the program runs.</summary>
-        public static long NewNextID => Interlocked.Increment(ref _nextId);
+        public static int NewNextID => Interlocked.Increment(ref _nextId);
 
         /// <summary>
         /// Two wrappers stand for the same record when they hold the same mark, or the same stored
         /// record (type and Id) of the same database.
         /// </summary>
-        public static bool IsSame(IMarkEx m1, IMarkEx m2)
+        public static bool IsSame(this IMarkEx m1, IMarkEx m2)
         {
             if (m1 == null || m2 == null) return false;
             if (ReferenceEquals(m1, m2) || ReferenceEquals(m1.Mark, m2.Mark)) return true;

@@ -72,14 +72,14 @@ namespace BelviVo.Navi
                 ((TextControl)txtResults).Text = string.Format(LanraVia.Localization.AppResources.QmrEstimations, files.Count, LanraVia.Geo.Units.FormatSizeMem(infilessize), LanraVia.Geo.Units.ToStringDuration(duration), LanraVia.Geo.Units.FormatSizeMem(outputSize));
             };
 
-            LanraVia.Navi.Profiles.Profile profile = new LanraVia.Navi.Profiles.Profile(LanraVia.Navi.Profiles.OptionFlags.Driving | LanraVia.Navi.Profiles.OptionFlags.Fastest);
+            LanraVia.Navi.Profiles.Profile profile = new LanraVia.Navi.Profiles.Profile(LanraVia.Navi.Profiles.OptionFlags.VehicleCar | LanraVia.Navi.Profiles.OptionFlags.VehicleFastest);
 
             string[] options = LanraVia.Localization.AppResources.NaviOptions.Split('|');
 
-            chkDriving = new CheckBox { Text = options[2], Checked = profile.HasFlag(LanraVia.Navi.Profiles.OptionFlags.Driving) };
+            chkDriving = new CheckBox { Text = options[2], Checked = profile.HasFlag(LanraVia.Navi.Profiles.OptionFlags.VehicleCar) };
             chkOverland = new CheckBox { Text = options[2] + Texts.XpSl(223590), Checked = false, ToolTip = Texts.XpSl(223612) };
-            chkBicycle = new CheckBox { Text = options[4], Checked = profile.HasFlag(LanraVia.Navi.Profiles.OptionFlags.Bicycle) };
-            chkWalking = new CheckBox { Text = options[3], Checked = profile.HasFlag(LanraVia.Navi.Profiles.OptionFlags.Walking) };
+            chkBicycle = new CheckBox { Text = options[4], Checked = profile.HasFlag(LanraVia.Navi.Profiles.OptionFlags.VehicleBicycle) };
+            chkWalking = new CheckBox { Text = options[3], Checked = profile.HasFlag(LanraVia.Navi.Profiles.OptionFlags.VehicleWalking) };
             chkContract = new CheckBox { Text = LanraVia.Localization.AppResources.QmrParameterContracted, Checked = true };
             // Merging needs at least two input files.
             chkJoin = new CheckBox { Text = LanraVia.Localization.AppResources.QmrMergePbfs, Checked = false, Enabled = files.Count > 1 };

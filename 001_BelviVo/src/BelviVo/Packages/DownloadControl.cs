@@ -328,27 +328,27 @@ namespace BelviVo.Packages
       // Any other status leaves every entry disabled.
       switch (qmpfile.VersionInfo)
       {
-        case PackageManager.eNewPackageStatus.NotInstalled:
+        case PackageManager.eNewPackageStatus.NEW:
           {
             m5.Enabled = true;
             m3.Enabled = true;
             break;
           }
-        case PackageManager.eNewPackageStatus.Installed:
+        case PackageManager.eNewPackageStatus.INSTALLED:
           {
             m2.Enabled = true;
             m6.Enabled = true;
             m7.Enabled = true;
             break;
           }
-        case PackageManager.eNewPackageStatus.UpdateExists:
+        case PackageManager.eNewPackageStatus.UPDATE:
           {
             m2.Enabled = true;
             m5.Enabled = true;
             m3.Enabled = true;
             break;
           }
-        case PackageManager.eNewPackageStatus.Listed:
+        case PackageManager.eNewPackageStatus.Link:
           {
             m4.Enabled = true;
             break;
@@ -387,7 +387,7 @@ namespace BelviVo.Packages
 
       // Listed packages open their page directly. Any other status opens the context menu, whose
       // entries depend on that status.
-      if (qmpfile.VersionInfo == PackageManager.eNewPackageStatus.Listed)
+      if (qmpfile.VersionInfo == PackageManager.eNewPackageStatus.Link)
       {
         Helper.OpenUrl(qmpfile.Url);
       }
@@ -455,7 +455,7 @@ namespace BelviVo.Packages
 
         // The status is set locally and the list redrawn, so the row shows the install without
         // reloading the server list.
-        qvfile.VersionInfo = PackageManager.eNewPackageStatus.Installed;
+        qvfile.VersionInfo = PackageManager.eNewPackageStatus.INSTALLED;
         _list.ReloadData();
       }
       catch (Exception e)
@@ -484,7 +484,7 @@ namespace BelviVo.Packages
 
       // DeleteFiles returns a message, which is shown only when it is non-empty.
       var message = _qmpManager.DeleteFiles(qmpfile.Url);
-      qmpfile.VersionInfo = PackageManager.eNewPackageStatus.NotInstalled;
+      qmpfile.VersionInfo = PackageManager.eNewPackageStatus.NEW;
       _list.ReloadData();
 
       LanraVia.Navi.RouterDbFactory.RefresRoutingFiles();

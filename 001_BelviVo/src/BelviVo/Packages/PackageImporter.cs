@@ -27,7 +27,7 @@ namespace BelviVo.Packages
         /// tried before the generic package or zip test, so a theme zip is never unpacked as a
         /// plain package.
         /// </summary>
-        public async Task<bool> ImportPackage(
+        public async Task<bool> ImportAsync(
             string packagefile,
             ReportProgressDelegate reportprogress,
             File qvfile,
@@ -38,7 +38,7 @@ namespace BelviVo.Packages
             PackageManager manager = null;
 
             // The second argument overrides maptablename; an empty value falls back to it, and if
-            // both are empty the default qvda table is used.
+            // both are empty the default packages table is used.
             var importaction = new Func<string, string, Task<bool>>(async (file, override_maptablename) =>
             {
                 if (DbHelper.IsRoutingFile(file))
@@ -99,7 +99,7 @@ namespace BelviVo.Packages
                         Categorie categorie;
                         if (string.IsNullOrEmpty(tablename))
                         {
-                            categorie = DefaultDbs.GetTable(DefaultDbs.TableType.qvda);
+                            categorie = DefaultDbs.GetTable(DefaultDbs.TableType.Packages);
                         }
                         else
                         {
@@ -108,7 +108,7 @@ namespace BelviVo.Packages
                             categorie.Name = tablename;
                         }
 
-                        await QvxApp.DatabaseFactory.CheckStandardDbAndTable(mapex, DefaultDbs.DbType.Maps, categorie);
+                        await QvxApp.DatabaseFactory.CheckStandardDbAndTable(mapex, DefaultDbs.DbType.MyMaps, categorie);
                         DbHelper.NewMarkOverwriteIfExist(mapex);
                         await mapex.Save(true);
                         Imported.Add(mapex);

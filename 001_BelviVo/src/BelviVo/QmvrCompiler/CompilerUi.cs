@@ -274,13 +274,13 @@ namespace BelviVo.QmvrCompiler
 				txtResults.Text = string.Format(AppResources.QmrEstimations, files.Count, Units.FormatSizeMem(infilessize), Units.ToStringDuration(time), Units.FormatSizeMem(outsize));
 			};
 
-			var profile = new Profile(OptionFlags.Driving | OptionFlags.Fastest);
+			var profile = new Profile(OptionFlags.VehicleCar | OptionFlags.VehicleFastest);
 			// Indices 2 to 4 are used, so the resource must split into at least five entries.
 			var options = AppResources.NaviOptions.Split(new char[] { '|' });
 
 			chkDriving = new CheckBox {
 				Text = options[2],
-				Checked = profile.HasFlag(OptionFlags.Driving)
+				Checked = profile.HasFlag(OptionFlags.VehicleCar)
 			};
 			chkOverland = new CheckBox {
 				Text = options[2] + StringResources.GetString(219720),
@@ -289,11 +289,11 @@ namespace BelviVo.QmvrCompiler
 			};
 			chkBicycle = new CheckBox {
 				Text = options[4],
-				Checked = profile.HasFlag(OptionFlags.Bicycling)
+				Checked = profile.HasFlag(OptionFlags.VehicleBicycle)
 			};
 			chkWalking = new CheckBox {
 				Text = options[3],
-				Checked = profile.HasFlag(OptionFlags.Walking)
+				Checked = profile.HasFlag(OptionFlags.VehicleWalking)
 			};
 			chkContract = new CheckBox {
 				Text = AppResources.QmrParameterContracted,

@@ -147,7 +147,7 @@ namespace BelviVo.UI.Calibration
             }
 
             var cur = new QueryCursor(QvxApp.MainWindow.ShowStatus, CancellationToken.None);
-            cur.SetQuery<ProjParams>(db.GetConenction(), Consts.Projections, 0, query);
+            cur.SetQuery<ProjParams>(db.GetConenction(), Consts.Projections, 0, query, null);
             _list.DataStore = cur;
 
             int count = cur.Count;

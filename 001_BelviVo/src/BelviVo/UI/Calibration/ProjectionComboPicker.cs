@@ -12,6 +12,21 @@ namespace BelviVo.UI.Calibration
 
         public Control PickerControl { get { return _stack; } }
 
+        /// <summary>
+        /// The projections of Proj4CSharp in a drop-down, the label and the drop-down at the given
+        /// widths, and a button that shows the picked projection.
+        /// </summary>
+        public ProjectionComboPicker(ParameterMode mode, int labelwidth, int combowidth)
+        {
+            _combo = new ComboBox { ReadOnly = true, Width = combowidth, DataStore = AllProjectionsDatum, ItemTextBinding = Binding.Property((Projdef p) => p.Proj) };
+            _combo.SelectedValueChanged += OnSelectedValueChanged;
+
+            var showButton = new Imaging.SyncButton { Text = "EPSG" };
+            showButton.Click += OnShowProjectionClick;
+
+            _stack = StandardLayouts.CreateHorizontalStack(new Label { Text = "proj", Width = labelwidth }, _combo, showButton);
+        }
+
         public Projdef Value
         {
             get

@@ -47,7 +47,7 @@ namespace BelviVo.UI.Map
         {
             // A non-string arg throws InvalidCastException; null passes the cast.
             var arg2 = (string)arg;
-            var db = QvxApp.DatabaseFactory.StandardDb(DbType.Maps);
+            var db = QvxApp.DatabaseFactory.StandardDb(DbType.MyMaps);
             // The "as" cast gives MapEx a null item when the match is not a MapItem.
             return new MapEx(db.FindFirstMark(arg2, eDatatypes.MapItem, 0) as MapItem, db);
         }

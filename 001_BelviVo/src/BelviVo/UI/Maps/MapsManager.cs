@@ -378,7 +378,7 @@ namespace BelviVo.UI.Maps
                     if (p != null)
                     {
                         mapcontrol._mapControlQvm3.Worldmode = p.Worldmode;
-                        mapcontrol.Globe3DCheckButton.SetChecked(p.Worldmode == Worldmodes.World3D);
+                        mapcontrol.Globe3DCheckButton.SetChecked(p.Worldmode == Worldmodes.Globe);
 
                         IMarkEx? mark = project.GetOriginalItem(p) as IMarkEx;
                         if (mark != null)

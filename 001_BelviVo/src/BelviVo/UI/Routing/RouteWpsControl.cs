@@ -74,8 +74,8 @@ namespace BelviVo.UI.Routing
 				if (!QvxApp.AccountManager.ApplySearchTarget(LicenseFeature.RouteOptimization))
 					return;
 
-				Profile profile = new Profile(OptionFlags.Fastest);
-				profile.MoreOptions = MoreOptionFlags.Optimize;
+				Profile profile = new Profile(OptionFlags.VehicleFastest);
+				profile.MoreOptions = MoreOptionFlags.OptionOptimize;
 				List<ModuleLicense> modules = ModuleLicenseChecker.GetProfileModules(profile);
 				if (!QvxApp.AccountManager.ValidateModules(modules))
 					return;

@@ -89,7 +89,7 @@ namespace BelviVo.UI.Routing
             {
                 _pickEngine.Values = new List<Profile>
                 {
-                    new Profile( OptionFlags.TruckProfile )
+                    new Profile( OptionFlags.EngineTomTom | OptionFlags.VehicleTruck )
                 };
             }
             else
@@ -379,7 +379,7 @@ namespace BelviVo.UI.Routing
                 // subscribed again below.
                 try
                 {
-                    if (_p.Engine == OptionFlags.NoEngine)
+                    if (_p.Engine == OptionFlags.EngineNone)
                     {
                         _pickEngine.SelectedItem = null;
                     }
@@ -429,7 +429,7 @@ namespace BelviVo.UI.Routing
                     return;
                 }
 
-                if (prf.Engine == OptionFlags.RoutingFileBased)
+                if (prf.Engine == OptionFlags.EngineOnroadQMR)
                 {
                     // checks if there are any qmr-downloads in the background
                     CheckRoutingFiles();
@@ -450,7 +450,7 @@ namespace BelviVo.UI.Routing
                 {
                     // this is still not the requested router-file but 
                     // at least a router that gets us some routing results
-                    _p.RouterDb = RouterDbFactory.FindFile(_p.RouterDb, OptionFlags.RoutingFileBased, "");
+                    _p.RouterDb = RouterDbFactory.FindFile(_p.RouterDb, OptionFlags.EngineOnroadQMR, "");
 
                     if (!_pickRoutingfile.TrySelectItem(_p.RouterDb))
                     {
