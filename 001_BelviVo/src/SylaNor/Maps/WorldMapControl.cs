@@ -18,15 +18,15 @@ using eDatatypes = LanraVia.Db.EnumsConsts.eDatatypes;
 namespace SylaNor.Maps
 {
 	/// <summary>
-	/// Adapter that forwards IMapControlQvm3 calls to an IMapControlLanravia1. Members that throw
+	/// Adapter that forwards IMapControlQvm3 calls to an IMapControlQvx1. Members that throw
 	/// NotSupportedException have no counterpart here, so callers must not use them with this
 	/// control.
 	/// </summary>
 	public class WorldMapControl : IMapControlQvm3
   {
-    private IMapControlLanravia1 _mapControlLanravia1;
+    private IMapControlQvx1 _mapControlLanravia1;
 
-    public WorldMapControl(IMapControlLanravia1 mapControl)
+    public WorldMapControl(IMapControlQvx1 mapControl)
     {
       _mapControlLanravia1 = mapControl;
     }
@@ -400,10 +400,10 @@ namespace SylaNor.Maps
       switch (mapCommand)
       { 
         case MapHelpers.Commands.Set3dMode:
-          _mapControlLanravia1.Worldmode = (bool)args[0] ? Worldmodes.View3d : Worldmodes.View2d;
+          _mapControlLanravia1.Worldmode = (bool)args[0] ? Worldmodes.Globe : Worldmodes.Usual;
           break;
         case MapHelpers.Commands.Is3dmode:
-          return _mapControlLanravia1.Worldmode == Worldmodes.View3d;
+          return _mapControlLanravia1.Worldmode == Worldmodes.Globe;
         case MapHelpers.Commands.GetMapControl:
           return _mapControlLanravia1;
         case MapHelpers.Commands.RemoveMarkerDrawLayer:

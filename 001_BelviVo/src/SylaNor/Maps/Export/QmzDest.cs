@@ -31,7 +31,7 @@ namespace SylaNor.Maps.Export
 
 
 
-		async Task IDestination.PrepareExport(MapExportParameter p, IMapControlLanravia1 mapcontrol)
+		async Task IDestination.PrepareExport(MapExportParameter p, IMapControlQvx1 mapcontrol)
 		{
 			_parameter = p;
 			_parameter.Prepare.MaxAreaPixelPage = LocationArea.MaxPixel;
@@ -62,7 +62,7 @@ namespace SylaNor.Maps.Export
 		}
 
 		
-		async Task IDestination.Export(IMapControlLanravia1 mapcontrol)
+		async Task IDestination.Export(IMapControlQvx1 mapcontrol)
 		{
 			var filename = (string)_filePicker.Value;
 			btnOpenResult.Enabled = false;
@@ -242,7 +242,7 @@ namespace SylaNor.Maps.Export
 		/// <summary>
 		/// Each failing check clears DestParams, so an earlier path is not kept.
 		/// </summary>
-		bool IDestination.TryGetOutputPath(IMapControlLanravia1 mapcontrol, out string errormessage)
+		bool IDestination.TryGetOutputPath(IMapControlQvx1 mapcontrol, out string errormessage)
 		{
 			if (string.IsNullOrEmpty(_filePicker?.Value))
 			{

@@ -2,9 +2,7 @@ using System;
 using LanraVia;
 using LanraVia.Db;
 using LanraVia.Geo;
-using LanraVia.Maps.PixelMatching;
 using LanraVia.Maps.Projection;
-using LanraVia.Maps.Tiles;
 using LanraVia.Tiles;
 using BelviVo;
 
@@ -14,7 +12,7 @@ namespace SylaNor.Maps.Source {
 
     #region Overriding Normal Things
 
-    public override void Init(IMarkEx markex, IMapControlLanravia1 mapcontrol, ReportProgressDelegate rp) {
+    public override void Init(IMarkEx markex, IMapControlQvx1 mapcontrol, ReportProgressDelegate rp) {
       var map = (MapItem) markex.Mark;
       _flags = map.Flags;
       // Set before init, which passes it to the WebTileManager.

@@ -7,7 +7,7 @@ using Keys = System.Windows.Forms.Keys;
 
 namespace SylaNor.Maps.World
 {
-  public partial class WorldGlobeOGL : IMapControlLanravia1
+  public partial class WorldGlobeOGL : IMapControlQvx1
   {
      /// <summary>
      /// Runs on each idle tick. Held keys (keypressed) repeat every tick; otherwise single presses
