@@ -143,7 +143,7 @@ namespace Imaging
 			// DragDropManager.
 			object data = GetDragData(e.Data, DataFormats.FileDrop, true);
 			int count;
-			dropAction = DragDropManager.tKi(dragDropContext, data as string[], requested, null, out count);
+			dropAction = DragDropManager.ResolveDropAction(dragDropContext, data as string[], requested, null, out count);
 			switch (dropAction)
 			{
 				case DropAction.Copy:
@@ -174,7 +174,7 @@ namespace Imaging
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void HandleDragDrop(object sender, DragEventArgs e)
 		{
-			DragDropManager.KKV(dragDropContext, dropAction, -1);
+			DragDropManager.PasteAsync(dragDropContext, dropAction, -1);
 		}
 
 		/// <summary>Returns the drag cursor, loading it on first use</summary>

@@ -36,6 +36,21 @@ namespace LanraVia.Db
             return m1.Mark.GetType() == m2.Mark.GetType() && m1.Mark.Id == m2.Mark.Id && m1.Viewmodel?.Path == m2.Viewmodel?.Path;
         }
 
+        /// <summary>
+        /// The mark as a stop of a route: a copy of a waypoint, a route waypoint itself, a new one
+        /// at any other point; null for a mark that is no point.
+        /// </summary>
+        public static RouteWaypoint ToRwp(this IMark mark)
+        {
+            if (mark is Waypoint waypoint)
+                return waypoint.ToRwp;
+            if (mark is RouteWaypoint rwp)
+                return rwp;
+            if (mark is IMarkPoint point)
+                return new RouteWaypoint { Name = mark.Name, Coordinate = point.Coordinate };
+            return null;
+        }
+
         /// <summary>A waypoint shared with others (flag EnumsConsts.eFlag.Shared).</summary>
         public static bool IsSharedLocation(IMarkEx markex)
         {

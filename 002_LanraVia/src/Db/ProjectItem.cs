@@ -67,6 +67,20 @@ namespace LanraVia.Db
         [Ignore]
         public Geo.Coordinate Coordinate { get => new Geo.Coordinate(Lat, Lon, Alt); set { Lat = value.Latitude; Lon = value.Longitude; Alt = value.Altitude; } }
 
+        /// <summary>How the window of this item shows the world (kept on a window's main map).</summary>
+        public Maps.Worldmodes Worldmode { get; set; }
+
+        /// <summary>
+        /// The cursor of a window, kept in the position of the item that names no mark; null where
+        /// the window had no cursor.
+        /// </summary>
+        [Ignore]
+        public Geo.Coordinate Cursor
+        {
+            get => string.IsNullOrEmpty(RelativeUid) && (Lat != 0 || Lon != 0) ? Coordinate : null;
+            set { if (value != null) Coordinate = value; }
+        }
+
         public override string ToString() => Name;
     }
 }

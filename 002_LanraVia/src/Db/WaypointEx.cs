@@ -35,6 +35,8 @@ namespace LanraVia.Db
         public IMarkEx Clone => new WaypointEx(Mark?.Clone as Waypoint, Viewmodel);
         public Coordinate Startpoint => (Mark as Waypoint)?.Coordinate;
         public MouseHit MouseHit { get; set; }
+        /// <summary>The planner that plans this waypoint, while it is planned.</summary>
+        public ITourPlanner TourPlanner { get; set; }
 
         public void SetVectorStart(Coordinate coo)
         {

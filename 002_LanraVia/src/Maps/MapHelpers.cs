@@ -31,6 +31,7 @@ namespace LanraVia.Maps
             Is3D = 2, //interogatie
             GetIMapControlLanravia1 = 3, //interogatie
             FindLayer = 4, //interogatie
+            IsEmpty = 5, //interogatie
         }
     }
 }

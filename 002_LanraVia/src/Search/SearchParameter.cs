@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using LanraVia.Portal;
 
 namespace LanraVia.Search
@@ -150,6 +151,53 @@ namespace LanraVia.Search
 			if (where.HasFlag(eWhere.OnlinePoi))
 				portals.Add(eSearchWhere.OsmOverpass);
 			return portals;
+		}
+
+		/// <summary>
+		/// The places a search for the given kind can look in: the databases and projects for the
+		/// marks of the databases, the portals and maps for places, the portals for tours.
+		/// </summary>
+		public static List<eWhere> GetWhere(eWhat what)
+		{
+			var places = new List<eWhere>();
+			if ((what & (eWhat.Content | eWhat.Tables | eWhat.Dbs)) != 0)
+				places.AddRange(new[] { eWhere.Databases, eWhere.DbCurrent, eWhere.TableCurrent, eWhere.Projects });
+			if ((what & (eWhat.PlaceOrAddress | eWhat.Pois | eWhat.WikiPois)) != 0)
+				places.AddRange(new[] { eWhere.OnlineAddress, eWhere.OnlinePoi, eWhere.Mapdetail, eWhere.QmvCurrent, eWhere.Mapsforge });
+			if ((what & (eWhat.Tours | eWhat.QmvTours)) != 0 && !places.Contains(eWhere.OnlineAddress))
+				places.Add(eWhere.OnlineAddress);
+			if (what.HasFlag(eWhat.Coordinates))
+				places.Add(eWhere.Coordinates);
+			return places;
+		}
+
+		/// <summary>
+		/// The filters a search for the given kind offers: name, info and deleted marks for the
+		/// marks of the databases; name, POIs, addresses and the search area for places.
+		/// </summary>
+		public static List<eFilter> GetFilter(eWhat what)
+		{
+			var filters = new List<eFilter>();
+			if ((what & (eWhat.Content | eWhat.Tables | eWhat.Dbs)) != 0)
+				filters.AddRange(new[] { eFilter.Name, eFilter.Info, eFilter.DeletedItems });
+			if ((what & (eWhat.PlaceOrAddress | eWhat.Pois | eWhat.WikiPois | eWhat.Tours | eWhat.QmvTours)) != 0)
+				filters.AddRange(new[] { eFilter.Name, eFilter.Poi, eFilter.Address, eFilter.MapDetail, eFilter.MyLocation, eFilter.Cursor, eFilter.Routes, eFilter.FastLoad }.Where(f => !filters.Contains(f)));
+			return filters;
+		}
+
+		/// <summary>
+		/// The portal that the given places ask and that offers categories to search in; null where
+		/// there is none.
+		/// </summary>
+		public static IOnlinePortal GetIOnlinePortal(eWhere where)
+		{
+			foreach (var portal in GetSearchWhichPortal(where))
+			{
+				var server = MultiSearch.CreateServer(new SearchJob(portal));
+				if (server?.Categories != null)
+					return server;
+			}
+			return null;
 		}
 
 		public static SearchParameter PlacesSmartSearch => new SearchParameter { What = eWhat.PlacesSmartSearch, Where = eWhere.OnlineAddress | eWhere.OnlinePoi | eWhere.Coordinates, Filter = eFilter.Name };

@@ -11,7 +11,6 @@ using System.Windows.Forms;
 using BelviVo.UI;
 using BelviVo.UI.Xplorer.Dialogs;
 using LanraVia.Db;
-using QvXAppInfo = LanraVia.AppInfo;
 
 namespace BelviVo.Packages
 {

@@ -31,7 +31,7 @@ namespace BelviVo.Planning
             _uniqueId = DbExtensions.NewNextID;
             Rows.Add(new TableRow { Cells = { TourPlanning.CreateBurgerToolbar(AppResources.DownloadTours) } });
             // Only this row scales, so the tour search takes all height left under the toolbar.
-            Rows.Add(new TableRow { ScaleHeight = true, Cells = { new MultiSearchControl(SearchParameter.Tours, false) } });
+            Rows.Add(new TableRow { ScaleHeight = true, Cells = { new MultiSearchControl(SearchParameter.Tours, false, null, null) } });
         }
 
 

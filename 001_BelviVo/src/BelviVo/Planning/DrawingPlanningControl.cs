@@ -100,7 +100,7 @@ namespace BelviVo.Planning
             // Runs after either branch, so map drawing is switched on only once the new drawing
             // exists and switched off only after it is detached; with no active map, or a map that
             // returns no matching control, this step is skipped.
-            var mapControl = QvxApp.MapsManager.ActiveInstance?._mapControlQvm3.PerformCommand(LanraVia.Maps.MapHelpers.Commands.GetMapControl) as SylaNor.Maps.IMapControlQvx1;
+            var mapControl = QvxApp.MapsManager.ActiveInstance?._mapControlQvm3.PerformCommand(LanraVia.Maps.MapHelpers.Commands.GetIMapControlLanravia1) as SylaNor.Maps.IMapControlQvx1;
             mapControl?.DrawInMap?.ApplyMagnetAndPlanner(active, this);
         }
 

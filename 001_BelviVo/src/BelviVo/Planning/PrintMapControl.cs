@@ -8,6 +8,7 @@ using LanraVia.Search;
 using BelviVo.Search;
 using BelviVo.Settings;
 using BelviVo.UI;
+using BelviVo.UI.Maps.Dialogs;
 using SylaNor.Maps.Export;
 using System;
 using System.Threading.Tasks;

@@ -10,6 +10,7 @@ namespace BelviVo.Planning
     using  BelviVo;
     using  BelviVo.Settings;
     using  BelviVo.UI;
+    using  BelviVo.UI.Maps.Dialogs;
     using  SylaNor.Maps.Export;
     
     /// <summary>
@@ -88,7 +89,7 @@ namespace BelviVo.Planning
             {
                 // Nothing is awaited here, so the previous centre layout is restored within this
                 // call.
-                _mapExportControl.tKb();
+                _mapExportControl.CancelExport();
                 QvxApp.MainWindow.RestoreCenterLayout();
             }
         }

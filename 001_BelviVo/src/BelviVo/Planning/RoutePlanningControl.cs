@@ -102,7 +102,7 @@ namespace BelviVo.Planning
                 };
 
                 var selection = await TourPlanning.LoadSelectionAsync(this.MarkEx);
-                await _details.ShowDetails(selection, typeof(RouteDetails));
+                await _details.ShowDetails(selection, typeof(RouteControl));
 
                 QvxApp.MainWindow.ShowCenterLayout(MainWindowLayoutCenterMapOrDb.Map);
             }
@@ -126,7 +126,7 @@ namespace BelviVo.Planning
             // This runs in both branches so the map's magnet and planner state follows active. No
             // map control means nothing is applied.
             var mc = QvxApp.MapsManager.ActiveInstance?._mapControlQvm3
-                .PerformCommand(LanraVia.Maps.MapHelpers.Commands.GetMapControl) as SylaNor.Maps.IMapControlQvx1;
+                .PerformCommand(LanraVia.Maps.MapHelpers.Commands.GetIMapControlLanravia1) as SylaNor.Maps.IMapControlQvx1;
             mc?.DrawInMap?.ApplyMagnetAndPlanner(active, this);
         }
 

@@ -104,7 +104,7 @@ namespace BelviVo.Planning
             if (mapControl == null)
                 return;
             var drawManager = ((mapControl._mapControlQvm3 as IMapControlQvm3)?.PerformCommand(
-                Commands.GetLayerObjectNeedParams) as IMapControlQvx1)?.DrawInMap as DrawManager;
+                Commands.GetIMapControlLanravia1) as IMapControlQvx1)?.DrawInMap as DrawManager;
             drawManager?.ApplyMagnetAndPlanner(active, this);
         }
 

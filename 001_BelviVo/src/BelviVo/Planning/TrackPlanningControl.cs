@@ -79,9 +79,9 @@ namespace BelviVo.Planning
 		{
 			if (active)
 			{
-				MarkEx = new TrackEx(new Track { Name = AppResources.TextNewTrack }) { TourPlanner = this };
+				MarkEx = new TrackEx(new Track { Name = AppResources.TextNewTrack }, null) { TourPlanner = this };
 				var selection = await TourPlanning.LoadSelectionAsync(MarkEx);
-				await _details.ShowDetails(selection, typeof(TrackDetailsPanel));
+				await _details.ShowDetails(selection, typeof(BelviVo.UI.Xplorer.TrackDetailsControl));
 			}
 			else
 			{
@@ -93,7 +93,7 @@ namespace BelviVo.Planning
 				MarkEx = null;
 			}
 			// Runs in both states. With no active map, the drawing mode is left unchanged.
-			var mapControl = QvxApp.MapsManager.ActiveInstance?._mapControlQvm3.PerformCommand(MapHelpers.Commands.GetMapControl) as IMapControlQvx1;
+			var mapControl = QvxApp.MapsManager.ActiveInstance?._mapControlQvm3.PerformCommand(MapHelpers.Commands.GetIMapControlLanravia1) as IMapControlQvx1;
 			var drawManager = (DrawManager)mapControl?.DrawInMap;
 			drawManager?.ApplyMagnetAndPlanner(active, this);
 		}

@@ -74,7 +74,7 @@ namespace BelviVo.Planning
         await _details.InitializeAsync();
       }
 
-      (QvxApp.MapsManager.ActiveInstance?._mapControlQvm3.PerformCommand(LanraVia.Maps.MapHelpers.Commands.MapEngine) as IMapControlLanravia1)?.DrawInMap
+      (QvxApp.MapsManager.ActiveInstance?._mapControlQvm3.PerformCommand(LanraVia.Maps.MapHelpers.Commands.GetIMapControlLanravia1) as SylaNor.Maps.IMapControlQvx1)?.DrawInMap
         ?.ApplyMagnetAndPlanner(active, this);
     }
 

@@ -239,7 +239,7 @@ namespace BelviVo.Search
             men.ShowMenu(button);
          };
 
-			return new GroupedButtonToolbar(scaleSize: 0.85f, new Eto.Forms.Control[] { button });
+			return new GroupedButtonToolbar(0.85f, new Eto.Forms.Control[] { button });
       }
 
       private async Task<SearchParameter.eSearchResult> search(SearchParameter parameter)

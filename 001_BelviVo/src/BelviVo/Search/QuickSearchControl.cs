@@ -27,6 +27,14 @@ namespace BelviVo.Search
             }
         }
 
+        /// <summary>
+        /// Runs the portal searches added to the search and gives their results.
+        /// </summary>
+        static Task<LanraVia.Portal.SearchResults> QuickSearch(LanraVia.Portal.MultiSearch search)
+        {
+            return search.AsyncSearchAllJobs();
+        }
+
         public void RunSearch(string searchtermy)
         {
             var dow = this;

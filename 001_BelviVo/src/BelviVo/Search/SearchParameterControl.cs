@@ -34,6 +34,16 @@ namespace BelviVo.Search
 
         ComboBox _combo;
 
+        /// <summary>
+        /// The pickers of the search, set to the given parameter, with an extra button (a help
+        /// link, say) beside the search button.
+        /// </summary>
+        public SearchParameterControl(SearchParameter value, Control extraButton)
+        {
+            _extraButton = extraButton;
+            LayoutControl(value);
+        }
+
         public void ClearSearchTerm()
         {
             _searchterm.Text = "";
@@ -133,7 +143,7 @@ namespace BelviVo.Search
             _pickWhere.Padding = new Padding(3);
             _pickWhere.OnNewValue += OnWhereChanged;
 
-            _pickFilter = new FlagsPicker<eFilter>(Localization.AppResources.FindWhat, 50, 130) { Values = value.FilterPickerOptions };
+            _pickFilter = new FlagsPicker<eFilter>(LanraVia.Localization.AppResources.FindWhat, 50, 130) { Values = value.FilterPickerOptions };
             _pickFilter.Visible = value.FilterPickerOptionsVisible;
             _pickFilter.Padding = new Padding(3);
             _pickFilter.OnNewValue += OnFilterChanged;
@@ -162,14 +172,14 @@ namespace BelviVo.Search
             _searchterm.KeyUp += OnSearchTermKeyUp;
 
             // The stepper takes kilometres, from 0 to 1000.
-            _radius = new LabelNumericStepper(Localization.AppResources.FindRadius, value.RadiusMeter / 1000f, 0, 1000, 1, 50, 50, "label", 1, null);
+            _radius = new LabelNumericStepper(LanraVia.Localization.AppResources.FindRadius, value.RadiusMeter / 1000f, 0, 1000, 1, 50, 50, "label", 1, null);
 
             if (value != null)
                 Parameter = value;
 
             #region Options
 
-            ExpanderEx expander = new ExpanderEx(Localization.AppResources.FindOptions, false, true);
+            ExpanderEx expander = new ExpanderEx(LanraVia.Localization.AppResources.FindOptions, false, true);
             expander.Header = new Label() { Text = LanraVia.Localization.AppResources.FindOptions };
 
             expander.Content = StandardLayouts.CreateVerticalStack(new Padding(0), 0, _pickWhat, _pickWhere, _pickCategorie, _pickCategorie2, new StackLayoutItem(_pickFilter, true), _radius);

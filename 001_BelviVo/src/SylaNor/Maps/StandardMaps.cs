@@ -82,6 +82,16 @@ namespace SylaNor.Maps
       /// the same values in Flags, so this test matches those items.
       /// </summary>
       public static bool IsInternalLayer(IMark a, InternalLayer layer) { return HelperX.IsFlagSet(a.Flags, (int) layer); }
+      /// <summary>
+      /// The program's own marks and layers in a map (BIT31): the markers above and the internal
+      /// layers.
+      /// </summary>
+      public static bool IsInternal(IMark a) { return HelperX.IsFlagSet(a.Flags, unchecked((int) 0x80000000)); }
+      /// <summary>
+      /// Of the internal marks, the internal layers (their bit among BIT16..BIT23) are listed in the
+      /// project manager; the markers are not.
+      /// </summary>
+      public static bool InternalIncludePm(IMark a) { return IsInternal(a) && (a.Flags & 0x00FF0000) != 0; }
       #endregion
 
       /// <summary>

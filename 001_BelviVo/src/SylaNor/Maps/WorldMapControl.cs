@@ -399,16 +399,18 @@ namespace SylaNor.Maps
       IMarkEx markex = null;
       switch (mapCommand)
       { 
-        case MapHelpers.Commands.Set3dMode:
+        case MapHelpers.Commands.Toggle2D3D:
           _mapControlLanravia1.Worldmode = (bool)args[0] ? Worldmodes.Globe : Worldmodes.Usual;
           break;
-        case MapHelpers.Commands.Is3dmode:
+        case MapHelpers.Commands.Is3D:
           return _mapControlLanravia1.Worldmode == Worldmodes.Globe;
-        case MapHelpers.Commands.GetMapControl:
+        case MapHelpers.Commands.GetIMapControlLanravia1:
           return _mapControlLanravia1;
-        case MapHelpers.Commands.RemoveMarkerDrawLayer:
+        case MapHelpers.Commands.FindLayer:
           markex = args[0] as IMarkEx;
           return GetDLIfInMap(markex);
+        case MapHelpers.Commands.IsEmpty:
+          return _mapControlLanravia1.Layer.Count == 0;
         default:
           return null;
       }

@@ -214,7 +214,7 @@ namespace BelviVo.UI.Calibration
                 // Looked up lazily and cached until the layer is disposed.
                 if (_maplayer == null)
                 {
-                    _maplayer = QvxApp.MapsManager.TryFindMapLayerForMark(_mapex, out _mapControl);
+                    _maplayer = QvxApp.MapsManager.FindMapContainingMark(_mapex, out _mapControl);
                     if (_maplayer != null)
                         _maplayer.Disposed += MapLayer_Disposed;
                 }

@@ -33,14 +33,14 @@ namespace BelviVo.UI.Map
             {
                 ToolTip = Resources7.r0400 + " Google Earth"
             };
-            ExportCursor.Image = Icons.IconFactory.Icon("view_Mark.png");
+            ExportCursor.Image = Icons.IconFactory.GetIcon("view_Mark.png");
             ExportCursor.ToolbarGroup = "View";
             ExportCursor.Shortcut = Keys.Control | Keys.Shift | Keys.G;
 
             ExportMarks = new(ExportMarksClick)
             {
                 ToolTip = Resources7.r1549,
-                Image = Icons.IconFactory.Icon("export_Marks.png")
+                Image = Icons.IconFactory.GetIcon("export_Marks.png")
             };
             ExportMarks.ToolbarGroup = "View";
             ExportMarks.Shortcut = Keys.Control | Keys.Shift | Keys.J;
@@ -48,7 +48,7 @@ namespace BelviVo.UI.Map
             ImportView = new(ImportViewClick)
             {
                 ToolTip = Resources7.r0542,
-                Image = Icons.IconFactory.Icon("import_Mark.png")
+                Image = Icons.IconFactory.GetIcon("import_Mark.png")
             };
             ImportView.ToolbarGroup = "View";
             ImportView.Shortcut = Keys.Control | Keys.Shift | Keys.H;

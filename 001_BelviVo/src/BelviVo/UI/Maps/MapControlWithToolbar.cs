@@ -185,7 +185,7 @@ namespace BelviVo.UI.Maps
         /// </summary>
         public async Task UpdateAfterUnitsChange()
         {
-            (_mapControlQvm3.PerformCommand(MapHelpers.Commands.Draw) as IMapControlQvx1).Render(eRenderLoopFlags.UnitsChanged);
+            (_mapControlQvm3.PerformCommand(MapHelpers.Commands.GetIMapControlLanravia1) as IMapControlQvx1).Render(eRenderLoopFlags.UnitsChanged);
         }
 
         /// <summary>
@@ -255,7 +255,7 @@ namespace BelviVo.UI.Maps
 
             // CreateToolCommands must run before the draw commands' buttons are read into the
             // control list below.
-            var drawManager = (DrawManager)(_mapControlQvm3.PerformCommand(MapHelpers.Commands.Draw) as IMapControlQvx1).DrawInMap;
+            var drawManager = (DrawManager)(_mapControlQvm3.PerformCommand(MapHelpers.Commands.GetIMapControlLanravia1) as IMapControlQvx1).DrawInMap;
             drawManager.CreateToolCommands(this);
 
             var googleEarth = new GoogleEarth(_mapControlQvm3);

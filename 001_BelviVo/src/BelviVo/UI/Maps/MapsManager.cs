@@ -126,8 +126,14 @@ namespace BelviVo.UI.Maps
             // The singleton is cleared first, so the Close(IControl) calls made while closing find
             // no project manager and skip the tree refresh.
             ProjectManagerControl.Instance = null;
+            _terminating = true;
             base.Close();
         }
+
+        /// <summary>
+        /// Set while all maps close at shutdown.
+        /// </summary>
+        private bool _terminating;
 
         /// <summary>
         /// Close
@@ -200,7 +206,7 @@ namespace BelviVo.UI.Maps
                 ControlContainer.BuildContextMenu(items, doopen, doclose, mapcontrol);
                 // The base map of this window is made the current selection, so the commands in
                 // the menu act on it.
-                IMapLayer basemap = (mapcontrol._mapControlQvm3.PerformCommand(Commands.Map) as IMapControlQvx1).Layer.Basemap;
+                IMapLayer basemap = (mapcontrol._mapControlQvm3.PerformCommand(Commands.GetIMapControlLanravia1) as IMapControlQvx1).Layer.Basemap;
                 CommandManager cmdmgr = QvxApp.CommandManager;
                 cmdmgr.ApplySelectionState(new Selection(basemap.MarkEx), null, SelectionCreator.ContextMenu);
 
@@ -255,7 +261,7 @@ namespace BelviVo.UI.Maps
             {
                 foreach (MapControlWithToolbar mapcontrol in this)
                 {
-                    IMapLayer? resultinglayer = mapcontrol._mapControlQvm3.PerformCommand(Commands.FindMark, mark) as IMapLayer;
+                    IMapLayer? resultinglayer = mapcontrol._mapControlQvm3.PerformCommand(Commands.FindLayer, mark) as IMapLayer;
                     if(resultinglayer !=  null)
                     {
                         mapcontrolhostingthatmark = mapcontrol._mapControlQvm3;
@@ -510,7 +516,7 @@ namespace BelviVo.UI.Maps
                         pi.Alt = mapcontrol._mapControlQvm3.AltWorld;
                         pi.Worldmode = mapcontrol._mapControlQvm3.Worldmode;
                     }
-                    else if (datatype == eDatatypes.PntOfint && StandardMaps.IsCursor(mark.Mark))
+                    else if (datatype == eDatatypes.PntOfint && StandardMaps.IsCursorMarkInMap(mark.Mark))
                     {
                         continue; //skip cursor marks 
                     }
@@ -644,7 +650,7 @@ namespace BelviVo.UI.Maps
         {
             foreach (MapControlWithToolbar map in this)
             {
-                (map._mapControlQvm3.PerformCommand(Commands.Map) as IMapControlQvx1).Render(renderLoopFlags);
+                (map._mapControlQvm3.PerformCommand(Commands.GetIMapControlLanravia1) as IMapControlQvx1).Render(renderLoopFlags);
             }
         }
 
@@ -657,7 +663,7 @@ namespace BelviVo.UI.Maps
 
             MapControlWithToolbar? win = ActiveInstance;
             // Null when no map window is active.
-            return (win != null ? win._mapControlQvm3.PerformCommand(Commands.Map) : null) as
+            return (win != null ? win._mapControlQvm3.PerformCommand(Commands.GetIMapControlLanravia1) : null) as
                 IMapControlQvx1;
         }
 

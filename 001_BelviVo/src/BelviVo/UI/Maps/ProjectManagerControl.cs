@@ -684,7 +684,7 @@ namespace BelviVo.UI.Maps
 
       var mapControl = QvxApp.MapsManager.ActiveInstance;
       // If the active map has no draw-in-map helper, only the standard commands are added.
-      var drawInMap = (mapControl?._mapControlQvm3.PerformCommand(LanraVia.Maps.MapHelpers.Commands.GetMapControlQvx, new object[0]) as IMapControlQvx1)?.DrawInMap;
+      var drawInMap = (mapControl?._mapControlQvm3.PerformCommand(LanraVia.Maps.MapHelpers.Commands.GetIMapControlLanravia1, new object[0]) as IMapControlQvx1)?.DrawInMap;
       drawInMap?.BuildContextMenu(items, QvxApp.CommandManager.Selection.MarkFirstItem, true, true);
 
       items.AddRange(new List<MenuItem>
