@@ -53,6 +53,28 @@ namespace BelviVo.UI
 			QvxApp.SaveAllSettings(false);
 		}
 
+		/// <summary>
+		/// The pages in a tree on the left and the selected page on the right. The page with the
+		/// id tab is selected first; each selection is stored as the settings' tab.
+		/// </summary>
+		public MainSettings(BelviVo.Settings.Settings settings, int tab)
+		{
+			var navigator = new SettingsNavigator { settings = settings };
+			navigator.allsettings = new TreeGridItemCollection
+			{
+				CreateGeneralItem(settings), CreateUnitsItem(settings), CreateDatabaseItem(settings), CreateMarksItem(settings),
+				CreateRenderMapItem(settings), CreateRenderThemeItem(settings), CreateSearchItem(settings),
+				CreateNaviItem(settings), CreatePhotoDbItem(settings), CreateGpsItem(settings), CreateToolbarItem(settings),
+				CreateMapItem(settings), CreateDashboardItem(settings), CreateSearchHistoryItem(settings)
+			};
+			navigator.tree = new TreeGridView { DataStore = navigator.allsettings, ShowHeader = false, Width = 160 };
+			navigator.tree.Columns.Add(new GridColumn { DataCell = new TextBoxCell { Binding = Binding.Property<SettingsTreeGridItem, string>(i => i.Name) } });
+			navigator.scroll = new Scrollable { Border = BorderType.None };
+			navigator.tree.SelectedItemChanged += navigator.OnSelectionChanged;
+			navigator.tree.SelectedItem = navigator.FindItemById(tab);
+			Content = new TableLayout(new TableRow(navigator.tree, new TableCell(navigator.scroll, true)));
+		}
+
 		private SettingsTreeGridItem CreateGeneralItem(BelviVo.Settings.Settings settings)
 		{
 			GeneralPage page = new GeneralPage();
@@ -269,7 +291,9 @@ namespace BelviVo.UI
 
 			internal Control CreateAdminDebugControl()
 			{
-				return (Control)new AdminDebugSettings().BuildLayout();
+				// The admin page (AdminDebugSettings, an override of the licensed edition) stays out
+				// of the build, so this page has no content.
+				return null;
 			}
 
 			/// <summary>
@@ -370,7 +394,7 @@ namespace BelviVo.UI
 
 			internal Control CreatePhotoDbControls()
 			{
-				return StandardLayouts.CreateTableFromRows(new object[] { StandardLayouts.CreateTitledPanel(AppResources.TextDbPhotos, 0), settings.PhotoSettings.ayJ(0), null });
+				return StandardLayouts.CreateTableFromRows(new object[] { StandardLayouts.CreateTitledPanel(AppResources.TextDbPhotos, 0), settings.PhotoSettings.CreateListThumbnailControls(0), null });
 			}
 		}
 

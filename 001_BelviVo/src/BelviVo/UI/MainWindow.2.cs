@@ -332,7 +332,7 @@ namespace BelviVo.UI
                 // to the menu bar.
                 if (QvxApp.ActualVersion.IsFeatureEnabled(menu.Allowed))
                 {
-                    MenuGuard.mbW(menu.Items);
+                    MenuGuard.FilterMenuItems(menu.Items);
                     _mainMenu.Items.Add(menu);
                 }
             }
@@ -782,7 +782,7 @@ namespace BelviVo.UI
 
         internal void AccountSettingsClick(object s, EventArgs a)
         {
-            AccountPanel.StartSetupAsync();
+            AccountPanel.ShowAccountDialogAsync();
         }
 
         internal void SyncXplorerCommand()
