@@ -1,18 +1,12 @@
 namespace LanraVia.Maps
 {
     /// <summary>
-    /// How a map window shows the world: flat (the usual 2-D map), as a globe (3-D), or as a
-    /// virtual world of bitmap maps. The other names are those the windows use for the same modes.
+    /// How the map world is shown: the usual flat map, the 3-D globe, or a virtual world.
     /// </summary>
     public enum Worldmodes
     {
-        Usual = 0,
-        Flat = Usual,
-        View2d = Usual,
-        Globe = 1,
-        World3D = Globe,
-        View3d = Globe,
-        World = Globe,
-        Virtual = 2,
+        Usual,
+        Globe,
+        Virtual
     }
 }
