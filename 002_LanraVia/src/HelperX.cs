@@ -286,6 +286,24 @@ namespace LanraVia
                 return reader.ReadToEnd();
         }
 
+        /// <summary>The lines of a text stream, read as they are asked for; the stream stays open.</summary>
+        public static System.Collections.Generic.IEnumerable<string> ReadLinesStream(Stream stream)
+        {
+            using (var reader = new StreamReader(stream, Encoding.UTF8, true, 1024, true))
+            {
+                string line;
+                while ((line = reader.ReadLine()) != null)
+                    yield return line;
+            }
+        }
+
+        /// <summary>The names of the resources embedded in the assembly, written to the debug output.</summary>
+        public static void PrintAllResources(System.Reflection.Assembly assembly)
+        {
+            foreach (var name in assembly.GetManifestResourceNames())
+                System.Diagnostics.Debug.WriteLine(name);
+        }
+
         public static double ToOADate(DateTime d) => d.ToOADate();
 
         public static DateTime FromOADate(double d) => DateTime.FromOADate(d);

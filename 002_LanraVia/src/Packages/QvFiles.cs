@@ -58,6 +58,13 @@ namespace LanraVia.Packages
             public string Status { get; set; }
             [System.Xml.Serialization.XmlIgnore]
             public PackageManager.eNewPackageStatus VersionInfo { get; set; }
+
+            /// <summary>The date, the categories and the size of the file as one line.</summary>
+            public string DateCatSize => string.Join("  ", Date.ToShortDateString(), string.Join(", ", Categories ?? new List<string>()), SizeMB.ToString("0.#") + " MB");
+
+            /// <summary>The thumbnail picture once the list has fetched it.</summary>
+            [System.Xml.Serialization.XmlIgnore]
+            public object ThumbnailImage { get; set; }
         }
 
         /// <summary>

@@ -103,7 +103,7 @@ namespace BelviVo.Packages
       };
       btnItemclick.Click += tragschcontext;
 
-      _list = new ListPresenter(LanraVia.Db.SelectionCreator._autoselect, this, null, false, false, false, null, null);
+      _list = new ListPresenter(LanraVia.Db.SelectionCreator.Internal, this, null, false, false, false, null, null);
       _list.ShowHeader = false;
       _list.FillColumn = 0;
       _list.SetCursorOnDoubleClick = false;
@@ -128,6 +128,45 @@ namespace BelviVo.Packages
 
       // Constructors cannot await, so the load is started and left running.
       UpdateAsync();
+    }
+
+    #endregion
+
+    #region Servers
+
+    /// <summary>
+    /// Offers the servers (the downloadable maps and the maps bought in the shop) and picks the
+    /// one named last, else the first; picking it loads its files.
+    /// </summary>
+    async Task UpdateAsync()
+    {
+      var servers = new List<QvFiles.Server> { QvShopCommercialMaps.DownloadableMaps, QvShopCommercialMaps.MyQvShopMapsServer };
+      _pickServer.ValueLabels = servers.Select(s => string.IsNullOrEmpty(s.Name) ? AppResources.PackageDownload : s.Name).ToList();
+      _pickServer.Values = servers;
+      _pickServer.SelectedItem = servers.FirstOrDefault(s => s.Name == App_Settings_QvDownloadServerName) ?? servers.First();
+      await Task.CompletedTask;
+    }
+
+    /// <summary>
+    /// Reads the file list of the server, finds the install state of each file and offers its
+    /// categories, all of them first; a server that cannot be read leaves the list empty.
+    /// </summary>
+    async Task LoadServerFilesAsync(QvFiles.Server server)
+    {
+      if (server == null)
+        return;
+      var filelist = await _qvFiles.GetFiles(server, _progress.ReportProgress);
+      if (filelist?.Files == null)
+        return;
+      _filelist = filelist;
+      foreach (var file in _filelist.Files)
+        await _qmpManager.CheckPackageStatus(file);
+
+      _catAll = AppResources.FindAll;
+      var categories = new List<string> { _catAll };
+      categories.AddRange(_filelist.Files.Where(f => f.Categories != null).SelectMany(f => f.Categories).Distinct().OrderBy(c => c));
+      _pickCat.Values = categories;
+      _pickCat.SelectedItem = _catAll;
     }
 
     #endregion

@@ -14,6 +14,15 @@ namespace BelviVo.Packages {
         ListPresenter _parent;
         private File _file;
 
+        /// <summary>
+        /// A row of the package list for the file; the list is reloaded at the row once its
+        /// thumbnail has arrived.
+        /// </summary>
+        public PackagefilesTreeGridItem(File file, ListPresenter parent) : base(null) {
+            File = file;
+            _parent = parent;
+        }
+
         public File File {
             get {
                 return _file;

@@ -117,13 +117,13 @@ namespace BelviVo.UI.Map
                         pathToGoogleEarth);
                 }
 
-                Helper.OpenWebBrowser(pathToGoogleEarth, fileName);
+                Helper.RunProcessWithArguments(pathToGoogleEarth, fileName);
             }
             catch (Exception ex)
             {
                 // Every failure ends up here, whether from writing the KML, a missing executable
                 // or the launch itself. Answering Yes opens the help page.
-                if (Helper.MessageBox(
+                if (Helper.AskYesNo(
                             "Export to Google Earth failed." +
                             Environment.NewLine +
                             Environment.NewLine +
@@ -135,7 +135,7 @@ namespace BelviVo.UI.Map
                             null,
                             MessageBoxDefaultButton.Yes))
                 {
-                    Helper.OpenHelp("Google_Earth.htm");
+                    Helper.OpenHelpPage("Google_Earth.htm");
                 }
             }
         }

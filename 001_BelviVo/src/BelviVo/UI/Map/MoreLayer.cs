@@ -108,7 +108,7 @@ namespace BelviVo.UI.Map
         {
             var flags = markex.Mark.Flags;
             // Only these two exact flag values need no license feature.
-            return flags == -1610612736 || flags == -2143289344 ? LicenseFeature.None : LicenseFeature.ExtraMapLayers;
+            return flags == -1610612736 || flags == -2143289344 ? LicenseFeature.None : LicenseFeature.OnlinePoiLayer;
         }
 
         private static bool GetIsVisible(IMarkEx mapx, object arg)

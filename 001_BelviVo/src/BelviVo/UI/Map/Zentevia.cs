@@ -78,6 +78,31 @@ namespace BelviVo.UI.Map
             }
         }
 
+        /// <summary>
+        /// Opens, of the maps of the map database whose area holds the point, the map of the next
+        /// larger or smaller scale than the shown map, or of the largest or smallest scale (a larger
+        /// scale has a smaller number); nothing happens when there is none.
+        /// </summary>
+        private static async Task ShowAtPointAsync(IMarkEx mapex, Coordinate containspoint, WhatMap whatmap)
+        {
+            ViewModel db = QvxApp.DatabaseFactory.StandardDb(DefaultDbs.DbType.MyMaps);
+            int current = (mapex?.Mark as MapItem)?.Scale ?? 0;
+            List<MapItem> maps = db.GetMaps().Where(m => m.Scale > 0 && m.Area(0).IsPointIn(containspoint)).ToList();
+
+            MapItem found = null;
+            if (whatmap == WhatMap.LargerScale)
+                found = maps.Where(m => current == 0 || m.Scale < current).OrderByDescending(m => m.Scale).FirstOrDefault();
+            else if (whatmap == WhatMap.SmallerScale)
+                found = maps.Where(m => m.Scale > current).OrderBy(m => m.Scale).FirstOrDefault();
+            else if (whatmap == WhatMap.LargestScale)
+                found = maps.OrderBy(m => m.Scale).FirstOrDefault();
+            else if (whatmap == WhatMap.SmallestScale)
+                found = maps.OrderByDescending(m => m.Scale).FirstOrDefault();
+
+            if (found != null)
+                await BelviVo.UI.Xplorer.Dialogs.ShowInMap.ShowInMapAsync(new Selection(new MapEx(found, db)));
+        }
+
         private async Task ShowOnMapAsync(
             IMarkEx mapex,
             Coordinate containspoint)
@@ -96,7 +121,7 @@ namespace BelviVo.UI.Map
 
             // When no map is loaded, mapex is null and the standard Idx database is searched
             // instead.
-            ViewModel viewmodel = mapex?.Viewmodel ?? QvxApp.DatabaseFactory.StandardDb(DefaultDbs.DbType.Idx);
+            ViewModel viewmodel = mapex?.Viewmodel ?? QvxApp.DatabaseFactory.StandardDb(DefaultDbs.DbType.MyMaps);
 
             MultiSearchControl searchPanel = new MultiSearchControl(options, false, viewmodel,this,this.btnItemclick,
                 (s, e) => FormatMapCell(e));

@@ -59,16 +59,16 @@ namespace BelviVo.UI.Routing
 			ReportProgressControl toolsstatus = new ReportProgressControl(false, false, false);
 			Size buttonSize = new Size(160, 23);
 
-			SyncButton btnRename = new SyncButton { Text = "Rename route", ToolTip = Localization.AppResources.RenameRouteHint, Size = buttonSize };
+			SyncButton btnRename = new SyncButton { Text = "Rename route", ToolTip = LanraVia.Localization.AppResources.RenameRouteHint, Size = buttonSize };
 			btnRename.Click += BtnRename_Click;
 
-			SyncButton btnRenumber = new SyncButton { Text = Localization.AppResources.RenumberPoints, ToolTip = Localization.AppResources.RenumberPointsHint };
+			SyncButton btnRenumber = new SyncButton { Text = LanraVia.Localization.AppResources.RenumberPoints, ToolTip = LanraVia.Localization.AppResources.RenumberPointsHint };
 			btnRenumber.Click += BtnRenumber_Click;
 
-			SyncButton btnRevert = new SyncButton { Text = Localization.AppResources.RouteRevert, Size = buttonSize };
+			SyncButton btnRevert = new SyncButton { Text = LanraVia.Localization.AppResources.RouteRevert, Size = buttonSize };
 			btnRevert.Click += BtnRevert_Click;
 
-			SyncButton btnOptimize = new SyncButton { Text = Localization.AppResources.RouteOptimize + " ...", ToolTip = Localization.AppResources.RouteOptimizeHint, Size = buttonSize };
+			SyncButton btnOptimize = new SyncButton { Text = LanraVia.Localization.AppResources.RouteOptimize + " ...", ToolTip = LanraVia.Localization.AppResources.RouteOptimizeHint, Size = buttonSize };
 			btnOptimize.Click += async (s, e) =>
 				{
 				if (!QvxApp.AccountManager.ApplySearchTarget(LicenseFeature.RouteOptimization))
@@ -90,7 +90,7 @@ namespace BelviVo.UI.Routing
 				NotifyPointsChanged();
 				};
 
-			SyncButton btnSaveTrack = new SyncButton { Text = Localization.AppResources.TextSaveTrack, Size = buttonSize };
+			SyncButton btnSaveTrack = new SyncButton { Text = LanraVia.Localization.AppResources.TextSaveTrack, Size = buttonSize };
 			btnSaveTrack.Click += BtnSaveTrack_Click;
 
 			SylaNor.Maps.Dems.GetElevationButton elevationonlineButton = new SylaNor.Maps.Dems.GetElevationButton();
@@ -105,11 +105,11 @@ namespace BelviVo.UI.Routing
 
 			expTools = new ExpanderEx
 				(
-				Localization.AppResources.TextTools,
+				LanraVia.Localization.AppResources.TextTools,
 				false,
 				true
 				)
-				{ Header = Localization.AppResources.TextTools };
+				{ Header = LanraVia.Localization.AppResources.TextTools };
 
 			// Editions without PlanningRtsEx get only the revert button.
 			if (((IProductEdition)QvxApp.ActualVersion).HasFeature(LicenseFeature.PlanningRtsEx))
@@ -139,7 +139,7 @@ namespace BelviVo.UI.Routing
 			_stations.SetCursorOnDoubleClick = true;
 
 			GridColumn c = PresenterExtensions.ImageTextIconNameColumn;
-			c.HeaderText = _roundTrip ? Localization.AppResources.NaviStartpoint : Localization.AppResources.NaviStations;
+			c.HeaderText = _roundTrip ? LanraVia.Localization.AppResources.NaviStartpoint : LanraVia.Localization.AppResources.NaviStations;
 			_stations.Columns.Add(c);
 
 			Control stationsPanel = StandardLayouts.CreateVerticalStack(new object[] { _stations, null, new Padding(0) });
@@ -150,22 +150,22 @@ namespace BelviVo.UI.Routing
 			if (_roundTrip)
 				{
 				int digits = 0;
-				LabelNumericStepper numbDistance = new LabelNumericStepper(Localization.AppResources.TextLength + ": ", 100d, 1d, 1000d, 1d, digits, 0, "", 0, null);
+				LabelNumericStepper numbDistance = new LabelNumericStepper(LanraVia.Localization.AppResources.TextLength + ": ", 100d, 1d, 1000d, 1d, digits, 0, "", 0, null);
 
 				CircleStepper direction = new CircleStepper("", 0d, digits, 70);
 				direction.Enabled = false;
 				direction.PrintCOurse = false;
 
-				CheckBox chkDirection = new CheckBox { Text = Localization.AppResources.TextDirectionCardinal };
+				CheckBox chkDirection = new CheckBox { Text = LanraVia.Localization.AppResources.TextDirectionCardinal };
 				chkDirection.CheckedChanged += (s, e) => direction.Enabled = chkDirection.Checked.Value;
 
-				SyncButton button_roundtrip_create = new SyncButton { Text = Localization.AppResources.TextCreate };
+				SyncButton button_roundtrip_create = new SyncButton { Text = LanraVia.Localization.AppResources.TextCreate };
 				button_roundtrip_create.Click += (s, e) =>
 					{
 					// Assumes the single selected item is a route.
 					RouteEx r = _selection[0] as RouteEx;
 					if (r.RWPs.Count == 0)
-						Helper.ShowMessage(Localization.AppResources.RoundtripNoStart, MessageBoxType.Information);
+						Helper.ShowMessage(LanraVia.Localization.AppResources.RoundtripNoStart, MessageBoxType.Information);
 					else
 						{
 						RouteWaypoint p = r.RWPs[0];
@@ -202,7 +202,7 @@ namespace BelviVo.UI.Routing
 				// SetSelection reads and sets it in every case.
 				expStations = new ExpanderEx
 					(
-					Localization.AppResources.RouteWPs,
+					LanraVia.Localization.AppResources.RouteWPs,
 					true,
 					true
 					);
@@ -212,7 +212,7 @@ namespace BelviVo.UI.Routing
 			else
 				{
 				expStations = new ExpanderEx("RouteWpsDb", false, true);
-				expStations.Header = new Label { Text = Localization.AppResources.TextDbRouteWPs };
+				expStations.Header = new Label { Text = LanraVia.Localization.AppResources.TextDbRouteWPs };
 				expStations.Content = stationsPanel;
 				t.Rows.Add(contentControl);
 				t.Rows.Add(expStations);
@@ -390,7 +390,7 @@ namespace BelviVo.UI.Routing
 
 				ButtonMenuItem deleteItem = new ButtonMenuItem
 					{
-					Text = Localization.AppResources.AppBarDeleteButtonText,
+					Text = LanraVia.Localization.AppResources.AppBarDeleteButtonText,
 					Image = (Image)BelviVo.UI.Icons.IconFactory.GetToolbarBitmap("DELETE", 0, 2),
 					};
 				deleteItem.Click += (s, e) =>
@@ -404,7 +404,7 @@ namespace BelviVo.UI.Routing
 
 				ButtonMenuItem zoomItem = new ButtonMenuItem
 					{
-					Text = Localization.AppResources.TextZoomInMap,
+					Text = LanraVia.Localization.AppResources.TextZoomInMap,
 					Image = (Image)BelviVo.UI.Icons.IconFactory.GetToolbarBitmap("SEARCH", 0, 2),
 					};
 				zoomItem.Click += (s, e) =>
@@ -414,7 +414,7 @@ namespace BelviVo.UI.Routing
 
 				ButtonMenuItem showItem = new ButtonMenuItem
 					{
-					Text = Localization.AppResources.TextShowInMap,
+					Text = LanraVia.Localization.AppResources.TextShowInMap,
 					Image = (Image)BelviVo.UI.Icons.IconFactory.GetToolbarBitmap("MAP", 0, 2),
 					};
 				showItem.Click += (s, e) =>
@@ -437,7 +437,7 @@ namespace BelviVo.UI.Routing
 			bool canPaste = ((IDragDrop)this).DropAllowSelection(CopyPasteSelections.SourceSelection, null, DropAction.Copy) == DropAction.Copy;
 			ButtonMenuItem pasteItem = new ButtonMenuItem
 				{
-				Text = Localization.AppResources.AppBarPaste,
+				Text = LanraVia.Localization.AppResources.AppBarPaste,
 				Image = (Image)BelviVo.UI.Icons.IconFactory.GetToolbarBitmap("PASTE", 0, 2),
 				Enabled = canPaste,
 				};
