@@ -20,6 +20,13 @@ namespace SylaNor.Maps.World.Draw
         StatusButton _button;
         DrawManager _manager;
         string _defaultCursor;
+
+        public DrawJoin(StatusButton button, DrawManager manager)
+        {
+            _manager = manager;
+            _button = button;
+        }
+
         string cursor;
         public string CursorName { get => cursor; private set { cursor = value; _manager.UpdateCursorName(); } }
         public string UsePointCommandLabel => "Join";
@@ -84,6 +91,14 @@ namespace SylaNor.Maps.World.Draw
         IMarkEx mx;
         IMarkEx mx1;
         IMarkEx mx2;
+        /// <summary>
+        /// Joins at the given point at once, as a click there would.
+        /// </summary>
+        public async Task StartDrawing(List<IMarkEx> objects, Rubberband rubberband, Magnet magnet, Coordinate coo)
+        {
+            await ProcessPointAsync(new CurrentMouseKeysStatus { state = eMouseStatus.Pressed }, coo, objects, rubberband, magnet);
+        }
+
         public async Task<bool> ProcessPointAsync(CurrentMouseKeysStatus mouse, Coordinate coo, List<IMarkEx> objects, Rubberband rubberband, Magnet magnet)
         {
             if (!IsActive) return false;
