@@ -316,6 +316,14 @@ namespace LanraVia.Db
             get { return Rootfolder.FindLocalFile(Url); }
         }
 
+        /// <summary>The real path of the map's file; null, with the reason, when the file is not there.</summary>
+        public string ValidateOfflineFile(out string error)
+        {
+            var path = Rootfolder.ToRealPath(Url);
+            error = System.IO.File.Exists(path) ? null : "File not found: " + path;
+            return error == null ? path : null;
+        }
+
         public string Params
         {
             get { return _params; }

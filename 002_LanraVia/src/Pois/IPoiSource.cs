@@ -15,8 +15,6 @@ namespace LanraVia.Pois
 
 		Dictionary<PoiGroup, string> PoiGroupKeys { get; }
 
-		bool DefaultPoiCategories { get; }
-
 		List<Category> PoiCategories { get; }
 
 		ViewModel Viewmodel { get; }

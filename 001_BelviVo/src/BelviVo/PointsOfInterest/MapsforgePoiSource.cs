@@ -28,7 +28,7 @@ namespace BelviVo.PointsOfInterest
 
         public MapsforgePoiSource(MapItem map, string version)
         {
-            Viewmodel = PoiManager.GetViewModel(version);
+            Viewmodel = PoiManager.GetPois(version);
             _map = map;
             try
             {
@@ -49,11 +49,11 @@ namespace BelviVo.PointsOfInterest
             }
         }
 
-        private RenderThemeEx RenderThemeEx => _renderThemeEx ?? (_renderThemeEx = MapsforgeHelpers.GetRenderThemeEx(_map));
+        private RenderThemeEx RenderThemeEx => _renderThemeEx ?? (_renderThemeEx = MapsforgeHelpers.ToRenderTheme(_map));
 
         public object GetListIcon(string category)
         {
-            return MapsforgeHelpers.GetIcon(category, RenderthemeEx, 16);
+            return PoiHelper.GetListIconAsByteArray(category, RenderthemeEx, 16);
         }
 
         private List<Category> _cats;
@@ -122,7 +122,7 @@ namespace BelviVo.PointsOfInterest
             SingleStyle style;
             string icon;
 
-            MapsforgeHelpers.GetArrowFromKey(MapsforgeHelpers.GetKeyFromInfo(mark.Info), RenderThemeEx, out style, out _, out icon, 0f);
+            MapsforgeHelpers.GetStyleForTags(MapsforgeHelpers.SplitTags(mark.Info), RenderThemeEx, out style, out _, out icon, 0f);
 
             result.Name = icon;
 

@@ -68,7 +68,7 @@ public partial class OnlinePoisPoiSource : IPoiSource
   /// <summary>
   /// RenderthemeEx must be set first; the null-forgiving operator does no check of its own.
   /// </summary>
-  public object? GetListIcon(string icon) => MapsforgeHelpers.ToImage(icon, RenderthemeEx!, 16);
+  public object? GetListIcon(string icon) => PoiHelper.GetListIconAsByteArray(icon, RenderthemeEx!, 16);
 
   public ViewModel Viewmodel => _viewmodel;
 

@@ -31,7 +31,7 @@ namespace BelviVo.PointsOfInterest
             _map = map;
             // The explicit cast throws if the returned object is not a ViewModel; a null result
             // passes through as null.
-            Viewmodel = (ViewModel)PoiManager.WNI(viewModel);
+            Viewmodel = (ViewModel)PoiManager.GetPois(viewModel);
         }
 
 
@@ -39,7 +39,7 @@ namespace BelviVo.PointsOfInterest
         {
             // Icons are drawn at size 16 from whatever render theme is assigned when this is
             // called, so set RenderthemeEx first.
-            return MapsforgeHelpers.nYI(key, RenderthemeEx, 16);
+            return PoiHelper.GetListIconAsByteArray(key, RenderthemeEx, 16);
         }
 
         

@@ -240,6 +240,11 @@ namespace BelviVo.PointsOfInterest {
 
 		public LanraVia.Db.ViewModel Viewmodel { get; private set; }
 
+		public T4aPoiSource(LanraVia.Db.MapItem map, string file) {
+			_map = map;
+			Viewmodel = PoiManager.GetPois(file);
+		}
+
 
 
 		/// <summary>
