@@ -24,13 +24,6 @@ namespace LanraVia
         /// <summary>A web address with its characters escaped as a URI needs them.</summary>
         public static string EscapeUriStringEx(this string s) => Uri.TryCreate(s, UriKind.Absolute, out var uri) ? uri.AbsoluteUri : s;
 
-        /// <summary>The text with the prefix put in front (when on) or taken off (when off).</summary>
-        public static string TogglePrefix(this string s, string prefix, bool on)
-        {
-            var bare = s.StartsWith(prefix) ? s.Substring(prefix.Length) : s;
-            return on ? prefix + bare : bare;
-        }
-
         /// <summary>A lookup of the program's hidden texts: it gives the number as text.</summary>
         public static string TtS(this int id) => id.ToString();
 

@@ -18,20 +18,6 @@ namespace LanraVia
         public const string StringNewLine = "\r\n";
 
         /// <summary>Appends add to s, with the separator when s is not empty; an empty add changes nothing.</summary>
-        /// <summary>The file name with the date and time put before its extension: "a_20240131_120000.gpx".</summary>
-        public static string AddNowToFilename(string filename)
-        {
-            return Path.GetFileNameWithoutExtension(filename) + DateTime.Now.ToString("_yyyyMMdd_HHmmss") + Path.GetExtension(filename);
-        }
-
-        /// <summary>The text made fit for a file name: characters a file name cannot hold become '_'.</summary>
-        public static string ProperFilename(string name)
-        {
-            foreach (var c in Path.GetInvalidFileNameChars().Concat(new[] { '\\', '/', ':', '*', '?', '"', '<', '>', '|' }))
-                name = name.Replace(c, '_');
-            return name;
-        }
-
         public static void AddToString(ref string s, string separator, string add)
         {
             if (string.IsNullOrEmpty(add)) return;
