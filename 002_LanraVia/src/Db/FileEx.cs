@@ -47,6 +47,19 @@ namespace LanraVia.Db
         /// <summary>The file itself is not a record; its contents are saved record by record.</summary>
         public Task Save(bool full_save) => Task.CompletedTask;
 
+        /// <summary>
+        /// Writes the content of the file (its Source) into a new folder below folder, under its
+        /// own name, and gives the path of the copy.
+        /// </summary>
+        public string WriteBytesToFile(string folder)
+        {
+            var dir = System.IO.Path.Combine(folder, System.Guid.NewGuid().ToString("N"));
+            System.IO.Directory.CreateDirectory(dir);
+            var dest = System.IO.Path.Combine(dir, System.IO.Path.GetFileName(Mark.Source));
+            System.IO.File.WriteAllBytes(dest, System.IO.File.ReadAllBytes(Mark.Source));
+            return dest;
+        }
+
         public override string ToString() => Mark?.Name;
 
         public int CompareTo(object obj) => string.Compare(Mark?.Name, (obj as IMarkEx)?.Mark?.Name, StringComparison.CurrentCulture);

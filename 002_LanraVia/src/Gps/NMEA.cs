@@ -1,4 +1,7 @@
+using System;
 using System.Globalization;
+using System.IO;
+using LanraVia.Geo;
 using System.Text.RegularExpressions;
 using LanraVia.Db;
 
@@ -42,6 +45,51 @@ namespace LanraVia.Gps
             pos.Lat = lat;
             pos.Lon = lon;
             return eStatus.qvpos_ok;
+        }
+
+        /// <summary>
+        /// Reads a log of NMEA sentences into a track named name: each RMC sentence with a valid
+        /// fix gives a point (time, position, speed in m/s, course), a GGA sentence its altitude.
+        /// Null when the log holds no position.
+        /// </summary>
+        public static TrackEx Import(Stream stream, string name)
+        {
+            var segment = new Segment();
+            Trackpoint last = null;
+            var reader = new StreamReader(stream);
+            string line;
+            while ((line = reader.ReadLine()) != null)
+            {
+                var f = line.Trim().Split('*')[0].Split(',');
+                if (f[0].Length != 6 || !f[0].StartsWith("$"))
+                    continue;
+                var type = f[0].Substring(3);
+                if (type == "RMC" && f.Length >= 10 && f[2] == "A")
+                {
+                    var time = DateTime.ParseExact(f[9] + f[1].Split('.')[0], "ddMMyyHHmmss", CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal);
+                    last = new Trackpoint
+                    {
+                        Coordinate = new Coordinate(Degrees(f[3], f[4]), Degrees(f[5], f[6]), 0, Number(f[8]), Number(f[7]) * 0.514444, time),
+                        Fp = segment.Count == 0
+                    };
+                    segment.Add(last);
+                }
+                else if (type == "GGA" && f.Length >= 10 && last != null && f[6] != "0")
+                    last.Alt = Number(f[9]);
+            }
+            if (segment.Count == 0)
+                return null;
+            return new TrackEx(new Track { Name = name }, null) { Track = new Segments { segment } };
+        }
+
+        static double Number(string s) => double.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out var d) ? d : 0;
+
+        /// <summary>Degrees of an NMEA angle (d)ddmm.mmmm with its hemisphere N, S, E or W.</summary>
+        static double Degrees(string value, string hemisphere)
+        {
+            double v = Number(value);
+            double deg = (int)(v / 100) + (v % 100) / 60;
+            return hemisphere == "S" || hemisphere == "W" ? -deg : deg;
         }
     }
 }

@@ -4,9 +4,11 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Imaging;
+using QvFit;
 using LanraVia;
 using LanraVia.Db;
 using LanraVia.Db.Statistic;
+using LanraVia.Exif;
 using LanraVia.Files;
 using LanraVia.Gps;
 using LanraVia.Localization;
@@ -193,7 +195,7 @@ namespace BelviVo.Import
             if (progress == null)
                 progress = _reportProgress;
             if (progress == null)
-                progress = new ReportProgressDelegate(QvxApp.MainWindow.ReportProgress);
+                progress = new ReportProgressDelegate(QvxApp.MainWindow.ShowStatus);
             try
             {
                 // Parsing runs on the thread pool so large files don't block the calling thread.
