@@ -70,7 +70,7 @@ namespace BelviVo.Export
 			filePicker.SetInitialFile(parameter.File, selection.ToString());
 
 			var btnOpenResult = new LinkButton { Text = AppResources.TextShowOnDisc };
-			btnOpenResult.Click += (s, e) => QvxApp.CommandManager.DkI(parameter.File);
+			btnOpenResult.Click += (s, e) => CommandManager.ProcessFileSystemItem(parameter.File);
 
 			var chkEachMarkSeparateFile = new CheckBox
 			{

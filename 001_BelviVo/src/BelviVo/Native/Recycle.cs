@@ -39,5 +39,7 @@ namespace BelviVo.Native
         }
 
         public static void KOn(object path) => wHo(path);
+
+        public static void jUd(object path) => wHo(path);
     }
 }
