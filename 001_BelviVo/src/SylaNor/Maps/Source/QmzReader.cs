@@ -3,10 +3,7 @@ using System.IO;
 using LanraVia;
 using LanraVia.Db;
 using LanraVia.Geo;
-using LanraVia.LOVAG;
-using LanraVia.Maps.PixelMatching;
 using LanraVia.Maps.Projection;
-using LanraVia.Maps.Tiles;
 using LanraVia.Tiles;
 using BelviVo;
 
@@ -18,7 +15,7 @@ namespace SylaNor.Maps.Source {
     /// The archive stream is opened here and handed to the manager, which becomes this source's
     /// tile loader.
     /// </summary>
-    public override void Init(IMarkEx markex, IMapControlLanravia1 mapcontrol, ReportProgressDelegate rp) {
+    public override void Init(IMarkEx markex, IMapControlQvx1 mapcontrol, ReportProgressDelegate rp) {
       var map = (MapItem) markex.Mark;
       var qmzkey = QvxApp.Settings.Maps.QmzKey;
       var tileman = new QmzManager(File.OpenRead(map.Url), null, qmzkey, rp);

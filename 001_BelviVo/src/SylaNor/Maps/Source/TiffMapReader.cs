@@ -74,7 +74,7 @@ namespace SylaNor.Maps.Source
             _cache?.Dispose();
         }
 
-        public override void Init(IMarkEx pMarkup, IMapControlLanravia1 mapView, ReportProgressDelegate reportProgress)
+        public override void Init(IMarkEx pMarkup, IMapControlQvx1 mapView, ReportProgressDelegate reportProgress)
         {
             _cache = new ObjectCache<long, PixelImage>(50, "TiffMapReader");
 
