@@ -19,8 +19,24 @@ namespace LanraVia.Tests
         {
             public Coordinate Center { get; set; } = new Coordinate(50, 11);
             public Coordinate CursorLocation { get; set; } = new Coordinate(50, 11);
-            public LocationArea CurrentVisibleMapDetail => null;
+            public LocationArea CurrentVisibleMapDetail { get; set; }
             public List<IMarkEx> GetLoadedMarks(eDatatypes eMapDatatype) => new List<IMarkEx>();
+            public float Zoom { get; set; }
+            public float AltWorld { get; set; }
+            public float ViewDirection { get; set; }
+            public Coordinate MyLocation { set { } }
+            public Worldmodes Worldmode { get; set; }
+            public ReportProgressDelegate ReportProgress { get; set; }
+            public Task AddMark(IMarkEx markex) => Task.CompletedTask;
+            public void UpdateMark(IMarkEx markex, WhatsChanging what) { }
+            public void UpdateMarks(Selection selects, WhatsChanging what) { }
+            public void RemoveMark(IMarkEx markex) { }
+            public bool ContainsMark(IMarkEx markex) => false;
+            public Task<bool> AddSelection(Selection selection) => Task.FromResult(false);
+            public Task RemoveSelection(Selection selection) => Task.CompletedTask;
+            public object PerformCommand(MapHelpers.Commands mapCommand, params object[] args) => null;
+            public void Resume() { }
+            public void Close() { }
         }
 
         /// <summary>The progress line of the search screen: keeps what it is told.</summary>

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using LanraVia.Db;
 using LanraVia.Geo;
 
@@ -12,7 +13,24 @@ namespace LanraVia.Maps
     {
         Coordinate Center { get; set; }
         Coordinate CursorLocation { get; set; }
-        LocationArea CurrentVisibleMapDetail { get; }
+        LocationArea CurrentVisibleMapDetail { get; set; }
         List<IMarkEx> GetLoadedMarks(EnumsConsts.eDatatypes eMapDatatype);
+
+        float Zoom { get; set; }
+        float AltWorld { get; set; }
+        float ViewDirection { get; set; }
+        Coordinate MyLocation { set; }
+        Worldmodes Worldmode { get; set; }
+        ReportProgressDelegate ReportProgress { get; set; }
+        Task AddMark(IMarkEx markex);
+        void UpdateMark(IMarkEx markex, WhatsChanging what);
+        void UpdateMarks(Selection selects, WhatsChanging what);
+        void RemoveMark(IMarkEx markex);
+        bool ContainsMark(IMarkEx markex);
+        Task<bool> AddSelection(Selection selection);
+        Task RemoveSelection(Selection selection);
+        object PerformCommand(MapHelpers.Commands mapCommand, params object[] args);
+        void Resume();
+        void Close();
     }
 }

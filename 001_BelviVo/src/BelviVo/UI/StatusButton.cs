@@ -16,6 +16,7 @@ namespace BelviVo.UI
 	  Active = 2,
 	  Preparing = 3,
 	  Checked = 4,
+	  Warning = 5,
 	}
 
 	#region Constructors ......................................................................................................
