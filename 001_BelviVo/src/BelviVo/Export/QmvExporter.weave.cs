@@ -79,7 +79,7 @@ namespace BelviVo.Export
             var info = new LabelTextbox( AppResources.info, "");
             // Until this text is edited, the description stays null.
             info.OnNewValue += t => _info = (string) info.Text;
-            var settings = new StackLayout().Add( minlevelpicker, new LabelGroup( info ) );
+            var settings = new StackLayout( minlevelpicker, info );
             settings.HorizontalContentAlignment = HorizontalAlignment.Stretch;
             var p = new GroupBox();
             p.Text = AppResources.AppBarOptionsText + AppResources.Export + ".QMV";

@@ -6,6 +6,14 @@ namespace BelviVo.UI
 {
     public class ExpanderEx: Expander
     {
+        /// <summary>An expander named name, expanded or not at the start; open false keeps it from being opened.</summary>
+        public ExpanderEx(string name, bool expanded, bool open)
+        {
+            ID = name;
+            Expanded = expanded;
+            Enabled = open;
+        }
+
         /// <summary>
         /// Hides the base Content, so padding is cleared only when assigned through an ExpanderEx
         /// reference.
