@@ -1,6 +1,7 @@
 using LanraVia;
 using LanraVia.Db;
 using LanraVia.Files;
+using LanraVia.Geo;
 using LanraVia.Localization;
 using LanraVia.Navi;
 using LanraVia.Navi.Profiles;
@@ -127,6 +128,31 @@ namespace QvxItinero.Tests
             Assert.Equal(new[] { eManeuver.Start, eManeuver.Left, eManeuver.Right, eManeuver.Destination }, routex.Navi.ResultDirectons.Select(r => r.ManeuverType));
             Assert.Equal("West", routex.Navi.ResultDirectons.First().Name);
             Assert.Equal("Top", routex.Navi.ResultDirectons.Last().Name);
+        }
+
+        [Fact]
+        public async Task ANavigationRouteToAWaypoint_IsPlannedFromThePositionAndHasAWayBack()
+        {
+            var qmr = await CompileAsync();
+            PlatformDependant.CreateQmrNavi = HelperItinero.CreateItineroNavi;
+
+            // as the navigation makes it: the waypoint becomes the destination, the position the start
+            var routex = new RouteEx(new Waypoint { Name = "Top", Lat = 50.0101, Lon = 7.019 }, null, (int)Config.PresetOsmCar, 0, qmr, null);
+            Assert.Equal("Top", routex.Destination);
+            routex.RWPs.Insert(0, Station("Here", 50.0001, 7.001));
+            routex.SetStartInstruction();
+            var status = await routex.CalculateAsync((text, s, percent) => true, false);
+
+            Assert.True(status.ResultOk, status.ResultSummary);
+            Assert.Equal(new[] { eManeuver.Start, eManeuver.Left, eManeuver.Right, eManeuver.Destination }, routex.RWPs.Select(r => r.ManeuverType));
+            Assert.Equal(routex.Navi.ResultTrack.Count, new Segment(((Route)routex.Mark).Navitrack).Count);
+            Assert.False(routex.NeedRecalc);
+
+            // the way back runs over the stations in reverse, planned offroad along them
+            var back = (RouteEx)routex.GetBackRoute(true);
+            Assert.Equal(new[] { "Top", "Here" }, back.JustStations().Select(r => r.Name));
+            Assert.Equal(OptionFlags.EngineOffroad, back.Profile.Engine);
+            Assert.Equal(2, back.Track.Single().Count);
         }
 
         [Fact]
