@@ -10,8 +10,18 @@ namespace LanraVia
         public static string ToStringDist(this int meters) => Geo.Units.ToStringDist(meters);
         public static string ToStringDuration(this TimeSpan t) => Geo.Units.ToStringDuration(t);
 
-        /// <summary>The records of the selected marks as JSON.</summary>
-        public static string ToJson(this Db.Selection selection) => HelperX.SerialiseJsonString(System.Linq.Enumerable.Select(selection, m => m.Mark), true);
+        /// <summary>
+        /// The records of the selected marks as JSON: their settable properties, so that computed
+        /// views of a record (Waypoint.ToPoiMark, whose POI leads back to a waypoint) are left out.
+        /// </summary>
+        public static string ToJson(this Db.Selection selection) => Newtonsoft.Json.JsonConvert.SerializeObject(System.Linq.Enumerable.Select(selection, m => m.Mark),
+            new Newtonsoft.Json.JsonSerializerSettings { TypeNameHandling = Newtonsoft.Json.TypeNameHandling.Auto, ContractResolver = new SettableOnly() });
+
+        sealed class SettableOnly : Newtonsoft.Json.Serialization.DefaultContractResolver
+        {
+            protected override System.Collections.Generic.IList<Newtonsoft.Json.Serialization.JsonProperty> CreateProperties(Type type, Newtonsoft.Json.MemberSerialization memberSerialization)
+                => System.Linq.Enumerable.ToList(System.Linq.Enumerable.Where(base.CreateProperties(type, memberSerialization), p => p.Writable));
+        }
 
         /// <summary>How many of unit make one of from (degrees counted on the equator), e.g. 1000 meters from a kilometer.</summary>
         public static double ScaleFrom(this Geo.Units.eUnits unit, Geo.Units.eUnits from) => unit == from ? 1 : MeterOf(from) / MeterOf(unit);
