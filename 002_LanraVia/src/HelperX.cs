@@ -49,6 +49,12 @@ namespace LanraVia
             if (v > max) v = max;
         }
 
+        public static void Clip(ref float v, float min, float max)
+        {
+            if (v < min) v = min;
+            if (v > max) v = max;
+        }
+
         public static void Clip(ref int v, int min, int max)
         {
             if (v < min) v = min;
@@ -168,6 +174,12 @@ namespace LanraVia
         public static string AddNowToFilename(string filename)
         {
             return System.IO.Path.GetFileNameWithoutExtension(filename) + "_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + System.IO.Path.GetExtension(filename);
+        }
+
+        /// <summary>The name of a file or folder, without its folder and extension.</summary>
+        public static string NameFromFilename(string path)
+        {
+            return System.IO.Path.GetFileNameWithoutExtension((path ?? "").TrimEnd('\\', '/'));
         }
 
         /// <summary>A date as text: for a file name (year-month-day) or in the current culture's short form.</summary>

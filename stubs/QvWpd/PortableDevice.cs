@@ -33,6 +33,14 @@ namespace QvWpd
     /// <summary>A portable device; none is connected here, so Connect always fails.</summary>
     public class PortableDevice
     {
+        /// <summary>The device with the given device id (as Windows lists it).</summary>
+        public PortableDevice(string deviceId)
+        {
+            _deviceId = deviceId;
+        }
+
+        readonly string _deviceId;
+
         public string FriendlyName { get; private set; } = "";
 
         public void Connect()
@@ -50,6 +58,9 @@ namespace QvWpd
         public PortableDeviceObject FindObjects(PortableDeviceFolder parent, string name, int depth) => throw NotConnected();
 
         public PortableDeviceObject FindObjects(PortableDeviceFolder parent, string path) => throw NotConnected();
+
+        /// <summary>Reads the objects of a folder into its Files.</summary>
+        public PortableDeviceObject FindObjects(PortableDeviceFolder parent) => throw NotConnected();
 
         /// <summary>Copies the object into the folder path, or into stream if given.</summary>
         public bool DownloadFile(PortableDeviceObject file, string path, Stream stream) => throw NotConnected();

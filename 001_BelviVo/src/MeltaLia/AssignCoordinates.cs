@@ -7,12 +7,12 @@ using Eto.Forms;
 
 
 using LanraVia.Db;
-using LanraVia.Db.EnumsConsts;
+using static LanraVia.Db.EnumsConsts;
 using LanraVia.Geo;
 using BelviVo;
 using BelviVo.UI.Controls;
 using BelviVo.UI.Maps;
-using BelviVo.Settings.MapSettings;
+using static BelviVo.Settings.MapSettings;
 using BelviVo.UI;
 using LanraVia.Localization;
 
@@ -29,7 +29,7 @@ namespace MeltaLia
             var offsetpicker = new LabelNumericStepper(AppResources.TimeDifference, 0.0, -10000000, 10000000.0, 10.0, 0, 0, "");
 
             // Tracks with three or fewer segments are left out of the search.
-            var photoswithtracks = QvxApp.MapsManager.ActiveInstance?.GetMarks(eDatatypes.Track)
+            var photoswithtracks = QvxApp.MapsManager.ActiveInstance?.GetLoadedMarks(eDatatypes.Track)
                             .Where(t => ((List<Segment>)t.Track).Count > 3)
                             .ToList();
 
@@ -60,7 +60,7 @@ namespace MeltaLia
 
             if (canassign)
             {
-                QvxApp.MapsManager.Active.ShowInMap(selection, ShowInMapParameters.JustAddToMapCurrent);
+                QvxApp.MapsManager.Active.ShowSelectionInMap(selection, ShowInMapParameters.JustAddToMapCurrent);
 
                 IMarkEx phototrack = null;
 
@@ -116,7 +116,7 @@ namespace MeltaLia
                 offsetpicker.Value = delta;
             }
 
-            StackLayout layout = StandardLayouts.Stack(new object[] { l, offsetpicker });
+            StackLayout layout = StandardLayouts.CreateVerticalStack(new object[] { l, offsetpicker });
 
             var propertiesform = new FormEx(AppResources.PhotoAssign2, Imaging.StringResources.GetString(211624), layout,
                 Imaging.StringResources.GetString(72), null, true, true)

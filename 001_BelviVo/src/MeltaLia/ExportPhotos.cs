@@ -48,7 +48,7 @@ namespace MeltaLia
             };
             btnShowOnDisc.Click += (s, e) =>
             {
-                ((CommandManager)QvxApp.CommandManager).DkI(QvxApp.Settings.PhotoSettings.ExportFolder);
+                ((CommandManager)QvxApp.CommandManager).ShowOnDisc(QvxApp.Settings.PhotoSettings.ExportFolder);
             };
             #endregion
 
@@ -62,7 +62,7 @@ namespace MeltaLia
 
             btnSelectFolder.Click += (s, e) =>
             {
-                var res = SelectFolderDialogEx.msx(FileDialogPurpose.ExportPhotos, AppResources.ChooseFolder, QvxApp.Settings.PhotoSettings.ExportFolder, null);
+                var res = SelectFolderDialogEx.SelectFolder(FileDialogPurpose.ExportPhotos, AppResources.ChooseFolder, QvxApp.Settings.PhotoSettings.ExportFolder, null);
 
                 // A cancelled folder choice returns an empty result and leaves the stored folder
                 // as it was.
@@ -149,12 +149,12 @@ namespace MeltaLia
             #endregion
 
             #region dialog code
-            var dialogContent = StandardLayouts.cB0(new object[]
+            var dialogContent = StandardLayouts.CreateVerticalStack(new object[]
             {
-                StandardLayouts.eBO(btnSelectFolder, lblFolder),
+                StandardLayouts.CreateSpacedStack(btnSelectFolder, lblFolder),
                 btnShowOnDisc,
-                QvxApp.Settings.PhotoSettings.vy4(0),
-                StandardLayouts.LBg(btnStart),
+                QvxApp.Settings.PhotoSettings.CreateExportControls(0),
+                StandardLayouts.CreateSingleStack(btnStart),
                 progress
             });
 
@@ -163,7 +163,7 @@ namespace MeltaLia
                 Size = new Size(350, 350)
             };
 
-            dialog.gXz();
+            dialog.HideKeepOpen();
 
             await dialog.ShowModalAsync();
             #endregion

@@ -42,9 +42,9 @@ namespace MeltaLia
             LabelTextbox dbnamecontrol = new LabelTextbox(StringResources.GetString(0), "", labelwidth, 0, false, true, "") { Visible = !destisphototable };
             SyncButton btnSelectFolder = new SyncButton { Text = AppResources.ChooseFolder + StringResources.GetString(32) };
             SyncButton btnSelectFiles = new SyncButton { Text = AppResources.ImportSelectFile + StringResources.GetString(32) };
-            StackLayout buttonrow = StandardLayouts.HorizontalControl(btnSelectFolder, btnSelectFiles, null);
+            StackLayout buttonrow = StandardLayouts.CreateHorizontalStack(btnSelectFolder, btnSelectFiles, null);
             Label lblInfo = new Label { Text = AppResources.PhotoImport1 };
-            StackLayout toplayout = StandardLayouts.VerticalControl(lblInfo, buttonrow);
+            StackLayout toplayout = StandardLayouts.CreateVerticalStack(lblInfo, buttonrow);
             SyncButton btnImport = new SyncButton { Enabled = false, Text = AppResources.StartImport };
             ReportProgressControl progress = new ReportProgressControl(false, false, false);
             Panel progresspanel = new Panel { Content = progress };
@@ -54,9 +54,9 @@ namespace MeltaLia
             // content.
             if (((IProductEdition)QvxApp.ActualVersion).HasFeature(LicenseFeature.ImportOther))
             {
-                layout = StandardLayouts.VerticalControl(toplayout,
-                    QvxApp.Settings.PhotoSettings.GetEditorControl(labelwidth), StandardLayouts.HorizontalControl(new StackLayoutItem((Control)dbnamecontrol, true)),
-                    StandardLayouts.LeftLayout(btnImport), progresspanel, new StackLayoutItem((Control)txtResults, HorizontalAlignment.Stretch, true), HorizontalAlignment.Stretch);
+                layout = StandardLayouts.CreateVerticalStack(toplayout,
+                    QvxApp.Settings.PhotoSettings.CreateImageControls(labelwidth), StandardLayouts.CreateHorizontalStack(new StackLayoutItem((Control)dbnamecontrol, true)),
+                    StandardLayouts.CreateSingleStack(btnImport), progresspanel, new StackLayoutItem((Control)txtResults, HorizontalAlignment.Stretch, true), HorizontalAlignment.Stretch);
             }
 
             // These are declared as null first so each lambda can refer to the others.
@@ -119,7 +119,7 @@ namespace MeltaLia
 
             btnSelectFolder.Click += async (s1, b1) =>
             {
-                string folder = SelectFolderDialogEx.Show(FileDialogPurpose.ImportPhotos, AppResources.PhotoImportSelectFolder, null, dialog);
+                string folder = SelectFolderDialogEx.SelectFolder(FileDialogPurpose.ImportPhotos, AppResources.PhotoImportSelectFolder, null, dialog);
                 // A null folder means the picker was cancelled, and the current start folder and
                 // settings are kept.
                 if (folder != null)
@@ -135,7 +135,7 @@ namespace MeltaLia
                 progress.Summary = "";
                 // Picking single files replaces the list directly and skips the folder search. The
                 // start folder then becomes the folder of the first picked file.
-                files = OpenFileDialogEx.Show(FileDialogPurpose.ImportPhotos, AppResources.PhotoImportSelectPhotos, startfolder, dialog);
+                files = OpenFileDialogEx.PickFiles(FileDialogPurpose.ImportPhotos, AppResources.PhotoImportSelectPhotos, startfolder, dialog);
                 if (files.Count > 0)
                 {
                     startfolder = Path.GetDirectoryName(files[0]);
@@ -188,14 +188,14 @@ namespace MeltaLia
                             // CreateTable as the name for the new table.
                             string searchfolder = HelperX.NameFromFilename(Path.GetDirectoryName(fname).Replace(startfolder, ""));
                             string dbname = System.IO.Path.Combine(dbpath, dbnamecontrol.Text);
-                            await importmanager.DoImport(fname, eDatatypes.PhotoMeta, null, null, false);
+                            await importmanager.ImportFileAsync(fname, eDatatypes.PhotoMeta, null, null, false);
                             // importedtable keeps only the table from the last file imported. That
                             // table is the one opened after the loop.
-                            importedtable = importmanager.CreateTable(dbname, QvxApp.ConnectionManager.RootAsSelection, searchfolder);
+                            importedtable = importmanager.OpenDatabaseMark(dbname, QvxApp.ConnectionManager.RootAsSelection, searchfolder);
                         }
                         else
                         {
-                            await importmanager.DoImport(fname, eDatatypes.PhotoMeta, null, null, false);
+                            await importmanager.ImportFileAsync(fname, eDatatypes.PhotoMeta, null, null, false);
                             Selection destremap = new Selection(importmanager.ImportedMarks);
                             DefaultTables.AssignViewmodelAndCat(destremap, destination);
                             await destremap.Save(true);

@@ -12,7 +12,6 @@ using System.Drawing.Imaging;
 using LanraVia.Localization;
 using MetadataExtractor;
 using BelviVo.UI.Icons;
-using System.Management.Instrumentation;
 using System.Runtime.Remoting;
 using BelviVo.Export;
 using System.Windows.Interop;
@@ -132,7 +131,7 @@ namespace MeltaLia
 
 			Action showondiscaction = () =>
 			{
-				QvxApp.CommandManager.DkI((_photos.MarkFirstItem as Photo).PathFile);
+				QvxApp.CommandManager.ShowOnDisc((_photos.MarkFirstItem as Photo).PathFile);
 			};
 
 			PopupMenuCommandEx mishowondisc = new PopupMenuCommandEx(delegate (object s, EventArgs e) {
@@ -145,7 +144,7 @@ namespace MeltaLia
 			{ 
 				await RefreshPhotos();
 			})
-			{ Text = AppResources.TextRefresh, Image = IconFactory.sBz(Imaging.StringResources.aJl2(982), 0, 2) };
+			{ Text = AppResources.TextRefresh, Image = IconFactory.GetToolbarBitmap(Imaging.StringResources.aJl2(982), 0, 2) };
 			#endregion
 
 			#region Full resolution
@@ -160,7 +159,7 @@ namespace MeltaLia
 			#region Export photo
 			PopupMenuCommandEx miexport_photo = new PopupMenuCommandEx(async delegate (object s, EventArgs e)
 			{
-				Task export_task = Export.NgV(_photos, null);
+				Task export_task = Export.ExportSelectionAsync(_photos, null);
 				await export_task;
 			})
 			{ Text = AppResources.Export + Imaging.StringResources.aJl2(32) };
@@ -182,7 +181,7 @@ namespace MeltaLia
 			cmenu.Items.Add(mirefresh, 0);
 			cmenu.Items.Add(new SeparatorMenuItem());
 			cmenu.Items.Add(AssignCoordinatesMenuEx, 0);
-			cmenu.ayg();
+			cmenu.ShowMenuWithoutAnchor();
 		}
 
 		public void Zoom(float newfactor, float zoom_center_x = 0, float zoom_center_y = 0, float scroll_offset_x = 0, float scroll_offset_y = 0)
@@ -207,7 +206,7 @@ namespace MeltaLia
 			// Centring offset in image units. Example: a client of 800x600 and an image of
 			// 1600x600 give z=0.5 and ds=(0,150); passing -150 shifts the source up so the image
 			// sits in the middle vertically.
-			SizeF ds = (new SizeF(this.ClientSize) - _imagesBoundingBox * z) / 2 / z;
+			SizeF ds = ((SizeF)this.ClientSize - _imagesBoundingBox * z) / 2 / z;
 			Zoom(z, 0, 0, -ds.Width, -ds.Height);
 		}
 
@@ -307,7 +306,7 @@ namespace MeltaLia
 				case Keys.Right:
 				{
 					// Arrow keys step the explorer list selection instead of panning.
-					QvxApp.XplorerManager.Active.ListControl.V5P((e.Key == Keys.Left) ? -1 : 1);
+					QvxApp.XplorerManager.Active.ListControl.SelectRow2((e.Key == Keys.Left) ? -1 : 1);
 					return;
 				}
 			}

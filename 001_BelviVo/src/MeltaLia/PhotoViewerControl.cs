@@ -42,7 +42,7 @@ namespace MeltaLia
 
             // Only the drawable gets the expand flag, so it takes all spare height while the
             // toolbar and progress bar keep their own size.
-            Content = StandardLayouts.VerticalPanel(0, new Eto.Drawing.Padding(0), new StackLayoutItem(_toolbar, HorizontalAlignment.Stretch), new StackLayoutItem(_drawable, HorizontalAlignment.Stretch, true), new StackLayoutItem(progress, HorizontalAlignment.Stretch, false));
+            Content = StandardLayouts.CreateVerticalStack(0, new Eto.Drawing.Padding(0), new StackLayoutItem(_toolbar, HorizontalAlignment.Stretch), new StackLayoutItem(_drawable, HorizontalAlignment.Stretch, true), new StackLayoutItem(progress, HorizontalAlignment.Stretch, false));
         }
 
         public async Task SetPhotos(LanraVia.Db.Selection photos)
@@ -56,11 +56,11 @@ namespace MeltaLia
 
             var Zoom100 = new StatusButtonEx((s1, e) => _drawable.Zoom100());
             Zoom100.ToolTip = AppResources.ZoomOriginal + " 100%";
-            Zoom100.Image = IconFactory.Get("icnzoom100", 0,2);
+            Zoom100.Image = IconFactory.GetToolbarBitmap("icnzoom100", 0,2);
             Zoom100.ToolbarGroup = AppResources.View;
 
             var ZoomAll = new StatusButtonEx((s1, e1) => _drawable.ZoomAll())
-            { ToolTip = AppResources.ZoomMap + Imaging.StringResources.aJl2(884), Image = IconFactory.Get("icnzoomfull", 0,2) };
+            { ToolTip = AppResources.ZoomMap + Imaging.StringResources.aJl2(884), Image = IconFactory.GetToolbarBitmap("icnzoomfull", 0,2) };
             ZoomAll.ToolbarGroup = AppResources.View;
 
             // The sender is handed on to ShowMoreOptionsMenu.
@@ -68,7 +68,7 @@ namespace MeltaLia
             {
                 ToolTip = AppResources.More
             };
-            settingsCommand.Image = IconFactory.Get("icnoption", 0,2);
+            settingsCommand.Image = IconFactory.GetToolbarBitmap("icnoption", 0,2);
             settingsCommand.ToolbarGroup = AppResources.Show;
 
             toolbars.AddRange(new Control[] { Zoom100.Button, ZoomAll.Button, null, settingsCommand.Button });

@@ -2,7 +2,11 @@ using System;
 
 namespace LanraVia.Db
 {
-    /// <summary>What a device, cloud or server can do with the program's data.</summary>
+    /// <summary>
+    /// What a device, cloud or server can do with the program's data. Gps, GpsDataProvider,
+    /// GeneratesPosition, Position and TrackPoint are one flag under the names its callers use: the
+    /// provider reports positions.
+    /// </summary>
     [Flags]
     public enum Capabilities : long
     {
@@ -20,9 +24,9 @@ namespace LanraVia.Db
         DownloadPhotos = 1L << 10,
         DownloadDatabases = 1L << 11,
         Gps = 1L << 12,
-        GpsDataProvider = 1L << 13,
-        GeneratesPosition = 1L << 14,
-        Position = 1L << 15,
+        GpsDataProvider = Gps,
+        GeneratesPosition = Gps,
+        Position = Gps,
         ImportGps = 1L << 16,
         Pull = 1L << 17,
         Receive = 1L << 18,
@@ -36,7 +40,7 @@ namespace LanraVia.Db
         PVTProtocol = 1L << 26,
         RteDataType = 1L << 27,
         RteProtocol = 1L << 28,
-        TrackPoint = 1L << 29,
+        TrackPoint = Gps,
         TrkProtocol = 1L << 30,
         WptDataType = 1L << 31,
         WptProtocol = 1L << 32,

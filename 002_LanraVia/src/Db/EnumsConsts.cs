@@ -38,7 +38,7 @@ namespace LanraVia.Db
             GpsDevice = 1048576,
             SharedLocation = 2097152,
             ProjParams = 4194304,
-            PhotoMeta = 8388608,
+            PhotoMeta = Photo, // the photo datatype under the name the photo import gives it
             Tour = 16777216,
             Photo = 33554432,
             Image = 67108864,

@@ -8,6 +8,22 @@ namespace LanraVia.Db
     /// </summary>
     public class FileItem : IMark
     {
+        public FileItem()
+        {
+        }
+
+        /// <summary>A file of a device or cloud, as its listing gives it.</summary>
+        public FileItem(Files.FileProperties properties, IExternalDataProvider provider)
+        {
+            Properties = properties;
+            ExternalDataProvider = provider;
+            Name = properties.Name;
+            Datetime = properties.LastTimeWriteUtc;
+        }
+
+        /// <summary>Name, time and size of the file as its folder, device or cloud lists it.</summary>
+        public Files.FileProperties Properties { get; set; }
+
         public int Id { get; set; }
         public int IdCat { get; set; }
         public bool Deleted { get; set; }

@@ -13,5 +13,6 @@ namespace LanraVia.Db
         string StatusText { get; }
         Task<List<IMarkEx>> Receive();
         Task Send(List<IMarkEx> marks);
+        Task Remove(IMarkEx markex);
     }
 }

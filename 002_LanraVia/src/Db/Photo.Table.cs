@@ -6,7 +6,7 @@ namespace LanraVia.Db
     /// <summary>
     /// A photo file (Drive, Path, Filename) with where and when it was taken, its thumbnails and address.
     /// </summary>
-    public class Photo : IMark, IMarkStyle
+    public class Photo : IMark, IMarkStyle, IMarkPoint
     {
         /// <summary>The stored columns, for SQLiteConnectionEx's fast queries.</summary>
         /// <summary>
@@ -75,11 +75,30 @@ namespace LanraVia.Db
         public string Filename { get; set; }
         [Ignore]
         public string PathFile => System.IO.Path.Combine(Path ?? "", Filename ?? "");
+        /// <summary>The file on the device (a phone) that the photo was listed from; not stored.</summary>
+        [Ignore]
+        public object DeviceSource { get; set; }
         [Indexed]
         public double Lat { get; set; }
         [Indexed]
         public double Lon { get; set; }
         public double Alt { get; set; }
+
+        // As a point (placing photos on a track by their times): the values a photo has no column for.
+        [Ignore]
+        public int Pos { get; set; }
+        [Ignore]
+        public int IdParent { get; set; }
+        [Ignore]
+        public double Depth { get; set; }
+        [Ignore]
+        public double Course { get; set; }
+        [Ignore]
+        public double Speed { get; set; }
+        [Ignore]
+        public double TotalMeters { get; set; }
+        [Ignore]
+        public double TotalSeconds { get; set; }
         [Ignore]
         public Geo.Coordinate Coordinate { get => new Geo.Coordinate(Lat, Lon, Alt); set { Lat = value.Latitude; Lon = value.Longitude; Alt = value.Altitude; } }
         public long SizeBytes { get; set; }

@@ -10,38 +10,46 @@ namespace LanraVia.Files
     /// </summary>
     public class BasicFileOperations : IFileOperations
     {
-        /// <summary>Copies (or moves) a file, making the destination folder; false when it could not.</summary>
-        public virtual bool CopyFile(string source, string dest, bool move, bool overwrite)
+        /// <summary>Copies (or moves) a file, making the destination folder; "False" when it could not.</summary>
+        public virtual string CopyFile(string sourcepathfile, string destpathfile, bool movefile, bool overwrite_if_exists)
         {
             try
             {
-                var dir = Path.GetDirectoryName(dest);
+                var dir = Path.GetDirectoryName(destpathfile);
                 if (!string.IsNullOrEmpty(dir)) Directory.CreateDirectory(dir);
-                if (move)
+                if (movefile)
                 {
-                    if (overwrite && File.Exists(dest)) File.Delete(dest);
-                    File.Move(source, dest);
+                    if (overwrite_if_exists && File.Exists(destpathfile)) File.Delete(destpathfile);
+                    File.Move(sourcepathfile, destpathfile);
                 }
                 else
-                    File.Copy(source, dest, overwrite);
-                return true;
+                    File.Copy(sourcepathfile, destpathfile, overwrite_if_exists);
+                return true.ToString();
             }
             catch (IOException)
             {
-                return false;
+                return false.ToString();
             }
             catch (System.UnauthorizedAccessException)
             {
-                return false;
+                return false.ToString();
             }
         }
 
-        /// <summary>The files of a folder matching a pattern such as "*.qvmdb"; only their names unless fullpath.</summary>
-        public virtual List<string> GetFiles(string folder, string pattern, bool recursive, bool fullpath)
+        /// <summary>
+        /// The files of a folder matching a pattern such as "*.qvmdb", with their write time, size
+        /// and read-only flag when includefileinfo is set.
+        /// </summary>
+        public virtual List<FileProperties> GetFiles(string path, string searchPattern, bool includefileinfo, bool recursivesubdirectories)
         {
-            if (string.IsNullOrEmpty(folder) || !Directory.Exists(folder)) return new List<string>();
-            var files = Directory.GetFiles(folder, string.IsNullOrEmpty(pattern) ? "*" : pattern, recursive ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly);
-            return fullpath ? files.ToList() : files.Select(Path.GetFileName).ToList();
+            if (string.IsNullOrEmpty(path) || !Directory.Exists(path)) return new List<FileProperties>();
+            var files = Directory.GetFiles(path, string.IsNullOrEmpty(searchPattern) ? "*" : searchPattern, recursivesubdirectories ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly);
+            return files.Select(f =>
+            {
+                if (!includefileinfo) return new FileProperties(f);
+                var fi = new FileInfo(f);
+                return new FileProperties(f, fi.LastWriteTimeUtc, fi.Length, fi.IsReadOnly);
+            }).ToList();
         }
 
         public virtual long GetSize(string path) => File.Exists(path) ? new FileInfo(path).Length : 0;

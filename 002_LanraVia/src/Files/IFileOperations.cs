@@ -8,8 +8,10 @@ namespace LanraVia.Files
     /// </summary>
     public interface IFileOperations
     {
-        bool CopyFile(string source, string dest, bool move, bool overwrite);
-        List<string> GetFiles(string folder, string pattern, bool recursive, bool fullpath);
+        /// <summary>Copies or moves a file; the outcome as text ("True", "False").</summary>
+        string CopyFile(string sourcepathfile, string destpathfile, bool movefile, bool overwrite_if_exists);
+        /// <summary>The files of a folder matching a pattern such as "*.gpx".</summary>
+        List<FileProperties> GetFiles(string path, string searchPattern, bool includefileinfo, bool recursivesubdirectories);
         long GetSize(string path);
         bool FileExists(string path);
         void DeleteToTrashbin(string path);

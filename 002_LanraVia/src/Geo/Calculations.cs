@@ -73,6 +73,16 @@ namespace LanraVia.Geo
             return Math.Sqrt(dlat * dlat + dlon * dlon);
         }
 
+        /// <summary>
+        /// Speed in meters per second from c1 to c2 by their distance and times; nospeed when no
+        /// time passed between them.
+        /// </summary>
+        public static double CalSpeedMeterSec(Coordinate c1, Coordinate c2, double nospeed)
+        {
+            double seconds = (c2.Datetime - c1.Datetime).TotalSeconds;
+            return seconds > 0 ? CalcDistanceMeter(c1, c2) / seconds : nospeed;
+        }
+
         /// <summary>Initial course from c1 to c2, 0 to 360 degrees.</summary>
         public static double CalcCourse(Coordinate c1, Coordinate c2)
         {

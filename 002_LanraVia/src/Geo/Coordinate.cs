@@ -267,6 +267,9 @@ namespace LanraVia.Geo
             return Math.Abs(ll.Latitude - Latitude) < step && Math.Abs(ll.Longitude - Longitude) < step;
         }
 
+        /// <summary>The coordinate as text in the chosen coordinate system.</summary>
+        public string ToStringCoo() => Coordinatesystems.ToStringCoo(this);
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public string ToStringAddressOrCoordinate()
         {

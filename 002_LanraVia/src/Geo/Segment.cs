@@ -189,6 +189,30 @@ namespace LanraVia.Geo
             }
         }
 
+        /// <summary>
+        /// For each point, the number (from 1) of the last of the route points reached at or before
+        /// it, each route point placed at its nearest point after the one before.
+        /// </summary>
+        public List<int> GetTrpIdx2RwpIdx(List<RouteWaypoint> rwps)
+        {
+            var stops = new List<int>();
+            int from = 0;
+            foreach (var rwp in rwps)
+            {
+                int idx = ClosestPoint(rwp.Coordinate, out _, from);
+                stops.Add(idx < 0 ? Count - 1 : idx);
+                if (idx > 0) from = idx;
+            }
+            var map = new List<int>(Count);
+            int reached = 0;
+            for (int i = 0; i < Count; i++)
+            {
+                while (reached < stops.Count && stops[reached] <= i) reached++;
+                map.Add(Math.Max(reached, 1));
+            }
+            return map;
+        }
+
         /// <summary>Index of the route point that comes next after the point trpidx; -1 when unknown.</summary>
         public int GetNextRwpIdx(int trpidx)
         {

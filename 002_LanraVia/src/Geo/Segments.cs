@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using LanraVia.Db;
@@ -56,6 +57,65 @@ namespace LanraVia.Geo
                 offset += segment.Count;
             }
             return -1;
+        }
+
+        /// <summary>The number of points of all segments.</summary>
+        public int CountPoints => this.Sum(s => s.Count);
+
+        /// <summary>The point at the index over all segments; null outside them.</summary>
+        public IMarkPoint GetPoint(int index)
+        {
+            if (index < 0) return null;
+            foreach (var segment in this)
+            {
+                if (index < segment.Count) return segment[index];
+                index -= segment.Count;
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Index (over all segments) of the point whose time is nearest to the time of point moved
+        /// by offsetmilliseconds; delta is that point's time less the moved time, in milliseconds
+        /// (positive when the point lies later). -1 when there are no points.
+        /// </summary>
+        public int ClosestPointTime(IMarkPoint point, int offsetmilliseconds, out int delta)
+        {
+            var time = point.Datetime.AddMilliseconds(offsetmilliseconds);
+            int closest = -1;
+            double best = double.MaxValue;
+            delta = int.MaxValue;
+            for (int i = 0; i < CountPoints; i++)
+            {
+                double ms = (GetPoint(i).Datetime - time).TotalMilliseconds;
+                if (Math.Abs(ms) < best)
+                {
+                    best = Math.Abs(ms);
+                    closest = i;
+                    delta = (int)Math.Max(int.MinValue, Math.Min(int.MaxValue, ms));
+                }
+            }
+            return closest;
+        }
+
+        /// <summary>
+        /// Places point on the way at its time as ClosestPointTime found it (the point at index, and
+        /// delta milliseconds later than that time): between that point and the one before or after
+        /// it, by their times; at the first or last point beyond the ends.
+        /// </summary>
+        public void InterpolateTime(IMarkPoint point, int index, int delta)
+        {
+            var at = GetPoint(index);
+            if (at == null) return;
+            var other = GetPoint(delta > 0 ? index - 1 : index + 1);
+            double f = 0;
+            if (other != null && delta != 0)
+            {
+                double span = Math.Abs((at.Datetime - other.Datetime).TotalMilliseconds);
+                f = span > 0 ? Math.Min(1.0, Math.Abs(delta) / span) : 0;
+            }
+            point.Lat = at.Lat + (other == null ? 0 : f * (other.Lat - at.Lat));
+            point.Lon = at.Lon + (other == null ? 0 : f * (other.Lon - at.Lon));
         }
 
         /// <summary>All points of all segments as one segment.</summary>

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using LanraVia.Db;
@@ -9,13 +10,10 @@ namespace LanraVia.Gps
     /// A GPS receiver or device (serial NMEA, Garmin, phone, simulator): it reports positions and
     /// its state, and exchanges marks and files with the program.
     /// </summary>
-    public interface IGpsDataProvider
+    public interface IGpsDataProvider : IExternalDataProvider, IDisposable
     {
-        string Name { get; }
         string Info { get; }
         string Source { get; }
-        string StatusText { get; }
-        Capabilities Capabilities { get; }
 
         /// <summary>True while the provider sends positions to the program.</summary>
         bool GpsOnlineActive { get; set; }
@@ -28,9 +26,6 @@ namespace LanraVia.Gps
         event GpsRawDataDelegate OnRawData;
 
         Task<Capabilities> CheckCapabilities();
-        Task<List<IMarkEx>> Receive();
-        Task Send(List<IMarkEx> marks);
-        Task Remove(IMarkEx markex);
         Task<bool> Download(FileProperties file, string localpath);
         object SendParameterControl(Selection selection, ReportProgressDelegate progress);
     }

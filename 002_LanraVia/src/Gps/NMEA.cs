@@ -18,6 +18,22 @@ namespace LanraVia.Gps
             qvpos_ok
         }
 
+        /// <summary>
+        /// True for an NMEA sentence: "$", talker and type, fields, and when it has one, a
+        /// checksum "*hh" that matches (XOR of the characters between "$" and "*").
+        /// </summary>
+        public static bool IsNmea(string line)
+        {
+            if (string.IsNullOrEmpty(line)) return false;
+            line = line.Trim();
+            if (line.Length < 6 || line[0] != '$' || line.IndexOf(',') < 6) return false;
+            int star = line.IndexOf('*');
+            if (star < 0) return true;
+            int sum = 0;
+            for (int i = 1; i < star; i++) sum ^= line[i];
+            return star + 3 == line.Length && int.TryParse(line.Substring(star + 1), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out int given) && given == sum;
+        }
+
         static readonly Regex _latlon = new Regex(@"(-?\d+(?:\.\d+)?)\s*,\s*(-?\d+(?:\.\d+)?)");
 
         /// <summary>

@@ -47,6 +47,11 @@ namespace LanraVia.NetDrop
             throw new NotSupportedException();
         }
 
+        public Task Remove(IMarkEx markex)
+        {
+            throw new NotSupportedException();
+        }
+
         public async Task Send(List<IMarkEx> marks)
         {
             var bytes = new DropPackage(marks).ToBytes();

@@ -2,7 +2,6 @@ using System;
 using LanraVia;
 using System.Net.Http;
 using System.Net.Http.Headers;
-using LanraVia.Live.Dropbox;
 using System.Linq;
 using LanraVia.Live.Cloud;
 using LanraVia.Live.OneDrive;

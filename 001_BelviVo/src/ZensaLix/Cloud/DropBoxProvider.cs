@@ -625,7 +625,7 @@ namespace ZensaLix.Cloud
 
         #region FOR FUTURE USE
 
-        public Task<bool> Init(Declares.Clouds.eExport which_cloud, ReportProgressDelegate reportprogress)
+        public Task<bool> Init(LanraVia.Declares.Clouds.eExport which_cloud, ReportProgressDelegate reportprogress)
         {
             throw new NotSupportedException();
         }

@@ -23,6 +23,15 @@ namespace ZensaLix.Cloud
         private string _ip_port;
         private string _account;
 
+        /// <summary>
+        /// The device's FTP server at ip_port ("address:port").
+        /// </summary>
+        public FtpClient(string ip_port)
+        {
+            _ip_port = ip_port;
+            name = "FTP";
+        }
+
 
         #region properties + fields
 

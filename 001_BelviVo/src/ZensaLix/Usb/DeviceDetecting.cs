@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Ports;
 using System.Management;
 using System.Threading;
 using System.Threading.Tasks;
@@ -70,10 +73,54 @@ namespace ZensaLix.Usb
             _manager.NotifyBusy(false, null);
         }
 
+        /// <summary>
+        ///     The devices of this machine that a data provider may serve: removable drives, serial
+        ///     ports, portable devices and Garmin USB units (through WMI, on Windows only), and the
+        ///     location sensor.
+        /// </summary>
+        private List<IDevice> GetDevices()
+        {
+            var devices = new List<IDevice>();
+
+            foreach (var drive in DriveInfo.GetDrives())
+            {
+                if (drive.DriveType == DriveType.Removable && drive.IsReady)
+                    devices.Add(new PortableDevice { Source = drive.RootDirectory.FullName, Name = drive.Name, Devicetype = DeviceType.USB });
+            }
+
+            foreach (var port in SerialPort.GetPortNames())
+                devices.Add(new PortableDevice { Source = port, Name = port, Devicetype = DeviceType.Com });
+
+            try
+            {
+                using (var searcher = new ManagementObjectSearcher("SELECT DeviceID, Name, PNPClass FROM Win32_PnPEntity"))
+                {
+                    foreach (ManagementBaseObject entity in searcher.Get())
+                    {
+                        var id = entity["DeviceID"] as string ?? "";
+                        var name = entity["Name"] as string ?? id;
+                        // The name carries the device id, so the providers can match vendor and
+                        // product ids as well as the name.
+                        if (entity["PNPClass"] as string == "WPD")
+                            devices.Add(new PortableDevice { Source = new QvWpd.PortableDevice(id), Name = name + " " + id, Devicetype = DeviceType.Portable });
+                        else if (id.StartsWith(@"USB\VID_091E", StringComparison.OrdinalIgnoreCase))
+                            devices.Add(new PortableDevice { Source = id, Name = name, Devicetype = DeviceType.GarXFace });
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                QvxApp.Diagnose.AddEvent("GetDevices", EventType.Info, ex.Message, false);
+            }
+
+            devices.Add(new PortableDevice { Source = null, Name = LanraVia.Localization.AppResources.WindowsLocationService1, Devicetype = DeviceType.Sensor });
+            return devices;
+        }
+
         //Will call UpdateDeviceList after a specified amount of time.
         private async void UpdateDevicesTimerProc(object state)
         {
-            QvxApp.Diagnose.AddEvent("UpdateDeviceListTimercallback_ERROR", EventType.ERROR, "Updating device list", false);
+            QvxApp.Diagnose.AddEvent("UpdateDeviceListTimercallback_ERROR", EventType.Error, "Updating device list", false);
             await UpdateDeviceList();
 
             // _timer is cleared only after the refresh completes, so events arriving during the

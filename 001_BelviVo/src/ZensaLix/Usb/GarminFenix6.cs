@@ -61,9 +61,9 @@ namespace ZensaLix.Usb
 
         public async Task<Capabilities> CheckCapabilities()
         {
-            // Probing runs only when Devicetype is None; otherwise the Capabilities from an
+            // Probing runs only for a portable device; otherwise the Capabilities from an
             // earlier probe are returned, or null if there was none.
-            if (_device.Devicetype == DeviceType.None)
+            if (_device.Devicetype == DeviceType.Portable)
             {
 	            try
 		        {

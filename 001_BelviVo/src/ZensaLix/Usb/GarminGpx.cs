@@ -41,6 +41,15 @@ namespace ZensaLix.Usb
             // it later.
             _fillupRoutepoints = Settings.MarksExportParameter.GarminRouteFillUp;
         }
+        /// <summary>
+        /// A unit whose description was read already (from a portable device); its files are
+        /// reached through fileoperations.
+        /// </summary>
+        public GarminGpx(IDevice device, GarminDeviceXml gdx, IFileOperations fileoperations) : this(device, fileoperations)
+        {
+            _gdx = gdx;
+        }
+
         public void Dispose()
         {
 

@@ -97,7 +97,7 @@ namespace ZensaLix.Usb
 
       // An unrecognised model is logged and gets the small default of 50 route points with no
       // shaping points.
-      QvxApp.Diagnose.AddEvent(LookupString(9792), EventType.I, LookupString(11790) + dt + LookupString(11852), false);
+      QvxApp.Diagnose.AddEvent(LookupString(9792), EventType.Info, LookupString(11790) + dt + LookupString(11852), false);
 
       gl.MaxRoutePts = 50;
       gl.MaxShapingPtsBetweenVias = 0;
@@ -174,7 +174,7 @@ namespace ZensaLix.Usb
       route.Name = route.Name + LookupString(9778) + limits.MaxRoutePts.ToString() + LookupString(12044) + limits.MaxShapingPtsBetweenVias.ToString() + LookupString(9786);
 
       var resultant = new RouteEx(route, routex.Viewmodel) { RWPs = resultpts };
-      resultant.ApplyAndCalcOffroadProfile(null);
+      resultant.ApplyAndCalcOffroadProfile();
       return resultant;
     }
     [MethodImplAttribute(MethodImplOptions.NoInlining)]
@@ -240,7 +240,7 @@ namespace ZensaLix.Usb
       route.Name = route.Name + LookupString(9778) + limits.MaxRoutePts.ToString() + LookupString(6444) + limits.MaxShapingPtsBetweenVias.ToString() + LookupString(9786);
 
       var resultant = new RouteEx(route, routex.Viewmodel) { RWPs = resultpts };
-      resultant.ApplyAndCalcOffroadProfile(null);
+      resultant.ApplyAndCalcOffroadProfile();
       return resultant;
     }
 

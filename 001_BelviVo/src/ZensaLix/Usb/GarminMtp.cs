@@ -64,8 +64,8 @@ namespace ZensaLix.Usb
 
     public async Task<Capabilities> CheckCapabilities()
     {
-      // Only locRT devices are probed; for any other type Capabilities is returned unchanged.
-      if (_device.Devicetype == DeviceType.locRT)
+      // Only portable devices are probed; for any other type Capabilities is returned unchanged.
+      if (_device.Devicetype == DeviceType.Portable)
         try
         {
           _pdDevice = _device.Source as QvWpd.PortableDevice;

@@ -7,6 +7,7 @@ using Eto.Forms;
 using GarXface.Devices;
 using LanraVia;
 using LanraVia.Db;
+using LanraVia.Files;
 using LanraVia.Db.Style;
 using LanraVia.Geo;
 using LanraVia.Gps;
@@ -211,6 +212,18 @@ namespace ZensaLix.Usb
         }
 
         private string _status;
+
+        public string StatusText { get { return _status; } }
+
+        public Task Remove(IMarkEx markex)
+        {
+            throw new NotSupportedException();
+        }
+
+        public Task<bool> Download(FileProperties file, string localpath)
+        {
+            throw new NotSupportedException();
+        }
 
         private string Status
         {
@@ -620,10 +633,10 @@ namespace ZensaLix.Usb
 
         public async Task<Capabilities> CheckCapabilities()
         {
-            // Only USB devices are probed. Other types return the current Capabilities unchanged.
+            // Only Garmin USB units are probed. Other types return the current Capabilities unchanged.
             switch (_device.Devicetype)
             {
-                case DeviceType.USBdevice:
+                case DeviceType.GarXFace:
                     await CheckGarminUsb();
                     break;
             }

@@ -37,7 +37,7 @@ namespace ZensaLix.Usb
 
         public async Task<Capabilities> CheckCapabilities()
         {
-            if (_device.Devicetype == DeviceType.Usb)
+            if (_device.Devicetype == DeviceType.Portable)
                 if (_device.Name.ContainsCaseInvariant("iPhone"))
                 {
                     try

@@ -85,9 +85,9 @@ namespace ZensaLix.Usb
 
         public async Task<Capabilities> CheckCapabilities()
         {
-            // Only keyank devices are probed; for any other type the current Capabilities are
+            // Only sensor devices are probed; for any other type the current Capabilities are
             // returned unchanged.
-            if (_device.Devicetype == DeviceType.keyank)
+            if (_device.Devicetype == DeviceType.Sensor)
             {
                 _ = _device.Source;
                 // A Source that is not a Sensor becomes null here; the resulting exception is

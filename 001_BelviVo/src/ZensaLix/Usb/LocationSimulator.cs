@@ -65,7 +65,7 @@ namespace ZensaLix.Usb
                 _pos = null;
                 newposbox.Text = "";
             };
-            newposbox = new LabelTextbox("Position", "", width, width2, readonly_: false);
+            newposbox = new LabelTextbox("Position", "", width, width2, writable: true);
             speedbox = new LabelSlider("Speed", 0, 0, 200, 20, false, false, width, width2, LabelSlider.ValueMode.None);
             // Changing speed or course emits a fix at once, at the current position.
             speedbox.OnNewValue += (v) => OneLocation();

@@ -144,7 +144,7 @@ namespace ZensaLix.Usb
 
                             var filename = Path.Combine(tempfolder, portableDeviceObject.Filename);
 
-                            var fi = new FileProperties(filename, portableDeviceObject.DateTime, portableDeviceObject.SizeBytes, false);
+                            var fi = new FileProperties(filename, portableDeviceObject.DateTime, (long)portableDeviceObject.SizeBytes, false);
 
                             results.Add(fi);
                         }
@@ -194,7 +194,7 @@ namespace ZensaLix.Usb
                     if (portableDeviceObject.Filename.EndsWithCaseInvariant(searchPattern.Replace("*","")))
                     {
                         // download it
-                        FileProperties fi = new FileProperties(null,portableDeviceObject.Filename, portableDeviceObject.DateTime, portableDeviceObject.SizeBytes, false);
+                        FileProperties fi = new FileProperties(null,portableDeviceObject.Filename, portableDeviceObject.DateTime, (long)portableDeviceObject.SizeBytes, false);
                         using (MemoryStream ms = new MemoryStream())
                         {
                             _device.DownloadFile(portableDeviceObject, null, ms);

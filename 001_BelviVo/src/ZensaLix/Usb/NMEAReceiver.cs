@@ -7,6 +7,9 @@ using BelviVo;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Text;
 using System.Device.Location;
 using System.IO.Ports;
 using System.Threading;
@@ -214,6 +217,102 @@ namespace ZensaLix.Usb
             // The worker runs on the thread pool; the property setter returns without waiting for
             // it.
             await Task.Run(new Action(NmeaLoopWorker));
+        }
+
+        /// <summary>
+        /// Opens the port of the device and reads its sentences until online gps is switched off or
+        /// the port fails; the failure becomes the status.
+        /// </summary>
+        private void NmeaLoopWorker()
+        {
+            string comport;
+            int combaud;
+            int delay;
+            ParsePortBaud(_device.Source as string, out comport, out combaud, out delay);
+            try
+            {
+                using (var serial = new SerialPort(comport, combaud))
+                {
+                    serial.Open();
+                    Thread.Sleep(delay);
+                    ReadNmea(new StreamReader(serial.BaseStream, Encoding.ASCII));
+                    serial.Close();
+                }
+            }
+            catch (Exception ex)
+            {
+                Log("NMEA LOOP " + comport + " Err:" + ex.Message, true);
+                Status = ex.Message;
+            }
+        }
+
+        Coordinate _pos;
+
+        /// <summary>
+        /// Reads NMEA lines while online gps is on: each line goes to OnRawData; GGA gives altitude
+        /// and fix, RMC time, speed and course, and with a valid RMC the position goes to
+        /// OnGpsLocationChanged.
+        /// </summary>
+        internal void ReadNmea(TextReader reader)
+        {
+            string line;
+            while (_gpsOnlineActive && (line = reader.ReadLine()) != null)
+            {
+                Log(line);
+                OnRawData?.Invoke(line);
+                if (!NMEA.IsNmea(line))
+                    continue;
+                string[] f = line.Trim().Split('*')[0].Split(',');
+                string type = f[0].Length >= 6 ? f[0].Substring(3, 3) : "";
+                if (type == "GGA" && f.Length > 9)
+                {
+                    if (_pos == null)
+                        _pos = new Coordinate();
+                    int quality;
+                    int.TryParse(f[6], out quality);
+                    _pos.More.Fix = quality == 0 ? Fix.NoFix : quality == 2 ? Fix.Fix3dDiff : Fix.Fix3d;
+                    _pos.Altitude = ParseDouble(f[9]);
+                }
+                else if (type == "RMC" && f.Length > 9)
+                {
+                    if (f[2] != "A")
+                    {
+                        Status = Fix.NoFix.ToString();
+                        continue;
+                    }
+                    var pos = new Coordinate(ParseDegrees(f[3], f[4] == "S"), ParseDegrees(f[5], f[6] == "W"));
+                    if (_pos != null)
+                    {
+                        pos.Altitude = _pos.Altitude;
+                        pos.More.Fix = _pos.More.Fix;
+                    }
+                    else
+                        pos.More.Fix = Fix.Fix2d;
+                    pos.Speed = ParseDouble(f[7]) * 1.852; // knots -> km/h
+                    pos.Course = ParseDouble(f[8]);
+                    DateTime time;
+                    if (DateTime.TryParseExact(f[9] + f[1].Split('.')[0], "ddMMyyHHmmss", CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeUniversal, out time))
+                        pos.Datetime = time;
+                    _pos = pos;
+                    Status = pos.More.Fix.ToString();
+                    OnGpsLocationChanged?.Invoke(pos);
+                }
+            }
+        }
+
+        static double ParseDouble(string text)
+        {
+            double value;
+            double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
+            return value;
+        }
+
+        /// <summary>NMEA degrees and minutes (ddmm.mmmm, dddmm.mmmm) in degrees.</summary>
+        static double ParseDegrees(string text, bool negative)
+        {
+            double v = ParseDouble(text);
+            double degrees = Math.Floor(v / 100) + (v % 100) / 60;
+            return negative ? -degrees : degrees;
         }
         #endregion
 

@@ -58,7 +58,7 @@ namespace ZensaLix.Usb
 
         public async Task<Capabilities> CheckCapabilities()
         {
-            if (_device.Devicetype != DeviceType.Usb)
+            if (_device.Devicetype != DeviceType.Portable)
                 return Capabilities;
 
             // Only a USB device whose name contains this vendor and product id is probed. Any

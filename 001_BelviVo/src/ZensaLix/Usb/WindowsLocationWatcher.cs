@@ -31,7 +31,7 @@ namespace ZensaLix.Usb
     public async Task<Capabilities> CheckCapabilities()
     {
       // Only this device type probes the sensor; the others return Capabilities unchanged.
-      if (_device.Devicetype == DeviceType.GarXFace)
+      if (_device.Devicetype == DeviceType.Sensor)
       {
         await CheckSensor();
       }

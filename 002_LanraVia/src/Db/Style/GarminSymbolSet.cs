@@ -51,7 +51,7 @@ namespace LanraVia.Db.Style
         /// <summary>
         /// Mark style symbol of a device id; empty when no symbol has it.
         /// </summary>
-        public string IdToMarkstyle(short id)
+        public string IdToMarkstyle(int id)
         {
             var symbol = Symbols.Find(s => s.Id == id);
             return symbol != null ? symbol.Resource : "";

@@ -507,13 +507,13 @@ namespace LanraVia.Db.Style
         /// <summary>
         /// Gets the garmin symbol set
         /// </summary>
-        public SymbolSet GarminSymbolSet
+        public GarminSymbolSet GarminSymbolSet
         {
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
                 // This is null when no set carries exactly the name "Garmin".
-                return SymbolSets.Find(s => s.Name == "Garmin");
+                return SymbolSets.Find(s => s.Name == "Garmin") as GarminSymbolSet;
             }
         }
 

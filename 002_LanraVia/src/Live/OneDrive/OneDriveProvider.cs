@@ -41,5 +41,10 @@ namespace LanraVia.Live.OneDrive
         {
             throw new NotSupportedException();
         }
+
+        public Task Remove(IMarkEx markex)
+        {
+            throw new NotSupportedException();
+        }
     }
 }
