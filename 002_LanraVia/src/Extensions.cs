@@ -11,6 +11,8 @@ namespace LanraVia
         public static bool ContainsCaseInvariant(this string s, string part) => s != null && part != null && s.IndexOf(part, StringComparison.OrdinalIgnoreCase) >= 0;
         public static bool StartsWithCaseInvariant(this string s, string part) => s != null && part != null && s.StartsWith(part, StringComparison.OrdinalIgnoreCase);
         public static bool EndsWithCaseInvariant(this string s, string part) => s != null && part != null && s.EndsWith(part, StringComparison.OrdinalIgnoreCase);
+        /// <summary>True for a file name ending in .jpg or .jpeg.</summary>
+        public static bool IsJpgFile(this string path) => path.EndsWithCaseInvariant(".jpg") || path.EndsWithCaseInvariant(".jpeg");
         public static bool EqualCaseInvariant(this string s, string other) => string.Equals(s, other, StringComparison.OrdinalIgnoreCase);
         public static int IndexOfCaseInvariant(this string s, string part) => s == null || part == null ? -1 : s.IndexOf(part, StringComparison.OrdinalIgnoreCase);
         public static string ReplaceCaseInvariant(this string s, string old, string replacement, StringComparison comparison = StringComparison.OrdinalIgnoreCase) => s?.Replace(old, replacement, comparison);

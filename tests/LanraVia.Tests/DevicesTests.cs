@@ -1,5 +1,9 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using LanraVia.Db;
+using LanraVia.Files;
 using LanraVia.Geo;
 using LanraVia.Gps;
 using Xunit;
@@ -46,6 +50,46 @@ namespace LanraVia.Tests
             // The gap to the nearest point in time is signed: positive when the point lies later.
             track.ClosestPointTime(new Photo { Datetime = T0.AddSeconds(50) }, 0, out int delta);
             Assert.Equal(10000, delta);
+        }
+
+        [Fact]
+        public void RoutePointsAreNumberedAlongTheirTrack()
+        {
+            // A route's track with its three route points on its first, middle and last point:
+            // each track point gets the number of the last route point reached.
+            var track = new Segment(Enumerable.Range(0, 5).Select(i => new Coordinate(47.0, 8.0 + 0.01 * i)));
+            var rwps = new List<RouteWaypoint>
+            {
+                new RouteWaypoint { Coordinate = new Coordinate(47.0, 8.0) },
+                new RouteWaypoint { Coordinate = new Coordinate(47.0, 8.02) },
+                new RouteWaypoint { Coordinate = new Coordinate(47.0, 8.04) }
+            };
+            Assert.Equal(new[] { 1, 1, 2, 2, 3 }, track.GetTrpIdx2RwpIdx(rwps));
+        }
+
+        [Fact]
+        public void FilesOfAFolderAreListedByPattern()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "files" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(dir, "sub"));
+            try
+            {
+                File.WriteAllText(Path.Combine(dir, "a.gpx"), "<gpx>");
+                File.WriteAllText(Path.Combine(dir, "b.txt"), "");
+                File.WriteAllText(Path.Combine(dir, "sub", "c.gpx"), "");
+                var files = new BasicFileOperations();
+
+                var top = files.GetFiles(dir, "*.gpx", true, false);
+                Assert.Equal(Path.Combine(dir, "a.gpx"), Assert.Single(top).LocalPathFile);
+                Assert.Equal("a", top[0].Name);
+                Assert.Equal(5, top[0].SizeBytes);
+                Assert.Equal(2, files.GetFiles(dir, "*.gpx", false, true).Count);
+                Assert.Empty(files.GetFiles(Path.Combine(dir, "none"), "*.gpx", false, true));
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
         }
 
         [Fact]

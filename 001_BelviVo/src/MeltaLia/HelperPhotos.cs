@@ -6,7 +6,6 @@ using LanraVia.Db.Style;
 using LanraVia.Geo;
 using LanraVia.Localization;
 using LanraVia.Portal;
-using LanraVia.UI.Controls;
 using BelviVo;
 using BelviVo.Settings;
 using BelviVo.UI;
@@ -47,7 +46,7 @@ namespace MeltaLia
 				Filename = Path.GetFileName(file)
 			};
 
-			DefaultStyles.ApplyDefaultStyle(DefaultStyles.StyleTypes.ExifPhoto, photo);
+			DefaultStyles.ApplyDefaultStyle(DefaultStyles.StyleTypes.PhotoStyle, photo);
 			return photo;
 		}
 
@@ -287,7 +286,7 @@ namespace MeltaLia
 								// plus separator plus 1.
 								photo.Name += number == 0 ? "" : LookupString(158) + number.ToString();
 
-								photos.Add(new PhotoEx(photo));
+								photos.Add(new PhotoEx(photo, null));
 								number++;
 							}
 						}

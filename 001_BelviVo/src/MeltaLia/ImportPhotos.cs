@@ -221,8 +221,8 @@ namespace MeltaLia
                 }
                 else if (importedtable != null)
                 {
-                    await QvxApp.ConnectionManager.Reset();
-                    await QvxApp.XplorerManager.ShowPageInTab(importedtable);
+                    await QvxApp.ConnectionManager.CreateRootAsync();
+                    await QvxApp.XplorerManager.SelectMarkAsync(importedtable);
                 }
                 string duration = Units.ToStringDuration(DateTime.Now - now);
                 progress.ReportProgress("", eReportStatus.Normal, 0);
