@@ -26,6 +26,9 @@ namespace LanraVia
         /// <summary>A web address with its characters escaped as a URI needs them.</summary>
         public static string EscapeUriStringEx(this string s) => Uri.TryCreate(s, UriKind.Absolute, out var uri) ? uri.AbsoluteUri : s;
 
+        /// <summary>A lookup of the program's hidden texts: it gives the number as text.</summary>
+        public static string TtS(this int id) => id.ToString();
+
         public static bool IsFlagSet(this int value, int flag) => HelperX.IsFlagSet(value, flag);
         public static bool IsFlagNotSet(this int value, int flag) => HelperX.IsFlagNotSet(value, flag);
 

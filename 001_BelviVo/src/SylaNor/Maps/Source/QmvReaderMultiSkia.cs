@@ -27,7 +27,7 @@ namespace SylaNor.Maps.Source
             _wayCache = new ObjectCache<long, Line>(100000, "QvZMapDataCache.qmvdata");
 		}
 
-        public override void Init(LanraVia.Db.IMarkEx marks, IMapControlLanravia1 mapControl, LanraVia.ReportProgressDelegate reportProgress)
+        public override void Init(LanraVia.Db.IMarkEx marks, IMapControlQvx1 mapControl, LanraVia.ReportProgressDelegate reportProgress)
         {
             base.Init(marks, mapControl, reportProgress);
 			// Each map control gets its own named tile cache of up to 1000 images.
