@@ -176,6 +176,12 @@ namespace LanraVia
         /// <summary>Opaque blue as an ARGB int.</summary>
         public const int ColorBlue = unchecked((int)0xFF0000FF);
 
+        /// <summary>The name of a file or folder, without its folder and extension.</summary>
+        public static string NameFromFilename(string path)
+        {
+            return System.IO.Path.GetFileNameWithoutExtension((path ?? "").TrimEnd('\\', '/'));
+        }
+
         /// <summary>A date as text: for a file name (year-month-day) or in the current culture's short form.</summary>
         public static string DateToString(DateTime date, bool forfilename)
         {
