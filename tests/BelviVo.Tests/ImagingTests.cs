@@ -30,6 +30,20 @@ namespace BelviVo.Tests
         }
 
         [Fact]
+        public void BilinearResizeWeighsNeighbouringPixels()
+        {
+            var picture = new RgbTriple<byte>[4, 4];
+            var columns = new byte[] { 0, 10, 30, 60 };
+            for (int y = 0; y < 4; y++)
+                for (int x = 0; x < 4; x++)
+                    picture[y, x] = new RgbTriple<byte>(columns[x], 0, 0);
+
+            RgbTriple<byte>[,] half = picture.ResampleByteTyped<RgbTriple<byte>>(new IntSize(2, 2), ResampleMethod.Bilinear);
+            // Output column 1 falls half way between source columns 1 and 2.
+            Assert.Equal(new byte[] { 0, 20, 0, 20 }, new[] { half[0, 0].Blue, half[0, 1].Blue, half[1, 0].Blue, half[1, 1].Blue });
+        }
+
+        [Fact]
         public void ConversionRulesHoldForSameTypesRegionsAndMixedChannels()
         {
             var gray = new GrayPixel<byte>[3, 5];

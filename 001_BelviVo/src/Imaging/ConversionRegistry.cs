@@ -100,8 +100,10 @@ namespace Imaging
         {
             EnsureInitialized();
             converters = new Dictionary<Type, PixelCopyAction>();
-            // Only one primitive channel type is registered; any other throws at lookup.
-            converters.Add(GetTypeFromHandle(GetTypeHandle(16777347)), CopyBilinearBytes);
+            // Only one primitive channel type is registered, the bytes CopyBilinearBytes reads (as
+            // ScalerRegistry registers it); any other throws at lookup. The type token of the
+            // original build names another type in this one.
+            converters.Add(typeof(byte), CopyBilinearBytes);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
