@@ -86,7 +86,7 @@ namespace QvxWin.Location
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static RuntimeTypeHandle GetTypeHandle(int token)
 		{
-			return PqB.CAwEVU(token);
+			return Imaging.TypeResolver.GetTypeHandle(token);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

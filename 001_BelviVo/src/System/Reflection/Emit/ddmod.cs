@@ -11,7 +11,7 @@ namespace System.Reflection.Emit
         public static Type tddm(object a, int b) { return ((Module)a).ResolveType(b); }
         public static int dmdt(MemberInfo a) { return a.MetadataToken; }
         public static object dmdtd(object a, int b) { return ((Module)a).ResolveMethod(b); }
-        public static RuntimeTypeHandle r(int token) { return cq.AC4.DmEtk8(token); }
+        public static RuntimeTypeHandle r(int token) { return Imaging.TypeResolver.GetTypeHandle(token); }
         public static Type ty(RuntimeTypeHandle a) { return Type.GetTypeFromHandle(a); }
         public static object mod(Assembly a) { return a.ManifestModule; }
         public static void sv(FieldInfo a, object b, object c) { a.SetValue(b, c); }
