@@ -47,7 +47,7 @@ namespace BelviVo.UI.Map
         {
             // A non-string arg throws InvalidCastException; null passes the cast.
             var arg2 = (string)arg;
-            var db = QvxApp.DatabaseFactory.StandardDb(DbType.Maps);
+            var db = QvxApp.DatabaseFactory.StandardDb(DbType.MyMaps);
             // The "as" cast gives MapEx a null item when the match is not a MapItem.
             return new MapEx(db.FindFirstMark(arg2, eDatatypes.MapItem, 0) as MapItem, db);
         }
@@ -108,7 +108,7 @@ namespace BelviVo.UI.Map
         {
             var flags = markex.Mark.Flags;
             // Only these two exact flag values need no license feature.
-            return flags == -1610612736 || flags == -2143289344 ? LicenseFeature.None : LicenseFeature.ExtraMapLayers;
+            return flags == -1610612736 || flags == -2143289344 ? LicenseFeature.None : LicenseFeature.OnlinePoiLayer;
         }
 
         private static bool GetIsVisible(IMarkEx mapx, object arg)

@@ -45,7 +45,7 @@ namespace SylaNor.Maps.Export
                 btnOpenResult = new LinkButton { Text = AppResources.TextShowOnDisc };
                 btnOpenResult.Enabled = false;
                 btnOpenResult.Height = 25; // bisschen kleiner
-                btnOpenResult.Click += (s, e) => { QvxApp.CommandManager.DkI(_filePicker.Value); };
+                btnOpenResult.Click += (s, e) => { CommandManager.ProcessFileSystemItem(_filePicker.Value); };
 
                 int labelwidth = 65;
                 var exportlevelpicker = new LabelNumericStepper(StringResources.aJl2(147922), _parameter.QmzMinLevel, 0, 18, 1, labelwidth);
@@ -63,7 +63,7 @@ namespace SylaNor.Maps.Export
 
                 int padding = 45;
                 _filePicker = new SaveFilePickerControl((FileDialogPurpose)_parameter.Format, padding);
-                _control = StandardLayouts.EBW
+                _control = StandardLayouts.CreateTableFromRows
                     (
                         _filePicker,
                         btnOpenResult,
@@ -159,7 +159,7 @@ namespace SylaNor.Maps.Export
 
             // If the picker rejects the path, the export ends here with no database created and
             // Status left unchanged.
-            if (!_filePicker.kfL(filename, out string pfad)) return;
+            if (!_filePicker.TryConfirmFilename(filename, out string pfad)) return;
 
             MapItem newmapdestination = new MapItem() { Name = Path.GetFileNameWithoutExtension(pfad) };
             newmapdestination.Url = Path.GetFileName(pfad);
