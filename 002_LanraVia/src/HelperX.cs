@@ -18,6 +18,20 @@ namespace LanraVia
         public const string StringNewLine = "\r\n";
 
         /// <summary>Appends add to s, with the separator when s is not empty; an empty add changes nothing.</summary>
+        /// <summary>The file name with the date and time put before its extension: "a_20240131_120000.gpx".</summary>
+        public static string AddNowToFilename(string filename)
+        {
+            return Path.GetFileNameWithoutExtension(filename) + DateTime.Now.ToString("_yyyyMMdd_HHmmss") + Path.GetExtension(filename);
+        }
+
+        /// <summary>The text made fit for a file name: characters a file name cannot hold become '_'.</summary>
+        public static string ProperFilename(string name)
+        {
+            foreach (var c in Path.GetInvalidFileNameChars().Concat(new[] { '\\', '/', ':', '*', '?', '"', '<', '>', '|' }))
+                name = name.Replace(c, '_');
+            return name;
+        }
+
         public static void AddToString(ref string s, string separator, string add)
         {
             if (string.IsNullOrEmpty(add)) return;
@@ -134,6 +148,12 @@ namespace LanraVia
             });
         }
 
+        /// <summary>Writes an object as indented JSON with all its values.</summary>
+        public static string SerialiseJsonStringFull<T>(T data)
+        {
+            return SerialiseJsonString(data, false, Newtonsoft.Json.Formatting.Indented);
+        }
+
         /// <summary>Reads an object from JSON; with ignoreerrors a broken text gives default instead of throwing.</summary>
         public static T DeserialiseJsonString<T>(string json, bool ignoreerrors = false)
         {
@@ -154,6 +174,21 @@ namespace LanraVia
 
         /// <summary>Opaque green (0, 128, 0) as an ARGB int.</summary>
         public const int ColorGreen = unchecked((int)0xFF008000);
+
+        /// <summary>Opaque blue as an ARGB int.</summary>
+        public const int ColorBlue = unchecked((int)0xFF0000FF);
+
+        /// <summary>A date as text: for a file name (year-month-day) or in the current culture's short form.</summary>
+        public static string DateToString(DateTime date, bool forfilename)
+        {
+            return forfilename ? date.ToString("yyyy-MM-dd") : date.ToString("d");
+        }
+
+        /// <summary>The assembly's version as text.</summary>
+        public static string GetAssemblyVersion(System.Reflection.Assembly assembly)
+        {
+            return assembly.GetName().Version.ToString();
+        }
 
         /// <summary>True for a file on the web (an http or https address).</summary>
         public static bool IsWebFile(string address) => address.IsWebUrl();

@@ -4,18 +4,13 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Imaging;
-using QvFit;
 using LanraVia;
 using LanraVia.Db;
 using LanraVia.Db.Statistic;
-using LanraVia.Exif;
 using LanraVia.Files;
 using LanraVia.Gps;
-using LanraVia.Gps.GpsSensor;
 using LanraVia.Localization;
 using LanraVia.Xml;
-using BelviVo.Map;
-using BelviVo.MapStation;
 using BelviVo.Packages;
 using SylaNor.Maps.Source;
 using MeltaLia;
@@ -338,7 +333,7 @@ namespace BelviVo.Import
                 else if (ext == GetString(26202))
                 {
                     var importer = new PackageImporter();
-                    await importer.ImportAsync(file, _reportProgress, null, null, false);
+                    await importer.ImportPackage(file, _reportProgress, null, null, false);
                     ImportedMarks = importer.Imported;
                 }
                 else if (ext == GetString(43444))

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using BelviVo.Platform;
 using BelviVo.Import;
 using Eto.Forms;
 using LanraVia.Db;
@@ -37,7 +36,7 @@ namespace BelviVo.UI {
 
             bool canexportsend = selection.CanExportSend;
 
-            QvxApp.MyLocationManager.IqG(selection);
+            QvxApp.MyLocationManager.UpdateGotoSelection(selection);
             this.UpdateCommandStates(selection);
 
             this.ShowOnDiskCommand.Enabled = isfoldersordbs && ( ! iscloudorftporfile );
