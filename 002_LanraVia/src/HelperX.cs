@@ -18,20 +18,6 @@ namespace LanraVia
         public const string StringNewLine = "\r\n";
 
         /// <summary>Appends add to s, with the separator when s is not empty; an empty add changes nothing.</summary>
-        /// <summary>The file name with the date and time put before its extension: "a_20240131_120000.gpx".</summary>
-        public static string AddNowToFilename(string filename)
-        {
-            return Path.GetFileNameWithoutExtension(filename) + DateTime.Now.ToString("_yyyyMMdd_HHmmss") + Path.GetExtension(filename);
-        }
-
-        /// <summary>The text made fit for a file name: characters a file name cannot hold become '_'.</summary>
-        public static string ProperFilename(string name)
-        {
-            foreach (var c in Path.GetInvalidFileNameChars().Concat(new[] { '\\', '/', ':', '*', '?', '"', '<', '>', '|' }))
-                name = name.Replace(c, '_');
-            return name;
-        }
-
         public static void AddToString(ref string s, string separator, string add)
         {
             if (string.IsNullOrEmpty(add)) return;
@@ -58,6 +44,12 @@ namespace LanraVia
         }
 
         public static void Clip(ref double v, double min, double max)
+        {
+            if (v < min) v = min;
+            if (v > max) v = max;
+        }
+
+        public static void Clip(ref float v, float min, float max)
         {
             if (v < min) v = min;
             if (v > max) v = max;
@@ -148,18 +140,24 @@ namespace LanraVia
             });
         }
 
-        /// <summary>Writes an object as indented JSON with all its values.</summary>
+        /// <summary>
+        /// Writes an object as indented JSON with all its values; a value kept under an interface
+        /// or base type (a dashboard's panels, a style) carries its type, so it reads back.
+        /// </summary>
         public static string SerialiseJsonStringFull<T>(T data)
         {
-            return SerialiseJsonString(data, false, Newtonsoft.Json.Formatting.Indented);
+            return SerialiseJsonString(data, true, Newtonsoft.Json.Formatting.Indented);
         }
 
-        /// <summary>Reads an object from JSON; with ignoreerrors a broken text gives default instead of throwing.</summary>
+        /// <summary>
+        /// Reads an object from JSON, values with a written type as that type; with ignoreerrors a
+        /// broken text gives default instead of throwing.
+        /// </summary>
         public static T DeserialiseJsonString<T>(string json, bool ignoreerrors = false)
         {
             try
             {
-                return JsonConvert.DeserializeObject<T>(json);
+                return JsonConvert.DeserializeObject<T>(json, new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto });
             }
             catch (Exception) when (ignoreerrors)
             {
@@ -177,6 +175,12 @@ namespace LanraVia
 
         /// <summary>Opaque blue as an ARGB int.</summary>
         public const int ColorBlue = unchecked((int)0xFF0000FF);
+
+        /// <summary>The name of a file or folder, without its folder and extension.</summary>
+        public static string NameFromFilename(string path)
+        {
+            return System.IO.Path.GetFileNameWithoutExtension((path ?? "").TrimEnd('\\', '/'));
+        }
 
         /// <summary>A date as text: for a file name (year-month-day) or in the current culture's short form.</summary>
         public static string DateToString(DateTime date, bool forfilename)
@@ -278,6 +282,24 @@ namespace LanraVia
         {
             using (var reader = new StreamReader(stream, Encoding.UTF8, true, 1024, true))
                 return reader.ReadToEnd();
+        }
+
+        /// <summary>The lines of a text stream, read as they are asked for; the stream stays open.</summary>
+        public static System.Collections.Generic.IEnumerable<string> ReadLinesStream(Stream stream)
+        {
+            using (var reader = new StreamReader(stream, Encoding.UTF8, true, 1024, true))
+            {
+                string line;
+                while ((line = reader.ReadLine()) != null)
+                    yield return line;
+            }
+        }
+
+        /// <summary>The names of the resources embedded in the assembly, written to the debug output.</summary>
+        public static void PrintAllResources(System.Reflection.Assembly assembly)
+        {
+            foreach (var name in assembly.GetManifestResourceNames())
+                System.Diagnostics.Debug.WriteLine(name);
         }
 
         public static double ToOADate(DateTime d) => d.ToOADate();

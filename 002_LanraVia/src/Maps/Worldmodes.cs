@@ -6,13 +6,8 @@ namespace LanraVia.Maps
     /// </summary>
     public enum Worldmodes
     {
-        Usual = 0,
-        Flat = Usual,
-        View2d = Usual,
-        Globe = 1,
-        World3D = Globe,
-        View3d = Globe,
-        World = Globe,
-        Virtual = 2,
+        Usual,
+        Globe,
+        Virtual
     }
 }

@@ -103,7 +103,7 @@ namespace BelviVo.Packages
       };
       btnItemclick.Click += tragschcontext;
 
-      _list = new ListPresenter(LanraVia.Db.SelectionCreator._autoselect, this, null, false, false, false, null, null);
+      _list = new ListPresenter(LanraVia.Db.SelectionCreator.Internal, this, null, false, false, false, null, null);
       _list.ShowHeader = false;
       _list.FillColumn = 0;
       _list.SetCursorOnDoubleClick = false;
@@ -128,6 +128,45 @@ namespace BelviVo.Packages
 
       // Constructors cannot await, so the load is started and left running.
       UpdateAsync();
+    }
+
+    #endregion
+
+    #region Servers
+
+    /// <summary>
+    /// Offers the servers (the downloadable maps and the maps bought in the shop) and picks the
+    /// one named last, else the first; picking it loads its files.
+    /// </summary>
+    async Task UpdateAsync()
+    {
+      var servers = new List<QvFiles.Server> { QvShopCommercialMaps.DownloadableMaps, QvShopCommercialMaps.MyQvShopMapsServer };
+      _pickServer.ValueLabels = servers.Select(s => string.IsNullOrEmpty(s.Name) ? AppResources.PackageDownload : s.Name).ToList();
+      _pickServer.Values = servers;
+      _pickServer.SelectedItem = servers.FirstOrDefault(s => s.Name == App_Settings_QvDownloadServerName) ?? servers.First();
+      await Task.CompletedTask;
+    }
+
+    /// <summary>
+    /// Reads the file list of the server, finds the install state of each file and offers its
+    /// categories, all of them first; a server that cannot be read leaves the list empty.
+    /// </summary>
+    async Task LoadServerFilesAsync(QvFiles.Server server)
+    {
+      if (server == null)
+        return;
+      var filelist = await _qvFiles.GetFiles(server, _progress.ReportProgress);
+      if (filelist?.Files == null)
+        return;
+      _filelist = filelist;
+      foreach (var file in _filelist.Files)
+        await _qmpManager.CheckPackageStatus(file);
+
+      _catAll = AppResources.FindAll;
+      var categories = new List<string> { _catAll };
+      categories.AddRange(_filelist.Files.Where(f => f.Categories != null).SelectMany(f => f.Categories).Distinct().OrderBy(c => c));
+      _pickCat.Values = categories;
+      _pickCat.SelectedItem = _catAll;
     }
 
     #endregion
@@ -328,27 +367,27 @@ namespace BelviVo.Packages
       // Any other status leaves every entry disabled.
       switch (qmpfile.VersionInfo)
       {
-        case PackageManager.eNewPackageStatus.NotInstalled:
+        case PackageManager.eNewPackageStatus.NEW:
           {
             m5.Enabled = true;
             m3.Enabled = true;
             break;
           }
-        case PackageManager.eNewPackageStatus.Installed:
+        case PackageManager.eNewPackageStatus.INSTALLED:
           {
             m2.Enabled = true;
             m6.Enabled = true;
             m7.Enabled = true;
             break;
           }
-        case PackageManager.eNewPackageStatus.UpdateExists:
+        case PackageManager.eNewPackageStatus.UPDATE:
           {
             m2.Enabled = true;
             m5.Enabled = true;
             m3.Enabled = true;
             break;
           }
-        case PackageManager.eNewPackageStatus.Listed:
+        case PackageManager.eNewPackageStatus.Link:
           {
             m4.Enabled = true;
             break;
@@ -387,7 +426,7 @@ namespace BelviVo.Packages
 
       // Listed packages open their page directly. Any other status opens the context menu, whose
       // entries depend on that status.
-      if (qmpfile.VersionInfo == PackageManager.eNewPackageStatus.Listed)
+      if (qmpfile.VersionInfo == PackageManager.eNewPackageStatus.Link)
       {
         Helper.OpenUrl(qmpfile.Url);
       }
@@ -455,7 +494,7 @@ namespace BelviVo.Packages
 
         // The status is set locally and the list redrawn, so the row shows the install without
         // reloading the server list.
-        qvfile.VersionInfo = PackageManager.eNewPackageStatus.Installed;
+        qvfile.VersionInfo = PackageManager.eNewPackageStatus.INSTALLED;
         _list.ReloadData();
       }
       catch (Exception e)
@@ -484,7 +523,7 @@ namespace BelviVo.Packages
 
       // DeleteFiles returns a message, which is shown only when it is non-empty.
       var message = _qmpManager.DeleteFiles(qmpfile.Url);
-      qmpfile.VersionInfo = PackageManager.eNewPackageStatus.NotInstalled;
+      qmpfile.VersionInfo = PackageManager.eNewPackageStatus.NEW;
       _list.ReloadData();
 
       LanraVia.Navi.RouterDbFactory.RefresRoutingFiles();

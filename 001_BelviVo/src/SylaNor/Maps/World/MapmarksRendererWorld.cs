@@ -47,6 +47,19 @@ namespace SylaNor.Maps.World
 		private CancellationTokenSource _updateCancelTokenSource;
 
 		/// <summary>
+		/// The marks renderer of a layer; the name tells it apart from the other layers'.
+		/// </summary>
+		public MapmarksRendererWorld(IMapControlQvx1 mapControl, string name)
+		{
+			_mapControl = mapControl;
+			Name = name;
+			_mapmarks = new ConcurrentList<Mapmark>();
+			_texturesForRender = new ConcurrentList<Texture>();
+			_newTexturesForRender = new List<Texture>();
+			_poiIndex = new Dictionary<long, bool>();
+		}
+
+		/// <summary>
 		/// Called from every Render. Background work starts only when a change has set
 		/// _needVisibleCheck. The flag is cleared before starting, so a change made during the pass
 		/// sets it again and triggers one more pass.
@@ -1069,6 +1082,24 @@ namespace SylaNor.Maps.World
 		}
 
 		public bool IsMouseOver {	get;set;}
+
+		/// <summary>
+		/// Adds the mark of every shown icon or label under the screen position to hits, each mark
+		/// once.
+		/// </summary>
+		public bool HitTest(OpenTK.Vector3 position, Coordinate coordinate, ref List<object> hits)
+		{
+			bool hit = false;
+			foreach (Texture texture in _texturesForRender.ToList())
+			{
+				if (texture.mm == null || texture.IsMmHidden || !texture.ScreenRect.Contains(position.X, position.Y))
+					continue;
+				if (!hits.Contains(texture.mm.Markex))
+					hits.Add(texture.mm.Markex);
+				hit = true;
+			}
+			return hit;
+		}
 		#endregion
 
 		public bool IsChanging { get; set; }

@@ -131,6 +131,14 @@ namespace SylaNor.Maps.World.Draw
 
 
         /// <summary>
+        /// Cuts at the given point at once, as a click there would.
+        /// </summary>
+        public async Task StartDrawing(List<IMarkEx> objects, Rubberband rubberband, Magnet magnet, Coordinate coo)
+        {
+            await ProcessPointAsync(new CurrentMouseKeysStatus { state = eMouseStatus.Down }, coo, objects, rubberband, magnet);
+        }
+
+        /// <summary>
         /// Beim Überfahren wird der Punkt gesucht, an dem geschnitten werden kann.
         /// Beim Klick wird der zugehörige Track bzw. die Route dort geschnitten.
         /// </summary>
@@ -178,8 +186,8 @@ namespace SylaNor.Maps.World.Draw
 
                         // Routes refresh both halves asynchronously, while tracks refresh only the
                         // parent, synchronously.
-                        await BelviVo.QvxApp.CommandManager.RefreshObjectAsync(parent, _manager.ReportProgress, true);
-                        await BelviVo.QvxApp.CommandManager.RefreshObjectAsync(newPart, _manager.ReportProgress, true);
+                        await BelviVo.QvxApp.CommandManager.showRoute(parent, _manager.ReportProgress, true);
+                        await BelviVo.QvxApp.CommandManager.showRoute(newPart, _manager.ReportProgress, true);
                     }
 
                     else if (_cutObject is TrackpointEx && parent is TrackEx trk)
@@ -190,7 +198,7 @@ namespace SylaNor.Maps.World.Draw
 
                         newPart = TrackProzessor.Cut(trk, _cutObject.Mark as Trackpoint);
 
-                        BelviVo.QvxApp.CommandManager.RefreshObject(parent, false, true);
+                        BelviVo.QvxApp.CommandManager.ShowRouteAsync(parent, false, true);
                     }
 
                     else
