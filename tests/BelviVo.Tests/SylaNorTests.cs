@@ -8,6 +8,8 @@ using System.Threading;
 using System.Threading.Tasks;
 using LanraVia;
 using LanraVia.Db;
+using LanraVia.Geo;
+using LanraVia.Maps.Projection;
 using LanraVia.Tiles;
 using SQLite;
 using SylaNor.Maps.Dems;
@@ -103,6 +105,42 @@ namespace BelviVo.Tests
                 HelperWeb.Server = null;
                 listener.Stop();
             }
+        }
+
+        // A map of 1000 x 800 pixels from 50N 10E (top left) to 49N 11E, in plain degrees.
+        static CalibrationInfo Calibration(params (double lat, double lon, double x, double y)[] points)
+        {
+            var calibration = new CalibrationInfo();
+            foreach (var p in points)
+                calibration.CalibrationPoints.Add(CalibrationInfo.CalibrationPoint.Create(p.lat, p.lon, p.x, p.y));
+            return calibration;
+        }
+
+        static void AssertRoundTrip(CalibrationPointInterpolation interpolation, IMapProjection projection)
+        {
+            // as a raster map source does it: lat/lon to projected coordinates to map pixels, and back
+            projection.LatLon2XY(49.5, 10.25, out double x, out double y);
+            interpolation.ProjectionXY2MappixelXY(y, x, out double px, out double py);
+            Assert.Equal(250, px, 6);
+            Assert.Equal(400, py, 6);
+            interpolation.MappixelXY2ProjectionXY(1000, 0, out double n, out double e);
+            Coordinate corner = projection.XY2LatLon(e, n);
+            Assert.Equal(50, corner.Latitude, 6);
+            Assert.Equal(11, corner.Longitude, 6);
+        }
+
+        [Fact]
+        public void MapPixelsFollowTheCalibrationPoints()
+        {
+            var projection = new SimpleLatLon();
+            // four corners: the fitted affine transform
+            AssertRoundTrip(new CalibrationPointInterpolation(Calibration((50, 10, 0, 0), (50, 11, 1000, 0), (49, 10, 0, 800), (49, 11, 1000, 800)), projection, "map"), projection);
+            // two opposite corners: scale and shift along each axis
+            AssertRoundTrip(new CalibrationPointInterpolation(Calibration((50, 10, 0, 0), (49, 11, 1000, 800)), projection, "map"), projection);
+            // no calibration: pixels are the projected coordinates
+            var empty = CalibrationPointInterpolation.CreateEmpty("map");
+            empty.ProjectionXY2MappixelXY(3, 4, out double ex, out double ey);
+            Assert.Equal((3.0, 4.0), (ex, ey));
         }
 
         // A Global Mapper grid of 4 x 2 samples, 0.1 degree each, north-west sample at 50N 10E,
