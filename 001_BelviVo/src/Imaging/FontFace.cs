@@ -4,5 +4,6 @@ namespace Imaging;
 /// </summary>
 public enum FontFace
 {
+    CV_FONT_HERSHEY_SIMPLEX = 0,
     CV_FONT_HERSHEY_DUPLEX = 2
 }

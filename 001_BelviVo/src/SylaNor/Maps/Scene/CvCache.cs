@@ -24,7 +24,7 @@ namespace SylaNor.Maps.Scene
 				float scale = size / 10f;
 				float width = 0.6f * scale;
 				float height = 1.2f * scale;
-				_fontCache.Add(key, new TextFont(e4.HersheySimplex, width, height, 1));
+				_fontCache.Add(key, new TextFont(FontFace.CV_FONT_HERSHEY_SIMPLEX, width, height, 1));
 			}
 			return _fontCache[key];
 		}

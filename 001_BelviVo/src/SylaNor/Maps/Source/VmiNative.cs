@@ -12,6 +12,14 @@ namespace SylaNor.Maps.Source
         /// </summary>
         private static bool _isInit;
 
+        /// <summary>
+        /// Does nothing; the reader calls it after each call into the library, as the OpenGL code
+        /// calls HelperOGL.DoNothing.
+        /// </summary>
+        internal static void NoOp()
+        {
+        }
+
         [DllImport("Vmi_MFC14_x64.dll", EntryPoint = "vmiGetLastError")]
         public static extern uint VmiGetLastError();
 
