@@ -19,9 +19,23 @@ namespace LanraVia
         public static bool ContainsCaseInvariant(this string s, string part) => s != null && part != null && s.IndexOf(part, StringComparison.OrdinalIgnoreCase) >= 0;
         public static bool StartsWithCaseInvariant(this string s, string part) => s != null && part != null && s.StartsWith(part, StringComparison.OrdinalIgnoreCase);
         public static bool EndsWithCaseInvariant(this string s, string part) => s != null && part != null && s.EndsWith(part, StringComparison.OrdinalIgnoreCase);
+        /// <summary>True for a file name ending in .jpg or .jpeg.</summary>
+        public static bool IsJpgFile(this string path) => path.EndsWithCaseInvariant(".jpg") || path.EndsWithCaseInvariant(".jpeg");
         public static bool EqualCaseInvariant(this string s, string other) => string.Equals(s, other, StringComparison.OrdinalIgnoreCase);
         public static int IndexOfCaseInvariant(this string s, string part) => s == null || part == null ? -1 : s.IndexOf(part, StringComparison.OrdinalIgnoreCase);
         public static string ReplaceCaseInvariant(this string s, string old, string replacement, StringComparison comparison = StringComparison.OrdinalIgnoreCase) => s?.Replace(old, replacement, comparison);
+        /// <summary>The text with the prefix put in front (when on) or taken off (when off).</summary>
+        public static string TogglePrefix(this string s, string prefix, bool on)
+        {
+            var bare = s.StartsWith(prefix) ? s.Substring(prefix.Length) : s;
+            return on ? prefix + bare : bare;
+        }
+
+        /// <summary>A web address with its characters escaped as a URI needs them.</summary>
+        public static string EscapeUriStringEx(this string s) => Uri.TryCreate(s, UriKind.Absolute, out var uri) ? uri.AbsoluteUri : s;
+
+        /// <summary>A lookup of the program's hidden texts: it gives the number as text.</summary>
+        public static string TtS(this int id) => id.ToString();
 
         public static bool IsFlagSet(this int value, int flag) => HelperX.IsFlagSet(value, flag);
         public static bool IsFlagNotSet(this int value, int flag) => HelperX.IsFlagNotSet(value, flag);

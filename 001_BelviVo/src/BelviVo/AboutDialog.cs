@@ -5,11 +5,9 @@ using Eto.Forms;
 using Eto.Drawing;
 
 using LanraVia;
-using LanraVia.MetaData;
 using LanraVia.Localization;
 
 using BelviVo.UI;
-using BelviVo.Services;
 using BelviVo.UI.Icons;
 using Imaging;
 
@@ -62,7 +60,7 @@ namespace BelviVo
             tabLayout.Padding = 6;
             tabLayout.Spacing = new Size (5,5);
 
-            var bitmap = IconFactory.GetBitmap (QvxApp.ActualVersion.MaxIconSize(), 0);
+            var bitmap = IconFactory.GetBitmap (QvxApp.OemConfig.Icon, 0);
             var logoView = new ImageView { Image = bitmap};
 
             tabLayout.Rows.Add (logoView);

@@ -26,6 +26,20 @@ namespace Imaging
         string tileCacheFolder;
         ViewModel projectionsDb;
 
+        /// <summary>
+        /// Databases live in dbfolder, tile caches in tilecachefolder; the standard databases of
+        /// the program's configuration are opened (and created when missing) at once.
+        /// </summary>
+        public DatabaseManager(string homefolder, string dbfolder, string tilecachefolder, IFileOperations fileoperations, LanraVia.Diagnose.IDiagnose diagnose)
+        {
+            context = homefolder;
+            dbFolder = dbfolder;
+            tileCacheFolder = tilecachefolder;
+            fileOperations = fileoperations;
+            databases = new ObjectCache<string, ViewModel>();
+            OpenStandardDbs();
+        }
+
         void OpenStandardDbs()
         {
             foreach (var dbType in QvxApp.OemConfig.StandardDbs)
@@ -56,7 +70,7 @@ namespace Imaging
             {
                 QvxApp.OemConfig.ResolveText(viewModel, isNew, out var text);
                 if (!string.IsNullOrEmpty(text))
-                    BelviVo.Helper.oEH(string.Format(AppResources.OnlineMapsAdded, AppResources.DbOnlineMapsPois, text), MessageBoxType.Information);
+                    BelviVo.Helper.ShowMessage(string.Format(AppResources.OnlineMapsAdded, AppResources.DbOnlineMapsPois, text), MessageBoxType.Information);
             }
             // The connection manager is notified only when no existing file was found, meaning a
             // new database file is created at the primary path.
@@ -199,7 +213,7 @@ namespace Imaging
                 // message reports only the configured maximum.
                 if (databases.Count >= QvxApp.OemConfig.MaxCountDbs + 5)
                 {
-                    BelviVo.Helper.oEH(string.Format(StringResources.Lookup(161118), QvxApp.OemConfig.MaxCountDbs), MessageBoxType.Information);
+                    BelviVo.Helper.ShowMessage(string.Format(StringResources.Lookup(161118), QvxApp.OemConfig.MaxCountDbs), MessageBoxType.Information);
                     return null;
                 }
                 // Files whose content does not match the database subtype return null without
@@ -320,7 +334,7 @@ namespace Imaging
             // An existing destination is never overwritten; the user is told and nothing changes.
             if (fileOperations.FileExists(Dest))
             {
-                BelviVo.Helper.oEH(AppResources.MessageFileExists + StringResources.Lookup(1378) + Dest, MessageBoxType.Information);
+                BelviVo.Helper.ShowMessage(AppResources.MessageFileExists + StringResources.Lookup(1378) + Dest, MessageBoxType.Information);
                 return false;
             }
             // The connection is closed before the file copy so that the file is not held open; on

@@ -214,11 +214,11 @@ namespace Imaging
             catch (CryptographicException)
             {
                 new SecureProfileStore((string)configSource).Reset();
-                BelviVo.QvxApp.we8(AppResources.AccountErrorReadingLic);
+                BelviVo.QvxApp.StartCloseTimer(AppResources.AccountErrorReadingLic);
             }
             catch (Exception ex)
             {
-                BelviVo.Helper.oEH(LanraVia.HelperX.CreateExeptionMessage(ex, false, null), MessageBoxType.Information);
+                BelviVo.Helper.ShowMessage(LanraVia.HelperX.CreateExeptionMessage(ex, false, null), MessageBoxType.Information);
             }
         }
 

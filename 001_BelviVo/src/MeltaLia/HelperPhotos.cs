@@ -6,7 +6,6 @@ using LanraVia.Db.Style;
 using LanraVia.Geo;
 using LanraVia.Localization;
 using LanraVia.Portal;
-using LanraVia.UI.Controls;
 using BelviVo;
 using BelviVo.Settings;
 using BelviVo.UI;
@@ -47,7 +46,7 @@ namespace MeltaLia
 				Filename = Path.GetFileName(file)
 			};
 
-			DefaultStyles.ApplyDefaultStyle(DefaultStyles.StyleTypes.ExifPhoto, photo);
+			DefaultStyles.ApplyDefaultStyle(DefaultStyles.StyleTypes.PhotoStyle, photo);
 			return photo;
 		}
 
@@ -120,7 +119,7 @@ namespace MeltaLia
 			{
 				if (IsRaw(file))
 				{
-					if (LanraviaApp.Settings.PhotoSettings.UseLibRaw)
+					if (QvxApp.Settings.PhotoSettings.UseLibRaw)
 						image = (PixelImage2)LibRAW.RawTools.RawToImage(file);
 					else
 						image = (PixelImage2)BitmapConverter.ToGrayscaleWrapper(new Bitmap(file));
@@ -140,12 +139,12 @@ namespace MeltaLia
 
 			// Previews are rebuilt whenever a preview size is set; with no preview size, only
 			// photos that have no 32px thumbnail yet are decoded, at a 256px limit.
-			if (LanraviaApp.Settings.PhotoSettings.PreviewSize > 0 || photo.Thumb32 == null)
+			if (QvxApp.Settings.PhotoSettings.PreviewSize > 0 || photo.Thumb32 == null)
 			{
 				var image = LoadFromFile(photo.PathFile);
 				if (image != null)
 				{
-					int max = LanraviaApp.Settings.PhotoSettings.PreviewSize > 0 ? LanraviaApp.Settings.PhotoSettings.PreviewSize : 256;
+					int max = QvxApp.Settings.PhotoSettings.PreviewSize > 0 ? QvxApp.Settings.PhotoSettings.PreviewSize : 256;
 					// Scale before rotating so the quarter turns work on the small image, not the
 					// full-resolution one.
 					image = image.ScaleToFit(max);
@@ -185,13 +184,13 @@ namespace MeltaLia
 				// Thumb128, anything larger uses Thumb512, and each is scaled to the requested
 				// size.
 				if (size <= 32)
-					thumb = EtoHelper.AsImage(photo.Thumb32, "", size);
+					thumb = EtoHelper.CreateBitmap(photo.Thumb32, "", size);
 
 				else if (size <= 128)
-					thumb = EtoHelper.AsImage(photo.Thumb128, "", size);
+					thumb = EtoHelper.CreateBitmap(photo.Thumb128, "", size);
 
 				else
-					thumb = EtoHelper.AsImage(photo.Thumb512, "", size);
+					thumb = EtoHelper.CreateBitmap(photo.Thumb512, "", size);
 			}
 			catch (Exception)
 			{
@@ -287,7 +286,7 @@ namespace MeltaLia
 								// plus separator plus 1.
 								photo.Name += number == 0 ? "" : LookupString(158) + number.ToString();
 
-								photos.Add(new PhotoEx(photo));
+								photos.Add(new PhotoEx(photo, null));
 								number++;
 							}
 						}

@@ -36,15 +36,15 @@ namespace MeltaLia
             // photo metadata. Otherwise each import creates a table in a new database named from
             // dbnamecontrol.
             bool destisphototable = destination.IsSingleCategorie && destination.CategorieDatatype == eDatatypes.PhotoMeta;
-            string startfolder = LanraviaApp.Settings.PhotoSettings.ImportFolder;
+            string startfolder = QvxApp.Settings.PhotoSettings.ImportFolder;
             string dbpath = destination.IsSingleFolder ? destination.MarkFirstItem.Source : ConnectionManager.RootConnection.Source;
             string subtitle = destisphototable ? string.Format(AppResources.PhotoImportTable, destination.ToString()) : string.Format(AppResources.PhotoImportNewDb, dbpath);
             LabelTextbox dbnamecontrol = new LabelTextbox(StringResources.GetString(0), "", labelwidth, 0, false, true, "") { Visible = !destisphototable };
             SyncButton btnSelectFolder = new SyncButton { Text = AppResources.ChooseFolder + StringResources.GetString(32) };
             SyncButton btnSelectFiles = new SyncButton { Text = AppResources.ImportSelectFile + StringResources.GetString(32) };
-            StackLayout buttonrow = StandardLayouts.HorizontalControl(btnSelectFolder, btnSelectFiles, null);
+            StackLayout buttonrow = StandardLayouts.CreateHorizontalStack(btnSelectFolder, btnSelectFiles, null);
             Label lblInfo = new Label { Text = AppResources.PhotoImport1 };
-            StackLayout toplayout = StandardLayouts.VerticalControl(lblInfo, buttonrow);
+            StackLayout toplayout = StandardLayouts.CreateVerticalStack(lblInfo, buttonrow);
             SyncButton btnImport = new SyncButton { Enabled = false, Text = AppResources.StartImport };
             ReportProgressControl progress = new ReportProgressControl(false, false, false);
             Panel progresspanel = new Panel { Content = progress };
@@ -52,10 +52,10 @@ namespace MeltaLia
             StackLayout layout = null;
             // Without the import licence, layout stays null and the dialog is built with no
             // content.
-            if (((IProductEdition)LanraviaApp.ActualVersion).HasFeature(LicenseFeature.ImportOther))
+            if (((IProductEdition)QvxApp.ActualVersion).HasFeature(LicenseFeature.ImportOther))
             {
                 layout = StandardLayouts.VerticalControl(toplayout,
-                    LanraviaApp.Settings.PhotoSettings.GetEditorControl(labelwidth), StandardLayouts.HorizontalControl(new StackLayoutItem((Control)dbnamecontrol, true)),
+                    QvxApp.Settings.PhotoSettings.CreateImageControls(labelwidth), StandardLayouts.HorizontalControl(new StackLayoutItem((Control)dbnamecontrol, true)),
                     StandardLayouts.LeftLayout(btnImport), progresspanel, new StackLayoutItem((Control)txtResults, HorizontalAlignment.Stretch, true), HorizontalAlignment.Stretch);
             }
 
@@ -101,7 +101,7 @@ namespace MeltaLia
                         try
                         {
                             Thread.Sleep(50);
-                            List<string> found = LanraviaApp.FileOperations.GetFiles(startfolder, filter, false, true).Select((p) => p.LocalPathFile).ToList();
+                            List<string> found = QvxApp.FileOperations.GetFiles(startfolder, filter, false, true).Select((p) => p.LocalPathFile).ToList();
                             if (found != null && found.Count > 0)
                             {
                                 files.AddRange(found);
@@ -119,13 +119,13 @@ namespace MeltaLia
 
             btnSelectFolder.Click += async (s1, b1) =>
             {
-                string folder = SelectFolderDialogEx.Show(FileDialogPurpose.ImportPhotos, AppResources.PhotoImportSelectFolder, null, dialog);
+                string folder = SelectFolderDialogEx.SelectFolder(FileDialogPurpose.ImportPhotos, AppResources.PhotoImportSelectFolder, null, dialog);
                 // A null folder means the picker was cancelled, and the current start folder and
                 // settings are kept.
                 if (folder != null)
                 {
                     startfolder = folder;
-                    LanraviaApp.Settings.PhotoSettings.ImportFolder = startfolder;
+                    QvxApp.Settings.PhotoSettings.ImportFolder = startfolder;
                     searchaction();
                 }
             };
@@ -135,11 +135,11 @@ namespace MeltaLia
                 progress.Summary = "";
                 // Picking single files replaces the list directly and skips the folder search. The
                 // start folder then becomes the folder of the first picked file.
-                files = OpenFileDialogEx.Show(FileDialogPurpose.ImportPhotos, AppResources.PhotoImportSelectPhotos, startfolder, dialog);
+                files = OpenFileDialogEx.PickFiles(FileDialogPurpose.ImportPhotos, AppResources.PhotoImportSelectPhotos, startfolder, dialog);
                 if (files.Count > 0)
                 {
                     startfolder = Path.GetDirectoryName(files[0]);
-                    LanraviaApp.Settings.PhotoSettings.ImportFolder = startfolder;
+                    QvxApp.Settings.PhotoSettings.ImportFolder = startfolder;
                 }
                 searchdoneaction();
             };
@@ -188,14 +188,14 @@ namespace MeltaLia
                             // CreateTable as the name for the new table.
                             string searchfolder = HelperX.NameFromFilename(Path.GetDirectoryName(fname).Replace(startfolder, ""));
                             string dbname = System.IO.Path.Combine(dbpath, dbnamecontrol.Text);
-                            await importmanager.DoImport(fname, eDatatypes.PhotoMeta, null, null, false);
+                            await importmanager.ImportFileAsync(fname, eDatatypes.PhotoMeta, null, null, false);
                             // importedtable keeps only the table from the last file imported. That
                             // table is the one opened after the loop.
-                            importedtable = importmanager.CreateTable(dbname, LanraviaApp.ConnectionManager.RootAsSelection, searchfolder);
+                            importedtable = importmanager.OpenDatabaseMark(dbname, QvxApp.ConnectionManager.RootAsSelection, searchfolder);
                         }
                         else
                         {
-                            await importmanager.DoImport(fname, eDatatypes.PhotoMeta, null, null, false);
+                            await importmanager.ImportFileAsync(fname, eDatatypes.PhotoMeta, null, null, false);
                             Selection destremap = new Selection(importmanager.ImportedMarks);
                             DefaultTables.AssignViewmodelAndCat(destremap, destination);
                             await destremap.Save(true);
@@ -203,7 +203,7 @@ namespace MeltaLia
                         importedrecords++;
                         if (importedrecords == 2 & importedrecords % 5 == 0)
                         {
-                            await LanraviaApp.CommandManager.UpdateAfterNew(destination, true);
+                            await QvxApp.CommandManager.UpdateAfterNew(destination, true);
                         }
                     }
                 }
@@ -217,12 +217,12 @@ namespace MeltaLia
                 // be found.
                 if (destisphototable)
                 {
-                    await LanraviaApp.CommandManager.UpdateAfterNew(destination, true);
+                    await QvxApp.CommandManager.UpdateAfterNew(destination, true);
                 }
                 else if (importedtable != null)
                 {
-                    await LanraviaApp.ConnectionManager.Reset();
-                    await LanraviaApp.XplorerManager.ShowPageInTab(importedtable);
+                    await QvxApp.ConnectionManager.CreateRootAsync();
+                    await QvxApp.XplorerManager.SelectMarkAsync(importedtable);
                 }
                 string duration = Units.ToStringDuration(DateTime.Now - now);
                 progress.ReportProgress("", eReportStatus.Normal, 0);

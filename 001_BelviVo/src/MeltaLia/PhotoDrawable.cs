@@ -12,7 +12,6 @@ using System.Drawing.Imaging;
 using LanraVia.Localization;
 using MetadataExtractor;
 using BelviVo.UI.Icons;
-using System.Management.Instrumentation;
 using System.Runtime.Remoting;
 using BelviVo.Export;
 using System.Windows.Interop;
@@ -79,7 +78,7 @@ namespace MeltaLia
 			else
 			{
 				_photo = photos.MarkExFirstItem as PhotoEx;
-				var loaded = await HelperPhotos.LoadImage(_photo.Mark as Photo, LanraviaApp.Settings.PhotoSettings.LoadFullImage, _progress);
+				var loaded = await HelperPhotos.LoadImage(_photo.Mark as Photo, QvxApp.Settings.PhotoSettings.LoadFullImage, _progress);
 				_image = loaded.Item1;
 			}
 
@@ -95,7 +94,7 @@ namespace MeltaLia
 		{
 			// Reloading applies only to the single shown photo.
 			if (_photo == null) return;
-			LanraviaApp.Settings.PhotoSettings.LoadFullImage = fullphoto;
+			QvxApp.Settings.PhotoSettings.LoadFullImage = fullphoto;
 			Selection selection = new Selection();
 			selection.Add(_photo);
 			await SetPhotos(selection);
@@ -111,7 +110,7 @@ namespace MeltaLia
 			}
 			
 			// One change notification after all photos are refreshed, not one per photo.
-			await LanraviaApp.CommandManager.UpdateAfterChange(_photos, null, WhatsChanging.MarkFieldValue);
+			await QvxApp.CommandManager.UpdateAfterChange(_photos, null, WhatsChanging.MarkFieldValue);
 
 			_progress.ReportProgress("", eReportStatus.Done);
 		}
@@ -132,7 +131,7 @@ namespace MeltaLia
 
 			Action showondiscaction = () =>
 			{
-				LanraviaApp.CommandManager.DkI((_photos.MarkFirstItem as Photo).PathFile);
+				CommandManager.ProcessFileSystemItem((_photos.MarkFirstItem as Photo).PathFile);
 			};
 
 			PopupMenuCommandEx mishowondisc = new PopupMenuCommandEx(delegate (object s, EventArgs e) {
@@ -145,22 +144,22 @@ namespace MeltaLia
 			{ 
 				await RefreshPhotos();
 			})
-			{ Text = AppResources.TextRefresh, Image = IconFactory.sBz(Imaging.StringResources.aJl2(982), 0, 2) };
+			{ Text = AppResources.TextRefresh, Image = IconFactory.GetToolbarBitmap(Imaging.StringResources.aJl2(982), 0, 2) };
 			#endregion
 
 			#region Full resolution
 			PopupMenuCheckCommand miFullResolution = new PopupMenuCheckCommand(async delegate (object s, EventArgs e)
 			{
-				LanraviaApp.Settings.PhotoSettings.LoadFullImage = ((CheckCommand)s).Checked;
-				await ChangeFullPhotoSettings(LanraviaApp.Settings.PhotoSettings.LoadFullImage);
+				QvxApp.Settings.PhotoSettings.LoadFullImage = ((CheckCommand)s).Checked;
+				await ChangeFullPhotoSettings(QvxApp.Settings.PhotoSettings.LoadFullImage);
 			})
-			{ Text = AppResources.PhotoLoadOriginal, Checked = LanraviaApp.Settings.PhotoSettings.LoadFullImage };
+			{ Text = AppResources.PhotoLoadOriginal, Checked = QvxApp.Settings.PhotoSettings.LoadFullImage };
 			#endregion
 			
 			#region Export photo
 			PopupMenuCommandEx miexport_photo = new PopupMenuCommandEx(async delegate (object s, EventArgs e)
 			{
-				Task export_task = Export.NgV(_photos, null);
+				Task export_task = Export.ExportSelectionAsync(_photos, null);
 				await export_task;
 			})
 			{ Text = AppResources.Export + Imaging.StringResources.aJl2(32) };
@@ -182,7 +181,7 @@ namespace MeltaLia
 			cmenu.Items.Add(mirefresh, 0);
 			cmenu.Items.Add(new SeparatorMenuItem());
 			cmenu.Items.Add(AssignCoordinatesMenuEx, 0);
-			cmenu.ayg();
+			cmenu.ShowMenuWithoutAnchor();
 		}
 
 		public void Zoom(float newfactor, float zoom_center_x = 0, float zoom_center_y = 0, float scroll_offset_x = 0, float scroll_offset_y = 0)
@@ -207,7 +206,7 @@ namespace MeltaLia
 			// Centring offset in image units. Example: a client of 800x600 and an image of
 			// 1600x600 give z=0.5 and ds=(0,150); passing -150 shifts the source up so the image
 			// sits in the middle vertically.
-			SizeF ds = (new SizeF(this.ClientSize) - _imagesBoundingBox * z) / 2 / z;
+			SizeF ds = ((SizeF)this.ClientSize - _imagesBoundingBox * z) / 2 / z;
 			Zoom(z, 0, 0, -ds.Width, -ds.Height);
 		}
 
@@ -307,7 +306,7 @@ namespace MeltaLia
 				case Keys.Right:
 				{
 					// Arrow keys step the explorer list selection instead of panning.
-					LanraviaApp.XplorerManager.Active.ListControl.V5P((e.Key == Keys.Left) ? -1 : 1);
+					QvxApp.XplorerManager.Active.ListControl.SelectRow2((e.Key == Keys.Left) ? -1 : 1);
 					return;
 				}
 			}

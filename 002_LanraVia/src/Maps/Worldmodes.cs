@@ -1,18 +1,13 @@
 namespace LanraVia.Maps
 {
     /// <summary>
-    /// How the map world is shown: the usual flat map, the 3-D globe, or a virtual world.
+    /// How a map window shows the world: flat (the usual 2-D map), as a globe (3-D), or as a
+    /// virtual world of bitmap maps. The other names are those the windows use for the same modes.
     /// </summary>
     public enum Worldmodes
     {
         Usual,
         Globe,
-        Virtual,
-        // the names the map windows use for the same modes
-        Flat = Usual,
-        View2d = Usual,
-        World3D = Globe,
-        View3d = Globe,
-        World = Globe,
+        Virtual
     }
 }

@@ -3,9 +3,7 @@ using LanraVia;
 using LanraVia.Db;
 using LanraVia.Export;
 using LanraVia.Packages;
-using BelviVo.UI.Glo.Icons;
 using BelviVo.UI.Xplorer.Dialogs;
-using BelviVo.UI.Xplorer.ExportImport;
 using System.Threading.Tasks;
 
 namespace BelviVo.Export
@@ -28,7 +26,7 @@ namespace BelviVo.Export
             PackageManager.Export(selection, _parameter.File);
         }
 
-        public Control CreateControl()
+        public Control CreateContent()
         {
             // An empty label gives the export dialog a non-null options panel, since this export
             // has no settings.

@@ -6,9 +6,8 @@ using Eto.Drawing;
 using Eto.Forms;
 using LanraVia.Db;
 using LanraVia.Export;
-using LanraVia.ExportAgent;
+using LanraVia;
 using LanraVia.Qmv;
-using QvxApp;
 using BelviVo.UI;
 using BelviVo.UI.Xplorer.Dialogs;
 using LanraVia.Localization;
@@ -71,7 +70,7 @@ namespace BelviVo.Export
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public Control BuildOptionsPanel()
+        public Control CreateContent()
         {
             var minlevelpicker = new LabelNumericStepper( AppResources.minzoomlevel, _minLevel, 0, 18, 1, 80 );
             // The handler reads the stepper's current value rather than its argument, and the
@@ -80,7 +79,7 @@ namespace BelviVo.Export
             var info = new LabelTextbox( AppResources.info, "");
             // Until this text is edited, the description stays null.
             info.OnNewValue += t => _info = (string) info.Text;
-            var settings = new StackLayout().Add( minlevelpicker, new LabelGroup( info ) );
+            var settings = new StackLayout( minlevelpicker, info );
             settings.HorizontalContentAlignment = HorizontalAlignment.Stretch;
             var p = new GroupBox();
             p.Text = AppResources.AppBarOptionsText + AppResources.Export + ".QMV";

@@ -11,11 +11,8 @@ using LanraVia.Db.Statistic;
 using LanraVia.Exif;
 using LanraVia.Files;
 using LanraVia.Gps;
-using LanraVia.Gps.GpsSensor;
 using LanraVia.Localization;
 using LanraVia.Xml;
-using BelviVo.Map;
-using BelviVo.MapStation;
 using BelviVo.Packages;
 using SylaNor.Maps.Source;
 using MeltaLia;
@@ -198,7 +195,7 @@ namespace BelviVo.Import
             if (progress == null)
                 progress = _reportProgress;
             if (progress == null)
-                progress = new ReportProgressDelegate(QvxApp.MainWindow.ReportProgress);
+                progress = new ReportProgressDelegate(QvxApp.MainWindow.ShowStatus);
             try
             {
                 // Parsing runs on the thread pool so large files don't block the calling thread.
@@ -338,7 +335,7 @@ namespace BelviVo.Import
                 else if (ext == GetString(26202))
                 {
                     var importer = new PackageImporter();
-                    await importer.ImportAsync(file, _reportProgress, null, null, false);
+                    await importer.ImportPackage(file, _reportProgress, null, null, false);
                     ImportedMarks = importer.Imported;
                 }
                 else if (ext == GetString(43444))

@@ -8,26 +8,27 @@ using BelviVo.UI;
 using System;
 using System.IO;
 using System.Threading.Tasks;
+using NetDrop = LanraVia.NetDrop;
 
 namespace BelviVo.Import
 {
     /// <summary>
     /// Implementation of NetDrop functionality for QVX apps
     /// </summary>
-    public class NetDropWorkerQvx : NetDrop.IWorkerPlatform, IFeatureAccess
+    public class NetDropWorkerQvx : LanraVia.NetDrop.IWorkerPlatform, IFeatureAccess
     {
-        public NetDropWorkerQvx(NetDrop.DropSettings settings)
+        public NetDropWorkerQvx(LanraVia.NetDrop.DropSettings settings)
         {
             // Must be assigned before AllowedInitially, because that setter can switch Listening
             // off on this settings object.
             SettingsInstance = settings;
             AllowedInitially = LicenseFeature.NetDrop; //Normally set on MM, but often needed on RM, because then NetDrop can be activated (and is usable) before MM is opened
-            MenuGuard.Sb5(this);
+            MenuGuard.Register(this);
         }
 
-        private NetDrop.DropSettings _settingsInstance;
+        private LanraVia.NetDrop.DropSettings _settingsInstance;
         private bool _ok;
-        public NetDrop.DropSettings SettingsInstance { get { return _settingsInstance; }
+        public LanraVia.NetDrop.DropSettings SettingsInstance { get { return _settingsInstance; }
             set { _settingsInstance = value; }
         }
 
@@ -62,7 +63,7 @@ namespace BelviVo.Import
         /// Called once a package is received
         /// </summary>
         /// <returns>Summary</returns>
-        public async Task<string> DoImport(NetDrop.DropPackage package)
+        public async Task<string> DoImport(LanraVia.NetDrop.DropPackage package)
         {
             string summary = "";
             Selection sel = package.Selection;
@@ -91,7 +92,7 @@ namespace BelviVo.Import
                     // Each package is written to a temp file for the importer and deleted after
                     // its import.
                     string file = fe.WriteBytesToFile(QvxApp.TempDir);
-                    if (await imp.vE1(file, report.AppendSummaryLine, null, null, true))
+                    if (await imp.ImportPackage(file, report.AppendSummaryLine, null, null, true))
                         imported = true;
                     File.Delete(file);
                 }
@@ -121,7 +122,7 @@ namespace BelviVo.Import
                 }));
             });
 
-            QvxApp.NetDropManager.OnWorkerStatusChanged += new NetDrop.StatusChangedDelegate(delegate(string s)
+            QvxApp.NetDropManager.OnWorkerStatusChanged += new LanraVia.NetDrop.StatusChangedDelegate(delegate(string s)
             {
                 statusaction(s);
             });

@@ -5,16 +5,12 @@ using System.Threading.Tasks;
 using LanraVia.Localization;
 using Eto.Forms;
 using Eto.Drawing;
-using LanraVia.UiKit;
-using BelviVo.Controller;
-using QvxApi;
 using BelviVo.Packages;
 using System.Collections.Concurrent;
 using System.Windows.Forms;
 using BelviVo.UI;
 using BelviVo.UI.Xplorer.Dialogs;
 using LanraVia.Db;
-using QvXAppInfo = LanraVia.AppInfo;
 
 namespace BelviVo.Packages
 {

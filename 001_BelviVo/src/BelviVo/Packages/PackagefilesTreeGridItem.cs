@@ -1,5 +1,5 @@
 using Eto.Forms;
-using LanraVia.Packages.QvFiles;
+using static LanraVia.Packages.QvFiles;
 using System;
 using Eto.Drawing;
 using BelviVo;
@@ -13,6 +13,15 @@ namespace BelviVo.Packages {
         static DateTime _last;
         ListPresenter _parent;
         private File _file;
+
+        /// <summary>
+        /// A row of the package list for the file; the list is reloaded at the row once its
+        /// thumbnail has arrived.
+        /// </summary>
+        public PackagefilesTreeGridItem(File file, ListPresenter parent) : base(null) {
+            File = file;
+            _parent = parent;
+        }
 
         public File File {
             get {

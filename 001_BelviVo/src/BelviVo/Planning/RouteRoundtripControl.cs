@@ -12,10 +12,9 @@ using QvxApp = BelviVo.QvxApp;
 using BelviVo.UI;
 using BelviVo.UI.Xplorer;
 using LanraVia.Navi.Profiles;
-using BelviVo.UI.SplitMode;
 using BelviVo.UI.Maps;
 using LanraVia.Maps;
-using LanraVia.Maps.MapHelpers;
+using static LanraVia.Maps.MapHelpers;
 using SylaNor.Maps;
 using SylaNor.Maps.World.Draw;
 
@@ -105,7 +104,7 @@ namespace BelviVo.Planning
             if (mapControl == null)
                 return;
             var drawManager = ((mapControl._mapControlQvm3 as IMapControlQvm3)?.PerformCommand(
-                Commands.GetLayerObjectNeedParams) as IMapControlQvx1)?.DrawInMap as DrawManager;
+                Commands.GetIMapControlLanravia1) as IMapControlQvx1)?.DrawInMap as DrawManager;
             drawManager?.ApplyMagnetAndPlanner(active, this);
         }
 

@@ -3,6 +3,7 @@ using Eto.Drawing;
 
 using BelviVo.Settings.Controls;
 
+using BelviVo.UI;
 using static BelviVo.UI.StandardLayouts;
 
 using LanraVia;
@@ -78,7 +79,7 @@ namespace BelviVo.Settings
                 {
                     // The new culture is stored first, then the user is told to restart, because
                     // the language change applies only after a restart.
-                    LanraviaApp.Settings.SetCulture(Culture);
+                    QvxApp.Settings.SetCulture(Culture);
                     Helper.ShowMessage(string.Format(AppResources.PleaseRestartAppSetting, Culture), MessageBoxType.Information);
                 },false, LocalizedStrings.AllSupportedCultureFlagResources);
             return StandardLayouts.CreateHorizontalStack(new object[] { pr, new Padding(0), Colors.LightYellow });

@@ -3,7 +3,6 @@
 namespace BelviVo.UI
 {
     using Nav = LanraVia.Navi;
-    using Radios;
     using System;
     using System.IO.Ports;
     using Timer = System.Windows.Forms.Timer;
@@ -18,7 +17,7 @@ namespace BelviVo.UI
 
     public partial class CommandManager : ISelectionUpdater
     {
-        private async Task showRoute(LanraVia.Db.IMarkEx markex, LanraVia.ReportProgressDelegate progress, bool save)
+        public async Task showRoute(LanraVia.Db.IMarkEx markex, LanraVia.ReportProgressDelegate progress, bool save)
         {
             var trackex = (RouteEx)markex;
             var job = new RouteJob { Owner = this, routex = trackex };
@@ -33,7 +32,7 @@ namespace BelviVo.UI
 
             trackex.NeedRecalc = true;
 
-            var progress_report = progress ?? new LanraVia.ReportProgressDelegate(QvxApp.MainWindow.ProgressIndicator);
+            var progress_report = progress ?? new LanraVia.ReportProgressDelegate(QvxApp.MainWindow.ShowStatus);
 
             QvxApp.XplorerManager.InfoDialogs.OpenDetails(markex);
 

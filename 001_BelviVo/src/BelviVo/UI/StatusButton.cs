@@ -1,7 +1,6 @@
 using Eto;
 using Eto.Drawing;
 using Eto.Forms;
-using BelviVo.UI.GUI;
 using Color = Eto.Drawing.Color;
 using Rectangle = Eto.Drawing.Rectangle;
 
@@ -17,6 +16,7 @@ namespace BelviVo.UI
 	  Active = 2,
 	  Preparing = 3,
 	  Checked = 4,
+	  Warning = 5,
 	}
 
 	#region Constructors ......................................................................................................

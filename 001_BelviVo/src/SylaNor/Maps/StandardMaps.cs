@@ -88,6 +88,11 @@ namespace SylaNor.Maps
       public static bool IsInternal(IMark a) { return HelperX.IsFlagSet(a.Flags, unchecked((int) 0x80000000)); }
       public static bool IsEmptyWorld(IMark a) { return IsInternalLayer(a, InternalLayer.BaseMapLayer); }
       public static bool IsDebugInfo(IMark a) { return IsInternalLayer(a, InternalLayer.DebugTileDataLayer); }
+      /// <summary>
+      /// Of the internal marks, the internal layers (their bit among BIT16..BIT23) are listed in the
+      /// project manager; the markers are not.
+      /// </summary>
+      public static bool InternalIncludePm(IMark a) { return IsInternal(a) && (a.Flags & 0x00FF0000) != 0; }
       #endregion
 
       /// <summary>

@@ -4,8 +4,6 @@ using Newtonsoft.Json.Linq;
 using LanraVia.Geo;
 using LanraVia.Localization;
 using LanraVia.Navi.Profiles;
-using LanraVia.UI;
-using LanraVia.Widgets;
 using System;
 
 namespace BelviVo.UI.Routing
@@ -77,7 +75,7 @@ namespace BelviVo.UI.Routing
                           if (OnNewValue != null) OnNewValue(_parameter);
                       }, true, true);
 
-                dialog.gXz();
+                dialog.HideKeepOpen();
                 await dialog.ShowModalAsync();
 
             };

@@ -2,31 +2,14 @@ using Eto.Forms;
 using Eto.Drawing;
 using System;
 using System.Windows;
-using IxneNex;
-using Geo;
-using Geo.Export;
-using Geo.Geometries;
-using Geo.Gps;
-using Geo.Utils;
-using Geo.Views;
 using Itinero;
 using Microsoft.WindowsAPICodePack.Sensors;
 using LanraVia.Db;
-using LanraVia.Forms;
-using LanraVia.Global;
 using LanraVia.Localization;
 using LanraVia.Maps;
 using LanraVia.Maps.Projection;
-using LanraVia.Misc;
-using LanraVia.Track;
-using LanraVia.Track.Edit;
-using LanraVia.UI;
-using LanraVia.Wpd;
 using BelviVo.UI.Controls;
 using Splitter = Eto.Forms.Splitter;
-using LanraVia.Query;
-using LanraVia.Views;
-using QvxSid;
 
 namespace BelviVo.UI.Xplorer
 {
@@ -48,7 +31,7 @@ namespace BelviVo.UI.Xplorer
 				// point, the change is recorded in that entry.
 				if (!_selection.HasUndoPoint)
 				{
-					((UndoManager)QvxApp.UndoManager).AddSingleEditingEntry(_selection, whatsChanging, _actionAfterSave);
+					((UndoManager)QvxApp.UndoManager).RecordSelectionChange(_selection, whatsChanging, _actionAfterSave);
 				}
 				_selection.Save(whatsChanging == WhatsChanging.Datum);
 				await QvxApp.CommandManager.UpdateAfterChange(_selection, this, whatsChanging);
@@ -59,7 +42,7 @@ namespace BelviVo.UI.Xplorer
 				// the same error again.
 				_save = false; // prevent cyclic once again error. It is already broken
 				LazyUnLoad(true, false);
-				Helper.HandleException(ex, false, null);
+				Helper.ShowException(ex, false, null);
 			}
 			finally
 			{

@@ -38,7 +38,7 @@ namespace BelviVo.UI.Xplorer
                     _ = zGE(false, true);
                 }
 
-                QvxApp.MainWindow.Efl(AppResources.AppBarSaveText, eReportStatus.Task);
+                QvxApp.MainWindow.ShowStatus(AppResources.AppBarSaveText, eReportStatus.Task);
                 if (_selection.IsNewMark)
                 {
                     await QvxApp.CommandManager.UpdateAfterNew(_selection, false);
@@ -55,14 +55,14 @@ namespace BelviVo.UI.Xplorer
             }
             catch (Exception ex)
             {
-                Helper.wEp(ex, false, null);
+                Helper.ShowException(ex, false, null);
             }
             finally
             {
                 // The selection's own Dirty flag decides the panel state afterwards, so a save
                 // that failed and was caught above still leaves the panel marked as changed.
                 _ = zGE(_selection.Dirty); // restore from selected's state
-                QvxApp.MainWindow.Efl("", eReportStatus.Idle);
+                QvxApp.MainWindow.ShowStatus("", eReportStatus.Idle);
             };
         }
 
@@ -75,7 +75,7 @@ namespace BelviVo.UI.Xplorer
             if (_selection == null) return false;
             if (_selection.Dirty)
             {
-                switch (Helper.sEx(AppResources.AskSaveChanged + ": " + _selection.ToString(), "Selection has changed. ", MessageBoxDefaultButton.Cancel))
+                switch (Helper.ShowChoice(AppResources.AskSaveChanged + ": " + _selection.ToString(), "Selection has changed. ", MessageBoxDefaultButton.Cancel))
                 {
                     case DialogResult.Yes:
                         System.Diagnostics.Debug.WriteLine("Save changes please");

@@ -3,7 +3,7 @@ using System;
 using System.Threading.Tasks;
 using Eto.Forms;
 using LanraVia.Db;
-using LanraVia.Db.EnumsConsts;
+using static LanraVia.Db.EnumsConsts;
 using Imaging;
 #endregion
 
@@ -135,9 +135,9 @@ namespace BelviVo.UI.Xplorer
 
             // An explicit tab wins over the one remembered for this kind.
             if (selectedtab != null)
-                _lazyTabControl.nBo(selectedtab);
+                _lazyTabControl.SelectPageOfType(selectedtab);
             else if (_lastTabIndex.TryGetValue(_selection.Datatype, out int index))
-                _lazyTabControl.wBN(index);
+                _lazyTabControl.SelectTabIndex(index);
 
             // SelectedIndex is -1 when no page is selected, and then nothing is remembered.
             if (_lazyTabControl.SelectedIndex > -1)

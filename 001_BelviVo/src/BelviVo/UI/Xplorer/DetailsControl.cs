@@ -6,14 +6,11 @@ using System.Threading.Tasks;
 using Eto.Forms;
 using Eto.Drawing;
 using LanraVia;
-using QvxApp;
 using LanraVia.Db;
 using BelviVo.UI.Controls;
 using BelviVo.UI.Icons;
-using BelviVo.UI.Lineage;
 using BelviVo.Settings;
 using LanraVia.Localization;
-using BelviVo.UI.Tools;
 using BelviVo.UI.Maps;
 using Imaging;
 
@@ -196,8 +193,8 @@ namespace BelviVo.UI.Xplorer
 
             _txtName = new LabelTextbox("", "", 0, 0, false, true, "");
             _txtName.AllowDrop = false;
-            _txtName.ValueChanged += HandleNameEdited;
-            _txtName.EnterPressed += OnNameEditedAsync;
+            _txtName.OnNewValue += HandleNameEdited;
+            _txtName.OnEnterPressed += OnNameEditedAsync;
             SubscribeLabelEscPressed(_txtName, new LabelTextbox.EnterPressedDelegate(DelegateCache.Instance.ApplyTextAsync));
 
             _ratingControl = new RatingControl();

@@ -95,7 +95,7 @@ namespace BelviVo.UI.Xplorer
 			if (Links.IsSame(links, _details._selection.MarkExFirstItem.Mark.Links)) return;
 			_details._selection.MarkExFirstItem.Mark.Links = links;
 			// After writing, this tab is selected so it stays in view.
-			_details._lazyTabControl.SelectTab(typeof(LinksControl));
+			_details._lazyTabControl.SelectPageOfType(typeof(LinksControl));
 		}
 
 		async Task<bool> IPresenterExtra.ProcessSelectionChanged(Selection sel)
@@ -119,7 +119,7 @@ namespace BelviVo.UI.Xplorer
 		{
 			if (listItem == null) return;
 			// The undo record is taken before the removal, so it holds the list as it was.
-			LanraviaApp.UndoManager.RecordSelectionChange(_details._selection, WhatsChanging.SomethingDel, null);
+			QvxApp.UndoManager.RecordSelectionChange(_details._selection, WhatsChanging.SomethingDel, null);
 			((_list.DataStore as TreeGridItemCollection)).Remove(listItem);
 			_list.ReloadData();
 			_details.UpdateFromSelection(true, true);
@@ -156,7 +156,7 @@ namespace BelviVo.UI.Xplorer
 			{
 				var link = currentlistitemA as LinkTreeGridItem;
 				if (link?.Link == null) return;
-				LanraviaApp.CommandManager.ShowOnDisc(link.Link.Address);
+				QvxApp.CommandManager.ShowOnDisc(link.Link.Address);
 			})
 			{
 				MenuText = AppResources.TextShowOnDisc,

@@ -1,8 +1,6 @@
 using Eto.Forms;
 using LanraVia.Db;
 using LanraVia.Localization;
-using LanraVia.MapObjects;
-using LanraVia.UiApi.Windows;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -308,17 +306,6 @@ public partial class ListControl : Panel, IDragDrop
         }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
-    private async void OnColumnHeaderClick(object sender, GridColumnEventArgs e)
-    {
-        if (_treeItem.Busy)
-        {
-            return;
-        }
-        await _treeItem.ChildList.ForEachAsync(async item => item.itempres.ExpandCheckFalse = -1);
-
-        return;
-    }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void ShowContextMenu()

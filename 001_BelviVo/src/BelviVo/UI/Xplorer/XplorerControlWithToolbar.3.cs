@@ -1,5 +1,5 @@
-using Access;
 using Eto.Forms;
+using Imaging;
 
 namespace BelviVo.UI.Xplorer
 {

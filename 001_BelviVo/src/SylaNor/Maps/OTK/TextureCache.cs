@@ -52,7 +52,7 @@ namespace SylaNor.Maps.OTK
 
             if (!((ConcurrentDictionary<string, Tuple<Int32, SizeF>>)_textureCache).ContainsKey(key))
             {
-                Bitmap bitmap = BelviVo.UI.EtoHelper.cBh(singleStyle.Image, singleStyle.ImageSrc, size);
+                Bitmap bitmap = BelviVo.UI.EtoHelper.CreateBitmap(singleStyle.Image, singleStyle.ImageSrc, size);
                 // The bitmap is released whether or not texture creation throws. Only the texture
                 // id and the size are kept.
                 try
