@@ -229,8 +229,8 @@ namespace BelviVo
                 {
                     progress(QvLoc.Resources.Resources.r216642, eReportStatus.Start, 0);
 
-                    List<FileProperties> dbFiles = QvxApp.FileOperations.GetFiles(QvxApp.DbRoot, QvLoc.Resources.Resources.r23128, false, true).Select(QvxApp.FileOperations.GetFileProperties).ToList();
-                    List<FileProperties> homeFiles = QvxApp.FileOperations.GetFiles(QvxApp.HomeDir, QvLoc.Resources.Resources.r216680, false, false).Select(f => QvxApp.FileOperations.GetFileProperties(Path.Combine(QvxApp.HomeDir, f))).ToList();
+                    List<FileProperties> dbFiles = QvxApp.FileOperations.GetFiles(QvxApp.DbRoot, QvLoc.Resources.Resources.r23128, false, true);
+                    List<FileProperties> homeFiles = QvxApp.FileOperations.GetFiles(QvxApp.HomeDir, QvLoc.Resources.Resources.r216680, false, false);
 
                     var folder = Path.Combine(QvxApp.HomeDir, QvLoc.Resources.Resources.r21486);
                     Helper.TryCreateDirectory(folder, "");
