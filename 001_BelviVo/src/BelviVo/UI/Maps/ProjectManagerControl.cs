@@ -89,7 +89,7 @@ namespace BelviVo.UI.Maps
       Rows.Add(new TableRow(_tree) { ScaleHeight = true });
 
       RefreshTree();
-      QvxApp.CommandManager.tX3(this);
+      QvxApp.CommandManager.AddMoreUpdater(this);
     }
 
     private BelviVo.UI.Xplorer.ListPresenter _tree;

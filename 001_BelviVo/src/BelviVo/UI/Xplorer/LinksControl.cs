@@ -156,7 +156,7 @@ namespace BelviVo.UI.Xplorer
 			{
 				var link = currentlistitemA as LinkTreeGridItem;
 				if (link?.Link == null) return;
-				QvxApp.CommandManager.ShowOnDisc(link.Link.Address);
+				CommandManager.ProcessFileSystemItem(link.Link.Address);
 			})
 			{
 				MenuText = AppResources.TextShowOnDisc,

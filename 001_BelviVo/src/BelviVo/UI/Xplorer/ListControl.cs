@@ -220,7 +220,7 @@ public partial class ListControl : Panel, IDragDrop
         // Save the selection before handing it to the command manager, with the grid given as the
         // source of the change.
         selection.Save(true);
-        QvxApp.CommandManager.SetSelection(selection, _list, WhatsChanging.ItemsInstances);
+        QvxApp.CommandManager.UpdateAfterChange(selection, _list, WhatsChanging.ItemsInstances);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]

@@ -40,7 +40,7 @@ namespace BelviVo.UI.Xplorer
             if (string.IsNullOrEmpty(id))
                 Helper.ShowMessage(path, MessageBoxType.Warning);
             else
-                QvxApp.CommandManager.StartProcess(id);
+                Helper.RunProcess(id);
         }
 
         void _stepperMaxlevel_OnNewValue(Control me)

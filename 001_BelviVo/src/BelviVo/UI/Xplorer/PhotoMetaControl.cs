@@ -46,7 +46,7 @@ namespace BelviVo.UI.Xplorer
                 // Only the first marked item is shown, so with several selected the button opens
                 // the folder of that one photo.
                 var photo = _details._selection.MarkFirstItem as LanraVia.Db.Photo;
-                QvxApp.CommandManager.ShowInFolder(photo.PathFile);
+                CommandManager.ProcessFileSystemItem(photo.PathFile);
             };
 
             var btnFolderLayout = StandardLayouts.Horizontal(

@@ -146,7 +146,7 @@ namespace SylaNor.Maps.Export
 
     void OnOpenResultClick(object sender, EventArgs e)
     {
-      QvxApp.CommandManager.ShowFileInExplorer(_filePicker.Value);
+      CommandManager.ProcessFileSystemItem(_filePicker.Value);
     }
 
   }

@@ -71,7 +71,7 @@ namespace SylaNor.Maps.World
           // on that map; the menu conditions still test the calpoint selection.
           selmapsab = new Selection((selection.MarkExFirstItem as CalpointEx).ParentMap);
         }
-        QvxApp.CommandManager.LkR(selmapsab, null, SelectionCreator.WorldGlobe);
+        QvxApp.CommandManager.ApplySelectionState(selmapsab, null, SelectionCreator.WorldGlobe);
 
         var contextmenu = new ContextMenuEx();
         contextmenu.Items.Add(QvxApp.CommandManager.InfoCommand.CreateMenuItem());

@@ -140,7 +140,7 @@ namespace SylaNor.Maps.World
                         }
                         else if (YSX(eRenderLoopFlags.MapWindowCountChanged))
                         {
-                            _mapIndex = QvxApp.MapsManager.P7Z(UniqueId);
+                            _mapIndex = QvxApp.MapsManager.FindIndexByUid(UniqueId);
 
                             // The dashboard is swapped only when a location dashboard exists; only
                             // the map window at index 0 shows it, and the others get the empty

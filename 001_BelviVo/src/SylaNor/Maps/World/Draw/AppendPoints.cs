@@ -260,7 +260,7 @@ namespace SylaNor.Maps.World.Draw
                             // A true result means the drawing closed itself, and the rubber band
                             // is hidden below.
                             closed = (_parent as IMarkWithPointsEx).AddPoint(tp, _insertIdx);
-                            QvxApp.CommandManager.cXr(_parent);
+                            QvxApp.CommandManager.ShowRouteAsync(_parent);
                             // Later preview segments use the drawing's style and entity type for
                             // new entities.
                             _col4 = HelperOGL.ColorFromArgb(de.NewEntityStyle.Color1);
