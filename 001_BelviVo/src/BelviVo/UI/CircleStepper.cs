@@ -76,6 +76,19 @@ namespace BelviVo.UI
             }
         }
 
+        /// <summary>
+        /// The stepper with a caption above it (width wide when above 0) and a first value; width2
+        /// is the size of the circle as the callers give it.
+        /// </summary>
+        public CircleStepper(string text, double value, int width = 0, int width2 = 0) : this()
+        {
+            label = new Label { Text = text };
+            if (width > 0)
+                label.Width = width;
+            Items.Insert(0, label);
+            Value = value;
+        }
+
         public CircleStepper()
         {
             var sl = new StackLayout();

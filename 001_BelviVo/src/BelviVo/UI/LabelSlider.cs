@@ -75,6 +75,21 @@ namespace BelviVo.UI
 		}
         bool _invert;
         int _max;
+		/// <summary>
+		/// A slider from min to max at value, with ticks every tickfrequency when ticks is set;
+		/// labelwidth and sliderwidth size the caption and the slider when above 0.
+		/// </summary>
+		public LabelSlider (string label, int value, int min, int max, int tickfrequency, bool ticks, bool snaptoticks, int labelwidth, int sliderwidth, ValueMode showvalue = ValueMode.Value)
+			: this (label, showvalue, min, max, ticks ? tickfrequency : value, ticks, snaptoticks)
+		{
+			_numeric.MaxValue = max;
+			Value = value;
+			if (labelwidth > 0 && this.label != null)
+				this.label.Width = labelwidth;
+			if (sliderwidth > 0)
+				_numeric.Width = sliderwidth;
+		}
+
 		public LabelSlider (string label,ValueMode showvalue,int min, int max, int value, bool ticks = false, bool snaptoticks = false, bool invert = false)
 		{
             _max = max;
