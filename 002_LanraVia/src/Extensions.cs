@@ -8,9 +8,19 @@ namespace LanraVia
     {
         public const string CrLf = "\r\n";
 
+        /// <summary>
+        /// Whether the path names an SVG image.
+        /// </summary>
+        public static bool IsSvgFile(string path)
+        {
+            return !string.IsNullOrEmpty(path) && path.EndsWith(".svg", System.StringComparison.OrdinalIgnoreCase);
+        }
+
         public static bool ContainsCaseInvariant(this string s, string part) => s != null && part != null && s.IndexOf(part, StringComparison.OrdinalIgnoreCase) >= 0;
         public static bool StartsWithCaseInvariant(this string s, string part) => s != null && part != null && s.StartsWith(part, StringComparison.OrdinalIgnoreCase);
         public static bool EndsWithCaseInvariant(this string s, string part) => s != null && part != null && s.EndsWith(part, StringComparison.OrdinalIgnoreCase);
+        /// <summary>True for a file name ending in .jpg or .jpeg.</summary>
+        public static bool IsJpgFile(this string path) => path.EndsWithCaseInvariant(".jpg") || path.EndsWithCaseInvariant(".jpeg");
         public static bool EqualCaseInvariant(this string s, string other) => string.Equals(s, other, StringComparison.OrdinalIgnoreCase);
         public static int IndexOfCaseInvariant(this string s, string part) => s == null || part == null ? -1 : s.IndexOf(part, StringComparison.OrdinalIgnoreCase);
         public static string ReplaceCaseInvariant(this string s, string old, string replacement, StringComparison comparison = StringComparison.OrdinalIgnoreCase) => s?.Replace(old, replacement, comparison);
@@ -102,6 +112,8 @@ namespace LanraVia
         public static T DeserialiseXmlString<T>(this string xml, out Exception ex) => HelperX.DeserialiseXmlString<T>(xml, out ex);
 
         public static string ArrayToBase64String(this byte[] data) => data == null ? null : Convert.ToBase64String(data);
+
+        public static string ByteArrayToString(this byte[] data) => data == null ? null : System.Text.Encoding.UTF8.GetString(data);
 
         /// <summary>The text as base64 of its UTF-8 bytes.</summary>
         public static string Base64Encode(this string s) => s == null ? null : Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(s));

@@ -62,7 +62,7 @@ namespace MeltaLia
 
             btnSelectFolder.Click += (s, e) =>
             {
-                var res = SelectFolderDialogEx.msx(FileDialogPurpose.ExportPhotos, AppResources.ChooseFolder, QvxApp.Settings.PhotoSettings.ExportFolder, null);
+                var res = SelectFolderDialogEx.SelectFolder(FileDialogPurpose.ExportPhotos, AppResources.ChooseFolder, QvxApp.Settings.PhotoSettings.ExportFolder, null);
 
                 // A cancelled folder choice returns an empty result and leaves the stored folder
                 // as it was.
