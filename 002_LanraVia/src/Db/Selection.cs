@@ -53,6 +53,7 @@ namespace LanraVia.Db
         bool IsAll(EnumsConsts.eDatatypes datatype) => Count > 0 && IsAllSameDatatype && Datatype == datatype;
 
         public bool IsTracks => IsAll(EnumsConsts.eDatatypes.Track);
+        public bool IsWaypoints => IsAll(EnumsConsts.eDatatypes.Waypoint);
         public bool IsRoutes => IsAll(EnumsConsts.eDatatypes.Route);
         public bool IsDbs => IsAll(EnumsConsts.eDatatypes.Database);
         public bool IsFolders => IsAll(EnumsConsts.eDatatypes.Folder);
