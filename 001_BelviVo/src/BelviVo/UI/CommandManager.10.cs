@@ -10,7 +10,7 @@ namespace BelviVo.UI
 {
     public partial class CommandManager : ISelectionUpdater
     {
-        public async Task UpdateAfterChange(Selection selection, Control control, WhatsChanging whatschanging)
+        public async Task UpdateAfterChange(Selection selection, Control control = null, WhatsChanging whatschanging = WhatsChanging.Everything)
         {
             var context = new ChangeCommandContext();
             context.selection = selection;

@@ -13,7 +13,7 @@ namespace BelviVo.UI
     /// </summary>
     public partial class CommandManager : ISelectionUpdater
     {
-        public Task UpdateAfterNew(Selection selection, bool selectionisparentofnewdata)
+        public Task UpdateAfterNew(Selection selection, bool selectionisparentofnewdata = false)
         {
             return NewSelectionImpl(selection, selectionisparentofnewdata);
         }

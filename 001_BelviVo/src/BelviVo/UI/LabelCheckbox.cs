@@ -14,7 +14,7 @@ namespace BelviVo.UI
         public bool? Value { get { return _check.Checked; } set { _check.Checked = value; } }
         public bool IsChecked { get { if (Value == null) return false; return Value.Value; } }
 
-        public LabelCheckbox(string title, int width, bool pack = false)
+        public LabelCheckbox(string title, int width = 0, bool pack = false)
         {
             var layout = StandardLayouts.CreateTextLabel(title);
             if (width > 0) layout.Width = width;

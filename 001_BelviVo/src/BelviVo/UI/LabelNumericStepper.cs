@@ -15,8 +15,8 @@ namespace BelviVo.UI
         public event ValueChangedDelegate OnNewValue;
         public double Value { get { return _numeric.Value; } set { _numeric.Value = value; } }
 
-        public LabelNumericStepper(string labelText, double value, double minValue, 
-            double maxValue, double incrementValue, int labelWidth = 0, int width = 0, string unit = "", int decimals = 0,
+        public LabelNumericStepper(string labelText, double value, double minValue = double.MinValue, 
+            double maxValue = double.MaxValue, double incrementValue = 1, int labelWidth = 0, int width = 0, string unit = "", int decimals = 0,
             string displayFormat = null)
         {
             var layout = StandardLayouts.CreateTextLabel(labelText);
