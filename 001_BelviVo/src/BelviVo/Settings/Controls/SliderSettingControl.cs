@@ -8,8 +8,8 @@ namespace BelviVo.Settings.Controls
     internal class SliderSettingControl : LabelSlider, ISettingsControl
     {
         public Action<ISettingsControl, object> ValueChangedAction { private get; set; }
-        public SliderSettingControl(string text, object settingsclass, string property, int labelwidth = 0, int minvalue = 0, int maxvalue = 100, int tickFrequency = 1)
-             : base(text, ValueMode.Value, minvalue, maxvalue, minvalue)
+        public SliderSettingControl(string text, object settingsclass, string property, int minvalue, int maxvalue, bool ticks, int tickFrequency, int labelwidth = 0, int sliderwidth = 0)
+             : base(text, minvalue, minvalue, maxvalue, tickFrequency, ticks, false, labelwidth, sliderwidth)
         {
             var prop = settingsclass.GetType().GetProperty(property);
             {
