@@ -492,7 +492,7 @@ namespace LanraVia.Db
             // MarkAsDeleted hides the row and flags it so RestoreItem can undo it; any other mode
             // removes the rows for good.
             var sql = deletemode == DeleteMode.MarkAsDeleted ?
-                string.Format(@"UPDATE {0} SET visible=0, didelete=1 WHERE {1} = {2}", tablename, idfield, id)
+                string.Format(@"UPDATE {0} SET visible=0, deleted=1 WHERE {1} = {2}", tablename, idfield, id)
                 :
             string.Format(@"DELETE FROM {0} WHERE {1} = {2}", tablename, idfield, id);
             var ret = _conn.Execute(sql);
@@ -513,7 +513,7 @@ namespace LanraVia.Db
             if (IsReadOnly) { return 0; }
             // Restore only clears the delete flag; visible stays 0, so the item remains hidden
             // until made visible again.
-            var sql = string.Format(@"UPDATE {0} SET didelete=0 WHERE id = {1}", tablename, id);
+            var sql = string.Format(@"UPDATE {0} SET deleted=0 WHERE id = {1}", tablename, id);
             var ret = _conn.Execute(sql);
             return ret;
 

@@ -126,7 +126,8 @@ namespace LanraVia.Db
                     fileoperations.DeleteToTrashbin(m.Mark.Source);
                 }
                 else if (m.Viewmodel != null)
-                    ok &= m.Viewmodel.DeleteItem(m.Mark, deletemode) > 0;
+                    // a mark only flagged as deleted keeps its Id, so Restore can take it back
+                    ok &= (deletemode == DeleteMode.MarkAsDeleted ? m.Viewmodel.DeleteItemKeepId(m.Mark, deletemode) : m.Viewmodel.DeleteItem(m.Mark, deletemode)) > 0;
                 else
                     ok = false;
             }
