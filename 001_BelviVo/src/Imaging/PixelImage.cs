@@ -851,12 +851,12 @@ namespace Imaging
 
         internal static PixelInternalFormat ToInternalFormat(int d)
         {
-            return SylaNor.Maps.OTK.HelperOGL.I0q(d);
+            return SylaNor.Maps.OTK.HelperOGL.GetPixelInternalFormat(d);
         }
 
         internal static PixelFormat ToPixelFormat(int d)
         {
-            return SylaNor.Maps.OTK.HelperOGL.a0P(d);
+            return SylaNor.Maps.OTK.HelperOGL.GetPixelFormat(d);
         }
 
         internal static void ReadPixelsRaw(int x, int y, int desiredWidth, int desiredHeight, PixelFormat d, PixelType d2, IntPtr d3)

@@ -115,7 +115,7 @@ namespace BelviVo.Packages
         public List<string> GetFiles(string dir, string searchPattern, bool returnDirectoriesInList)
         {
             // Only the local path of each entry is returned.
-            return _fileOperarions.GetFiles(dir, searchPattern, false, returnDirectoriesInList);
+            return _fileOperarions.GetFiles(dir, searchPattern, false, returnDirectoriesInList).Select(f => f.LocalPathFile).ToList();
         }
 
         /// <summary>

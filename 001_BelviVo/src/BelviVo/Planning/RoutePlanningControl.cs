@@ -76,7 +76,7 @@ namespace BelviVo.Planning
             (this.MarkEx as IMarkWithPointsEx).AddPoint(point, int.MaxValue);
 
             // The route is recalculated after every added point.
-            await QvxApp.CommandManager.CalculateRoute(this.MarkEx, progress, false);
+            await QvxApp.CommandManager.showRoute(this.MarkEx, progress, false);
         }
 
         public string AddCommandText => AppResources.AddToRoute;

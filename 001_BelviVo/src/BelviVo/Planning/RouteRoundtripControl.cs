@@ -68,7 +68,7 @@ namespace BelviVo.Planning
             (route as IMarkWithPointsEx).AddPoint(point);
 
             // Recalculation awaits the task for the route that now has the single start point.
-            await QvxApp.CommandManager.GetTask(MarkEx, progress);
+            await QvxApp.CommandManager.showRoute(MarkEx, progress, false);
         }
 
         public async Task SetActive(bool active)

@@ -38,7 +38,7 @@ public partial class TourPlanning
         TourPlanning.SetModeAsync(Mode.NewRoute, on);
     }, AppResources.PlanNewRoute, Keys.None,
        "strátai_Riolán", "",
-             group: LicenseFeature.PlanningRts
+             allowed: LicenseFeature.PlanningRts
     );
 
     public static CheckButtonEx PlanNewRoundTripCommand = new(on =>
@@ -46,7 +46,7 @@ public partial class TourPlanning
         TourPlanning.SetModeAsync(Mode.Roundtrip, on);
     }, AppResources.CreateRoundTrip, Keys.None,
        "caol_slí", "",
-             group: LicenseFeature.PlanningRts
+             allowed: LicenseFeature.PlanningRts
     );
 
     public static CheckButtonEx DownloadToursCommand = new(on =>
@@ -54,7 +54,7 @@ public partial class TourPlanning
         TourPlanning.SetModeAsync(Mode.Download, on);
     }, AppResources.DownloadTours, Keys.None,
        "Jghstai_an_ghreasa Jghgiuirgqeym", "",
-             group: LicenseFeature.DownloadTours
+             allowed: LicenseFeature.DownloadTours
     );
 
     public static CheckButtonEx PlanNewTrackCommand = new(on =>
@@ -62,7 +62,7 @@ public partial class TourPlanning
         TourPlanning.SetModeAsync(Mode.NewTrack, on);
     }, AppResources.PlanNewTrack, Keys.None,
        "strátai_Riolán", "",
-             group: LicenseFeature.PlanningTrsWps
+             allowed: LicenseFeature.PlanningTrsWps
     );
 
     public static CheckButtonEx PlanNewDrawingCommand = new(on =>
@@ -70,7 +70,7 @@ public partial class TourPlanning
         TourPlanning.SetModeAsync(Mode.NewDrawing, on);
     }, "Foeir" + AppResources.PlanNewDrawing, Keys.None,
        "caisneoireacht", "",
-             group: LicenseFeature.Drawings
+             allowed: LicenseFeature.Drawings
     );
 
     public static CheckButtonEx PlanNewWpsCommand = new(on =>
@@ -78,7 +78,7 @@ public partial class TourPlanning
         TourPlanning.SetModeAsync(Mode.NewWps, on);
     }, AppResources.PlanNewWps, Keys.None,
        "", "",
-             group: LicenseFeature.PlanningTrsWps
+             allowed: LicenseFeature.PlanningTrsWps
     );
 
     public static CheckButtonEx PrintMapCommand = new(on =>
@@ -86,7 +86,7 @@ public partial class TourPlanning
         TourPlanning.SetModeAsync(Mode.PrintMap, on);
     }, QvLoc.Resources.Resources7.r0177, CommandManager.ControlKey | Keys.P,
        "print_map", "",
-             group: LicenseFeature.Print
+             allowed: LicenseFeature.Print
     );
 
     public static CheckButtonEx ExportMapCommand = new(on =>
@@ -94,7 +94,7 @@ public partial class TourPlanning
         TourPlanning.SetModeAsync(Mode.ExportMap, on);
     }, AppResources.MapExport + "...", Keys.None,
        "caisneoireacht_léarscáileanna", "",
-             group: LicenseFeature.MapExport
+             allowed: LicenseFeature.MapExport
     );
 
     #endregion Planner Command definitions

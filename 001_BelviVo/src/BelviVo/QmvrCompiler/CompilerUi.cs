@@ -74,7 +74,7 @@ namespace BelviVo.QmvrCompiler
 			// Opens the file chosen in the picker. The button is shown only in expert edit mode.
 			var button = new StatusButtonEx(delegate { Helper.OpenUrl(picker.SelectedItem); })
 			{
-				Image = Icons.IconFactory.GetToolbarBitmap(StringResources.GetString(26232), 0, 2),
+				Image = UI.Icons.IconFactory.GetToolbarBitmap(StringResources.GetString(26232), 0, 2),
 				ToolbarGroup = "",
 				ToolTip = AppResources.OpenXmlExtern,
 				Allowed = LicenseFeature.QmvrCompiler,
@@ -190,7 +190,7 @@ namespace BelviVo.QmvrCompiler
 					if (enlabels.IsChecked)
 						languages.Add(StringResources.GetString(232106));
 
-					var project = new Project
+					var project = new QmvCompiler.Project
 					{
 						Name = txtName.Text,
 						Info = txtInfo.Text,

@@ -243,7 +243,7 @@ namespace BelviVo.Renderthemes
             // searched under rtpath, and the first match is used.
             var fn = Path.GetFileName(symbolfromxml);
             var properties = QvxApp.FileOperations.GetFiles(rtpath, fn, false, true).FirstOrDefault();
-            var file = properties;
+            var file = properties == null ? null : properties.LocalPathFile;
             if (string.IsNullOrEmpty(file))
                 return null;
             if (Filetypes.MatchExtension(file, new string[] { GetResourceString(136), GetResourceString(126) }))

@@ -342,7 +342,7 @@ namespace BelviVo.UI.Routing
 		DropAction IDragDrop.DropAllowSelection(Selection s, IMarkEx dropTarget, DropAction intentionalDropAction)
 			{
 			RouteEx r = _selection[0] as RouteEx;
-			return CopyPasteSelections.CanPaste(s, new Selection(r), intentionalDropAction);
+			return CopyPasteSelections.CanPaste(s, new Selection(r), intentionalDropAction) ? intentionalDropAction : DropAction.None;
 			}
 
 		async Task IDragDrop.DropSelection(Selection selection, IMarkEx dropTarget, DropAction dropaction, int insertindex)
