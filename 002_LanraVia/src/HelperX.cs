@@ -49,6 +49,12 @@ namespace LanraVia
             if (v > max) v = max;
         }
 
+        public static void Clip(ref float v, float min, float max)
+        {
+            if (v < min) v = min;
+            if (v > max) v = max;
+        }
+
         public static void Clip(ref int v, int min, int max)
         {
             if (v < min) v = min;
@@ -134,18 +140,24 @@ namespace LanraVia
             });
         }
 
-        /// <summary>Writes an object as indented JSON with all its values.</summary>
+        /// <summary>
+        /// Writes an object as indented JSON with all its values; a value kept under an interface
+        /// or base type (a dashboard's panels, a style) carries its type, so it reads back.
+        /// </summary>
         public static string SerialiseJsonStringFull<T>(T data)
         {
-            return SerialiseJsonString(data, false, Newtonsoft.Json.Formatting.Indented);
+            return SerialiseJsonString(data, true, Newtonsoft.Json.Formatting.Indented);
         }
 
-        /// <summary>Reads an object from JSON; with ignoreerrors a broken text gives default instead of throwing.</summary>
+        /// <summary>
+        /// Reads an object from JSON, values with a written type as that type; with ignoreerrors a
+        /// broken text gives default instead of throwing.
+        /// </summary>
         public static T DeserialiseJsonString<T>(string json, bool ignoreerrors = false)
         {
             try
             {
-                return JsonConvert.DeserializeObject<T>(json);
+                return JsonConvert.DeserializeObject<T>(json, new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto });
             }
             catch (Exception) when (ignoreerrors)
             {
@@ -164,24 +176,16 @@ namespace LanraVia
         /// <summary>Opaque blue as an ARGB int.</summary>
         public const int ColorBlue = unchecked((int)0xFF0000FF);
 
-        /// <summary>The file name with the current time before its extension ("a.db" gives "a_20240131_154500.db").</summary>
-        public static string AddNowToFilename(string filename)
+        /// <summary>The name of a file or folder, without its folder and extension.</summary>
+        public static string NameFromFilename(string path)
         {
-            return System.IO.Path.GetFileNameWithoutExtension(filename) + "_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + System.IO.Path.GetExtension(filename);
+            return System.IO.Path.GetFileNameWithoutExtension((path ?? "").TrimEnd('\\', '/'));
         }
 
         /// <summary>A date as text: for a file name (year-month-day) or in the current culture's short form.</summary>
         public static string DateToString(DateTime date, bool forfilename)
         {
             return forfilename ? date.ToString("yyyy-MM-dd") : date.ToString("d");
-        }
-
-        /// <summary>The name with every character a file name can't hold replaced by '_'.</summary>
-        public static string ProperFilename(string name)
-        {
-            foreach (var c in System.IO.Path.GetInvalidFileNameChars())
-                name = name.Replace(c, '_');
-            return name;
         }
 
         /// <summary>The assembly's version as text.</summary>
@@ -278,6 +282,24 @@ namespace LanraVia
         {
             using (var reader = new StreamReader(stream, Encoding.UTF8, true, 1024, true))
                 return reader.ReadToEnd();
+        }
+
+        /// <summary>The lines of a text stream, read as they are asked for; the stream stays open.</summary>
+        public static System.Collections.Generic.IEnumerable<string> ReadLinesStream(Stream stream)
+        {
+            using (var reader = new StreamReader(stream, Encoding.UTF8, true, 1024, true))
+            {
+                string line;
+                while ((line = reader.ReadLine()) != null)
+                    yield return line;
+            }
+        }
+
+        /// <summary>The names of the resources embedded in the assembly, written to the debug output.</summary>
+        public static void PrintAllResources(System.Reflection.Assembly assembly)
+        {
+            foreach (var name in assembly.GetManifestResourceNames())
+                System.Diagnostics.Debug.WriteLine(name);
         }
 
         public static double ToOADate(DateTime d) => d.ToOADate();

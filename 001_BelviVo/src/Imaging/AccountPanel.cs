@@ -45,7 +45,7 @@ namespace Imaging
             // Format arguments: {0} article id, {1} article name, {2} usage value, {3} feature
             // name, which stays empty for the default Navi feature so no feature text is added for
             // it.
-            if (BelviVo.Helper.uEh(FormatWithArray(ConcatFourStrings(GetArticleNoLicFoundText(), StringTable.Lookup(17108), GetGotoShopText(), GetLocalizedText(17138)), new object[] { articleId, articleName, usage.ToString(), feature == LicenseFeature.Navi ? "" : feature.ToString() }), null, MessageBoxDefaultButton.Yes))
+            if (BelviVo.Helper.ConfirmAction(FormatWithArray(ConcatFourStrings(GetArticleNoLicFoundText(), StringTable.Lookup(17108), GetGotoShopText(), GetLocalizedText(17138)), new object[] { articleId, articleName, usage.ToString(), feature == LicenseFeature.Navi ? "" : feature.ToString() }), null, MessageBoxDefaultButton.Yes))
             {
                 // A Yes answer opens the shop text with the article id appended.
                 ShowError(string.Concat((string)GetLocalizedText(17168), (string)articleId));
@@ -56,9 +56,9 @@ namespace Imaging
         {
             // Arguments are passed in the order feature, article id, article name, and the format
             // text must use its placeholders in that order.
-            if (BelviVo.Helper.uEh(FormatFourArgs(ConcatThreeStrings(GetVersionNeededText(), GetLocalizedText(15008), LanraVia.Localization.AppResources.AccountAskGotoShop), feature, articleId, articleName), null, MessageBoxDefaultButton.Yes))
+            if (BelviVo.Helper.ConfirmAction(FormatFourArgs(ConcatThreeStrings(GetVersionNeededText(), GetLocalizedText(15008), LanraVia.Localization.AppResources.AccountAskGotoShop), feature, articleId, articleName), null, MessageBoxDefaultButton.Yes))
             {
-                BelviVo.Helper.BEF(ConcatTwoStrings(GetLocalizedText(17168), articleId));
+                BelviVo.Helper.OpenUrl(ConcatTwoStrings(GetLocalizedText(17168), articleId));
             }
         }
 
@@ -84,7 +84,7 @@ namespace Imaging
             // One pending article gets the singular text; any higher count is formatted into the
             // plural text, e.g. 3 gives the "are new" text with 3 filled in.
             object articleText = pendingCount == 1 ? GetArticleIsNewText() : FormatOneArg(GetArticlesAreNewText(), pendingCount);
-            if (BelviVo.Helper.uEh(FormatThreeArgs(GetNotActivatedText(), articleText, GetSpeData(GetAccountManagerInstance())), null, MessageBoxDefaultButton.Yes))
+            if (BelviVo.Helper.ConfirmAction(FormatThreeArgs(GetNotActivatedText(), articleText, GetSpeData(GetAccountManagerInstance())), null, MessageBoxDefaultButton.Yes))
             {
                 InitializeStatics();
             }
@@ -101,7 +101,7 @@ namespace Imaging
             ((LicenseManager)GetAccountManagerInstance()).IsVersionSupported();
             string str = (string)FormatThreeArgs(GetNotActivatedHint(), GetPendingCount(GetAccountManagerInstance()), GetCancelText());
             bool flag;
-            flag = BelviVo.Helper.jEb(str, null, MessageBoxDefaultButton.Yes);
+            flag = BelviVo.Helper.AskYesNo(str, null, MessageBoxDefaultButton.Yes);
             // The cancel flag is the inverse of the answer, so confirming the hint lets the action
             // continue and declining it cancels the action.
             SetCancelFlag(e, !flag);
@@ -120,7 +120,7 @@ namespace Imaging
             if (!IsAccountValid(GetAccountManagerInstance()))
             {
                 string oemKey = (string)GetLocalizedText(17256);
-                if (BelviVo.Helper.uEh(string.Format(LanraVia.Localization.AppResources.NoLicenceViewerHint, GetAppName(GetOemConfigInstance()), GetShopName(GetOemConfigInstance())), null, MessageBoxDefaultButton.Yes))
+                if (BelviVo.Helper.ConfirmAction(string.Format(LanraVia.Localization.AppResources.NoLicenceViewerHint, GetAppName(GetOemConfigInstance()), GetShopName(GetOemConfigInstance())), null, MessageBoxDefaultButton.Yes))
                 {
                     ShowError(GetOemValue(GetOemConfigInstance(), oemKey));
                 }
@@ -135,17 +135,17 @@ namespace Imaging
         /// Each tab builds its control only through the given factory; only the action tab passes
         /// false as the last flag.
         /// </summary>
-        private LazyTabPage CreateAccountTab() => LazyTabPage.iBA(new Func<Control>(BuildAccountControl), GetAccountText(), true);
+        private LazyTabPage CreateAccountTab() => LazyTabPage.For(new Func<Control>(BuildAccountControl), GetAccountText(), true);
 
-        private LazyTabPage CreateLicenceTab() => LazyTabPage.iBA(new Func<Control>(BuildLicenceControl), GetLocalizedText(17280), true);
+        private LazyTabPage CreateLicenceTab() => LazyTabPage.For(new Func<Control>(BuildLicenceControl), GetLocalizedText(17280), true);
 
-        private LazyTabPage CreatePasswordTab() => LazyTabPage.iBA(new Func<Control>(BuildPasswordControl), GetLocalizedText(17304), true);
+        private LazyTabPage CreatePasswordTab() => LazyTabPage.For(new Func<Control>(BuildPasswordControl), GetLocalizedText(17304), true);
 
-        private LazyTabPage CreateHelpTab() => LazyTabPage.iBA(new Func<Control>(BuildLayout), StringTable.Lookup(17328), true);
+        private LazyTabPage CreateHelpTab() => LazyTabPage.For(new Func<Control>(BuildLayout), StringTable.Lookup(17328), true);
 
-        private LazyTabPage CreateActionTab() => LazyTabPage.iBA(new Func<Control>(BuildActionControl), GetMyLicensesText(), false);
+        private LazyTabPage CreateActionTab() => LazyTabPage.For(new Func<Control>(BuildActionControl), GetMyLicensesText(), false);
 
-        private LazyTabPage CreateManualImportTab() => LazyTabPage.iBA(new Func<Control>(BuildManualImportControl), LanraVia.Localization.AppResources.AccountManualImport, true);
+        private LazyTabPage CreateManualImportTab() => LazyTabPage.For(new Func<Control>(BuildManualImportControl), LanraVia.Localization.AppResources.AccountManualImport, true);
 
         private Control BuildAccountControl()
         {
@@ -197,7 +197,7 @@ namespace Imaging
             // Applies the current busy state straight away, so a verification already running
             // disables the controls when the tab opens.
             controls.BusyChanged(IsGpiPresent(GetAccountManagerInstance()));
-            return StandardLayouts.cB0(new object[] { welcomeLabel, emailControl, passwordControl, controls.RefreshButton, controls.StatusLabel, deviceTextbox, controls.SaveButton, submitButton });
+            return StandardLayouts.CreateTableFromRows(new object[] { welcomeLabel, emailControl, passwordControl, controls.RefreshButton, controls.StatusLabel, deviceTextbox, controls.SaveButton, submitButton });
         }
 
         private Control BuildActionControl()
@@ -245,7 +245,7 @@ namespace Imaging
             AddVerifyingHandler(GetAccountManagerInstance(), new LicenseManager.BusyCallback(loader.SetBusy));
             InvokeAction(loader.RefreshAction);
             loader.ActionButton.Click += new EventHandler<EventArgs>(loader.OnRefreshRequested);
-            return StandardLayouts.cB0(new object[] { hintLabel, StandardLayouts.gB8(new object[] { loader.EmailTextbox, loader.EmailStatusLabel }), loader.ConfirmCodeTextbox, loader.ActionButton, loader.VerifyHintLabel });
+            return StandardLayouts.CreateTableFromRows(new object[] { hintLabel, StandardLayouts.CreateHorizontalStack(new object[] { loader.EmailTextbox, loader.EmailStatusLabel }), loader.ConfirmCodeTextbox, loader.ActionButton, loader.VerifyHintLabel });
         }
 
         private Control BuildLicenceControl()
@@ -273,7 +273,7 @@ namespace Imaging
             workflow.LoadButton = new ButtonWithProgress(LanraVia.Localization.AppResources.AccountReadLic7, 150, true, false);
             workflow.LoadButton.Click += new EventHandler<EventArgs>(workflow.OnLoaded);
             // The empty labels act as spacers between the load and verify groups.
-            return StandardLayouts.cB0(new object[] { hintLabel, new Label(), workflow.LoadButton, workflow.HintLabel, new Label(), workflow.VerifyButton, workflow.StatusLabel });
+            return StandardLayouts.CreateTableFromRows(new object[] { hintLabel, new Label(), workflow.LoadButton, workflow.HintLabel, new Label(), workflow.VerifyButton, workflow.StatusLabel });
         }
 
         private Control BuildPasswordControl()
@@ -288,7 +288,7 @@ namespace Imaging
             LinkButton notifyLink = new LinkButton();
             notifyLink.Text = string.Concat((string)GetNewLine(), (string)GetLocalizedText(17554));
             notifyLink.Click += new EventHandler<EventArgs>(DelegateCache.ModuleDelegates.OnNotifyClicked);
-            return StandardLayouts.cB0(new object[] { infoLabel, userControl, passwordControl, notifyLink });
+            return StandardLayouts.CreateTableFromRows(new object[] { infoLabel, userControl, passwordControl, notifyLink });
         }
 
         private void OnLicenceAccepted(object sender, object e)

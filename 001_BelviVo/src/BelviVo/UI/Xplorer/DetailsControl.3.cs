@@ -31,7 +31,7 @@ namespace BelviVo.UI.Xplorer
 				// point, the change is recorded in that entry.
 				if (!_selection.HasUndoPoint)
 				{
-					((UndoManager)QvxApp.UndoManager).AddSingleEditingEntry(_selection, whatsChanging, _actionAfterSave);
+					((UndoManager)QvxApp.UndoManager).RecordSelectionChange(_selection, whatsChanging, _actionAfterSave);
 				}
 				_selection.Save(whatsChanging == WhatsChanging.Datum);
 				await QvxApp.CommandManager.UpdateAfterChange(_selection, this, whatsChanging);
@@ -42,7 +42,7 @@ namespace BelviVo.UI.Xplorer
 				// the same error again.
 				_save = false; // prevent cyclic once again error. It is already broken
 				LazyUnLoad(true, false);
-				Helper.HandleException(ex, false, null);
+				Helper.ShowException(ex, false, null);
 			}
 			finally
 			{
