@@ -23,12 +23,12 @@ namespace BelviVo.Tests
 
                 // The copy makes the destination folder; a second copy without overwrite is refused.
                 string copy = Path.Combine(dir, "sub", "tour.gpx");
-                Assert.True(ops.CopyFile(source, copy, false, false));
+                Assert.True(bool.Parse(ops.CopyFile(source, copy, false, false)));
                 Assert.True(File.Exists(source));
-                Assert.False(ops.CopyFile(source, copy, false, false));
+                Assert.False(bool.Parse(ops.CopyFile(source, copy, false, false)));
 
                 string moved = Path.Combine(dir, "moved.gpx");
-                Assert.True(ops.CopyFile(copy, moved, true, false));
+                Assert.True(bool.Parse(ops.CopyFile(copy, moved, true, false)));
                 Assert.False(File.Exists(copy));
 
                 ops.DeleteToTrashbin(moved);

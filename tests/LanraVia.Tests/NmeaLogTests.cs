@@ -29,7 +29,7 @@ namespace LanraVia.Tests
             Assert.Equal(48.1173, points[0].Lat, 4);
             Assert.Equal(11.5167, points[0].Lon, 4);
             Assert.Equal(546.0, points[0].Alt);
-            Assert.Equal(22.4 * 0.514444, points[0].Speed, 3);
+            Assert.Equal(22.4 * 1.852, points[0].Speed, 3);
             Assert.Equal(84.4, points[0].Course);
             Assert.Equal(new System.DateTime(1994, 3, 23, 12, 35, 19, System.DateTimeKind.Utc), points[0].Datetime.ToUniversalTime());
             Assert.Equal(-33.8688, points[1].Lat, 4);

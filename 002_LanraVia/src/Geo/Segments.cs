@@ -118,25 +118,6 @@ namespace LanraVia.Geo
             point.Lon = at.Lon + (other == null ? 0 : f * (other.Lon - at.Lon));
         }
 
-        /// <summary>All points of all segments as one segment.</summary>
-        /// <summary>
-        /// The number of points of all segments.
-        /// </summary>
-        public int CountPoints => this.Sum(s => s.Count);
-
-        /// <summary>
-        /// The point with this index, counted over all segments; null past the end.
-        /// </summary>
-        public IMarkPoint GetPoint(int index)
-        {
-            foreach (var segment in this)
-            {
-                if (index < segment.Count) return index >= 0 ? segment[index] : null;
-                index -= segment.Count;
-            }
-            return null;
-        }
-
         /// <summary>
         /// Index (over all segments) of the first point within delta degrees of c; -1 when none is.
         /// </summary>

@@ -65,7 +65,7 @@ namespace LanraVia.Gps
 
         /// <summary>
         /// Reads a log of NMEA sentences into a track named name: each RMC sentence with a valid
-        /// fix gives a point (time, position, speed in m/s, course), a GGA sentence its altitude.
+        /// fix gives a point (time, position, speed in km/h, course), a GGA sentence its altitude.
         /// Null when the log holds no position.
         /// </summary>
         public static TrackEx Import(Stream stream, string name)
@@ -85,7 +85,7 @@ namespace LanraVia.Gps
                     var time = DateTime.ParseExact(f[9] + f[1].Split('.')[0], "ddMMyyHHmmss", CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal);
                     last = new Trackpoint
                     {
-                        Coordinate = new Coordinate(Degrees(f[3], f[4]), Degrees(f[5], f[6]), 0, Number(f[8]), Number(f[7]) * 0.514444, time),
+                        Coordinate = new Coordinate(Degrees(f[3], f[4]), Degrees(f[5], f[6]), 0, Number(f[8]), Number(f[7]) * 1.852, time),
                         Fp = segment.Count == 0
                     };
                     segment.Add(last);
