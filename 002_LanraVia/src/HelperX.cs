@@ -182,6 +182,20 @@ namespace LanraVia
             return System.IO.Path.GetFileNameWithoutExtension((path ?? "").TrimEnd('\\', '/'));
         }
 
+        /// <summary>The file name with the date and time put before its extension: "a_20240131_120000.gpx".</summary>
+        public static string AddNowToFilename(string filename)
+        {
+            return System.IO.Path.GetFileNameWithoutExtension(filename) + "_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + System.IO.Path.GetExtension(filename);
+        }
+
+        /// <summary>The text made fit for a file name: characters a file name cannot hold become '_'.</summary>
+        public static string ProperFilename(string name)
+        {
+            foreach (var c in System.IO.Path.GetInvalidFileNameChars())
+                name = name.Replace(c, '_');
+            return name;
+        }
+
         /// <summary>A date as text: for a file name (year-month-day) or in the current culture's short form.</summary>
         public static string DateToString(DateTime date, bool forfilename)
         {

@@ -335,7 +335,7 @@ namespace BelviVo.Import
                 else if (ext == GetString(26202))
                 {
                     var importer = new PackageImporter();
-                    await importer.ImportPackage(file, _reportProgress, null, null, false);
+                    await importer.ImportAsync(file, _reportProgress, null, null, false);
                     ImportedMarks = importer.Imported;
                 }
                 else if (ext == GetString(43444))

@@ -92,7 +92,7 @@ namespace BelviVo.Import
                     // Each package is written to a temp file for the importer and deleted after
                     // its import.
                     string file = fe.WriteBytesToFile(QvxApp.TempDir);
-                    if (await imp.ImportPackage(file, report.AppendSummaryLine, null, null, true))
+                    if (await imp.ImportAsync(file, report.AppendSummaryLine, null, null, true))
                         imported = true;
                     File.Delete(file);
                 }
