@@ -433,11 +433,11 @@ namespace LanraVia.Xml
 
             foreach (var el in extension.Any)
             {
-                if (el.Name?.LocalName == "ShapingPointExtension")
+                if (el.Name?.LocalName == "ShapingPoint")
                 {
                     //we have found Garmin's shaping point marker - may it be helpful
                 }
-                else if (el.Name?.LocalName == "ViaPointExtension")
+                else if (el.Name?.LocalName == "ViaPoint")
                 {
                     DbHelper.SetIntermediatePoint(rwp);
                 }
