@@ -55,7 +55,6 @@ namespace LanraVia.Db
         public bool IsTracks => IsAll(EnumsConsts.eDatatypes.Track);
         public bool IsWaypoints => IsAll(EnumsConsts.eDatatypes.Waypoint);
         public bool IsRoutes => IsAll(EnumsConsts.eDatatypes.Route);
-        public bool IsWaypoints => IsAll(EnumsConsts.eDatatypes.Waypoint);
         public bool IsDbs => IsAll(EnumsConsts.eDatatypes.Database);
         public bool IsFolders => IsAll(EnumsConsts.eDatatypes.Folder);
         public bool IsConnection => IsAll(EnumsConsts.eDatatypes.Connection);
