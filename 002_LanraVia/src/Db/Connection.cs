@@ -8,6 +8,28 @@ namespace LanraVia.Db
     /// </summary>
     public class Connection : IMark
     {
+        public Connection()
+        {
+        }
+
+        /// <summary>A connection of the tree itself (as the device list), not one the user stored.</summary>
+        public Connection(bool asRoot, EnumsConsts.eDatatypes datatype)
+        {
+            Internal = asRoot;
+            Datatype = datatype;
+        }
+
+        /// <summary>True for the tree's own connections, which cannot be removed.</summary>
+        [Ignore]
+        public bool Internal { get; set; }
+
+        /// <summary>What the tree's own connections list.</summary>
+        [Ignore]
+        public EnumsConsts.eDatatypes Datatype { get; set; }
+
+        [Ignore]
+        public bool IsCloudOrFtp => Connectiontype == ConnectionType.Cloud || Connectiontype == ConnectionType.FTP;
+
         [PrimaryKey, AutoIncrement]
         public int Id { get; set; }
         [Indexed]

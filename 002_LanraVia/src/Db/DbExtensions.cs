@@ -8,6 +8,12 @@ namespace LanraVia.Db
     /// <summary>Ids and comparisons of marks.</summary>
     public static class DbExtensions
     {
+        /// <summary>The stored connection of a tree item: its own mark, or the connection whose root folder it is.</summary>
+        public static Connection Connection(this IMarkEx markex) => markex?.Mark as Connection ?? (markex?.Mark as FolderItem)?.Connection;
+
+        /// <summary>True when the mark is the file of one of the program's standard databases.</summary>
+        public static bool IsStandardDb(IMark mark) => (mark as FileItem)?.IsStandardDb ?? false;
+
         static int _nextId;
         static readonly Random _random = new Random();
 

@@ -1,4 +1,5 @@
 using System;
+using LanraVia.Files;
 
 namespace LanraVia.Db
 {
@@ -6,8 +7,26 @@ namespace LanraVia.Db
     /// A database file (local, or of a device or cloud) as a record of the explorer; Source is its
     /// path. It is not stored.
     /// </summary>
-    public class FileItem : IMark
+    public class FileItem : IMark, IMarkFileProperties
     {
+        public FileItem()
+        {
+        }
+
+        /// <summary>A file of a cloud or FTP connection, reached through its provider.</summary>
+        public FileItem(FileProperties properties, IExternalDataProvider provider)
+        {
+            Properties = properties;
+            Name = properties?.Name;
+            ExternalDataProvider = provider;
+        }
+
+        /// <summary>Size, date and read-only flag of the file.</summary>
+        public FileProperties Properties { get; set; }
+
+        /// <summary>True for one of the program's own standard databases.</summary>
+        public bool IsStandardDb { get; set; }
+
         public int Id { get; set; }
         public int IdCat { get; set; }
         public bool Deleted { get; set; }

@@ -6,7 +6,7 @@ namespace LanraVia.Db
     /// A folder of the file system as a record of the explorer; Source is its path. It is not
     /// stored.
     /// </summary>
-    public class FolderItem : IMark
+    public class FolderItem : IMark, IMarkFileProperties
     {
         public int Id { get; set; }
         public int IdCat { get; set; }
@@ -27,6 +27,12 @@ namespace LanraVia.Db
         public IMark Clone => (FolderItem)MemberwiseClone();
         public Links Links { get => Links.Create(LinksXml); set => LinksXml = value?.ToXml(); }
         public string LinksXml { get; set; }
+
+        /// <summary>Date and read-only flag of the folder.</summary>
+        public LanraVia.Files.FileProperties Properties { get; set; }
+
+        /// <summary>The stored connection whose root this folder is; null for the folders below it.</summary>
+        public Connection Connection { get; set; }
 
         public override string ToString() => Name;
     }

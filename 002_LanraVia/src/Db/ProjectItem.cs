@@ -51,6 +51,12 @@ namespace LanraVia.Db
         public Links Links { get => Links.Create(LinksXml); set => LinksXml = value?.ToXml(); }
         public string LinksXml { get; set; }
 
+        /// <summary>The condition that finds a project's items in a query, with the project's Id for {0}.</summary>
+        public const string CursorWhere = "where IdParent = {0}";
+
+        /// <summary>A project's items are listed in their own order.</summary>
+        public const string CursorOrder = "Pos";
+
         public string RelativeUid { get; set; }
         public int MapwindowIndex { get; set; }
         public int MapPos { get; set; }

@@ -146,6 +146,18 @@ namespace LanraVia.Db
         /// <summary>True when every mark lies outside the databases: in a cloud, on FTP, in a file or on a device.</summary>
         public bool IsCloudOrFtpOrFile => Count > 0 && this.All(m => m.ExternalDataProvider() != null);
 
+        /// <summary>True when every mark is a stored cloud or FTP connection.</summary>
+        public bool IsCloudOrFtp => Count > 0 && this.All(m => m.Connection()?.IsCloudOrFtp ?? false);
+
+        /// <summary>True when every mark is a device that holds the program's own databases.</summary>
+        public bool IsQVMA => Count > 0 && this.All(m => m.ExternalDataProvider()?.Capabilities.HasFlag(Capabilities.Vma) ?? false);
+
+        /// <summary>True when the first mark lies in an open database.</summary>
+        public bool HasProperViewmodel => MarkExFirstItem?.Viewmodel != null && !MarkExFirstItem.Viewmodel.IsDisposed;
+
+        /// <summary>The databases of the marks, each once.</summary>
+        public IEnumerable<ViewModel> DistinctViewmodels => this.Select(m => m.Viewmodel).Where(v => v != null).Distinct();
+
         /// <summary>True when the first mark's place outside the databases lets it be downloaded.</summary>
         public bool CanDownload => MarkExFirstItem?.ExternalDataProvider()?.CanDownload() ?? false;
 

@@ -242,6 +242,8 @@ namespace LanraVia.Geo
 
         #region speeds
         private static string SpeedUnit => IsNautical ? "kn" : IsImperial ? "mph" : "km/h";
+
+        public static string UnitStringSpeed() => SpeedUnit;
         private static double FromKmh(double kmh) => IsNautical ? kmh / 1.852 : IsImperial ? kmh / 1.609344 : kmh;
 
         public static string ToStringSpeed(double kmh, bool nounit = false, bool exact = false)

@@ -93,7 +93,7 @@ namespace BelviVo.UI.Xplorer
 
 				// sort
 				if (_sortColumn != null)
-					ret = _sortColumn.Sort(ret).ToList();
+					ret = _sortColumn.SortItems(ret).ToList();
 
 				// filter
 				if (!string.IsNullOrEmpty(QueryFilter))

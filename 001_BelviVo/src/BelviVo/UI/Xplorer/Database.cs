@@ -51,6 +51,14 @@ namespace BelviVo.UI.Xplorer
 
 		private FileItem _fileItem;
 
+		public Database(FileItem item) : base(new FileEx(item, null, QvxApp.DatabaseFactory))
+		{
+			_fileItem = item;
+			Datatype = EnumsConsts.eDatatypes.Database;
+			CanHaveTreeChildren = true;
+			RebuildChildren();
+		}
+
 		protected override Image Icon
 		{
 			get
@@ -149,7 +157,7 @@ namespace BelviVo.UI.Xplorer
 				}
 				if (_sortColumn != null)
 				{
-					source = _sortColumn.JustSortBy(source);
+					source = _sortColumn.SortItems(source);
 				}
 				// The name filter runs after sorting, and the sorted order is kept.
 				if (!string.IsNullOrEmpty(QueryFilter))

@@ -10,6 +10,7 @@ namespace BelviVo.UI.Xplorer
         Loaded,
         Open,
         Closed,
+        Missing,
         Error,
         Connected,
         DisConnected

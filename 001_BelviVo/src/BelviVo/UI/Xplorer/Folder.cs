@@ -1,4 +1,5 @@
 using LanraVia;
+using Eto.Forms;
 using LanraVia.Db;
 using LanraVia.Files;
 using BelviVo.Database;
@@ -18,6 +19,15 @@ namespace BelviVo.UI.Xplorer
     {
         FolderItem _folderItem;
         bool _folderFound;
+
+        public Folder(FolderItem item) : base(new FolderEx(item, QvxApp.DatabaseFactory))
+        {
+            _folderItem = item;
+            _folderFound = Directory.Exists(item.Source);
+            Datatype = EnumsConsts.eDatatypes.Folder;
+            CanHaveTreeChildren = true;
+            RebuildChildren();
+        }
 
         public override string SortKey
         {
@@ -53,12 +63,12 @@ namespace BelviVo.UI.Xplorer
             Children.Clear();
             foreach (ListPresenterGridItem m in cur)
             {
-                // Items whose Source ends in ".log" become Database nodes; all others must carry a
-                // FolderItem mark for the cast.
-                if (m.Mark.Source.EndsWith(".log")) Children.Add(new Database((FileItem)m.Mark));
+                // Database files become Database nodes; all others must carry a FolderItem mark for
+                // the cast.
+                if (m.Mark is FileItem) Children.Add(new Database((FileItem)m.Mark));
                 else Children.Add(new Folder((FolderItem)m.Mark));
             }
-            Children.Sort((x, y) => string.Compare((x as ITreeItemsSort).InternalSortName, (y as ITreeItemsSort).InternalSortName, StringComparison.CurrentCultureIgnoreCase));
+            Children.Sort((ITreeGridItem x, ITreeGridItem y) => string.Compare((x as ITreeItemsSort).InternalSortName, (y as ITreeItemsSort).InternalSortName, StringComparison.CurrentCultureIgnoreCase));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -108,7 +118,7 @@ namespace BelviVo.UI.Xplorer
                 }
 
                 // Sorting runs before filtering, and the filter keeps that order.
-                if (_sortColumn != null) allitems = _sortColumn.Sort(allitems).ToList();
+                if (_sortColumn != null) allitems = _sortColumn.SortItems(allitems).ToList();
 
                 if (!string.IsNullOrEmpty(QueryFilter))
                 {

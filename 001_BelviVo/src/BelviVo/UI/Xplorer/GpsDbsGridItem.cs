@@ -14,6 +14,13 @@ namespace BelviVo.UI.Xplorer
     {
         private GpsDevice _device;
 
+        public GpsDbsGridItem(GpsDevice device) : base(new ConnectionEx(device))
+        {
+            _device = device;
+            CanHaveTreeChildren = true;
+            RebuildChildren();
+        }
+
         public override string SortKey =>
             $"0{_device.GetType().Name}";
 
@@ -48,9 +55,9 @@ namespace BelviVo.UI.Xplorer
                 {
                     // Prepare rows
                     Busy = true;
-                    var l = (await _device.Gps.Receive()).Select(m => (IMark) m.Mark);
+                    var l = (await _device.ExternalDataProvider.Receive()).Select(m => (IMark) m.Mark);
                     if (_sortColumn != null)
-                        l = _sortColumn.Sort(l).ToList();
+                        l = _sortColumn.SortItems(l).ToList();
                     // Filtering runs after sorting, so the order that was set by the sort column
                     // is kept.
                     if (!string.IsNullOrEmpty(QueryFilter))

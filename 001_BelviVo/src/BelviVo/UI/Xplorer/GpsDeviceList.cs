@@ -72,7 +72,7 @@ namespace BelviVo.UI.Xplorer
                     try
                     {
                         var student = (LanraVia.Db.GpsDevice)st.Mark;
-                        if (student.Gps.Capabilities.HasFlag(Capabilities.Vma))
+                        if (student.ExternalDataProvider.Capabilities.HasFlag(Capabilities.Vma))
                         {
                             var userRecordsMarks = new GpsDbsGridItem(student);
                             QvxApp.ConnectionManager.AddTreeItem(userRecordsMarks);

@@ -19,6 +19,13 @@ namespace BelviVo.UI.Xplorer
         private GpsDevice _device;
         private List<Categorie> _cats;
         private EnumsConsts.eDatatypes _dt;
+
+        public GpsMarksGridItem(GpsDevice device) : base(new ConnectionEx(device))
+        {
+            _device = device;
+            CanHaveTreeChildren = true;
+            RebuildChildren();
+        }
         protected override Image Icon => (Image)IconFactory.GetXplorerBitmap(StringResources.aJl2(25322));
 
         protected override async Task AddChildren()
@@ -33,7 +40,7 @@ namespace BelviVo.UI.Xplorer
                 return;
             foreach (Categorie categorie in _cats)
             {
-                Children.Add(new Table(new CatEx(categorie, ((IGpsDataProvider)_device.Gps).DataAsTempViewmodel)));
+                Children.Add(new Table(new CatEx(categorie, ((IGpsDataProvider)_device.ExternalDataProvider).DataAsTempViewmodel)));
             }
         }
 
@@ -56,7 +63,7 @@ namespace BelviVo.UI.Xplorer
         {
             if (!QvxApp.AccountManager.ApplySearchTarget(LicenseFeature.GpsSendReceive))
                 return;
-            IGpsDataProvider gps = (IGpsDataProvider)_device.Gps;
+            IGpsDataProvider gps = (IGpsDataProvider)_device.ExternalDataProvider;
             // Marks are received only once: a temp viewmodel from an earlier tree load or a cursor
             // already built ends the call, so later expansions reuse them.
             if (gps.DataAsTempViewmodel != null || Busy || _cursor != null)
@@ -65,7 +72,7 @@ namespace BelviVo.UI.Xplorer
             {
                 Busy = true;
                 _cats?.Clear();
-                List<IMarkEx> marks = await ((IExternalDataProvider)_device.Gps).Receive();
+                List<IMarkEx> marks = await ((IExternalDataProvider)_device.ExternalDataProvider).Receive();
                 if (marks != null && marks.Count > 0)
                 {
                     if (CanHaveTreeChildren)
@@ -110,7 +117,7 @@ namespace BelviVo.UI.Xplorer
 
         private Database.CatListItem CreateCatListItem(Categorie category)
         {
-            return new Database.CatListItem(category, ((IGpsDataProvider)_device.Gps).DataAsTempViewmodel);
+            return new Database.CatListItem(category, ((IGpsDataProvider)_device.ExternalDataProvider).DataAsTempViewmodel);
         }
     }
 }

@@ -12,7 +12,7 @@ namespace BelviVo.UI.Xplorer
 {
     public partial class ListControl : Panel, IDragDrop
     {
-        async Task SelectInList(ListPresenterTreeItem treeitem, IMarkEx selectinlist)
+        internal async Task SelectInList(ListPresenterTreeItem treeitem, IMarkEx selectinlist)
         {
             var context = new SelectionContext();
             context.Owner = this;

@@ -414,7 +414,7 @@ namespace BelviVo.UI.Xplorer
             if (_extra != null)
                 _extra.ContextmenuOpening(_content.Items, somenode);
 
-            var mp = QvxApp.MapsManager.ActiveInstance?._mapControlQvm3.PerformCommand(MapHelpers.Commands.GetMapControlExOnThisMap) as SylaNor.Maps.IMapControlQvx1;
+            var mp = QvxApp.MapsManager.ActiveInstance?._mapControlQvm3.PerformCommand(MapHelpers.Commands.GetIMapControlLanravia1) as SylaNor.Maps.IMapControlQvx1;
             // The map part works from the command manager's selection, not from this list's own.
             mp?.DrawInMap.BuildContextMenu(_content.Items, QvxApp.CommandManager.Selection.MarkFirstItem, true, true);
 

@@ -103,6 +103,11 @@ namespace BelviVo.UI.Xplorer
             }
         }
 
+        /// <summary>
+        /// The prefix of the property names that the explorer's text columns bind to (FirstRowKm...).
+        /// </summary>
+        public const string FirstRow = nameof(FirstRow);
+
         public UID Uid {
             get {
                 return UID.Create(MarkEx);

@@ -18,6 +18,12 @@ namespace BelviVo.UI.Xplorer
 		IPoiSource _poiSource;
 		ConcurrentList<QueryCursor> _jobs;
 
+		public PoiRecordTreeitem(MapEx map) : base(map)
+		{
+			_poiSource = PoiManager.Create(map.Mark as MapItem);
+			_jobs = new ConcurrentList<QueryCursor>();
+		}
+
 		public override IMarkEx GetSelectedAsMarkex(IMark mark)
 		{
 			mark = _poiSource.ToWp(mark);

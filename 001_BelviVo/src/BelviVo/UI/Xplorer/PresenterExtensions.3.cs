@@ -1,6 +1,7 @@
 using System;
 using Eto.Forms;
 using Eto.Drawing;
+using LanraVia.Db;
 using LanraVia.Db.Statistic;
 using LanraVia.Localization;
 

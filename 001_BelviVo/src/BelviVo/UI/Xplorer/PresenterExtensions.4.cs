@@ -197,7 +197,7 @@ namespace BelviVo.UI.Xplorer
 				ParameterExpression pe1 = Expression.Parameter(typeof(IGridItemMark), "m");
 				MemberExpression me4 = Expression.Property(Expression.TypeAs(Expression.Property(pe1, "Mark"), typeof(IMarkPoint)), "TotalSeconds");
 				var ibDouble = Binding.Property<IGridItemMark, double>(Expression.Lambda<Func<IGridItemMark, double>>(me4, pe1))
-					.Convert(d => FcString.SecondsToString(d));
+					.Convert(d => TimeExtension.FormatTimeHMS(d));
 
 				tbcMarkType.Binding = ibDouble;
 

@@ -173,7 +173,7 @@ namespace BelviVo.UI.Xplorer
 
 
                 // Rows whose Mark is not a ProjectItem bind null and stay blank.
-                result.DataCell = new TextBoxCell() { Binding = Binding.Property<ListPresenterGridItem, ProjectItem>(x => x.Mark as ProjectItem).Convert(proj => proj?.MapPos), VerticalAlignment = Eto.Forms.VerticalAlignment.Center, TextAlignment = TextAlignment.Center };
+                result.DataCell = new TextBoxCell() { Binding = Binding.Property<ListPresenterGridItem, ProjectItem>(x => x.Mark as ProjectItem).Convert(proj => proj?.MapPos.ToString()), VerticalAlignment = Eto.Forms.VerticalAlignment.Center, TextAlignment = TextAlignment.Center };
 
                 result.ID = Imaging.StringResources.GetString(41716);
 
@@ -345,38 +345,6 @@ namespace BelviVo.UI.Xplorer
 
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        async static public Task<ListPresenterItem> FindItemAsync(this object startitem, object uid, bool only_expanded_node, object parent)
-        {
-            ListPresenterItem finditem = null;
-
-            // The whole tree is flattened and searched on a thread-pool thread; the first node
-            // whose UId equals uid wins, and uid must hold a UID or the cast throws.
-            await Task.Run(() =>
-              {
-
-                  List<ListPresenterItem> allnodes = startitem.GetAllItems();
-                  finditem = allnodes.Find(item => item.UId == (UID)uid);
-              });
-
-
-            // When nothing matched and a parent presenter is given, startitem is rebuilt through
-            // the presenter; the rebuilt result is discarded and the search is not repeated.
-            if (parent != null && finditem == null && startitem != null)
-            {
-                _ = await ((ListPresenter)parent).BuildListPresenterItem_async((ListPresenterItem)startitem, null);
-            }
-
-
-            // With only_expanded_node set, a failed search falls back to startitem itself, so the
-            // caller gets a node rather than null whenever startitem is not null.
-            if (only_expanded_node && finditem == null && startitem != null)
-            {
-                finditem = (ListPresenterItem)startitem;
-            }
-
-            return finditem;
-        }
 
 
         /// <summary>
@@ -525,6 +493,12 @@ namespace BelviVo.UI.Xplorer
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
+        static internal object ConcatStrings(object first, object second, object third)
+        {
+            return string.Concat((string)first, (string)second, (string)third);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
         static internal void SetTextAlignment(object cell, TextAlignment alignment)
         {
             ((TextBoxCell)cell).TextAlignment = alignment;
@@ -534,6 +508,110 @@ namespace BelviVo.UI.Xplorer
         static internal object GetParameterAltLabel()
         {
             return AppResources.ParameterAlt;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static internal object GetLinksLabel()
+        {
+            return AppResources.Links;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static internal object GetParameterDateLabel()
+        {
+            return AppResources.ParameterDate;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static internal object GetParameterTimeLabel()
+        {
+            return AppResources.ParameterTime;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static internal object GetDeletedAtLabel()
+        {
+            return AppResources.TextDeletedAt;
+        }
+
+        /// <summary>
+        /// The header of the column of the date a record was last changed.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static internal object GetModifiedLabel()
+        {
+            return AppResources.ParameterDate;
+        }
+
+        /// <summary>
+        /// Eto's text cells have no wrapping of their own; every column is built with wrap off.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static internal void SetTextWrap(object cell, bool wrap)
+        {
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static internal object GetRecordCreatedLabel()
+        {
+            return AppResources.TextRecordCreated;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static internal object GetMapScaleLabel()
+        {
+            return AppResources.MapScale;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static internal object GetTextLengthLabel()
+        {
+            return AppResources.TextLength;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static internal object GetTextDurationLabel()
+        {
+            return AppResources.TextDuration;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static internal object GetTextDbLabel()
+        {
+            return AppResources.TextDbDb;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static internal void SetColumnEditable(object column, bool editable)
+        {
+            ((GridColumn)column).Editable = editable;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static internal bool IsNullOrEmptyString(object text)
+        {
+            return string.IsNullOrEmpty((string)text);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static internal void SetWidgetStyle(object widget, object style)
+        {
+            ((Eto.Widget)widget).Style = (string)style;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static internal void SetFileItemName(object fileitem, object name)
+        {
+            ((FileItem)fileitem).Name = (string)name;
+        }
+
+        /// <summary>
+        /// The database column a column sorts by; null for a column that is no PresenterGridColumn.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static public string SqlColumnName(this GridColumn column)
+        {
+            return (column as PresenterGridColumn)?.SortColumn;
         }
     }
 }

@@ -76,6 +76,9 @@ namespace BelviVo.UI.Xplorer
 
 			public string SortColumn { get; set; }
 
+			/// <summary>The unit the column's values are given in.</summary>
+			public string UnitName { get; set; }
+
 			public bool SqlCollateNocase { get; set; } = false;
 
 			public string BuildSortLabel()

@@ -8,6 +8,7 @@ using LanraVia.Db.Statistic;
 using ListPresenterItem = BelviVo.UI.Xplorer.ListPresenterItem;
 using qv=LanraVia.Db;
 using QvLoc;
+using LanraVia.Localization;
 using System.Runtime.CompilerServices;
 
 namespace BelviVo.UI.Xplorer
@@ -107,7 +108,7 @@ namespace BelviVo.UI.Xplorer
                 {
                     DataCell = new TextBoxCell(Imaging.StringResources.GetString(40108)) { VerticalAlignment = VerticalAlignment.Center },
                     HeaderText = LanraVia.Localization.AppResources.Comment,
-                    SortColumn = nameof(qv.IMarkEx.Comment),
+                    SortColumn = nameof(qv.IMark.Info),
                     SqlCollateNocase = true
                 };
             } }
@@ -241,7 +242,7 @@ namespace BelviVo.UI.Xplorer
             {
                 DataCell = new TextBoxCell
                 {
-                    Binding = Binding.Property(((IGridItemMark m) => (m.Mark as IStatistic).DurationSeconds)).Convert(i => i.ToDurationString()),
+                    Binding = Binding.Property(((IGridItemMark m) => (m.Mark as IStatistic).DurationSeconds)).Convert(i => TimeExtension.FormatTimeHMS(i)),
                     TextAlignment = TextAlignment.Right,
                     VerticalAlignment = VerticalAlignment.Center
                 },

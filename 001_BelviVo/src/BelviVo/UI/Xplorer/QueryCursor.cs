@@ -137,7 +137,7 @@ namespace BelviVo.UI.Xplorer
                 {
                     #region set cursor with no condition
                     Count = _conn.GetCounts(tablename);
-                    sql += " LIMIT 0, " + tablename + ".rowid";
+                    sql += " LIMIT ?, ?";
                     GetListItemAt = new Func<int, ListPresenterGridItem>(overall_index =>
                     {
                         ListPresenterGridItem row;
@@ -188,7 +188,7 @@ namespace BelviVo.UI.Xplorer
                         return null;
                     });
                     string tmpsql = sql;
-                    if (!string.IsNullOrEmpty(where)) tmpsql += " WHERE " + where;
+                    if (!string.IsNullOrEmpty(where)) tmpsql += " " + where;
                     if (!string.IsNullOrEmpty(order)) tmpsql += " ORDER BY " + order;
 
                     // init progress rpt

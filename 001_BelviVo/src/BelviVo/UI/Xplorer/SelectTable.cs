@@ -26,7 +26,7 @@ public class SelectTable
 		model.dialog = null;
 		TreeGridItemCollection items = new TreeGridItemCollection();
 		TreeGridItem selectedItem = null;
-		List<ViewModel> viewModels = await QvxApp.ConnectionManager.Mg8(QvxApp.DatabaseFactory.StandardDb(DefaultDbs.DbType.geodb));
+		List<ViewModel> viewModels = await QvxApp.ConnectionManager.FindConnectionsAsync(QvxApp.DatabaseFactory.StandardDb(DefaultDbs.DbType.MyData));
 		foreach (ViewModel viewModel in viewModels)
 		{
 			List<Categorie> categories = viewModel.GetCategories(model.selection.Datatype);
@@ -117,7 +117,7 @@ public class SelectTable
 			{
 				return;
 			}
-			activeXplorer.W5I(mark);
+			activeXplorer.ApplyMarkAndExecute(mark);
 		}
 	}
 }
