@@ -1,5 +1,4 @@
 using System;
-using LanraVia.Files;
 
 namespace LanraVia.Db
 {
@@ -13,16 +12,17 @@ namespace LanraVia.Db
         {
         }
 
-        /// <summary>A file of a cloud or FTP connection, reached through its provider.</summary>
-        public FileItem(FileProperties properties, IExternalDataProvider provider)
+        /// <summary>A file of a device or cloud, as its listing gives it.</summary>
+        public FileItem(Files.FileProperties properties, IExternalDataProvider provider)
         {
             Properties = properties;
-            Name = properties?.Name;
             ExternalDataProvider = provider;
+            Name = properties.Name;
+            Datetime = properties.LastTimeWriteUtc;
         }
 
-        /// <summary>Size, date and read-only flag of the file.</summary>
-        public FileProperties Properties { get; set; }
+        /// <summary>Name, time and size of the file as its folder, device or cloud lists it.</summary>
+        public Files.FileProperties Properties { get; set; }
 
         /// <summary>True for one of the program's own standard databases.</summary>
         public bool IsStandardDb { get; set; }

@@ -53,6 +53,7 @@ namespace LanraVia.Db
         bool IsAll(EnumsConsts.eDatatypes datatype) => Count > 0 && IsAllSameDatatype && Datatype == datatype;
 
         public bool IsTracks => IsAll(EnumsConsts.eDatatypes.Track);
+        public bool IsWaypoints => IsAll(EnumsConsts.eDatatypes.Waypoint);
         public bool IsRoutes => IsAll(EnumsConsts.eDatatypes.Route);
         public bool IsWaypoints => IsAll(EnumsConsts.eDatatypes.Waypoint);
         public bool IsDbs => IsAll(EnumsConsts.eDatatypes.Database);
@@ -126,7 +127,8 @@ namespace LanraVia.Db
                     fileoperations.DeleteToTrashbin(m.Mark.Source);
                 }
                 else if (m.Viewmodel != null)
-                    ok &= m.Viewmodel.DeleteItem(m.Mark, deletemode) > 0;
+                    // a mark only flagged as deleted keeps its Id, so Restore can take it back
+                    ok &= (deletemode == DeleteMode.MarkAsDeleted ? m.Viewmodel.DeleteItemKeepId(m.Mark, deletemode) : m.Viewmodel.DeleteItem(m.Mark, deletemode)) > 0;
                 else
                     ok = false;
             }

@@ -121,6 +121,46 @@ namespace LanraVia.Geo
             return -1;
         }
 
+        /// <summary>
+        /// Index of the first point within delta (degrees, on each axis) of c; -1 when none is.
+        /// </summary>
+        public int HitPoint(Coordinate c, double delta)
+        {
+            return FindIndex(p => Math.Abs(p.Lat - c.Latitude) <= delta && Math.Abs(p.Lon - c.Longitude) <= delta);
+        }
+
+        /// <summary>
+        /// The line cut into pieces of the given length in degrees, from its start; the last
+        /// piece ends at the last point.
+        /// </summary>
+        public List<Tuple<Coordinate, Coordinate>> SubDivideDegree(double step)
+        {
+            var pieces = new List<Tuple<Coordinate, Coordinate>>();
+            if (Count < 2 || step <= 0)
+                return pieces;
+            Coordinate from = this[0].Coordinate;
+            double left = step;
+            for (int i = 1; i < Count; i++)
+            {
+                Coordinate a = this[i - 1].Coordinate, b = this[i].Coordinate;
+                double len = Math.Sqrt((b.Latitude - a.Latitude) * (b.Latitude - a.Latitude) + (b.Longitude - a.Longitude) * (b.Longitude - a.Longitude));
+                double done = 0;
+                while (len - done >= left)
+                {
+                    done += left;
+                    var to = Coordinate.Interpolate(a, b, done / len);
+                    pieces.Add(Tuple.Create(from, to));
+                    from = to;
+                    left = step;
+                }
+                left -= len - done;
+            }
+            var last = this[Count - 1].Coordinate;
+            if (from.Latitude != last.Latitude || from.Longitude != last.Longitude)
+                pieces.Add(Tuple.Create(from, last));
+            return pieces;
+        }
+
         /// <summary>Sets each point's distance from the start (TotalMeters) and its course to the next point.</summary>
         public void RecalcDistanceCourse()
         {
@@ -187,6 +227,30 @@ namespace LanraVia.Geo
                 while (next < stops.Count && stops[next] < i) next++;
                 _trpIdx2RwpIdx.Add(next < stops.Count ? next : -1);
             }
+        }
+
+        /// <summary>
+        /// For each point, the number (from 1) of the last of the route points reached at or before
+        /// it, each route point placed at its nearest point after the one before.
+        /// </summary>
+        public List<int> GetTrpIdx2RwpIdx(List<RouteWaypoint> rwps)
+        {
+            var stops = new List<int>();
+            int from = 0;
+            foreach (var rwp in rwps)
+            {
+                int idx = ClosestPoint(rwp.Coordinate, out _, from);
+                stops.Add(idx < 0 ? Count - 1 : idx);
+                if (idx > 0) from = idx;
+            }
+            var map = new List<int>(Count);
+            int reached = 0;
+            for (int i = 0; i < Count; i++)
+            {
+                while (reached < stops.Count && stops[reached] <= i) reached++;
+                map.Add(Math.Max(reached, 1));
+            }
+            return map;
         }
 
         /// <summary>Index of the route point that comes next after the point trpidx; -1 when unknown.</summary>

@@ -83,10 +83,11 @@ namespace SylaNor.Maps
       /// </summary>
       public static bool IsInternalLayer(IMark a, InternalLayer layer) { return HelperX.IsFlagSet(a.Flags, (int) layer); }
       /// <summary>
-      /// The program's own marks and layers in a map (BIT31): the markers above and the internal
-      /// layers.
+      /// The program's own layers and marks (BIT31 set); the user neither edits nor lists them.
       /// </summary>
       public static bool IsInternal(IMark a) { return HelperX.IsFlagSet(a.Flags, unchecked((int) 0x80000000)); }
+      public static bool IsEmptyWorld(IMark a) { return IsInternalLayer(a, InternalLayer.BaseMapLayer); }
+      public static bool IsDebugInfo(IMark a) { return IsInternalLayer(a, InternalLayer.DebugTileDataLayer); }
       /// <summary>
       /// Of the internal marks, the internal layers (their bit among BIT16..BIT23) are listed in the
       /// project manager; the markers are not.

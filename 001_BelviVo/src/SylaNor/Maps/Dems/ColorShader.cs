@@ -26,6 +26,12 @@ namespace SylaNor.Maps.Dems
             public Color Col { get { return Color.FromArgb(A, R, G, B); } }
             public byte A, R, G, B;
             public float Value;
+
+            public sColorValue(Color color, float value)
+            {
+                A = color.A; R = color.R; G = color.G; B = color.B;
+                Value = value;
+            }
         }
 
         public enum ShaderType
@@ -289,7 +295,7 @@ namespace SylaNor.Maps.Dems
 
                         if (values[ij] == noelevationvalue) //keine Höhendatum
                         {
-                            pixels[i - 1, j - 1] = RgbaColor<byte>.Transparent();
+                            pixels[i - 1, j - 1] = RgbaColor<byte>.Transparent;
                             continue;
                         }
 
@@ -352,7 +358,7 @@ namespace SylaNor.Maps.Dems
 
                         if (values[ij] == noelevationvalue) //keine Höhendatum
                         {
-                            pixels[i - 1, j - 1] = RgbaColor<byte>.Transparent();
+                            pixels[i - 1, j - 1] = RgbaColor<byte>.Transparent;
                             continue;
                         }
 
@@ -420,7 +426,7 @@ namespace SylaNor.Maps.Dems
 
                         if (values[ji] == noelevationvalue) //kein Höhenwert
                         {
-                            pixels[i - 1, j - 1] = RgbaColor<byte>.Transparent();
+                            pixels[i - 1, j - 1] = RgbaColor<byte>.Transparent;
                             continue;
                         }
 

@@ -71,7 +71,7 @@ namespace SylaNor.Maps.World
           // on that map; the menu conditions still test the calpoint selection.
           selmapsab = new Selection((selection.MarkExFirstItem as CalpointEx).ParentMap);
         }
-        QvxApp.CommandManager.LkR(selmapsab, null, SelectionCreator.WorldGlobe);
+        QvxApp.CommandManager.ApplySelectionState(selmapsab, null, SelectionCreator.WorldGlobe);
 
         var contextmenu = new ContextMenuEx();
         contextmenu.Items.Add(QvxApp.CommandManager.InfoCommand.CreateMenuItem());
@@ -140,7 +140,7 @@ namespace SylaNor.Maps.World
           TourPlanning.D9B(contextmenu.Items, target, Owner.ReportProgress);
         }
         // Built items are shown only after every conditional group has been added.
-        contextmenu.hys(null);
+        contextmenu.ShowMenu(null);
       }
     }
 
