@@ -6,7 +6,7 @@ namespace LanraVia.Db
     /// A database file (local, or of a device or cloud) as a record of the explorer; Source is its
     /// path. It is not stored.
     /// </summary>
-    public class FileItem : IMark
+    public class FileItem : IMark, IMarkFileProperties
     {
         public FileItem()
         {
@@ -23,6 +23,9 @@ namespace LanraVia.Db
 
         /// <summary>Name, time and size of the file as its folder, device or cloud lists it.</summary>
         public Files.FileProperties Properties { get; set; }
+
+        /// <summary>True for one of the program's own standard databases.</summary>
+        public bool IsStandardDb { get; set; }
 
         public int Id { get; set; }
         public int IdCat { get; set; }
