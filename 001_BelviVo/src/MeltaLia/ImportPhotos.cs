@@ -54,9 +54,9 @@ namespace MeltaLia
             // content.
             if (((IProductEdition)QvxApp.ActualVersion).HasFeature(LicenseFeature.ImportOther))
             {
-                layout = StandardLayouts.VerticalControl(toplayout,
-                    QvxApp.Settings.PhotoSettings.CreateImageControls(labelwidth), StandardLayouts.HorizontalControl(new StackLayoutItem((Control)dbnamecontrol, true)),
-                    StandardLayouts.LeftLayout(btnImport), progresspanel, new StackLayoutItem((Control)txtResults, HorizontalAlignment.Stretch, true), HorizontalAlignment.Stretch);
+                layout = StandardLayouts.CreateVerticalStack(toplayout,
+                    QvxApp.Settings.PhotoSettings.CreateImageControls(labelwidth), StandardLayouts.CreateHorizontalStack(new StackLayoutItem((Control)dbnamecontrol, true)),
+                    StandardLayouts.CreateSingleStack(btnImport), progresspanel, new StackLayoutItem((Control)txtResults, HorizontalAlignment.Stretch, true), HorizontalAlignment.Stretch);
             }
 
             // These are declared as null first so each lambda can refer to the others.
