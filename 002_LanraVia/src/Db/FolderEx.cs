@@ -20,6 +20,12 @@ namespace LanraVia.Db
             ID = DbExtensions.NewRandomID;
         }
 
+        /// <summary>A selection of the folder at this path.</summary>
+        public static Selection Create(string path, IDbOperations dboperations)
+        {
+            return new Selection(new FolderEx(new FolderItem { Source = path, Name = Path.GetFileName(path) }, dboperations));
+        }
+
         /// <summary>The folder that holds this one; null at the root of the file system.</summary>
         public FolderEx ParentFolder
         {

@@ -8,6 +8,18 @@ namespace LanraVia.Db
     /// </summary>
     public class GpsDevice : IMark
     {
+        public GpsDevice()
+        {
+        }
+
+        /// <summary>The record of a connected device; its name is the provider's.</summary>
+        public GpsDevice(IExternalDataProvider provider, string source)
+        {
+            ExternalDataProvider = provider;
+            Name = provider?.Name;
+            Source = source;
+        }
+
         [PrimaryKey, AutoIncrement]
         public int Id { get; set; }
         [Indexed]

@@ -66,6 +66,17 @@ namespace LanraVia.Db
         public bool IsSingleDrawing => IsSingle && Datatype == EnumsConsts.eDatatypes.Drawing;
         public bool IsSingleCategorie => IsSingle && IsCategories;
         public bool IsSingleMap => IsSingle && Datatype == EnumsConsts.eDatatypes.Map;
+        public bool IsSingleDatabase => IsSingle && IsDbs;
+
+        /// <summary>True when the categories hold waypoints, routes, tracks, drawings or photos.</summary>
+        public bool IsBasicDatabaseMarkCategories
+        {
+            get
+            {
+                var basic = EnumsConsts.eDatatypes.Waypoint | EnumsConsts.eDatatypes.Route | EnumsConsts.eDatatypes.Track | EnumsConsts.eDatatypes.Drawing | EnumsConsts.eDatatypes.Photo;
+                return IsCategories && (CategorieDatatype & basic) != 0;
+            }
+        }
 
         /// <summary>A single waypoint, route or track, which the navigation can lead to.</summary>
         public bool CanNavigate => IsSingle && (Datatype == EnumsConsts.eDatatypes.Waypoint || Datatype == EnumsConsts.eDatatypes.Route || Datatype == EnumsConsts.eDatatypes.Track);

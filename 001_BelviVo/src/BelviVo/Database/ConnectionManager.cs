@@ -141,9 +141,9 @@ namespace BelviVo.Database
 			{
 				var newConnection = new ConnectionEx(connection)
 				{
-					ExternalDataProvider = CloudTools.CreateCloudServices(connection.Cloudprovider, connection.Source)
+					ExternalDataProvider = (IExternalDataProvider)CloudTools.CreateCloudServices((LanraVia.Live.Cloud.Providers)connection.Cloudprovider, connection.Source)
 				};
-				newConnection.ExternalDataProvider.Name = connection.Name;
+				((LanraVia.Live.Cloud.ICloudServices)newConnection.ExternalDataProvider).Name = connection.Name;
 				_allConnections.Add(newConnection);
 				return new ConnectionTreeitem(newConnection);
 			}

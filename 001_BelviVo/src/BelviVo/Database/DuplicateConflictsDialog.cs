@@ -41,16 +41,16 @@ namespace BelviVo.Database
             solution.NewName = replacingmark.Name + StringResources.aJl2(44058);
             var newnametextbox = new NumericSettingControl<string>(QvLoc.Resources.Resources7.r1335, solution, StringResources.aJl2(44066), 0, 0, 250, false);
             // Set here as well so the starting state follows the stored action.
-            newnametextbox.Enabled = solution.Action == eAction.NewName;
+            newnametextbox.Enabled = solution.Action == eAction.RenameNewRecord;
             Action<object, object> onActionChanged =
             (s, v) =>
             {
-                newnametextbox.Enabled = solution.Action == eAction.NewName;
+                newnametextbox.Enabled = solution.Action == eAction.RenameNewRecord;
             };
             return StandardLayouts.CreateVerticalStack(
                         new Label() { Text = QvLoc.Resources.Resources7.r0468 },
                         new Label() { Text = replacingmark.Name },
-                        new EnumSettingGroupboxControl<eAction>("", solution, StringResources.aJl2(44084), new List<eAction>() { eAction.HideDuplicate, eAction.DeleteExisting, eAction.ReplaceExisting, eAction.NewName }, new List<string>() { QvLoc.Resources.Resources7.r0459, QvLoc.Resources.Resources7.r0460, QvLoc.Resources.Resources7.r0306, QvLoc.Resources.Resources7.r0471, }, null, Orientation.Vertical, onActionChanged),
+                        new EnumSettingGroupboxControl<eAction>("", solution, StringResources.aJl2(44084), new List<eAction>() { eAction.KeepExistingDiscardNewRecord, eAction.IgnoreExistingSaveAnyway, eAction.OverwriteExistingWithNewRecord, eAction.RenameNewRecord }, new List<string>() { QvLoc.Resources.Resources7.r0459, QvLoc.Resources.Resources7.r0460, QvLoc.Resources.Resources7.r0306, QvLoc.Resources.Resources7.r0471, }, null, Orientation.Vertical, onActionChanged),
                         newnametextbox,
                         new BoolSettingControl(QvLoc.Resources.Resources7.r1619, solution, StringResources.aJl2(44100), 0)
                         );

@@ -9,6 +9,7 @@ namespace LanraVia.Live.Cloud
     /// </summary>
     public interface ICloudServices
     {
+        string Name { get; set; }
         ConnectionStatus Status { get; }
         Task<bool> Connect();
         Task<List<FileProperties>> GetFiles(Subtype subtype);

@@ -15,7 +15,7 @@ namespace LanraVia.Live.OneDrive
         {
         }
 
-        public string Name => "OneDrive";
+        public string Name { get; set; } = "OneDrive";
         public ConnectionStatus Status { get; private set; } = ConnectionStatus.Disconnected;
         public string StatusText { get; private set; } = string.Empty;
         public Capabilities Capabilities => Capabilities.None;

@@ -21,6 +21,12 @@ namespace BelviVo.UI.Xplorer
     public class GpsDeviceList : ListPresenterTreeItem
     {
         private ListPresenter _ownerTree;
+
+        public GpsDeviceList(GpsDeviceListItem item, ListPresenter ownertree) : base(new GpsDeviceListEx(item))
+        {
+            _ownerTree = ownertree;
+        }
+
         private bool _hasqvma;
         private object gpslock = new object();
         public override string SortKey
@@ -41,7 +47,7 @@ namespace BelviVo.UI.Xplorer
             // providers; otherwise AddChildren would reload the old device list.
             CloseCursor();
             await AddChildren();
-            _ownerTree.UpdateItemView(this, true);
+            EtoHelper.RefreshItem(_ownerTree, this, true);
             await QvxApp.CommandManager.UpdateAfterChange(new Selection(MarkEx), null, WhatsChanging.Items);
         }
 

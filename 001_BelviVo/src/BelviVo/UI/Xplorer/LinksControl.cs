@@ -61,7 +61,7 @@ namespace BelviVo.UI.Xplorer
 			_links = _details._selection.FirstOrDefault()?.Mark.Links;
 			if (_links == null)
 			{
-				_list.ClearList();
+				_list.ReloadAll();
 				return;
 			}
 			IEnumerable<Link>? items;

@@ -54,7 +54,7 @@ namespace BelviVo.UI.Xplorer
 		{
 			if (_reportSelectionChange)
 			{
-				var list = await TreeList.AddDisplayBinary(_treeSelection);
+				SelectionChanged(sender, e);
 			}
 		}
 
@@ -66,7 +66,7 @@ namespace BelviVo.UI.Xplorer
         {
 			if (m == null)
 				return false;
-			var index=FindRowIndex(m.Source);
+			var index=FindRowIndex(m.Mark);
 			if (index < 0)
 				return false;
 			SelectRow4(index);
@@ -94,7 +94,7 @@ namespace BelviVo.UI.Xplorer
 				// item.
 				if (_list.DataStore is QueryCursor)
 				{
-					index = (_list.DataStore as QueryCursor).IndexOf(GetMarkId(item));
+					index = (_list.DataStore as QueryCursor).IndexOfMarkId(GetMarkId(item));
 				}
                 else if (_list.DataStore != null)
                 {
@@ -107,7 +107,7 @@ namespace BelviVo.UI.Xplorer
 							// The index starts at -1 and is raised before the comparison, so the
 							// first item gives 0.
 							index++;
-							if (listitem.Source.IsSame(item))
+							if (listitem.Mark.Id == item.Id)
 							{
 								found = true;
 								break;
@@ -239,7 +239,7 @@ namespace BelviVo.UI.Xplorer
 		{
 			int insertindex = -1;
 			// Files are imported into the tree selection; the item dropped on is not used.
-			BelviVo.UI.Maps.ProjectManagerControl.Instance.ActionImportFilesAdd(files, _treeSelection, insertindex);
+			await AddMarkList(files);
 		}
 
 		void AutoSizeColumns(object sender, EventArgs ev)
@@ -368,6 +368,91 @@ namespace BelviVo.UI.Xplorer
 		internal static MouseButtons GetMouseButtons(object args)
 		{
 			return ((MouseEventArgs)args).Buttons;
+		}
+
+		internal static void ClearMenuItems(object items)
+		{
+			((MenuItemCollection)items).Clear();
+		}
+
+		internal static void SetToolbarSelection(object xplorer, object selection)
+		{
+			((XplorerControlWithToolbar)xplorer).Selection = (Selection)selection;
+		}
+
+		internal static object GetXplorerManager()
+		{
+			return QvxApp.XplorerManager;
+		}
+
+		internal static object GetMapsManager()
+		{
+			return QvxApp.MapsManager;
+		}
+
+		internal static object GetMyLocationManager()
+		{
+			return QvxApp.MyLocationManager;
+		}
+
+		internal static object GetDrawInMap(object map)
+		{
+			return ((IMapControlQvx1)map).DrawInMap;
+		}
+
+		internal static object GetManagerSelection(object commandmanager)
+		{
+			return ((CommandManager)commandmanager).Selection;
+		}
+
+		internal static object GetSelectionFirstMark(object selection)
+		{
+			return ((Selection)selection).MarkFirstItem;
+		}
+
+		internal static bool IsStatusButtonEnabled(object button)
+		{
+			return ((StatusButtonEx)button).Enabled;
+		}
+
+		internal static DropAction CheckCanPaste(Selection source, Selection destination, DropAction pasteaction)
+		{
+			return CopyPasteSelections.CanPaste(source, destination, pasteaction) ? pasteaction : DropAction.None;
+		}
+
+		internal static EnumsConsts.eDatatypes GetSelectionDatatype(object selection)
+		{
+			return ((Selection)selection).CategorieDatatype;
+		}
+
+		internal static void AutoSizeGridColumns(object gridview)
+		{
+			foreach (var column in ((GridView)gridview).Columns)
+				column.AutoSize = true;
+		}
+
+		internal static void ScrollGridToRow(object gridview, int index)
+		{
+			((GridView)gridview).ScrollToRow(index);
+		}
+
+		internal static int GetMarkId(object mark)
+		{
+			return ((IMark)mark).Id;
+		}
+
+		/// <summary>
+		/// A list of the selection's marks as rows, for a list that shows a selection instead of
+		/// a table.
+		/// </summary>
+		private sealed class ListPresenterGridController : List<object>
+		{
+			public ListPresenterGridController(Selection selection)
+			{
+				if (selection != null)
+					foreach (var markex in selection)
+						Add(new ListPresenterGridItem(markex.Mark));
+			}
 		}
 
 		internal static PointF GetMouseLocation(object args)

@@ -18,11 +18,11 @@ namespace BelviVo.UI.Xplorer
                 _treeItem = treeitem;
 
                 //update filter box with the query filter of the new list
-                _textFilter.TextChanged -= OnActivatedAsync;
+                _textFilter.TextChanged -= OnFilterTextChanged;
                 // The handler is detached while the text is set, so loading the new list's filter
                 // does not fire a reload as if the user had typed it.
                 _textFilter.Text = _treeItem?.QueryFilter;
-                _textFilter.TextChanged += OnActivatedAsync;
+                _textFilter.TextChanged += OnFilterTextChanged;
                 BuildGrid();
 
                 if (_treeItem == null)

@@ -60,6 +60,33 @@ namespace BelviVo.UI.Xplorer
             }
         }
 
+        /// <summary>
+        /// A tree item that is to be shown in the list, and the mark to select in it.
+        /// </summary>
+        private sealed class SelectionContext
+        {
+            public ListControl Owner;
+            public ListPresenterTreeItem treeitem;
+            public IMarkEx selectinlist;
+
+            public void BindTreeFilter()
+            {
+                Owner.BindListtable(treeitem);
+            }
+
+            public void ApplySelectedMark()
+            {
+                Owner._list.DataStore = treeitem.ChildList;
+                Owner.TrySelectMark(selectinlist);
+            }
+
+            public void RunTreeReload()
+            {
+                Owner._list.DataStore = treeitem.ChildList;
+                Owner.SelectFirstRow();
+            }
+        }
+
         async Task<bool> SyncSelection(Selection selection)
         {
             var list = _list != null ? _list.DataStore : null;

@@ -13,7 +13,7 @@ namespace BelviVo.UI.Xplorer
     {
         internal async Task<bool> SelectWithOptionsAsync(Selection selection, Control control = null, bool keepselecteditems = false)
         {
-            var updater = new SelectionUpdater { Owner = this, keepselecteditems = keepselecteditems };
+            var updater = new SelectionUpdater { Owner = this, selection = selection, keepselecteditems = keepselecteditems };
 
             // A request raised by the list itself is ignored, so the list does not reselect in
             // response to its own selection.
@@ -64,6 +64,51 @@ namespace BelviVo.UI.Xplorer
             _list.SelectedRows = selrows;
 
             _noEvents = false;
+        }
+
+        /// <summary>
+        /// Selects the rows of a selection's marks in the list.
+        /// </summary>
+        private sealed class SelectionUpdater
+        {
+            public ListControl Owner;
+            public Selection selection;
+            public bool keepselecteditems;
+
+            public Task UpdateSelectionAsync()
+            {
+                // With keepselecteditems the rows selected before stay selected.
+                var rows = selection.Select(m => Owner.FindRowIndex(m.Mark)).Where(i => i > -1).ToList();
+                if (keepselecteditems)
+                    rows.AddRange(Owner._list.SelectedRows);
+                Owner._list.SelectedRows = rows.Distinct();
+                return Task.CompletedTask;
+            }
+        }
+
+        internal async Task UmAfterNew(Selection selection, bool selectionisparentofnewdata)
+        {
+            // When the selection is not in the list, its parent is selected instead.
+            if (!await SelectWithOptionsAsync(selection, null, selectionisparentofnewdata))
+                await SelectWithOptionsAsync(selection.Parent, null, true);
+        }
+
+        internal Task UpdateAfterUnitsChange()
+        {
+            // The rows are built again, so they show the new units.
+            if (_treeItem != null)
+                LoadData(null);
+            return Task.CompletedTask;
+        }
+
+        internal async Task UpdateMarkEx(IMarkEx markex)
+        {
+            await ApplySelectionAsync(new Selection(markex));
+        }
+
+        internal async Task UpdateMarkExAlternate(IMarkEx markex)
+        {
+            await ApplySelectionAsync(new Selection(markex));
         }
 
         internal async Task<bool> RefreshInfo()

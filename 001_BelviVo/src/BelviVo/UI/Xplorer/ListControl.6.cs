@@ -31,7 +31,7 @@ namespace BelviVo.UI.Xplorer
             {
                 // Any other mark is located in the tree instead, through a UID built from a new
                 // MarkEx that combines the mark with this tree item's view model and MarkEx.
-                await _xplorer.TreeControl.SelectItem(UID.Create(DbHelper.NewMarkEx(item.Mark, _treeItem.Viewmodel, QvxApp.DatabaseFactory, _treeItem.MarkEx)), null, false);
+                await _xplorer.TreeControl.SelectItemAsync(UID.Create(DbHelper.NewMarkEx(item.Mark, _treeItem.Viewmodel, QvxApp.DatabaseFactory, _treeItem.MarkEx)), null, false);
             }
         }
         async void OnColumnHeaderClick(object sender, GridColumnEventArgs e)

@@ -58,7 +58,7 @@ public partial class ListControl : Panel, IDragDrop
         _textFilter = new ComboBox() { ToolTip = "filter" };
         // The show-all entry is first, followed by the rating filters, with one further entry
         // last.
-        _textFilter.Items.Add(GetShowAllListText());
+        _textFilter.Items.Add((string)GetShowAllListText());
 
         foreach (var filter in Ratings.FilterRatings)
         {
@@ -129,16 +129,16 @@ public partial class ListControl : Panel, IDragDrop
             }
             if (_selection is null)
             {
-                _list.SelectedRows = new[] { itemundermouse.Row };
+                _list.SelectedRows = new[] { itemundermouse.RowIndex };
                 return;
             }
-            if (_selection.FirstOrDefault(o => o.id == itemselection.textlabel) != null)
+            if (_selection.FirstOrDefault(o => o.Mark.Id == itemselection.Mark.Id) != null)
             {
                 PublishSelection();
                 return;
             }
 
-            _list.SelectedRows = new[] { itemundermouse.Row };
+            _list.SelectedRows = new[] { itemundermouse.RowIndex };
             return;
         }
 
@@ -226,12 +226,8 @@ public partial class ListControl : Panel, IDragDrop
     [MethodImpl(MethodImplOptions.NoInlining)]
     private async void OnCellDoubleClick(object sender, GridCellMouseEventArgs e)
     {
-        // Double-click rendering applies only to items whose parent list is a custom list.
-        if (_treeItem.ParentList is CustomListPresenterTreeItem)
-        {
-            var rowdataitem = (ListPresenterGridItem)e.Item;
-            ((MapItemPresenterRenderer)rowdataitem.itempres.OuterTemplate.Renderer).Render(new object[] { rowdataitem.itempres.OuterTemplate.CustomData });
-        }
+        // A double click opens the row: in the map, or in the tree.
+        OnMouseDoubleClick(sender, e);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -239,8 +235,48 @@ public partial class ListControl : Panel, IDragDrop
     {
         if (!TreeItemMatchesCurrentShown(treeitem))
         {
-            await LoadListItems(_treeItem, selectinlist, _treeSelection);
+            await SelectInList(treeitem, selectinlist);
         }
+    }
+
+    static string LookupValue(int id)
+    {
+        return Imaging.StringResources.aJl2(id);
+    }
+
+    static IMarkEx GetTreeItemSelectedMark(object treeitem, object mark)
+    {
+        return ((ListPresenterTreeItem)treeitem).GetSelectedAsMarkex((IMark)mark);
+    }
+
+    static object GetGridItemMark(object row)
+    {
+        return ((ListPresenterGridItem)row).Mark;
+    }
+
+    static bool IsSelectionWritable(object selection)
+    {
+        return ((LanraVia.Db.Selection)selection).IsWritable;
+    }
+
+    static void ExecuteSelectionChange(object commandmanager, object selection, object control, SelectionCreator creator)
+    {
+        ((CommandManager)commandmanager).ApplySelectionState((LanraVia.Db.Selection)selection, (Control)control, creator);
+    }
+
+    bool TreeItemMatchesCurrentShown(ListPresenterTreeItem treeitem)
+    {
+        return (object)treeitem == (object)_treeItem;
+    }
+
+    static EnumsConsts.eDatatypes GetItemDatatype(object treeitem)
+    {
+        return ((ListPresenterTreeItem)treeitem).MarkEx.Datatype;
+    }
+
+    void ResetContextMenu(ContextMenu menu)
+    {
+        _list.ContextMenu = menu;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]

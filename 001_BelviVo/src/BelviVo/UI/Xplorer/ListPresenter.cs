@@ -100,6 +100,16 @@ namespace BelviVo.UI.Xplorer
             }
         }
 
+        /// <summary>
+        /// Selects the node of the selection's first mark, when the tree holds it.
+        /// </summary>
+        public async Task SelectSingle(Selection selection)
+        {
+            var node = await FindNode(selection?.MarkExFirstItem, false);
+            if (node != null)
+                SelectedItem = node;
+        }
+
         public void ReloadAll()
         {
             // The store is replaced with an empty collection, which drops every node.

@@ -83,6 +83,17 @@ namespace BelviVo.UI.Xplorer
 
 		public EventHandler<GridCellFormatEventArgs> CellFormattingHandler { get; internal set; }
 
+		/// <summary>The rows of the list of this item, as BuildChildList read them.</summary>
+		public IEnumerable<object> ChildList { get; private set; }
+
+		public async Task BuildChildList()
+		{
+			ChildList = await GetCursor(null, CancellationToken.None);
+		}
+
+		/// <summary>The cursor of the rows, when it pages through a table.</summary>
+		public QueryCursor Postloader => _cursor as QueryCursor;
+
 		protected virtual async Task RefreshThis()
 		{
 		}

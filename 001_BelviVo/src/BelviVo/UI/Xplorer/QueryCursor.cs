@@ -7,6 +7,7 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
 using System.Threading;
+using System.Threading.Tasks;
 using LanraVia;
 using LanraVia.Db;
 using LanraVia.Diagnose;
@@ -243,6 +244,24 @@ namespace BelviVo.UI.Xplorer
             if (item == null) return 0;
 
             return (item as ListPresenterGridItem).IndexOf;
+        }
+
+        /// <summary>True when a row of the cursor holds one of the selection's marks.</summary>
+        public bool hRh(Selection selection)
+        {
+            return selection.Any(m => m?.Mark != null && IndexOfMarkId(m.Mark.Id) > -1);
+        }
+
+        /// <summary>Reads every row of the query, so later reads come from the cache.</summary>
+        public Task PreloadAll()
+        {
+            return Task.Run(() =>
+            {
+                for (int i = 0; i < Count && !Cancelled; i++)
+                {
+                    var row = this[i];
+                }
+            });
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -66,7 +66,7 @@ namespace BelviVo.UI.Xplorer
 
 		public async Task<bool> SelectItemAsync(UID uid, IMarkEx selectinlist = null, bool expand = false)
         {
-			var item = await _tree.FindByUid(uid, false, false);
+			var item = await _tree.FindNode(uid, false, false);
 			if (item == null)
 				return false;
 			// If the item is already selected and the list exists, no selection change will fire,
@@ -78,9 +78,9 @@ namespace BelviVo.UI.Xplorer
 				_tree.SelectedItem = item;
 			}
 			else
-				_xplorer.ListControl.SelectMarkInList(selectinlist);
+				_xplorer.ListControl.TrySelectMark(selectinlist);
 			if (expand)
-				_tree.ExpandItem(item, expand);
+				_tree.ExpandCollapseItem(item, expand);
 			return true;
         }
 
@@ -233,11 +233,27 @@ namespace BelviVo.UI.Xplorer
         {
 			foreach (var mark in selection)
 			{
-				var item = await _tree.FindByMarkEx(mark, true);
+				var item = await _tree.FindNode(mark, true);
 				if (item != null)
 					await Application.Instance.Invoke<Task>(() => ExpandAsync(item, selectionisparentofnewdata));
 			}
         }
+
+		public async Task UmAfterDelete(Selection selection)
+		{
+			// The deleted marks' parents are reloaded.
+			await RefreshSelectionAsync(selection, false);
+		}
+
+		public async Task UmAfterChange(Selection selection, Control control, WhatsChanging whatchanging)
+		{
+			await _tree.RefreshAllNodes(selection);
+		}
+
+		public async Task UpdateMarkExAlternate(IMarkEx markex)
+		{
+			await _tree.RefreshAllNodes(new Selection(markex));
+		}
 
 		private async Task ExpandAsync(ListPresenterItem item, bool selectionisparentofnewdata)
 		{
@@ -279,7 +295,7 @@ namespace BelviVo.UI.Xplorer
 		DropAction IDragDrop.DropAllowSelection(Selection sourceselection, IMarkEx destination, DropAction pasteaction)
 		{
 			var Destination = new Selection(destination);
-			return CopyPasteSelections.CanPaste(sourceselection, Destination, pasteaction);
+			return CopyPasteSelections.CanPaste(sourceselection, Destination, pasteaction) ? pasteaction : DropAction.None;
 		}
 
 

@@ -39,7 +39,8 @@ namespace BelviVo.UI.Xplorer
                 // table named by its own entry.
                 m.Command = new Command(delegate
                 {
-                    FavoriteCommand.CreateTable(Selection, true, cmd.Item1, true);
+                    Selection.DestViewmodel.GetOrCreateCategorieId(cmd.Item1, ((Categorie)cmd.Item2.Mark).Datatype);
+                    QvxApp.CommandManager.UpdateAfterNew(Selection, true);
                 });
 
                 menu.Items.Add(m);

@@ -68,7 +68,7 @@ namespace BelviVo.UI.Xplorer
 
         private async void ButtonImport_Click(object sender, EventArgs e)
         {
-            await ImportDialogs.SetDestinationAsync(Selection);
+            await ImportDialogs.ImportDialog(Selection);
         }
 
         private async Task Reload(UID content)
@@ -78,9 +78,9 @@ namespace BelviVo.UI.Xplorer
             // Without an explicit UID the saved tree position is restored, and if no UID can be
             // built from it the tree falls back to the root node.
             if (content != null)
-                await TreeControl.SelectNodeAsync(content, null, false);
+                await TreeControl.SelectItemAsync(content, null, false);
             else
-                await TreeControl.SelectNodeAsync(GetConnectionManager().RootNodeUid, null, true);
+                await TreeControl.SelectItemAsync(GetConnectionManager().RootNodeUid, null, true);
         }
     }
 

@@ -43,12 +43,12 @@ namespace BelviVo.UI.Xplorer
                     || markex.Datatype == EnumsConsts.eDatatypes.eTrackElement
                     || markex.Datatype == EnumsConsts.eDatatypes.eRouteElement)
                 {
-                    if (await TreeControl.RefreshNode(uid.Parent, markex, false))
+                    if (await TreeControl.SelectItemAsync(uid.Parent, markex, false))
                     {
                         ListControl._list.Focus();
                     }
                 }
-                else if (await TreeControl.RefreshNode(uid, null, false))
+                else if (await TreeControl.SelectItemAsync(uid, null, false))
                 {
                     TreeControl._tree.Focus();
                 }

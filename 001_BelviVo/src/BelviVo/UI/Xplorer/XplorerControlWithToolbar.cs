@@ -30,7 +30,7 @@ namespace BelviVo.UI.Xplorer
             switch (mode)
             {
                 case XplorerPanelsMode.DetailsOnly:
-                    SetSplitterContent(this._splitContainer1, this.TreeControl);
+                    SetSplitterPanel1(this._splitContainer1, this.TreeControl);
                     // The minimum drops to zero before the panel is hidden, so the hidden pane
                     // cannot keep the splitter from collapsing.
                     SetPanel1MinimumSize(this._splitContainer1, 0);
@@ -40,19 +40,19 @@ namespace BelviVo.UI.Xplorer
                     SetControlVisible(this._splitContainer2.Panel1, false);
                     break;
                 case XplorerPanelsMode.ListDetailsSideBySide:
-                    SetSplitterContent(this._splitContainer1, this.ListControl);
+                    SetSplitterPanel1(this._splitContainer1, this.ListControl);
                     SetControlVisible(GetSplitterPanel1(this._splitContainer1), true);
                     SetPanel1MinimumSize(this._splitContainer1, 50);
                     // Panel1 of _splitContainer2 is emptied because ListControl now sits in
                     // _splitContainer1, and a control can have only one parent.
-                    SetSplitterContent(this._splitContainer2, null);
+                    SetSplitterPanel1(this._splitContainer2, null);
                     SetPanel1MinimumSize(this._splitContainer2, 0);
                     break;
                 default:
-                    SetSplitterContent(this._splitContainer1, this.TreeControl);
+                    SetSplitterPanel1(this._splitContainer1, this.TreeControl);
                     SetPanel1MinimumSize(this._splitContainer1, 50);
                     SetControlVisible(GetSplitterPanel1(this._splitContainer1), true);
-                    SetSplitterContent(this._splitContainer2, this.ListControl);
+                    SetSplitterPanel1(this._splitContainer2, this.ListControl);
                     // These minimums (50 for the tree, 100 for the list) are only set in the modes
                     // that show those panes. The hiding modes reset them to 0.
                     SetPanel1MinimumSize(this._splitContainer2, 100);
@@ -106,7 +106,7 @@ namespace BelviVo.UI.Xplorer
             this.Selection = selection;
             this.InvokeUpdateCommands();
             // The list is updated before the tree, and each pane is awaited in turn.
-            await this.ListControl.UpdateAfterChange(selection, control, whatchanging);
+            await this.ListControl.ApplySelectionAsync(selection);
             await this.TreeControl.UmAfterChange(selection, control, whatchanging);
         }
 
@@ -115,7 +115,7 @@ namespace BelviVo.UI.Xplorer
             this.Selection = selection;
             this.InvokeUpdateCommands();
             await this.ListControl.UmAfterNew(selection, selectionisparentofnewdata);
-            await this.TreeControl.UmAfterNew(selection, selectionisparentofnewdata);
+            await this.TreeControl.RefreshSelectionAsync(selection, selectionisparentofnewdata);
         }
         public async Task UpdateAfterUnitsChange()
         {
@@ -142,7 +142,7 @@ namespace BelviVo.UI.Xplorer
 		{
 			var selorg = this.Selection;
 			this.Selection = new LanraVia.Db.Selection(markex);
-			((AllControls<XplorerControlWithToolbar>)GetAllXplorerControls()).ActiveInstance.ActiveTableCommand.Execute();
+			((AllControls<XplorerControlWithToolbar>)GetXplorerManager()).ActiveInstance.ActiveTableCommand.Execute();
 			this.Selection = selorg;
         }
 
@@ -175,7 +175,7 @@ namespace BelviVo.UI.Xplorer
             }
             SetButtonEnabled(this.ActiveTableCommand, ReadIsBasicDatabaseMarkCategories(this.Selection));
             SetButtonStatus(GetButton(this.ActiveTableCommand),
-                MatchDefaultTables(ReadMarkExFirstItem(this.Selection)) ? StatusButton.eStatus.Filtered : StatusButton.eStatus.Normal);
+                MatchDefaultTables(ReadMarkExFirstItem(this.Selection)) ? StatusButton.eStatus.Active : StatusButton.eStatus.Normal);
             SetControlToolTip(GetButton(this.ActiveTableCommand),
                 FormatText(GetActiveTableTooltip(), ConvertDatatypeToString(ReadCategoryDatatype(this.Selection))));
         }
@@ -216,7 +216,7 @@ namespace BelviVo.UI.Xplorer
             this.ImportCommand = import;
 
             var fp = new Eto.Forms.CheckCommand(this.OnPanelsChanged);
-            SetCommandChecked(fp, GetCloudConnected());
+            SetCommandMenuText(fp, GetCloudConnected());
             this.ConnectedCheckCommand = fp;
 
             StatusButtonEx refresh = new StatusButtonEx(this.OnStartupClick)

@@ -77,7 +77,7 @@ namespace BelviVo.UI.Xplorer
                 if (IsEmpty)
                     await CreateNew(null);
 
-                var msg = Active.OpenQuickFilter(markex);
+                var msg = Active.UpdateAfterNew(markex);
                 await msg;
                 QvxApp.MainWindow.SyncXplorerCommand();
             });
@@ -94,7 +94,7 @@ namespace BelviVo.UI.Xplorer
             }
             else
             {
-                var msg = Active.SelectValues(markex);
+                var msg = Active.UpdateAfterNew(markex);
                 await msg;
             }
 
