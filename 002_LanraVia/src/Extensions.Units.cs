@@ -9,6 +9,9 @@ namespace LanraVia
         public static string ToStringDist(this double meters, bool nounit = false, bool exact = false, bool bigunit = false, bool nodecimals = false) => Geo.Units.ToStringDist(meters, nounit, exact, bigunit, nodecimals);
         public static string ToStringDist(this int meters) => Geo.Units.ToStringDist(meters);
         public static string ToStringDuration(this TimeSpan t) => Geo.Units.ToStringDuration(t);
+        public static string ToStringDuration(this double seconds, bool shortform = false) => Geo.Units.ToStringDuration(seconds, shortform);
+        public static string ToStringCourse(this double course) => Geo.Units.ToStringCourse(course);
+        public static bool IsDirectory(this string path) => Files.HelperFiles.IsDirectory(path);
 
         /// <summary>
         /// The records of the selected marks as JSON: their settable properties, so that computed

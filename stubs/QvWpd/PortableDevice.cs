@@ -86,6 +86,12 @@ namespace QvWpd.Resources
     internal static class NoResources
     {
     }
+
+    /// <summary>The library's text lookup; the stand-in hands the text back as it is.</summary>
+    public static class T
+    {
+        public static string _(string text) => text;
+    }
 }
 
 namespace QvWpd.Controls

@@ -43,6 +43,25 @@ namespace LanraVia.Db
         }
 
         /// <summary>
+        /// True when both selections hold the same marks in the same order.
+        /// </summary>
+        public static bool IsSame(this Selection s1, Selection s2)
+        {
+            if (s1 == null || s2 == null) return false;
+            if (ReferenceEquals(s1, s2)) return true;
+            if (s1.Count != s2.Count) return false;
+            for (int i = 0; i < s1.Count; i++)
+                if (!s1[i].IsSame(s2[i])) return false;
+            return true;
+        }
+
+        /// <summary>The text of the mark's UID.</summary>
+        public static string UidString(this IMarkEx m)
+        {
+            return UID.Create(m).ToString();
+        }
+
+        /// <summary>
         /// The mark as a stop of a route: a copy of a waypoint, a route waypoint itself, a new one
         /// at any other point; null for a mark that is no point.
         /// </summary>

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Threading.Tasks;
 using LanraVia.Geo;
 using LanraVia.Maps;
@@ -18,6 +19,12 @@ namespace LanraVia.Db
             Viewmodel = viewmodel;
             _dboperations = dboperations;
             ID = DbExtensions.NewRandomID;
+        }
+
+        /// <summary>A selection of the file at this path.</summary>
+        public static Selection Create(string path, IDbOperations dboperations)
+        {
+            return new Selection(new FileEx(new FileItem { Source = path, Name = Path.GetFileName(path) }, null, dboperations));
         }
 
         /// <summary>The folder that holds the file; null when the path has none.</summary>

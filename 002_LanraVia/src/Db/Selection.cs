@@ -85,7 +85,33 @@ namespace LanraVia.Db
         public bool IsNewMark => MarkFirstItem != null && MarkFirstItem.Id == 0;
 
         /// <summary>True when no mark of the selection lies in a read-only database.</summary>
-        public bool IsWritable => Count > 0 && this.All(m => !m.IsReadOnly);
+        public bool IsWritable => ForceWritable || (Count > 0 && this.All(m => !m.IsReadOnly));
+
+        /// <summary>Set when the user unlocked a read-only database for this selection.</summary>
+        public bool ForceWritable { get; set; }
+
+        /// <summary>Set once the marks were sent to a device or server.</summary>
+        public bool SentOk { get; set; }
+
+        /// <summary>The kind of the first mark, as the explorer keeps its last tab by it.</summary>
+        public EnumsConsts.eDatatypes mSelectionDataType => Datatype;
+
+        public bool IsDrawingEntities => IsAll(EnumsConsts.eDatatypes.DrawingEntity);
+        public bool IsMarkpoints => IsAll(EnumsConsts.eDatatypes.MarkPoint);
+
+        /// <summary>True when the first mark is the program's standard database file.</summary>
+        public bool IsStandardDb => DbExtensions.IsStandardDb(MarkFirstItem);
+
+        /// <summary>True when a mark links to a jpg picture.</summary>
+        public bool HasJpgLinks => this.Any(m => m.Mark?.Links?.Any(l => l.Address != null && l.Address.EndsWith(".jpg", System.StringComparison.OrdinalIgnoreCase)) == true);
+
+        /// <summary>True when every mark has the flag set.</summary>
+        public bool HasFlag(int flag) => Count > 0 && this.All(m => m.Mark != null && (m.Mark.Flags & flag) != 0);
+
+        public static bool IsNullOrEmpty(Selection selection) => selection == null || selection.Count == 0;
+
+        /// <summary>The UIDs of the marks, for the debug output.</summary>
+        public string GetFullID() => string.Join(";", this.Select(m => UID.Create(m).ToString()));
 
         /// <summary>The kind of records of the category that the selection holds first.</summary>
         public EnumsConsts.eDatatypes CategorieDatatype => (MarkFirstItem as Categorie)?.Datatype ?? EnumsConsts.eDatatypes.None;

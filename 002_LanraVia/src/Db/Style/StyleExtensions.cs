@@ -14,6 +14,25 @@ namespace LanraVia.Db.Style
         /// <summary>Size of a symbol: size 100 draws 16 pixels, the size of the style icons.</summary>
         public static float StyleSizeToSymbolPixel(this int size) => size * 16 / 100f;
 
+        /// <summary>
+        /// The first (1) or second (2) color of a style, and whether it is used: an unused color
+        /// keeps its value with a transparent alpha.
+        /// </summary>
+        public static System.Tuple<bool, int> GetColorAndUse(this IMarkStyle style, int index)
+        {
+            var color = index == 1 ? style.Color1 : style.Color2;
+            return new System.Tuple<bool, int>((color & unchecked((int)0xff000000)) != 0, color | unchecked((int)0xff000000));
+        }
+
+        public static void SetColorAndUSe(this IMarkStyle style, int index, System.Tuple<bool, int> value)
+        {
+            var color = value.Item1 ? value.Item2 | unchecked((int)0xff000000) : value.Item2 & 0x00ffffff;
+            if (index == 1)
+                style.Color1 = color;
+            else
+                style.Color2 = color;
+        }
+
         /// <summary>Traffic jam on a route: a red line.</summary>
         public static SingleStyle StauStyle => new SingleStyle { Color = HelperX.Rgb2Color(255, 0, 0), Size = 6 };
 

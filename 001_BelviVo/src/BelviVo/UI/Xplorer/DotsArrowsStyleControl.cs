@@ -54,7 +54,7 @@ namespace BelviVo.UI.Xplorer
                     };
                 _extraBreaks = new ExtraStyleControl(details, onnewvalueaction, MarkStyleEx.WhichExtra.Breaks, 20);
             }
-            _extraArrows = new ExtraStyleControl(details, onnewvalueaction, MarkStyleEx.WhichExtra.DirectionArrows, 20);
+            _extraArrows = new ExtraStyleControl(details, onnewvalueaction, MarkStyleEx.WhichExtra.Arrows, 20);
 
             StackLayout layout;
             if (_details._selection.IsTracks)

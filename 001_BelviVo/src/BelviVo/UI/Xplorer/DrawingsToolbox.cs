@@ -81,7 +81,7 @@ namespace BelviVo.UI.Xplorer
                 // Without an active map, only the panel state changes.
                 if (mc == null) return;
                 // If the command yields no IMapControlQvx1, the map mode is left as it is.
-                var drawing = (mc._mapControlQvm3.PerformCommand(LanraVia.Maps.MapHelpers.Commands.GetMapFeatureControl) as IMapControlQvx1)?.DrawInMap;
+                var drawing = (mc._mapControlQvm3.PerformCommand(LanraVia.Maps.MapHelpers.Commands.GetIMapControlLanravia1) as IMapControlQvx1)?.DrawInMap;
                 drawing?.ApplyMagnetAndPlanner(active, _planner);
             };
 
@@ -135,7 +135,7 @@ namespace BelviVo.UI.Xplorer
                 // reset to None and its drawing mode is switched off.
                 _checkAction(QvxApp.Settings.Maps.NewDrawingType, false);
 
-                (QvxApp.MapsManager.ActiveInstance?._mapControlQvm3.PerformCommand (LanraVia.Maps.MapHelpers.Commands.GetMapFeatureControl) as IMapControlQvx1)?.DrawInMap?.ApplyMagnetAndPlanner(false,null);
+                (QvxApp.MapsManager.ActiveInstance?._mapControlQvm3.PerformCommand (LanraVia.Maps.MapHelpers.Commands.GetIMapControlLanravia1) as IMapControlQvx1)?.DrawInMap?.ApplyMagnetAndPlanner(false,null);
 
                 _drex = sel.MarkExFirstItem as DrawingEx;
                 _planner =new DrawingPlanningControl(_drex);

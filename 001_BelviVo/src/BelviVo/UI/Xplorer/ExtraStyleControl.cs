@@ -26,6 +26,42 @@ namespace BelviVo.UI.Xplorer
 		}
 
 
+		/// <summary>
+		/// The size and the two colors of one extra style of the marks; the breaks also get their
+		/// shortest and longest duration and its unit. The controls are indented by indent.
+		/// </summary>
+		public ExtraStyleControl(DetailsControl details, System.Action onnewvalueaction, MarkStyleEx.WhichExtra whichextra, int indent)
+		{
+			_details = details;
+			_whichExtra = whichextra;
+			_size1 = new LabelNumericStepper(AppResources.TextSize, 100, 0, 1000, 10);
+			_size1.OnNewValue += (e) => onnewvalueaction();
+			_color1 = new LabelCheckboxColorpicker(null, 0, true);
+			_color1.OnNewValue += (e) => onnewvalueaction();
+			_color2 = new LabelCheckboxColorpicker(AppResources.TextOutline, 0, true);
+			_color2.OnNewValue += (e) => onnewvalueaction();
+			var layout = new StackLayout { Orientation = Orientation.Vertical, Padding = new Padding(indent, 0, 0, 0), Spacing = 3 };
+			if (_whichExtra == MarkStyleEx.WhichExtra.Breaks)
+			{
+				_breakDurationMin = new LabelNumericStepper(AppResources.MinDuration, 6, 0);
+				_breakDurationMin.OnNewValue += (e) => onnewvalueaction();
+				_breakDurationMax = new LabelNumericStepper(AppResources.MaxDuration, 0, 0);
+				_breakDurationMax.OnNewValue += (e) => onnewvalueaction();
+				// The unit values are those of BreaksStyle.Unit: minutes, hours, days.
+				_unitPicker = new OptionPicker<int>(null, 0, 0, 0);
+				_unitPicker.ValueLabels = new System.Collections.Generic.List<string> { AppResources.UnitsMinutes, AppResources.UnitsHours, AppResources.UnitsDays };
+				_unitPicker.Values = new System.Collections.Generic.List<int> { 0, 1, 2 };
+				_unitPicker.OnNewValue += (v) => onnewvalueaction();
+				layout.Items.Add(_breakDurationMin);
+				layout.Items.Add(_breakDurationMax);
+				layout.Items.Add(_unitPicker);
+			}
+			layout.Items.Add(_size1);
+			layout.Items.Add(_color1);
+			layout.Items.Add(_color2);
+			Control = layout;
+		}
+
 		public bool IsEnabledOrVisible
 		{
 			get
@@ -50,7 +86,7 @@ namespace BelviVo.UI.Xplorer
 			#region extrastyle-specific stuff
 			// Only the wind-break extra has break durations and a unit, so the casts to
 			// BreaksStyle are made only under this check.
-			if (_whichExtra == MarkStyleEx.WhichExtra.WindBreak)
+			if (_whichExtra == MarkStyleEx.WhichExtra.Breaks)
 			{
 
 				// Each editor gets the distinct values across the selection, one entry per
@@ -84,7 +120,7 @@ namespace BelviVo.UI.Xplorer
 				var extraStyle = getExtraStyle(_details._selection[a]);
 				var extraMarkStyle = (MarkStyle)extraStyle.MarkStyle;
 				#region extrastyle-specific stuff
-				if (_whichExtra == MarkStyleEx.WhichExtra.WindBreak)
+				if (_whichExtra == MarkStyleEx.WhichExtra.Breaks)
 				{
 					var breaks = extraStyle as MarkStyleEx.BreaksStyle;
 					// Only editors that hold a value are written, so a field left unset keeps each

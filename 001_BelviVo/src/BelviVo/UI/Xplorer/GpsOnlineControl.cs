@@ -58,7 +58,7 @@ namespace BelviVo.UI.Xplorer
         /// </summary>
         private void RefreshLocation(Coordinate coord)
         {
-            _loc = coord.ToStringLocation();
+            _loc = coord.ToStringCoo();
             UpdateCaption();
         }
 
@@ -89,7 +89,7 @@ namespace BelviVo.UI.Xplorer
             // Detach from the previous provider first, so it stops updating this tab and repeated
             // Refresh calls never attach the same handlers twice.
             UnsubscribeToGpsEvents();
-            _gps = ((_details._selection.MarkExFirstItem.Mark as GpsDevice).Gps);
+            _gps = ((_details._selection.MarkExFirstItem.Mark as GpsDevice).ExternalDataProvider as IGpsDataProvider);
             SubscribeForGpsEvents();
         } //ChangeDataProviderBinding()
 

@@ -21,7 +21,7 @@ namespace BelviVo.UI.Xplorer
         {
             _details = details;
             // Extra font
-            _extraFont = new ExtraStyleControl(details, onnewvalueaction, MarkStyleEx.WhichExtra.Label, 0);
+            _extraFont = new ExtraStyleControl(details, onnewvalueaction, MarkStyleEx.WhichExtra.Font, 0);
             // Name
             _chkShowName = new LabelCheckbox(AppResources.TextName);
             _chkShowName.OnNewValue += (e) => { onnewvalueaction(); };

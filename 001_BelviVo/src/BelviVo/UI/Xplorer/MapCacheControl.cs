@@ -122,7 +122,7 @@ namespace BelviVo.UI.Xplorer
             try
             {
                 // A failed lookup leaves _mapLayer unchanged. Refresh sets it to null beforehand.
-                _mapLayer = _activeMap._mapControlQvm3.PerformCommand(Commands.GetExactCurrentMapLayer, _details._selection.MarkExFirstItem) as IMapLayer;
+                _mapLayer = _activeMap._mapControlQvm3.PerformCommand(Commands.FindLayer, _details._selection.MarkExFirstItem) as IMapLayer;
             }
             catch (Exception)
             {

@@ -18,7 +18,7 @@ namespace BelviVo.UI.Xplorer
             // The first marked item must be a Connection; otherwise _conn is null and the next
             // line throws.
             _conn = dc._selection.MarkFirstItem as LanraVia.Db.Connection;
-            _isFtp = _conn.Cloudprovider == Providers.FTP;
+            _isFtp = _conn.Cloudprovider == (int)Providers.FTP;
             var table = new TableLayout
             {
                 Padding = 0,

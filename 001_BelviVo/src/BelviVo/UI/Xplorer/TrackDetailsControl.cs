@@ -143,7 +143,7 @@ namespace BelviVo.UI.Xplorer
             // Joining records no undo step and does not mark the geometry as changed. The result
             // is handed on to the info dialog.
             var mark = await TrackProzessor.JoinTracksAsync(this._details._selection);
-            QvxApp.XplorerManager.InfoDialogs.kG3(mark, null, null, null, null, null);
+            QvxApp.XplorerManager.InfoDialogs.ShowDetailsFor(mark, null, null, null, null, null);
             this._status.ReportProgress("", LanraVia.eReportStatus.Ready);
         }
 
@@ -180,7 +180,7 @@ namespace BelviVo.UI.Xplorer
             // before it is shown.
             var sel = await TrackProzessor.ToRoute(this._details._selection);
             DefaultTables.AssignDefaultViewmodelAndCat(sel);
-            QvxApp.XplorerManager.InfoDialogs.PGL(sel, null, null, null, null, null, null);
+            QvxApp.XplorerManager.InfoDialogs.ShowDetailsDialog(sel, null, null, null, null, null, null);
             this._status.ReportProgress("", LanraVia.eReportStatus.Ready);
         }
 

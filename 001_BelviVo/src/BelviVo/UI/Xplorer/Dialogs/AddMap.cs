@@ -72,7 +72,7 @@ namespace BelviVo.UI.Xplorer.Dialogs
                         folder = (string)SelectFolderDialogEx.SelectFolder(FileDialogPurpose.ImportWebTilesLocal, AppResources.SelectRootTiles, null, QvxApp.MainWindow);
                         // A cancelled folder choice returns null, which skips the import.
                         if (!string.IsNullOrEmpty(folder))
-                            mark = (MapItem)new LocalWebTileManager(null).Import(folder, MapCheckBox.Checked.Value);
+                            mark = (MapItem)new LanraVia.Tiles.LocalWebTileManager(null).Import(folder, MapCheckBox.Checked.Value);
                     }
                     else
                     if (settings.Option == NewMapOtion.WebTileMapOnline)
@@ -133,7 +133,7 @@ namespace BelviVo.UI.Xplorer.Dialogs
             
 
 
-            Task dialog = new DialogEx(AppResources.CreateNewMap, AppResources.SelectTypeOfMap, layout, image: Imaging.StringResources.GetString(224694), onsubmit: apd.RunImport, cancel: true, autocancel: true, canselectlines: false).ShowModalAsync();
+            Task dialog = new DialogEx(AppResources.CreateNewMap, AppResources.SelectTypeOfMap, layout, wikichapter: Imaging.StringResources.GetString(224694), okaction: apd.RunImport, resizable: true, restoreposition: true, hidecancelbutton: false).ShowModalAsync();
             await dialog;
 
             return apd.newmaps;

@@ -75,7 +75,7 @@ namespace BelviVo.UI.Xplorer.Dialogs
             {
                 // The name is trimmed but not checked, so a blank name is passed on as an empty
                 // string.
-                var connection = new Connection() { Connectiontype = ConnectionType.Cloud, Cloudprovider = providerpicker.SelectedItem, Name = textboxName.Text.Trim() };
+                var connection = new Connection() { Connectiontype = ConnectionType.Cloud, Cloudprovider = (int)providerpicker.SelectedItem, Name = textboxName.Text.Trim() };
                 refresh_action.Invoke(connection);
             }
 
