@@ -356,6 +356,70 @@ public partial class ImportDialogs
 				state = -2;
 				Builder.SetResult();
 			}
+
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			[DebuggerHidden]
+			void IAsyncStateMachine.SetStateMachine(IAsyncStateMachine stateMachine)
+			{
+				Builder.SetStateMachine(stateMachine);
+			}
+		}
+
+		[StructLayout(LayoutKind.Auto)]
+		internal struct DialogClosingStateMachine : IAsyncStateMachine
+		{
+			public int State;
+
+			public AsyncVoidMethodBuilder Builder;
+
+			public ImportDialogView StateOwner;
+
+			private TaskAwaiter awaiter;
+
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			void IAsyncStateMachine.MoveNext()
+			{
+				int num = State;
+				ImportDialogView view = StateOwner;
+				try
+				{
+					TaskAwaiter taskAwaiter;
+					if (num != 0)
+					{
+						// The files gathered by the search go into the default destination.
+						taskAwaiter = SetFilesAndDestinationAsync(view._files.ToArray(), DefaultDest).GetAwaiter();
+						if (!taskAwaiter.IsCompleted)
+						{
+							num = (State = 0);
+							awaiter = taskAwaiter;
+							Builder.AwaitUnsafeOnCompleted(ref taskAwaiter, ref this);
+							return;
+						}
+					}
+					else
+					{
+						taskAwaiter = awaiter;
+						awaiter = default(TaskAwaiter);
+						num = (State = -1);
+					}
+					taskAwaiter.GetResult();
+				}
+				catch (Exception exception)
+				{
+					State = -2;
+					Builder.SetException(exception);
+					return;
+				}
+				State = -2;
+				Builder.SetResult();
+			}
+
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			[DebuggerHidden]
+			void IAsyncStateMachine.SetStateMachine(IAsyncStateMachine stateMachine)
+			{
+				Builder.SetStateMachine(stateMachine);
+			}
 		}
 	}
 }
