@@ -146,5 +146,21 @@ namespace LanraVia
 
         /// <summary>The bytes of the text as it is held in memory (UTF-16), so XML written to a string reads back from them.</summary>
         public static byte[] ToByteArray(this string s) => s == null ? null : System.Text.Encoding.Unicode.GetBytes(s);
+
+        /// <summary>The bytes of the values (4 per float), as a cache stores an elevation grid.</summary>
+        public static byte[] ToByteArray(this float[] values)
+        {
+            var bytes = new byte[values.Length * sizeof(float)];
+            Buffer.BlockCopy(values, 0, bytes, 0, bytes.Length);
+            return bytes;
+        }
+
+        /// <summary>The floats that ToByteArray stored.</summary>
+        public static float[] ToFloatArray(this byte[] bytes)
+        {
+            var values = new float[bytes.Length / sizeof(float)];
+            Buffer.BlockCopy(bytes, 0, values, 0, values.Length * sizeof(float));
+            return values;
+        }
     }
 }

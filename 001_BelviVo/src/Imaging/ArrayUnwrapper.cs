@@ -55,5 +55,18 @@ namespace Imaging
             for (int row = 0; row < rows; row++)
                 System.Buffer.MemoryCopy((void*)(source + row * sourceStride), (void*)(target + row * targetStride), rowBytes, rowBytes);
         }
+
+        /// <summary>
+        /// Copies the part of the source that starts at origin (column x, row y) into the whole
+        /// target; target cells outside the source keep their default.
+        /// </summary>
+        public static void CopyRect<T>(T[,] source, T[,] target, IntPoint origin)
+        {
+            int rows = System.Math.Min(target.GetLength(0), source.GetLength(0) - origin.Y);
+            int columns = System.Math.Min(target.GetLength(1), source.GetLength(1) - origin.X);
+            for (int row = System.Math.Max(0, -origin.Y); row < rows; row++)
+                for (int column = System.Math.Max(0, -origin.X); column < columns; column++)
+                    target[row, column] = source[origin.Y + row, origin.X + column];
+        }
     }
 }

@@ -45,6 +45,13 @@ namespace LanraVia.Db
             Viewmodel?.SaveMark(Mark);
         }
 
+        /// <summary>The records of the category, each with its database.</summary>
+        public Selection GetAllItems()
+        {
+            var cat = (Categorie)Mark;
+            return new Selection(Viewmodel.GetCategorieRecords(cat.Datatype, cat.Id).Select(m => DbHelper.NewMarkEx(m, Viewmodel)));
+        }
+
         public override string ToString() => Mark?.Name;
 
         public int CompareTo(object obj) => string.Compare(Mark?.Name, (obj as IMarkEx)?.Mark?.Name, StringComparison.CurrentCulture);

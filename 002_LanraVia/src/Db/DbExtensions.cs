@@ -151,6 +151,13 @@ namespace LanraVia.Db
         /// <summary>True when a symbol gets the outline color Color2.</summary>
         public static bool RenderOuterColor(this IMarkStyle style) => style.Color2 != 0;
 
+        public static bool RenderInnerColor(this IMark mark) => ((IMarkStyle)mark).RenderInnerColor();
+
+        public static bool RenderOuterColor(this IMark mark) => ((IMarkStyle)mark).RenderOuterColor();
+
+        /// <summary>True when the mark lies in the category or file parent (by their UIDs).</summary>
+        public static bool IsChildOf(this IMarkEx markex, IMarkEx parent) => parent != null && UID.Create(markex).IsChildOf(UID.Create(parent));
+
 #pragma warning disable CS0618
         /// <summary>The style as one text, the key of its cached bitmap.</summary>
         public static string GetStyleToString(this IMarkStyle style) => DbHelper.GetStyleToString(style);

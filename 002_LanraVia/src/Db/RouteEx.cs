@@ -128,6 +128,10 @@ namespace LanraVia.Db
         public IMark Mark { get; set; }
         public ViewModel Viewmodel { get; set; }
         public bool IsReadOnly => Viewmodel?.IsReadOnly ?? false;
+        /// <summary>True when the last calculation gave alternative routes.</summary>
+        public bool HasAlternatives => TrackAlternatives?.Count > 0;
+        /// <summary>The alternative routes of the last calculation.</summary>
+        public Segments TrackAlternatives => _navi?.AlternativeSegments;
         public Segments Track { get => _track ?? (_track = Mark == null || Mark.Id == 0 || Viewmodel == null ? new Segments() : Viewmodel.GetSegments(Mark)); set => _track = value; }
         Segments _track;
         public LocationArea BoundingBox => BoundingBoxOfPoints();

@@ -35,6 +35,18 @@ namespace LanraVia.Db
         public bool CanExportSend => Count > 0 && this.All(m => m.Datatype == Datatype)
             && (Datatype == EnumsConsts.eDatatypes.Waypoint || Datatype == EnumsConsts.eDatatypes.Route || Datatype == EnumsConsts.eDatatypes.Track);
 
+        /// <summary>Where on the map the selection was dropped (screen pixels); null when it was not dropped.</summary>
+        public DropPoint DropPointInMap { get; set; }
+
+        public class DropPoint
+        {
+            public int x;
+            public int y;
+        }
+
+        /// <summary>The marks split by their kind, one selection a kind.</summary>
+        public IEnumerable<Selection> GroupByDatatype() => this.GroupBy(m => m.Datatype).Select(g => new Selection(g));
+
         /// <summary>A selection of nothing.</summary>
         public static Selection Empty => new Selection();
 
@@ -53,6 +65,8 @@ namespace LanraVia.Db
         bool IsAll(EnumsConsts.eDatatypes datatype) => Count > 0 && IsAllSameDatatype && Datatype == datatype;
 
         public bool IsTracks => IsAll(EnumsConsts.eDatatypes.Track);
+        /// <summary>Only points (waypoints, POIs, photos), whose coordinate a job can read and set.</summary>
+        public bool IsIMarkPoints => Count > 0 && this.All(m => m.Mark is IMarkPoint);
         public bool IsWaypoints => IsAll(EnumsConsts.eDatatypes.Waypoint);
         public bool IsRoutes => IsAll(EnumsConsts.eDatatypes.Route);
         public bool IsDbs => IsAll(EnumsConsts.eDatatypes.Database);

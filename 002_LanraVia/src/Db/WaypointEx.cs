@@ -37,6 +37,10 @@ namespace LanraVia.Db
         public MouseHit MouseHit { get; set; }
         /// <summary>The planner that plans this waypoint, while it is planned.</summary>
         public ITourPlanner TourPlanner { get; set; }
+        /// <summary>The legend file shown with the waypoint, when it has one.</summary>
+        public string LegendFile { get; set; }
+        /// <summary>Data shown with the waypoint in its details (a chart).</summary>
+        public MoreData MoreData { get; set; }
 
         public void SetVectorStart(Coordinate coo)
         {

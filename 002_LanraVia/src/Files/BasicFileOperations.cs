@@ -56,6 +56,8 @@ namespace LanraVia.Files
 
         public virtual bool FileExists(string path) => File.Exists(path);
 
+        public virtual bool DirectoryExists(string path) => Directory.Exists(path);
+
         public virtual void DeleteToTrashbin(string path)
         {
             if (File.Exists(path)) File.Delete(path);

@@ -14,6 +14,7 @@ namespace LanraVia.Files
         List<FileProperties> GetFiles(string path, string searchPattern, bool includefileinfo, bool recursivesubdirectories);
         long GetSize(string path);
         bool FileExists(string path);
+        bool DirectoryExists(string path);
         void DeleteToTrashbin(string path);
         bool IsReadonly(string path);
         void SetReadonly(string path, bool isreadonly);

@@ -11,5 +11,8 @@ namespace LanraVia.Qmv
 		public float Y1 { get; set; }
 		public float Z0 { get; set; }
 		public float Z1 { get; set; }
+
+		/// <summary>The longer side of the box in degrees.</summary>
+		public float Size => System.Math.Max(X1 - X0, Y1 - Y0);
 	}
 }

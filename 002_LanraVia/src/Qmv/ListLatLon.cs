@@ -49,6 +49,15 @@ namespace LanraVia.Qmv
 		/// </summary>
 		public LatLon Center => Count > 0 ? new LatLon() { Lat = System.Linq.Enumerable.Average(this, p => p.Lat), Lon = System.Linq.Enumerable.Average(this, p => p.Lon) } : LatLon.Empty;
 
+		/// <summary>
+		/// Where the label of the line goes: the mean position for an area, else its middle point.
+		/// </summary>
+		public Geo.Coordinate LabelPoint(bool isArea)
+		{
+			var p = isArea ? Center : (Count > 0 ? this[Count / 2] : LatLon.Empty);
+			return new Geo.Coordinate(p.Lat, p.Lon);
+		}
+
 		public static ListLatLon CreateFromBytes(byte[] bytes)
 		{
 			var list = new ListLatLon();

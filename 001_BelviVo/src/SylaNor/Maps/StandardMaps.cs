@@ -27,7 +27,7 @@ namespace SylaNor.Maps
             // one do not reach the others. The unchecked cast is needed because 0x82000000 is
             // above int.MaxValue; it is stored as -2113929216.
             var waypoint = new Waypoint { Name = "MarkerHighlight", Flags = unchecked((int) 0x82000000) };//BIT31|BIT25
-            DefaultStyles.ApplyDefaultStyle(DefaultStyles.StyleTypes.DestinationMarker, waypoint);
+            DefaultStyles.ApplyDefaultStyle(DefaultStyles.StyleTypes.HighlightStyle, waypoint);
             // This is the only one of the three standard markers that is marked Hidden.
             return new WaypointEx(waypoint) {Hidden = true};
          }
@@ -43,7 +43,7 @@ namespace SylaNor.Maps
          {
             // 0x88000000 is stored as the negative int -2013265920.
             var waypoint = new Waypoint { Name = "MarkerCursor", Flags = unchecked((int) 0x88000000) };//BIT31|BIT27
-            DefaultStyles.ApplyDefaultStyle(DefaultStyles.StyleTypes.AddressMarker, waypoint);
+            DefaultStyles.ApplyDefaultStyle(DefaultStyles.StyleTypes.CursorStyle, waypoint);
             return new WaypointEx(waypoint);
          }
       }
@@ -59,7 +59,7 @@ namespace SylaNor.Maps
             // The name comes from localized resources and follows the UI language, so identify
             // this marker by its Flags (0x84000000, stored as -2080374784), not by its name.
             var waypoint = new Waypoint { Name = LanraVia.Localization.AppResources.MyLocation, Flags = unchecked((int) 0x84000000) };//BIT31|BIT26
-            DefaultStyles.ApplyDefaultStyle(DefaultStyles.StyleTypes.GpsMarkerArrow, waypoint);
+            DefaultStyles.ApplyDefaultStyle(DefaultStyles.StyleTypes.MyLocationStyle, waypoint);
             return new WaypointEx(waypoint);
          }
       }

@@ -37,6 +37,16 @@ namespace LanraVia.Db.Style
 
         public static SingleStyle ToInnerLineStyle(this IMark mark, float scale) => ToInnerLineStyle((IMarkStyle)mark, scale);
 
+        /// <summary>The outline under a mark's line: its second color, wider than the line by its second size.</summary>
+        public static SingleStyle ToOutlineLineStyle(this IMark mark, float scale)
+        {
+            var style = (IMarkStyle)mark;
+            return new SingleStyle { Color = style.Color2, Size = (style.Size1 + style.Size2).StyleSizeToLinePixel() * scale };
+        }
+
+        /// <summary>The name label along a mark's line.</summary>
+        public static SingleStyle ToLineLabelStyle(this IMark mark, float scale) => mark.ToLabelStyleExtra(0, scale);
+
         /// <summary>
         /// Gives a style the default of its kind: always when force, else only when it is not set
         /// up yet.

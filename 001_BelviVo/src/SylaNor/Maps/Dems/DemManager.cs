@@ -1,4 +1,8 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
 using LanraVia;
 using LanraVia.Dems;
 using Imaging;
@@ -26,6 +30,30 @@ namespace SylaNor.Maps.Dems
                 progress("", eReportStatus.Succeeded, 0);
                 return info;
             }
+        }
+
+        /// <summary>
+        /// Scans the map folder for elevation models and adds the ones not known yet to the local
+        /// models (inactive).
+        /// </summary>
+        public static async Task InitializeAsync(ReportProgressDelegate progress)
+        {
+            await Task.Run(() =>
+            {
+                var dems = DemTools.LocalDems ?? new List<LocalDem>();
+                var root = Path.Combine(PlatformDependant.AppDataRootFolder, "map");
+                if (Directory.Exists(root))
+                {
+                    foreach (var file in Directory.EnumerateFiles(root, "*.gmg", SearchOption.AllDirectories))
+                    {
+                        if (dems.Any(d => string.Equals(d.LocalPath, file, StringComparison.OrdinalIgnoreCase))) continue;
+                        progress(StringResources.aJl2(148908) + Path.GetFileName(file), eReportStatus.Progress, 0);
+                        dems.Add(new LocalDem { LocalPath = file, Name = Path.GetFileNameWithoutExtension(file) });
+                    }
+                }
+                DemTools.LocalDems = dems;
+                progress("", eReportStatus.Done, 0);
+            });
         }
     }
 }

@@ -117,13 +117,13 @@ namespace SylaNor.Maps.Dems
             // SetActive(null) selects it.
             items.Add(new PopupMenuCheckCommand(async (_, __) => DemTools.SetActive(null)) { Checked = (DemTools.ActiveDem == null), Text = AppResources.UseOnlineDem });
             {
-                var e = new PopupMenuCommandEx(async (_, __) => 
+                var scan = new PopupMenuCommandEx(async (_, __) => 
                     await DemManager.InitializeAsync(_progress.ReportProgress))
                 {
                     Text = AppResources.ScanDems
                 };
                 items.Add(new SeparatorMenuItem());
-                items.Add(e);
+                items.Add(scan);
             }
 
             // The menu is rebuilt on every open, so the check marks follow the current active

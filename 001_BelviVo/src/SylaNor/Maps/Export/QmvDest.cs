@@ -116,7 +116,7 @@ namespace SylaNor.Maps.Export
                 _parameter.DestParams = null;
                 return false;
             }
-            if (!MapSourceExtensions.W6A(mapcontrol.Layer.Basemap))
+            if (!MapSourceExtensions.IsVectorOrMercatorSource(mapcontrol.Layer.Basemap))
             {
                 errormessage = Resources7.r6164;
                 _parameter.DestParams = null;

@@ -95,7 +95,7 @@ namespace SylaNor.Maps.Source
                 using var bmpDst = ImageFactory.Wrap(target);
                 var pinDst = PinnedPool.Pin(bmpDst);
 
-                ImageExtensions.ResizeImage(pinSrc, pinDst, ResizeFilter.Default);
+                ImageExtensions.ResizeImage(pinSrc, pinDst, Interpolation.Default);
 
                 return target;
             }

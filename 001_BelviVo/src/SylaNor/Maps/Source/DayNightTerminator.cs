@@ -169,9 +169,9 @@ namespace SylaNor.Maps.Source
             }
 
             // Drawn in this order, so the terminator line is drawn last, over both markers.
-            this._scene.Draw(0, this._sx, this._sy, this.sunstyle, null, null, false);
-            this._scene.Draw(0, this._mx, this._my, this.moonstyle, null, null, false);
-            this._scene.Draw(0, this._x, this._y, this.blacklinestyle, null, null, false);
+            this._scene.AddEntity(0, this._sx, this._sy, this.sunstyle, null, null, false);
+            this._scene.AddEntity(0, this._mx, this._my, this.moonstyle, null, null, false);
+            this._scene.AddEntity(0, this._x, this._y, this.blacklinestyle, null, null, false);
         }
     }
 }

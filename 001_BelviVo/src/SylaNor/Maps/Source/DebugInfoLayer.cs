@@ -40,7 +40,7 @@ namespace SylaNor.Maps.Source
             // Text height is xMiddle / 15, e.g. 256 gives about 17.
             float ySMiddle = xMiddle / 15f;
 
-            var g = (PixelImage)SkiaRenderer.RenderText(path, ySMiddle, null);
+            var g = (PixelImage)SkiaRenderer.RenderText((string)path, ySMiddle, null);
 
             ((PixelImage)scene).DrawCentered(g, xMiddle / 2, (int)ySMiddle, true);
         }

@@ -348,5 +348,11 @@ namespace SylaNor.Maps.Source
             result.Level = area.Level;
             return result;
         }
+
+        /// <summary>
+        /// The world position of a WGS84 (EPSG:4326) coordinate in the shape, before its offset is
+        /// taken off (as the map marks keep their places).
+        /// </summary>
+        public static OpenTK.Vector3 Project4326(this SylaNor.Maps.World.Shape.IWorldShape shape, Coordinate wgs84) => shape.ToWorldPosition(wgs84) + shape.Offset;
     }
 }

@@ -31,7 +31,7 @@ namespace SylaNor.Maps.Source
 
         public static RenderThemeEx ToRenderTheme(object i_RenderTheme)
         {
-            return (RenderThemeEx)RenderThemeFactory.GetMapItemRenderTheme(i_RenderTheme);
+            return (RenderThemeEx)RenderThemeFactory.GetMapItemRenderTheme((MapItem)i_RenderTheme);
         }
         #endregion
 
@@ -69,7 +69,7 @@ namespace SylaNor.Maps.Source
                 RenderThemeEx renderthemeex = (RenderThemeEx) rendertheme;
                 // Only tags whose key the theme knows take part in the lookup, joined with "#".
                 string keyvaluetags = string.Join("#", tags.Where(t => renderthemeex.MapsforgeAllKeys.Contains(t.Key)).Select(t => t.KeyValue));
-                var style_ = renderthemeex.MapsforgeGetStyle(keyvaluetags);
+                var style_ = renderthemeex.MapsforgeGetStyle(keyvaluetags, "node");
                 style = null;
                 style2 = null;
                 label = string.Empty;

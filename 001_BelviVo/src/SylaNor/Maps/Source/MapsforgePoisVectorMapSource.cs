@@ -135,7 +135,7 @@ CREATE TABLE IF NOT EXISTS poi_categories(
             _renderThemeEx = RenderThemeFactory.GetMapItemRenderTheme(_mapItem);
             _vmapSettings = _mapItem.Vecmapsettings;
             _cache = new ObjectCache<int, bool>(10000, _mapItem.Name);
-            _poiSource = PoiManager.Create(_mapItem, _renderThemeEx, null);
+            _poiSource = BelviVo.PointsOfInterest.PoiManager.GetPoiSource(_mapItem, _renderThemeEx);
             _mapex.PoiSource = _poiSource;
 
             base.Init(mark, mapControl, progress);
@@ -264,7 +264,7 @@ CREATE TABLE IF NOT EXISTS poi_categories(
         {
             // The bounds and category are passed to GetMapQuery in this order.
             var parameters = new object[] { north, south, east, west, cat };
-            var queryText = _poiSource.GetMapQuery(cat, parameters);
+            var queryText = ((BelviVo.PointsOfInterest.MapsforgePoiSource)_poiSource).GetMapQuery(cat, parameters);
 
             return _poiSource.Viewmodel.GetConenction().QueryVec<poi_data_ll>(queryText);
         }

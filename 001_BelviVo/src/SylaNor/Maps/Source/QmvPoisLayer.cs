@@ -17,6 +17,13 @@ namespace SylaNor.Maps.Source
     public class QmvPoisLayer : PoisLayer
     {
         private VectorMap _vecMap;
+        const string SCENEPOIS_KEY = "scenepois";
+
+        public QmvPoisLayer(VectorMap vecMap, IMarkEx mark, IMapControlQvx1 mapControl)
+        {
+            _vecMap = vecMap;
+            Init(mark, mapControl, null);
+        }
 
         public void SetRenderTheme(RenderThemeEx rtheme)
         {
@@ -44,7 +51,7 @@ namespace SylaNor.Maps.Source
 
             if (MarkEx.Mark.Source == SceneSource.MAPS_MARKS_ID)
             {
-                NavlogTools.ModifyPoisInfo((List<Poi>)pois);
+                LanraVia.Lorreren.LorrerenTools.ModifyPoisInfo((List<Poi>)pois);
             }
 
             var searchResults = new SearchResults
@@ -117,7 +124,7 @@ namespace SylaNor.Maps.Source
                     // T4A maps build the info text their own way; other maps format the tag list.
                     string infotxt = _vecMap.IsT4A() ? _vecMap.MakeInfoT4A(poi.Info, url) : new TagsList(poi.Info).ToInfo(url);
 
-                    _poisRenderer.RenderP(poiStyle, labelStyles, labels, new Coordinate(poi.Lat, poi.Lon), Vector3.Zero, _vmapSettings.IconFactor, _vmapSettings.FontFactor, infotxt, cat.Key, false, poi.Id);
+                    _poisRenderer.AddStyledPoi(poiStyle, labelStyles, labels, new Coordinate(poi.Lat, poi.Lon), Vector3.Zero, _vmapSettings.IconFactor, _vmapSettings.FontFactor, infotxt, cat.Key, false, poi.Id);
 
                 }
             }

@@ -189,7 +189,7 @@ namespace SylaNor.Maps.Source
             {
                 int cntPois = _allQmv.Sum(q => q.PoisLayer._poisRenderer.Count);
                 int cntPoisCached = _allQmv.Sum(q => q.PoisLayer._poisRenderer.CountTexturesForRender);
-                RenderStatistic = $"`{_wayCache.Count.FormatInt1000()} items; Pois: {cntPois.FormatInt1000()}; Cache: {cntPoisCached.FormatInt1000()}";
+                RenderStatistic = $"`{Units.FormatInt1000(_wayCache.Count)} items; Pois: {Units.FormatInt1000(cntPois)}; Cache: {Units.FormatInt1000(cntPoisCached)}";
 			}
 		}
 

@@ -14,7 +14,7 @@ namespace SylaNor.Maps.Source
     public class StandardRasterMapReader : RasterMapSource
     {
         BitmapPageCache _cache;
-        string _sourceBitmapPath;
+        protected string _sourceBitmapPath;
         int _bpp;
 
         /// <summary>

@@ -97,14 +97,14 @@ namespace SylaNor.Maps.Source
                 renderScene.AddEntity(drawOrder, fillX.ToArray(), fillY.ToArray(), fillStyle, (string)null, (int[])null, true);
             }
 
-            if (StyleExtensions.RenderOuterColor(mark))
+            if (mark.RenderOuterColor())
                 renderScene.AddEntity(drawOrder, xArr, yArr, StyleExtensions.ToOutlineLineStyle(mark, 1f), (string)null, startEnd, false);
 
             // Flag 2 suppresses the name label, which is drawn above the lines.
             if (HelperX.IsFlagNotSet((mark as IMarkStyle).Flagstyle, 2))
                 renderScene.AddEntity(drawOrder + 2, xArr, yArr, StyleExtensions.ToLineLabelStyle(mark, 1f), mark.Name, startEnd, false);
 
-            if (segmentColors == null && StyleExtensions.RenderInnerColor(mark))
+            if (segmentColors == null && mark.RenderInnerColor())
             {
                 renderScene.AddEntity(drawOrder + 1, xArr, yArr, StyleExtensions.ToInnerLineStyle(mark, 1f), (string)null, startEnd, false);
                 return;

@@ -1,0 +1,42 @@
+namespace LanraVia.Geo
+{
+    /// <summary>
+    /// Cuts tracks down to an area, so that drawing a tile takes only the points near it.
+    /// </summary>
+    public static class Clipping
+    {
+        /// <summary>
+        /// The runs of points of each segment that lie in the area, each with the point before and
+        /// after it, so that the lines still reach the area's edge.
+        /// </summary>
+        public static Segments ClipSegmentsAtTile(Segments segments, LocationArea area)
+        {
+            var result = new Segments();
+            foreach (var segment in segments)
+            {
+                Segment run = null;
+                for (int i = 0; i < segment.Count; i++)
+                {
+                    bool inside = area.IsPointIn(segment[i].Coordinate)
+                        || (i + 1 < segment.Count && area.IsPointIn(segment[i + 1].Coordinate));
+                    if (inside)
+                    {
+                        if (run == null)
+                        {
+                            run = new Segment();
+                            if (i > 0) run.Add(segment[i - 1]);
+                            result.Add(run);
+                        }
+                        run.Add(segment[i]);
+                    }
+                    else if (run != null)
+                    {
+                        run.Add(segment[i]);
+                        run = null;
+                    }
+                }
+            }
+            return result;
+        }
+    }
+}
