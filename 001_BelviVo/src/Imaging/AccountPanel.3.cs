@@ -3,15 +3,8 @@ using OpenTK.Audio.OpenAL;
 using LanraVia;
 using BelviVo;
 using BelviVo.UI;
-using QvxForms;
-using QvxRouting;
-using QvXKmlReader.Data;
 using QvxMapsforge;
-using QvxSatViewer;
-using QvxSettings;
-using QvxShared;
 using QvxWin;
-using QvxWpd;
 using System;
 using System.Linq;
 

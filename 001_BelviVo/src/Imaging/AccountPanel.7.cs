@@ -2,7 +2,6 @@ using Eto.Forms;
 using LanraVia;
 using LanraVia.Localization;
 using BelviVo;
-using BelviVo.Helpers;
 using BelviVo.UI;
 using System;
 using System.Reflection;

@@ -62,6 +62,18 @@ namespace Imaging
 		 */
 		private int viewportHeight;
 
+		/// <summary>
+		/// Asks for an RGBA context with a 24-bit depth buffer and the given MSAA sample count, at
+		/// GL version 3.3; the handlers are wired when the control loads.
+		/// </summary>
+		public GLMapControl(string name, object dragDropContext, int msaaSamples)
+			: base(new GraphicsMode(new ColorFormat(4), 24, 0, msaaSamples), 3, 3)
+		{
+			Name = name;
+			this.dragDropContext = dragDropContext;
+			Load += HandleLoad;
+		}
+
 		[DllImport("User32.dll", EntryPoint = "LoadCursorFromFile")]
 		private static extern IntPtr LoadCursorFromFile(string fileName);
 

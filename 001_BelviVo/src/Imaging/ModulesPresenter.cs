@@ -7,15 +7,11 @@ using BelviVo.UI.Xplorer;
 using LanraVia.Db;
 using BelviVo.UI;
 using LanraVia.DragDrop;
-using LanraVia.Dragdrop;
-using LanraVia.LocalServer;
 using LanraVia;
 using QvxUserShared;
+using User = QvxUserShared.User;
 using BelviVo.Packages;
-using LanraVia.Misc;
-using QvXMap;
 using LanraVia.Localization;
-using LanraVia.FileFormats.ServerInfo;
 using System.Reflection;
 
 namespace Imaging
