@@ -53,6 +53,7 @@ namespace LanraVia.Db
         bool IsAll(EnumsConsts.eDatatypes datatype) => Count > 0 && IsAllSameDatatype && Datatype == datatype;
 
         public bool IsTracks => IsAll(EnumsConsts.eDatatypes.Track);
+        public bool IsWaypoints => IsAll(EnumsConsts.eDatatypes.Waypoint);
         public bool IsRoutes => IsAll(EnumsConsts.eDatatypes.Route);
         public bool IsDbs => IsAll(EnumsConsts.eDatatypes.Database);
         public bool IsFolders => IsAll(EnumsConsts.eDatatypes.Folder);
@@ -125,7 +126,8 @@ namespace LanraVia.Db
                     fileoperations.DeleteToTrashbin(m.Mark.Source);
                 }
                 else if (m.Viewmodel != null)
-                    ok &= m.Viewmodel.DeleteItem(m.Mark, deletemode) > 0;
+                    // a mark only flagged as deleted keeps its Id, so Restore can take it back
+                    ok &= (deletemode == DeleteMode.MarkAsDeleted ? m.Viewmodel.DeleteItemKeepId(m.Mark, deletemode) : m.Viewmodel.DeleteItem(m.Mark, deletemode)) > 0;
                 else
                     ok = false;
             }
@@ -144,6 +146,18 @@ namespace LanraVia.Db
 
         /// <summary>True when every mark lies outside the databases: in a cloud, on FTP, in a file or on a device.</summary>
         public bool IsCloudOrFtpOrFile => Count > 0 && this.All(m => m.ExternalDataProvider() != null);
+
+        /// <summary>True when every mark is a stored cloud or FTP connection.</summary>
+        public bool IsCloudOrFtp => Count > 0 && this.All(m => m.Connection()?.IsCloudOrFtp ?? false);
+
+        /// <summary>True when every mark is a device that holds the program's own databases.</summary>
+        public bool IsQVMA => Count > 0 && this.All(m => m.ExternalDataProvider()?.Capabilities.HasFlag(Capabilities.Vma) ?? false);
+
+        /// <summary>True when the first mark lies in an open database.</summary>
+        public bool HasProperViewmodel => MarkExFirstItem?.Viewmodel != null && !MarkExFirstItem.Viewmodel.IsDisposed;
+
+        /// <summary>The databases of the marks, each once.</summary>
+        public IEnumerable<ViewModel> DistinctViewmodels => this.Select(m => m.Viewmodel).Where(v => v != null).Distinct();
 
         /// <summary>True when the first mark's place outside the databases lets it be downloaded.</summary>
         public bool CanDownload => MarkExFirstItem?.ExternalDataProvider()?.CanDownload() ?? false;
