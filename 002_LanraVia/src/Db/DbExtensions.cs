@@ -55,6 +55,12 @@ namespace LanraVia.Db
             return true;
         }
 
+        /// <summary>The summaries of the marks, one after the other.</summary>
+        public static string JoinedSummary(Selection selection)
+        {
+            return string.Join(", ", System.Linq.Enumerable.Where(System.Linq.Enumerable.Select(selection, m => m.Mark?.Summary), s => !string.IsNullOrEmpty(s)));
+        }
+
         /// <summary>The text of the mark's UID.</summary>
         public static string UidString(this IMarkEx m)
         {

@@ -104,6 +104,15 @@ namespace LanraVia.Db
         /// <summary>Set when the user unlocked a read-only database for this selection.</summary>
         public bool ForceWritable { get; set; }
 
+        /// <summary>Set for the marks of a tour that the planner works on.</summary>
+        public bool IsTourPlanning { get; set; }
+
+        /// <summary>Set for the route that the navigation follows.</summary>
+        public bool IsActiveNavi { get; set; }
+
+        /// <summary>Waypoints that are shared locations.</summary>
+        public bool IsSharedLocation => IsWaypoints && this.All(m => (m.Mark as Waypoint)?.IsSharedLocation == true);
+
         /// <summary>Set once the marks were sent to a device or server.</summary>
         public bool SentOk { get; set; }
 
@@ -121,6 +130,20 @@ namespace LanraVia.Db
 
         /// <summary>True when every mark has the flag set.</summary>
         public bool HasFlag(int flag) => Count > 0 && this.All(m => m.Mark != null && (m.Mark.Flags & flag) != 0);
+
+        /// <summary>The marks are read again from their databases; unsaved changes are dropped.</summary>
+        public void Reload()
+        {
+            for (int i = 0; i < Count; i++)
+            {
+                var markex = this[i];
+                if (markex?.Viewmodel == null || markex.Mark == null || markex.Mark.Id == 0)
+                    continue;
+                var mark = markex.Viewmodel.GetMark(markex.Mark.Id, markex.Mark.GetType());
+                if (mark != null)
+                    markex.Mark = mark;
+            }
+        }
 
         public static bool IsNullOrEmpty(Selection selection) => selection == null || selection.Count == 0;
 

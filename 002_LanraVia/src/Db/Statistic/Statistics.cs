@@ -6,6 +6,22 @@ namespace LanraVia.Db.Statistic
     /// </summary>
     public class Statistics
     {
+        /// <summary>The values a track can show beside its name.</summary>
+        public static System.Collections.Generic.Dictionary<EnumsConsts.eStatisticFlags, string> TrackStatFlagsLabels => new System.Collections.Generic.Dictionary<EnumsConsts.eStatisticFlags, string>
+        {
+            { EnumsConsts.eStatisticFlags.Length, Localization.AppResources.TextLength },
+            { EnumsConsts.eStatisticFlags.Duration, Localization.AppResources.TextDuration },
+            { EnumsConsts.eStatisticFlags.Speed, Localization.AppResources.ParameterSpeed },
+            { EnumsConsts.eStatisticFlags.Altitude, Localization.AppResources.ParameterAlt },
+        };
+
+        /// <summary>The values a route can show beside its name: it has no measured speed or altitude.</summary>
+        public static System.Collections.Generic.Dictionary<EnumsConsts.eStatisticFlags, string> RouteStatFlagsLabels => new System.Collections.Generic.Dictionary<EnumsConsts.eStatisticFlags, string>
+        {
+            { EnumsConsts.eStatisticFlags.Length, Localization.AppResources.TextLength },
+            { EnumsConsts.eStatisticFlags.Duration, Localization.AppResources.TextDuration },
+        };
+
         public double SpeedMin { get; set; }
         public double SpeedMax { get; set; }
         public double SpeedAvg { get; set; }

@@ -23,9 +23,6 @@ namespace BelviVo.UI.Xplorer
             // callers get that same task.
             var task = base.ShowDetails(selection, userControl);
 
-            _lazyTabControl.SetPageVisibility(typeof(VisualizeDbControl), false);
-            _lazyTabControl.SetPageVisibility(typeof(RouteModelControl), false);
-            _lazyTabControl.SetPageVisibility(typeof(SQLControl), false);
 
             _saveButton.Button.Image = (Image)IconFactory.GetToolbarBitmap("savelogtofile", 0, 2);
             _saveButton.Button.Text = AppResources.NaviSave + " / " + selection.MarkFirstItem.Name;

@@ -118,18 +118,6 @@ namespace BelviVo.UI.Xplorer
             await CheckDirtySave(
                 async () =>
                 {                   
-                    foreach(LanraVia.Db.IMarkEx m in selection)
-                    {
-                        // special deduplicate imports before showing details 
-                        if (m.MarkTable == "Addressbook" && !selection.NewMarks.Contains(m.MarkFirstItem))
-                        {
-                            // Only a duplicate that was found is selected; null leaves navigation
-                            // unchanged.
-                            Mark dup = BelviVo.UI.Tools.DedupTools.DedupAddressbookMark(m.MarkFirstItem);
-                            if (dup != null) LanraVia.Db.Execute.NavigationSelect(dup, false);
-                        }
-                    }
-
                     // The selection is set before the tabs are built and before the handler is
                     // attached, because OnTabSelectionChanged reads its data type.
                     _selection = selection;
@@ -155,8 +143,8 @@ namespace BelviVo.UI.Xplorer
                         {
                             if (t is LazyTabPage tab)
                             {
-                                tab.SelectionUpdate();
-                                if (tab.DataControlType != null && tab.DataControlType == selectedtab)
+                                (tab as IDetails)?.Refresh();
+                                if (tab.GetType() == selectedtab)
                                     _lazyTabControl.SelectedIndex = index;
                             }
 
@@ -198,7 +186,7 @@ namespace BelviVo.UI.Xplorer
             SubscribeLabelEscPressed(_txtName, new LabelTextbox.EnterPressedDelegate(DelegateCache.Instance.ApplyTextAsync));
 
             _ratingControl = new RatingControl();
-            _ratingControl.ValueChanged += ForceRefresh;
+            _ratingControl.OnNewValue += ForceRefresh;
 
             _nextCommand = new StatusButtonEx(DelegateCache.Instance.OnListChangedAsync)
             {
@@ -384,7 +372,7 @@ namespace BelviVo.UI.Xplorer
                         SetMarkName(_selection[i].Mark, DoMarkRename(renameX, GetLabelText(_txtName), _selection[i]));
 
                     if (HasRatingValue(_ratingControl))
-                        SetMarkRating(_selection[i].Mark, _ratingControl.Value);
+                        SetMarkRating(_selection[i].Mark, _ratingControl.SelectedItem);
                 }
 
                 // Starts at the widest value; each page may adjust it through ref.

@@ -16,6 +16,29 @@ namespace BelviVo.UI.Xplorer
     // due to EXTREMLY stupid Eto behaviour with translated column names defined statically we need to do it dynamically everywhere!
     public static partial class PresenterExtensions
     {
+		/// <summary>
+		/// The legend of a mark's segment colors: one stripe per color; null when the mark's style
+		/// shows no segment colors.
+		/// </summary>
+		public static Image hBa(this IMarkEx markex)
+		{
+			LanraVia.Db.Style.ISegmentColors colors = null;
+			if (markex?.Mark == null || !LanraVia.Db.Style.SegmentColors.Create(markex.Mark, markex.Track, false, ref colors) || colors == null)
+				return null;
+			var styles = ((LanraVia.Db.Style.SegmentColors)colors).Styles;
+			if (styles.Count == 0)
+				return null;
+			const int width = 100, height = 16;
+			var bitmap = new Bitmap(width, height, PixelFormat.Format32bppRgba);
+			using (var g = new Graphics(bitmap))
+			{
+				float stripe = (float)width / styles.Count;
+				for (int i = 0; i < styles.Count; i++)
+					g.FillRectangle(Color.FromArgb(styles[i].Color), i * stripe, 0, stripe + 1, height);
+			}
+			return bitmap;
+		}
+
         public static GridColumn ImageTextIconNameStatusColumn
         {
             // Every getter here builds a new column on each access, so localized headers are read

@@ -14,6 +14,13 @@ namespace BelviVo.UI.Xplorer
     {
         DetailsControl _details;
 
+        public SharedLocationControl(DetailsControl details)
+        {
+            _details = details;
+            Text = AppResources.SharedLocation;
+            CreateContentFunc = CreateLayout;
+        }
+
         LabelCheckbox chkSavetracklog;
         LabelCheckbox chkCenter, chkSpeed, chkSayName;
 

@@ -15,6 +15,13 @@ namespace BelviVo.UI.Xplorer
         #region Variables
 
         private DetailsControl _details;
+
+        public StyleControl(DetailsControl details)
+        {
+            _details = details;
+            Text = AppResources.Style;
+            CreateContentFunc = CreateContent;
+        }
         List<Command> IDetails.ToolbarCommands { get { return new List<Command>(); } }
 
         private LabelNumericStepper _size1;

@@ -23,7 +23,7 @@ namespace BelviVo.UI.Xplorer
 				// When the details view raised the change it already holds this selection, so it
 				// is skipped.
 				if (control != DetailsControl)
-					DetailsControl.SelectedRecords = selection;
+					DetailsControl.SetSelection(selection);
 			};
 		}
 

@@ -62,7 +62,7 @@ namespace BelviVo.UI.Xplorer.Dialogs
 			dialog.Title = (string)title;
 			// PickFile stores the full chosen file name, so the remembered value may be a folder
 			// or a file. A file is preselected by name instead.
-			if (defaults.Filename.IsDirectory())
+			if (LanraVia.Files.HelperFiles.IsDirectory(defaults.Filename))
 			{
 				dialog.Directory = new Uri(defaults.Filename);
 			}
