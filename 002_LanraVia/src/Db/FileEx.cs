@@ -27,6 +27,12 @@ namespace LanraVia.Db
             return new Selection(new FileEx(new FileItem { Source = path, Name = Path.GetFileName(path) }, null, dboperations));
         }
 
+        /// <summary>Sets or clears the read-only attribute of the file.</summary>
+        public void SetReadonly(bool readOnly)
+        {
+            new FileInfo(Mark.Source).IsReadOnly = readOnly;
+        }
+
         /// <summary>The folder that holds the file; null when the path has none.</summary>
         public FolderEx ParentFolder => new FolderEx(new FolderItem { Source = Mark?.Source }, _dboperations).ParentFolder;
 

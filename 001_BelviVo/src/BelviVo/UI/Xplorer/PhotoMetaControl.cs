@@ -49,8 +49,8 @@ namespace BelviVo.UI.Xplorer
                 CommandManager.ProcessFileSystemItem(photo.PathFile);
             };
 
-            var btnFolderLayout = StandardLayouts.Horizontal(
-                new Eto.Forms.StackLayoutItem(txtFile, Eto.Forms.HorizontalAlignment.Stretch),
+            var btnFolderLayout = StandardLayouts.CreateHorizontalStack(
+                new Eto.Forms.StackLayoutItem(txtFile) { HorizontalAlignment = Eto.Forms.HorizontalAlignment.Stretch },
                 btnShowOnDisc);
 
             txtTags = new LabelTextbox(AppResources.MenuTags, "", 50, 0, false, true, "");
@@ -61,10 +61,10 @@ namespace BelviVo.UI.Xplorer
             // Tells the user the Exif box covers only the first item.
             lblComment = new Eto.Forms.Label { Text = AppResources.TextExifOnlyFirstItem };
 
-            return StandardLayouts.Vertical(
-                new StackLayoutItem(txtPath, HorizontalAlignment.Stretch),
-                new StackLayoutItem(btnFolderLayout, HorizontalAlignment.Stretch),
-                new StackLayoutItem(txtTags, HorizontalAlignment.Stretch),
+            return StandardLayouts.CreateVerticalStack(
+                new StackLayoutItem(txtPath) { HorizontalAlignment = HorizontalAlignment.Stretch },
+                new StackLayoutItem(btnFolderLayout) { HorizontalAlignment = HorizontalAlignment.Stretch },
+                new StackLayoutItem(txtTags) { HorizontalAlignment = HorizontalAlignment.Stretch },
                 lblComment,
                 new StackLayoutItem(txtExif, HorizontalAlignment.Stretch, true)
                 );
@@ -95,14 +95,14 @@ namespace BelviVo.UI.Xplorer
 
             // Each field shows the distinct values across the selection, so several differing
             // paths, names or tags reach the textbox as a list of more than one entry.
-            txtPath.Load((from s in _details._selection select (s.Mark as Photo).Path).Distinct().ToList());
-            txtFile.Load((from s in _details._selection select (s.Mark as Photo).Filename).Distinct().ToList());
-            txtTags.Load((from s in _details._selection select (s.Mark as Photo).Tags).Distinct().ToList());
+            txtPath.SetTextFromValues((from s in _details._selection select (s.Mark as Photo).Path).Distinct().ToList());
+            txtFile.SetTextFromValues((from s in _details._selection select (s.Mark as Photo).Filename).Distinct().ToList());
+            txtTags.SetTextFromValues((from s in _details._selection select (s.Mark as Photo).Tags).Distinct().ToList());
 
             // The Exif data must be loaded for the selection before it is read below.
             _details._selection.MakeSureExif();
 
-            txtExif.Load((from s in _details._selection select (s.Mark as Photo).Exif).Distinct().ToList());
+            txtExif.SetTextFromValues((from s in _details._selection select (s.Mark as Photo).Exif).Distinct().ToList());
         }
 
         public void SaveChanges(ref WhatsChanging change)

@@ -16,6 +16,15 @@ namespace BelviVo.UI.Xplorer
     // due to EXTREMLY stupid Eto behaviour with translated column names defined statically we need to do it dynamically everywhere!
     public static partial class PresenterExtensions
     {
+
+		/// <summary>Reads the EXIF data of the photos that have none yet.</summary>
+		public static void MakeSureExif(this Selection selection)
+		{
+			foreach (var markex in selection)
+				if (markex.Mark is Photo photo && string.IsNullOrEmpty(photo.Exif) && System.IO.File.Exists(photo.PathFile))
+					MeltaLia.MediaDataExtractor.Tools.ExifInfos(photo.PathFile, photo);
+		}
+
 		/// <summary>
 		/// The legend of a mark's segment colors: one stripe per color; null when the mark's style
 		/// shows no segment colors.

@@ -207,7 +207,7 @@ namespace BelviVo.UI.Xplorer
         /// </summary>
         private void MarkGeometryChanged()
         {
-            this._details._lazyTabControl.RefreshPageOfType(typeof(RouteDetailsControl));
+            this._details._lazyTabControl.RefreshPageOfType(typeof(RouteControl));
             this._details._lazyTabControl.RefreshPageOfType(typeof(TrackDetailsControl));
             this._geometryChanged = true;
             this._details.UpdateFromSelection(true, true);
@@ -221,7 +221,7 @@ namespace BelviVo.UI.Xplorer
             await Task.Run(() => this.UpdateStatisticsAsync());
             this._details.UpdateFromSelection(true, true);
             this._status.ReportProgress("", LanraVia.eReportStatus.Ready);
-            this._details._lazyTabControl.RefreshPageOfType(typeof(RouteDetailsControl));
+            this._details._lazyTabControl.RefreshPageOfType(typeof(RouteControl));
             this._details._lazyTabControl.RefreshPageOfType(typeof(TrackDetailsControl));
             this.Refresh();
         }

@@ -153,7 +153,7 @@ namespace BelviVo.UI.Xplorer.Dialogs
 
             var destoptionspanel = new Panel();
 
-            var destpicker = new OptionPicker<IExternalDataProvider>(AppResources.TextDevice, Eto.Forms.Orientation.Horizontal, 250, 0);
+            var destpicker = new OptionPicker<IExternalDataProvider>(AppResources.TextDevice, 250, 0);
 
             destpicker.OnNewValue += (v) =>
             {

@@ -23,7 +23,7 @@ namespace BelviVo.UI.Xplorer.Dialogs
             FtpImport.add_action = add_action;
             FtpImport.delete_action = delete_action;
             FtpImport.destselection = destselection;
-            LabelTextbox textboxAddress = new LabelTextbox(StringResources.aJl2(42848), HelperSystem.zeD(), 60, 160, false, false, "");
+            LabelTextbox textboxAddress = new LabelTextbox(StringResources.aJl2(42848), LanraVia.NetDrop.Tools.GetOwnIp(out _)?.ToString(), 60, 160, false, false, "");
             LabelTextbox textboxPort = new LabelTextbox(StringResources.aJl2(42888), StringResources.aJl2(42900), 60, 160, false, true, "");
             report = new ReportProgressControl(false, false, false);
             FtpImport._ftpServer = new Imaging.FtpServer();

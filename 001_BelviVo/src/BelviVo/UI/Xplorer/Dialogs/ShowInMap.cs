@@ -74,7 +74,7 @@ namespace BelviVo.UI.Xplorer.Dialogs
             Label label = new Label();
             label.Text = StringResources.GetString(225752) + selection.ToString();
 
-            bool worldmode = mman.Active._mapControlQvm3.Worldmode == Worldmodes.World;
+            bool worldmode = mman.Active._mapControlQvm3.Worldmode == Worldmodes.Globe;
             StackLayout optionsSL = StandardLayouts.CreateHorizontalStack(new object[] { parameters.BuildInitialZoomOptions(), parameters.BuildNewMapWindowOptions(worldmode), VerticalAlignment.Stretch });
             TableLayout layout = StandardLayouts.CreateTableFromRows(new object[] { label, optionsSL });
 
