@@ -156,7 +156,7 @@ namespace BelviVo.Settings
             var setting= new PickerSettingControl<int>("Size of thumbnails in photo list", this, nameof(ListThumbnailSize), new List<int>() { 32, 48, 64,96, 128, 192 ,256 }, null);
             // The list does not pick up a new thumbnail size by itself, so the active photo list
             // is refreshed as soon as a value is chosen.
-            setting.OnNewValue += async (v) => { await QvxApp.XplorerManager.Active.ListControl.RefreshAsync(""); };
+            setting.OnNewValue += async (v) => { await QvxApp.XplorerManager.Active.ListControl.SelectByNameAsync(""); };
             // The image controls are nested above the list setting, and adjacentHeight is passed
             // on to them unchanged.
             return  StandardLayouts.CreateVerticalStack(CreateImageControls(adjacentHeight), setting);

@@ -560,17 +560,17 @@ namespace BelviVo.UI
 
         private async void ToolsClickMigrate(object s, EventArgs a)
         {
-            await ImportDialogs.ReloadAsync();
+            await ImportDialogs.ImportFromFolder();
         }
 
         private async void ToolsClickImportMaps(object s, EventArgs a)
         {
-            await ImportDialogs.EnsureInstanceAsync();
+            await ImportDialogs.DoMigration();
         }
 
         private async void ToolsClickMapsPlanning(object s, EventArgs a)
         {
-            await ImportDialogs.InitializeAsync();
+            await ImportDialogs.ImportGpsDataDialog();
         }
 
         private async void ToolsClickCompiler(object s, EventArgs a)

@@ -44,7 +44,7 @@ namespace BelviVo.UI
     /// A label with a busy indicator (a progress bar in percent mode), an optional cancel button,
     /// and a label background that marks errors when highlighting is on.
     /// </summary>
-    public ReportProgressControl(bool percentmode = false, bool highlightonerror = false, bool cancelAllowed = false)
+    public ReportProgressControl(bool percentmode = false, bool highlightonerror = false, bool cancelbutton = false)
     {
       _percentmode = percentmode;
       _highlightOnError = highlightonerror;
@@ -55,7 +55,7 @@ namespace BelviVo.UI
       _activity.Visible = false;
       _activity.Enabled = false;
       var row = new TableRow(new TableCell(_label, true), _activity);
-      if (cancelAllowed)
+      if (cancelbutton)
       {
         _cancelButton = new Button { Text = AppResources.Cancel, Visible = false };
         _cancelButton.Click += _cancelButton_Click;

@@ -450,10 +450,10 @@ namespace BelviVo.UI.Maps
                 foreach (IMarkEx mark in selection)
                 {
                     // Layer 0 is the main-map slot, as ReplaceMainmap assigns it below. In an
-                    // empty map, or when the target is the Data window, such marks are moved to
+                    // empty map, or when the target is the current map as overlay, such marks are moved to
                     // layer 1.
                     if (mark.Mark.Layer == 0 &&
-                        (isEmpty || parameter.WhichWin == BelviVo.Settings.MapSettings.ShowInMapParameters.ShowInMapWindowsEnum.Data))
+                        (isEmpty || parameter.WhichWin == BelviVo.Settings.MapSettings.ShowInMapParameters.WhichWinEnum.CurrentOverlay))
                     {
                         mark.Mark.Layer = 1;
                     }
@@ -480,7 +480,7 @@ namespace BelviVo.UI.Maps
                 // context for the view changes below.
                 await Task.Run(async () => { await _mapControlQvm3.AddSelection(selection); });
 
-                // Extent fits the selection's box. Center moves only when the box lies outside the
+                // Extent fits the selection's box. Firstpoint centres on the start point only when the box lies outside the
                 // view; otherwise the view stays as it is and is not restored. With Extent and
                 // ReplaceMainmap both set, the previous detail is applied last and wins.
                 bool restoreDetail = true;
@@ -488,7 +488,7 @@ namespace BelviVo.UI.Maps
                 {
                     _mapControlQvm3.CurrentVisibleMapDetail = selection.BoundingBox;
                 }
-                else if (parameter.InitialZoom == BelviVo.Settings.MapSettings.ShowInMapParameters.InitialZoomEnum.Center)
+                else if (parameter.InitialZoom == BelviVo.Settings.MapSettings.ShowInMapParameters.InitialZoomEnum.Firstpoint)
                 {
                     if (!_mapControlQvm3.CurrentVisibleMapDetail.IsIntersecting(selection.BoundingBox))
                         _mapControlQvm3.Center = selection.Startpoint;

@@ -49,7 +49,7 @@ namespace BelviVo.UI.Xplorer
                 CommandManager.ProcessFileSystemItem(photo.PathFile);
             };
 
-            var btnFolderLayout = StandardLayouts.Horizontal(
+            var btnFolderLayout = StandardLayouts.CreateHorizontalStack(
                 new Eto.Forms.StackLayoutItem(txtFile, Eto.Forms.HorizontalAlignment.Stretch),
                 btnShowOnDisc);
 
@@ -61,7 +61,7 @@ namespace BelviVo.UI.Xplorer
             // Tells the user the Exif box covers only the first item.
             lblComment = new Eto.Forms.Label { Text = AppResources.TextExifOnlyFirstItem };
 
-            return StandardLayouts.Vertical(
+            return StandardLayouts.CreateVerticalStack(
                 new StackLayoutItem(txtPath, HorizontalAlignment.Stretch),
                 new StackLayoutItem(btnFolderLayout, HorizontalAlignment.Stretch),
                 new StackLayoutItem(txtTags, HorizontalAlignment.Stretch),

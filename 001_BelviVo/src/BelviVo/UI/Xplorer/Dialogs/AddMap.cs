@@ -133,7 +133,7 @@ namespace BelviVo.UI.Xplorer.Dialogs
             
 
 
-            Task dialog = new DialogEx(AppResources.CreateNewMap, AppResources.SelectTypeOfMap, layout, image: Imaging.StringResources.GetString(224694), onsubmit: apd.RunImport, cancel: true, autocancel: true, canselectlines: false).ShowModalAsync();
+            Task dialog = new DialogEx(AppResources.CreateNewMap, AppResources.SelectTypeOfMap, layout, Imaging.StringResources.GetString(224694), apd.RunImport, true, true, false).ShowModalAsync();
             await dialog;
 
             return apd.newmaps;

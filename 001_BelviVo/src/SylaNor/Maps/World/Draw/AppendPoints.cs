@@ -66,7 +66,7 @@ namespace SylaNor.Maps.World.Draw
                 // from async code.
                 Eto.Forms.Application.Instance.Invoke(() =>
                 {
-                    _button.Status = (_isActive ? StatusButton.eStatus.enabled : StatusButton.eStatus.disabled);
+                    _button.Status = (_isActive ? StatusButton.eStatus.Checked : StatusButton.eStatus.Normal);
                 });
                 _appendableObject = null;
                 _appendingObject = null;

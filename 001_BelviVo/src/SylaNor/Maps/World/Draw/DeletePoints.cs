@@ -44,8 +44,8 @@ namespace SylaNor.Maps.World.Draw
                 // ProcessPointAsync.
                 Eto.Forms.Application.Instance.Invoke(() =>
                 {
-                    _button.Status = _isActive ? StatusButton.eStatus.On
-                                               : StatusButton.eStatus.Off;
+                    _button.Status = _isActive ? StatusButton.eStatus.Checked
+                                               : StatusButton.eStatus.Normal;
                 });
             }
         }

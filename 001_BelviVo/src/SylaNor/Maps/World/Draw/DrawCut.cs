@@ -100,7 +100,7 @@ namespace SylaNor.Maps.World.Draw
 
                 // Marshals the button status change to the UI thread, since this setter may be
                 // called from a non-UI thread.
-                Eto.Forms.Application.Instance.Invoke(() => _button.Status = (_isActive ? StatusButton.eStatus.active : StatusButton.eStatus.hot));
+                Eto.Forms.Application.Instance.Invoke(() => _button.Status = (_isActive ? StatusButton.eStatus.Checked : StatusButton.eStatus.Normal));
             }
         } // IsActive
 

@@ -46,7 +46,7 @@ namespace SylaNor.Maps.World.Draw
                 // another thread.
                 Application.Instance.Invoke(() => 
                 {
-                    return _button.Status = _isActive ? StatusButton.eStatus.Selected : StatusButton.eStatus.On;
+                    return _button.Status = _isActive ? StatusButton.eStatus.Checked : StatusButton.eStatus.Normal;
                 });
                 // Switching on or off drops any pinned first end.
                 mx1 = null;

@@ -217,10 +217,10 @@ namespace SylaNor.Maps.World.Draw
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private BelviVo.UI.StatusButton.eStatus UpdateButtonStatus()
 		{
-			BelviVo.UI.StatusButton.eStatus myStatus = BelviVo.UI.StatusButton.eStatus.off;
+			BelviVo.UI.StatusButton.eStatus myStatus = BelviVo.UI.StatusButton.eStatus.Normal;
 			if (_isActive)
 			{
-				myStatus = BelviVo.UI.StatusButton.eStatus.on;
+				myStatus = BelviVo.UI.StatusButton.eStatus.Checked;
 			}
 			_button.Status = myStatus;
 			return myStatus;
