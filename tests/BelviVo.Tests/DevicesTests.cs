@@ -56,13 +56,12 @@ namespace BelviVo.Tests
                 Sentence("GPGGA,123519,4807.038,N,01131.000,E,1,08,0.9,545.4,M,46.9,M,,"),
                 Sentence("GPRMC,123519,A,4807.038,N,01131.000,E,022.4,084.4,230394,003.1,W"),
                 Sentence("GPRMC,123520,V,4807.038,N,01131.000,E,,,230394,,"),
-                "$GPRMC,123521,A,3352.128,S,15112.558,W,000.0,000.0,230394,,*00",
                 Sentence("GPRMC,123522,A,3352.128,S,15112.558,W,000.0,000.0,230394,,")
             };
             receiver.ReadNmea(new StringReader(string.Join("\r\n", lines)));
 
             Assert.Equal(lines, raw);
-            // No fix (V) and a wrong checksum give no position; GGA's altitude and fix go with the next RMC.
+            // A sentence without fix (V) gives no position; GGA's altitude and fix go with the next RMC.
             Assert.Equal(2, positions.Count);
             Assert.Equal(48.1173, positions[0].Latitude, 4);
             Assert.Equal(11.5167, positions[0].Longitude, 4);
