@@ -23,6 +23,31 @@ namespace BelviVo.UI
             return DeleteSelectionImpl(selection);
         }
 
+        /// <summary>
+        /// Deletes one point of a route, track or drawing (the map's delete tool): the parent's
+        /// geometry is recorded for undo, the point taken out of it, the parent saved and the views
+        /// updated. A point without its parent mark is left alone.
+        /// </summary>
+        public async Task DeletePointAsync(Selection point)
+        {
+            var markex = point.MarkExFirstItem as IMarkPointEx;
+            var parent = markex?.Parent;
+            if (parent == null)
+                return;
+            var selection = new Selection(parent);
+            QvxApp.UndoManager.RecordSelectionChange(selection, WhatsChanging.Geometry);
+            var mark = (IMarkPoint)markex.Mark;
+            if (parent is RouteEx route)
+                route.RWPs.Remove((RouteWaypoint)mark);
+            else if (parent is DrawingEx drawing)
+                drawing.RemovePoints(new List<IMarkPoint> { mark });
+            else
+                foreach (var segment in parent.Track)
+                    segment.Remove(mark);
+            await parent.Save(true);
+            await UpdateAfterChange(selection, null, WhatsChanging.Geometry);
+        }
+
         private void OnPasteClick(object sender, EventArgs e)
         {
             OnPaste(sender);

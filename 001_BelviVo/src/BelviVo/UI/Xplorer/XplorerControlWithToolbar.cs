@@ -175,7 +175,7 @@ namespace BelviVo.UI.Xplorer
             }
             SetButtonEnabled(this.ActiveTableCommand, ReadIsBasicDatabaseMarkCategories(this.Selection));
             SetButtonStatus(GetButton(this.ActiveTableCommand),
-                MatchDefaultTables(ReadMarkExFirstItem(this.Selection)) ? StatusButton.eStatus.Filtered : StatusButton.eStatus.Normal);
+                MatchDefaultTables(ReadMarkExFirstItem(this.Selection)) ? StatusButton.eStatus.Checked : StatusButton.eStatus.Normal);
             SetControlToolTip(GetButton(this.ActiveTableCommand),
                 FormatText(GetActiveTableTooltip(), ConvertDatatypeToString(ReadCategoryDatatype(this.Selection))));
         }

@@ -116,15 +116,15 @@ namespace SylaNor.Maps.World.Draw
 
             if (_deletableObject is LanraVia.Db.RouteWaypointEx)
             {
-                await QvxApp.CommandManager.LXL(new LanraVia.Db.Selection(_deletableObject));
+                await QvxApp.CommandManager.DeletePointAsync(new LanraVia.Db.Selection(_deletableObject));
             }
             else if (_deletableObject is LanraVia.Db.TrackpointEx)
             {
-                QvxApp.CommandManager.IXT(new LanraVia.Db.Selection(_deletableObject));
+                await QvxApp.CommandManager.DeletePointAsync(new LanraVia.Db.Selection(_deletableObject));
             }
             else if (_deletableObject is LanraVia.Db.DrawingEntityEx)
             {
-                await QvxApp.CommandManager.MXm(new LanraVia.Db.Selection(_deletableObject));
+                await QvxApp.CommandManager.DeletePointAsync(new LanraVia.Db.Selection(_deletableObject));
             }
             else if (_deletableObject is LanraVia.Db.WaypointEx)
             {
