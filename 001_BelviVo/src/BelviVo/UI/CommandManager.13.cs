@@ -24,6 +24,33 @@ namespace BelviVo.UI
         }
 
         /// <summary>
+        /// The delete dialog hands these kinds over here (entries, images, tours). Each is deleted
+        /// to the trash bin with an undo point, and the views are updated, since the dialog
+        /// returns without its own refresh.
+        /// </summary>
+        public Task DeleteMyBecherAsync(Selection selection)
+        {
+            return DeleteToTrashbinAsync(selection);
+        }
+
+        public void DeleteImages(Selection selection)
+        {
+            _ = DeleteToTrashbinAsync(selection);
+        }
+
+        public Task DeleteRouteAndTrackAsync(Selection selection)
+        {
+            return DeleteToTrashbinAsync(selection);
+        }
+
+        private async Task DeleteToTrashbinAsync(Selection selection)
+        {
+            QvxApp.UndoManager.RecordSelectionChange(selection, WhatsChanging.Delete);
+            await Task.Run(() => selection.Delete(DeleteMode.ToTrashBin, QvxApp.FileOperations));
+            await UpdateAfterDelete(selection);
+        }
+
+        /// <summary>
         /// Deletes one point of a route, track or drawing (the map's delete tool): the parent's
         /// geometry is recorded for undo, the point taken out of it, the parent saved and the views
         /// updated. A point without its parent mark is left alone.
