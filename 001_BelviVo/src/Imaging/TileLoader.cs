@@ -1,5 +1,4 @@
 using BelviVo;
-using BelviVo.HelperQvx;
 using SylaNor.Maps;
 using SylaNor.Maps.World;
 using System;

@@ -57,6 +57,17 @@ namespace LanraVia.Db
             return null;
         }
 
+        /// <summary>True for a map that brings POIs (its categories show under it in the project tree).</summary>
+        public static bool IsPoiSource(this IMarkEx markex) => (markex as MapEx)?.PoiSource != null;
+
+        public static bool IsNewMark(this IMark mark) => DbHelper.IsNewMark(mark);
+
+        /// <summary>
+        /// A tour as a tour portal found it: flagged 65536 and with its download link in Source
+        /// until its points are read (OnlinePortal.FullDataDownloaded clears both).
+        /// </summary>
+        public static bool IsTourNeedFullDownload(this IMarkEx markex) => markex?.Mark != null && HelperX.IsFlagSet(markex.Mark.Flags, 65536) && !string.IsNullOrEmpty(markex.Mark.Source);
+
         /// <summary>A waypoint shared with others (flag EnumsConsts.eFlag.Shared).</summary>
         public static bool IsSharedLocation(IMarkEx markex)
         {

@@ -226,6 +226,60 @@ namespace LanraVia.Db
             return false;
         }
 
+        /// <summary>The stations in reverse order; the route is to be planned again.</summary>
+        public void RevertPoints()
+        {
+            RWPs = JustStations().AsEnumerable().Reverse().ToList();
+            NeedRecalc = true;
+        }
+
+        /// <summary>
+        /// Puts the stations between the start and the destination into the order of a short way
+        /// (from each station on to the nearest one left); the route is to be planned again.
+        /// </summary>
+        public Task OptimizeStationOrder(ReportProgressDelegate progress)
+        {
+            var stations = JustStations();
+            if (stations.Count > 3)
+            {
+                var rest = stations.Skip(1).Take(stations.Count - 2).ToList();
+                var ordered = new List<RouteWaypoint> { stations[0] };
+                while (rest.Count > 0)
+                {
+                    var next = rest.OrderBy(p => Calculations.CalcDistanceMeter(ordered[ordered.Count - 1].Coordinate, p.Coordinate)).First();
+                    ordered.Add(next);
+                    rest.Remove(next);
+                }
+                ordered.Add(stations[stations.Count - 1]);
+                RWPs = ordered;
+                NeedRecalc = true;
+            }
+            progress?.Invoke("", eReportStatus.Ready, 0);
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// A point dropped on the station list at index (counted in stations): a station of this
+        /// route is moved there when move is set, any other point is put in as a new station.
+        /// success is false for a mark that is no point; the result is true when the route changed.
+        /// </summary>
+        public bool InsertOrMove(IMark mark, int index, bool move, out bool success)
+        {
+            success = mark is IMarkPoint;
+            if (!success) return false;
+            var stations = JustStations();
+            var target = index >= 0 && index < stations.Count ? stations[index] : null;
+            var rwp = mark as RouteWaypoint;
+            if (move && rwp != null && RWPs.Contains(rwp))
+            {
+                if (rwp == target) return false;
+                RWPs.Remove(rwp);
+            }
+            AddPoint((IMarkPoint)mark, target == null ? RWPs.Count : RWPs.IndexOf(target));
+            NeedRecalc = true;
+            return true;
+        }
+
         public void ClearPoints() => RWPs.Clear();
 
         public int CountPoints() => RWPs.Count;

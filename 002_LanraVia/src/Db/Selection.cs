@@ -66,6 +66,48 @@ namespace LanraVia.Db
         public bool IsSingleDrawing => IsSingle && Datatype == EnumsConsts.eDatatypes.Drawing;
         public bool IsSingleCategorie => IsSingle && IsCategories;
         public bool IsSingleMap => IsSingle && Datatype == EnumsConsts.eDatatypes.Map;
+        public bool IsSingleTrack => IsSingle && IsTracks;
+        public bool IsSingleWp => IsSingle && IsWaypoints;
+        public bool IsProjects => IsAll(EnumsConsts.eDatatypes.Project);
+        public bool IsSingleProject => IsSingle && IsProjects;
+
+        /// <summary>True when any mark is a track, route or waypoint (what the map highlights).</summary>
+        public bool HasTracksOrRoutesOrWps => this.Any(m => m.Datatype == EnumsConsts.eDatatypes.Track || m.Datatype == EnumsConsts.eDatatypes.Route || m.Datatype == EnumsConsts.eDatatypes.Waypoint);
+
+        /// <summary>A new selection of the same marks, made by the same control.</summary>
+        public Selection Clone => new Selection(this) { Creator = Creator };
+
+        /// <summary>The start of the first mark; null for an empty selection.</summary>
+        public Geo.Coordinate Startpoint => MarkExFirstItem?.Startpoint;
+
+        /// <summary>The file names of the marks (files in folders, on devices, in clouds).</summary>
+        public string[] Filenames => this.Select(m => m.Mark?.Name).ToArray();
+
+        /// <summary>True when a tour a portal found is among the marks and still lacks its points.</summary>
+        public bool IsToursNeedFullDownload => this.Any(m => m.IsTourNeedFullDownload());
+
+        /// <summary>The category the first mark is, where marks put into this selection go; null when it is none.</summary>
+        public Categorie DestCategorie => MarkFirstItem as Categorie;
+
+        /// <summary>
+        /// Gives the points of the selection that have no position yet the given one; true when any
+        /// got it.
+        /// </summary>
+        public bool ApplyCoordinateIfEmpty(Geo.Coordinate coo)
+        {
+            bool applied = false;
+            foreach (var point in this.Select(m => m.Mark).OfType<IMarkPoint>())
+                if (!Geo.Coordinate.IsCoordinateOk(point.Coordinate))
+                {
+                    point.Coordinate = coo;
+                    applied = true;
+                }
+            return applied;
+        }
+
+        /// <summary>The marks written by Extensions.ToJson, each with a wrapper of its kind.</summary>
+        public static Selection FromJson(string json) => new Selection(Newtonsoft.Json.JsonConvert.DeserializeObject<List<IMark>>(json,
+            new Newtonsoft.Json.JsonSerializerSettings { TypeNameHandling = Newtonsoft.Json.TypeNameHandling.Auto }).Select(m => DbHelper.NewMarkEx(m)));
 
         /// <summary>A single waypoint, route or track, which the navigation can lead to.</summary>
         public bool CanNavigate => IsSingle && (Datatype == EnumsConsts.eDatatypes.Waypoint || Datatype == EnumsConsts.eDatatypes.Route || Datatype == EnumsConsts.eDatatypes.Track);

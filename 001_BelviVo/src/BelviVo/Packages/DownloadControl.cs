@@ -189,7 +189,7 @@ namespace BelviVo.Packages
 
     void ClearServerInfo()
     {
-      _list.ClearItems();
+      _list.ReloadAll();
       _lblServerinfo.Text = "";
       _serverUrl.ToolTip = "";
       _serverUrl.Text = "";

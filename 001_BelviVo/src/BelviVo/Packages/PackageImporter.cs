@@ -79,7 +79,7 @@ namespace BelviVo.Packages
                             reportprogress?.Invoke(string.Format(AppResources.ImportSuccessful + Imaging.StringResources.aJl2(218262), exp.ToString(), dbname), eReportStatus.None, 0);
 
                             await QvxApp.CommandManager.UpdateAfterNew(exp, false);
-                            await QvxApp.XplorerManager.ActivateListview(exp.MarkExFirstItem);
+                            await QvxApp.XplorerManager.SelectMarkAsync(exp.MarkExFirstItem);
                         }
 
                         // This replaces the selection collected so far rather than adding to it.

@@ -207,7 +207,7 @@ namespace BelviVo.Search
 
       private Eto.Forms.Control initStatus()
       {
-         _status = new ReportProgressControl(false, cancelbutton: true);
+         _status = new ReportProgressControl(false, cancelAllowed: true);
          Panel panel = new Panel
          {
             Padding = new Padding(6, 0, 6, 3),
@@ -227,7 +227,7 @@ namespace BelviVo.Search
             ButtonMenuItem newItem = new ButtonMenuItem() { Text = AppResources.AppBarNewText };
             newItem.Click += (s1, e1) =>
             {
-               _resultList.Clear();
+               _resultList.ReloadAll();
                _options.ClearSearchTerm();
                _status.ReportProgress("", eReportStatus.Ready, 0);
             };
@@ -252,7 +252,7 @@ namespace BelviVo.Search
          // Unsubscribe first so repeated searches never stack the handler. It is added back only
          // when there are results and no search text.
          _options._searchterm.KeyUp -= _searchterm_KeyUp;
-         _resultList.Clear();
+         _resultList.ReloadAll();
 
          List<ViewModel> viewModels = null;
          // Local databases are searched only for local marks. Otherwise the worker gets null and
@@ -281,9 +281,9 @@ namespace BelviVo.Search
 			// Example: a coordinates search ordered by distance hides Location and Distance and
 			// shows Info. A name search not ordered by distance shows only Location of the three.
 			bool showLatLon = parameter.Where == SearchParameter.eWhere.Coordinates;
-			_resultList.SetColumnVisibilty(AppResources.TextLocation, !_results.OrderByDist);
-			_resultList.SetColumnVisibilty(AppResources.NaviDistance, _results.OrderByDist && !showLatLon);
-			_resultList.SetColumnVisibilty(AppResources.Info, showLatLon);
+			_resultList.SetColumnVisibility(AppResources.TextLocation, !_results.OrderByDist);
+			_resultList.SetColumnVisibility(AppResources.NaviDistance, _results.OrderByDist && !showLatLon);
+			_resultList.SetColumnVisibility(AppResources.Info, showLatLon);
 			if (_results.HasResult)
 			{
 				loadResultlist();
@@ -469,7 +469,7 @@ namespace BelviVo.Search
 
       public async Task UpdateAfterChange(Selection selection, Eto.Forms.Control updatePresenter, WhatsChanging what)
       {
-         await _resultList.NRj(selection);
+         await _resultList.RefreshNodes(selection);
       }
       public async Task UpdateAfterNew(Selection selection, bool copiesMark)
       {

@@ -18,7 +18,7 @@ namespace BelviVo.UI
 	public class CheckButtonEx : CheckCommand, IFeatureAccess
 	{
 		public StatusButton Button { get; private set; }
-		public CheckButtonEx(Action<bool> a, string text, Keys s, string icon, string name, LicenseFeature group = LicenseFeature.None)
+		public CheckButtonEx(Action<bool> a, string text, Keys s, string icon, string name, LicenseFeature allowed = LicenseFeature.None)
 		{
 			// The handler dereferences Button, which is only assigned further down, so Checked
 			// must not change before ToStatusButton runs.
@@ -41,7 +41,7 @@ namespace BelviVo.UI
 				Checked = !Checked;
 				Execute();
 			};
-			Allowed = group;
+			Allowed = allowed;
 		  MenuGuard.Register(this);
     }
 

@@ -53,7 +53,7 @@ namespace BelviVo.UI.Calibration
         public Control CreateCalibrationPanel(bool withDetails)
         {
             _statusCali = new Label { Width = 350 };
-            _calmodePicker = new OptionPicker<CalMode>(AppResources.CalMode, 50, 150, HorizontalAlignment.Stretch)
+            _calmodePicker = new OptionPicker<CalMode>(AppResources.CalMode, 50, 150)
             {
                 ValueLabels = new List<string> { AppResources.CalModeLatlon, AppResources.CalModeTie2D },
                 Values = new List<CalMode> { CalMode.LatLon, CalMode.Tie2D }

@@ -88,7 +88,7 @@ namespace BelviVo.UI.Calibration
         public ProjectionsDbPicker(ParameterMode mode)
         {
             _list = new GridView();
-            _list.Columns.Add(PresenterExtensions.CreateTextColumn(Consts.Projections_Number, Consts.Projections_Number_Tag, alignm: TextAlignment.Right));
+            _list.Columns.Add(PresenterExtensions.CreateTextColumn(Consts.Projections_Number, Consts.Projections_Number_Tag, alignment: TextAlignment.Right));
             _list.Columns.Add(PresenterExtensions.CommentColumn);
             _list.Columns.Add(PresenterExtensions.CreateTextColumn(Consts.Projections_Name, Consts.Projections_Name_Tag));
             _list.SelectionChanged += (s, a) =>

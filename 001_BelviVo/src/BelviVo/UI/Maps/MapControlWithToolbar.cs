@@ -428,7 +428,7 @@ namespace BelviVo.UI.Maps
             if (wp.Alt == -1.0) wp.Alt = 0d;
             var xMark = new WaypointEx((IMark)wp, null);
             DefaultTables.AssignDefaultViewmodelAndCat(xMark);
-            ((XplorerManager)QvxApp.XplorerManager).InfoDialogs.kG3(xMark, a, AppResources.NewMarkHintCursor, null, null, null);
+            ((XplorerManager)QvxApp.XplorerManager).InfoDialogs.ShowDetailsFor(xMark, a, AppResources.NewMarkHintCursor, null, null, null);
         }
 
         /// <summary>
@@ -450,10 +450,10 @@ namespace BelviVo.UI.Maps
                 foreach (IMarkEx mark in selection)
                 {
                     // Layer 0 is the main-map slot, as ReplaceMainmap assigns it below. In an
-                    // empty map, or when the target is the Data window, such marks are moved to
+                    // empty map, or when the target is a new window, such marks are moved to
                     // layer 1.
                     if (mark.Mark.Layer == 0 &&
-                        (isEmpty || parameter.WhichWin == BelviVo.Settings.MapSettings.ShowInMapParameters.ShowInMapWindowsEnum.Data))
+                        (isEmpty || parameter.WhichWin == BelviVo.Settings.MapSettings.ShowInMapParameters.WhichWinEnum.New))
                     {
                         mark.Mark.Layer = 1;
                     }
@@ -488,7 +488,7 @@ namespace BelviVo.UI.Maps
                 {
                     _mapControlQvm3.CurrentVisibleMapDetail = selection.BoundingBox;
                 }
-                else if (parameter.InitialZoom == BelviVo.Settings.MapSettings.ShowInMapParameters.InitialZoomEnum.Center)
+                else if (parameter.InitialZoom == BelviVo.Settings.MapSettings.ShowInMapParameters.InitialZoomEnum.Firstpoint)
                 {
                     if (!_mapControlQvm3.CurrentVisibleMapDetail.IsIntersecting(selection.BoundingBox))
                         _mapControlQvm3.Center = selection.Startpoint;

@@ -132,13 +132,13 @@ namespace BelviVo.UI.Maps
         return;
       }
 
-      await _tree.ERt(selection);
+      await _tree.RefreshNodes(selection);
 
       // Items that were updated in place still point their POI category children at the old mark
       // instance. Each child is rebound to the changed mark.
       foreach (var markex in selection.Where(m => DbExtensions.IsPoiSource(m)))
       {
-        var item = _tree.hRc(markex, false)?.Result;
+        var item = _tree.FindNode(markex, false)?.Result;
         if (item == null)
           continue;
 
@@ -432,7 +432,7 @@ namespace BelviVo.UI.Maps
         menu.Items.Add(notgroupByDatasource);
 
         var miExpandAll = new ButtonMenuItem { Text = LanraVia.Localization.AppResources.TextCollapseAll };
-        miExpandAll.Click += (_, _) => _tree.wRW();
+        miExpandAll.Click += (_, _) => _tree.CollapseChildren();
 
         menu.Items.Add(new SeparatorMenuItem());
         menu.Items.Add(miExpandAll);

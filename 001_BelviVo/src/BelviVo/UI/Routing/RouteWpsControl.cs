@@ -265,7 +265,7 @@ namespace BelviVo.UI.Routing
 				_stations.DataStore = new TreeGridItemCollection(items);
 				}
 			else
-				_stations.nRS();
+				_stations.ReloadAll();
 			AdjustStationsHeight();
 			}
 

@@ -109,6 +109,18 @@ namespace BelviVo.UI.Xplorer
         }
 
         /// <summary>
+        /// Back to the empty control of the start (a planner closes its mark): unsaved edits are
+        /// asked for first, and a cancel keeps what is shown.
+        /// </summary>
+        public async Task InitializeAsync()
+        {
+            if (!await CheckDirtySavedCancel())
+                return;
+            _selection = null;
+            _lazyTabControl.Pages.Clear();
+        }
+
+        /// <summary>
         /// The tab rebuild is handed to CheckDirtySave as a callback rather than run directly, so
         /// unsaved edits are dealt with before the shown selection is replaced.
         /// </summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using LanraVia;
 using LanraVia.Db;
 using LanraVia.Dems;
-using LanraVia.Map;
 using LanraVia.Qmv;
 using BelviVo;
 using SylaNor.Maps.Source.Cal;
