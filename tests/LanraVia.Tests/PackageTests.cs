@@ -89,5 +89,26 @@ namespace LanraVia.Tests
             Assert.Null(packages.GetInstalledFiles("maps/alps.qmv"));
             Directory.Delete(root, true);
         }
+
+        [Fact]
+        public void ExportedMarksAreReadBackForTheImport()
+        {
+            // The package export writes the marks as JSON; the package import reads such a file
+            // back into a selection of marks with their wrappers.
+            var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".zip");
+            var wp = new Waypoint { Name = "Hut", Lat = 47.25, Lon = 11.5 };
+            PackageManager.Export(new Selection(new WaypointEx(wp, null)), file);
+            string json;
+            using (var zip = ZipFile.OpenRead(file))
+            using (var reader = new StreamReader(zip.Entries.Single().Open()))
+                json = reader.ReadToEnd();
+            File.Delete(file);
+
+            var read = Selection.FromJson(json);
+            var back = Assert.IsType<WaypointEx>(Assert.Single(read));
+            Assert.Equal("Hut", back.Mark.Name);
+            Assert.Equal(47.25, ((Waypoint)back.Mark).Lat);
+            Assert.True(read.IsBasicDatabaseMarkNew);
+        }
     }
 }

@@ -103,7 +103,7 @@ namespace Imaging
         {
             get
             {
-                return (LanraVia.Qmv.RenderThemeEx)(renderTheme ?? (renderTheme = BelviVo.Renderthemes.RenderThemeFactory.Jqa(mapItem)));
+                return (LanraVia.Qmv.RenderThemeEx)(renderTheme ?? (renderTheme = BelviVo.Renderthemes.RenderThemeFactory.GetMapItemRenderTheme((LanraVia.Db.MapItem)mapItem)));
             }
         }
 

@@ -94,7 +94,7 @@ namespace Imaging
             // is not returned to the click caller.
             projectButton.Click += async (sender, e) =>
             {
-                await DownloadControl.QEK();
+                await DownloadControl.RefreshPurchasesAsync();
             };
             Rows.Add(new TableRow() { ScaleHeight = true, Cells = { (listPresenter as Control) } });
 

@@ -255,6 +255,24 @@ namespace LanraVia.Geo
         }
         #endregion
 
+        #region values in a named unit
+        /// <summary>A value kept in meters or tons, in the named unit and with it: 7.95 m, 26.08 ft.</summary>
+        public static string ToStringUnit(double value, string unit) => (value / UnitFactor(unit)).ToString("0.##", CultureInfo.InvariantCulture) + " " + unit;
+
+        /// <summary>Reads a value written in the named unit (with or without it) and gives meters or tons.</summary>
+        public static bool ParseUnit(string s, string unit, out double value)
+        {
+            value = 0;
+            if (string.IsNullOrWhiteSpace(s)) return false;
+            s = s.Replace(unit, "").Trim().Replace(',', '.');
+            if (!double.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out double d)) return false;
+            value = d * UnitFactor(unit);
+            return true;
+        }
+
+        private static double UnitFactor(string unit) => unit == "ft" ? MeterPerFoot : 1;
+        #endregion
+
         #region speeds
         private static string SpeedUnit => IsNautical ? "kn" : IsImperial ? "mph" : "km/h";
 

@@ -39,7 +39,7 @@ namespace BelviVo.UI.Routing
                 // when parsed back.
                 LabelTextbox weight = new LabelTextbox(AppResources.Weight, Units.ToStringUnit(_parameter.Weight, Lang.SelectedUnits.WEIGHTLoaded), 110, 70);
 
-                StackLayout layout = StandardLayouts.VerticalLayout(length, width, height, weight);
+                StackLayout layout = StandardLayouts.CreateVerticalStack(length, width, height, weight);
                 DialogEx dialog = new DialogEx(AppResources.TruckDialog1,string.Empty, layout, Lang.SelectedUnits.RouteProfileButton1,
                     () =>
                       {
@@ -81,7 +81,7 @@ namespace BelviVo.UI.Routing
             };
 
 
-            Content = StandardLayouts.BorderedHorizontalLayout(_label, 12, _btnEdit);
+            Content = StandardLayouts.CreateHorizontalStack(_label, 12, _btnEdit);
         }
 
 

@@ -12,7 +12,7 @@ public partial class DetailsControl : Panel
 {
     public async void UpdateSelectionData()
     {
-        await TourPlanning.GetTarget(_selection.MarkExFirstItem);
+        await TourPlanning.ActivateMarkAsync(_selection.MarkExFirstItem);
     }
 
     /// <summary>
@@ -46,6 +46,6 @@ public partial class DetailsControl : Panel
 
     public async void UpdateTourPlanning()
     {
-        await TourPlanning.PlanTour(_selection.MarkExFirstItem);
+        await TourPlanning.ActivateMarkAsync(_selection.MarkExFirstItem);
     }
 }

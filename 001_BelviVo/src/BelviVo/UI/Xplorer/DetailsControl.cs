@@ -210,7 +210,7 @@ namespace BelviVo.UI.Xplorer
             SubscribeLabelEscPressed(_txtName, new LabelTextbox.EnterPressedDelegate(DelegateCache.Instance.ApplyTextAsync));
 
             _ratingControl = new RatingControl();
-            _ratingControl.ValueChanged += ForceRefresh;
+            _ratingControl.OnNewValue += ForceRefresh;
 
             _nextCommand = new StatusButtonEx(DelegateCache.Instance.OnListChangedAsync)
             {
@@ -396,7 +396,7 @@ namespace BelviVo.UI.Xplorer
                         SetMarkName(_selection[i].Mark, DoMarkRename(renameX, GetLabelText(_txtName), _selection[i]));
 
                     if (HasRatingValue(_ratingControl))
-                        SetMarkRating(_selection[i].Mark, _ratingControl.Value);
+                        SetMarkRating(_selection[i].Mark, _ratingControl.SelectedItem);
                 }
 
                 // Starts at the widest value; each page may adjust it through ref.

@@ -137,7 +137,7 @@ namespace SylaNor.Maps.World
           // Uses the selected point when the registered selection holds points, otherwise the
           // cursor waypoint.
           IMark target = selmapsab.IsIMarkPoints ? selmapsab.MarkFirstItem : cursorwp;
-          TourPlanning.D9B(contextmenu.Items, target, Owner.ReportProgress);
+          TourPlanning.BuildContextMenu(contextmenu.Items, target, Owner.ReportProgress);
         }
         // Built items are shown only after every conditional group has been added.
         contextmenu.ShowMenu(null);
