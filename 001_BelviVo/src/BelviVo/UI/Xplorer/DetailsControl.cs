@@ -109,6 +109,18 @@ namespace BelviVo.UI.Xplorer
         }
 
         /// <summary>
+        /// Back to the empty control of the start (a planner closes its mark): unsaved edits are
+        /// asked for first, and a cancel keeps what is shown.
+        /// </summary>
+        public async Task InitializeAsync()
+        {
+            if (!await CheckDirtySavedCancel())
+                return;
+            _selection = null;
+            _lazyTabControl.Pages.Clear();
+        }
+
+        /// <summary>
         /// The tab rebuild is handed to CheckDirtySave as a callback rather than run directly, so
         /// unsaved edits are dealt with before the shown selection is replaced.
         /// </summary>
@@ -198,7 +210,7 @@ namespace BelviVo.UI.Xplorer
             SubscribeLabelEscPressed(_txtName, new LabelTextbox.EnterPressedDelegate(DelegateCache.Instance.ApplyTextAsync));
 
             _ratingControl = new RatingControl();
-            _ratingControl.ValueChanged += ForceRefresh;
+            _ratingControl.OnNewValue += ForceRefresh;
 
             _nextCommand = new StatusButtonEx(DelegateCache.Instance.OnListChangedAsync)
             {
@@ -384,7 +396,7 @@ namespace BelviVo.UI.Xplorer
                         SetMarkName(_selection[i].Mark, DoMarkRename(renameX, GetLabelText(_txtName), _selection[i]));
 
                     if (HasRatingValue(_ratingControl))
-                        SetMarkRating(_selection[i].Mark, _ratingControl.Value);
+                        SetMarkRating(_selection[i].Mark, _ratingControl.SelectedItem);
                 }
 
                 // Starts at the widest value; each page may adjust it through ref.
