@@ -59,6 +59,7 @@ namespace BelviVo
         public static MarkStyleFactory<Bitmap> StyleFactory { get; private set; }
         public static IFileOperations FileOperations { get; private set; }
         public static IDbOperations DatabaseFactory { get; private set; }
+        public static Workflows Workflows { get; } = new Workflows();
         public static DeviceManager DeviceManager { get; private set; }
         public static IDiagnose Diagnose { get; private set; }
         public static DropManager NetDropManager { get; private set; }

@@ -38,6 +38,8 @@ namespace LanraVia.Db
         public IMarkEx Clone => new FileEx(Mark?.Clone as FileItem, Viewmodel, _dboperations);
         public Coordinate Startpoint => null;
         public MouseHit MouseHit { get; set; }
+        /// <summary>The size of the file in bytes, as its listing gives it.</summary>
+        public long Size { get; set; }
 
         public void SetVectorStart(Coordinate coo)
         {

@@ -85,6 +85,15 @@ namespace LanraVia.Files
             return $"{fpath}{Environment.NewLine}{LastTimeWriteUtc.ToLocalTime()}, {Units.FormatSizeMem(SizeBytes)}";
         }
 
+        /// <summary>The catalogue's entry for the extension of the local file, the first one that fits.</summary>
+        private Filetype Format => Filetypes.All.Find(t => Filetypes.MatchExtension(LocalPathFile ?? "", "." + t.Extension));
+
+        /// <summary>The datatype the catalogue opens the file as first (a database for QVMDB); None when unknown.</summary>
+        public Db.EnumsConsts.eDatatypes DatatypeDatabaseFile => Format?.Datatypes.Count > 0 ? Format.Datatypes[0] : Db.EnumsConsts.eDatatypes.None;
+
+        /// <summary>The catalogue's name of the file's format; null when unknown.</summary>
+        public string Provider => Format?.Name;
+
         public override string ToString()
         {
             return $"{LastTimeWriteUtc}, {SizeBytes}, {Name}";

@@ -43,7 +43,7 @@ namespace BelviVo.Import
         public void RunImportDialog(string[] files, ReportProgressControl progress, List<eDatatypes> datatypes,
             Selection createdbindestfolder, Selection newmarks, DialogEx dialog, TextBoxReadonly labelresult, Action importaction)
         {
-            progress.Started += async delegate
+            dialog.Shown += async delegate
             {
                 float i = 0;
                 var factory = new ImportManager(null);

@@ -69,7 +69,7 @@ public partial class ImportDialogs
 										break;
 									}
 									eDatatypes current = datatypeEnumerator.Current;
-									taskAwaiter = worker.factory.S9O(currentFile, current, null, null, false).GetAwaiter();
+									taskAwaiter = worker.factory.ImportFileAsync(currentFile, current, null, null, false).GetAwaiter();
 									if (!taskAwaiter.IsCompleted)
 									{
 										// The state is stored before the continuation is
@@ -98,7 +98,7 @@ public partial class ImportDialogs
 									}
 									else
 									{
-										IMarkEx item = worker.factory.V9s(currentFile, worker.dialogState.createdbindestfolder, null);
+										IMarkEx item = worker.factory.OpenDatabaseMark(currentFile, worker.dialogState.createdbindestfolder, null);
 										if (item != null)
 										{
 											((List<IMarkEx>)worker.dialogState.newmarks).Add(item);

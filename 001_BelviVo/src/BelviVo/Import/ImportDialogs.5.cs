@@ -34,7 +34,7 @@ namespace BelviVo.Import
       if (await t2)
         {
           var destvm = QvxApp.DatabaseFactory.AllDbs.Find(context.IsNameUnused);
-          var t = QvxApp.XplorerManager.Active.TreeControl.CreateSubfolderAsync(new UID() { Datatype = EnumsConsts.eDatatypes.DatabaseFolder, Path = destvm.Path }, null, false);
+          var t = QvxApp.XplorerManager.Active.TreeControl.SelectItemAsync(new UID() { Datatype = EnumsConsts.eDatatypes.DatabaseFolder, Path = destvm.Path }, null, false);
 
           await t;
         }

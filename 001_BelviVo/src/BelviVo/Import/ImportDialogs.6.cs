@@ -69,9 +69,9 @@ namespace BelviVo.Import
                 // A selection that is neither a single folder nor a single category imports
                 // nothing.
                 if (destination.IsSingleFolder)
-                    await ImportWithRefreshAsync(destination, RefreshAction);
+                    await DownloadAndImportFile(null, destination, RefreshAction);
                 else if (destination.IsSingleCategorie)
-                    await ImportAsync(destination, RefreshAction);
+                    await ImportDialog(destination);
             }
         }
 

@@ -54,7 +54,7 @@ namespace BelviVo.Import
 
         private static async Task ImportData(Selection destination, Action<Selection> refresh_action, Selection source_selection)
         {
-            foreach (var mark in source_selection.Marks)
+            foreach (var mark in source_selection)
             {
                 var selection = new Selection(mark);
 
@@ -100,13 +100,13 @@ namespace BelviVo.Import
                 {
                     var mark = QvxApp.DatabaseFactory.NewMarkEx(f.LocalPathFile, f.DatatypeDatabaseFile, ProviderString: f.Provider);
 
-                    mark.Size = f.FilesizeInByte;
+                    mark.Size = f.SizeBytes;
 
                     marks.Add(mark);
                 }
             }
 
-            return await Task.FromResult(new Selection { Marks = marks });
+            return await Task.FromResult(new Selection(marks));
         }
     }
 }

@@ -139,7 +139,7 @@ namespace BelviVo.UI
         /// </summary>
         async void SetDeviceForSelection()
         {
-            await Import.ImportDialogs.SetDeviceAsync(Selection);
+            await Import.ImportDialogs.DownloadFile(Selection);
         }
 
         /// <summary>

@@ -560,7 +560,7 @@ namespace BelviVo.UI
 
         private async void ToolsClickMigrate(object s, EventArgs a)
         {
-            await ImportDialogs.ReloadAsync();
+            await ImportDialogs.ImportFromFolder();
         }
 
         private async void ToolsClickImportMaps(object s, EventArgs a)

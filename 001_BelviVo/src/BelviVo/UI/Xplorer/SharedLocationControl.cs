@@ -145,7 +145,7 @@ namespace BelviVo.UI.Xplorer
             // control in turn.
             foreach (IMarkEx sharedwp in _details._selection)
             {
-                await QvxApp.LiveManager.UPf(sharedwp as WaypointEx, _progress.ReportProgress);
+                await QvxApp.LiveManager.UpdateWaypointAsync(sharedwp as WaypointEx, _progress.ReportProgress);
             }
         }
 
@@ -171,7 +171,7 @@ namespace BelviVo.UI.Xplorer
 
             // The download runs on a worker task to keep the UI responsive, and the details open
             // only after it has finished.
-            await Task.Run(async () => await QvxApp.LiveManager.MPy(wpex, newtrackex, fromdate, _progress.ReportProgress));
+            await Task.Run(async () => await QvxApp.LiveManager.DownloadTrackAsync(wpex, newtrackex, fromdate, _progress.ReportProgress));
 
             ((InfoDialogManager)QvxApp.XplorerManager.InfoDialogs).ShowDetailsFor(newtrackex, null, null, Type.GetTypeFromHandle(TypeResolver.bvQyaC(33555866)), null, null);
         }

@@ -68,7 +68,7 @@ namespace BelviVo.UI.Xplorer
 
         private async void ButtonImport_Click(object sender, EventArgs e)
         {
-            await ImportDialogs.SetDestinationAsync(Selection);
+            await ImportDialogs.ImportDataDialog(Selection);
         }
 
         private async Task Reload(UID content)
