@@ -271,6 +271,23 @@ public partial class KmlExporter
         return b;
     }
 
+    /// <summary>
+    /// The shared style a placemark's style url names: the style of that id, or for a style map the
+    /// style its "normal" entry names; null when there is none.
+    /// </summary>
+    static Style pIN(Uri styleurl, List<StyleSelector> localstyles, List<StyleSelector> globalstyles)
+    {
+        string id = styleurl?.OriginalString.Substring(styleurl.OriginalString.LastIndexOf('#') + 1);
+        if (id == null) return null;
+        var map = globalstyles.FirstOrDefault(s => s.Id == id) as StyleMapCollection;
+        if (map != null)
+        {
+            var normal = map.FirstOrDefault(p => p.Key == "normal").Value;
+            return normal == null ? null : pIN(normal, localstyles, new List<StyleSelector>());
+        }
+        return localstyles.FirstOrDefault(s => s.Id == id) as Style;
+    }
+
     async Task ApplyIconStyleAsync(LanraVia.Db.IMarkStyle markstyle, Style globalstyle, IEnumerable<StyleSelector> localstyles)
     {
         // An inline style on the placemark is used only when the shared style lookup gives no

@@ -1,3 +1,4 @@
+using System;
 using LanraVia.Qmv;
 
 // ReSharper disable once CheckNamespace
@@ -10,6 +11,9 @@ namespace LanraVia.Db.Style
     {
         /// <summary>Width of a line: size 100 draws one pixel wide, as the render themes do.</summary>
         public static float StyleSizeToLinePixel(this int size) => size / 100f;
+
+        /// <summary>The size of a line of the given pixel width: one pixel is size 100.</summary>
+        public static int LinePixelToStyleSize(this float pixel) => (int)Math.Round(pixel * 100f);
 
         /// <summary>Size of a symbol: size 100 draws 16 pixels, the size of the style icons.</summary>
         public static float StyleSizeToSymbolPixel(this int size) => size * 16 / 100f;
