@@ -39,7 +39,7 @@ namespace BelviVo.Tests
             File.WriteAllBytes(Path.Combine(dir, "12", "2200", "1343.png"), tile);
             var map = new MapItem { Url = Path.Combine(dir, "{0}", "{1}", "{2}.png") };
 
-            using (var source = new SylaNor.Maps.Source.LocalWebTileManager(map))
+            using (var source = new LocalWebTileManager(map))
             {
                 Assert.Equal(tile, source.GetTile(2200, 1343, 12, CancellationToken.None).Result);
                 // a tile the folder does not hold reads as none
