@@ -1,0 +1,50 @@
+using System.Collections.Generic;
+using System.IO;
+using LanraVia;
+using LanraVia.Db;
+using SQLite;
+using SylaNor.Maps.Source.Sqlite;
+using Xunit;
+
+namespace BelviVo.Tests
+{
+    /// <summary>
+    /// A map in a sqlite file: the map engine knows its kind by its tables and reads its name,
+    /// area and zoom levels.
+    /// </summary>
+    public class SylaNorMapFileTests
+    {
+        [Fact]
+        public void SqliteMapFileIsKnownByItsTablesAndRead()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), System.Guid.NewGuid().ToString());
+            Directory.CreateDirectory(dir);
+            var path = Path.Combine(dir, "alps.mbtiles");
+            using (var db = new SQLiteConnection(path))
+            {
+                db.Execute("create table metadata (name text, value text)");
+                db.Execute("create table tiles (zoom_level integer, tile_column integer, tile_row integer, tile_data blob)");
+                db.Execute("insert into metadata (name, value) values ('name', 'Alps'), ('bounds', '9.5,46.5,11.5,47.5')");
+                db.Execute("insert into tiles values (?, ?, ?, ?)", 12, 2200, 2752, new byte[] { 1, 2, 3 });
+            }
+            var other = Path.Combine(dir, "notes.db");
+            using (var db = new SQLiteConnection(other))
+                db.Execute("create table notes (text text)");
+            var statuses = new List<eReportStatus>();
+            ReportProgressDelegate progress = (text, status, percent) => { statuses.Add(status); return true; };
+
+            Assert.True(SqliteMapManager.HasValidHeader(path));
+            MapItem map = SqliteMapManager.LoadMapItem(path, progress);
+
+            Assert.Equal("Alps", map.Name);
+            Assert.Equal(path, map.Url);
+            Assert.Equal(47.5, map.AreaNorth);
+            Assert.Equal(9.5, map.AreaWest);
+            Assert.Equal(12, map.MinZoomLevel);
+            Assert.Equal(eReportStatus.Completed, statuses[statuses.Count - 1]);
+            Assert.IsType<MbTilesMapType>(SqliteMapManager.OpenMapSource(map));
+            // a database of no known map kind is no map
+            Assert.Null(SqliteMapManager.LoadMapItem(other, progress));
+        }
+    }
+}
