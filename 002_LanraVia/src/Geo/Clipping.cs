@@ -17,6 +17,8 @@ namespace LanraVia.Geo
                 Segment run = null;
                 for (int i = 0; i < segment.Count; i++)
                 {
+                    // A point counts when it or the next one lies in the area, so a run starts with
+                    // the point before the area.
                     bool inside = area.IsPointIn(segment[i].Coordinate)
                         || (i + 1 < segment.Count && area.IsPointIn(segment[i + 1].Coordinate));
                     if (inside)
@@ -24,7 +26,6 @@ namespace LanraVia.Geo
                         if (run == null)
                         {
                             run = new Segment();
-                            if (i > 0) run.Add(segment[i - 1]);
                             result.Add(run);
                         }
                         run.Add(segment[i]);
