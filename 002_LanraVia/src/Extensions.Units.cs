@@ -9,6 +9,9 @@ namespace LanraVia
         public static string ToStringDist(this double meters, bool nounit = false, bool exact = false, bool bigunit = false, bool nodecimals = false) => Geo.Units.ToStringDist(meters, nounit, exact, bigunit, nodecimals);
         public static string ToStringDist(this int meters) => Geo.Units.ToStringDist(meters);
         public static string ToStringDuration(this TimeSpan t) => Geo.Units.ToStringDuration(t);
+        public static string ToStringAlt(this double meters, bool nounit = false, bool sign = false) => Geo.Units.ToStringAlt(meters, nounit, sign);
+        public static string ToStringSpeed(this double kmh, bool nounit = false, bool exact = false) => Geo.Units.ToStringSpeed(kmh, nounit, exact);
+        public static string ToStringCourse(this double course) => Geo.Units.ToStringCourse(course);
 
         /// <summary>
         /// The records of the selected marks as JSON: their settable properties, so that computed

@@ -128,6 +128,14 @@ namespace LanraVia
 
         public static string LocalizeEnum(this Enum value) => Localization.LocalizedStrings.LocalizeEnum(value);
 
+        /// <summary>The flags of value with flag set (when set) or cleared.</summary>
+        public static T SetOrClearFlag<T>(this Enum value, T flag, bool set) where T : Enum
+        {
+            var bits = Convert.ToInt64(value);
+            var f = Convert.ToInt64(flag);
+            return (T)Enum.ToObject(typeof(T), set ? bits | f : bits & ~f);
+        }
+
         /// <summary>The number with a dot as decimal separator, e.g. "6377397.155".</summary>
         public static string ToStringDot(this double d) => d.ToString(CultureInfo.InvariantCulture);
 

@@ -50,6 +50,9 @@ public struct ConversionContext
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public void SetHeight(int a) => height = a;
 
+	/// <summary>True for a pixel inside the rectangle (the right and bottom edges are outside).</summary>
+	public bool Contains(int px, int py) => px >= x && px < x + width && py >= y && py < y + height;
+
 	public int Left() => x;
 
 	public int Top() => y;

@@ -1,5 +1,4 @@
 using BelviVo;
-using BelviVo.HelperQvx;
 using SylaNor.Maps;
 using SylaNor.Maps.World;
 using System;
@@ -93,7 +92,7 @@ namespace Imaging
                         if (preparer.GetQueuedCount() == 0)
                         {
                             item.ClearTiles();
-                            control.nxyR(eRenderLoopFlags.Render);
+                            control.Render(eRenderLoopFlags.Render);
                         }
                     }
 

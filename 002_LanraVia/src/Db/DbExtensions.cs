@@ -126,6 +126,36 @@ namespace LanraVia.Db
         /// <summary>True for a mark that lies in the deleted records of its table.</summary>
         public static bool IsFromDeletedTable(this IMarkEx markex) => markex?.Mark?.Deleted ?? false;
 
+        /// <summary>True for a mark whose data may be changed (its data is not read-only).</summary>
+        public static bool IsEditable(this IMarkEx markex) => markex != null && !markex.IsReadOnly;
+
+        /// <summary>The track or route a point belongs to; null for a mark that is no point.</summary>
+        public static IMarkEx Parent(this IMarkEx markex) => (markex as IMarkPointEx)?.Parent;
+
+        /// <summary>True for a point of the given track or route.</summary>
+        public static bool IsChildOf(this IMarkEx markex, IMarkEx parent) => parent != null && markex.Parent() != null && markex.Parent().IsSame(parent);
+
+        /// <summary>The first point of a track or route as a point of it; a waypoint is its own point; null without points.</summary>
+        public static IMarkEx FirstPoint(this IMarkEx markex) => PointAt(markex, true);
+
+        /// <summary>The last point of a track or route as a point of it; a waypoint is its own point; null without points.</summary>
+        public static IMarkEx LastPoint(this IMarkEx markex) => PointAt(markex, false);
+
+        static IMarkEx PointAt(IMarkEx markex, bool first)
+        {
+            if (markex is TrackEx track)
+            {
+                var count = track.CountPoints();
+                return count == 0 ? null : new TrackpointEx(track.Track.GetPoint(first ? 0 : count - 1) as Trackpoint, track);
+            }
+            if (markex is RouteEx route)
+            {
+                var count = route.RWPs.Count;
+                return count == 0 ? null : new RouteWaypointEx(route.RWPs[first ? 0 : count - 1], route);
+            }
+            return markex is WaypointEx ? markex : null;
+        }
+
         /// <summary>Copies colors, sizes, symbol, style flags and extra style to another style.</summary>
         public static void CopyStyleToStyle(this IMarkStyle source, IMarkStyle dest)
         {

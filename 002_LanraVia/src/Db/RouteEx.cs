@@ -262,6 +262,15 @@ namespace LanraVia.Db
             return Task.FromResult(Calculations.CalcDistanceMeter(from, to));
         }
 
+        /// <summary>The distance along the route from its start to its track point at index, as text.</summary>
+        public string PointInfo(int index)
+        {
+            double meters = 0;
+            for (int i = 1; i <= index && i < Track.CountPoints; i++)
+                meters += Calculations.CalcDistanceMeter(Track.GetPoint(i - 1).Coordinate, Track.GetPoint(i).Coordinate);
+            return meters.ToStringDist();
+        }
+
         public override string ToString() => Mark?.Name;
 
         public int CompareTo(object obj) => string.Compare(Mark?.Name, (obj as IMarkEx)?.Mark?.Name, StringComparison.CurrentCulture);

@@ -53,6 +53,9 @@ namespace LanraVia.Db
             Viewmodel?.SavePoint(Mark as IMarkPoint);
         }
 
+        /// <summary>The distance from the point of the given mark to this point, as text; empty when either has none.</summary>
+        public string PointDistInfo(IMarkEx from) => from?.Startpoint == null || Startpoint == null ? string.Empty : Calculations.CalcDistanceMeter(from.Startpoint, Startpoint).ToStringDist();
+
         public override string ToString() => Mark?.Name;
 
         public int CompareTo(object obj) => string.Compare(Mark?.Name, (obj as IMarkEx)?.Mark?.Name, StringComparison.CurrentCulture);

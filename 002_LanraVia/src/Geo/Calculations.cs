@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace LanraVia.Geo
 {
@@ -132,6 +133,33 @@ namespace LanraVia.Geo
         public static double CalAngleCourse(double x1, double y1, double x2, double y2)
         {
             return Math.Atan2(y2 - y1, x2 - x1) * RadToDeg;
+        }
+
+        /// <summary>
+        /// count points on the ellipse that fits into the box with the corners c1 and c2, the
+        /// first at its east end, going round counterclockwise.
+        /// </summary>
+        public static List<Coordinate> CalcCirclePoints(Coordinate c1, Coordinate c2, int count)
+        {
+            double lat = (c1.Latitude + c2.Latitude) / 2, lon = (c1.Longitude + c2.Longitude) / 2;
+            double rlat = Math.Abs(c1.Latitude - c2.Latitude) / 2, rlon = Math.Abs(c1.Longitude - c2.Longitude) / 2;
+            var points = new List<Coordinate>();
+            for (int i = 0; i < count; i++)
+            {
+                double a = 2 * Math.PI * i / count;
+                points.Add(new Coordinate(lat + rlat * Math.Sin(a), lon + rlon * Math.Cos(a)));
+            }
+            return points;
+        }
+
+        /// <summary>
+        /// The height above a sphere of the given radius from which a camera with the vertical
+        /// field of view fovY (degrees) sees the whole area (its larger side, in degrees).
+        /// </summary>
+        public static double AltToSeeArea(LocationArea area, double fovY, float radius)
+        {
+            double degrees = Math.Max(area.Height, area.Width);
+            return degrees * DegToRad * radius / (2 * Math.Tan(fovY / 2 * DegToRad));
         }
 
         /// <summary>

@@ -62,6 +62,12 @@ namespace LanraVia.Geo
         /// <summary>The number of points of all segments.</summary>
         public int CountPoints => this.Sum(s => s.Count);
 
+        /// <summary>Where the name of the track is shown: its middle point; null without points.</summary>
+        public Coordinate LabelPoint() => CountPoints == 0 ? null : GetPoint(CountPoints / 2).Coordinate;
+
+        /// <summary>The points of all segments that lie in the area.</summary>
+        public IEnumerable<IMarkPoint> GetPointsInArea(LocationArea area) => this.SelectMany(s => s).Where(p => area.IsPointIn(p.Coordinate));
+
         /// <summary>The point at the index over all segments; null outside them.</summary>
         public IMarkPoint GetPoint(int index)
         {

@@ -3,7 +3,8 @@ namespace LanraVia.Maps
     /// <summary>
     /// State of the mouse buttons and wheel in a map view. The values are those the map control
     /// sets: 0 moving without a button, 2/3 left/right button down, 4/5 left/right button up, 6
-    /// moving with a button down, 11 wheel.
+    /// moving with a button down, 11 wheel;
+    /// as the direction of a drag (CurrentMouseKeysStatus.dragdirection) 8/9 horizontal/vertical.
     /// </summary>
     public enum eMouseStatus
     {
@@ -15,6 +16,8 @@ namespace LanraVia.Maps
         RMUp = 5,
         Drag = 6,
         Down = 7,
+        DragHorizontal = 8,
+        DragVertical = 9,
         ZoomWheel = 11
     }
 }

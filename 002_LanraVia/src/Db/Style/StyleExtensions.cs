@@ -8,6 +8,9 @@ namespace LanraVia.Db.Style
     /// </summary>
     public static class StyleExtensions
     {
+        /// <summary>Pixels of a symbol of size 100 (see StyleSizeToSymbolPixel).</summary>
+        public const float SYMBOL100 = 16f;
+
         /// <summary>Width of a line: size 100 draws one pixel wide, as the render themes do.</summary>
         public static float StyleSizeToLinePixel(this int size) => size / 100f;
 
@@ -36,6 +39,23 @@ namespace LanraVia.Db.Style
         }
 
         public static SingleStyle ToInnerLineStyle(this IMark mark, float scale) => ToInnerLineStyle((IMarkStyle)mark, scale);
+
+        /// <summary>
+        /// The style of the icon of a mark: the given image (a picture of its style) at its symbol
+        /// size times scale, in the given draw order.
+        /// </summary>
+        public static SingleStyle ToIconStyle(this IMark mark, int draworder, object image, float scale)
+        {
+            var style = mark as IMarkStyle;
+            return new SingleStyle { Flagstyle = 3, Draworder = draworder, ImageData = image, Color = style?.Color1 ?? 0, Size = (style?.Size1 ?? 100).StyleSizeToSymbolPixel() * scale };
+        }
+
+        /// <summary>The outline drawn under the line of a mark: its second color, its width widened by its second size.</summary>
+        public static SingleStyle ToOutlineLineStyle(this IMark mark, float scale)
+        {
+            var style = (IMarkStyle)mark;
+            return new SingleStyle { Color = style.Color2, Size = (style.Size1 + 2 * style.Size2).StyleSizeToLinePixel() * scale };
+        }
 
         /// <summary>
         /// Gives a style the default of its kind: always when force, else only when it is not set

@@ -323,6 +323,9 @@ namespace SylaNor.Maps.Dashboard
 
         public bool RenderLast { get => renderLast; set => renderLast = value; }
 
+        /// <summary>Whether a point being moved in the map keeps its band to its neighbours shown.</summary>
+        public bool KeepSelection { get; set; } = true;
+
         /// <summary>
         /// The default is written back into the settings on first use. The caller then gets a
         /// clone, not the stored instance.

@@ -75,7 +75,7 @@ namespace SylaNor.Maps.Dashboard
 			if (string.IsNullOrEmpty(ss))
 				return;
 
-			Text = ss;
+			SetText(ss);
 			_dontRender = false;
 			_mapControlQvx1.Render(eRenderLoopFlags.Render);
 			// One-shot hide after _hideDelay milliseconds.

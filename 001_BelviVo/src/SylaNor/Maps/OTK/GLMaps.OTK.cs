@@ -231,6 +231,21 @@ namespace SylaNor.Maps.OTK
 			return new Matrix2(1f / aspect, 0f, 0f, 1f) * rotation * scale;
 		}
 
+		/// <summary>A texture of one transparent pixel, made on first use; bound while a tile has no texture of its own.</summary>
+		public static int EmptyTexture
+		{
+			get
+			{
+				if (_emptyTexture == null)
+				{
+					_emptyTexture = GL.GenTexture();
+					GL.BindTexture(TextureTarget.Texture2D, _emptyTexture.Value);
+					GL.TexImage2D(TextureTarget.Texture2D, 0, PixelInternalFormat.Rgba, 1, 1, 0, PixelFormat.Bgra, PixelType.UnsignedByte, new byte[4]);
+				}
+				return _emptyTexture.Value;
+			}
+		}
+
 		/// <summary>
 		/// 0 means no texture, and resetting it makes repeated calls harmless.
 		/// </summary>

@@ -28,7 +28,7 @@ namespace SylaNor.Maps.OTK
         {
             // The key joins the style text, a separator and the variant, so one style with two
             // variants gives two textures.
-            string key = (string)ConcatStrings(StyleExtensions.GetStyleToString((IMarkStyle)style), LookupString(158), variant.ToString());
+            string key = (string)ConcatStrings(DbExtensions.GetStyleToString((IMarkStyle)style), LookupString(158), variant.ToString());
 
             // A texture is only created when the key is missing. Later calls return the stored id
             // and size.

@@ -37,7 +37,7 @@ namespace SylaNor.Maps.Scene
             List<object> list = sender as List<object>;
             _segments = list[0] as Segments;
             IMarkStyle myMS = list[1] as IMarkStyle;
-            _style = new MarkStyle(((MarkStyleEx)myMS.MarkStyleEx).GetExtraStyle(myMS, MarkStyleEx.WhichExtra.Ds1));
+            _style = new MarkStyle(((MarkStyleEx)myMS.MarkStyleEx).GetExtraStyle(myMS, MarkStyleEx.WhichExtra.Arrows));
             _style.Size1 = 5 * _style.Size1;
             // Pixel spacing between arrows is 100 for an arrow-count change and 150 otherwise.
             this._pixel = what == WhatsChanging.ArrowsCount ? 100 : 150;

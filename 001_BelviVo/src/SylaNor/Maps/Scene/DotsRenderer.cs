@@ -38,7 +38,7 @@ namespace SylaNor.Maps.Scene
 
 				// The source must be a list holding the segments first and the style second; the
 				// dots use the style's extra dot style.
-				_style = (IMarkStyle) style.MarkStyleEx.GetExtraStyle(style, MarkStyleEx.WhichExtra.Dot);
+				_style = (IMarkStyle) style.MarkStyleEx.GetExtraStyle(style, MarkStyleEx.WhichExtra.Dots);
 				GenerateDotsVA ();
 			}
 

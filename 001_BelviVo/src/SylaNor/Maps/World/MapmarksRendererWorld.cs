@@ -415,7 +415,7 @@ namespace SylaNor.Maps.World
 			// LocationWorld is stored with the world offset added, so the offset is removed before
 			// projecting to screen.
 			mm.ScreenPixel = _mapControl.WorldToScreen(mm.LocationWorld - _mapControl.WorldShape.Offset);
-			return _vpRect.QlG((int)mm.ScreenPixel.X, (int)mm.ScreenPixel.Y);
+			return _vpRect.Contains((int)mm.ScreenPixel.X, (int)mm.ScreenPixel.Y);
 		}
 
 		private void GenerateMmLocationWorld(Mapmark mm)
@@ -714,7 +714,7 @@ namespace SylaNor.Maps.World
 			waypoint.Coordinate = ((Segments)markEx.Track).LabelPoint();
 			waypoint.Name = label;
 
-			StyleExtensions.CopyStyleToMark(markEx.Mark as IMarkStyle, waypoint);
+			DbExtensions.CopyStyleToMark(markEx.Mark as IMarkStyle, waypoint);
 			// The label is added as a standalone waypoint at the track's label point and is never
 			// dropped by overlap.
 			AddMark(new WaypointEx(waypoint, (ViewModel)null), false, true);
@@ -823,7 +823,7 @@ namespace SylaNor.Maps.World
 					else if (mapmarkTexture.Flag == TextureType.Label)
 					{
 						// here we need them in pixel not in meters
-						var labelStyle = (SingleStyle)StyleExtensions.ToLabelStyle(mark, 11999, 1f);
+						var labelStyle = (SingleStyle)StyleExtensions.ToLabelStyleExtra(mark, 11999, 1f);
 						labelStyle.Dx = (int)(mapmarkTexture.OffsetPixel.Width * ratio);
 						// The sign is flipped between the screen offset and the scene's Dy.
 						labelStyle.Dy = -(int)(mapmarkTexture.OffsetPixel.rQs() * ratio);
@@ -874,6 +874,29 @@ namespace SylaNor.Maps.World
 		/// Called from Render on first draw of a texture, so uploads happen where Render runs, not
 		/// on the worker.
 		/// </summary>
+		/// <summary>
+		/// Makes the shader and the quad (a unit square of TextureVertex, corners at ±0.5) that every
+		/// texture of a mark is drawn on, once.
+		/// </summary>
+		private void InitBuffers()
+		{
+			if (_vertexArray != null)
+				return;
+			_shader = new ShaderProgram(new ShaderMapmarks());
+			_vertexBuffer = new VertexBuffer<TextureVertex>(20, 4, 2);
+			_vertexBuffer.Set(new TextureVertex(new Vector3(-0.5f, 0.5f, 0f), new Vector2(0f, 1f)));
+			_vertexBuffer.Set(new TextureVertex(new Vector3(0.5f, 0.5f, 0f), new Vector2(1f, 1f)));
+			_vertexBuffer.Set(new TextureVertex(new Vector3(0.5f, -0.5f, 0f), new Vector2(1f, 0f)));
+			_vertexBuffer.Set(new TextureVertex(new Vector3(-0.5f, -0.5f, 0f), new Vector2(0f, 0f)));
+			_vertexBuffer.SetIndices(new ushort[] { 0, 3, 1, 2 }, BeginMode.TriangleStrip);
+			_vertexArray = new VertexArray<TextureVertex>(_vertexBuffer, new VertexAttribute[]
+			{
+				new VertexAttribute("vPosition", 3, VertexAttribPointerType.Float, 20, 0, false),
+				new VertexAttribute("vTexCoord", 2, VertexAttribPointerType.Float, 20, 12, false)
+			});
+			_vertexArray.Bind(_shader);
+		}
+
 		private void LoadTextureId(Texture tex)
 		{
 			float sizeFactor = tex.mm.VmsPoifactor * QvxApp.Settings.Maps.RenderScaleFactor;
@@ -929,7 +952,7 @@ namespace SylaNor.Maps.World
 				return;
 			}
 
-			FWd();
+			InitBuffers();
 
 			// Default values for the per-texture uniforms are set before the loop overrides them.
 			shader_params.Add(Tuple.Create<string, object>("u_offset", Vector3.Zero));

@@ -30,6 +30,39 @@ namespace SylaNor.Maps.World
         private DrawingEntityType _drawMode;
         public Coordinate InitPoint {         get{ return _c0; }     }
 
+        public Rubberband(IMapControlQvx1 mapControl)
+        {
+            _mapControl = mapControl;
+        }
+
+        /// <summary>Where the moved point started; the moves are measured from it.</summary>
+        public Coordinate startMapPoint { get; private set; }
+
+        /// <summary>
+        /// Starts the band of a moved or inserted point: from the point before it, through the
+        /// pointer, to the point after it on its track or route (a lone point: to itself). With
+        /// keepSelection false only the start is kept and the band stays hidden.
+        /// </summary>
+        public void StartMove(IMarkEx moving, bool keepSelection, Coordinate start)
+        {
+            startMapPoint = start ?? moving.Coordinate() ?? new Coordinate();
+            Coordinate before = null, after = null;
+            var parent = moving.Parent();
+            if (parent != null)
+            {
+                // An inserted point sits on the hit line of its parent, a moved one at its hit index.
+                int prev = moving.MouseHit?.PointIdx - 1 ?? parent.MouseHit?.LineIdx ?? -1;
+                int next = moving.MouseHit?.PointIdx + 1 ?? prev + 1;
+                int count = parent.Track.CountPoints;
+                if (prev >= 0 && prev < count) before = parent.Track.GetPoint(prev).Coordinate;
+                if (next >= 0 && next < count) after = parent.Track.GetPoint(next).Coordinate;
+            }
+            before = (before ?? after ?? startMapPoint).Clone();
+            after = (after ?? before).Clone();
+            Configure(_color, before, after);
+            Hidden = !keepSelection;
+        }
+
         public void DrawPoint(Coordinate c1)
         {
             // Both ends collapse onto c1. Configure keeps the previous anchor for RedrawUndo.

@@ -102,7 +102,7 @@ namespace SylaNor.Maps.World {
 		}
 
 		public void AddEntity(DrawingEntity entity, float widthFactor = 1f, int draworder = 0) {
-			var va = OTK.VboGeometries.Polylines.BuildReducedStrip(entity.SegmentFullGeometrie().AsSegments(), _mapControl.WorldShape);
+			var va = OTK.VboGeometries.Polylines.BuildReducedStrip(new LanraVia.Geo.Segments { entity.SegmentFullGeometrie() }, _mapControl.WorldShape);
 			var w = new Way {
 				col = HelperOGL.ToVector4(HelperOGL.ColorFromArgb((entity as IMarkStyle).Color1)),
 				width = (entity as IMarkStyle).Size1.StyleSizeToLinePixel() * widthFactor,

@@ -57,7 +57,7 @@ namespace SylaNor.Maps.World
 								// A new event per capture; the render loop saves the renderbuffer
 								// into _exportBuffer and this thread blocks until it is signalled.
 								globe._exportWaiter = new AutoResetEvent(false);
-								globe.nxyR(eRenderLoopFlags.SaveRenderbuffer);
+								globe.Render(eRenderLoopFlags.SaveRenderbuffer);
 								globe._exportWaiter.WaitOne();
 								preparation.ProcessTileAction(globe._exportBuffer, 0, 0, 0, null);
 								parameter.Status = ExportStatus.Success;

@@ -58,6 +58,31 @@ namespace SylaNor.Maps.World
 
         #endregion
 
+        /// <summary>
+        /// Makes the shader and the vertices once: the X, Y and Z axes from the center (red,
+        /// green, blue, _length long) and a white line from the center to the cursor (vertex 7).
+        /// </summary>
+        private void InitBuffers()
+        {
+          if (_vertexBuffer != null)
+            return;
+          _shader = new ShaderProgram(new ShaderColor());
+          _vertexBuffer = new VertexBuffer<ColouredVertex>(28, 8, 2);
+          _vertexBuffer.Set(new ColouredVertex(Vector3.Zero, Color4.Red));
+          _vertexBuffer.Set(new ColouredVertex(new Vector3(_length, 0, 0), Color4.Red));
+          _vertexBuffer.Set(new ColouredVertex(Vector3.Zero, Color4.Green));
+          _vertexBuffer.Set(new ColouredVertex(new Vector3(0, _length, 0), Color4.Green));
+          _vertexBuffer.Set(new ColouredVertex(Vector3.Zero, Color4.Blue));
+          _vertexBuffer.Set(new ColouredVertex(new Vector3(0, 0, _length), Color4.Blue));
+          _vertexBuffer.Set(new ColouredVertex(Vector3.Zero, Color4.White));
+          _vertexBuffer.Set(new ColouredVertex(Vector3.Zero, Color4.White));
+          _vertexBuffer.SetIndices(new ushort[] { 0, 1, 2, 3, 4, 5, 6, 7 }, BeginMode.Lines);
+          _vertexArray = new VertexArray<ColouredVertex>(_vertexBuffer, new VertexAttribute[] {
+            new VertexAttribute(ShaderColor.mVertexLocationName, 3, VertexAttribPointerType.Float, 28, 0, false),
+            new VertexAttribute(ShaderColor.mColorLocationName, 4, VertexAttribPointerType.Float, 28, 12, false) });
+          _vertexArray.Bind(_shader);
+        }
+
         #region IRenderObject implementation
 
         /// <summary>

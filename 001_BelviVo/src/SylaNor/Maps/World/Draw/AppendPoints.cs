@@ -66,7 +66,7 @@ namespace SylaNor.Maps.World.Draw
                 // from async code.
                 Eto.Forms.Application.Instance.Invoke(() =>
                 {
-                    _button.Status = (_isActive ? StatusButton.eStatus.enabled : StatusButton.eStatus.disabled);
+                    _button.Status = (_isActive ? StatusButton.eStatus.Checked : StatusButton.eStatus.Normal);
                 });
                 _appendableObject = null;
                 _appendingObject = null;
@@ -157,7 +157,7 @@ namespace SylaNor.Maps.World.Draw
             coo = objects[0].Coordinate();
             await ProcessPointAsync(new LanraVia.Maps.CurrentMouseKeysStatus()
             {
-                state = LanraVia.Maps.eMouseStatus.MouseDown
+                state = LanraVia.Maps.eMouseStatus.LMDown
             }, coo, objects, rubberband, magnet);
         }
 
@@ -174,7 +174,7 @@ namespace SylaNor.Maps.World.Draw
 
             switch (mouse.state)
             {
-                case LanraVia.Maps.eMouseStatus.Move:
+                case LanraVia.Maps.eMouseStatus.None:
                     {
                         // While no end is picked, the nearest end is highlighted on hover.
                         if (FindAppendableEnd(objects, coo))
@@ -206,7 +206,7 @@ namespace SylaNor.Maps.World.Draw
                         CursorName = _defaultCursor;
                         return false;
                     }
-                case LanraVia.Maps.eMouseStatus.MouseDown:
+                case LanraVia.Maps.eMouseStatus.LMDown:
                     {
                         // The first click only fixes the end to extend and starts a zero-length
                         // rubber band there.
@@ -248,7 +248,7 @@ namespace SylaNor.Maps.World.Draw
                             // The change is recorded before the insert so that undo can return to
                             // the state before this point.
                             BelviVo.QvxApp.UndoManager.RecordChange(te, LanraVia.Db.WhatsChanging.Insert | LanraVia.Db.WhatsChanging.Restyled, onSelectionChanged);
-                            te.InsertPoint(tp, _insertIdx);
+                            te.AddPoint(tp, _insertIdx);
                             QvxApp.CommandManager.ShowRouteAsync(te, false, false);
                         }
                         else if (_parent is LanraVia.Db.DrawingEx de)
@@ -276,7 +276,7 @@ namespace SylaNor.Maps.World.Draw
                             BelviVo.QvxApp.UndoManager.RecordChange(re, LanraVia.Db.WhatsChanging.Insert | LanraVia.Db.WhatsChanging.Restyled, onSelectionChanged);
                             if (isRoundtrip)
                                 re.ClearPoints();
-                            re.InsertRouteWp(rtp, _insertIdx, false);
+                            re.AddPoint(rtp, _insertIdx);
                             await QvxApp.CommandManager.showRoute(re, _manager.ReportProgress, true);
                         }
                         else if (_parent is WaypointEx)

@@ -44,8 +44,8 @@ namespace SylaNor.Maps.World.Draw
                 // ProcessPointAsync.
                 Eto.Forms.Application.Instance.Invoke(() =>
                 {
-                    _button.Status = _isActive ? StatusButton.eStatus.On
-                                               : StatusButton.eStatus.Off;
+                    _button.Status = _isActive ? StatusButton.eStatus.Checked
+                                               : StatusButton.eStatus.Normal;
                 });
             }
         }
@@ -75,7 +75,7 @@ namespace SylaNor.Maps.World.Draw
             _drawOnce = true;
             await ProcessPointAsync(new LanraVia.Maps.CurrentMouseKeysStatus()
             {
-                state = LanraVia.Maps.eMouseStatus.ButtonDown
+                state = LanraVia.Maps.eMouseStatus.LMDown
             }, coo, objects, rubberband, magnet);
         }
 
@@ -101,7 +101,7 @@ namespace SylaNor.Maps.World.Draw
                 return false;
             }
 
-            if (mouse.state != LanraVia.Maps.eMouseStatus.ButtonDown)
+            if (mouse.state != LanraVia.Maps.eMouseStatus.LMDown)
             {
                 CursorName = _defaultCursor;
                 return false;

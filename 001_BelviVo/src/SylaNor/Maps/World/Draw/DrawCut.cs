@@ -100,7 +100,7 @@ namespace SylaNor.Maps.World.Draw
 
                 // Marshals the button status change to the UI thread, since this setter may be
                 // called from a non-UI thread.
-                Eto.Forms.Application.Instance.Invoke(() => _button.Status = (_isActive ? StatusButton.eStatus.active : StatusButton.eStatus.hot));
+                Eto.Forms.Application.Instance.Invoke(() => _button.Status = (_isActive ? StatusButton.eStatus.Checked : StatusButton.eStatus.Normal));
             }
         } // IsActive
 
@@ -135,7 +135,7 @@ namespace SylaNor.Maps.World.Draw
         /// </summary>
         public async Task StartDrawing(List<IMarkEx> objects, Rubberband rubberband, Magnet magnet, Coordinate coo)
         {
-            await ProcessPointAsync(new CurrentMouseKeysStatus { state = eMouseStatus.Down }, coo, objects, rubberband, magnet);
+            await ProcessPointAsync(new CurrentMouseKeysStatus { state = eMouseStatus.LMDown }, coo, objects, rubberband, magnet);
         }
 
         /// <summary>
@@ -147,7 +147,7 @@ namespace SylaNor.Maps.World.Draw
         {
             if (IsActive)
             {
-                if (mouse.state == eMouseStatus.Move)
+                if (mouse.state == eMouseStatus.None)
                 {
                     if (CanDrawWith(objects))
                     {
@@ -161,7 +161,7 @@ namespace SylaNor.Maps.World.Draw
                     }
                 }
 
-                else if (mouse.state != eMouseStatus.Down)
+                else if (mouse.state != eMouseStatus.LMDown)
                 {
                     // Any mouse state other than Move or Down resets the cursor without cutting.
                     CursorName = _defaultCursor;

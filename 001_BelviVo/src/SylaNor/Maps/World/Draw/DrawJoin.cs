@@ -46,7 +46,7 @@ namespace SylaNor.Maps.World.Draw
                 // another thread.
                 Application.Instance.Invoke(() => 
                 {
-                    return _button.Status = _isActive ? StatusButton.eStatus.Selected : StatusButton.eStatus.On;
+                    return _button.Status = _isActive ? StatusButton.eStatus.Checked : StatusButton.eStatus.Normal;
                 });
                 // Switching on or off drops any pinned first end.
                 mx1 = null;
@@ -70,8 +70,8 @@ namespace SylaNor.Maps.World.Draw
                 var first = _parent.FirstPoint();
                 var last = _parent.LastPoint();
                 if (first == null || last == null) return false;
-                var dis1 = coo.CalcDistanceMeter(first.Coordinate());
-                var dis2 = coo.CalcDistanceMeter(last.Coordinate());
+                var dis1 = Calculations.CalcDistanceMeter(coo, first.Coordinate());
+                var dis2 = Calculations.CalcDistanceMeter(coo, last.Coordinate());
                 point = dis1 < dis2 ? first : last;
                 index = dis1 < dis2 ? 0 : int.MaxValue;
                 return true;
@@ -96,7 +96,7 @@ namespace SylaNor.Maps.World.Draw
         /// </summary>
         public async Task StartDrawing(List<IMarkEx> objects, Rubberband rubberband, Magnet magnet, Coordinate coo)
         {
-            await ProcessPointAsync(new CurrentMouseKeysStatus { state = eMouseStatus.Pressed }, coo, objects, rubberband, magnet);
+            await ProcessPointAsync(new CurrentMouseKeysStatus { state = eMouseStatus.LMDown }, coo, objects, rubberband, magnet);
         }
 
         public async Task<bool> ProcessPointAsync(CurrentMouseKeysStatus mouse, Coordinate coo, List<IMarkEx> objects, Rubberband rubberband, Magnet magnet)
@@ -137,7 +137,7 @@ namespace SylaNor.Maps.World.Draw
                 }
                 return true;
             }
-            if (mouse.state != eMouseStatus.Pressed)
+            if (mouse.state != eMouseStatus.LMDown)
             {
                 CursorName = _defaultCursor;
                 return false;

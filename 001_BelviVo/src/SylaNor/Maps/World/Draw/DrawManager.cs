@@ -125,7 +125,7 @@ namespace SylaNor.Maps.World.Draw
         /// </summary>
         public void ProcessClickAt(Coordinate point)
         {
-            _active.ProcessPointAsync(new CurrentMouseKeysStatus { state = eMouseStatus.flyTo }, point, null, _rubberBand, _magnet);
+            _active.ProcessPointAsync(new CurrentMouseKeysStatus { state = eMouseStatus.LMDown }, point, null, _rubberBand, _magnet);
         }
 
         /// <summary>
@@ -188,8 +188,8 @@ namespace SylaNor.Maps.World.Draw
                         // The point is sent twice: first as a plain press with no rubber band,
                         // then as a fly-to that completes it, both carrying the mark as the found
                         // item.
-                        await _active.ProcessPointAsync(new CurrentMouseKeysStatus { state = eMouseStatus.none }, point.Coordinate, new List<IMarkEx> { DbHelper.NewMarkEx(a, null, null, null) }, null, _magnet);
-                        await _active.ProcessPointAsync(new CurrentMouseKeysStatus { state = eMouseStatus.flyTo }, point.Coordinate, new List<IMarkEx> { DbHelper.NewMarkEx(a, null, null, null) }, _rubberBand, _magnet);
+                        await _active.ProcessPointAsync(new CurrentMouseKeysStatus { state = eMouseStatus.None }, point.Coordinate, new List<IMarkEx> { DbHelper.NewMarkEx(a, null, null, null) }, null, _magnet);
+                        await _active.ProcessPointAsync(new CurrentMouseKeysStatus { state = eMouseStatus.LMDown }, point.Coordinate, new List<IMarkEx> { DbHelper.NewMarkEx(a, null, null, null) }, _rubberBand, _magnet);
                     }
                     catch (System.Exception)
                     {

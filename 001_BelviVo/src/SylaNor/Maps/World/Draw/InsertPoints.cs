@@ -110,7 +110,7 @@ namespace SylaNor.Maps.World.Draw
 			coo = objects[0].Coordinate();
 			await ProcessPointAsync(new CurrentMouseKeysStatus
 			{
-				state = eMouseStatus.clicked
+				state = eMouseStatus.LMDown
 			}, coo, objects, rubberband, magnet);
 		}
 
@@ -123,7 +123,7 @@ namespace SylaNor.Maps.World.Draw
 			}
 			// Hovering over an editable segment shows the highlight before any point exists. Once
 			// a point is pending, moves drag it instead.
-			if (mouse.state == eMouseStatus.move)
+			if (mouse.state == eMouseStatus.None)
 			{
 				if (CanDrawWith(objects))
 				{
@@ -152,7 +152,7 @@ namespace SylaNor.Maps.World.Draw
 				(_movingObject.Mark as IMarkPoint).Coordinate = coordinate;
 				return true;
 			}
-			if (mouse.state != eMouseStatus.clicked)
+			if (mouse.state != eMouseStatus.LMDown)
 			{
 				CursorName = _defaultCursor;
 				return false;
@@ -176,7 +176,7 @@ namespace SylaNor.Maps.World.Draw
 					tp.Pos = _insertIdx + 1;
 					_movingObject = new TrackpointEx(tp, _insertableObject as TrackEx);
 				}
-				rubberband.dWD(_movingObject, true, null);
+				rubberband.StartMove(_movingObject, true, null);
 				CursorName = _defaultCursor;
 				return true;
 			}
@@ -194,14 +194,14 @@ namespace SylaNor.Maps.World.Draw
 				var route = _insertableObject as RouteEx;
 				// The undo record is taken before the insert so that it holds the earlier points.
 				QvxApp.UndoManager.RecordChange(route, WhatsChanging.points, null);
-				route.InsertNewStation(_movingObject.Mark as RouteWaypoint, _insertIdx, true);
+				route.AddPoint(_movingObject.Mark as RouteWaypoint, _insertIdx);
 				await QvxApp.CommandManager.showRoute(route, _manager.ReportProgress, true);
 			}
 			else if (_insertableObject is TrackEx)
 			{
 				var track = _insertableObject as TrackEx;
 				QvxApp.UndoManager.RecordChange(track, WhatsChanging.points, null);
-				track.InsertPoint(_movingObject.Mark as Trackpoint, _insertIdx);
+				track.AddPoint(_movingObject.Mark as Trackpoint, _insertIdx);
 				QvxApp.CommandManager.ShowRouteAsync(track, false, false);
 			}
 			CursorName = _defaultCursor;
@@ -217,10 +217,10 @@ namespace SylaNor.Maps.World.Draw
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private BelviVo.UI.StatusButton.eStatus UpdateButtonStatus()
 		{
-			BelviVo.UI.StatusButton.eStatus myStatus = BelviVo.UI.StatusButton.eStatus.off;
+			BelviVo.UI.StatusButton.eStatus myStatus = BelviVo.UI.StatusButton.eStatus.Normal;
 			if (_isActive)
 			{
-				myStatus = BelviVo.UI.StatusButton.eStatus.on;
+				myStatus = BelviVo.UI.StatusButton.eStatus.Checked;
 			}
 			_button.Status = myStatus;
 			return myStatus;

@@ -30,6 +30,9 @@ namespace SylaNor.Maps.World.Draw
             }
         }
 
+        /// <summary>Where the highlight shows: the point snapped to last.</summary>
+        public Coordinate magnetCoord => (_highlightMark.Mark as IMarkPoint).Coordinate;
+
         public void HideHighlight()
         {
             _highlightMark.Hidden = true;

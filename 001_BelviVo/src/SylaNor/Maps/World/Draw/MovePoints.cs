@@ -85,7 +85,7 @@ namespace SylaNor.Maps.World.Draw
       public async Task StartDrawing(List<IMarkEx> objects, Rubberband rubberband, Magnet magnet, Coordinate coo)
       {
          _drawOnce = true;
-         await ProcessPointAsync(new CurrentMouseKeysStatus { state = eMouseStatus.IsPressed }, coo, objects, rubberband, magnet);
+         await ProcessPointAsync(new CurrentMouseKeysStatus { state = eMouseStatus.LMDown }, coo, objects, rubberband, magnet);
       }
       bool _drawOnce = false;
       Coordinate _newCoordinate;
@@ -120,10 +120,10 @@ namespace SylaNor.Maps.World.Draw
                if (mouse.Key(2))
                {
                   // move
-                  Coordinate deltaC = magnet.isMagnetActive
+                  Coordinate deltaC = magnet.IsActive
                        ? (magnet.magnetCoord - rubberband.startMapPoint)
                        : (coo - rubberband.startMapPoint);
-                  ((IMarkPoint)_movingObject.Mark).Move((Coordinate)(rubberband.startMapPoint + deltaC));
+                  ((IMarkPoint)_movingObject.Mark).Coordinate = (Coordinate)(rubberband.startMapPoint + deltaC);
                   // Stored relative to the parent mark, not absolute: a point at (10,5) under a
                   // parent at (8,2) gives (2,3).
                   _newCoordinate = (Coordinate)((IMarkPoint)_movingObject.Mark).Coordinate - (Coordinate)((IMarkPoint)_movingObject.Parent().Mark).Coordinate;
@@ -140,7 +140,7 @@ namespace SylaNor.Maps.World.Draw
                   _movingObject = null;
                   return false;
                }
-               else if (magnet.isMagnetActive)
+               else if (magnet.IsActive)
                   CursorName = "Magnet";
             }
          }

@@ -63,7 +63,7 @@ namespace SylaNor.Maps.World.Draw
                 // Any change of IsActive, on or off, drops the anchor, so the next click always
                 // starts a new rectangle.
                 _c1 = null;
-                if (_button != null) _button.Status = _isActive ? StatusButton.eStatus.pressed : StatusButton.eStatus.notactive;
+                if (_button != null) _button.Status = _isActive ? StatusButton.eStatus.Checked : StatusButton.eStatus.Normal;
             }
         }
 
@@ -82,11 +82,11 @@ namespace SylaNor.Maps.World.Draw
                     rubberband.Hidden = true;
                 }
             }
-            else if (mouse.state == eMouseStatus.move)
+            else if (mouse.state == eMouseStatus.None)
             {
                 rubberband.OnSourceChanged(coo, WhatsChanging.point);
             }
-            else if (mouse.state == eMouseStatus.idle)
+            else if (mouse.state == eMouseStatus.LMDown)
             {
                 if (_c1 == null)
                 {

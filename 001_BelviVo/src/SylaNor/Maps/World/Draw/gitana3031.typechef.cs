@@ -36,7 +36,7 @@ namespace SylaNor.Maps.World.Draw {
             b.coobox = new BelviVo.UI.CoordinateBox((string)
                 GetCoordinateText(), (LanraVia.Geo.Coordinate)GetEmptyCoordinate(), f, c, d);
             ((Eto.Forms.Panel)e).Content = (Eto.Forms.Control)
-                BelviVo.UI.StandardLayouts.cB0(new object[] {
+                BelviVo.UI.StandardLayouts.CreateVerticalStack(new object[] {
                     b.coobox, b.button1
                 });
 
@@ -50,7 +50,7 @@ namespace SylaNor.Maps.World.Draw {
                 System.EventHandler<System.EventArgs>(b.OnCoordinateSelected);
 
             SetPadding(this, ToPadding(6));
-            SetPanelContent(this, BelviVo.UI.StandardLayouts.cB0(new
+            SetPanelContent(this, BelviVo.UI.StandardLayouts.CreateVerticalStack(new
                 object[] {e}));
         }
 
@@ -114,7 +114,7 @@ namespace SylaNor.Maps.World.Draw {
             }
 
             internal static void SendCoordinate(object a, object b) {
-                ((DrawManager)a).Cj7((LanraVia.Geo.Coordinate)b);
+                ((DrawManager)a).ProcessClickAt((LanraVia.Geo.Coordinate)b);
             }
 
             internal static void SetControlEnabled(object a, bool b) {
@@ -205,7 +205,7 @@ namespace SylaNor.Maps.World.Draw {
         }
 
         internal static void SetCommandChecked(object a, bool b) {
-            ((BelviVo.UI.CheckButtonEx)a).zyK(b);
+            ((BelviVo.UI.CheckButtonEx)a).SetChecked(b);
         }
     }
 }

@@ -224,11 +224,11 @@ namespace SylaNor.Maps.World.Shape
                     // deltas[3] must hold a CurrentMouseKeysStatus. Only wheel drags rotate Up
                     // about the Z axis; X drags reject the move.
                     var m = (CurrentMouseKeysStatus)deltas[3];
-                    if (m.dragdirection == eMouseStatus.MOUSEX)
+                    if (m.dragdirection == eMouseStatus.DragHorizontal)
                     {
                         Resch.Ok = false;
                     }
-                    else if (m.dragdirection == eMouseStatus.WHEEL)
+                    else if (m.dragdirection == eMouseStatus.DragVertical)
                     {
                         Resch.Up = RotateAroundAxis(camera.Up, OpenTK.Vector3.Zero, new OpenTK.Vector3(0, 0, 1), -delta4);
                         Resch.Ok = true;

@@ -1,0 +1,65 @@
+using System;
+using System.Reflection;
+using Imaging;
+using LanraVia.Db;
+using LanraVia.Geo;
+using SylaNor.Maps.Dashboard;
+using SylaNor.Maps.World.Shape;
+using Xunit;
+
+namespace BelviVo.Tests
+{
+    /// <summary>
+    /// The 3-D world's jobs that need no window: the globe's coordinate maths and camera, and the
+    /// dashboard's values.
+    /// </summary>
+    public class SylaNorWorldTests
+    {
+        /// <summary>A map layer that answers every question with its default (tile levels 0).</summary>
+        public class NoLayer : DispatchProxy
+        {
+            protected override object Invoke(MethodInfo targetMethod, object[] args)
+                => targetMethod.ReturnType.IsValueType && targetMethod.ReturnType != typeof(void) ? Activator.CreateInstance(targetMethod.ReturnType) : null;
+        }
+
+        [Fact]
+        public void TheGlobePlacesPointsAndFitsTheCameraToAnArea()
+        {
+            var globe = new Globe3D(DispatchProxy.Create<IMapLayer, NoLayer>());
+
+            // a position goes into the world and comes back
+            var back = globe.ToGeoCoordinate(globe.ToWorldPosition(new Coordinate(48.1, -11.6, 520)));
+            Assert.Equal(48.1, back.Latitude, 3);
+            Assert.Equal(-11.6, back.Longitude, 3);
+            Assert.Equal(520, back.Altitude, 0);
+
+            // showing an area puts the camera above its center, so high that the area's larger
+            // side (3 degrees) just fills the view
+            var camera = globe.MoveCamera(CameraProperty.ShowArea, new CameraPosition(), new LocationArea(49, 10, 47, 13));
+            Assert.True(camera.Ok);
+            var below = globe.ToGeoCoordinate(camera.Position);
+            Assert.Equal(48, below.Latitude, 3);
+            Assert.Equal(11.5, below.Longitude, 3);
+            var seen = (LocationArea)globe.GetCameraValue(CameraProperty.ShowArea, camera);
+            Assert.Equal(3, seen.Height, 2);
+        }
+
+        [Fact]
+        public void TheTripPanelShowsTheLengthOfTheTrack()
+        {
+            var panel = new GpsTripPanel();
+            var text = typeof(DashTextPanel).GetField("_text1", BindingFlags.NonPublic | BindingFlags.Instance);
+            var track = new TrackEx(new Track { LengthMeters = 12345, Datetime = DateTime.UtcNow.AddHours(-2) }, null);
+
+            panel.ExecutePopupFunc(track).Wait();
+
+            var shown = (string)text.GetValue(panel);
+            Assert.StartsWith(Units.ToStringDist(12345, false, false, false, false), shown);
+            Assert.Contains(Units.ToStringDuration(2 * 3600, true), shown);
+
+            // a mark that is no track leaves the text as it is
+            panel.ExecutePopupFunc(new WaypointEx(new Waypoint())).Wait();
+            Assert.Equal(shown, (string)text.GetValue(panel));
+        }
+    }
+}
