@@ -40,6 +40,16 @@ namespace LanraVia.Db.Style
 
         public static SingleStyle ToInnerLineStyle(this IMark mark, float scale) => ToInnerLineStyle((IMarkStyle)mark, scale);
 
+        /// <summary>The outline under a mark's line: its second color, wider than the line by its second size.</summary>
+        public static SingleStyle ToOutlineLineStyle(this IMark mark, float scale)
+        {
+            var style = (IMarkStyle)mark;
+            return new SingleStyle { Color = style.Color2, Size = (style.Size1 + style.Size2).StyleSizeToLinePixel() * scale };
+        }
+
+        /// <summary>The name label along a mark's line.</summary>
+        public static SingleStyle ToLineLabelStyle(this IMark mark, float scale) => mark.ToLabelStyleExtra(0, scale);
+
         /// <summary>
         /// The style of the icon of a mark: the given image (a picture of its style) at its symbol
         /// size times scale, in the given draw order.
