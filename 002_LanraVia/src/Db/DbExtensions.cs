@@ -132,9 +132,6 @@ namespace LanraVia.Db
         /// <summary>The track or route a point belongs to; null for a mark that is no point.</summary>
         public static IMarkEx Parent(this IMarkEx markex) => (markex as IMarkPointEx)?.Parent;
 
-        /// <summary>True for a point of the given track or route.</summary>
-        public static bool IsChildOf(this IMarkEx markex, IMarkEx parent) => parent != null && markex.Parent() != null && markex.Parent().IsSame(parent);
-
         /// <summary>The first point of a track or route as a point of it; a waypoint is its own point; null without points.</summary>
         public static IMarkEx FirstPoint(this IMarkEx markex) => PointAt(markex, true);
 

@@ -60,13 +60,6 @@ namespace LanraVia.Db.Style
             return new SingleStyle { Flagstyle = 3, Draworder = draworder, ImageData = image, Color = style?.Color1 ?? 0, Size = (style?.Size1 ?? 100).StyleSizeToSymbolPixel() * scale };
         }
 
-        /// <summary>The outline drawn under the line of a mark: its second color, its width widened by its second size.</summary>
-        public static SingleStyle ToOutlineLineStyle(this IMark mark, float scale)
-        {
-            var style = (IMarkStyle)mark;
-            return new SingleStyle { Color = style.Color2, Size = (style.Size1 + 2 * style.Size2).StyleSizeToLinePixel() * scale };
-        }
-
         /// <summary>
         /// Gives a style the default of its kind: always when force, else only when it is not set
         /// up yet.

@@ -50,14 +50,14 @@ namespace SylaNor.Maps.Scene
             if (segments.Count == 1) contourPolygons = null; // a single segment is no polygon
             output.ExportScene(para);
             SingleStyle outlineStyle;
-            if (((IMarkStyle)m).RenderOuterColor() == true)
+            if (m.RenderOuterColor() == true)
             {
                 outlineStyle = m.ToOutlineLineStyle(1f);
                 output.AddEntity(zorder, x, y, outlineStyle, null, contourPolygons, false);
             }
             // When colour segments are present, the inner line is left out and the coloured
             // segments use its zorder + 1 layer instead.
-            if (c == null && ((IMarkStyle)m).RenderInnerColor() == true)
+            if (c == null && m.RenderInnerColor() == true)
             {
                 var innerLineStyle = m.ToInnerLineStyle(1f);
                 output.AddEntity(zorder + 1, x, y, innerLineStyle, null, contourPolygons, false);
