@@ -3,15 +3,18 @@ using System.Reflection;
 using Imaging;
 using LanraVia.Db;
 using LanraVia.Geo;
+using LanraVia;
+using LanraVia.Qmv;
 using SylaNor.Maps.Dashboard;
+using SylaNor.Maps.Scene;
 using SylaNor.Maps.World.Shape;
 using Xunit;
 
 namespace BelviVo.Tests
 {
     /// <summary>
-    /// The 3-D world's jobs that need no window: the globe's coordinate maths and camera, and the
-    /// dashboard's values.
+    /// The 3-D world's jobs that need no window: the globe's coordinate maths and camera, the
+    /// dashboard's values and the drawing of a scene into an image.
     /// </summary>
     public class SylaNorWorldTests
     {
@@ -60,6 +63,26 @@ namespace BelviVo.Tests
             // a mark that is no track leaves the text as it is
             panel.ExecutePopupFunc(new WaypointEx(new Waypoint())).Wait();
             Assert.Equal(shown, (string)text.GetValue(panel));
+        }
+
+        [Fact]
+        public void ASceneIsDrawnIntoAnImage()
+        {
+            // a tile 100 units wide drawn into 64 pixels, with a line across its middle
+            var scene = new SkiaRenderer(0, 0, 100, 100, 64, 64);
+            scene.AddEntity(1, new float[] { 0, 100 }, new float[] { 50, 50 }, new SingleStyle { Flagstyle = 0, Color = HelperX.Rgb2Color(255, 0, 0), Size = 4 }, null, (int[])null);
+            var target = new GraphicsRendererImg32OpenCv(64, 64);
+
+            scene.RenderImageAsync(target, System.Threading.CancellationToken.None).Wait();
+
+            var pixels = target.Image.GetPixels();
+            var background = pixels[5, 5];
+            Assert.Equal(255, background.Alpha);
+            var line = pixels[32, 30];
+            Assert.NotEqual(background, line);
+            Assert.Equal(0, line.Green);
+            Assert.Equal(background, pixels[60, 60]);
+            Assert.False(target.NeedBackground);
         }
     }
 }
