@@ -114,7 +114,7 @@ namespace SylaNor.Maps.World.Draw {
             }
 
             internal static void SendCoordinate(object a, object b) {
-                ((DrawManager)a).Cj7((LanraVia.Geo.Coordinate)b);
+                ((DrawManager)a).ProcessClickAt((LanraVia.Geo.Coordinate)b);
             }
 
             internal static void SetControlEnabled(object a, bool b) {
