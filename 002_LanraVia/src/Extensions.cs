@@ -23,6 +23,8 @@ namespace LanraVia
         public static bool IsJpgFile(this string path) => path.EndsWithCaseInvariant(".jpg") || path.EndsWithCaseInvariant(".jpeg");
         public static bool EqualCaseInvariant(this string s, string other) => string.Equals(s, other, StringComparison.OrdinalIgnoreCase);
         public static int IndexOfCaseInvariant(this string s, string part) => s == null || part == null ? -1 : s.IndexOf(part, StringComparison.OrdinalIgnoreCase);
+        /// <summary>The bytes from the given index on, read as UTF-8 text.</summary>
+        public static string ToStringByteArray(this byte[] bytes, int index) => System.Text.Encoding.UTF8.GetString(bytes, index, bytes.Length - index);
         public static string ReplaceCaseInvariant(this string s, string old, string replacement, StringComparison comparison = StringComparison.OrdinalIgnoreCase) => s?.Replace(old, replacement, comparison);
         /// <summary>The text with the prefix put in front (when on) or taken off (when off).</summary>
         public static string TogglePrefix(this string s, string prefix, bool on)

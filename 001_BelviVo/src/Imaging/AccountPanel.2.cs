@@ -533,6 +533,43 @@ namespace Imaging
         }
 
         [Serializable]
+        /// <summary>
+        /// The controls of the offline activation page and its three buttons: the ids of this
+        /// device to give the shop, a copy of them, and the activation with the code the shop
+        /// sends back.
+        /// </summary>
+        private sealed class LayoutContext
+        {
+            public AccountPanel OwnerPanel;
+            public NumericSettingControl<string> ServerSetting;
+            public LabelTextbox OutputBox;
+            public LabelTextbox AccountNameBox;
+            public Label StatusLabel;
+
+            internal void OnFillFromSource(object sender, EventArgs e)
+            {
+                OutputBox.Text = ((LicenseManager)GetAccountManagerInstance()).GetActiveSession().Fingerprint;
+            }
+
+            internal void OnCopyClick(object sender, EventArgs e)
+            {
+                new Clipboard().Text = OutputBox.Text;
+            }
+
+            internal async void OnRefreshClick(object sender, EventArgs e)
+            {
+                try
+                {
+                    StatusLabel.Text = await ((LicenseManager)GetAccountManagerInstance()).ActivateAsync(null, AccountNameBox.Text);
+                    OwnerPanel.AcceptLicence();
+                }
+                catch (Exception ex)
+                {
+                    StatusLabel.Text = ex.Message;
+                }
+            }
+        }
+
         private sealed class DelegateCache
         {
             public static readonly DelegateCache ModuleDelegates;
@@ -561,7 +598,7 @@ namespace Imaging
 
             internal void RefreshPanel()
             {
-                AccountPanel.StartSetupAsync();
+                AccountPanel.ShowAccountDialogAsync();
             }
 
             /// <summary>
@@ -665,7 +702,7 @@ namespace Imaging
             internal void UpdateAccountLabel(object s, object v)
             {
                 Owner.AcceptLicence();
-                SetButtonEnabled(RefreshButton, IsAuthenticated(((LicenseManager)GetAccountManager()).GetAuthentication()));
+                RefreshButton.Enabled = IsAuthenticationOk(((LicenseManager)GetAccountManagerInstance()).GetAuthentication());
             }
         }
     }

@@ -92,7 +92,7 @@ namespace Imaging
                     // either way.
                     if (QvxApp.Settings.General.SendBugReports)
                     {
-                        Notifier.yH1(LanraVia.HelperX.CreateExeptionMessage(ex, true, null), StringTable.Lookup(231388), true);
+                        UserMessages.SendBugReport(LanraVia.HelperX.CreateExeptionMessage(ex, true, null), StringTable.Lookup(231388), true);
                     }
                     BelviVo.Helper.ShowException(ex, false, null);
                     SaveButton.ReportProgress(StringTable.Lookup(35442), LanraVia.eReportStatus.Fail, 0);

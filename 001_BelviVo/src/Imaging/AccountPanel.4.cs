@@ -3,6 +3,7 @@ using LanraVia.Localization;
 using BelviVo;
 using BelviVo.UI;
 using System;
+using System.Linq;
 
 namespace Imaging
 {
@@ -27,7 +28,7 @@ namespace Imaging
 				}
 				// Refresh needs both no running operation and a successful authentication.
 				Owner.RefreshButton.Enabled = !IsBusy & QvxApp.AccountManager.GetAuthentication().IsOk;
-				Owner.SaveButton.Visible = QvxApp.OemConfig.AllowDemo && (QvxApp.ActualVersion is SetupInfo);
+				Owner.SaveButton.Visible = QvxApp.OemConfig.AllowDemo && (QvxApp.ActualVersion is BasicEdition2);
 				Owner.SaveButton.Enabled = !IsBusy;
 				Owner.StatusLabel.Text = QvxApp.AccountManager.GetServerAddress();
 			}
@@ -52,6 +53,45 @@ namespace Imaging
 				ctx.Items.Add(strDeacLicensesForThisTerrain);
 				ctx.Items.Add(btnShowDeacLicenses);
 				ctx.ShowMenu(DeactivateButton);
+			}
+
+			/// <summary>Deactivates the activated modules of this device, once the user confirms.</summary>
+			internal async void OnDeactivateThisClick(object sender, EventArgs e)
+			{
+				if (!Helper.ConfirmAction(AppResources.LicDeactivateAllThisDevice, null, Eto.Forms.MessageBoxDefaultButton.Cancel))
+					return;
+				try
+				{
+					DeactivateButton.ReportProgress("", eReportStatus.Start, 0);
+					var modules = QvxApp.AccountManager.GetActiveSession().Modules.Where(DelegateCache.ModuleDelegates.IsModuleActivated).ToList();
+					await QvxApp.AccountManager.RegisterModulesAsync(modules);
+					Owner.AcceptLicence();
+					DeactivateButton.ReportProgress("", eReportStatus.Done, 0);
+				}
+				catch (Exception ex)
+				{
+					Helper.ShowException(ex, false, null);
+					DeactivateButton.ReportProgress(StringTable.Lookup(35442), eReportStatus.Error, 0);
+				}
+			}
+
+			/// <summary>Deactivates the modules on every device of the account, once the user confirms.</summary>
+			internal async void OnDeactivateAllClick(object sender, EventArgs e)
+			{
+				if (!Helper.ConfirmAction(AppResources.LicDeactivateAllDevices, null, Eto.Forms.MessageBoxDefaultButton.Cancel))
+					return;
+				try
+				{
+					DeactivateButton.ReportProgress("", eReportStatus.Start, 0);
+					await QvxApp.AccountManager.SyncModulesAsync();
+					Owner.AcceptLicence();
+					DeactivateButton.ReportProgress("", eReportStatus.Done, 0);
+				}
+				catch (Exception ex)
+				{
+					Helper.ShowException(ex, false, null);
+					DeactivateButton.ReportProgress(StringTable.Lookup(35442), eReportStatus.Error, 0);
+				}
 			}
 
 			/// <summary>

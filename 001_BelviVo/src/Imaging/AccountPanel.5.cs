@@ -93,6 +93,16 @@ namespace Imaging
                 VerifyHintLabel.Text = QvxApp.AccountManager.GetActiveSession().Verified ? "" : AppResources.AccountVerifyHint1;
             }
 
+            /// <summary>Asks an activation code for the serial and article number typed in.</summary>
+            internal void OnRefreshRequested(object sender, EventArgs e)
+            {
+                Owner.EmailTextbox = EmailTextbox;
+                Owner.ConfirmCodeTextbox = ConfirmCodeTextbox;
+                Owner.ActionButton = ActionButton;
+                Owner.VerifyHintLabel = VerifyHintLabel;
+                Owner.RequestActivation();
+            }
+
             internal void OnEmailTextChanged(TextControl sender)
             {
                 RefreshAction();

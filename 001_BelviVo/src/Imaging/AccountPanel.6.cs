@@ -43,6 +43,17 @@ namespace Imaging
             Application.Instance.Invoke(RefreshAction);
         }
 
+        /// <summary>
+        /// Reads the activated modules of the account (trial articles left out) as the licences
+        /// to ask activation codes for, and lists them.
+        /// </summary>
+        void OnLoaded(object sender, EventArgs e)
+        {
+            Accounts = QvxApp.AccountManager.GetActiveSession().Modules?.Where(DelegateCache.ModuleDelegates.IsModuleActivated).ToList();
+            HintLabel.Text = Accounts == null ? "" : string.Join(Environment.NewLine, Accounts.Select(DelegateCache.ModuleDelegates.DescribeModule));
+            ScheduleRefresh();
+        }
+
         void SetBusy(bool busy)
         {
             // Only the transition to not busy has an effect; passing true does nothing.
@@ -57,7 +68,7 @@ namespace Imaging
                 VerifyButton.ReportProgress("", eReportStatus.Progress, 0);
                 // Each owned module becomes one serial and article pair, so one request covers
                 // every module.
-                var formValues = Accounts.Select(GetSerialAndArticle).ToList();
+                var formValues = Accounts.Select(DelegateCache.ModuleDelegates.GetSerialAndArticle).ToList();
 
                 var result = await QvxApp.AccountManager.RequestActivationCodeAsync(formValues);
 

@@ -33,10 +33,10 @@ namespace Imaging {
                 return;
             }
 
-            string c = AppResources.TextAccount + " - " + Assembly.GetExecutingAssembly().GetAssemblyVersion();
+            string c = AppResources.TextAccount + " - " + HelperX.GetAssemblyVersion(Assembly.GetExecutingAssembly());
             string q = string.Format(AppResources.AccountManage, QvxApp.OemConfig.ShopName);
             cachedLicence = new DialogEx(c, q, new AccountPanel(), AppResources.PageAccount);
-            cachedLicence.xX1(string.Format(AppResources.TextVisitQvShop, QvxApp.OemConfig.ShopName), QvxApp.OemConfig.Localize(null));
+            cachedLicence.SetExtraLink(string.Format(AppResources.TextVisitQvShop, QvxApp.OemConfig.ShopName), QvxApp.OemConfig.Localize(null));
 
             cachedLicence.Size = new global::Eto.Drawing.Size(fullWidth, 600);
             cachedLicence.Resizable = true;

@@ -10,9 +10,9 @@ namespace Imaging
     {
         private static bool licenceAcknowledged;
 
-        private static object cachedLicence;
+        private static DialogEx cachedLicence;
 
-        private static object submitButton;
+        private static ButtonWithProgress submitButton;
 
         private static int fullWidth;
 
@@ -179,13 +179,13 @@ namespace Imaging
             // Verification can start only once the authentication data is valid; the button's
             // state is set once here and the shown code does not update it later.
             controls.RefreshButton = new ButtonWithProgress((string)GetVerifyText(), buttonWidth, true, false) { Enabled = IsAuthenticationOk(GetCpgData(GetAccountManagerInstance())) };
-            controls.RefreshButton.Click += new EventHandler<EventArgs>(controls.LoadAccountAsync);
+            controls.RefreshButton.Click += new EventHandler<EventArgs>(controls.RefreshButton_Click);
             ButtonWithProgress demoButton = new ButtonWithProgress((string)GetActivateDemoText(), buttonWidth, true, false);
             // The demo and activate buttons start hidden; the shown code does not make them
             // visible again.
             SetVisible(demoButton, false);
             controls.SaveButton = demoButton;
-            controls.SaveButton.Click += new EventHandler<EventArgs>(controls.RefreshStatusAsync);
+            controls.SaveButton.Click += new EventHandler<EventArgs>(controls.SaveButton_Click);
             ButtonWithProgress activateButton = new ButtonWithProgress((string)GetActivateAppTitle(), buttonWidth, true, false);
             SetVisible(activateButton, false);
             // The activate button is kept in a static field, so each rebuild of this tab replaces
@@ -250,8 +250,7 @@ namespace Imaging
 
         private Control BuildLicenceControl()
         {
-            ImportWorkflow workflow = new ImportWorkflow();
-            workflow.OwnerPanel = this;
+            AccountPanel workflow = this;
             Label hintLabel = new Label();
             hintLabel.Text = (string)GetImportHintText();
             SetLabelWrap(hintLabel, WrapMode.Word);

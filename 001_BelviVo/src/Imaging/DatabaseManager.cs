@@ -78,7 +78,7 @@ namespace Imaging
             {
                 var connectionManager = QvxApp.ConnectionManager;
                 if (connectionManager != null)
-                    connectionManager.vgg();
+                    connectionManager.CreateRootAsync();
             }
             return viewModel;
         }
@@ -268,7 +268,7 @@ namespace Imaging
             db.IsTemp = true;
             foreach (IMarkEx m in markexList)
             {
-                var cat = db.GetOrCreateCategorie(m.GetCatName2(), m.Datatype, out _);
+                var cat = db.GetOrCreateCategorie(m.Viewmodel.GetCategorie(m.Mark.IdCat).Name, m.Datatype, out _);
                 m.Mark.IdCat = cat.Id;
                 m.Viewmodel = db;
                 m.Save(true);

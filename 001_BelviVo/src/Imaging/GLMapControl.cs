@@ -179,7 +179,7 @@ namespace Imaging
 			// The y axis is flipped to put the origin at the bottom, as in the other mouse
 			// handlers. With a height of 600, client Y 100 becomes 500.
 			mouseStatus.y = GetControlHeight(this) - point.Y;
-			mouseStatus.state = eMouseStatus.NoTouch;
+			mouseStatus.state = eMouseStatus.None;
 			RaiseMouseEvent();
 		}
 
@@ -294,13 +294,13 @@ namespace Imaging
 			mouseStatus.button2 = GetMouseButton(e) == MouseButtons.Right;
 			if (e.Button == MouseButtons.Left)
 			{
-				mouseStatus.state = eMouseStatus.LeftPressed;
+				mouseStatus.state = eMouseStatus.LMDown;
 			}
 			else if (GetMouseButton(e) == MouseButtons.Right)
 			{
-				mouseStatus.state = eMouseStatus.RightPressed;
+				mouseStatus.state = eMouseStatus.RMDown;
 			}
-			mouseStatus.dragdirection = eMouseStatus.NoTouch;
+			mouseStatus.dragdirection = eMouseStatus.None;
 			RaiseMouseEvent();
 		}
 
@@ -319,11 +319,11 @@ namespace Imaging
 			// release event in HandleMouseUp.
 			if (mouseStatus.button1 || mouseStatus.button2)
 			{
-				mouseStatus.state = eMouseStatus.MouseDragging;
+				mouseStatus.state = eMouseStatus.Drag;
 			}
 			else
 			{
-				mouseStatus.state = eMouseStatus.NoTouch;
+				mouseStatus.state = eMouseStatus.None;
 			}
 			RaiseMouseEvent();
 		}
@@ -333,17 +333,17 @@ namespace Imaging
 		{
 			// A release is reported only for a click. A drag ends with no release event. In both
 			// cases the status is reset below.
-			if (mouseStatus.state != eMouseStatus.MouseDragging)
+			if (mouseStatus.state != eMouseStatus.Drag)
 			{
 				if (mouseStatus.button1)
 				{
-					mouseStatus.state = eMouseStatus.LeftReleased;
+					mouseStatus.state = eMouseStatus.LMUp;
 					ignoreNextMove = true;
 					RaiseMouseEvent();
 				}
 				else if (mouseStatus.button2)
 				{
-					mouseStatus.state = eMouseStatus.RightReleased;
+					mouseStatus.state = eMouseStatus.RMUp;
 					ignoreNextMove = true;
 					RaiseMouseEvent();
 				}
@@ -361,7 +361,7 @@ namespace Imaging
 			// The delta is divided as integers first. For example, a delta of 240 with a scroll
 			// delta of 120 gives 2, and 2 × 0.5 = 1.0 click, or −1.0 when reversed.
 			mouseStatus.wheelclicks = e.Delta / SystemInformation.MouseWheelScrollDelta * factor;
-			mouseStatus.state = eMouseStatus.Wheel;
+			mouseStatus.state = eMouseStatus.ZoomWheel;
 			RaiseMouseEvent();
 		}
 
@@ -397,7 +397,7 @@ namespace Imaging
 			viewportWidth = GetControlWidth(this);
 			viewportHeight = GetControlHeight(this);
 			// The resize is queued with the Delayed flag instead of being rendered at once.
-			map.nxyR(eRenderLoopFlags.Resize | eRenderLoopFlags.Delayed);
+			map.Render(eRenderLoopFlags.Resize | eRenderLoopFlags.Delayed);
 		}
 
 		/// <summary>
@@ -641,7 +641,7 @@ namespace Imaging
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static void RaiseRenderEvent(object map, eRenderLoopFlags flags, object status)
 		{
-			((IMapControlQvx1)map).nxyR(flags, (CurrentMouseKeysStatus)status);
+			((IMapControlQvx1)map).Render(flags, (CurrentMouseKeysStatus)status);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -653,7 +653,7 @@ namespace Imaging
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static void RaiseRender(object map, eRenderLoopFlags flags)
 		{
-			((IMapControlQvx1)map).nxyR(flags);
+			((IMapControlQvx1)map).Render(flags);
 		}
 
 		/// <summary>

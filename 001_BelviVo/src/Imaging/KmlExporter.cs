@@ -271,6 +271,19 @@ public partial class KmlExporter
         return b;
     }
 
+    /// <summary>
+    /// The style a placemark's style url (#id) names: the style of that id, or the normal style of
+    /// the style map of that id; null when there is none.
+    /// </summary>
+    static Style pIN(Uri styleUrl, List<StyleSelector> localStyles, List<StyleSelector> globalStyles)
+    {
+        if (styleUrl == null) return null;
+        string id = styleUrl.OriginalString.TrimStart('#');
+        if (globalStyles.FirstOrDefault(s => s.Id == id) is StyleMapCollection map)
+            id = map.Where(p => p.Key == "normal").Select(p => p.Value.OriginalString.TrimStart('#')).FirstOrDefault() ?? id;
+        return localStyles.FirstOrDefault(s => s.Id == id) as Style;
+    }
+
     async Task ApplyIconStyleAsync(LanraVia.Db.IMarkStyle markstyle, Style globalstyle, IEnumerable<StyleSelector> localstyles)
     {
         // An inline style on the placemark is used only when the shared style lookup gives no

@@ -50,7 +50,7 @@ namespace Imaging
 					}
 					// Replaces the active licence, so later checks in this session see the basic
 					// edition.
-					QvxApp.ActualVersion = new SetupInfo();
+					QvxApp.ActualVersion = new BasicEdition2();
 				}
 				return;
 			}

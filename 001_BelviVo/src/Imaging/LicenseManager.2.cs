@@ -132,9 +132,9 @@ namespace Imaging
 
                     // ActualVersion must be set here, before CountActivatedModules below and
                     // before IsModuleAllowed, because both read it.
-                    BelviVo.QvxApp.ActualVersion = ModuleCatalog.vbj(ModuleLicenseChecker.FindModuleByProfile(GetActiveSession()));
+                    BelviVo.QvxApp.ActualVersion = ModuleCatalog.FromLicense(ModuleLicenseChecker.FindModuleByProfile(GetActiveSession()));
 
-                    if (BelviVo.QvxApp.ActualVersion is SetupInfo)
+                    if (BelviVo.QvxApp.ActualVersion is BasicEdition2)
                     {
                         if (BelviVo.QvxApp.AccountManager.CountActivatedModules() == 0)
                             info.AppendLine(AppResources.AccountNoQvxLicense);
@@ -155,16 +155,16 @@ namespace Imaging
                     SetSyncing(true);
                     // The replacement session has to be set first, because both credentials below
                     // are read from it.
-                    SetActiveSession(ClientActivation.CreateFromFingerprint(UserLocale.Current().Join()));
+                    SetActiveSession(ClientActivation.CreateFromFingerprint(UserLocale.Current.Join));
                     SetAuthentication(new LanraVia.User.Authentification() { UserPassword64 = GetActiveSession().Auth64 });
 
                     LanraVia.User.Authentification verification = new LanraVia.User.Authentification();
                     verification.UserPassword64 = GetActiveSession().AuthEr64;
                     SetPendingAuthentication(verification);
 
-                    // The version is reset to a plain SetupInfo, so a later report from this
+                    // The version is reset to a plain BasicEdition2, so a later report from this
                     // session counts as having no licence.
-                    BelviVo.QvxApp.ActualVersion = new SetupInfo();
+                    BelviVo.QvxApp.ActualVersion = new BasicEdition2();
                 }
 
                 // This runs after either branch, but it is skipped when an exception is thrown.
@@ -201,7 +201,7 @@ namespace Imaging
                 // When the store holds no session, one is built from the current locale, so the
                 // credential lines below never see a null session.
                 if (GetActiveSession() == null)
-                    SetActiveSession(ClientActivation.CreateFromFingerprint(UserLocale.Current().Join()));
+                    SetActiveSession(ClientActivation.CreateFromFingerprint(UserLocale.Current.Join));
 
                 LanraVia.User.Authentification verification = new LanraVia.User.Authentification();
                 verification.UserPassword64 = GetActiveSession().Auth64;

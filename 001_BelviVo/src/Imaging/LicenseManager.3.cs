@@ -31,7 +31,7 @@ namespace Imaging
         private async Task LoadModulesAsync()
         {
             this.verifyingHandler?.Invoke(true);
-            ClientMachine machine = await ActivationService.RegisterDeviceAsync(UserLocale.Current(), this.GetActiveSession().Mashinename);
+            ClientMachine machine = await ActivationService.RegisterDeviceAsync(UserLocale.Current, this.GetActiveSession().Mashinename);
             // DeviceId must be set before loading so the session matches the registered machine.
             this.GetActiveSession().DeviceId = machine.Id;
             ModuleLicense module = await ActivationService.LoadModuleAsync(machine);

@@ -55,7 +55,7 @@ namespace Imaging
                 request.Modules = moduleList;
                 ModuleLicenseChecker.RefreshModuleList(request);
 
-                await ActivationService.SaveModulesAsync(moduleList.Where(IsActivated).ToList());
+                await ActivationService.SaveModulesAsync(moduleList.Where(DelegateCache.Instance2.IsActivated).ToList());
             }
 
             // Modules are fetched again after saving so the session holds the stored state before

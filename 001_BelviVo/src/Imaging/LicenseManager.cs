@@ -193,7 +193,7 @@ namespace Imaging
         internal void Save()
         {
             // Saving does not write anything here; it only schedules a new license check.
-            this.StartCheckAsync();
+            this.ScheduleCheck();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -224,85 +224,43 @@ namespace Imaging
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal Task<string> RequestActivationCodeAsync(List<Tuple<string, string>> serialsarticles)
 		{
-            // Each async operation starts its state machine at state -1, which means not yet
-            // started. The returned task finishes when the builder completes.
-            RequestActivationCodeState stateMachine = default(RequestActivationCodeState);
-            stateMachine.Builder = AsyncTaskMethodBuilder<string>.Create();
-            stateMachine.Owner = this;
-            stateMachine.serialsarticles = serialsarticles;
-            stateMachine.State = -1;
-            stateMachine.Builder.Start(ref stateMachine);
-            return stateMachine.Builder.Task;
+            return RequestActivationCodesAsync(serialsarticles);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal Task<string> ActivateAsync(string serialNr, string activationcode64)
         {
-            ActivateState stateMachine = default(ActivateState);
-            stateMachine.Builder = AsyncTaskMethodBuilder<string>.Create();
-            stateMachine.Owner = this;
-            stateMachine.activationcode64 = activationcode64;
-            stateMachine.State = -1;
-            stateMachine.Builder.Start(ref stateMachine);
-            return stateMachine.Builder.Task;
+            return ActivateWithCodeAsync(activationcode64);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal Task ActivateModuleAsync(ModuleLicense module, bool activate)
         {
-            ActivateModuleState stateMachine = default(ActivateModuleState);
-            stateMachine.Builder = AsyncTaskMethodBuilder.Create();
-            stateMachine.Owner = this;
-            stateMachine.module = module;
-            stateMachine.activate = activate;
-            stateMachine.State = -1;
-            stateMachine.Builder.Start(ref stateMachine);
-            return stateMachine.Builder.Task;
+            return ActivateModuleAsync(activate, module);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal Task SyncModulesAsync()
         {
-            ModuleSender stateMachine = default(ModuleSender);
-            stateMachine.Builder = AsyncTaskMethodBuilder.Create();
-            stateMachine.Owner = this;
-            stateMachine.State = -1;
-            stateMachine.Builder.Start(ref stateMachine);
-            return stateMachine.Builder.Task;
+            return SendModulesAsync();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal Task RegisterModulesAsync(List<ModuleLicense> modules)
         {
-            ModuleUploader stateMachine = default(ModuleUploader);
-            stateMachine.Builder = AsyncTaskMethodBuilder.Create();
-            stateMachine.Owner = this;
-            stateMachine.modules = modules;
-            stateMachine.State = -1;
-            stateMachine.Builder.Start(ref stateMachine);
-            return stateMachine.Builder.Task;
+            return UploadModulesAsync(modules);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal Task StartVerificationAsync()
         {
-            DeviceVerificationStateMachine stateMachine = default(DeviceVerificationStateMachine);
-            stateMachine.Builder = AsyncTaskMethodBuilder.Create();
-            stateMachine.Owner = this;
-            stateMachine.State = -1;
-            stateMachine.Builder.Start(ref stateMachine);
-            return stateMachine.Builder.Task;
+            return VerifyDeviceAsync();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal Task RefreshAsync()
         {
-            LoadModulesStateMachine stateMachine = default(LoadModulesStateMachine);
-            stateMachine.Builder = AsyncTaskMethodBuilder.Create();
-            stateMachine.Owner = this;
-            stateMachine.State = -1;
-            stateMachine.Builder.Start(ref stateMachine);
-            return stateMachine.Builder.Task;
+            return LoadModulesAsync();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -318,12 +276,7 @@ namespace Imaging
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal Task ValidateAsync()
         {
-            CallSiteCache stateMachine = default(CallSiteCache);
-            stateMachine.Builder = AsyncTaskMethodBuilder.Create();
-            stateMachine.Owner = this;
-            stateMachine.State = -1;
-            stateMachine.Builder.Start(ref stateMachine);
-            return stateMachine.Builder.Task;
+            return upgrade();
         }
 
         /// <summary>

@@ -103,7 +103,7 @@ namespace Imaging
         {
             get
             {
-                return (LanraVia.Qmv.RenderThemeEx)(renderTheme ?? (renderTheme = BelviVo.Renderthemes.RenderThemeFactory.Jqa(mapItem)));
+                return (LanraVia.Qmv.RenderThemeEx)(renderTheme ?? (renderTheme = BelviVo.Renderthemes.RenderThemeFactory.GetMapItemRenderTheme((LanraVia.Db.MapItem)mapItem)));
             }
         }
 
@@ -129,7 +129,7 @@ namespace Imaging
         {
             LanraVia.Qmv.SingleStyle style = null;
 
-            SylaNor.Maps.Source.MapsforgeHelpers.j8e(SylaNor.Maps.Source.MapsforgeHelpers.z8E(((LanraVia.Db.IMark)wp).Info), LoadedRenderTheme, out style, out _, out var namestr, 0);
+            SylaNor.Maps.Source.MapsforgeHelpers.GetStyleForTags(SylaNor.Maps.Source.MapsforgeHelpers.SplitTags(((LanraVia.Db.IMark)wp).Info), LoadedRenderTheme, out style, out _, out var namestr, 0);
 
             {
                 ((LanraVia.Db.IMark)wp).Name = namestr;
@@ -183,7 +183,7 @@ namespace Imaging
 
         public object GetListIcon(string cat)
         {
-            return SylaNor.Maps.Source.MapsforgeHelpers.x8q(cat, RenderthemeEx, 16);
+            return SylaNor.Maps.Source.MapsforgeHelpers.GetMarkIcon(cat, RenderthemeEx, 16);
         }
 
    

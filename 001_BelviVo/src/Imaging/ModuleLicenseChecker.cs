@@ -350,7 +350,7 @@ namespace Imaging
 			}
 			switch (r.Engine)
 			{
-				case OptionFlags.DatabaseEn16:
+				case OptionFlags.EngineOnroadQMR:
 					if (r.RouterDb.ContainsCaseInvariant(StringTable.Lookup(14216)))
 					{
 						return new List<ModuleLicense>
@@ -359,7 +359,7 @@ namespace Imaging
 						};
 					}
 					break;
-				case OptionFlags.CameraWarnings:
+				case OptionFlags.EngineOffroad:
 					if (r.HasOption(MoreOptionFlags.MapOnly))
 					{
 						return new List<ModuleLicense>
@@ -377,8 +377,8 @@ namespace Imaging
 						offlineModule,
 						mapModule
 					};
-				case OptionFlags.GlympseNG:
-				case OptionFlags.VGI2Server:
+				case OptionFlags.EngineOnroadGoogle:
+				case OptionFlags.EngineOnroadBing:
 					if (!LanraVia.PlatformDependant.IsQVM)
 					{
 						return new List<ModuleLicense>
@@ -389,7 +389,7 @@ namespace Imaging
 						};
 					}
 					break;
-				case OptionFlags.Disable_SpeedWarnings:
+				case OptionFlags.EngineRoadbook:
 					return new List<ModuleLicense>
 					{
 						FindModule(articleNo),
@@ -398,7 +398,7 @@ namespace Imaging
 						offlineModule,
 						mapModule
 					};
-				case OptionFlags.SSL_CACert:
+				case OptionFlags.EngineOnroadTelogis:
 					// Region names that have no matching module are dropped, so this list can be
 					// empty but never holds null.
 					return RepositoryLoader.ResolveRegionNames(r.RouterDb).Select(

@@ -94,7 +94,7 @@ namespace Imaging
             // is not returned to the click caller.
             projectButton.Click += async (sender, e) =>
             {
-                await DownloadControl.QEK();
+                await DownloadControl.RefreshPurchasesAsync();
             };
             Rows.Add(new TableRow() { ScaleHeight = true, Cells = { (listPresenter as Control) } });
 
@@ -179,14 +179,14 @@ namespace Imaging
                 // only before any sort has been chosen.
                 if (sortColumn == null)
                 {
-                    sortColumn = (listPresenter as ListPresenter).mRo(4);
+                    sortColumn = (listPresenter as ListPresenter).SetSortColumn(4);
                 }
 
             }
             IEnumerable<ModuleLicense> mm;
             if (sortColumn != null)
             {
-                mm = (sortColumn as PresenterExtensions.PresenterGridColumn).sJaX(m);
+                mm = (sortColumn as PresenterExtensions.PresenterGridColumn).SortItems(m);
             }
             else
             {

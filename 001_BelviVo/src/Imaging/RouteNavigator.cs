@@ -26,7 +26,7 @@ namespace Imaging
 
 		public NaviStatus Status { get => status; }
 
-		public OptionFlags Engine => OptionFlags.Online;
+		public OptionFlags Engine => OptionFlags.EngineOnroadMicrosoft;
 
 		public static RouteNavigator CreateFromRoute(Object route, List<RouteWaypoint> rwps)
 		{
@@ -61,15 +61,15 @@ namespace Imaging
 
 		public List<MoreOptionFlags> GetSupportedOptions(Profile profile)
 		{
-			return new List<MoreOptionFlags>() { MoreOptionFlags.Fastest, MoreOptionFlags.Shortest, MoreOptionFlags.CarFerry };
+			return new List<MoreOptionFlags>() { MoreOptionFlags.OptionAvoidFerries, MoreOptionFlags.OptionAvoidToll, MoreOptionFlags.OptionAvoidHighway };
 		}
 
 		public List<Profile> GetSupportedProfiles()
 		{
 			return new List<Profile>() {
-				new(Engine | OptionFlags.Car | OptionFlags.QuickCalc),
-				new(Engine | OptionFlags.Car | OptionFlags.CalcSummaryCompactIfInclude),
-				new(Engine | OptionFlags.Bicycle)
+				new(Engine | OptionFlags.VehicleCar | OptionFlags.VehicleFastest),
+				new(Engine | OptionFlags.VehicleCar | OptionFlags.VehicleShortest),
+				new(Engine | OptionFlags.VehicleBicycle)
 			};
 		}
 
@@ -170,24 +170,24 @@ namespace Imaging
 					points.Add(GeoConverter.ToGeopoint(rwp.Coordinate));
 
 				// The bicycle profile is routed with the walking route finder.
-				if (profile.HasFlag(OptionFlags.Bicycle)) {
+				if (profile.HasFlag(OptionFlags.VehicleBicycle)) {
 					result = await Windows.Services.Maps.MapRouteFinder.GetWalkingRouteFromWaypointsAsync(points);
 				}
 				else {
 					MapRouteOptimization optimize = MapRouteOptimization.Time;
 					// This profile optimizes the driving route for distance instead of time.
-					if (profile.HasFlag(OptionFlags.CalcSummaryCompactIfInclude)) {
+					if (profile.HasFlag(OptionFlags.VehicleShortest)) {
 						optimize = MapRouteOptimization.Distance;
 					}
 
 					MapRouteRestrictions restrictions = MapRouteRestrictions.None;
-					if (profile.HasOption(MoreOptionFlags.Shortest)) {
+					if (profile.HasOption(MoreOptionFlags.OptionAvoidToll)) {
 						restrictions |= MapRouteRestrictions.TollRoads;
 					}
-					if (profile.HasOption(MoreOptionFlags.Fastest)) {
+					if (profile.HasOption(MoreOptionFlags.OptionAvoidFerries)) {
 						restrictions |= MapRouteRestrictions.Ferries;
 					}
-					if (profile.HasOption(MoreOptionFlags.CarFerry)) {
+					if (profile.HasOption(MoreOptionFlags.OptionAvoidHighway)) {
 						restrictions |= MapRouteRestrictions.Highways;
 					}
 
@@ -266,7 +266,7 @@ namespace Imaging
 								var mt = ManType(m.Kind, m.InstructionText);
 								// Only the first Origin maneuver becomes an entry, and it reuses
 								// the first station.
-								if (mt == eManeuver.Origin) {
+								if (mt == eManeuver.Start) {
 									if (directions.Count == 0) {
 										rwp = stations[0];
 									}
@@ -300,7 +300,7 @@ namespace Imaging
 								rwp.TotalSeconds = secall;
 								// The Origin entry gets a "From " prefix in front of the service's
 								// instruction text.
-								rwp.Info = (mt== eManeuver.Origin? "From ": "")  + m.InstructionText;
+								rwp.Info = (mt== eManeuver.Start? "From ": "")  + m.InstructionText;
 								rwp.ManeuverType = mt;
 								directions.Add(rwp);
 								lenall += m.LengthInMeters;
@@ -356,7 +356,7 @@ namespace Imaging
 		{
 			switch (kind) {
 				case MapRouteManeuverKind.Start:
-					return eManeuver.Origin;
+					return eManeuver.Start;
 				case MapRouteManeuverKind.Stopover:
 					return eManeuver.ViaPoint;
 				case MapRouteManeuverKind.End:
@@ -367,17 +367,17 @@ namespace Imaging
 					return eManeuver.UTurnRight;
 				case MapRouteManeuverKind.TurnKeepLeft:
 				case MapRouteManeuverKind.TurnLeft:
-					return eManeuver.TurnLeft;
+					return eManeuver.Left;
 				case MapRouteManeuverKind.TurnKeepRight:
 				case MapRouteManeuverKind.TurnRight:
-					return eManeuver.TurnRight;
+					return eManeuver.Right;
 				case MapRouteManeuverKind.TurnLightLeft:
 				case MapRouteManeuverKind.TurnHardLeft:
-					return eManeuver.TurnSlightLeft;
+					return eManeuver.SlightLeft;
 				case MapRouteManeuverKind.TurnLightRight:
-					return eManeuver.TurnSlightRight;
+					return eManeuver.SlightRight;
 				case MapRouteManeuverKind.TurnHardRight:
-					return eManeuver.TurnSharpRight;
+					return eManeuver.SharpRight;
 				case MapRouteManeuverKind.FreewayLeaveLeft:
 					return eManeuver.ExitLeft;
 				case MapRouteManeuverKind.FreewayLeaveRight:
@@ -388,13 +388,13 @@ namespace Imaging
 					// checked from exit 1 to exit 3. When no marker matches, a plain roundabout is
 					// returned.
 					if (text.Contains(RoundaboutExit1a) || text.Contains(RoundaboutExit1b))
-						return eManeuver.RoundaboutExit1;
+						return eManeuver.RoundAboutRight1;
 					else if (text.Contains(RoundaboutExit2a) || text.Contains(RoundaboutExit2b))
-						return eManeuver.RoundaboutExit2;
+						return eManeuver.RoundAboutRight2;
 					else if (text.Contains(RoundaboutExit3a) || text.Contains(RoundaboutExit3b))
-						return eManeuver.RoundaboutExit3;
+						return eManeuver.RoundAboutRight3;
 					else
-						return eManeuver.Roundabout;
+						return eManeuver.RoundAbout;
 			}
 			// Maneuver kinds not listed above map to None.
 			return eManeuver.None;

@@ -33,7 +33,7 @@ namespace Imaging
 		public Action<NaviStatus> StatusAction { get; set; }
 		NaviStatus _status = new NaviStatus();
 		public NaviStatus Status { get { return _status; } }
-		public OptionFlags Engine { get { return OptionFlags.MapsforgeEngine; } }
+		public OptionFlags Engine { get { return OptionFlags.EngineOnroadTelogis; } }
 
 		public static RouteNavigator2 Create(object route, List<RouteWaypoint> rwps)
 		{
@@ -64,13 +64,13 @@ namespace Imaging
 		public List<MoreOptionFlags> GetSupportedOptions(Profile p)
 		{
 			return new List<MoreOptionFlags> {
-				MoreOptionFlags.DisableFerries, MoreOptionFlags.DisableTollRoads, MoreOptionFlags.DisableAutoPedest, MoreOptionFlags.ShowAlternative
+				MoreOptionFlags.OptionAvoidFerries, MoreOptionFlags.OptionAvoidToll, MoreOptionFlags.OptionAvoidHighway, MoreOptionFlags.AlternativeRoutes
 			};
 		}
 
 		public List<Profile> GetSupportedProfiles()
 		{
-			return new List<Profile> { new Profile(Engine|OptionFlags.QuickCalc|OptionFlags.FastestRoute), new Profile(Engine|OptionFlags.QuickCalc|OptionFlags.ShortestRoute), new Profile(Engine|OptionFlags.OnroadTrack) };
+			return new List<Profile> { new Profile(Engine|OptionFlags.VehicleCar|OptionFlags.VehicleFastest), new Profile(Engine|OptionFlags.VehicleCar|OptionFlags.VehicleShortest), new Profile(Engine|OptionFlags.VehicleWalking) };
 		}
 
 		public NaviStatus ProcessNewLocation(Coordinate c)
@@ -157,21 +157,21 @@ namespace Imaging
 				}
 				// Strategy from profile
 				RoutingStrategy strategy = null;
-				// Walking takes precedence. Any other profile must have QuickCalc together with
+				// Walking takes precedence. Any other profile must be a car profile with
 				// Fastest or Shortest, or the calculation fails and the exception is caught below.
 				if (profile.IsWalking)
 					strategy = new RoutingStrategyForPedestrian();
-				else if (profile.HasFlag(OptionFlags.QuickCalc) && profile.HasFlag(OptionFlags.FastestRoute))
+				else if (profile.HasFlag(OptionFlags.VehicleCar) && profile.HasFlag(OptionFlags.VehicleFastest))
 					strategy = new RoutingStrategyFastest();
-				else if (profile.HasFlag(OptionFlags.QuickCalc) && profile.HasFlag(OptionFlags.ShortestRoute))
+				else if (profile.HasFlag(OptionFlags.VehicleCar) && profile.HasFlag(OptionFlags.VehicleShortest))
 					strategy = new RoutingStrategyShortest();
 				else
 					throw new Exception("Profile not supported");
 				// Optionally avoid toll roads and ferries
-				strategy.UseTollRoads = !profile.HasOption(MoreOptionFlags.DisableTollRoads);
-				strategy.UseFerries = !profile.HasOption(MoreOptionFlags.DisableFerries);
-				disableAutoPedest = profile.HasOption(MoreOptionFlags.DisableAutoPedest);
-				showAlternative = profile.HasOption(MoreOptionFlags.ShowAlternative);
+				strategy.UseTollRoads = !profile.HasOption(MoreOptionFlags.OptionAvoidToll);
+				strategy.UseFerries = !profile.HasOption(MoreOptionFlags.OptionAvoidFerries);
+				disableAutoPedest = profile.HasOption(MoreOptionFlags.OptionAvoidHighway);
+				showAlternative = profile.HasOption(MoreOptionFlags.AlternativeRoutes);
 				strategy.CustomCostFunction = CustomCostFun;
 				// Create route based on strategy
 				route.Strategy = strategy;
@@ -259,7 +259,7 @@ namespace Imaging
 				_status.LengthMeters = directions.GetTotalDistance(DistanceUnit.METERS);
 				_status.DurationSeconds = directions.GetTotalTime().TotalSeconds;
 				_status.CountPoints = directions.Count;
-				return string.Format(AppResources.TextRouteSummary, _status.LengthMeters.ToStringDist(false, false, false, false), ((double)(_status.DurationSeconds)).ToStringDuration(true), _status.CountPoints);
+				return string.Format(AppResources.TextRouteSummary, _status.LengthMeters.ToStringDist(false, false, false, false), LanraVia.Geo.Units.ToStringDuration(_status.DurationSeconds, true), _status.CountPoints);
 			}
 		}
 
@@ -303,7 +303,7 @@ namespace Imaging
 										rwp = rwps.Last(); // last waypoint
 								}
 								else
-									rwp = new RouteWaypoint { Name = "h" + (ii + 1), Lat = d.Location.Lat, Lon = d.Location.Lon, Flags = (int)eDbFlags.ManeuverVia }; // Turn etc.
+									rwp = new RouteWaypoint { Name = "h" + (ii + 1), Lat = d.Location.Lat, Lon = d.Location.Lon, Flags = (int)LanraVia.Db.MarkpointFlags.eInternatFlags.IsBingNaviDirection }; // Turn etc.
 								// Distance and time accumulate, so each entry holds the total from
 								// the route start up to that maneuver.
 								distanceM += d.Distance.Value;
@@ -358,12 +358,12 @@ namespace Imaging
 			if (dircode.HasFlag(MovementType.Turn))
 			{
 				if (dircode.HasFlag(MovementType.SlightTurn))
-					return right ? eManeuver.RightSlightly : eManeuver.LeftSlightly;
+					return right ? eManeuver.SlightRight : eManeuver.SlightLeft;
 				if (dircode.HasFlag(MovementType.NormalTurn))
-					return right ? eManeuver.TurnRight : eManeuver.TurnLeft;
+					return right ? eManeuver.Right : eManeuver.Left;
 				if (dircode.HasFlag(MovementType.SharpTurn))
-					return right ? eManeuver.RightSharply : eManeuver.LeftSharply;
-				return eManeuver.Forward;
+					return right ? eManeuver.SharpRight : eManeuver.SharpLeft;
+				return eManeuver.Straight;
 			}
 			if (dircode.HasFlag(MovementType.Keep))
 				return right ? eManeuver.KeepRight : eManeuver.KeepLeft;
@@ -375,7 +375,7 @@ namespace Imaging
 				return right ? eManeuver.ExitRight : eManeuver.ExitLeft;
 			if (dircode.HasFlag(MovementType.UTurn))
 				return right ? eManeuver.UTurnRight : eManeuver.UTurnLeft;
-			return eManeuver.Automatic;
+			return eManeuver.None;
 		}
 
 		/// <summary>

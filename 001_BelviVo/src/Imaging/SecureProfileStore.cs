@@ -18,6 +18,16 @@ namespace Imaging
         private string profilePath;
         private string profileKey;
 
+        /// <summary>
+        /// The store of the licence profile at the given path. The key the profile is encrypted
+        /// with is not in the sources, so it stays unset here: a stored profile then fails to
+        /// read and the licence is loaded again from the account server.
+        /// </summary>
+        public SecureProfileStore(string path)
+        {
+            profilePath = path;
+        }
+
         public void Reset()
         {
             try { File.Delete(profilePath); } 
@@ -55,7 +65,7 @@ namespace Imaging
         {
             bool r = false;
             personaldata.RemoveUselessModules();
-            var encrdata = personaldata.SerialiseJsonString(true, Formatting.None, DefaultValueHandling.Ignore);
+            var encrdata = SerialiseJsonString(personaldata, true, Formatting.None, DefaultValueHandling.Ignore);
 
             var response = await ActivationService.ExecuteQueryAsync(StringTable.Lookup(214902), encrdata);
             if (!string.IsNullOrEmpty(response))

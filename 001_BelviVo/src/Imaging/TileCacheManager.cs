@@ -102,7 +102,7 @@ namespace Imaging
         var tileSize = ((IMapLayer)mapControl.Layer.Basemap).OriginalTilePixelSize;
         var renderTiles = new SylaNor.Maps.Scene.GraphicsRendererImg32OpenCv(tileSize.Width, tileSize.Height,
           QvxApp.Settings.Maps.TileSegmentCount, true);
-        renderTiles.NeedBackground = MapSourceExtensions.X6Z(qvMarkEx);
+        renderTiles.NeedBackground = MapSourceExtensions.HasBitmapDatatype(qvMarkEx);
         try
         {
           await qvMarkEx.RenderAreaAsync(job.GetArea(), renderTiles, null, job.GetCancellation().Token).ConfigureAwait(false);
@@ -138,7 +138,7 @@ namespace Imaging
       }
 
       if (changed)
-        mapControl.nxyR(eRenderLoopFlags.LayerDirty | eRenderLoopFlags.Delayed);
+        mapControl.Render(eRenderLoopFlags.LayerDirty | eRenderLoopFlags.Delayed);
 
       // The tile is marked loaded even when nothing was drawn, so the loop does not retry it until
       // Start clears the flag.

@@ -92,7 +92,7 @@ namespace Imaging
                         if (preparer.GetQueuedCount() == 0)
                         {
                             item.ClearTiles();
-                            control.nxyR(eRenderLoopFlags.Render);
+                            control.Render(eRenderLoopFlags.Render);
                         }
                     }
 

@@ -33,6 +33,13 @@ namespace LanraVia.Packages
             /// The first list fetched from this server; later lists are matched against it.
             /// </summary>
             public FileList FileList { get; set; }
+            public delegate FileList GetFilesLocalDelegate(string source);
+
+            /// <summary>
+            /// Makes the file list on this machine (from the account's modules, say) instead of
+            /// downloading it from Url.
+            /// </summary>
+            public GetFilesLocalDelegate GetFilesLocal { get; set; }
 
             public override string ToString() => Name;
         }
@@ -71,9 +78,15 @@ namespace LanraVia.Packages
         /// Downloads the list of the server and keeps it as the server's FileList; null when the
         /// server cannot be read.
         /// </summary>
+        /// <summary>The last download of GetFiles, with its text or error.</summary>
+        public HelperWeb.DownloadResult RawData { get; private set; }
+
         public async Task<FileList> GetFiles(Server server, ReportProgressDelegate progress)
         {
+            if (server.GetFilesLocal != null)
+                return server.FileList = server.GetFilesLocal(server.Url);
             var result = await HelperWeb.DownloadAsyncResult(server.Url, HelperWeb.eWhat.text);
+            RawData = result;
             string text = result?.ResultAsString;
             if (string.IsNullOrEmpty(text))
             {

@@ -135,12 +135,13 @@ namespace BelviVo.Packages
     #region Servers
 
     /// <summary>
-    /// Offers the servers (the downloadable maps and the maps bought in the shop) and picks the
+    /// Offers the servers (the downloadable maps, the maps bought in the shop and the account's
+    /// purchases) and picks the
     /// one named last, else the first; picking it loads its files.
     /// </summary>
     async Task UpdateAsync()
     {
-      var servers = new List<QvFiles.Server> { QvShopCommercialMaps.DownloadableMaps, QvShopCommercialMaps.MyQvShopMapsServer };
+      var servers = new List<QvFiles.Server> { QvShopCommercialMaps.DownloadableMaps, QvShopCommercialMaps.MyQvShopMapsServer, Imaging.ShopFiles.Server };
       _pickServer.ValueLabels = servers.Select(s => string.IsNullOrEmpty(s.Name) ? AppResources.PackageDownload : s.Name).ToList();
       _pickServer.Values = servers;
       _pickServer.SelectedItem = servers.FirstOrDefault(s => s.Name == App_Settings_QvDownloadServerName) ?? servers.First();

@@ -11,6 +11,9 @@ namespace LanraVia.Db.Style
         /// <summary>Width of a line: size 100 draws one pixel wide, as the render themes do.</summary>
         public static float StyleSizeToLinePixel(this int size) => size / 100f;
 
+        /// <summary>A line width in pixels as a style size (the inverse of StyleSizeToLinePixel).</summary>
+        public static int LinePixelToStyleSize(float pixel) => (int)(pixel * 100);
+
         /// <summary>Size of a symbol: size 100 draws 16 pixels, the size of the style icons.</summary>
         public static float StyleSizeToSymbolPixel(this int size) => size * 16 / 100f;
 

@@ -21,5 +21,9 @@ namespace LanraVia.Navi.Profiles
         OptionOptimize = 0x400,
         AlternativeRoutes = 0x800,
         AllowAreaRouting = 0x1000,
+        /// <summary>The route is made offline only, whatever the engine (the licence check then asks only the base modules).</summary>
+        OfflineOnly = 0x2000,
+        /// <summary>The route keeps to the map alone (the licence check then asks only the base modules).</summary>
+        MapOnly = 0x4000,
     }
 }

@@ -8,6 +8,32 @@ namespace BelviVo.UI.Xplorer
 {
 	public static partial class PresenterExtensions
 	{
+		/// <summary>
+		/// A text column bound to the named property, with its header, sort key and alignment;
+		/// sortable unless told otherwise.
+		/// </summary>
+		public static GridColumn hRi(string name, string header, string sortColumn, TextAlignment align, bool sortable = true)
+		{
+			return new PresenterGridColumn
+			{
+				DataCell = new TextBoxCell(name) { TextAlignment = align, VerticalAlignment = VerticalAlignment.Center },
+				HeaderText = header,
+				SortColumn = sortColumn,
+				Sortable = sortable,
+			};
+		}
+
+		/// <summary>A column of the named date property, shown as a short date.</summary>
+		public static GridColumn mRV(string name, string header, string sortColumn)
+		{
+			return new PresenterGridColumn
+			{
+				DataCell = new TextBoxCell { Binding = Binding.Property<DateTime>(name).Convert(d => d.ToShortDateString()) },
+				HeaderText = header,
+				SortColumn = sortColumn,
+			};
+		}
+
 		public class PresenterGridColumn : GridColumn
 		{
 			private ColumnSortOrder _sortOrder = ColumnSortOrder.None;
