@@ -114,15 +114,15 @@ namespace Imaging
 			if (_status.ResultOk)
 			{
 				// For a quick calculation the summary set by CalcRouteInternal is replaced with
-				// the calculating text. Otherwise the count of RouterDb records is reported and
-				// added to the summary.
+				// the calculating text. Otherwise the count of regions of the profile's map list
+				// is reported and added to the summary.
 				if (profile.QuickCalc)
 					_status.ResultSummary = AppResources.NaviCalculating;
 				else
 				{ // Get result summary
 					// Check size of current DB
 					string msg = null;
-					int count = DbHelper.CountRecords(LanraVia.Db.EnumsConsts.eDatatypes.RouterDb);
+					int count = RepositoryLoader.ResolveRegionNames(profile.RouterDb).Count;
 					if (count == 0)
 						msg = AppResources.NaviNoCountry;
 					else
