@@ -64,7 +64,7 @@ namespace BelviVo.Import
       StackLayout content = null;
       // Without the ImportOther license feature only boxes 0, 1 and 8 are laid out. The rest stay
       // in chkAll unchecked, and no select-all box is shown.
-      if (QvxApp.ActualVersion.IsQd(LicenseFeature.ImportOther))
+      if (QvxApp.ActualVersion.HasFeature(LicenseFeature.ImportOther))
       {
         content = StandardLayouts.CreateVerticalStack(new object[]
         {

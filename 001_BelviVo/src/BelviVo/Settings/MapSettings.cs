@@ -622,7 +622,7 @@ namespace BelviVo.Settings
                 // values remain stored either way.
                 var gb = new Eto.Forms.GroupBox {
                                                     Text= Resources.SettingDemGroup,
-                                                    Visible = ModuleLicenseChecker.IsModuleUsageAllowed(QvxApp.AccountManager.ProductLicence),
+                                                    Visible = ModuleLicenseChecker.IsModuleUsageAllowed(QvxApp.AccountManager.GetActiveSession()),
                                                     Content = StandardLayouts.CreateTableFromRows(new object[] { g1, g2 })
                                                 };
                 return gb;

@@ -158,7 +158,7 @@ namespace BelviVo.UI.Xplorer
 			// first edition that has the feature.
 			if (!_allowed)
 			{
-				var edition = ModuleCatalog.GetEditions().FirstOrDefault(v => v.HasFeature(Allowed));
+				var edition = ModuleCatalog.GetAllEditions().FirstOrDefault(v => v.HasFeature(Allowed));
 				return new List<string> { string.Format(StringResources.GetString(224490), Datatype, edition.Name) };
 			}
 

@@ -36,7 +36,7 @@ namespace BelviVo.UI.Xplorer.Dialogs
 
             // NetDrop destinations are added only with that license feature, after a scan for the
             // selection's datatype.
-            if (QvxApp.ActualVersion.GxqX(LicenseFeature.NetDrop))
+            if (QvxApp.ActualVersion.HasFeature(LicenseFeature.NetDrop))
             {
                 await QvxApp.NetDropManager.Scan(selection.Datatype);
                 dest.AddRange(QvxApp.NetDropManager.AvailableDevices);

@@ -109,7 +109,7 @@ namespace BelviVo.UI.Xplorer.Dialogs
 				case FileDialogPurpose.ImportDbs:
 					// The two branches build lists of different length and order, so the same
 					// stored index picks a different entry depending on the licence feature.
-					if (QvxApp.ActualVersion.IsOneOf(LicenseFeature.OnlyQvNotEr))
+					if (QvxApp.ActualVersion.HasFeature(LicenseFeature.OnlyQvNotEr))
 					{
 						filters.Add(new FileFilter(AppResources.TextHistory + AppResources.DatabasesText, Filetypes.DialogExtensions(Subtype.KMAPDB)));
 						filters.Add(new FileFilter(AppResources.TextGeocoderdb + " " + AppResources.DatabasesText, Filetypes.DialogExtensions(Subtype.GEOCODER)));
