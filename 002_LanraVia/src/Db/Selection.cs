@@ -91,6 +91,7 @@ namespace LanraVia.Db
                 return IsCategories && (CategorieDatatype & basic) != 0;
             }
         }
+
         public bool IsSingleTrack => IsSingle && IsTracks;
         public bool IsSingleWp => IsSingle && IsWaypoints;
         public bool IsProjects => IsAll(EnumsConsts.eDatatypes.Project);
@@ -112,6 +113,7 @@ namespace LanraVia.Db
         /// got it.
         /// </summary>
         public bool ApplyCoordinateIfEmpty(Geo.Coordinate coo)
+        {
             bool applied = false;
             foreach (var point in this.Select(m => m.Mark).OfType<IMarkPoint>())
                 if (!Geo.Coordinate.IsCoordinateOk(point.Coordinate))
@@ -120,6 +122,8 @@ namespace LanraVia.Db
                     applied = true;
                 }
             return applied;
+        }
+
         /// <summary>The marks written by Extensions.ToJson, each with a wrapper of its kind.</summary>
         public static Selection FromJson(string json) => new Selection(Newtonsoft.Json.JsonConvert.DeserializeObject<List<IMark>>(json,
             new Newtonsoft.Json.JsonSerializerSettings { TypeNameHandling = Newtonsoft.Json.TypeNameHandling.Auto }).Select(m => DbHelper.NewMarkEx(m)));
