@@ -80,6 +80,53 @@ namespace LanraVia.Db
         public bool IsSingleDrawing => IsSingle && Datatype == EnumsConsts.eDatatypes.Drawing;
         public bool IsSingleCategorie => IsSingle && IsCategories;
         public bool IsSingleMap => IsSingle && Datatype == EnumsConsts.eDatatypes.Map;
+        public bool IsSingleDatabase => IsSingle && IsDbs;
+
+        /// <summary>True when the categories hold waypoints, routes, tracks, drawings or photos.</summary>
+        public bool IsBasicDatabaseMarkCategories
+        {
+            get
+            {
+                var basic = EnumsConsts.eDatatypes.Waypoint | EnumsConsts.eDatatypes.Route | EnumsConsts.eDatatypes.Track | EnumsConsts.eDatatypes.Drawing | EnumsConsts.eDatatypes.Photo;
+                return IsCategories && (CategorieDatatype & basic) != 0;
+            }
+        }
+
+        public bool IsSingleTrack => IsSingle && IsTracks;
+        public bool IsSingleWp => IsSingle && IsWaypoints;
+        public bool IsProjects => IsAll(EnumsConsts.eDatatypes.Project);
+        public bool IsSingleProject => IsSingle && IsProjects;
+        /// <summary>True when any mark is a track, route or waypoint (what the map highlights).</summary>
+        public bool HasTracksOrRoutesOrWps => this.Any(m => m.Datatype == EnumsConsts.eDatatypes.Track || m.Datatype == EnumsConsts.eDatatypes.Route || m.Datatype == EnumsConsts.eDatatypes.Waypoint);
+        /// <summary>A new selection of the same marks, made by the same control.</summary>
+        public Selection Clone => new Selection(this) { Creator = Creator };
+        /// <summary>The start of the first mark; null for an empty selection.</summary>
+        public Geo.Coordinate Startpoint => MarkExFirstItem?.Startpoint;
+        /// <summary>The file names of the marks (files in folders, on devices, in clouds).</summary>
+        public string[] Filenames => this.Select(m => m.Mark?.Name).ToArray();
+        /// <summary>True when a tour a portal found is among the marks and still lacks its points.</summary>
+        public bool IsToursNeedFullDownload => this.Any(m => m.IsTourNeedFullDownload());
+        /// <summary>The category the first mark is, where marks put into this selection go; null when it is none.</summary>
+        public Categorie DestCategorie => MarkFirstItem as Categorie;
+        /// <summary>
+        /// Gives the points of the selection that have no position yet the given one; true when any
+        /// got it.
+        /// </summary>
+        public bool ApplyCoordinateIfEmpty(Geo.Coordinate coo)
+        {
+            bool applied = false;
+            foreach (var point in this.Select(m => m.Mark).OfType<IMarkPoint>())
+                if (!Geo.Coordinate.IsCoordinateOk(point.Coordinate))
+                {
+                    point.Coordinate = coo;
+                    applied = true;
+                }
+            return applied;
+        }
+
+        /// <summary>The marks written by Extensions.ToJson, each with a wrapper of its kind.</summary>
+        public static Selection FromJson(string json) => new Selection(Newtonsoft.Json.JsonConvert.DeserializeObject<List<IMark>>(json,
+            new Newtonsoft.Json.JsonSerializerSettings { TypeNameHandling = Newtonsoft.Json.TypeNameHandling.Auto }).Select(m => DbHelper.NewMarkEx(m)));
 
         /// <summary>A single waypoint, route or track, which the navigation can lead to.</summary>
         public bool CanNavigate => IsSingle && (Datatype == EnumsConsts.eDatatypes.Waypoint || Datatype == EnumsConsts.eDatatypes.Route || Datatype == EnumsConsts.eDatatypes.Track);
@@ -88,7 +135,33 @@ namespace LanraVia.Db
         public bool IsNewMark => MarkFirstItem != null && MarkFirstItem.Id == 0;
 
         /// <summary>True when no mark of the selection lies in a read-only database.</summary>
-        public bool IsWritable => Count > 0 && this.All(m => !m.IsReadOnly);
+        public bool IsWritable => ForceWritable || (Count > 0 && this.All(m => !m.IsReadOnly));
+
+        /// <summary>Set when the user unlocked a read-only database for this selection.</summary>
+        public bool ForceWritable { get; set; }
+
+        /// <summary>Set once the marks were sent to a device or server.</summary>
+        public bool SentOk { get; set; }
+
+        /// <summary>The kind of the first mark, as the explorer keeps its last tab by it.</summary>
+        public EnumsConsts.eDatatypes mSelectionDataType => Datatype;
+
+        public bool IsDrawingEntities => IsAll(EnumsConsts.eDatatypes.DrawingEntity);
+        public bool IsMarkpoints => IsAll(EnumsConsts.eDatatypes.MarkPoint);
+
+        /// <summary>True when the first mark is the program's standard database file.</summary>
+        public bool IsStandardDb => DbExtensions.IsStandardDb(MarkFirstItem);
+
+        /// <summary>True when a mark links to a jpg picture.</summary>
+        public bool HasJpgLinks => this.Any(m => m.Mark?.Links?.Any(l => l.Address != null && l.Address.EndsWith(".jpg", System.StringComparison.OrdinalIgnoreCase)) == true);
+
+        /// <summary>True when every mark has the flag set.</summary>
+        public bool HasFlag(int flag) => Count > 0 && this.All(m => m.Mark != null && (m.Mark.Flags & flag) != 0);
+
+        public static bool IsNullOrEmpty(Selection selection) => selection == null || selection.Count == 0;
+
+        /// <summary>The UIDs of the marks, for the debug output.</summary>
+        public string GetFullID() => string.Join(";", this.Select(m => UID.Create(m).ToString()));
 
         /// <summary>The kind of records of the category that the selection holds first.</summary>
         public EnumsConsts.eDatatypes CategorieDatatype => (MarkFirstItem as Categorie)?.Datatype ?? EnumsConsts.eDatatypes.None;

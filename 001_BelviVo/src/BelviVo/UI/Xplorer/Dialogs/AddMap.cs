@@ -72,7 +72,7 @@ namespace BelviVo.UI.Xplorer.Dialogs
                         folder = (string)SelectFolderDialogEx.SelectFolder(FileDialogPurpose.ImportWebTilesLocal, AppResources.SelectRootTiles, null, QvxApp.MainWindow);
                         // A cancelled folder choice returns null, which skips the import.
                         if (!string.IsNullOrEmpty(folder))
-                            mark = (MapItem)new LocalWebTileManager(null).Import(folder, MapCheckBox.Checked.Value);
+                            mark = (MapItem)new LanraVia.Tiles.LocalWebTileManager(null).Import(folder, MapCheckBox.Checked.Value);
                     }
                     else
                     if (settings.Option == NewMapOtion.WebTileMapOnline)
