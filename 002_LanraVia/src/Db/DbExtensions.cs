@@ -8,6 +8,15 @@ namespace LanraVia.Db
     /// <summary>Ids and comparisons of marks.</summary>
     public static class DbExtensions
     {
+        extension(IMarkEx markex)
+        {
+            /// <summary>The name of the table the mark stands in.</summary>
+            public string MarkTable => DbHelper.GetParent(markex)?.Mark?.Name;
+
+            /// <summary>The mark itself, as a selection names its first one.</summary>
+            public IMark MarkFirstItem => markex.Mark;
+        }
+
         /// <summary>The stored connection of a tree item: its own mark, or the connection whose root folder it is.</summary>
         public static Connection Connection(this IMarkEx markex) => markex?.Mark as Connection ?? (markex?.Mark as FolderItem)?.Connection;
 

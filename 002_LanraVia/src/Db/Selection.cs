@@ -241,5 +241,34 @@ namespace LanraVia.Db
                 return MarkFirstItem != null && (Datatype & basic) != 0;
             }
         }
+
+        /// <summary>True when the first mark is being planned by a tour planner.</summary>
+        public bool IsTourPlanning => (MarkExFirstItem as IMarkWithPointsEx)?.TourPlanner != null || (MarkExFirstItem as WaypointEx)?.TourPlanner != null;
+
+        /// <summary>True for a single route kept in the basic database's table of the active route.</summary>
+        public bool IsActiveNavi => IsSingleRoute && DbHelper.GetParent(MarkExFirstItem)?.Mark?.Name == "ActiveRoute";
+
+        public bool IsSharedLocation => Count > 0 && this.All(DbExtensions.IsSharedLocation);
+
+        public bool CanHaveLinks => IsBasicDatabaseMark;
+
+        /// <summary>True when any of the detail flags 16, 32 or 64 is set on every mark.</summary>
+        public bool HasAnyDetailsFlag() => HasFlag(16 | 32 | 64);
+
+        /// <summary>Reads every mark again from its database, dropping unsaved edits.</summary>
+        public void Reload()
+        {
+            foreach (var m in this)
+                DbHelper.ReadMarkFromDb(m);
+        }
+
+        /// <summary>True when other holds the same marks in the same order.</summary>
+        public bool IsSame(Selection other) => other != null && Count == other.Count && this.Zip(other).All(p => DbExtensions.IsSame(p.First, p.Second));
+
+        /// <summary>The selection whose details are shown; project items are shown as they stand in the project.</summary>
+        public Selection ToOriginalIfProject() => this;
+
+        /// <summary>The marks not stored yet (Id 0).</summary>
+        public List<IMark> NewMarks => this.Select(m => m.Mark).Where(m => m != null && m.Id == 0).ToList();
     }
 }

@@ -28,7 +28,6 @@ namespace LanraVia.Db
         Segments _track;
         public LocationArea BoundingBox => new LocationArea((Mark as Waypoint)?.Coordinate);
         public bool Hidden { get; set; }
-        public string LegendFile { get; set; }
         public string Name2 { get; set; }
         public bool NeedRecalc { get; set; }
         public long ID { get; set; }

@@ -42,6 +42,15 @@ namespace BelviVo.UI
         {
         }
 
+        /// <summary>The page's own type, by which callers ask for a page.</summary>
+        internal Type DataControlType => GetType();
+
+        /// <summary>The shown selection changed: the page reloads when it is next refreshed.</summary>
+        internal void SelectionUpdate()
+        {
+            NeedRefresh = true;
+        }
+
         internal virtual bool CheckSelectionAfterMouseDown()
         {
             return false;

@@ -190,9 +190,9 @@ public partial class DetailsControl : Panel
         SetControlEnabled(_txtName, !_selection.IsStandardDb && !IsSelectionFolders(_selection) && (_selection.IsWritable || IsSelectionBasicDatabaseMarkNew(_selection)));
         ((Control) _txtName).Visible = _selection.Datatype != LanraVia.Db.EnumsConsts.eDatatypes.Group;
         // Distinct values let one shared name or rating be told apart from mixed ones.
-        List<string> list1 = _selection.Select<LanraVia.Db.IMarkEx, string>((Func<LanraVia.Db.IMarkEx, string>) (_ => _.Name)).Distinct<string>().ToList<string>();
+        List<string> list1 = _selection.Select<LanraVia.Db.IMarkEx, string>((Func<LanraVia.Db.IMarkEx, string>) (_ => _.Mark.Name)).Distinct<string>().ToList<string>();
         _txtName.SetTextFromValues(list1);
-        List<int> list2 = _selection.Select<LanraVia.Db.IMarkEx, int>((Func<LanraVia.Db.IMarkEx, int>) (_ => _.Rating)).Distinct<int>().ToList<int>();
+        List<int> list2 = _selection.Select<LanraVia.Db.IMarkEx, int>((Func<LanraVia.Db.IMarkEx, int>) (_ => _.Mark.Rating)).Distinct<int>().ToList<int>();
         _ratingControl.SelectCommonValue(list2);
         foreach (TabPage page in _lazyTabControl.Pages)
         {
@@ -218,5 +218,144 @@ public partial class DetailsControl : Panel
     internal static LanraVia.Db.EnumsConsts.eDatatypes GetDatatype(object selection)
     {
         return ((Selection) selection).Datatype;
+    }
+
+    internal static bool IsSelectionWritable(object selection) => ((Selection) selection).IsWritable;
+    internal static bool IsSelectionNewMark(object selection) => ((Selection) selection).IsNewMark;
+    internal static bool IsSelectionTourPlanning(object selection) => ((Selection) selection).IsTourPlanning;
+    internal static bool IsSelectionEmpty(object selection) => ((Selection) selection).IsEmpty;
+    internal static bool IsSelectionFolders(object selection) => ((Selection) selection).IsFolders;
+    internal static bool IsSelectionSingleMap(object selection) => ((Selection) selection).IsSingleMap;
+    internal static bool IsSelectionBasicDatabaseMarkNew(object selection) => ((Selection) selection).IsBasicDatabaseMarkNew;
+    internal static bool IsSelectionTrackpointOrRouteWp(object selection) => ((Selection) selection).Datatype is LanraVia.Db.EnumsConsts.eDatatypes.Trackpoint or LanraVia.Db.EnumsConsts.eDatatypes.RouteWP;
+    internal static bool IsSelectionParentOf(object selection, object child) => ((Selection) selection).Intersects(((Selection) child).Parent);
+    internal static bool IsSelectionIntersecting(object selection, object other) => ((Selection) selection).Intersects((Selection) other);
+    internal static object GetSelectionMarkFirstItem(object selection) => ((Selection) selection).MarkFirstItem;
+    internal static object GetCommandManager() => QvxApp.CommandManager;
+    internal static object GetMapsManager() => QvxApp.MapsManager;
+    internal static object GetApplicationInstance() => Application.Instance;
+    internal static object GetRegistryObject(int id) => Imaging.StringResources.GetString(id);
+    internal static object GetCloseButtonText() => LanraVia.Localization.AppResources.CloseButton;
+    internal static object GetShowInDbText() => LanraVia.Localization.AppResources.TextShowInDb;
+    internal static string ConcatFourStrings(object a, object b, object c, object d) => string.Concat(a, b, c, d);
+    internal static string GetDatabaseNameForMark(object markex, bool addnewifnew) => LanraVia.Db.DbHelper.GetDatabaseName((LanraVia.Db.IMarkEx) markex, addnewifnew);
+    internal static void UpdateCommandsAfterChange(object commands, object selection, object control, WhatsChanging changing) => _ = ((CommandManager) commands).UpdateAfterChange((Selection) selection, (Control) control, changing);
+    internal static void ApplySelectionCreator(object commands, object selection, object control, LanraVia.Db.SelectionCreator creator) => ((CommandManager) commands).ApplySelectionState((Selection) selection, (Control) control, creator);
+    internal static void SetTimerInterval(object timer, double seconds) => ((UITimer) timer).Interval = seconds;
+    internal static void StartTimer(object timer) => ((UITimer) timer).Start();
+    internal static void SetListControlIndex(object list, int index) => ((ListControl) list).SelectRow4(index);
+    internal static void UnloadLazyTabPage(object page) => ((LazyTabPage) page).LazyUnLoad();
+    internal static object GetSelectedPage(object tabControl) => ((TabControl) tabControl).SelectedPage;
+    internal static bool CheckAfterMouseDownSelection(object page) => ((LazyTabPage) page).CheckSelectionAfterMouseDown();
+    internal static void InvokeTabSelected(object page) => ((LazyTabPage) page).TabSelected();
+    internal static void SetCommandMenuText(object command, object text) => ((Command) command).MenuText = (string) text;
+    internal static void SetCommandImage(object command, object image) => ((Command) command).Image = (Eto.Drawing.Image) image;
+    internal static void SetStatusButtonAllowedInitially(object button, Imaging.LicenseFeature feature) => ((StatusButtonEx) button).AllowedInitially = feature;
+    internal static void SetControlEnabled(object control, bool enabled) => ((Control) control).Enabled = enabled;
+    internal static Type GetTypeFromRuntimeHandle(RuntimeTypeHandle handle) => Type.GetTypeFromHandle(handle);
+    internal static bool IsMapTabAvailable(object map) => ((LanraVia.Db.MapItem) map)?.IsVectormap == true;
+    internal static bool IsCalibrationNotNeeded(object calibration) => ((LanraVia.Maps.Projection.CalibrationInfo) calibration)?.DontNeedThis != false;
+    internal static void LoadLazyTabPageOfType(object tabControl, Type type, bool visible)
+    {
+        ((LazyTabControl) tabControl).SetPageVisibility(type, visible);
+        if (visible)
+            ((LazyTabControl) tabControl).FindPageOfType(type)?.LazyLoad();
+    }
+
+    /// <summary>The tab pages the hidden type tokens of this class stand for.</summary>
+    internal static RuntimeTypeHandle ResolveTypeHandleByToken(int token) => token switch
+    {
+        33555829 => typeof(VectorMapStyleControl).TypeHandle,
+        33555812 => typeof(CalibrationPage).TypeHandle,
+        _ => typeof(SharedLocationControl).TypeHandle,
+    };
+
+    internal static void RemoveMapSelection(object map, object selection) => _ = ((LanraVia.Maps.IMapControlQvm3) map).RemoveSelection((Selection) selection);
+    internal static void SetLabelText(object label, object text) => ((LabelTextbox) label).Text = (string) text;
+    internal static object GetLabelText(object label) => ((LabelTextbox) label).Text;
+    internal static bool HasLabelValue(object label) => ((LabelTextbox) label).HasValue;
+    internal static bool HasRatingValue(object rating) => ((RatingControl) rating).HasValue;
+    internal static void SetMarkName(object mark, object name) => ((LanraVia.Db.IMark) mark).Name = (string) name;
+    internal static void SetMarkRating(object mark, int rating) => ((LanraVia.Db.IMark) mark).Rating = rating;
+    internal static object DoMarkRename(object rename, object name, object markex) => ((LanraVia.Db.RenameX) rename).DoRename((string) name, (LanraVia.Db.IMarkEx) markex);
+    internal static void SubscribeLabelEscPressed(object label, LabelTextbox.EnterPressedDelegate handler) => ((LabelTextbox) label).OnEscPressed += handler;
+
+    /// <summary>Runs action once unsaved edits are dealt with; nothing runs when the user cancels.</summary>
+    private async System.Threading.Tasks.Task CheckDirtySave(Func<System.Threading.Tasks.Task> action)
+    {
+        if (await CheckDirtySavedCancel())
+            await action();
+    }
+
+    /// <summary>Builds the pages for the kind of the selection just set.</summary>
+    private void InitTabs(LazyTabControl tabs)
+    {
+        var selection = _selection;
+        _selection = null;
+        tabs.Pages.Clear();
+        _ = SelectTabAsync(selection, null);
+    }
+
+    /// <summary>The records the explorer selected; the pages follow them.</summary>
+    public Selection SelectedRecords
+    {
+        set { _ = SelectTabAsync(value, null); }
+    }
+
+    /// <summary>Saves pending edits and leaves the panel empty.</summary>
+    public async System.Threading.Tasks.Task InitializeAsync()
+    {
+        await SaveSelectionChangesP();
+        _lazyTabControl.Pages.Clear();
+        _selection = null;
+    }
+
+    public System.Threading.Tasks.Task UpdateAfterUnitsChange()
+    {
+        if (_selection != null)
+            InvokeRefreshDetails();
+        return System.Threading.Tasks.Task.CompletedTask;
+    }
+
+    private System.Threading.Tasks.Task RefreshDetailsAsync()
+    {
+        InvokeRefreshDetails();
+        return System.Threading.Tasks.Task.CompletedTask;
+    }
+
+    private ITourPlanner TourPlanner => (_selection?.MarkExFirstItem as IMarkWithPointsEx)?.TourPlanner ?? (_selection?.MarkExFirstItem as WaypointEx)?.TourPlanner;
+
+    private void OnTimerTickAsync(object sender, EventArgs e) => Save();
+
+    private void OnNameEditedAsync(TextControl sender) => UpdateFromSelection(true, true);
+
+    private async void OnSaveRequestedAsync(object sender, EventArgs e) => await SaveChangesP();
+
+    /// <summary>Shows the selection in the explorer.</summary>
+    private void OnDeleteRequestedAsync(object sender, EventArgs e)
+    {
+        ApplySelectionCreator(GetCommandManager(), _selection, this, LanraVia.Db.SelectionCreator.Properties);
+        QvxApp.CommandManager.ShowInXplorerCommand.Execute();
+    }
+
+    /// <summary>Lets the user pick the table a new mark goes into.</summary>
+    private async void OnRefreshRequestedAsync(object sender, EventArgs e) => await SelectTable.ShowSelectAsync(_selection);
+
+    /// <summary>Closes the tour plan.</summary>
+    private async void OnSelectionChangedAsync(object sender, EventArgs e) => await (TourPlanner?.SetActive(false) ?? System.Threading.Tasks.Task.CompletedTask);
+
+    /// <summary>Starts a new tour plan.</summary>
+    private async void OnNewCommandExecuted(object sender, EventArgs e) => await (TourPlanner?.SetActive(true) ?? System.Threading.Tasks.Task.CompletedTask);
+
+    /// <summary>Handlers that need no panel: the name field's Esc and the row buttons of the explorer list.</summary>
+    private sealed class DelegateCache
+    {
+        public static readonly DelegateCache Instance = new DelegateCache();
+
+        public void ApplyTextAsync(TextControl sender) => QvxApp.XplorerManager.Active?.ListControl.Focus();
+
+        public void OnListChangedAsync(object sender, EventArgs e) => QvxApp.XplorerManager.Active?.ListControl.SelectRow2(1);
+
+        public void OnListResetAsync(object sender, EventArgs e) => QvxApp.XplorerManager.Active?.ListControl.SelectRow2(-1);
     }
 }

@@ -26,7 +26,7 @@ namespace BelviVo.UI.Xplorer
 			_save = false;
 			try
 			{
-				GetWhatsChanging(out WhatsChanging whatsChanging);
+				SaveChanges2(out WhatsChanging whatsChanging);
 				// Only one undo entry is added per edit; when the selection already holds an undo
 				// point, the change is recorded in that entry.
 				if (!_selection.HasUndoPoint)
@@ -41,14 +41,14 @@ namespace BelviVo.UI.Xplorer
 				// Stays false after a failure so the broken save is not retried and cannot raise
 				// the same error again.
 				_save = false; // prevent cyclic once again error. It is already broken
-				LazyUnLoad(true, false);
+				UpdateFromSelection(true, false);
 				Helper.ShowException(ex, false, null);
 			}
 			finally
 			{
 				// Runs on success and failure alike, so the dirty state always follows the
 				// selection.
-				SetDirty(_selection.Dirty);
+				MarkDirty(_selection.Dirty);
 			}
 		}
 

@@ -29,13 +29,13 @@ namespace BelviVo.UI.Xplorer
             try
             {
                 System.Diagnostics.Debug.WriteLine("save = " + _selection.GetFullID() + " #" + _selection.GetHashCode());
-                eGp(out var whatschanging);
+                SaveChanges2(out var whatschanging);
 
                 // A nested panel is switched out of its edit state before the save starts, and
                 // that call is not awaited.
                 if (ParentDetailsControl != null)
                 {
-                    _ = zGE(false, true);
+                    UpdateFromSelection(false, true);
                 }
 
                 QvxApp.MainWindow.ShowStatus(AppResources.AppBarSaveText, eReportStatus.Task);
@@ -61,7 +61,7 @@ namespace BelviVo.UI.Xplorer
             {
                 // The selection's own Dirty flag decides the panel state afterwards, so a save
                 // that failed and was caught above still leaves the panel marked as changed.
-                _ = zGE(_selection.Dirty); // restore from selected's state
+                UpdateFromSelection(_selection.Dirty); // restore from selected's state
                 QvxApp.MainWindow.ShowStatus("", eReportStatus.Idle);
             };
         }
@@ -79,7 +79,7 @@ namespace BelviVo.UI.Xplorer
                 {
                     case DialogResult.Yes:
                         System.Diagnostics.Debug.WriteLine("Save changes please");
-                        await VGH();
+                        await SaveChangesP();
                         break;
 
                     case DialogResult.No:
@@ -87,7 +87,7 @@ namespace BelviVo.UI.Xplorer
                         // as pending changes again.
                         _selection.Dirty = false;
                         _selection.Reload();
-                        DGb();
+                        InvokeRefreshDetails();
                         break;
 
                     case DialogResult.Cancel:

@@ -17,14 +17,14 @@ namespace BelviVo.UI.Xplorer
             // remembered tab as they are.
             if (selection.IsSame(_selection))
                 return;
-            await LG2();
+            await SaveSelectionChangesP();
 
             if (selection == null)
                 return;
 
             // The handler is detached while pages change so clearing, adding and selecting do not
             // record a tab index; it is reattached at 133.
-            _lazyTabControl.SelectedIndexChanged -= pGm;
+            _lazyTabControl.SelectedIndexChanged -= OnTabSelectionChanged;
             selection = selection.ToOriginalIfProject();
 
             // The previous kind is read before _selection is overwritten at 37 and 108; it decides
@@ -37,7 +37,7 @@ namespace BelviVo.UI.Xplorer
             // pages.
             if (previousDatatype != datatype || (datatype == eDatatypes.None && _lazyTabControl.Pages?.Count > 1))
             {
-                JG9();
+                LazyLoadAllTabs();
                 _lazyTabControl.Pages.Clear();
                 _selection = selection;
 
@@ -127,11 +127,11 @@ namespace BelviVo.UI.Xplorer
             }
             else
             {
-                zGE(false, true);
+                UpdateFromSelection(false, true);
             }
 
-            MGQ();
-            OGf();
+            UpdateToolbarState();
+            RefreshDetailsView();
 
             // An explicit tab wins over the one remembered for this kind.
             if (selectedtab != null)
@@ -143,7 +143,7 @@ namespace BelviVo.UI.Xplorer
             if (_lazyTabControl.SelectedIndex > -1)
                 _lastTabIndex[_selection.Datatype] = _lazyTabControl.SelectedIndex;
 
-            _lazyTabControl.SelectedIndexChanged += pGm;
+            _lazyTabControl.SelectedIndexChanged += OnTabSelectionChanged;
         }
     }
 }

@@ -13,6 +13,7 @@ using BelviVo.Settings;
 using LanraVia.Localization;
 using BelviVo.UI.Maps;
 using Imaging;
+using Mark = LanraVia.Db.IMark;
 
 namespace BelviVo.UI.Xplorer
 {
@@ -80,6 +81,12 @@ namespace BelviVo.UI.Xplorer
             InitializeControls();
 
             Content = _table;
+        }
+
+        /// <summary>A panel that holds selection without explorer, save action or title.</summary>
+        public DetailsControl(Selection selection) : this(null, null, null)
+        {
+            _selection = selection;
         }
 
         private void HandleLoadComplete(object sender, EventArgs e)
@@ -198,7 +205,7 @@ namespace BelviVo.UI.Xplorer
             SubscribeLabelEscPressed(_txtName, new LabelTextbox.EnterPressedDelegate(DelegateCache.Instance.ApplyTextAsync));
 
             _ratingControl = new RatingControl();
-            _ratingControl.ValueChanged += ForceRefresh;
+            _ratingControl.OnNewValue += ForceRefresh;
 
             _nextCommand = new StatusButtonEx(DelegateCache.Instance.OnListChangedAsync)
             {
@@ -384,7 +391,7 @@ namespace BelviVo.UI.Xplorer
                         SetMarkName(_selection[i].Mark, DoMarkRename(renameX, GetLabelText(_txtName), _selection[i]));
 
                     if (HasRatingValue(_ratingControl))
-                        SetMarkRating(_selection[i].Mark, _ratingControl.Value);
+                        SetMarkRating(_selection[i].Mark, _ratingControl.SelectedItem);
                 }
 
                 // Starts at the widest value; each page may adjust it through ref.

@@ -67,7 +67,7 @@ namespace BelviVo.UI.Xplorer
 
       if (_details._selection.Count > 1)
       {
-        _status.ReportProgress(DbExtensions.JoinedSummary(_details._selection));
+        _status.ReportProgress(_details._selection.JoinedSummary());
         return;
       }
 

@@ -18,6 +18,13 @@ namespace BelviVo.UI.Xplorer
 		DetailsControl _details;
 		Links _links;
 
+		public LinksControl(DetailsControl details)
+		{
+			_details = details;
+			Text = AppResources.Links;
+			CreateContentFunc = MakeControl;
+		}
+
 		void OnEnterKeyDown(object? sender, KeyEventArgs e)
 		{
 			if (e.Key == Keys.Delete)

@@ -73,7 +73,7 @@ namespace BelviVo.UI.Xplorer
 			_status.Width = 350;
 			t.Padding = 0;
 			t.Spacing = new Size(3, 6);
-			_photos = new PhotoViewerControl(null);
+			_photos = new PhotoViewerControl((Control)null);
 			t.Rows.Add(new TableRow(_photos));
 			return t;
 		}

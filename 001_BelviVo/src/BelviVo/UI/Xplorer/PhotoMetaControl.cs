@@ -35,10 +35,10 @@ namespace BelviVo.UI.Xplorer
             txtPath = new LabelTextbox(lblPath, "", 50, 0, false, true, "");
             // Every edit tells the details control that data has changed, via the same call for
             // path, file and tags.
-            txtPath.OnNewValue += (e) => _details.zGE(true, false);
+            txtPath.OnNewValue += (e) => _details.UpdateFromSelection(true, false);
 
             txtFile = new LabelTextbox(AppResources.MenuFile, "", 50, 0, false, false, "");
-            txtFile.OnNewValue += (e) => _details.zGE(true, false);
+            txtFile.OnNewValue += (e) => _details.UpdateFromSelection(true, false);
 
             btnShowOnDisc = new Eto.Forms.LinkButton { Text = AppResources.TextShowOnDisc };
             btnShowOnDisc.Click += (s, e) =>
@@ -49,19 +49,19 @@ namespace BelviVo.UI.Xplorer
                 CommandManager.ProcessFileSystemItem(photo.PathFile);
             };
 
-            var btnFolderLayout = StandardLayouts.Horizontal(
+            var btnFolderLayout = StandardLayouts.CreateHorizontalStack(
                 new Eto.Forms.StackLayoutItem(txtFile, Eto.Forms.HorizontalAlignment.Stretch),
                 btnShowOnDisc);
 
             txtTags = new LabelTextbox(AppResources.MenuTags, "", 50, 0, false, true, "");
-            txtTags.OnNewValue += (e) => _details.zGE(true, false);
+            txtTags.OnNewValue += (e) => _details.UpdateFromSelection(true, false);
 
             txtExif = new LabelTextbox("", "", 0, 0, true, false, "");
 
             // Tells the user the Exif box covers only the first item.
             lblComment = new Eto.Forms.Label { Text = AppResources.TextExifOnlyFirstItem };
 
-            return StandardLayouts.Vertical(
+            return StandardLayouts.CreateVerticalStack(
                 new StackLayoutItem(txtPath, HorizontalAlignment.Stretch),
                 new StackLayoutItem(btnFolderLayout, HorizontalAlignment.Stretch),
                 new StackLayoutItem(txtTags, HorizontalAlignment.Stretch),
@@ -95,14 +95,14 @@ namespace BelviVo.UI.Xplorer
 
             // Each field shows the distinct values across the selection, so several differing
             // paths, names or tags reach the textbox as a list of more than one entry.
-            txtPath.Load((from s in _details._selection select (s.Mark as Photo).Path).Distinct().ToList());
-            txtFile.Load((from s in _details._selection select (s.Mark as Photo).Filename).Distinct().ToList());
-            txtTags.Load((from s in _details._selection select (s.Mark as Photo).Tags).Distinct().ToList());
+            txtPath.SetTextFromValues((from s in _details._selection select (s.Mark as Photo).Path).Distinct().ToList());
+            txtFile.SetTextFromValues((from s in _details._selection select (s.Mark as Photo).Filename).Distinct().ToList());
+            txtTags.SetTextFromValues((from s in _details._selection select (s.Mark as Photo).Tags).Distinct().ToList());
 
             // The Exif data must be loaded for the selection before it is read below.
             _details._selection.MakeSureExif();
 
-            txtExif.Load((from s in _details._selection select (s.Mark as Photo).Exif).Distinct().ToList());
+            txtExif.SetTextFromValues((from s in _details._selection select (s.Mark as Photo).Exif).Distinct().ToList());
         }
 
         public void SaveChanges(ref WhatsChanging change)

@@ -21,6 +21,13 @@ namespace BelviVo.UI.Xplorer
         SyncButton btnDownloadTrack;
         ReportProgressControl _progress;
 
+        public SharedLocationControl(DetailsControl details)
+        {
+            _details = details;
+            Text = AppResources.TextShared;
+            CreateContentFunc = CreateLayout;
+        }
+
         void ChkChanged(Eto.Forms.Control s)
         {
             _details.UpdateFromSelection(true, true);
@@ -145,7 +152,7 @@ namespace BelviVo.UI.Xplorer
             // control in turn.
             foreach (IMarkEx sharedwp in _details._selection)
             {
-                await QvxApp.LiveManager.UPf(sharedwp as WaypointEx, _progress.ReportProgress);
+                await QvxApp.LiveManager.UpdateWaypointAsync(sharedwp as WaypointEx, _progress.ReportProgress);
             }
         }
 
@@ -165,13 +172,13 @@ namespace BelviVo.UI.Xplorer
                 Datetime = DateTime.UtcNow
             };
 
-            DefaultStyles.ApplyDefaultStyle(DefaultStyles.StyleTypes.track, track);
+            DefaultStyles.ApplyDefaultStyle(DefaultStyles.StyleTypes.TracklogStyle, track);
 
             TrackEx newtrackex = new TrackEx(track, viewmodel);
 
             // The download runs on a worker task to keep the UI responsive, and the details open
             // only after it has finished.
-            await Task.Run(async () => await QvxApp.LiveManager.MPy(wpex, newtrackex, fromdate, _progress.ReportProgress));
+            await Task.Run(async () => await QvxApp.LiveManager.DownloadTrackAsync(wpex, newtrackex, fromdate, _progress.ReportProgress));
 
             ((InfoDialogManager)QvxApp.XplorerManager.InfoDialogs).ShowDetailsFor(newtrackex, null, null, Type.GetTypeFromHandle(TypeResolver.bvQyaC(33555866)), null, null);
         }

@@ -31,6 +31,13 @@ namespace BelviVo.UI.Xplorer
         private DefaultStyles.StyleTypes _defaultStyletyp;
         #endregion
 
+        public StyleControl(DetailsControl details)
+        {
+            _details = details;
+            Text = AppResources.Style;
+            CreateContentFunc = CreateContent;
+        }
+
         /// <summary>
         /// initialisation
         /// </summary>

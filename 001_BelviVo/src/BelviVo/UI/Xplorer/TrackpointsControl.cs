@@ -21,6 +21,13 @@ namespace BelviVo.UI.Xplorer
 
 		private DetailsControl _details;
 
+		public TrackpointsControl(DetailsControl details)
+		{
+			_details = details;
+			Text = LanraVia.Localization.AppResources.TextPoints;
+			CreateContentFunc = CreateContent;
+		}
+
 		List<Command> IDetails.ToolbarCommands => new List<Command>();
 
 		public void SaveChanges(ref WhatsChanging whatsChanging)
