@@ -67,6 +67,9 @@ namespace LanraVia.Db
             return dest;
         }
 
+        /// <summary>Sets or clears the read-only state of the database file.</summary>
+        public void SetReadonly(bool readOnly) => _dboperations?.SetReadonly(Mark?.Source, readOnly);
+
         public override string ToString() => Mark?.Name;
 
         public int CompareTo(object obj) => string.Compare(Mark?.Name, (obj as IMarkEx)?.Mark?.Name, StringComparison.CurrentCulture);

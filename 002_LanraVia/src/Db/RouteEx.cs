@@ -184,7 +184,11 @@ namespace LanraVia.Db
 
         /// <summary>The way the route is planned for (kept with the route).</summary>
         /// <summary>True when the route's profile goes on roads, so a routing engine calculates it; otherwise its legs are straight lines.</summary>
-        public bool AutoCalcRoute => Profile.IsOnroad;
+        public bool AutoCalcRoute { get => _autoCalcRoute ?? Profile.IsOnroad; set => _autoCalcRoute = value; }
+        bool? _autoCalcRoute;
+
+        /// <summary>Makes the alternative of the last calculation at index the route's result.</summary>
+        public void SetAlternativeRoute(int index) => Navi.SetAlternativeRoute(index);
         public Navi.Profiles.Profile Profile { get => (Mark as Route)?.Profile ?? new Navi.Profiles.Profile(); set => ((Route)Mark).Profile = value; }
 
         /// <summary>

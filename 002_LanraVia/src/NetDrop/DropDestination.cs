@@ -42,6 +42,9 @@ namespace LanraVia.NetDrop
             return _platform?.CreateSendParameterControl(StatusText);
         }
 
+        /// <summary>A destination only takes what is sent to it; nothing is downloaded from it.</summary>
+        public Task<bool> Download(Files.FileProperties file, string localpath) => Task.FromResult(false);
+
         public Task<List<IMarkEx>> Receive()
         {
             throw new NotSupportedException();

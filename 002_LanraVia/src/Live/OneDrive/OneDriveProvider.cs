@@ -32,6 +32,10 @@ namespace LanraVia.Live.OneDrive
             return Task.FromResult(new List<FileProperties>());
         }
 
+        public Task<bool> Download(FileProperties file, string localpath) => Task.FromResult(false);
+
+        public object SendParameterControl(Selection selection, ReportProgressDelegate progress) => null;
+
         public Task<List<IMarkEx>> Receive()
         {
             throw new NotSupportedException();

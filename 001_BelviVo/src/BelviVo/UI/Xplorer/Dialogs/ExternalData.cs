@@ -36,7 +36,7 @@ namespace BelviVo.UI.Xplorer.Dialogs
 
             // NetDrop destinations are added only with that license feature, after a scan for the
             // selection's datatype.
-            if (QvxApp.ActualVersion.GxqX(LicenseFeature.NetDrop))
+            if (QvxApp.ActualVersion.HasFeature(LicenseFeature.NetDrop))
             {
                 await QvxApp.NetDropManager.Scan(selection.Datatype);
                 dest.AddRange(QvxApp.NetDropManager.AvailableDevices);
@@ -153,7 +153,7 @@ namespace BelviVo.UI.Xplorer.Dialogs
 
             var destoptionspanel = new Panel();
 
-            var destpicker = new OptionPicker<IExternalDataProvider>(AppResources.TextDevice, Eto.Forms.Orientation.Horizontal, 250, 0);
+            var destpicker = new OptionPicker<IExternalDataProvider>(AppResources.TextDevice, 250, 0);
 
             destpicker.OnNewValue += (v) =>
             {
