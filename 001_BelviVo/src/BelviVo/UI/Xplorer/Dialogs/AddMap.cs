@@ -133,7 +133,7 @@ namespace BelviVo.UI.Xplorer.Dialogs
             
 
 
-            Task dialog = new DialogEx(AppResources.CreateNewMap, AppResources.SelectTypeOfMap, layout, wikichapter: Imaging.StringResources.GetString(224694), okaction: apd.RunImport, resizable: true, restoreposition: true, hidecancelbutton: false).ShowModalAsync();
+            Task dialog = new DialogEx(AppResources.CreateNewMap, AppResources.SelectTypeOfMap, layout, Imaging.StringResources.GetString(224694), apd.RunImport, true, true, false).ShowModalAsync();
             await dialog;
 
             return apd.newmaps;
