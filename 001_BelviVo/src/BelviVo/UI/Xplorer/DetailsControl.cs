@@ -13,6 +13,7 @@ using BelviVo.Settings;
 using LanraVia.Localization;
 using BelviVo.UI.Maps;
 using Imaging;
+using Mark = LanraVia.Db.IMark;
 
 namespace BelviVo.UI.Xplorer
 {
@@ -80,6 +81,12 @@ namespace BelviVo.UI.Xplorer
             InitializeControls();
 
             Content = _table;
+        }
+
+        /// <summary>A panel that holds selection without explorer, save action or title.</summary>
+        public DetailsControl(Selection selection) : this(null, null, null)
+        {
+            _selection = selection;
         }
 
         private void HandleLoadComplete(object sender, EventArgs e)
