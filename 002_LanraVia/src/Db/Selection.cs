@@ -164,6 +164,9 @@ namespace LanraVia.Db
         /// <summary>True when every mark has the flag set.</summary>
         public bool HasFlag(int flag) => Count > 0 && this.All(m => m.Mark != null && (m.Mark.Flags & flag) != 0);
 
+        /// <summary>True when the marks ask for details pages of their own (flags 16 info, 32 profile, 64 legend).</summary>
+        public bool HasAnyDetailsFlag() => HasFlag(16) || HasFlag(32) || HasFlag(64);
+
         public static bool IsNullOrEmpty(Selection selection) => selection == null || selection.Count == 0;
 
         /// <summary>The UIDs of the marks, for the debug output.</summary>

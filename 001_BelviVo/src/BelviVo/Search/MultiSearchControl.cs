@@ -207,7 +207,7 @@ namespace BelviVo.Search
 
       private Eto.Forms.Control initStatus()
       {
-         _status = new ReportProgressControl(false, cancelAllowed: true);
+         _status = new ReportProgressControl(false, cancelbutton: true);
          Panel panel = new Panel
          {
             Padding = new Padding(6, 0, 6, 3),
