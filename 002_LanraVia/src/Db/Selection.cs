@@ -164,6 +164,9 @@ namespace LanraVia.Db
         /// <summary>True when every mark has the flag set.</summary>
         public bool HasFlag(int flag) => Count > 0 && this.All(m => m.Mark != null && (m.Mark.Flags & flag) != 0);
 
+        /// <summary>True when the first mark is the one a planner of the tour planning works on.</summary>
+        public bool IsTourPlanning => ((MarkExFirstItem as IMarkWithPointsEx)?.TourPlanner ?? (MarkExFirstItem as WaypointEx)?.TourPlanner) != null;
+
         /// <summary>True when the marks ask for details pages of their own (flags 16 info, 32 profile, 64 legend).</summary>
         public bool HasAnyDetailsFlag() => HasFlag(16) || HasFlag(32) || HasFlag(64);
 
