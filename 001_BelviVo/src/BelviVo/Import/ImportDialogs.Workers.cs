@@ -3,7 +3,6 @@ using LanraVia.Db;
 using LanraVia.Files;
 using LanraVia.Localization;
 using BelviVo.UI;
-using BelviVo.UI.Xplorer.Dialogs;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,28 +14,6 @@ namespace BelviVo.Import
 {
     public partial class ImportDialogs
     {
-        /// <summary>
-        /// The Tools menu's map import: the picked map files go into the default destination.
-        /// </summary>
-        public static async Task EnsureInstanceAsync()
-        {
-            var files = OpenFileDialogEx.PickFiles(FileDialogPurpose.ImportMap, AppResources.ImportSelectFile, "", QvxApp.MainWindow);
-            if (files != null)
-                await SetFilesAndDestinationAsync(files.ToArray(), DefaultDest);
-        }
-
-        /// <summary>
-        /// The Tools menu's maps for route planning: routing data is built from the picked
-        /// OpenStreetMap extracts.
-        /// </summary>
-        public static Task InitializeAsync()
-        {
-            var files = OpenFileDialogEx.PickFiles(FileDialogPurpose.ImportPbf, AppResources.ImportSelectFile, "", QvxApp.MainWindow);
-            if (files != null)
-                ImportRouterMaps(new Selection(files.Select(f => (IMarkEx)new MapEx(new MapItem { Url = f }, null))));
-            return Task.CompletedTask;
-        }
-
         /// <summary>
         /// What the import dialog of ImportElementsDialog works on: the files, the data types asked
         /// for, the controls of the dialog and the selection the new entries go into.
