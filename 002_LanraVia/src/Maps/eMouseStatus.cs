@@ -4,7 +4,8 @@ namespace LanraVia.Maps
     /// State of the mouse buttons and wheel in a map view. The values are those the map control
     /// sets: 0 moving without a button, 2/3 left/right button down, 4/5 left/right button up, 6
     /// moving with a button down, 11 wheel;
-    /// as the direction of a drag (CurrentMouseKeysStatus.dragdirection) 8/9 horizontal/vertical.
+    /// 12 left double click, 13 moving with Control held, 14 wheel with Control held; as the
+    /// direction of a drag (CurrentMouseKeysStatus.dragdirection) 8/9 horizontal/vertical.
     /// </summary>
     public enum eMouseStatus
     {
@@ -18,6 +19,9 @@ namespace LanraVia.Maps
         Down = 7,
         DragHorizontal = 8,
         DragVertical = 9,
-        ZoomWheel = 11
+        ZoomWheel = 11,
+        LMDoubleClick = 12,
+        CtrlDrag = 13,
+        CtrlWheel = 14
     }
 }

@@ -24,21 +24,21 @@ namespace SylaNor.Maps.World
 			if (width == 0 || height == 0)
 				return;
 
-			SetGlViewport(0, 0, width, height);
+			OpenTK.Graphics.OpenGL.GL.Viewport(0, 0, width, height);
 			// _vpRect must be set before GetShapeMatrix, which reads it for the world projection.
 			_vpRect = new ConversionContext(0, 0, width, height);
 			foreach (IRenderObject renderObject in _renderObjectsScreen)
 				renderObject.Size = new Vector3(width, height, 0);
 
-			_projWorld = GetShapeMatrix(WorldShape, _vpRect);
-			_projScreen = CreateOrthographicMatrix(width, height, 0, 4);
+			_projWorld = WorldShape.GetProjectionMatrix(_vpRect);
+			_projScreen = Matrix4.CreateOrthographic(width, height, 0, 4);
 			// The screen camera sits 0.5 above the viewport centre and looks straight down, so
 			// screen objects line up with pixel coordinates inside the 0–4 orthographic depth
 			// range.
 			_viewScreen = Matrix4.LookAt(width / 2, height / 2, 0.5f, width / 2, height / 2, 0, 0, 1, 0);
 		}
 
-		public OpenTK.Vector2 WorldToScreen(OpenTK.Vector3 worldPoint) => ProjectToScreen(worldPoint, _vpRect.GetLeft(), _vpRect.GetTop(), _vpRect.Width, _vpRect.GetHeight(), _frustrumMatrix);
+		public OpenTK.Vector2 WorldToScreen(OpenTK.Vector3 worldPoint) => SylaNor.Maps.OTK.HelperOGL.ProjectToWindow(worldPoint, _vpRect.Left(), _vpRect.Top(), _vpRect.Width, _vpRect.GetHeight(), _frustrumMatrix);
 
 		public OpenTK.Vector3 ScreenToWorld(int x, int y)
 		{
@@ -47,7 +47,7 @@ namespace SylaNor.Maps.World
 			if (!_rendered)
 				return Vector3.Zero;
 
-			float depth = ComputeHelperFloat(x, y);
+			float depth = SylaNor.Maps.OTK.HelperOGL.ReadDepthValue(x, y);
 			// Depth 1 is the far end of the 0–1 range used for unprojection, so nothing lies under
 			// the cursor.
 			if (depth == 1f)
@@ -56,7 +56,28 @@ namespace SylaNor.Maps.World
 			return UnprojectScreenPoint(x, y, depth);
 		}
 
-		private Vector3 UnprojectScreenPoint(int x, int y, float depth) => ComputeHelperVector3(new OpenTK.Vector3(x, y, depth), _vpRect.GetLeft(), _vpRect.GetTop(), _vpRect.Width, _vpRect.GetHeight(), 0, 1, _frustrumMatrixInverse);
+		private Vector3 UnprojectScreenPoint(int x, int y, float depth) => SylaNor.Maps.OTK.HelperOGL.UnprojectFromWindow(new OpenTK.Vector3(x, y, depth), _vpRect.Left(), _vpRect.Top(), _vpRect.Width, _vpRect.GetHeight(), 0, 1, _frustrumMatrixInverse);
+
+		/// <summary>Where the camera is, in world coordinates.</summary>
+		private OpenTK.Vector3 CamPosition
+		{
+			get { return cameraEye; }
+			set { cameraEye = value; }
+		}
+
+		/// <summary>The world point the camera looks at.</summary>
+		private OpenTK.Vector3 CamLookat
+		{
+			get { return cameraTarget; }
+			set { cameraTarget = value; }
+		}
+
+		/// <summary>The camera's up direction.</summary>
+		private OpenTK.Vector3 CamUp
+		{
+			get { return upVector; }
+			set { upVector = value; }
+		}
 
 		private Shape.CameraPosition CurrentCameraPosition
 		{
@@ -83,7 +104,7 @@ namespace SylaNor.Maps.World
 			set
 			{
 				// Invalid coordinates are ignored without any error.
-				if (IsCoordinateValid(value))
+				if (Coordinate.IsCoordinateOk(value))
 					ApplyCameraDelta(Shape.CameraProperty.Center, value);
 			}
 		}
@@ -92,9 +113,9 @@ namespace SylaNor.Maps.World
 		{
 			// Recentres on GeoCursor only when the setting is on and location tracking is off. The
 			// returned CamLookat reflects any recentring.
-			if (GetZoomCentersCursorSetting(GetMapSettings(GetAppSettings())))
+			if (BelviVo.QvxApp.Settings.Maps.ZoomCentersCursor)
 			{
-				if (!IsLocationManagerActive(GetMyLocationManager()))
+				if (!BelviVo.QvxApp.MyLocationManager.IsActive)
 					Center = GeoCursor;
 			}
 			return CamLookat;
@@ -123,11 +144,11 @@ namespace SylaNor.Maps.World
 						MoveCloser(-3, CenterCursorLookat());
 					else if (value == 995)
 					{
-						Action<LocationArea> onAreaSelected = new Action<LocationArea>(ApplyMapDetail);
-						DrawInMap.SelectArea(onAreaSelected);
+						Action<LocationArea> onAreaSelected = new Action<LocationArea>(area => CurrentMapDetail = area);
+						DrawInMap.SelectLocationArea(onAreaSelected);
 					}
 					else if (value == 0)
-						CurrentMapDetail = (LocationArea)GetMapItemArea(GetMarkFromMarkEx(GetBsvMarkEx(_mainLayer)) as MapItem, 0);
+						CurrentMapDetail = (_mainLayer.MarkEx.Mark as MapItem).Area(0);
 					else if (value == 1)
 					{
 						CenterCursorLookat();
@@ -135,7 +156,7 @@ namespace SylaNor.Maps.World
 					}
 					else if (value == -1)
 					{
-						LocationArea area = (LocationArea)GetSelectionBoundingBox(new Selection(GetLoadedMarks(EnumsConsts.eDatatypes.AllForLayer).Where(IsVisibleMark)));
+						LocationArea area = new Selection(GetLoadedMarks(EnumsConsts.eDatatypes.AllForLayer).Where(m => !m.Hidden)).BoundingBox;
 						CurrentMapDetail = area;
 					}
 				}
@@ -154,13 +175,13 @@ namespace SylaNor.Maps.World
 
 		private void ApplyCameraDelta(Shape.CameraProperty property, params object[] deltas)
 		{
-			Shape.CameraPosition newPosition = WorldShape.ChangeCamera(property, CurrentCameraPosition, deltas);
+			Shape.CameraPosition newPosition = WorldShape.MoveCamera(property, CurrentCameraPosition, deltas);
 			// A rejected change leaves every camera field untouched and skips the render.
 			if (!newPosition.Ok)
 				return;
 
 			_altWorld = newPosition.AltWorld;
-			cameraGeo = (Coordinate)ProjectShapeVector(WorldShape, newPosition.Position);
+			cameraGeo = WorldShape.ToGeoCoordinate(newPosition.Position);
 			CamPosition = newPosition.Position;
 			CamLookat = newPosition.Lookat;
 			CamUp = newPosition.Up;
@@ -172,7 +193,7 @@ namespace SylaNor.Maps.World
 			// retRight comes from the last UpdateViewMatrices, so drags use the previous frame's
 			// right axis.
 			ApplyCameraDelta(Shape.CameraProperty.DragMove, from, to, retRight);
-			StopLocationManager(GetMyLocationManager());
+			BelviVo.QvxApp.MyLocationManager.MarkManualDrag();
 		}
 
 		private void ApplyMouseRotation(LanraVia.Maps.CurrentMouseKeysStatus mouse, OpenTK.Vector3 rotationCenter)
@@ -180,11 +201,11 @@ namespace SylaNor.Maps.World
 			// Angle around the viewport centre between the previous and current mouse positions.
 			float angle = SylaNor.Maps.OTK.HelperOGL.ComputeSignedAngle(_vpRect.Width / 2, _vpRect.GetHeight() / 2, mouse.x_prev, mouse.y_prev, mouse.x, mouse.y);
 			// A NaN or zero angle is skipped so no empty camera change is rendered.
-			if (IsFloatNaN(angle) || angle == 0)
+			if (float.IsNaN(angle) || angle == 0)
 				return;
 
 			ApplyCameraDelta(Shape.CameraProperty.DragRotate, angle, rotationCenter, retRight, mouse);
-			StopLocationManager(BelviVo.QvxApp.MyLocationManager);
+			BelviVo.QvxApp.MyLocationManager.MarkManualDrag();
 		}
 
 		private void MoveCloser(float steps, OpenTK.Vector3 target)
@@ -197,14 +218,14 @@ namespace SylaNor.Maps.World
 			// Until a camera position and viewport exist, the previous matrices stay in use.
 			if (AreVectorsEqual(CamPosition, OpenTK.Vector3.Zero))
 				return;
-			if (_vpRect == ConversionContext.Empty)
+			if (_vpRect.Equals(ConversionContext.nUF))
 				return;
 
 			try
 			{
 				_viewWorld = OpenTK.Matrix4.LookAt(CamPosition, CamLookat, CamUp);
-				_frustrumMatrix = MultiplyMatrices(_viewWorld, _projWorld);
-				_frustrumMatrixInverse = InvertMatrix(_frustrumMatrix);
+				_frustrumMatrix = _viewWorld * _projWorld;
+				_frustrumMatrixInverse = Matrix4.Invert(_frustrumMatrix);
 			}
 			catch (Exception)
 			{
@@ -220,15 +241,15 @@ namespace SylaNor.Maps.World
 			// On the globe, pitch is measured against the radial direction from the origin to the
 			// camera. Otherwise it is measured against world +Z.
 			if (Worldmode == LanraVia.Maps.Worldmodes.Globe)
-				_camAnglePitch = ComputeHelperTriangleValue(OpenTK.Vector3.Zero, CamPosition, retFront);
+				_camAnglePitch = SylaNor.Maps.OTK.HelperOGL.AngleBetweenVectors(OpenTK.Vector3.Zero, CamPosition, retFront);
 			else
-				_camAnglePitch = ComputeHelperTriangleValue(OpenTK.Vector3.Zero, new OpenTK.Vector3(0, 0, 1), retFront);
+				_camAnglePitch = SylaNor.Maps.OTK.HelperOGL.AngleBetweenVectors(OpenTK.Vector3.Zero, new OpenTK.Vector3(0, 0, 1), retFront);
 
-			if (IsDoubleNaN(_camAnglePitch))
+			if (float.IsNaN(_camAnglePitch))
 				_camAnglePitch = 0;
 
-			OpenTK.Vector3 viewTarget = AddVector3(CamPosition, _camAnglePitch >= 20 ? retFront : upVector);
-			Coordinate viewTargetGeo = (Coordinate)ProjectShapeVector(WorldShape, viewTarget);
+			OpenTK.Vector3 viewTarget = CamPosition + (_camAnglePitch >= 20 ? retFront : upVector);
+			Coordinate viewTargetGeo = WorldShape.ToGeoCoordinate(viewTarget);
 			_camViewDirection = (float)LanraVia.Geo.Calculations.CalcCourse(cameraGeo, viewTargetGeo);
 			_sichtweiteGrad = (float)WorldShape.GetCameraValue(Shape.CameraProperty.Sichtweite, CurrentCameraPosition);
 		}
@@ -236,12 +257,12 @@ namespace SylaNor.Maps.World
 		private void RedrawLayerObjects()
 		{
 			// ConcurrentBag enumerates a snapshot, so layers added during the loop are skipped.
-			foreach (IMapLayer layer in (ConcurrentBag<IMapLayer>)Layer)
+			foreach (IMapLayer layer in Layer)
 			{
 				object screenObject = GetRenderObjectScreen(layer);
 				if (screenObject != null)
 					((IRenderObject)screenObject).AddChild(_globe, _vpRect, true);
-				RenderObjectTools.NotifyAll(layer.RenderObjectsWorld, GetBsvMarkEx(layer), LanraVia.Db.WhatsChanging.RemoveRenderObject);
+				RenderObjectTools.NotifyAll(layer.RenderObjectsWorld, layer.MarkEx, LanraVia.Db.WhatsChanging.RemoveRenderObject);
 			}
 		}
 
@@ -254,7 +275,7 @@ namespace SylaNor.Maps.World
 				return;
 			_camHash = hash;
 
-			foreach (IMapLayer layer in (ConcurrentBag<IMapLayer>)Layer)
+			foreach (IMapLayer layer in Layer)
 			{
 				object screenObject = GetRenderObjectScreen(layer);
 				if (screenObject != null)
@@ -265,7 +286,7 @@ namespace SylaNor.Maps.World
 
 		private void ClearLayerRenderObjects()
 		{
-			foreach (IMapLayer layer in (ConcurrentBag<IMapLayer>)Layer)
+			foreach (IMapLayer layer in Layer)
 				RenderObjectTools.RefreshMarkers(layer.RenderObjectsWorld);
 		}
 
@@ -276,8 +297,8 @@ namespace SylaNor.Maps.World
 			_aniCurrent.RotationAngle = angle;
 			_aniCurrent.Mode = 1;
 			CamPosition = SylaNor.Maps.OTK.HelperOGL.RotateAroundAxis(CamPosition, rot_center, axis, angle);
-			CamLookat = ComputeHelperVector(CamLookat, rot_center, axis, angle);
-			CamUp = ComputeHelperVector(CamUp, rot_center, axis, angle);
+			CamLookat = SylaNor.Maps.OTK.HelperOGL.RotateAroundAxis(CamLookat, rot_center, axis, angle);
+			CamUp = SylaNor.Maps.OTK.HelperOGL.RotateAroundAxis(CamUp, rot_center, axis, angle);
 			Render(eRenderLoopFlags.CamChanged);
 		}
 		#endregion

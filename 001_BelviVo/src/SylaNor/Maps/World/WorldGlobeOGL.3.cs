@@ -46,7 +46,7 @@ namespace SylaNor.Maps.World
                         return 0.1;
 
                     var area = CurrentMapDetail;
-                    return RoundDouble(GetLocationAreaHeight(area) / _vpRect.OlN(), 5);
+                    return Math.Round(area.Height / _vpRect.OlN(), 5);
                 }
                 catch (Exception)
                 {
@@ -68,7 +68,7 @@ namespace SylaNor.Maps.World
 
                 _prevAngle = dif;
                 var center = WorldCenterScreen;
-                ApplyCameraDelta(CameraProperty.DragRotate, new object[] { dif, center, retRight, new CurrentMouseKeysStatus() { dragdirection = eMouseStatus.X } });
+                ApplyCameraDelta(CameraProperty.DragRotate, new object[] { dif, center, retRight, new CurrentMouseKeysStatus() { dragdirection = eMouseStatus.DragHorizontal } });
             }
         }
 
@@ -86,12 +86,12 @@ namespace SylaNor.Maps.World
             if (q0 == Vector3.Zero || AreVectorsEqual(q1, Vector3.Zero))
                 return;
 
-            var c0 = (Coordinate)ProjectShapeVector(WorldShape, q0);
-            var c1 = (Coordinate)ProjectShapeVector(WorldShape, q1);
+            var c0 = WorldShape.ToGeoCoordinate(q0);
+            var c1 = WorldShape.ToGeoCoordinate(q1);
             if (c0 == null || c1 == null)
                 return;
 
-            if (!IsMapCalibrated(GetBsvMarkEx(_mainLayer)))
+            if (_mainLayer.MarkEx?.Mark is MapItem mainMap && !mainMap.Calibration.IsCalibrated)
             {
                 double widthDegree = GetCoordinateLongitude(c1) - GetCoordinateLongitude(c0);
                 _resolutionMeterPerPixel = 0;
@@ -101,7 +101,7 @@ namespace SylaNor.Maps.World
                 return;
             }
 
-            double meterinpx = CalcDistanceMeters(c0, c1);
+            double meterinpx = Calculations.CalcDistanceMeter(c0, c1);
             // The negated test also rejects NaN; spans under 50 m leave both values at 0.
             if (!(meterinpx >= 50))
                 return;
@@ -109,7 +109,7 @@ namespace SylaNor.Maps.World
 
             // 25.4 mm per inch. At 96 dpi a 1000 px view is about 264.6 mm wide, so 2 m/px gives a
             // scale of about 7559.
-            float dotsPerMm = GetRealDpi() / 25.4f;
+            float dotsPerMm = Eto.Forms.Screen.PrimaryScreen.DPI / 25.4f;
             float widthMm = _vpRect.Width / dotsPerMm;
             _realScale = (int)(_resolutionMeterPerPixel * 1000.0 * _vpRect.Width / widthMm);
         }
@@ -137,7 +137,7 @@ namespace SylaNor.Maps.World
             var coords = new CoordinateList();
             foreach (var v in corners)
             {
-                ((List<Coordinate>)coords).Add((Coordinate)ProjectShapeVector(WorldShape, v));
+                ((List<Coordinate>)coords).Add(WorldShape.ToGeoCoordinate(v));
             }
             _currentMapDetail = new LocationArea(coords);
         }
@@ -149,14 +149,14 @@ namespace SylaNor.Maps.World
                 // Rebuilt on read while undefined or of zero width.
                 if (!_currentMapDetail.IsDef || _currentMapDetail.Width == 0.0)
                 {
-                    _currentMapDetail = (LocationArea)WorldShape.LxRc(CameraProperty.ShowArea, CurrentCameraPosition);
+                    _currentMapDetail = (LocationArea)WorldShape.GetCameraValue(CameraProperty.ShowArea, CurrentCameraPosition);
                 }
                 return _currentMapDetail;
             }
             set
             {
                 // Invalid areas are ignored; a valid one moves the camera instead of being stored.
-                if (!IsLocationAreaValid(value))
+                if (!LocationArea.IsValid(value))
                     return;
 
                 ApplyCameraDelta(CameraProperty.ShowArea, new object[] { value });
@@ -173,9 +173,9 @@ namespace SylaNor.Maps.World
             }
 
             if (enabled)
-                ChangeTimer(_animateTimer, 50, 50);
+                _animateTimer.Change(50, 50);
             else
-                ChangeTimer(_animateTimer, -1, -1);
+                _animateTimer.Change(-1, -1);
         }
 
         /// <summary>
@@ -208,7 +208,7 @@ namespace SylaNor.Maps.World
             _aniCurrent.TranslationDelta = delta;
             _aniCurrent.Mode = 2;
             CamPosition += delta;
-            CamLookat = AddVector3(CamLookat, delta);
+            CamLookat += delta;
             Render(eRenderLoopFlags.CamChanged);
         }
 
@@ -220,7 +220,7 @@ namespace SylaNor.Maps.World
 
         private IMapLayer _mainLayer
         {
-            get { return (IMapLayer)GetLayersBasemap(Layer); }
+            get { return Layer.Basemap; }
         }
 
         public void RemoveMarks(params IMarkEx[] pois)
@@ -228,31 +228,31 @@ namespace SylaNor.Maps.World
             // Only the first mark's type picks the layer, so a mixed array all goes to one layer;
             // an empty array goes to the waypoint layer.
             if (pois.FirstOrDefault() is PhotoEx)
-                _photosLayer.MapmarksRenderer.DWL(pois);
+                _photosLayer.MapmarksRenderer.RemoveMarks(pois);
             else
-                _wpsLayer.MapmarksRenderer.DWL(pois);
+                _wpsLayer.MapmarksRenderer.RemoveMarks(pois);
 
             Render(eRenderLoopFlags.Render);
-            RefreshMapsManager(GetMapsManager());
+            BelviVo.QvxApp.MapsManager.CloseProjectManager();
 
             // The handler is copied first so it cannot turn null between the check and the call.
             var handler = contentChangedHandler;
             if (handler != null)
-                InvokeMapControlChanged(handler);
+                handler.Invoke();
         }
 
         public void AddMarks(params IMarkEx[] pois)
         {
             if (pois.FirstOrDefault() is PhotoEx)
-                RenderMapmarks(_photosLayer.MapmarksRenderer, pois);
+                _photosLayer.MapmarksRenderer.AddMarks(pois);
             else
-                _wpsLayer.MapmarksRenderer.SWr(pois);
+                _wpsLayer.MapmarksRenderer.AddMarks(pois);
 
-            ((MapsManager)GetMapsManager()).CloseProjectManager();
+            BelviVo.QvxApp.MapsManager.CloseProjectManager();
 
             var handler = contentChangedHandler;
             if (handler != null)
-                InvokeMapControlChanged(handler);
+                handler.Invoke();
         }
 
         private void AddLayers2(params IMapLayer[] newlayers)
@@ -276,12 +276,12 @@ namespace SylaNor.Maps.World
                 }
             }
 
-            RefreshLayers(Layer);
-            ((MapsManager)GetMapsManager()).CloseProjectManager();
+            Layer.SortByDrawOrder();
+            BelviVo.QvxApp.MapsManager.CloseProjectManager();
 
             var handler = contentChangedHandler;
             if (handler != null)
-                InvokeMapControlChanged(handler);
+                handler.Invoke();
         }
 
         public void AddLayers(params IMapLayer[] newlayers)
@@ -295,14 +295,14 @@ namespace SylaNor.Maps.World
             foreach (var layer in oldlayers)
             {
                 // Only layers for which LayersTryAdd returns true are disposed.
-                if (LayersTryAdd(Layer, layer))
+                if (Layer.TryRemoveLayer(layer))
                 {
                     layer.Dispose();
                 }
             }
 
-            RefreshLayers(Layer);
-            ((MapsManager)GetMapsManager()).CloseProjectManager();
+            Layer.SortByDrawOrder();
+            BelviVo.QvxApp.MapsManager.CloseProjectManager();
 
             var handler = contentChangedHandler;
             if (handler != null)

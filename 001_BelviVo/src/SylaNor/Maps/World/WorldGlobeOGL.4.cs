@@ -36,7 +36,7 @@ namespace SylaNor.Maps.World
             {
                 // Marks held by no layer are skipped.
                 IMapLayer layer = Layer.Find(la => la.Contains(markex));
-                if (layer != null) ApplyMarkChange(layer, markex, w);
+                if (layer != null) layer.OnDataChanged(markex, w);
             }
             _ignoreRenderEvents = false;
 
@@ -76,7 +76,7 @@ namespace SylaNor.Maps.World
             // A null mark yields false without searching the layers.
             if (a == null) return false;
             foreach (IMapLayer l in Layer)
-                if (BsvContainsMark(l, a)) return true;
+                if (l.Contains(a)) return true;
             return false;
         }
         #endregion
@@ -96,8 +96,8 @@ namespace SylaNor.Maps.World
                 // undefined. Any other layer holding the mark is always removed.
                 if (lay is IQmvReader qmvr)
                 {
-                    AddMarkToReader(qmvr, map);
-                    if (!((LocationArea)GetBsvBoundingBox(lay)).IsDef) RemoveLayers2(new IMapLayer[] { lay });
+                    qmvr.AddMark(map);
+                    if (!lay.Boundingbox.IsDef) RemoveLayers2(new IMapLayer[] { lay });
                 }
                 else RemoveLayers2(new IMapLayer[] { lay });
             }
@@ -124,7 +124,7 @@ namespace SylaNor.Maps.World
                 Render(eRenderLoopFlags.LayerDirty);
             }
 
-            ((MapsManager)GetMapsManager()).CloseProjectManager();
+            BelviVo.QvxApp.MapsManager.CloseProjectManager();
 
             MapControlContentChangedDelegate e = contentChangedHandler;
             if (e != null) e();
@@ -191,22 +191,22 @@ namespace SylaNor.Maps.World
                 // DrawOrder 1 with 3 layers becomes 4.
                 if (Worldmode == LanraVia.Maps.Worldmodes.Usual && IsMapSourceValid(_mainLayer)) newLayer.DrawOrder = 0;
 
-                if (Worldmode == LanraVia.Maps.Worldmodes.Usual && GetBsvDrawOrder(newLayer) == 0) RemoveLayers2(new IMapLayer[] { _mainLayer });
-                else newLayer.DrawOrder += GetConcurrentBagCount(Layer);
+                if (Worldmode == LanraVia.Maps.Worldmodes.Usual && newLayer.DrawOrder == 0) RemoveLayers2(new IMapLayer[] { _mainLayer });
+                else newLayer.DrawOrder += Layer.Count;
             }
 
             AddLayers2(new IMapLayer[] { newLayer });
 
             // A non-zero draw order only needs visible tiles updated. Order 0 rebuilds the world
             // shape and resets the view.
-            if (GetBsvDrawOrder(newLayer) != 0) Render(eRenderLoopFlags.UpdateVisibleTiles);
+            if (newLayer.DrawOrder != 0) Render(eRenderLoopFlags.UpdateVisibleTiles);
             else
             {
                 UpdateWorldShape();
 
                 // Without a defined map detail, the main layer's bounding box is shown. Otherwise
                 // the current detail is reassigned through its setter.
-                if (_currentMapDetail == null || !IsLocationAreaDefined(_currentMapDetail)) ShowBoundingArea();
+                if (_currentMapDetail == null || !_currentMapDetail.IsDef) ShowBoundingArea();
                 else CurrentMapDetail = _currentMapDetail;
             }
 
@@ -248,7 +248,7 @@ namespace SylaNor.Maps.World
             {
                 // The indicator is sized at 1.1 times the shape radius, so radius 100 gives 110.
                 // It starts hidden.
-                _xyz = new XYZIndicator(GetShapeRadius(WorldShape) * 1.1f);
+                _xyz = new XYZIndicator(WorldShape.Radius * 1.1f);
                 _renderObjectsWorld.Add(_xyz);
                 _xyz.Hidden = true;
             }
@@ -265,7 +265,7 @@ namespace SylaNor.Maps.World
             ApplyCameraDelta(CameraProperty.ShowArea, new object[] { la });
         }
 
-        private OpenTK.Vector3 WorldCenterScreen { [MethodImpl(MethodImplOptions.NoInlining)] get { return ScreenToWorld(_vpRect.Left + _vpRect.Width / 2, _vpRect.Top + _vpRect.Height / 2); } }
+        private OpenTK.Vector3 WorldCenterScreen { [MethodImpl(MethodImplOptions.NoInlining)] get { return ScreenToWorld(_vpRect.Left() + _vpRect.Width / 2, _vpRect.Top() + _vpRect.GetHeight() / 2); } }
         #endregion
         #region GeoMouse
         public Coordinate GeoMouse
@@ -300,7 +300,7 @@ namespace SylaNor.Maps.World
             alt = DemTools.GetSingleAlt(GetCoordinateLatitude(geo), geo.Longitude, demReader, out valid);
 
             // An invalid lookup leaves the coordinate's altitude unchanged.
-            if (valid) SetCoordinateAltitude(geo, alt);
+            if (valid) geo.Altitude = alt;
         }
 
         #endregion

@@ -44,13 +44,13 @@ namespace SylaNor.Maps.World
           if (_myLocationMark != null)
           {
             _wpsLayer.MapmarksRenderer.RemoveMarks(new IMarkEx[] {_myLocationMark});
-            RefreshMapsManager(GetMapsManager());
+            BelviVo.QvxApp.MapsManager.CloseProjectManager();
             // The handler is copied to a local first, so an unsubscribe between the null check and
             // the call cannot make the call fail.
             MapControlContentChangedDelegate removedHandler = contentChangedHandler;
             if (removedHandler != null)
             {
-              InvokeMapControlChanged(removedHandler);
+              removedHandler.Invoke();
             }
 
             _myLocationMark = null;
@@ -63,13 +63,13 @@ namespace SylaNor.Maps.World
         // existing mark, so no duplicate is added.
         if (_myLocationMark == null)
         {
-          _myLocationMark = (WaypointEx) GetLocationMarkInMap();
+          _myLocationMark = StandardMaps.LocationMarkInMap;
           _wpsLayer.MapmarksRenderer.AddMark(_myLocationMark, true, true);
-          RefreshMapsManager(GetMapsManager());
+          BelviVo.QvxApp.MapsManager.CloseProjectManager();
           MapControlContentChangedDelegate addedHandler = contentChangedHandler;
           if (addedHandler != null)
           {
-            InvokeMapControlChanged(addedHandler);
+            addedHandler.Invoke();
           }
         }
 
@@ -102,10 +102,10 @@ namespace SylaNor.Maps.World
           // location. The last one is null when there is no location mark.
           _mapDashboard.SendElementParameters(DashElement.Cursor, new object[]
             {_geoCursor, _geoMouse, Level, _cursorMark.Mark, MyLocForCursordist});
-          MapControlContentChangedDelegate handler = ibu;
+          MapControlContentChangedDelegate handler = contentChangedHandler;
           if (handler != null)
           {
-            InvokeMapControlChanged(handler);
+            handler.Invoke();
           }
 
           // The radius is 20 screen pixels converted to degrees at the current zoom. For example,
@@ -141,17 +141,17 @@ namespace SylaNor.Maps.World
         }
 
         menu = new ContextMenuEx();
-        AddCursorMenuItems((MenuItemCollection) GetContextMenuItems(menu));
+        AddCursorMenuItems(menu.Items);
 
         // When DrawMarksIntoMenu returns false, tour planning builds the menu instead, with the
         // same coordinate title.
-        if (!DrawMarksIntoMenu(DrawInMap, GetContextMenuItems(menu), FormatCoordinateTitle(GeoCursor, Imaging.StringResources.GetString(49746)), false, true))
+        if (!DrawInMap.BuildContextMenu(menu.Items, GeoCursor.ToWp(Imaging.StringResources.GetString(49746)), false, true))
         {
-          BelviVo.Planning.TourPlanning.BuildContextMenu(GetContextMenuItems(menu), FormatCoordinateTitle(GeoCursor, GetLocalizedString(49746)), ReportProgress);
+          BelviVo.Planning.TourPlanning.BuildContextMenu(menu.Items, GeoCursor.ToWp((string)GetLocalizedString(49746)), ReportProgress);
         }
 
         // The menu is attached only after all items are in place.
-        AttachControlToContextMenu(menu, null);
+        menu.ShowMenu(null);
       }
     }
 
@@ -164,17 +164,17 @@ namespace SylaNor.Maps.World
     {
       PopupMenuCommandEx copyCommand = default;
       {
-        AddMenuItem(items, ((AllControls<MapControlWithToolbar>) GetMapsManager()).Active.ShowCursorCommand.CreateMenuItem());
-        items.Add((MenuItem) GetMapControlToolbar(((AllControls<MapControlWithToolbar>) GetMapsManager()).Active));
-        AddMenuItem(items, CreateCommandMenuItem(((AllControls<MapControlWithToolbar>) GetMapsManager()).Active.SaveCursorCommand));
+        items.Add(BelviVo.QvxApp.MapsManager.Active.ShowCursorCommand.CreateMenuItem());
+        items.Add(BelviVo.QvxApp.MapsManager.Active.CreateMapMenuItem());
+        items.Add(BelviVo.QvxApp.MapsManager.Active.SaveCursorCommand.CreateMenuItem());
 
-        AddMenuItem(items, BelviVo.QvxApp.MyLocationManager.GotoCursorCommand.CreateMenuItem());
+        items.Add(BelviVo.QvxApp.MyLocationManager.GotoCursorCommand.CreateMenuItem());
 
         PopupMenuCommandEx command = new PopupMenuCommandEx(OnCopyCursorClick) {MenuText = (string) GetResourceString()};
-        SetCommandImage(command, IconFactory.GetToolbarBitmap(GetLocalizedString(30954), 0, 2));
+        command.Image = IconFactory.GetToolbarBitmap(GetLocalizedString(30954), 0, 2);
         copyCommand = command;
 
-        AddCommandToMenu(items, copyCommand, 0);
+        items.Add(copyCommand, 0);
       }
     }
 
@@ -188,13 +188,13 @@ namespace SylaNor.Maps.World
       {
         if ((object) mark is Imaging.WaypointPanel)
         {
-          if (GetDashPanelContent(((Imaging.WaypointPanel) (object) mark).GetDashPanel()) == null)
+          if (((Imaging.WaypointPanel) (object) mark).GetDashPanel().PopupFunc == null)
           {
             return false;
           }
         }
 
-        if (!IsFlagSet(GetMarkFlags(GetMarkFromMarkEx(mark)), 3))
+        if (!HelperX.IsFlagSet(mark.Mark.Flags, 3))
         {
           return true;
         }
@@ -279,7 +279,7 @@ namespace SylaNor.Maps.World
     private bool IsSelectableLayer(Imaging.IMapLayer layer)
     {
       {
-        if (IsBsvVisible(layer))
+        if (layer.Visible)
         {
           return !((object) layer == _wpsLayer);
         }
@@ -294,7 +294,7 @@ namespace SylaNor.Maps.World
     [MethodImpl(MethodImplOptions.NoInlining)]
     private double GetDistanceToCenter(LocationArea area)
     {
-      return CalcDistDegreeQuick(GetLocationAreaCenter(area), Center);
+      return Calculations.CalcDistanceDegree(area.Center, Center);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -316,7 +316,7 @@ namespace SylaNor.Maps.World
     private void OnCopyCursorClick(object sender, EventArgs e)
     {
       {
-        SetClipboardText(GetClipboardInstance(), CoordinateToString(GeoCursor));
+        Clipboard.Instance.Text = Coordinatesystems.ToStringCoo(GeoCursor);
       }
     }
 

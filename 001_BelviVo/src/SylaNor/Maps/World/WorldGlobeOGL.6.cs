@@ -15,9 +15,43 @@ namespace SylaNor.Maps.World
   {
     private sealed partial class MouseCoordinateCapture
     {
+      public WorldGlobeOGL Globe;
+      public Coordinate Coordinate;
+
+      /// <summary>Runs the popup of the dashboard panel under the mouse.</summary>
+      internal void InvokePanelAction()
+      {
+        var panel = Globe._objectsUnderMouse._found.Find(f => f is WaypointPanel) as WaypointPanel;
+        panel?.GetDashPanel().PopupFunc?.Invoke(null);
+      }
+
       internal void InvokeRefresh()
       {
         Globe.Rjr(Coordinate, Globe._objectsUnderMouse._found);
+      }
+    }
+
+    /// <summary>The filters the globe passes to its layer and mark queries.</summary>
+    private sealed class DelegateCache
+    {
+      public static readonly DelegateCache Instance = new DelegateCache();
+
+      /// <summary>A layer that shows a map.</summary>
+      internal bool HasDatatype64(IMapLayer layer)
+      {
+        return layer.MarkEx?.Datatype == EnumsConsts.eDatatypes.Map;
+      }
+
+      /// <summary>A mark that is no map.</summary>
+      internal bool IsNotDatatype64(IMarkEx markex)
+      {
+        return markex.Datatype != EnumsConsts.eDatatypes.Map;
+      }
+
+      /// <summary>The coordinate grid layer.</summary>
+      internal bool PassesGridFilter(IMapLayer layer)
+      {
+        return layer is SylaNor.Maps.Source.MapGrid;
       }
     }
 
@@ -119,7 +153,7 @@ namespace SylaNor.Maps.World
         contextmenu.Items.Add(new SeparatorMenuItem());
 
         MenuItem mapitem;
-        if (Owner.DrawInMap.qjs(selection, Owner.GeoMouse, out mapitem))
+        if (Owner.DrawInMap.TryGetSelectionMenuItem(selection, Owner.GeoMouse, out mapitem))
         {
           contextmenu.Items.Add(mapitem);
         }
@@ -128,8 +162,8 @@ namespace SylaNor.Maps.World
         var cursorwp = (Waypoint)Owner.GeoMouse.ToWp(AppResources.MapPageTitle + StringResources.aJl2(588));
 
         bool drawn = selection.IsSingleMap
-          ? Owner.DrawInMap.kjV(contextmenu.Items, cursorwp, false, true)
-          : Owner.DrawInMap.kjV(contextmenu.Items, selection.MarkFirstItem, false, true);
+          ? Owner.DrawInMap.BuildContextMenu(contextmenu.Items, cursorwp, false, true)
+          : Owner.DrawInMap.BuildContextMenu(contextmenu.Items, selection.MarkFirstItem, false, true);
         // Tour planning is added only when drawing added nothing and the selection can be
         // navigated.
         if (!drawn && selection.CanNavigate)
@@ -137,7 +171,7 @@ namespace SylaNor.Maps.World
           // Uses the selected point when the registered selection holds points, otherwise the
           // cursor waypoint.
           IMark target = selmapsab.IsIMarkPoints ? selmapsab.MarkFirstItem : cursorwp;
-          TourPlanning.D9B(contextmenu.Items, target, Owner.ReportProgress);
+          TourPlanning.BuildContextMenu(contextmenu.Items, target, Owner.ReportProgress);
         }
         // Built items are shown only after every conditional group has been added.
         contextmenu.ShowMenu(null);

@@ -19,7 +19,7 @@ namespace SylaNor.Maps.World
             {
                 // The token is read once per pass, so a fresh signal source created later is only
                 // seen on the next pass.
-                var canceltoken=_signalLoop.Token;
+                var canceltoken=_cancelTokenSource.Token;
                 await Task.Run(()=>
                 {
                     // The GL context is made current on the worker thread because all drawing
@@ -31,18 +31,18 @@ namespace SylaNor.Maps.World
                         // an iteration without a mouse event.
                         if (YSX(eRenderLoopFlags.MouseEvent))
                         {
-                            TSg();
+                            LeftMouse_MouseDown();
                         }
                         else if (YSX(eRenderLoopFlags.KeyEvent))
                         {
-                            GS5();
+                            MapScreen_Idle_KeyboardLoop(null, System.EventArgs.Empty);
                         }
 
                         // Globe creation and mesh handling run before resize and camera updates,
                         // so those steps work on the current globe.
                         if (YSX(eRenderLoopFlags.CreateGlobe))
                         {
-                            Lj3();
+                            UpdateRenderObjects();
                         }
 
                         if (YSX(eRenderLoopFlags.TileMeshCreated))
@@ -54,8 +54,8 @@ namespace SylaNor.Maps.World
                         {
                             // After a resize the viewport is set up before the camera is
                             // recalculated, and a resize lifts any render suspension.
-                            aSO();
-                            CSn();
+                            UpdateScreenMatrices();
+                            UpdateViewMatrices();
                             if (QvxApp.Settings.Maps.TestDebug.AutoCreateTiles)
                                 jSi();
                             _needResolutionCalc = true;
@@ -70,7 +70,7 @@ namespace SylaNor.Maps.World
                         //------------Special cases---------------------------
                         if (YSX(eRenderLoopFlags.CamChanged))
                         {
-                            CSn();
+                            UpdateViewMatrices();
                             if (QvxApp.Settings.Maps.TestDebug.AutoCreateTiles)
                                 jSi();
                             _needResolutionCalc = true;
@@ -85,24 +85,24 @@ namespace SylaNor.Maps.World
                         }
                         else if (YSX(eRenderLoopFlags.RedrawAllTiles))
                         {
-                            NjM();
+                            RedrawLayerObjects();
                         }
                         else if (YSX(eRenderLoopFlags.QRefresh))
                         {
                             // The globe is disposed before the redraw, and the visible tiles are
                             // then queued for reloading on a later iteration.
                             _globe.Dispose();
-                            NjM();
+                            RedrawLayerObjects();
                             nxyR(eRenderLoopFlags.UpdateVisibleTiles);
                         }
                         else if (YSX(eRenderLoopFlags.CaliOrShapeChanged))
                         {
-                            lS8();
-                            NjM();
+                            ClearLayerRenderObjects();
+                            RedrawLayerObjects();
                         }
                         else if (YSX(eRenderLoopFlags.MeshDirty))
                         {
-                            NjM();
+                            RedrawLayerObjects();
                         }
                         else if (YSX(eRenderLoopFlags.ScaleFactorChanged))
                         {
@@ -111,8 +111,8 @@ namespace SylaNor.Maps.World
                         }
                         else if (YSX(eRenderLoopFlags.UnitsChanged))
                         {
-                            _mapDashboard.Fn4();
-                            _gpsDashboard.Fn4();
+                            _mapDashboard.ReplayAllElements();
+                            _gpsDashboard.ReplayAllElements();
                             // Assigning the cursor to itself lets the setter redraw it in the new
                             // units.
                             GeoCursor = _geoCursor;
@@ -130,8 +130,8 @@ namespace SylaNor.Maps.World
                         }
                         else if (YSX(eRenderLoopFlags.DashSettingsChanged))
                         {
-                            _mapDashboard.Dtz(QvxApp.Settings.Maps.MapDashbord);
-                            _gpsDashboard.Dtz(QvxApp.Settings.Maps.NaviDashbord);
+                            _mapDashboard.CopySettingsFrom(QvxApp.Settings.Maps.MapDashbord);
+                            _gpsDashboard.CopySettingsFrom(QvxApp.Settings.Maps.NaviDashbord);
                             _crossHair.Hidden = !QvxApp.Settings.Maps.MouseCrosshair;
                         }
                         else if (YSX(eRenderLoopFlags.SaveRenderbuffer))
@@ -169,10 +169,10 @@ namespace SylaNor.Maps.World
                         {
                             _fpsCounter.Start();
                             Render();
-                            _fpsCounter.mcZ();
+                            _fpsCounter.Stop();
                             // The frame counter is stopped before its text is passed to the map
                             // dashboard, so the shown value includes this frame.
-                            _mapDashboard.onM(DashElement.MapDash, 5, _camViewDirection, _globe.TilesCount, _tileLevel,
+                            _mapDashboard.SendElementParameters(DashElement.MapDash, 5, _camViewDirection, _globe.TilesCount, _tileLevel,
                                 QvxApp.Settings.Maps.LevelOffset, _fpsCounter.ToString(), CamPosition, _altWorld);
                         }
 
@@ -188,7 +188,7 @@ namespace SylaNor.Maps.World
                         if (canceltoken.IsCancellationRequested)
                         {
                             _renderLoopFlag = eRenderLoopFlags.None;
-                            zS9();
+                            ReleaseRenderObjects();
                             return;     //terminate current render loop
                         }
                     }

@@ -32,11 +32,11 @@ namespace SylaNor.Maps.World
 
         if (_keys.Key((int)Keys.Add) || _keys.Key((int)Keys.Oemplus))
         {
-          ChangeAltitude(1f * Unit, GetCamPosition());
+          MoveCloser(1f * Unit, CamPosition);
         }
         else if (_keys.Key((int)Keys.Subtract) || _keys.Key((int)Keys.OemMinus))
         {
-          ChangeAltitude(-1f * Unit, GetCamPosition());
+          MoveCloser(-1f * Unit, CamPosition);
         }
 
         #region move
@@ -44,11 +44,11 @@ namespace SylaNor.Maps.World
         else if (_keys.Key((int)Keys.Up))
         {
           // Up and Down share the same vectors and differ only in the sign of Unit.
-          Move(CameraProperty.MoveNorth, retUp, Unit, retRight, cameraMoveUnit);
+          ApplyCameraDelta(CameraProperty.MoveNorth, upVector, Unit, retRight, cameraMoveUnit);
         }
         else if (_keys.Key((int)Keys.Down))
         {
-          Move(CameraProperty.MoveSouth, retUp, -Unit, retRight, cameraMoveUnit);
+          ApplyCameraDelta(CameraProperty.MoveSouth, upVector, -Unit, retRight, cameraMoveUnit);
         }
         else if (_keys.Key((int)Keys.Right))
         {
@@ -56,24 +56,24 @@ namespace SylaNor.Maps.World
           {
             // Shift turns the pan into a drag rotation at twice the step; Right passes a negative
             // angle, Left a positive one.
-            Move(CameraProperty.DragRotate, -Unit * 2f, GetCamPosition(), retRight, new CurrentMouseKeysStatus()
-              { dragdirection = eMouseStatus.Drag });
+            ApplyCameraDelta(CameraProperty.DragRotate, -Unit * 2f, CamPosition, retRight, new CurrentMouseKeysStatus()
+              { dragdirection = eMouseStatus.DragHorizontal });
           }
           else
           {
-            Move(CameraProperty.MoveEast, retRight, Unit, cameraMoveUnit);
+            ApplyCameraDelta(CameraProperty.MoveEast, retRight, Unit, cameraMoveUnit);
           }
         }
         else if (_keys.Key((int)Keys.Left))
         {
           if (_keys.KeyShift)
           {
-            Move(CameraProperty.DragRotate, Unit * 2f, GetCamPosition(), retRight, new CurrentMouseKeysStatus()
-              { dragdirection = eMouseStatus.Drag });
+            ApplyCameraDelta(CameraProperty.DragRotate, Unit * 2f, CamPosition, retRight, new CurrentMouseKeysStatus()
+              { dragdirection = eMouseStatus.DragHorizontal });
           }
           else
           {
-            Move(CameraProperty.MoveWest, retRight, -Unit, cameraMoveUnit);
+            ApplyCameraDelta(CameraProperty.MoveWest, retRight, -Unit, cameraMoveUnit);
           }
         }
 
@@ -82,7 +82,7 @@ namespace SylaNor.Maps.World
       else
       {
         // The drawing tool gets the keys first; a key it handles is not also used by the map.
-        if (!DrawInMap.HandleKeys(_keys))
+        if (!DrawInMap.HandleKeyCommand(_keys))
         {
           if (_keys.Key('1') || _keys.Key((int)Keys.NumPad1))
           {
@@ -90,11 +90,11 @@ namespace SylaNor.Maps.World
           }
           else if (_keys.Key('2') || _keys.Key((int)Keys.NumPad2))
           {
-            ChangeAltitude(3f, GetCamPosition());
+            MoveCloser(3f, CamPosition);
           }
           else if (_keys.Key('3') || _keys.Key((int)Keys.NumPad3))
           {
-            ChangeAltitude(-3f, GetCamPosition());
+            MoveCloser(-3f, CamPosition);
           }
           else if (_keys.Key('4') || _keys.Key((int)Keys.NumPad4))
           {
@@ -110,7 +110,7 @@ namespace SylaNor.Maps.World
           }
           else if (_keys.Key('Q'))
           {
-            RequestRender(eRenderLoopFlags.QRefresh);
+            Render(eRenderLoopFlags.QRefresh);
           }
           else if (_keys.Key((int)Keys.Space))
           {
@@ -119,15 +119,15 @@ namespace SylaNor.Maps.World
           }
           else if (_keys.Key('N'))
           {
-            Move(CameraProperty.ResetNorth);
+            ApplyCameraDelta(CameraProperty.ResetNorth);
           }
           else if (_keys.Key((int)Keys.Escape))
           {
             // Escape is copied into the mouse key state so the drawing capture sees it as a
             // cancel; the view is redrawn only when the capture is not done.
             _mouse.keys[(int)Keys.Escape] = true;
-            if (!await DrawInMap.MouseAndKeyboardCaptureIsDone(_mouse, null))
-              _globe.Invalidate();
+            if (!await DrawInMap.ProcessMouseAsync(_mouse, null))
+              Render(eRenderLoopFlags.Render);
           }
         }
 

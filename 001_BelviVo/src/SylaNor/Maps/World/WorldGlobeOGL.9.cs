@@ -30,12 +30,12 @@ namespace SylaNor.Maps.World
 
             if (QvxApp.Settings.Maps.MouseCrosshair)
             {
-                _crossHair.Update(new List<int> { mymc.x, mymc.y, _vpRect.Width, _vpRect.GetHeight() }, WhatsChanging.Position);
+                _crossHair.OnSourceChanged(new List<int> { mymc.x, mymc.y, _vpRect.Width, _vpRect.GetHeight() }, WhatsChanging.Position);
             }
 
             // Clears the tooltip first, so it is hidden whenever the pointer leaves the globe or
             // the coordinate cannot be resolved.
-            _mapDashboard.OnMouse(DashElement.Tooltip, null);
+            _mapDashboard.SendElementParameters(DashElement.Tooltip, null);
 
             Vector3 mouseWorld = ScreenToWorld(mymc.x, mymc.y);
             // ScreenToWorld returns Vector3.Zero when the ray misses the globe, so zero is used as
@@ -47,13 +47,13 @@ namespace SylaNor.Maps.World
                 return;
             }
 
-            capture.Coordinate = WorldShape.WorldToGeo(mouseWorld);
+            capture.Coordinate = WorldShape.ToGeoCoordinate(mouseWorld);
             if (capture.Coordinate is null)
                 return;
 
-            if (mymc.state == eMouseStatus.NOTHING)
+            if (mymc.state == eMouseStatus.None)
             {
-                _mapDashboard.OnMouse(DashElement.Tooltip, new object[] { mymc, _firstMarkAtCursor });
+                _mapDashboard.SendElementParameters(DashElement.Tooltip, new object[] { mymc, _firstMarkAtCursor });
                 GeoMouse = capture.Coordinate;
                 _geoMouseWorld = mouseWorld;
 
@@ -70,13 +70,13 @@ namespace SylaNor.Maps.World
             {
                 // Drawing tools get the event before the globe; when one handles it, no cursor
                 // placement, rotation or zoom follows and no render is requested.
-                if (await DrawInMap.HandleMouse(_mouse, capture.Coordinate))
+                if (await DrawInMap.ProcessMouseAsync(_mouse, capture.Coordinate))
                     return;
             }
 
             switch (mymc.state)
             {
-                case eMouseStatus.LEFT_CLICK:
+                case eMouseStatus.LMUp:
                     if (_objectsUnderMouse.IsPanel)
                     {
                         // Panel actions are sent to the UI thread through the Eto application.
@@ -85,16 +85,16 @@ namespace SylaNor.Maps.World
                     else
                     {
                         GeoCursor = capture.Coordinate;
-                        _geoCursor.More.Pixel = WorldShape.WorldToPixel(mouseWorld);
+                        _geoCursor.More.Pixel = WorldShape.ToLatLon(mouseWorld);
                         _geoCursorWorld = mouseWorld;
                     }
                     break;
 
-                case eMouseStatus.LEFT_DOUBLE_CLICK:
+                case eMouseStatus.LMDoubleClick:
                     Eto.Forms.Application.Instance.Invoke(new Action(capture.InvokeRefresh));
                     break;
 
-                case eMouseStatus.MIDDLE_DRAGGING:
+                case eMouseStatus.Drag:
                     if (mymc.button1)
                     {
                         if (mymc.Delta > 0)
@@ -105,7 +105,7 @@ namespace SylaNor.Maps.World
                             Vector3 pxy2 = ScreenToWorld(mymc.x_prev, mymc.y_prev);
                             if (mouseWorld != Vector3.Zero && pxy2 != Vector3.Zero && mouseWorld != pxy2)
                             {
-                                RotateGlobe(mouseWorld, pxy2);
+                                DragMoveCamera(mouseWorld, pxy2);
                                 UpdateAltKeyState(mymc.Key('A'));
                                 _mouse.PutPrev();
                             }
@@ -115,50 +115,50 @@ namespace SylaNor.Maps.World
                     {
                         // The drag axis is chosen once per drag from the larger of the horizontal
                         // and vertical movement, and stays fixed while the drag lasts.
-                        if (mymc.dragdirection == eMouseStatus.NOTHING)
+                        if (mymc.dragdirection == eMouseStatus.None)
                         {
                             _rotcenter = WorldCenterScreen;
                             if (_rotcenter != Vector3.Zero)
                                 mymc.dragdirection = mymc.AbsDx > mymc.AbsDy
-                                    ? eMouseStatus.MIDDLE_DRAGGING_HORIZONTAL
-                                    : eMouseStatus.MIDDLE_DRAGGING_VERTICAL;
+                                    ? eMouseStatus.DragHorizontal
+                                    : eMouseStatus.DragVertical;
                         }
 
-                        if (mymc.dragdirection != eMouseStatus.NOTHING)
+                        if (mymc.dragdirection != eMouseStatus.None)
                         {
-                            RotateByDrag(mymc, _rotcenter);
+                            ApplyMouseRotation(mymc, _rotcenter);
                             _mouse.PutPrev();
                         }
                     }
                     break;
 
-                case eMouseStatus.MIDDLE_CTRL_MOVEMENT:
+                case eMouseStatus.CtrlDrag:
                     {
                         // The previous point is rebuilt from the deltas, with y added because
                         // screen y runs downward.
                         Vector3 p2 = ScreenToWorld(mymc.x - mymc.deltax, mymc.y + mymc.deltay);
                         if (mouseWorld != Vector3.Zero && p2 != Vector3.Zero && mouseWorld != p2)
                         {
-                            RotateGlobe(mouseWorld, p2);
+                            DragMoveCamera(mouseWorld, p2);
                             UpdateAltKeyState(mymc.Key('A'));
                         }
                     }
                     break;
 
                 //Mouse wheel turned
-                case eMouseStatus.WHEEL:
+                case eMouseStatus.ZoomWheel:
                     // The reverse setting applies only to the plain wheel; Ctrl+wheel always zooms
                     // in the raw direction.
-                    ZoomAt(Q_Settings_cam_mousewheelzoomreverse ? -mymc.wheelclicks : mymc.wheelclicks, mouseWorld);
-                    mymc.state = eMouseStatus.NOTHING;
+                    MoveCloser((float)(Q_Settings_cam_mousewheelzoomreverse ? -mymc.wheelclicks : mymc.wheelclicks), mouseWorld);
+                    mymc.state = eMouseStatus.None;
                     break;
 
-                case eMouseStatus.CTRL_WHEEL:
-                    ZoomAt(mymc.wheelclicks, mouseWorld);
+                case eMouseStatus.CtrlWheel:
+                    MoveCloser((float)mymc.wheelclicks, mouseWorld);
                     break;
             }
 
-            RequestRender(eRenderLoopFlags.Render);
+            Render(eRenderLoopFlags.Render);
         }
     }
 }

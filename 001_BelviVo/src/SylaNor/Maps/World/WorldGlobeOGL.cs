@@ -208,7 +208,7 @@ namespace SylaNor.Maps.World {
 			_worldControl = canv;
 			_signalLoop = new AutoResetEvent (false);
 
-			_worldMode = GetOpenNewMapWorldmode (GetShowInMapSetting (Gtiz (BelviVo.QvxApp.Settings)));
+			_worldMode = GetOpenNewMapWorldmode (GetShowInMapSetting (GetMapSettings (BelviVo.QvxApp.Settings)));
 
 			_renderObjectsWorld = new List<IRenderObject> ();
 
@@ -221,10 +221,10 @@ namespace SylaNor.Maps.World {
 			AddLayer (Layer, _wpsLayer);
 
 			_cursorMark = (WaypointEx)GetCursorMarkInMap ();
-			_wpsLayer.MapmarksRenderer.AddOrEditOrDelete (_cursorMark, true, true);
+			_wpsLayer.MapmarksRenderer.AddMark (_cursorMark, true, true);
 
 			WaypointEx highlightMark = (WaypointEx)GetHighlightMarkInMap ();
-			_wpsLayer.MapmarksRenderer.AddOrEditOrDelete (highlightMark, true, true);
+			_wpsLayer.MapmarksRenderer.AddMark (highlightMark, true, true);
 
 			_renderObjectsScreen = new List<IRenderObject> ();
 
@@ -241,7 +241,7 @@ namespace SylaNor.Maps.World {
 			_gpsDashboard = MapWindowDashboard.Empty;
 			_renderObjectsScreen.Add(_gpsDashboard);
 
-			_crossHair = new SylaNor.World.Crosshair (this, GetMouseCrosshair (Gtiz (GetAppSettings ())));
+			_crossHair = new SylaNor.World.Crosshair (this, GetMouseCrosshair (GetMapSettings (GetAppSettings ())));
 			_renderObjectsScreen.Add(_crossHair);
 
 			DrawInMap = new SylaNor.Maps.World.Draw.DrawManager(_objectsUnderMouse, highlightMark, this);

@@ -81,6 +81,9 @@ namespace SylaNor.Maps.World.Draw
         /// </summary>
         public string CursorName => _active.IsActive ? _active.CursorName : string.Empty;
 
+        /// <summary>True while a drawing tool is switched on.</summary>
+        public bool Active => _active.IsActive;
+
         /// <summary>
         /// A status report is sent only when the cursor name changes, not on every call.
         /// </summary>

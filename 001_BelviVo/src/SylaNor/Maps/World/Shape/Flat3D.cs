@@ -221,14 +221,14 @@ namespace SylaNor.Maps.World.Shape
                     break;
                 case CameraProperty.DragRotate:
                     var delta4 = ((float)deltas[0]);
-                    // deltas[3] must hold a CurrentMouseKeysStatus. Only wheel drags rotate Up
-                    // about the Z axis; X drags reject the move.
+                    // deltas[3] must hold a CurrentMouseKeysStatus. Only horizontal drags rotate Up
+                    // about the Z axis; vertical drags reject the move.
                     var m = (CurrentMouseKeysStatus)deltas[3];
-                    if (m.dragdirection == eMouseStatus.DragHorizontal)
+                    if (m.dragdirection == eMouseStatus.DragVertical)
                     {
                         Resch.Ok = false;
                     }
-                    else if (m.dragdirection == eMouseStatus.DragVertical)
+                    else if (m.dragdirection == eMouseStatus.DragHorizontal)
                     {
                         Resch.Up = RotateAroundAxis(camera.Up, OpenTK.Vector3.Zero, new OpenTK.Vector3(0, 0, 1), -delta4);
                         Resch.Ok = true;
