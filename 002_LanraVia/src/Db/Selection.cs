@@ -90,6 +90,15 @@ namespace LanraVia.Db
         /// <summary>True when no mark of the selection lies in a read-only database.</summary>
         public bool IsWritable => Count > 0 && this.All(m => !m.IsReadOnly);
 
+        /// <summary>True when every mark is a calibration point of a map.</summary>
+        public bool IsCalpoint => Count > 0 && this.All(m => m is CalpointEx);
+
+        /// <summary>True when every mark is a point of a track or of a route.</summary>
+        public bool IsTrackpointOrRouteWp => Count > 0 && this.All(m => m.Datatype == EnumsConsts.eDatatypes.Trackpoint || m.Datatype == EnumsConsts.eDatatypes.RouteWP);
+
+        /// <summary>True when the marks may be deleted: all writable, none of the map's own marks.</summary>
+        public bool CanDelete => IsWritable && !IsInternalLayer;
+
         /// <summary>The kind of records of the category that the selection holds first.</summary>
         public EnumsConsts.eDatatypes CategorieDatatype => (MarkFirstItem as Categorie)?.Datatype ?? EnumsConsts.eDatatypes.None;
 

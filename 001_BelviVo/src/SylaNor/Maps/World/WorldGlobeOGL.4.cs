@@ -119,7 +119,7 @@ namespace SylaNor.Maps.World
             if (ready) Render(eRenderLoopFlags.UpdateVisibleTiles);
             else
             {
-                UpdateGlobe(_globe);
+                _globe?.RequestTextureUpdates();
                 AddLayersToRenderObjects();
                 Render(eRenderLoopFlags.LayerDirty);
             }

@@ -170,7 +170,7 @@ namespace SylaNor.Maps.World
 
         items.Add(BelviVo.QvxApp.MyLocationManager.GotoCursorCommand.CreateMenuItem());
 
-        PopupMenuCommandEx command = new PopupMenuCommandEx(OnCopyCursorClick) {MenuText = (string) GetResourceString()};
+        PopupMenuCommandEx command = new PopupMenuCommandEx(OnCopyCursorClick) {MenuText = LanraVia.Localization.AppResources.AppBarCopy};
         command.Image = IconFactory.GetToolbarBitmap(GetLocalizedString(30954), 0, 2);
         copyCommand = command;
 
@@ -321,6 +321,9 @@ namespace SylaNor.Maps.World
     }
 
     #endregion
+
+    /// <summary>The instance the two checks below read; nothing sets it.</summary>
+    static WorldGlobeOGL Ktip;
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     internal static bool IsInstanceNull()

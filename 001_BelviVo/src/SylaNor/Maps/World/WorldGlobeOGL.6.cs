@@ -27,7 +27,7 @@ namespace SylaNor.Maps.World
 
       internal void InvokeRefresh()
       {
-        Globe.Rjr(Coordinate, Globe._objectsUnderMouse._found);
+        Globe.ShowMarksContextMenu(Coordinate, Globe._objectsUnderMouse._found);
       }
     }
 
@@ -115,7 +115,7 @@ namespace SylaNor.Maps.World
         {
           contextmenu.Items.Add(new SeparatorMenuItem());
           contextmenu.Items.Add(QvxApp.CommandManager.ShowInMapCommand.CreateMenuItem());
-          if (Owner.Mj4(mx))
+          if (Owner.ContainsMark(mx))
           {
             contextmenu.Items.Add(QvxApp.CommandManager.RemoveFromMapCommand.CreateMenuItem());
           }
@@ -148,7 +148,7 @@ namespace SylaNor.Maps.World
         if (selection.IsSingleMap && Owner.GeoCursor.IsOk)
         {
           contextmenu.Items.Add(new SeparatorMenuItem());
-          Owner.EjF(contextmenu.Items);
+          Owner.AddCursorMenuItems(contextmenu.Items);
         }
         contextmenu.Items.Add(new SeparatorMenuItem());
 

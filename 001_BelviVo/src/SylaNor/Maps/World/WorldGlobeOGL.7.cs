@@ -81,7 +81,7 @@ namespace SylaNor.Maps.World
                         }
                         else if (YSX(eRenderLoopFlags.LayerDirty))
                         {
-                            _globe.uW0();
+                            _globe.RequestTextureUpdates();
                         }
                         else if (YSX(eRenderLoopFlags.RedrawAllTiles))
                         {
@@ -107,7 +107,7 @@ namespace SylaNor.Maps.World
                         else if (YSX(eRenderLoopFlags.ScaleFactorChanged))
                         {
                             tSN();
-                            _globe.uW0();
+                            _globe.RequestTextureUpdates();
                         }
                         else if (YSX(eRenderLoopFlags.UnitsChanged))
                         {
