@@ -43,6 +43,25 @@ namespace LanraVia.Db
         }
 
         /// <summary>
+        /// True when both selections hold the same marks in the same order.
+        /// </summary>
+        public static bool IsSame(this Selection s1, Selection s2)
+        {
+            if (s1 == null || s2 == null) return false;
+            if (ReferenceEquals(s1, s2)) return true;
+            if (s1.Count != s2.Count) return false;
+            for (int i = 0; i < s1.Count; i++)
+                if (!s1[i].IsSame(s2[i])) return false;
+            return true;
+        }
+
+        /// <summary>The text of the mark's UID.</summary>
+        public static string UidString(this IMarkEx m)
+        {
+            return UID.Create(m).ToString();
+        }
+
+        /// <summary>
         /// The mark as a stop of a route: a copy of a waypoint, a route waypoint itself, a new one
         /// at any other point; null for a mark that is no point.
         /// </summary>
@@ -56,6 +75,17 @@ namespace LanraVia.Db
                 return new RouteWaypoint { Name = mark.Name, Coordinate = point.Coordinate };
             return null;
         }
+
+        /// <summary>True for a map that brings POIs (its categories show under it in the project tree).</summary>
+        public static bool IsPoiSource(this IMarkEx markex) => (markex as MapEx)?.PoiSource != null;
+
+        public static bool IsNewMark(this IMark mark) => DbHelper.IsNewMark(mark);
+
+        /// <summary>
+        /// A tour as a tour portal found it: flagged 65536 and with its download link in Source
+        /// until its points are read (OnlinePortal.FullDataDownloaded clears both).
+        /// </summary>
+        public static bool IsTourNeedFullDownload(this IMarkEx markex) => markex?.Mark != null && HelperX.IsFlagSet(markex.Mark.Flags, 65536) && !string.IsNullOrEmpty(markex.Mark.Source);
 
         /// <summary>A waypoint shared with others (flag EnumsConsts.eFlag.Shared).</summary>
         public static bool IsSharedLocation(IMarkEx markex)

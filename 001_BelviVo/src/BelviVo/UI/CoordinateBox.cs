@@ -1,17 +1,19 @@
 using System;
+using Eto.Forms;
 using LanraVia.Geo;
 
 namespace BelviVo.UI
 {
     /// <summary>
-    /// Coordinate text box that reports after each edit whether the text is a valid coordinate.
+    /// Coordinate box that reports after each change whether its text is a valid coordinate.
     /// </summary>
     public class CoordinateBox : LabelCoordinatebox
     {
         public CoordinateBox(string label, Coordinate coordinate, Action<bool> validChanged, int width = 0, int maxWidth = 0)
-            : base(label, Coordinatesystems.ToStringCoo(coordinate), width, maxWidth)
+            : base(label, "", width, maxWidth)
         {
-            OnNewValue += sender => validChanged?.Invoke(Coordinate != null);
+            Coordinate = coordinate;
+            OnNewValue += (TextControl sender) => validChanged(Coordinate != null);
         }
     }
 }
