@@ -90,9 +90,11 @@ namespace Imaging
 
             internal bool IsRecordNotNull(ModuleLicense module) => module != null;
 
-            internal bool HasPendingUpdate(ModuleLicense module) => module.IsActivated();
+            /// <summary>A new article of the account that waits for its activation on this device.</summary>
+            internal bool HasPendingUpdate(ModuleLicense module) => module.IsAwaitingActivation();
 
-            internal bool HasExpired(ModuleLicense module) => module.IsExpired();
+            /// <summary>The same new articles, whose names the activation prompt lists.</summary>
+            internal bool HasExpired(ModuleLicense module) => module.IsAwaitingActivation();
 
             internal string GetModuleName(ModuleLicense module) => module.Name;
 
