@@ -272,16 +272,20 @@ public partial class KmlExporter
     }
 
     /// <summary>
-    /// The style a placemark's style url (#id) names: the style of that id, or the normal style of
-    /// the style map of that id; null when there is none.
+    /// The shared style a placemark's style url names: the style of that id, or for a style map the
+    /// style its "normal" entry names; null when there is none.
     /// </summary>
-    static Style pIN(Uri styleUrl, List<StyleSelector> localStyles, List<StyleSelector> globalStyles)
+    static Style pIN(Uri styleurl, List<StyleSelector> localstyles, List<StyleSelector> globalstyles)
     {
-        if (styleUrl == null) return null;
-        string id = styleUrl.OriginalString.TrimStart('#');
-        if (globalStyles.FirstOrDefault(s => s.Id == id) is StyleMapCollection map)
-            id = map.Where(p => p.Key == "normal").Select(p => p.Value.OriginalString.TrimStart('#')).FirstOrDefault() ?? id;
-        return localStyles.FirstOrDefault(s => s.Id == id) as Style;
+        string id = styleurl?.OriginalString.Substring(styleurl.OriginalString.LastIndexOf('#') + 1);
+        if (id == null) return null;
+        var map = globalstyles.FirstOrDefault(s => s.Id == id) as StyleMapCollection;
+        if (map != null)
+        {
+            var normal = map.FirstOrDefault(p => p.Key == "normal").Value;
+            return normal == null ? null : pIN(normal, localstyles, new List<StyleSelector>());
+        }
+        return localstyles.FirstOrDefault(s => s.Id == id) as Style;
     }
 
     async Task ApplyIconStyleAsync(LanraVia.Db.IMarkStyle markstyle, Style globalstyle, IEnumerable<StyleSelector> localstyles)

@@ -43,6 +43,25 @@ namespace LanraVia.Db
         }
 
         /// <summary>
+        /// True when both selections hold the same marks in the same order.
+        /// </summary>
+        public static bool IsSame(this Selection s1, Selection s2)
+        {
+            if (s1 == null || s2 == null) return false;
+            if (ReferenceEquals(s1, s2)) return true;
+            if (s1.Count != s2.Count) return false;
+            for (int i = 0; i < s1.Count; i++)
+                if (!s1[i].IsSame(s2[i])) return false;
+            return true;
+        }
+
+        /// <summary>The text of the mark's UID.</summary>
+        public static string UidString(this IMarkEx m)
+        {
+            return UID.Create(m).ToString();
+        }
+
+        /// <summary>
         /// The mark as a stop of a route: a copy of a waypoint, a route waypoint itself, a new one
         /// at any other point; null for a mark that is no point.
         /// </summary>
@@ -56,6 +75,17 @@ namespace LanraVia.Db
                 return new RouteWaypoint { Name = mark.Name, Coordinate = point.Coordinate };
             return null;
         }
+
+        /// <summary>True for a map that brings POIs (its categories show under it in the project tree).</summary>
+        public static bool IsPoiSource(this IMarkEx markex) => (markex as MapEx)?.PoiSource != null;
+
+        public static bool IsNewMark(this IMark mark) => DbHelper.IsNewMark(mark);
+
+        /// <summary>
+        /// A tour as a tour portal found it: flagged 65536 and with its download link in Source
+        /// until its points are read (OnlinePortal.FullDataDownloaded clears both).
+        /// </summary>
+        public static bool IsTourNeedFullDownload(this IMarkEx markex) => markex?.Mark != null && HelperX.IsFlagSet(markex.Mark.Flags, 65536) && !string.IsNullOrEmpty(markex.Mark.Source);
 
         /// <summary>A waypoint shared with others (flag EnumsConsts.eFlag.Shared).</summary>
         public static bool IsSharedLocation(IMarkEx markex)
@@ -125,6 +155,33 @@ namespace LanraVia.Db
 
         /// <summary>True for a mark that lies in the deleted records of its table.</summary>
         public static bool IsFromDeletedTable(this IMarkEx markex) => markex?.Mark?.Deleted ?? false;
+
+        /// <summary>True for a mark whose data may be changed (its data is not read-only).</summary>
+        public static bool IsEditable(this IMarkEx markex) => markex != null && !markex.IsReadOnly;
+
+        /// <summary>The track or route a point belongs to; null for a mark that is no point.</summary>
+        public static IMarkEx Parent(this IMarkEx markex) => (markex as IMarkPointEx)?.Parent;
+
+        /// <summary>The first point of a track or route as a point of it; a waypoint is its own point; null without points.</summary>
+        public static IMarkEx FirstPoint(this IMarkEx markex) => PointAt(markex, true);
+
+        /// <summary>The last point of a track or route as a point of it; a waypoint is its own point; null without points.</summary>
+        public static IMarkEx LastPoint(this IMarkEx markex) => PointAt(markex, false);
+
+        static IMarkEx PointAt(IMarkEx markex, bool first)
+        {
+            if (markex is TrackEx track)
+            {
+                var count = track.CountPoints();
+                return count == 0 ? null : new TrackpointEx(track.Track.GetPoint(first ? 0 : count - 1) as Trackpoint, track);
+            }
+            if (markex is RouteEx route)
+            {
+                var count = route.RWPs.Count;
+                return count == 0 ? null : new RouteWaypointEx(route.RWPs[first ? 0 : count - 1], route);
+            }
+            return markex is WaypointEx ? markex : null;
+        }
 
         /// <summary>Copies colors, sizes, symbol, style flags and extra style to another style.</summary>
         public static void CopyStyleToStyle(this IMarkStyle source, IMarkStyle dest)

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Threading.Tasks;
 using LanraVia.Geo;
 using LanraVia.Maps;
@@ -20,6 +21,12 @@ namespace LanraVia.Db
             ID = DbExtensions.NewRandomID;
         }
 
+        /// <summary>A selection of the file at this path.</summary>
+        public static Selection Create(string path, IDbOperations dboperations)
+        {
+            return new Selection(new FileEx(new FileItem { Source = path, Name = Path.GetFileName(path) }, null, dboperations));
+        }
+
         /// <summary>The folder that holds the file; null when the path has none.</summary>
         public FolderEx ParentFolder => new FolderEx(new FolderItem { Source = Mark?.Source }, _dboperations).ParentFolder;
 
@@ -38,6 +45,8 @@ namespace LanraVia.Db
         public IMarkEx Clone => new FileEx(Mark?.Clone as FileItem, Viewmodel, _dboperations);
         public Coordinate Startpoint => null;
         public MouseHit MouseHit { get; set; }
+        /// <summary>The size of the file in bytes, as its listing gives it.</summary>
+        public long Size { get; set; }
 
         public void SetVectorStart(Coordinate coo)
         {

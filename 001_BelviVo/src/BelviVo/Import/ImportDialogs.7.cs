@@ -24,7 +24,7 @@ namespace BelviVo.Import
     public async static Task DoMigration()
     {
       var dest = DefaultDest;
-      await ImportWithRefreshAsync(dest, RefreshAction);
+      await DownloadAndImportFile(null, dest, RefreshAction);
     }
 
     public async static Task ImportFromFolder()
