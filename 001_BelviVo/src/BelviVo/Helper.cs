@@ -411,17 +411,6 @@ namespace BelviVo
             );
         }
 
-        /// <summary>The localized text stored under key, or the key itself where none is stored.</summary>
-        public static string LngTry(string key) => AppResources.ResourceManager.GetString(key) ?? key;
-
-        /// <summary>The localized texts named by key.</summary>
-        public static readonly LanguageTexts LanguageManager = new LanguageTexts();
-
-        public class LanguageTexts
-        {
-            public string GL2Msg => LngTry("GL2Msg");
-        }
-
         public static void ShowMessage(object message, MessageBoxType type = MessageBoxType.Information)
         {
             // A null or empty message shows nothing.

@@ -302,14 +302,6 @@ public partial class DetailsControl : Panel
         set { _ = SelectTabAsync(value, null); }
     }
 
-    /// <summary>Saves pending edits and leaves the panel empty.</summary>
-    public async System.Threading.Tasks.Task InitializeAsync()
-    {
-        await SaveSelectionChangesP();
-        _lazyTabControl.Pages.Clear();
-        _selection = null;
-    }
-
     public System.Threading.Tasks.Task UpdateAfterUnitsChange()
     {
         if (_selection != null)
