@@ -12,6 +12,8 @@ namespace LanraVia
         public static string ToStringDuration(this double seconds, bool shortform = false) => Geo.Units.ToStringDuration(seconds, shortform);
         public static string ToStringCourse(this double course) => Geo.Units.ToStringCourse(course);
         public static bool IsDirectory(this string path) => Files.HelperFiles.IsDirectory(path);
+        public static string ToStringAlt(this double meters, bool nounit = false, bool sign = false) => Geo.Units.ToStringAlt(meters, nounit, sign);
+        public static string ToStringSpeed(this double kmh, bool nounit = false, bool exact = false) => Geo.Units.ToStringSpeed(kmh, nounit, exact);
 
         /// <summary>
         /// The records of the selected marks as JSON: their settable properties, so that computed

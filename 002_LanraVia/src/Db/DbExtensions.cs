@@ -8,6 +8,15 @@ namespace LanraVia.Db
     /// <summary>Ids and comparisons of marks.</summary>
     public static class DbExtensions
     {
+        extension(IMarkEx markex)
+        {
+            /// <summary>The name of the table the mark stands in.</summary>
+            public string MarkTable => DbHelper.GetParent(markex)?.Mark?.Name;
+
+            /// <summary>The mark itself, as a selection names its first one.</summary>
+            public IMark MarkFirstItem => markex.Mark;
+        }
+
         /// <summary>The stored connection of a tree item: its own mark, or the connection whose root folder it is.</summary>
         public static Connection Connection(this IMarkEx markex) => markex?.Mark as Connection ?? (markex?.Mark as FolderItem)?.Connection;
 
@@ -82,6 +91,17 @@ namespace LanraVia.Db
             return null;
         }
 
+        /// <summary>True for a map that brings POIs (its categories show under it in the project tree).</summary>
+        public static bool IsPoiSource(this IMarkEx markex) => (markex as MapEx)?.PoiSource != null;
+
+        public static bool IsNewMark(this IMark mark) => DbHelper.IsNewMark(mark);
+
+        /// <summary>
+        /// A tour as a tour portal found it: flagged 65536 and with its download link in Source
+        /// until its points are read (OnlinePortal.FullDataDownloaded clears both).
+        /// </summary>
+        public static bool IsTourNeedFullDownload(this IMarkEx markex) => markex?.Mark != null && HelperX.IsFlagSet(markex.Mark.Flags, 65536) && !string.IsNullOrEmpty(markex.Mark.Source);
+
         /// <summary>A waypoint shared with others (flag EnumsConsts.eFlag.Shared).</summary>
         public static bool IsSharedLocation(IMarkEx markex)
         {
@@ -150,6 +170,33 @@ namespace LanraVia.Db
 
         /// <summary>True for a mark that lies in the deleted records of its table.</summary>
         public static bool IsFromDeletedTable(this IMarkEx markex) => markex?.Mark?.Deleted ?? false;
+
+        /// <summary>True for a mark whose data may be changed (its data is not read-only).</summary>
+        public static bool IsEditable(this IMarkEx markex) => markex != null && !markex.IsReadOnly;
+
+        /// <summary>The track or route a point belongs to; null for a mark that is no point.</summary>
+        public static IMarkEx Parent(this IMarkEx markex) => (markex as IMarkPointEx)?.Parent;
+
+        /// <summary>The first point of a track or route as a point of it; a waypoint is its own point; null without points.</summary>
+        public static IMarkEx FirstPoint(this IMarkEx markex) => PointAt(markex, true);
+
+        /// <summary>The last point of a track or route as a point of it; a waypoint is its own point; null without points.</summary>
+        public static IMarkEx LastPoint(this IMarkEx markex) => PointAt(markex, false);
+
+        static IMarkEx PointAt(IMarkEx markex, bool first)
+        {
+            if (markex is TrackEx track)
+            {
+                var count = track.CountPoints();
+                return count == 0 ? null : new TrackpointEx(track.Track.GetPoint(first ? 0 : count - 1) as Trackpoint, track);
+            }
+            if (markex is RouteEx route)
+            {
+                var count = route.RWPs.Count;
+                return count == 0 ? null : new RouteWaypointEx(route.RWPs[first ? 0 : count - 1], route);
+            }
+            return markex is WaypointEx ? markex : null;
+        }
 
         /// <summary>Copies colors, sizes, symbol, style flags and extra style to another style.</summary>
         public static void CopyStyleToStyle(this IMarkStyle source, IMarkStyle dest)

@@ -27,12 +27,6 @@ namespace LanraVia.Db
             return new Selection(new FileEx(new FileItem { Source = path, Name = Path.GetFileName(path) }, null, dboperations));
         }
 
-        /// <summary>Sets or clears the read-only attribute of the file.</summary>
-        public void SetReadonly(bool readOnly)
-        {
-            new FileInfo(Mark.Source).IsReadOnly = readOnly;
-        }
-
         /// <summary>The folder that holds the file; null when the path has none.</summary>
         public FolderEx ParentFolder => new FolderEx(new FolderItem { Source = Mark?.Source }, _dboperations).ParentFolder;
 
@@ -51,6 +45,8 @@ namespace LanraVia.Db
         public IMarkEx Clone => new FileEx(Mark?.Clone as FileItem, Viewmodel, _dboperations);
         public Coordinate Startpoint => null;
         public MouseHit MouseHit { get; set; }
+        /// <summary>The size of the file in bytes, as its listing gives it.</summary>
+        public long Size { get; set; }
 
         public void SetVectorStart(Coordinate coo)
         {
@@ -72,6 +68,9 @@ namespace LanraVia.Db
             System.IO.File.WriteAllBytes(dest, System.IO.File.ReadAllBytes(Mark.Source));
             return dest;
         }
+
+        /// <summary>Sets or clears the read-only state of the database file.</summary>
+        public void SetReadonly(bool readOnly) => _dboperations?.SetReadonly(Mark?.Source, readOnly);
 
         public override string ToString() => Mark?.Name;
 

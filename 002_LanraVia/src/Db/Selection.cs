@@ -92,6 +92,42 @@ namespace LanraVia.Db
             }
         }
 
+        public bool IsSingleTrack => IsSingle && IsTracks;
+        public bool IsSingleWp => IsSingle && IsWaypoints;
+        public bool IsProjects => IsAll(EnumsConsts.eDatatypes.Project);
+        public bool IsSingleProject => IsSingle && IsProjects;
+        /// <summary>True when any mark is a track, route or waypoint (what the map highlights).</summary>
+        public bool HasTracksOrRoutesOrWps => this.Any(m => m.Datatype == EnumsConsts.eDatatypes.Track || m.Datatype == EnumsConsts.eDatatypes.Route || m.Datatype == EnumsConsts.eDatatypes.Waypoint);
+        /// <summary>A new selection of the same marks, made by the same control.</summary>
+        public Selection Clone => new Selection(this) { Creator = Creator };
+        /// <summary>The start of the first mark; null for an empty selection.</summary>
+        public Geo.Coordinate Startpoint => MarkExFirstItem?.Startpoint;
+        /// <summary>The file names of the marks (files in folders, on devices, in clouds).</summary>
+        public string[] Filenames => this.Select(m => m.Mark?.Name).ToArray();
+        /// <summary>True when a tour a portal found is among the marks and still lacks its points.</summary>
+        public bool IsToursNeedFullDownload => this.Any(m => m.IsTourNeedFullDownload());
+        /// <summary>The category the first mark is, where marks put into this selection go; null when it is none.</summary>
+        public Categorie DestCategorie => MarkFirstItem as Categorie;
+        /// <summary>
+        /// Gives the points of the selection that have no position yet the given one; true when any
+        /// got it.
+        /// </summary>
+        public bool ApplyCoordinateIfEmpty(Geo.Coordinate coo)
+        {
+            bool applied = false;
+            foreach (var point in this.Select(m => m.Mark).OfType<IMarkPoint>())
+                if (!Geo.Coordinate.IsCoordinateOk(point.Coordinate))
+                {
+                    point.Coordinate = coo;
+                    applied = true;
+                }
+            return applied;
+        }
+
+        /// <summary>The marks written by Extensions.ToJson, each with a wrapper of its kind.</summary>
+        public static Selection FromJson(string json) => new Selection(Newtonsoft.Json.JsonConvert.DeserializeObject<List<IMark>>(json,
+            new Newtonsoft.Json.JsonSerializerSettings { TypeNameHandling = Newtonsoft.Json.TypeNameHandling.Auto }).Select(m => DbHelper.NewMarkEx(m)));
+
         /// <summary>A single waypoint, route or track, which the navigation can lead to.</summary>
         public bool CanNavigate => IsSingle && (Datatype == EnumsConsts.eDatatypes.Waypoint || Datatype == EnumsConsts.eDatatypes.Route || Datatype == EnumsConsts.eDatatypes.Track);
 
@@ -103,15 +139,6 @@ namespace LanraVia.Db
 
         /// <summary>Set when the user unlocked a read-only database for this selection.</summary>
         public bool ForceWritable { get; set; }
-
-        /// <summary>Set for the marks of a tour that the planner works on.</summary>
-        public bool IsTourPlanning { get; set; }
-
-        /// <summary>Set for the route that the navigation follows.</summary>
-        public bool IsActiveNavi { get; set; }
-
-        /// <summary>Waypoints that are shared locations.</summary>
-        public bool IsSharedLocation => IsWaypoints && this.All(m => (m.Mark as Waypoint)?.IsSharedLocation == true);
 
         /// <summary>Set once the marks were sent to a device or server.</summary>
         public bool SentOk { get; set; }
@@ -131,24 +158,19 @@ namespace LanraVia.Db
         /// <summary>True when every mark has the flag set.</summary>
         public bool HasFlag(int flag) => Count > 0 && this.All(m => m.Mark != null && (m.Mark.Flags & flag) != 0);
 
-        /// <summary>The marks are read again from their databases; unsaved changes are dropped.</summary>
-        public void Reload()
-        {
-            for (int i = 0; i < Count; i++)
-            {
-                var markex = this[i];
-                if (markex?.Viewmodel == null || markex.Mark == null || markex.Mark.Id == 0)
-                    continue;
-                var mark = markex.Viewmodel.GetMark(markex.Mark.Id, markex.Mark.GetType());
-                if (mark != null)
-                    markex.Mark = mark;
-            }
-        }
-
         public static bool IsNullOrEmpty(Selection selection) => selection == null || selection.Count == 0;
 
         /// <summary>The UIDs of the marks, for the debug output.</summary>
         public string GetFullID() => string.Join(";", this.Select(m => UID.Create(m).ToString()));
+
+        /// <summary>True when every mark is a calibration point of a map.</summary>
+        public bool IsCalpoint => Count > 0 && this.All(m => m is CalpointEx);
+
+        /// <summary>True when every mark is a point of a track or of a route.</summary>
+        public bool IsTrackpointOrRouteWp => Count > 0 && this.All(m => m.Datatype == EnumsConsts.eDatatypes.Trackpoint || m.Datatype == EnumsConsts.eDatatypes.RouteWP);
+
+        /// <summary>True when the marks may be deleted: all writable, none of the map's own marks.</summary>
+        public bool CanDelete => IsWritable && !IsInternalLayer;
 
         /// <summary>The kind of records of the category that the selection holds first.</summary>
         public EnumsConsts.eDatatypes CategorieDatatype => (MarkFirstItem as Categorie)?.Datatype ?? EnumsConsts.eDatatypes.None;
@@ -264,5 +286,34 @@ namespace LanraVia.Db
                 return MarkFirstItem != null && (Datatype & basic) != 0;
             }
         }
+
+        /// <summary>True when the first mark is being planned by a tour planner.</summary>
+        public bool IsTourPlanning => (MarkExFirstItem as IMarkWithPointsEx)?.TourPlanner != null || (MarkExFirstItem as WaypointEx)?.TourPlanner != null;
+
+        /// <summary>True for a single route kept in the basic database's table of the active route.</summary>
+        public bool IsActiveNavi => IsSingleRoute && DbHelper.GetParent(MarkExFirstItem)?.Mark?.Name == "ActiveRoute";
+
+        public bool IsSharedLocation => Count > 0 && this.All(DbExtensions.IsSharedLocation);
+
+        public bool CanHaveLinks => IsBasicDatabaseMark;
+
+        /// <summary>True when any of the detail flags 16, 32 or 64 is set on every mark.</summary>
+        public bool HasAnyDetailsFlag() => HasFlag(16 | 32 | 64);
+
+        /// <summary>Reads every mark again from its database, dropping unsaved edits.</summary>
+        public void Reload()
+        {
+            foreach (var m in this)
+                DbHelper.ReadMarkFromDb(m);
+        }
+
+        /// <summary>True when other holds the same marks in the same order.</summary>
+        public bool IsSame(Selection other) => other != null && Count == other.Count && this.Zip(other).All(p => DbExtensions.IsSame(p.First, p.Second));
+
+        /// <summary>The selection whose details are shown; project items are shown as they stand in the project.</summary>
+        public Selection ToOriginalIfProject() => this;
+
+        /// <summary>The marks not stored yet (Id 0).</summary>
+        public List<IMark> NewMarks => this.Select(m => m.Mark).Where(m => m != null && m.Id == 0).ToList();
     }
 }

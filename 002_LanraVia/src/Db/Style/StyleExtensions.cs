@@ -1,3 +1,4 @@
+using System;
 using LanraVia.Qmv;
 
 // ReSharper disable once CheckNamespace
@@ -8,8 +9,14 @@ namespace LanraVia.Db.Style
     /// </summary>
     public static class StyleExtensions
     {
+        /// <summary>Pixels of a symbol of size 100 (see StyleSizeToSymbolPixel).</summary>
+        public const float SYMBOL100 = 16f;
+
         /// <summary>Width of a line: size 100 draws one pixel wide, as the render themes do.</summary>
         public static float StyleSizeToLinePixel(this int size) => size / 100f;
+
+        /// <summary>The size of a line of the given pixel width: one pixel is size 100.</summary>
+        public static int LinePixelToStyleSize(this float pixel) => (int)Math.Round(pixel * 100f);
 
         /// <summary>Size of a symbol: size 100 draws 16 pixels, the size of the style icons.</summary>
         public static float StyleSizeToSymbolPixel(this int size) => size * 16 / 100f;
@@ -65,6 +72,16 @@ namespace LanraVia.Db.Style
 
         /// <summary>The name label along a mark's line.</summary>
         public static SingleStyle ToLineLabelStyle(this IMark mark, float scale) => mark.ToLabelStyleExtra(0, scale);
+
+        /// <summary>
+        /// The style of the icon of a mark: the given image (a picture of its style) at its symbol
+        /// size times scale, in the given draw order.
+        /// </summary>
+        public static SingleStyle ToIconStyle(this IMark mark, int draworder, object image, float scale)
+        {
+            var style = mark as IMarkStyle;
+            return new SingleStyle { Flagstyle = 3, Draworder = draworder, ImageData = image, Color = style?.Color1 ?? 0, Size = (style?.Size1 ?? 100).StyleSizeToSymbolPixel() * scale };
+        }
 
         /// <summary>
         /// Gives a style the default of its kind: always when force, else only when it is not set

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading.Tasks;
 using Eto;
 using Eto.Forms;
 using Eto.Drawing;
@@ -181,12 +180,12 @@ public partial class DetailsControl : Panel
     {
         if (_selection.Datatype == LanraVia.Db.EnumsConsts.eDatatypes.Map)
         {
-            _lazyTabControl.SetPageVisibility(typeof(MapCacheControl), IsSelectionSingleMap(_selection) && IsMapTabAvailable(GetSelectionMarkFirstItem(_selection) as LanraVia.Db.MapItem));
-            LoadLazyTabPageOfType(_lazyTabControl, typeof(CalibrationPage), _selection.IsSingleMap && !IsCalibrationNotNeeded((GetSelectionMarkFirstItem(_selection) as LanraVia.Db.MapItem).Calibration) && !(GetSelectionMarkFirstItem(_selection) as LanraVia.Db.MapItem).Qv7CantUse);
+            _lazyTabControl.SetPageVisibility(GetTypeFromRuntimeHandle(ResolveTypeHandleByToken(33555829)), IsSelectionSingleMap(_selection) && IsMapTabAvailable(GetSelectionMarkFirstItem(_selection) as LanraVia.Db.MapItem));
+            LoadLazyTabPageOfType(_lazyTabControl, Type.GetTypeFromHandle(ResolveTypeHandleByToken(33555812)), _selection.IsSingleMap && !IsCalibrationNotNeeded((GetSelectionMarkFirstItem(_selection) as LanraVia.Db.MapItem).Calibration) && !(GetSelectionMarkFirstItem(_selection) as LanraVia.Db.MapItem).Qv7CantUse);
         }
         else if (_selection.Datatype == LanraVia.Db.EnumsConsts.eDatatypes.Waypoint)
         {
-            _lazyTabControl.SetPageVisibility(typeof(SharedLocationControl), _selection.IsSharedLocation);
+            _lazyTabControl.SetPageVisibility(GetTypeFromRuntimeHandle(ResolveTypeHandleByToken(33555806)), _selection.IsSharedLocation);
         }
         SetControlEnabled(_txtName, !_selection.IsStandardDb && !IsSelectionFolders(_selection) && (_selection.IsWritable || IsSelectionBasicDatabaseMarkNew(_selection)));
         ((Control) _txtName).Visible = _selection.Datatype != LanraVia.Db.EnumsConsts.eDatatypes.Group;
@@ -221,372 +220,134 @@ public partial class DetailsControl : Panel
         return ((Selection) selection).Datatype;
     }
 
-    /// <summary>
-    /// Sets the edit state: a and b as UpdateFromSelection takes them.
-    /// </summary>
-    internal Task zGE(bool a, bool b = true)
+    internal static bool IsSelectionWritable(object selection) => ((Selection) selection).IsWritable;
+    internal static bool IsSelectionNewMark(object selection) => ((Selection) selection).IsNewMark;
+    internal static bool IsSelectionTourPlanning(object selection) => ((Selection) selection).IsTourPlanning;
+    internal static bool IsSelectionEmpty(object selection) => ((Selection) selection).IsEmpty;
+    internal static bool IsSelectionFolders(object selection) => ((Selection) selection).IsFolders;
+    internal static bool IsSelectionSingleMap(object selection) => ((Selection) selection).IsSingleMap;
+    internal static bool IsSelectionBasicDatabaseMarkNew(object selection) => ((Selection) selection).IsBasicDatabaseMarkNew;
+    internal static bool IsSelectionTrackpointOrRouteWp(object selection) => ((Selection) selection).Datatype is LanraVia.Db.EnumsConsts.eDatatypes.Trackpoint or LanraVia.Db.EnumsConsts.eDatatypes.RouteWP;
+    internal static bool IsSelectionParentOf(object selection, object child) => ((Selection) selection).Intersects(((Selection) child).Parent);
+    internal static bool IsSelectionIntersecting(object selection, object other) => ((Selection) selection).Intersects((Selection) other);
+    internal static object GetSelectionMarkFirstItem(object selection) => ((Selection) selection).MarkFirstItem;
+    internal static object GetCommandManager() => QvxApp.CommandManager;
+    internal static object GetMapsManager() => QvxApp.MapsManager;
+    internal static object GetApplicationInstance() => Application.Instance;
+    internal static object GetRegistryObject(int id) => Imaging.StringResources.GetString(id);
+    internal static object GetCloseButtonText() => LanraVia.Localization.AppResources.CloseButton;
+    internal static object GetShowInDbText() => LanraVia.Localization.AppResources.TextShowInDb;
+    internal static string ConcatFourStrings(object a, object b, object c, object d) => string.Concat(a, b, c, d);
+    internal static string GetDatabaseNameForMark(object markex, bool addnewifnew) => LanraVia.Db.DbHelper.GetDatabaseName((LanraVia.Db.IMarkEx) markex, addnewifnew);
+    internal static void UpdateCommandsAfterChange(object commands, object selection, object control, WhatsChanging changing) => _ = ((CommandManager) commands).UpdateAfterChange((Selection) selection, (Control) control, changing);
+    internal static void ApplySelectionCreator(object commands, object selection, object control, LanraVia.Db.SelectionCreator creator) => ((CommandManager) commands).ApplySelectionState((Selection) selection, (Control) control, creator);
+    internal static void SetTimerInterval(object timer, double seconds) => ((UITimer) timer).Interval = seconds;
+    internal static void StartTimer(object timer) => ((UITimer) timer).Start();
+    internal static void SetListControlIndex(object list, int index) => ((ListControl) list).SelectRow4(index);
+    internal static void UnloadLazyTabPage(object page) => ((LazyTabPage) page).LazyUnLoad();
+    internal static object GetSelectedPage(object tabControl) => ((TabControl) tabControl).SelectedPage;
+    internal static bool CheckAfterMouseDownSelection(object page) => ((LazyTabPage) page).CheckSelectionAfterMouseDown();
+    internal static void InvokeTabSelected(object page) => ((LazyTabPage) page).TabSelected();
+    internal static void SetCommandMenuText(object command, object text) => ((Command) command).MenuText = (string) text;
+    internal static void SetCommandImage(object command, object image) => ((Command) command).Image = (Eto.Drawing.Image) image;
+    internal static void SetStatusButtonAllowedInitially(object button, Imaging.LicenseFeature feature) => ((StatusButtonEx) button).AllowedInitially = feature;
+    internal static void SetControlEnabled(object control, bool enabled) => ((Control) control).Enabled = enabled;
+    internal static Type GetTypeFromRuntimeHandle(RuntimeTypeHandle handle) => Type.GetTypeFromHandle(handle);
+    internal static bool IsMapTabAvailable(object map) => ((LanraVia.Db.MapItem) map)?.IsVectormap == true;
+    internal static bool IsCalibrationNotNeeded(object calibration) => ((LanraVia.Maps.Projection.CalibrationInfo) calibration)?.DontNeedThis != false;
+    internal static void LoadLazyTabPageOfType(object tabControl, Type type, bool visible)
     {
-        UpdateFromSelection(a, b);
-        return Task.CompletedTask;
+        ((LazyTabControl) tabControl).SetPageVisibility(type, visible);
+        if (visible)
+            ((LazyTabControl) tabControl).FindPageOfType(type)?.LazyLoad();
     }
 
-    /// <summary>What the edits of the pages change, with the name and rating written to the marks.</summary>
-    private void GetWhatsChanging(out WhatsChanging whatsChanging)
+    /// <summary>The tab pages the hidden type tokens of this class stand for.</summary>
+    internal static RuntimeTypeHandle ResolveTypeHandleByToken(int token) => token switch
     {
-        SaveChanges2(out whatsChanging);
-    }
+        33555829 => typeof(VectorMapStyleControl).TypeHandle,
+        33555812 => typeof(CalibrationPage).TypeHandle,
+        _ => typeof(SharedLocationControl).TypeHandle,
+    };
 
-    private void eGp(out WhatsChanging whatsChanging)
-    {
-        SaveChanges2(out whatsChanging);
-    }
+    internal static void RemoveMapSelection(object map, object selection) => _ = ((LanraVia.Maps.IMapControlQvm3) map).RemoveSelection((Selection) selection);
+    internal static void SetLabelText(object label, object text) => ((LabelTextbox) label).Text = (string) text;
+    internal static object GetLabelText(object label) => ((LabelTextbox) label).Text;
+    internal static bool HasLabelValue(object label) => ((LabelTextbox) label).HasValue;
+    internal static bool HasRatingValue(object rating) => ((RatingControl) rating).HasValue;
+    internal static void SetMarkName(object mark, object name) => ((LanraVia.Db.IMark) mark).Name = (string) name;
+    internal static void SetMarkRating(object mark, int rating) => ((LanraVia.Db.IMark) mark).Rating = rating;
+    internal static object DoMarkRename(object rename, object name, object markex) => ((LanraVia.Db.RenameX) rename).DoRename((string) name, (LanraVia.Db.IMarkEx) markex);
+    internal static void SubscribeLabelEscPressed(object label, LabelTextbox.EnterPressedDelegate handler) => ((LabelTextbox) label).OnEscPressed += handler;
 
-    private void LazyUnLoad(bool a, bool b)
-    {
-        LazyLoadAllTabs();
-    }
-
-    private void SetDirty(bool dirty)
-    {
-        MarkDirty(dirty);
-    }
-
-    private Task RefreshDetailsAsync()
-    {
-        InvokeRefreshDetails();
-        return Task.CompletedTask;
-    }
-
-    /// <summary>Saves the edits, as the Save button does.</summary>
-    private async Task VGH()
-    {
-        await SaveChangesP();
-    }
-
-    /// <summary>The pages show the marks again, as they were read.</summary>
-    private void DGb()
-    {
-        InvokeRefreshDetails();
-    }
-
-    /// <summary>The edits are saved, or dropped, before another selection is shown.</summary>
-    private async Task CheckDirtySave(Func<Task> showaction)
+    /// <summary>Runs action once unsaved edits are dealt with; nothing runs when the user cancels.</summary>
+    private async System.Threading.Tasks.Task CheckDirtySave(Func<System.Threading.Tasks.Task> action)
     {
         if (await CheckDirtySavedCancel())
-            await showaction();
+            await action();
     }
 
-    /// <summary>The pages of the selection's kind.</summary>
-    private void InitTabs(LazyTabControl tabcontrol)
+    /// <summary>Builds the pages for the kind of the selection just set.</summary>
+    private void InitTabs(LazyTabControl tabs)
     {
-        tabcontrol.SelectedIndexChanged -= OnTabSelectionChanged;
-        tabcontrol.Pages.Clear();
-        var datatype = _selection.Datatype;
-        if (datatype != LanraVia.Db.EnumsConsts.eDatatypes.GpsDevice)
-            tabcontrol.Pages.Add(new InfoControl(this));
-        if (datatype == LanraVia.Db.EnumsConsts.eDatatypes.GpsDevice)
-            tabcontrol.Pages.Add(new GpsOnlineControl(this));
-        if (datatype == LanraVia.Db.EnumsConsts.eDatatypes.Waypoint || datatype == LanraVia.Db.EnumsConsts.eDatatypes.Route || datatype == LanraVia.Db.EnumsConsts.eDatatypes.Track)
-        {
-            tabcontrol.Pages.Add(new LinksControl(this));
-            tabcontrol.Pages.Add(new StyleControl(this));
-        }
-        if (datatype == LanraVia.Db.EnumsConsts.eDatatypes.Track)
-        {
-            tabcontrol.Pages.Add(new XYControl(this));
-            tabcontrol.Pages.Add(new TrackDetailsControl(this));
-            tabcontrol.Pages.Add(new TrackpointsControl(this));
-        }
-        else if (datatype == LanraVia.Db.EnumsConsts.eDatatypes.Route)
-        {
-            tabcontrol.Pages.Add(new XYControl(this));
-            tabcontrol.Pages.Add(new RouteControl(this));
-            tabcontrol.Pages.Add(new RoadbookControl(this));
-        }
-        else if (datatype == LanraVia.Db.EnumsConsts.eDatatypes.Map)
-        {
-            tabcontrol.Pages.Add(new MapInfoPage(this));
-            tabcontrol.Pages.Add(new CalibrationPage(this));
-            tabcontrol.Pages.Add(new VectorMapStyleControl(this));
-            tabcontrol.Pages.Add(new MapCacheControl(this));
-            tabcontrol.Pages.Add(new MapLegend(this));
-        }
-        else if (datatype == LanraVia.Db.EnumsConsts.eDatatypes.Waypoint)
-            tabcontrol.Pages.Add(new SharedLocationControl(this));
-        else if (datatype == LanraVia.Db.EnumsConsts.eDatatypes.Drawing)
-            tabcontrol.Pages.Add(new DrawingDetailsControl(this));
-        else if (datatype == LanraVia.Db.EnumsConsts.eDatatypes.Photo)
-        {
-            tabcontrol.Pages.Add(new PhotoMetaControl(this));
-            tabcontrol.Pages.Add(new PhotoDetailsControl(this));
-        }
-        RefreshDetailsView();
-        UpdateToolbarState();
+        var selection = _selection;
+        _selection = null;
+        tabs.Pages.Clear();
+        _ = SelectTabAsync(selection, null);
     }
 
-    /// <summary>A details control of a selection, outside the explorer.</summary>
-    public DetailsControl(Selection selection) : this(null, null, null)
+    /// <summary>The records the explorer selected; the pages follow them.</summary>
+    public Selection SelectedRecords
     {
-        _selection = selection;
+        set { _ = SelectTabAsync(value, null); }
     }
 
-    /// <summary>The pages show the values in the new units.</summary>
-    public Task UpdateAfterUnitsChange()
+    public System.Threading.Tasks.Task UpdateAfterUnitsChange()
     {
         if (_selection != null)
             InvokeRefreshDetails();
-        return Task.CompletedTask;
+        return System.Threading.Tasks.Task.CompletedTask;
     }
 
-    private static void InvokeTabSelected(LazyTabPage tab)
+    private System.Threading.Tasks.Task RefreshDetailsAsync()
     {
-        tab.TabSelected();
+        InvokeRefreshDetails();
+        return System.Threading.Tasks.Task.CompletedTask;
     }
 
-    private static object GetApplicationInstance()
+    private ITourPlanner TourPlanner => (_selection?.MarkExFirstItem as IMarkWithPointsEx)?.TourPlanner ?? (_selection?.MarkExFirstItem as WaypointEx)?.TourPlanner;
+
+    private void OnTimerTickAsync(object sender, EventArgs e) => Save();
+
+    private void OnNameEditedAsync(TextControl sender) => UpdateFromSelection(true, true);
+
+    private async void OnSaveRequestedAsync(object sender, EventArgs e) => await SaveChangesP();
+
+    /// <summary>Shows the selection in the explorer.</summary>
+    private void OnDeleteRequestedAsync(object sender, EventArgs e)
     {
-        return Application.Instance;
+        ApplySelectionCreator(GetCommandManager(), _selection, this, LanraVia.Db.SelectionCreator.Properties);
+        QvxApp.CommandManager.ShowInXplorerCommand.Execute();
     }
 
-    private static object GetSelectedPage(object tabcontrol)
-    {
-        return ((TabControl) tabcontrol).SelectedPage;
-    }
+    /// <summary>Lets the user pick the table a new mark goes into.</summary>
+    private async void OnRefreshRequestedAsync(object sender, EventArgs e) => await SelectTable.ShowSelectAsync(_selection);
 
-    private static bool CheckAfterMouseDownSelection(LazyTabPage page)
-    {
-        return page.CheckSelectionAfterMouseDown();
-    }
+    /// <summary>Closes the tour plan.</summary>
+    private async void OnSelectionChangedAsync(object sender, EventArgs e) => await (TourPlanner?.SetActive(false) ?? System.Threading.Tasks.Task.CompletedTask);
 
-    private static void UnloadLazyTabPage(LazyTabPage page)
-    {
-        page.LazyUnLoad();
-    }
+    /// <summary>Starts a new tour plan.</summary>
+    private async void OnNewCommandExecuted(object sender, EventArgs e) => await (TourPlanner?.SetActive(true) ?? System.Threading.Tasks.Task.CompletedTask);
 
-    private static void LoadLazyTabPageOfType(LazyTabControl tabcontrol, Type type, bool visible)
-    {
-        tabcontrol.SetPageVisibility(type, visible);
-    }
-
-    private static object GetCommandManager()
-    {
-        return QvxApp.CommandManager;
-    }
-
-    private static void ApplySelectionCreator(object commandmanager, Selection selection, Control control, LanraVia.Db.SelectionCreator creator)
-    {
-        ((CommandManager) commandmanager).ApplySelectionState(selection, control, creator);
-    }
-
-    private static async void UpdateCommandsAfterChange(object commandmanager, Selection selection, Control control, WhatsChanging changing)
-    {
-        await ((CommandManager) commandmanager).UpdateAfterChange(selection, control, changing);
-    }
-
-    private static bool IsSelectionWritable(Selection selection) => selection.IsWritable;
-    private static bool IsSelectionNewMark(Selection selection) => selection.IsNewMark;
-    private static bool IsSelectionBasicDatabaseMarkNew(Selection selection) => selection.IsBasicDatabaseMarkNew;
-    private static bool IsSelectionTourPlanning(Selection selection) => selection.IsTourPlanning;
-    private static bool IsSelectionSingleMap(Selection selection) => selection.IsSingleMap;
-    private static bool IsSelectionFolders(Selection selection) => selection.IsFolders;
-    private static bool IsSelectionEmpty(Selection selection) => selection == null || selection.IsEmpty;
-    private static object GetSelectionMarkFirstItem(Selection selection) => selection.MarkFirstItem;
-
-    /// <summary>Track points and route points are rows of the list of their track or route.</summary>
-    private static bool IsSelectionTrackpointOrRouteWp(Selection selection)
-        => selection.Datatype == LanraVia.Db.EnumsConsts.eDatatypes.Trackpoint || selection.Datatype == LanraVia.Db.EnumsConsts.eDatatypes.RouteWaypoint;
-
-    private static void SetListControlIndex(ListControl list, int index)
-    {
-        list.SelectRow4(index);
-    }
-
-    /// <summary>True when the new selection lies inside the shown one.</summary>
-    private static bool IsSelectionParentOf(Selection selection, Selection other)
-        => !IsSelectionEmpty(other) && selection.Any(m => m.IsSame(other.Parent.MarkExFirstItem));
-
-    private static bool IsSelectionIntersecting(Selection selection, Selection other)
-        => selection.Intersects(other);
-
-    /// <summary>The cache page is offered for maps that load tiles from a server.</summary>
-    private static bool IsMapTabAvailable(LanraVia.Db.MapItem map) => map != null && !string.IsNullOrEmpty(map.Source) && map.Source.Contains("://");
-
-    /// <summary>Web Mercator tiles are placed by their source; they need no calibration.</summary>
-    private static bool IsCalibrationNotNeeded(LanraVia.Maps.Projection.CalibrationInfo calibration) => calibration != null && calibration.CalMode == LanraVia.Maps.Projection.CalMode.WebMercator;
-
-    private static void SetControlEnabled(object control, bool enabled)
-    {
-        ((Control) control).Enabled = enabled;
-    }
-
-    private static void SetCommandMenuText(object command, object text)
-    {
-        ((Command) command).MenuText = (string) text;
-    }
-
-    private static void SetCommandImage(object command, object image)
-    {
-        ((Command) command).Image = (Eto.Drawing.Image) image;
-    }
-
-    private static void SetStatusButtonAllowedInitially(object button, Imaging.LicenseFeature feature)
-    {
-        ((StatusButtonEx) button).AllowedInitially = feature;
-    }
-
-    private static void SetTimerInterval(object timer, double seconds)
-    {
-        ((UITimer) timer).Interval = seconds;
-    }
-
-    private static void StartTimer(object timer)
-    {
-        ((UITimer) timer).Start();
-    }
-
-    private static object GetRegistryObject(int id)
-    {
-        return Imaging.StringResources.aJl2(id);
-    }
-
-    private static object GetCloseButtonText()
-    {
-        return LanraVia.Localization.AppResources.CloseButton;
-    }
-
-    private static object GetShowInDbText()
-    {
-        return LanraVia.Localization.AppResources.TextShowInDb;
-    }
-
-    private static object ConcatFourStrings(object a, object b, object c, object d)
-    {
-        return (string) a + (string) b + (string) c + (string) d;
-    }
-
-    private static object GetDatabaseNameForMark(IMarkEx markex, bool addnewifnew)
-    {
-        return LanraVia.Db.DbHelper.GetDatabaseName(markex, addnewifnew);
-    }
-
-    private static object GetMapsManager()
-    {
-        return QvxApp.MapsManager;
-    }
-
-    private static async void RemoveMapSelection(object mapcontrol, Selection selection)
-    {
-        await ((SylaNor.Maps.WorldMapControl) mapcontrol).RemoveSelection(selection);
-    }
-
-    private static void SetLabelText(object label, string text)
-    {
-        ((LabelTextbox) label).SetTextWithoutEvents(text);
-    }
-
-    private static string GetLabelText(object label)
-    {
-        return ((LabelTextbox) label).Text;
-    }
-
-    private static bool HasLabelValue(object label)
-    {
-        return ((LabelTextbox) label).HasValue;
-    }
-
-    private static bool HasRatingValue(object rating)
-    {
-        return ((RatingControl) rating).HasValue;
-    }
-
-    private static void SetMarkName(IMark mark, string name)
-    {
-        mark.Name = name;
-    }
-
-    private static void SetMarkRating(IMark mark, int rating)
-    {
-        mark.Rating = rating;
-    }
-
-    private static string DoMarkRename(LanraVia.Db.RenameX rename, string name, IMarkEx markex)
-    {
-        return rename.DoRename(name, markex);
-    }
-
-    /// <summary>The timer saves the edits once, then stops.</summary>
-    private void OnTimerTickAsync(object sender, EventArgs e)
-    {
-        _timer.Stop();
-        _timer = null;
-        Save();
-    }
-
-    private async void OnSaveRequestedAsync(object sender, EventArgs e)
-    {
-        _save = true;
-        Save();
-        await Task.CompletedTask;
-    }
-
-    /// <summary>Shows the marks in the explorer (the command's menu text names the database).</summary>
-    private async void OnDeleteRequestedAsync(object sender, EventArgs e)
-    {
-        await QvxApp.XplorerManager.SelectMarkAsync(_selection.MarkExFirstItem);
-    }
-
-    /// <summary>Moves a new mark into another table of its database.</summary>
-    private async void OnRefreshRequestedAsync(object sender, EventArgs e)
-    {
-        await SelectTable.ShowSelectAsync(_selection);
-        UpdateToolbarState();
-    }
-
-    private void OnSelectionChangedAsync(object sender, EventArgs e)
-    {
-        (ParentWindow as Window)?.Close();
-    }
-
-    private async void OnNameEditedAsync(TextControl control)
-    {
-        UpdateFromSelection(true, true);
-        await Task.CompletedTask;
-    }
-
-    /// <summary>A new record beside the planned one, through the explorer's Add command.</summary>
-    private void OnNewCommandExecuted(object sender, EventArgs e)
-    {
-        QvxApp.XplorerManager.Active?.AddCommand.Execute();
-    }
-
-    private static void SubscribeLabelEscPressed(LabelTextbox label, LabelTextbox.EnterPressedDelegate handler)
-    {
-        label.OnEscPressed += handler;
-    }
-
-    /// <summary>The handlers of the name box and the previous and next buttons.</summary>
+    /// <summary>Handlers that need no panel: the name field's Esc and the row buttons of the explorer list.</summary>
     private sealed class DelegateCache
     {
         public static readonly DelegateCache Instance = new DelegateCache();
 
-        /// <summary>Escape in the name box puts the mark's name back.</summary>
-        internal void ApplyTextAsync(TextControl control)
-        {
-            Instance_?.InvokeRefreshDetails();
-        }
+        public void ApplyTextAsync(TextControl sender) => QvxApp.XplorerManager.Active?.ListControl.Focus();
 
-        /// <summary>The next row of the explorer list.</summary>
-        internal void OnListChangedAsync(object sender, EventArgs e)
-        {
-            XplorerControlWithToolbar.Instance?.ListControl.SelectRow2(1);
-        }
+        public void OnListChangedAsync(object sender, EventArgs e) => QvxApp.XplorerManager.Active?.ListControl.SelectRow2(1);
 
-        /// <summary>The previous row of the explorer list.</summary>
-        internal void OnListResetAsync(object sender, EventArgs e)
-        {
-            XplorerControlWithToolbar.Instance?.ListControl.SelectRow2(-1);
-        }
-
-        static DetailsControl Instance_ => DetailsControl.Instance;
+        public void OnListResetAsync(object sender, EventArgs e) => QvxApp.XplorerManager.Active?.ListControl.SelectRow2(-1);
     }
 }

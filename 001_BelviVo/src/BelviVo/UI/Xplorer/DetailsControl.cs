@@ -13,6 +13,7 @@ using BelviVo.Settings;
 using LanraVia.Localization;
 using BelviVo.UI.Maps;
 using Imaging;
+using Mark = LanraVia.Db.IMark;
 
 namespace BelviVo.UI.Xplorer
 {
@@ -82,6 +83,12 @@ namespace BelviVo.UI.Xplorer
             Content = _table;
         }
 
+        /// <summary>A panel that holds selection without explorer, save action or title.</summary>
+        public DetailsControl(Selection selection) : this(null, null, null)
+        {
+            _selection = selection;
+        }
+
         private void HandleLoadComplete(object sender, EventArgs e)
         {
             if (_txtName != null)
@@ -109,6 +116,18 @@ namespace BelviVo.UI.Xplorer
         }
 
         /// <summary>
+        /// Back to the empty control of the start (a planner closes its mark): unsaved edits are
+        /// asked for first, and a cancel keeps what is shown.
+        /// </summary>
+        public async Task InitializeAsync()
+        {
+            if (!await CheckDirtySavedCancel())
+                return;
+            _selection = null;
+            _lazyTabControl.Pages.Clear();
+        }
+
+        /// <summary>
         /// The tab rebuild is handed to CheckDirtySave as a callback rather than run directly, so
         /// unsaved edits are dealt with before the shown selection is replaced.
         /// </summary>
@@ -118,6 +137,18 @@ namespace BelviVo.UI.Xplorer
             await CheckDirtySave(
                 async () =>
                 {                   
+                    foreach(LanraVia.Db.IMarkEx m in selection)
+                    {
+                        // special deduplicate imports before showing details 
+                        if (m.MarkTable == "Addressbook" && !selection.NewMarks.Contains(m.MarkFirstItem))
+                        {
+                            // Only a duplicate that was found is selected; null leaves navigation
+                            // unchanged.
+                            Mark dup = BelviVo.UI.Tools.DedupTools.DedupAddressbookMark(m.MarkFirstItem);
+                            if (dup != null) LanraVia.Db.Execute.NavigationSelect(dup, false);
+                        }
+                    }
+
                     // The selection is set before the tabs are built and before the handler is
                     // attached, because OnTabSelectionChanged reads its data type.
                     _selection = selection;
@@ -143,8 +174,8 @@ namespace BelviVo.UI.Xplorer
                         {
                             if (t is LazyTabPage tab)
                             {
-                                (tab as IDetails)?.Refresh();
-                                if (tab.GetType() == selectedtab)
+                                tab.SelectionUpdate();
+                                if (tab.DataControlType != null && tab.DataControlType == selectedtab)
                                     _lazyTabControl.SelectedIndex = index;
                             }
 

@@ -35,10 +35,10 @@ namespace BelviVo.UI.Xplorer
             txtPath = new LabelTextbox(lblPath, "", 50, 0, false, true, "");
             // Every edit tells the details control that data has changed, via the same call for
             // path, file and tags.
-            txtPath.OnNewValue += (e) => _details.zGE(true, false);
+            txtPath.OnNewValue += (e) => _details.UpdateFromSelection(true, false);
 
             txtFile = new LabelTextbox(AppResources.MenuFile, "", 50, 0, false, false, "");
-            txtFile.OnNewValue += (e) => _details.zGE(true, false);
+            txtFile.OnNewValue += (e) => _details.UpdateFromSelection(true, false);
 
             btnShowOnDisc = new Eto.Forms.LinkButton { Text = AppResources.TextShowOnDisc };
             btnShowOnDisc.Click += (s, e) =>
@@ -50,11 +50,11 @@ namespace BelviVo.UI.Xplorer
             };
 
             var btnFolderLayout = StandardLayouts.CreateHorizontalStack(
-                new Eto.Forms.StackLayoutItem(txtFile) { HorizontalAlignment = Eto.Forms.HorizontalAlignment.Stretch },
+                new Eto.Forms.StackLayoutItem(txtFile, Eto.Forms.HorizontalAlignment.Stretch),
                 btnShowOnDisc);
 
             txtTags = new LabelTextbox(AppResources.MenuTags, "", 50, 0, false, true, "");
-            txtTags.OnNewValue += (e) => _details.zGE(true, false);
+            txtTags.OnNewValue += (e) => _details.UpdateFromSelection(true, false);
 
             txtExif = new LabelTextbox("", "", 0, 0, true, false, "");
 
@@ -62,9 +62,9 @@ namespace BelviVo.UI.Xplorer
             lblComment = new Eto.Forms.Label { Text = AppResources.TextExifOnlyFirstItem };
 
             return StandardLayouts.CreateVerticalStack(
-                new StackLayoutItem(txtPath) { HorizontalAlignment = HorizontalAlignment.Stretch },
-                new StackLayoutItem(btnFolderLayout) { HorizontalAlignment = HorizontalAlignment.Stretch },
-                new StackLayoutItem(txtTags) { HorizontalAlignment = HorizontalAlignment.Stretch },
+                new StackLayoutItem(txtPath, HorizontalAlignment.Stretch),
+                new StackLayoutItem(btnFolderLayout, HorizontalAlignment.Stretch),
+                new StackLayoutItem(txtTags, HorizontalAlignment.Stretch),
                 lblComment,
                 new StackLayoutItem(txtExif, HorizontalAlignment.Stretch, true)
                 );

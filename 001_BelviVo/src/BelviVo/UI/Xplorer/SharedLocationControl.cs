@@ -14,19 +14,19 @@ namespace BelviVo.UI.Xplorer
     {
         DetailsControl _details;
 
-        public SharedLocationControl(DetailsControl details)
-        {
-            _details = details;
-            Text = AppResources.SharedLocation;
-            CreateContentFunc = CreateLayout;
-        }
-
         LabelCheckbox chkSavetracklog;
         LabelCheckbox chkCenter, chkSpeed, chkSayName;
 
         LabelTextbox txtInfo;
         SyncButton btnDownloadTrack;
         ReportProgressControl _progress;
+
+        public SharedLocationControl(DetailsControl details)
+        {
+            _details = details;
+            Text = AppResources.TextShared;
+            CreateContentFunc = CreateLayout;
+        }
 
         void ChkChanged(Eto.Forms.Control s)
         {
@@ -172,7 +172,7 @@ namespace BelviVo.UI.Xplorer
                 Datetime = DateTime.UtcNow
             };
 
-            DefaultStyles.ApplyDefaultStyle(DefaultStyles.StyleTypes.SharedTracklogStyle, track);
+            DefaultStyles.ApplyDefaultStyle(DefaultStyles.StyleTypes.TracklogStyle, track);
 
             TrackEx newtrackex = new TrackEx(track, viewmodel);
 

@@ -15,13 +15,6 @@ namespace BelviVo.UI.Xplorer
         #region Variables
 
         private DetailsControl _details;
-
-        public StyleControl(DetailsControl details)
-        {
-            _details = details;
-            Text = AppResources.Style;
-            CreateContentFunc = CreateContent;
-        }
         List<Command> IDetails.ToolbarCommands { get { return new List<Command>(); } }
 
         private LabelNumericStepper _size1;
@@ -37,6 +30,13 @@ namespace BelviVo.UI.Xplorer
 
         private DefaultStyles.StyleTypes _defaultStyletyp;
         #endregion
+
+        public StyleControl(DetailsControl details)
+        {
+            _details = details;
+            Text = AppResources.Style;
+            CreateContentFunc = CreateContent;
+        }
 
         /// <summary>
         /// initialisation

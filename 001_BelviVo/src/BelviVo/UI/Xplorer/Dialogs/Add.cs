@@ -79,7 +79,7 @@ namespace BelviVo.UI.Xplorer.Dialogs
         var routeWp = new RouteWaypoint { Name = textboxName.Text, IdParent = route.Id };
         routeWp.Coordinate = cooBox.Coordinate;
         var routeEx = new RouteEx(route, destination.DestViewmodel);
-        routeEx.AddRouteWp(routeWp, false);
+        routeEx.AddRouteWp(routeWp);
         // The route is saved before the refresh, so the view reloads the stored waypoint.
         routeEx.Save(true);
         refresh_action(destination);
