@@ -163,6 +163,15 @@ namespace LanraVia.Db
         /// <summary>The UIDs of the marks, for the debug output.</summary>
         public string GetFullID() => string.Join(";", this.Select(m => UID.Create(m).ToString()));
 
+        /// <summary>True when every mark is a calibration point of a map.</summary>
+        public bool IsCalpoint => Count > 0 && this.All(m => m is CalpointEx);
+
+        /// <summary>True when every mark is a point of a track or of a route.</summary>
+        public bool IsTrackpointOrRouteWp => Count > 0 && this.All(m => m.Datatype == EnumsConsts.eDatatypes.Trackpoint || m.Datatype == EnumsConsts.eDatatypes.RouteWP);
+
+        /// <summary>True when the marks may be deleted: all writable, none of the map's own marks.</summary>
+        public bool CanDelete => IsWritable && !IsInternalLayer;
+
         /// <summary>The kind of records of the category that the selection holds first.</summary>
         public EnumsConsts.eDatatypes CategorieDatatype => (MarkFirstItem as Categorie)?.Datatype ?? EnumsConsts.eDatatypes.None;
 
@@ -277,5 +286,34 @@ namespace LanraVia.Db
                 return MarkFirstItem != null && (Datatype & basic) != 0;
             }
         }
+
+        /// <summary>True when the first mark is being planned by a tour planner.</summary>
+        public bool IsTourPlanning => (MarkExFirstItem as IMarkWithPointsEx)?.TourPlanner != null || (MarkExFirstItem as WaypointEx)?.TourPlanner != null;
+
+        /// <summary>True for a single route kept in the basic database's table of the active route.</summary>
+        public bool IsActiveNavi => IsSingleRoute && DbHelper.GetParent(MarkExFirstItem)?.Mark?.Name == "ActiveRoute";
+
+        public bool IsSharedLocation => Count > 0 && this.All(DbExtensions.IsSharedLocation);
+
+        public bool CanHaveLinks => IsBasicDatabaseMark;
+
+        /// <summary>True when any of the detail flags 16, 32 or 64 is set on every mark.</summary>
+        public bool HasAnyDetailsFlag() => HasFlag(16 | 32 | 64);
+
+        /// <summary>Reads every mark again from its database, dropping unsaved edits.</summary>
+        public void Reload()
+        {
+            foreach (var m in this)
+                DbHelper.ReadMarkFromDb(m);
+        }
+
+        /// <summary>True when other holds the same marks in the same order.</summary>
+        public bool IsSame(Selection other) => other != null && Count == other.Count && this.Zip(other).All(p => DbExtensions.IsSame(p.First, p.Second));
+
+        /// <summary>The selection whose details are shown; project items are shown as they stand in the project.</summary>
+        public Selection ToOriginalIfProject() => this;
+
+        /// <summary>The marks not stored yet (Id 0).</summary>
+        public List<IMark> NewMarks => this.Select(m => m.Mark).Where(m => m != null && m.Id == 0).ToList();
     }
 }

@@ -21,6 +21,13 @@ namespace BelviVo.UI.Xplorer
         SyncButton btnDownloadTrack;
         ReportProgressControl _progress;
 
+        public SharedLocationControl(DetailsControl details)
+        {
+            _details = details;
+            Text = AppResources.TextShared;
+            CreateContentFunc = CreateLayout;
+        }
+
         void ChkChanged(Eto.Forms.Control s)
         {
             _details.UpdateFromSelection(true, true);
@@ -165,7 +172,7 @@ namespace BelviVo.UI.Xplorer
                 Datetime = DateTime.UtcNow
             };
 
-            DefaultStyles.ApplyDefaultStyle(DefaultStyles.StyleTypes.track, track);
+            DefaultStyles.ApplyDefaultStyle(DefaultStyles.StyleTypes.TracklogStyle, track);
 
             TrackEx newtrackex = new TrackEx(track, viewmodel);
 
