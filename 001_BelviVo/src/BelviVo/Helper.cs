@@ -279,6 +279,22 @@ namespace BelviVo
             Helper.ShowMessage("TODO: " + (string)message);
         }
 
+        /// <summary>
+        /// The program's text stored under key, or the key itself where there is none.
+        /// </summary>
+        public static string LngTry(string key)
+        {
+            return AppResources.ResourceManager.GetString(key, AppResources.Culture) ?? key;
+        }
+
+        /// <summary>
+        /// Texts of the program read by their names.
+        /// </summary>
+        public static class LanguageManager
+        {
+            public static string GL2Msg => LngTry(nameof(GL2Msg));
+        }
+
         public static bool TryCreateDirectory(object p, string subfolder = "")
         {
             try
