@@ -294,6 +294,8 @@ public partial class DetailsControl : Panel
         _selection = null;
         tabs.Pages.Clear();
         _ = SelectTabAsync(selection, null);
+        // ShowDetails attaches the tab handler itself once the pages stand.
+        tabs.SelectedIndexChanged -= OnTabSelectionChanged;
     }
 
     /// <summary>The records the explorer selected; the pages follow them.</summary>
