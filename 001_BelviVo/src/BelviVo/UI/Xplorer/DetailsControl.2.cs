@@ -298,20 +298,6 @@ public partial class DetailsControl : Panel
         tabs.SelectedIndexChanged -= OnTabSelectionChanged;
     }
 
-    /// <summary>The records the explorer selected; the pages follow them.</summary>
-    public Selection SelectedRecords
-    {
-        set { _ = SelectTabAsync(value, null); }
-    }
-
-    /// <summary>Saves pending edits and leaves the panel empty.</summary>
-    public async System.Threading.Tasks.Task InitializeAsync()
-    {
-        await SaveSelectionChangesP();
-        _lazyTabControl.Pages.Clear();
-        _selection = null;
-    }
-
     public System.Threading.Tasks.Task UpdateAfterUnitsChange()
     {
         if (_selection != null)
