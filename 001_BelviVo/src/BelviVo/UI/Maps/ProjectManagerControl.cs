@@ -576,7 +576,7 @@ namespace BelviVo.UI.Maps
       }
 
       DefaultTables.AssignDefaultViewmodelAndCat(project);
-      QvxApp.XplorerManager.InfoDialogs.ShowDetailsFor(project, s => CurrentProject = s.MarkExFirstItem as ProjectEx, null, null, null, null).zGE(true, false);
+      QvxApp.XplorerManager.InfoDialogs.ShowDetailsFor(project, s => CurrentProject = s.MarkExFirstItem as ProjectEx, null, null, null, null).UpdateFromSelection(true, false);
     }
 
     private string _title;
