@@ -45,6 +45,8 @@ namespace LanraVia.Db
         public IMarkEx Clone => new FileEx(Mark?.Clone as FileItem, Viewmodel, _dboperations);
         public Coordinate Startpoint => null;
         public MouseHit MouseHit { get; set; }
+        /// <summary>The size of the file in bytes, as its listing gives it.</summary>
+        public long Size { get; set; }
 
         public void SetVectorStart(Coordinate coo)
         {
@@ -66,6 +68,9 @@ namespace LanraVia.Db
             System.IO.File.WriteAllBytes(dest, System.IO.File.ReadAllBytes(Mark.Source));
             return dest;
         }
+
+        /// <summary>Sets or clears the read-only state of the database file.</summary>
+        public void SetReadonly(bool readOnly) => _dboperations?.SetReadonly(Mark?.Source, readOnly);
 
         public override string ToString() => Mark?.Name;
 

@@ -23,6 +23,58 @@ namespace BelviVo.UI
             return DeleteSelectionImpl(selection);
         }
 
+        /// <summary>
+        /// The delete dialog hands these kinds over here (entries, images, tours). Each is deleted
+        /// to the trash bin with an undo point, and the views are updated, since the dialog
+        /// returns without its own refresh.
+        /// </summary>
+        public Task DeleteMyBecherAsync(Selection selection)
+        {
+            return DeleteToTrashbinAsync(selection);
+        }
+
+        public void DeleteImages(Selection selection)
+        {
+            _ = DeleteToTrashbinAsync(selection);
+        }
+
+        public Task DeleteRouteAndTrackAsync(Selection selection)
+        {
+            return DeleteToTrashbinAsync(selection);
+        }
+
+        private async Task DeleteToTrashbinAsync(Selection selection)
+        {
+            QvxApp.UndoManager.RecordSelectionChange(selection, WhatsChanging.Delete);
+            await Task.Run(() => selection.Delete(DeleteMode.ToTrashBin, QvxApp.FileOperations));
+            await UpdateAfterDelete(selection);
+        }
+
+        /// <summary>
+        /// Deletes one point of a route, track or drawing (the map's delete tool): the parent's
+        /// geometry is recorded for undo, the point taken out of it, the parent saved and the views
+        /// updated. A point without its parent mark is left alone.
+        /// </summary>
+        public async Task DeletePointAsync(Selection point)
+        {
+            var markex = point.MarkExFirstItem as IMarkPointEx;
+            var parent = markex?.Parent;
+            if (parent == null)
+                return;
+            var selection = new Selection(parent);
+            QvxApp.UndoManager.RecordSelectionChange(selection, WhatsChanging.Geometry);
+            var mark = (IMarkPoint)markex.Mark;
+            if (parent is RouteEx route)
+                route.RWPs.Remove((RouteWaypoint)mark);
+            else if (parent is DrawingEx drawing)
+                drawing.RemovePoints(new List<IMarkPoint> { mark });
+            else
+                foreach (var segment in parent.Track)
+                    segment.Remove(mark);
+            await parent.Save(true);
+            await UpdateAfterChange(selection, null, WhatsChanging.Geometry);
+        }
+
         private void OnPasteClick(object sender, EventArgs e)
         {
             OnPaste(sender);
@@ -165,6 +217,44 @@ namespace BelviVo.UI
             public Task UpdateRouteAsync()
             {
                 return Owner.UpdateAfterChange(new Selection(routex), null, WhatsChanging.Geometry);
+            }
+        }
+
+        /// <summary>Takes the selected points out of their routes, then recalculates and saves the routes.</summary>
+        public async Task LXL(Selection selection)
+        {
+            foreach (var point in System.Linq.Enumerable.OfType<RouteWaypointEx>(selection))
+            {
+                if (point.Parent == null) continue;
+                QvxApp.UndoManager.RecordChange(point.Parent, WhatsChanging.Delete, null);
+                point.Parent.RWPs.RemoveAll(p => p == point.Mark || p.Id != 0 && p.Id == point.Mark.Id);
+                await showRoute(point.Parent, null, true);
+            }
+        }
+
+        /// <summary>Takes the selected points out of their tracks and saves the tracks.</summary>
+        public void IXT(Selection selection)
+        {
+            foreach (var point in System.Linq.Enumerable.OfType<TrackpointEx>(selection))
+            {
+                if (point.Parent == null) continue;
+                QvxApp.UndoManager.RecordChange(point.Parent, WhatsChanging.Delete, null);
+                foreach (var segment in point.Parent.Track)
+                    segment.RemoveAll(p => p == point.Mark || p.Id != 0 && p.Id == point.Mark.Id);
+                ShowRouteAsync(point.Parent, true);
+            }
+        }
+
+        /// <summary>Takes the selected entities out of their drawings and saves the drawings.</summary>
+        public async Task MXm(Selection selection)
+        {
+            foreach (var entity in System.Linq.Enumerable.OfType<DrawingEntityEx>(selection))
+            {
+                if (entity.Parent == null) continue;
+                QvxApp.UndoManager.RecordChange(entity.Parent, WhatsChanging.Delete, null);
+                entity.Parent.RemovePoints(new List<IMarkPoint> { (IMarkPoint)entity.Mark });
+                await entity.Parent.Save(true);
+                await UpdateAfterChange(new Selection(entity.Parent), null, WhatsChanging.Delete);
             }
         }
 

@@ -75,7 +75,7 @@ namespace SylaNor.Maps.World.Draw
             _drawOnce = true;
             await ProcessPointAsync(new LanraVia.Maps.CurrentMouseKeysStatus()
             {
-                state = LanraVia.Maps.eMouseStatus.ButtonDown
+                state = LanraVia.Maps.eMouseStatus.LMDown
             }, coo, objects, rubberband, magnet);
         }
 
@@ -101,7 +101,7 @@ namespace SylaNor.Maps.World.Draw
                 return false;
             }
 
-            if (mouse.state != LanraVia.Maps.eMouseStatus.ButtonDown)
+            if (mouse.state != LanraVia.Maps.eMouseStatus.LMDown)
             {
                 CursorName = _defaultCursor;
                 return false;
@@ -116,15 +116,15 @@ namespace SylaNor.Maps.World.Draw
 
             if (_deletableObject is LanraVia.Db.RouteWaypointEx)
             {
-                await QvxApp.CommandManager.LXL(new LanraVia.Db.Selection(_deletableObject));
+                await QvxApp.CommandManager.DeletePointAsync(new LanraVia.Db.Selection(_deletableObject));
             }
             else if (_deletableObject is LanraVia.Db.TrackpointEx)
             {
-                QvxApp.CommandManager.IXT(new LanraVia.Db.Selection(_deletableObject));
+                await QvxApp.CommandManager.DeletePointAsync(new LanraVia.Db.Selection(_deletableObject));
             }
             else if (_deletableObject is LanraVia.Db.DrawingEntityEx)
             {
-                await QvxApp.CommandManager.MXm(new LanraVia.Db.Selection(_deletableObject));
+                await QvxApp.CommandManager.DeletePointAsync(new LanraVia.Db.Selection(_deletableObject));
             }
             else if (_deletableObject is LanraVia.Db.WaypointEx)
             {

@@ -82,11 +82,11 @@ namespace SylaNor.Maps.World.Draw
                     rubberband.Hidden = true;
                 }
             }
-            else if (mouse.state == eMouseStatus.move)
+            else if (mouse.state == eMouseStatus.None)
             {
                 rubberband.OnSourceChanged(coo, WhatsChanging.point);
             }
-            else if (mouse.state == eMouseStatus.idle)
+            else if (mouse.state == eMouseStatus.LMDown)
             {
                 if (_c1 == null)
                 {
