@@ -60,14 +60,14 @@ namespace SylaNor.Maps.World
         private void ProcessLayers()
         {
             foreach (IMapLayer l in Layer)
-                FlushPendingJsO(GetTilePreparer(l));
+                ((IJobQueue)GetTilePreparer(l)).Start();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void AddLayersToRenderObjects()
         {
             foreach (IMapLayer l in Layer)
-                if (((IJobQueue)GetTilePreparer(l)).CheckRunning()) FlushPendingJsO(GetTilePreparer(l));
+                if (((IJobQueue)GetTilePreparer(l)).CheckRunning()) ((IJobQueue)GetTilePreparer(l)).Start();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -108,7 +108,7 @@ namespace SylaNor.Maps.World
             {
                 foreach (IMapLayer l in Layer.Where(DelegateCache.Instance.HasDatatype64))
                     RemoveLayers2(new IMapLayer[] { l });
-                RemoveLayer((IMapLayer)CreateMapSource((MapEx)GetEmptyWorld(), this));
+                RemoveLayer((IMapLayer)MapSourceFactory.CreateMapLayer((MapEx)GetEmptyWorld(), this));
             }
 
             bool ready;
@@ -210,7 +210,7 @@ namespace SylaNor.Maps.World
                 else CurrentMapDetail = _currentMapDetail;
             }
 
-            ProcessBsv(newLayer);
+            ((IJobQueue)GetTilePreparer(newLayer))?.Start();
         }
         #endregion
         #region Change views or world models

@@ -110,7 +110,7 @@ namespace SylaNor.Maps.World
 
           // The radius is 20 screen pixels converted to degrees at the current zoom. For example,
           // 0.0001 degrees per pixel gives 0.002 degrees.
-          InvokeCursorChanged(_geoCursor, ResolutionDegreePerPixel * 20);
+          MapCursor.InvokeOnCursorChanged(_geoCursor, ResolutionDegreePerPixel * 20);
         }
       }
     }

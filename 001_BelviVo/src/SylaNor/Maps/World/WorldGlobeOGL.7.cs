@@ -106,7 +106,7 @@ namespace SylaNor.Maps.World
                         }
                         else if (YSX(eRenderLoopFlags.ScaleFactorChanged))
                         {
-                            tSN();
+                            ProcessLayers();
                             _globe.RequestTextureUpdates();
                         }
                         else if (YSX(eRenderLoopFlags.UnitsChanged))
@@ -116,14 +116,14 @@ namespace SylaNor.Maps.World
                             // Assigning the cursor to itself lets the setter redraw it in the new
                             // units.
                             GeoCursor = _geoCursor;
-                            var directions = Layer.Find(x => x.MarkEx is WorldDirections);
+                            var directions = Layer.Find(x => x.MarkEx is LanraVia.Navi.IDirections);
                             if (directions != null)
                                 directions.OnDataChanged(directions.MarkEx, WhatsChanging.All);
                         }
                         //Layer redraws
                         else if (YSX(eRenderLoopFlags.QmvRefresh))
                         {
-                            foreach (var la in Layer.Where(x => x.MarkEx is QMVTile))
+                            foreach (var la in Layer.Where(x => x.MarkEx is LanraVia.Qmv.Tile))
                             {
                                 la.OnDataChanged(la.MarkEx, WhatsChanging.LineColor | WhatsChanging.Invalidated);
                             }
@@ -202,7 +202,7 @@ namespace SylaNor.Maps.World
                 Stop();
                 await Task.Run(() =>
                 {
-                    ShutdownLoop();
+                    TilePreparerLoop.Shutdown();
                 });
 
             }

@@ -106,7 +106,7 @@ namespace SylaNor.Maps.World
                             if (mouseWorld != Vector3.Zero && pxy2 != Vector3.Zero && mouseWorld != pxy2)
                             {
                                 DragMoveCamera(mouseWorld, pxy2);
-                                UpdateAltKeyState(mymc.Key('A'));
+                                SetAnimationTimer(mymc.Key('A'));
                                 _mouse.PutPrev();
                             }
                         }
@@ -140,7 +140,7 @@ namespace SylaNor.Maps.World
                         if (mouseWorld != Vector3.Zero && p2 != Vector3.Zero && mouseWorld != p2)
                         {
                             DragMoveCamera(mouseWorld, p2);
-                            UpdateAltKeyState(mymc.Key('A'));
+                            SetAnimationTimer(mymc.Key('A'));
                         }
                     }
                     break;
