@@ -294,12 +294,8 @@ public partial class DetailsControl : Panel
         _selection = null;
         tabs.Pages.Clear();
         _ = SelectTabAsync(selection, null);
-    }
-
-    /// <summary>The records the explorer selected; the pages follow them.</summary>
-    public Selection SelectedRecords
-    {
-        set { _ = SelectTabAsync(value, null); }
+        // ShowDetails attaches the tab handler itself once the pages stand.
+        tabs.SelectedIndexChanged -= OnTabSelectionChanged;
     }
 
     public System.Threading.Tasks.Task UpdateAfterUnitsChange()
