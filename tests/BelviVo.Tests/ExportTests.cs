@@ -13,6 +13,7 @@ using LanraVia.Db;
 using LanraVia.Export;
 using LanraVia.Localization;
 using LanraVia.Packages;
+using LanraVia.Qmv;
 using LanraVia.Xml;
 using SQLite;
 using Xunit;
@@ -110,6 +111,40 @@ namespace BelviVo.Tests
             await Assert.ThrowsAsync<Exception>(() => new TomTomItnExporter(itn, NoProgress).Export(new Selection(new IMarkEx[] { _tour, _walk }), null));
             // nothing is written then, not even an empty file
             Assert.False(File.Exists(itn.File));
+        }
+
+        [Fact]
+        public async Task TheTracksOfASelectionAreWrittenAsAVectorMapAndReadBack()
+        {
+            await StoreMarksAsync();
+            var qmv = Parameter(MarksExportFormat.QVoyager, "marks.qmv");
+            File.WriteAllText(qmv.File, "an older file is replaced");
+            await new QmvExporter(qmv, NoProgress).Export(new Selection(new IMarkEx[] { _tour, _walk }), null);
+
+            using (var map = new VectorMap(new SQLiteConnectionEx(qmv.File, true)))
+            {
+                map.OpenForRead();
+                Assert.Equal("marks", map.Map.Name);
+                // the track is one line of its three points, the route is not a line of the map
+                var points = ListLatLon.CreateFromBytes(map.Connection.ExecuteScalar<byte[]>("SELECT latlons FROM Lines WHERE label = ?", "Walk"));
+                Assert.Equal(3, points.Count);
+                Assert.Equal(47.002, points[2].Lat, 4);
+                Assert.Equal(0, map.Connection.ExecuteScalar<int>("SELECT COUNT(*) FROM Lines WHERE label = ?", "Tour"));
+            }
+        }
+
+        [Fact]
+        public async Task ATomTomGpxTakesOnlyRoutesThatNeedNoRecalculation()
+        {
+            await StoreMarksAsync();
+            var gpx = Parameter(MarksExportFormat.Gpx_1_1_TomTom, "tomtom.gpx");
+            var exporter = DbExportWorker.CreateExporterFor(gpx, new ReportProgressDelegate(NoProgress));
+            await Assert.ThrowsAsync<Exception>(() => exporter.Export(new Selection(_walk), null));
+            // a route whose stations changed stops the export, named in the message
+            _tour.RevertPoints();
+            var e = await Assert.ThrowsAsync<Exception>(() => exporter.Export(new Selection(new IMarkEx[] { _tour }), null));
+            Assert.EndsWith("Tour", e.Message);
+            Assert.False(File.Exists(gpx.File));
         }
     }
 }

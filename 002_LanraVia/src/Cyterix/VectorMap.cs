@@ -1122,10 +1122,10 @@ namespace LanraVia.Qmv
             }
             else if (linecount > 0)
             {
-                b.X0 = (float)_connection.ExecuteScalar<double>("SELECT min(minX) FROM Lines;");
-                b.X1 = (float)_connection.ExecuteScalar<double>("SELECT max(maxX) FROM Lines;");
-                b.Y0 = (float)_connection.ExecuteScalar<double>("SELECT min(minY) FROM Lines;");
-                b.Y1 = (float)_connection.ExecuteScalar<double>("SELECT max(maxY) FROM Lines;");
+                b.X0 = (float)_connection.ExecuteScalar<double>("SELECT min(minX) FROM LinesIndex;");
+                b.X1 = (float)_connection.ExecuteScalar<double>("SELECT max(maxX) FROM LinesIndex;");
+                b.Y0 = (float)_connection.ExecuteScalar<double>("SELECT min(minY) FROM LinesIndex;");
+                b.Y1 = (float)_connection.ExecuteScalar<double>("SELECT max(maxY) FROM LinesIndex;");
 
                 b.Z0 = 1;
                 b.Z1 = (float)32;                                       // use full so its always there
