@@ -1133,16 +1133,16 @@ namespace LanraVia.Qmv
             else if (tilecount > 0)
             {
                 b.Z0 = 1;
-                b.Z1 = (float)_connection.ExecuteScalar<double>("SELECT max(minz) FROM Tiles WHERE NOT minz=32;");
+                b.Z1 = (float)_connection.ExecuteScalar<double>("SELECT max(minz) FROM TilesIndex WHERE NOT minz=32;");
 
                 // Formatted with a US decimal point so the value is valid inside the SQL literal.
                 string maxz = LanraVia.Geo.Units.FormatDouble1US(b.Z1);
 
                 // Tile extent is taken from the deepest stored level only.
-                b.X0 = (float)_connection.ExecuteScalar<double>($"SELECT min(minX) FROM Tiles where minz={maxz};");
-                b.X1 = (float)_connection.ExecuteScalar<double>($"SELECT max(maxX) FROM Tiles where minz={maxz};");
-                b.Y0 = (float)_connection.ExecuteScalar<double>($"SELECT min(minY) FROM Tiles where minz={maxz};");
-                b.Y1 = (float)_connection.ExecuteScalar<double>($"SELECT max(maxY) FROM Tiles where minz={maxz};");
+                b.X0 = (float)_connection.ExecuteScalar<double>($"SELECT min(minX) FROM TilesIndex where minz={maxz};");
+                b.X1 = (float)_connection.ExecuteScalar<double>($"SELECT max(maxX) FROM TilesIndex where minz={maxz};");
+                b.Y0 = (float)_connection.ExecuteScalar<double>($"SELECT min(minY) FROM TilesIndex where minz={maxz};");
+                b.Y1 = (float)_connection.ExecuteScalar<double>($"SELECT max(maxY) FROM TilesIndex where minz={maxz};");
             }
 
             return b;
