@@ -11,28 +11,8 @@ using static LanraVia.Db.EnumsConsts;
 namespace LanraVia.Tests
 {
     // The paste command of the program hands the copied or cut marks to CopyPasteSelections.
-    public class CopyPasteTests : IDisposable
+    public class CopyPasteTests : DatabaseTestBase
     {
-        readonly string _dir = Path.Combine(Path.GetTempPath(), "lanravia-paste-" + Guid.NewGuid().ToString("N"));
-
-        public CopyPasteTests()
-        {
-            Directory.CreateDirectory(_dir);
-            PlatformDependant.IsLanraVia = true;
-        }
-
-        public void Dispose()
-        {
-            try { Directory.Delete(_dir, true); } catch (IOException) { }
-        }
-
-        ViewModel Open(string file)
-        {
-            var path = Path.Combine(_dir, file);
-            return new ViewModel(new SQLiteConnectionEx(path, false), path, Path.GetFileNameWithoutExtension(path),
-                eDatatypes.Waypoint | eDatatypes.Track | eDatatypes.Trackpoint);
-        }
-
         static Selection Table(ViewModel vm, eDatatypes datatype) => new Selection(new CatEx(vm.GetOrCreateCategorie(datatype), vm));
 
         [Fact]

@@ -9,11 +9,12 @@ using static LanraVia.Db.EnumsConsts;
 
 namespace LanraVia.Tests
 {
-    public class DatabaseTests : IDisposable
+    // A temp folder of program databases, shared by the database and copy/paste tests.
+    public abstract class DatabaseTestBase : IDisposable
     {
-        readonly string _dir = Path.Combine(Path.GetTempPath(), "lanravia-db-" + Guid.NewGuid().ToString("N"));
+        protected readonly string _dir = Path.Combine(Path.GetTempPath(), "lanravia-db-" + Guid.NewGuid().ToString("N"));
 
-        public DatabaseTests()
+        protected DatabaseTestBase()
         {
             Directory.CreateDirectory(_dir);
             // the LanraVia host names its default categories by a fixed pattern, not from the texts
@@ -25,13 +26,16 @@ namespace LanraVia.Tests
             try { Directory.Delete(_dir, true); } catch (IOException) { }
         }
 
-        ViewModel Open(string file)
+        protected ViewModel Open(string file)
         {
             var path = Path.Combine(_dir, file);
             return new ViewModel(new SQLiteConnectionEx(path, false), path, Path.GetFileNameWithoutExtension(path),
                 eDatatypes.Waypoint | eDatatypes.Route | eDatatypes.RouteWP | eDatatypes.Track | eDatatypes.Trackpoint);
         }
+    }
 
+    public class DatabaseTests : DatabaseTestBase
+    {
         [Fact]
         public async System.Threading.Tasks.Task StoresListsRenamesAndDeletesMarks()
         {
