@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading.Tasks;
 using LanraVia;
 
@@ -21,20 +19,6 @@ namespace BelviVo
         {
             if (task.IsFaulted)
                 Trace.WriteLine(where + " " + HelperX.CreateExeptionMessage(task.Exception, true, null));
-        }
-
-        /// <summary>
-        /// The IPv4 address of this machine on the local network, which a device connects to; the
-        /// loopback address when there is none.
-        /// </summary>
-        public static string zeD()
-        {
-            foreach (IPAddress address in Dns.GetHostAddresses(Dns.GetHostName()))
-            {
-                if (address.AddressFamily == AddressFamily.InterNetwork && !IPAddress.IsLoopback(address))
-                    return address.ToString();
-            }
-            return IPAddress.Loopback.ToString();
         }
 
         /// <summary>

@@ -59,7 +59,5 @@ namespace BelviVo.Native
                 return Registry.GetValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\Microsoft\Cryptography", "MachineGuid", null) as string ?? "";
             return File.Exists("/etc/machine-id") ? File.ReadAllText("/etc/machine-id").Trim() : "";
         }
-
-        public static object Kav() => uOV();
     }
 }

@@ -220,44 +220,6 @@ namespace BelviVo.UI
             }
         }
 
-        /// <summary>Takes the selected points out of their routes, then recalculates and saves the routes.</summary>
-        public async Task LXL(Selection selection)
-        {
-            foreach (var point in System.Linq.Enumerable.OfType<RouteWaypointEx>(selection))
-            {
-                if (point.Parent == null) continue;
-                QvxApp.UndoManager.RecordChange(point.Parent, WhatsChanging.Delete, null);
-                point.Parent.RWPs.RemoveAll(p => p == point.Mark || p.Id != 0 && p.Id == point.Mark.Id);
-                await showRoute(point.Parent, null, true);
-            }
-        }
-
-        /// <summary>Takes the selected points out of their tracks and saves the tracks.</summary>
-        public void IXT(Selection selection)
-        {
-            foreach (var point in System.Linq.Enumerable.OfType<TrackpointEx>(selection))
-            {
-                if (point.Parent == null) continue;
-                QvxApp.UndoManager.RecordChange(point.Parent, WhatsChanging.Delete, null);
-                foreach (var segment in point.Parent.Track)
-                    segment.RemoveAll(p => p == point.Mark || p.Id != 0 && p.Id == point.Mark.Id);
-                ShowRouteAsync(point.Parent, true);
-            }
-        }
-
-        /// <summary>Takes the selected entities out of their drawings and saves the drawings.</summary>
-        public async Task MXm(Selection selection)
-        {
-            foreach (var entity in System.Linq.Enumerable.OfType<DrawingEntityEx>(selection))
-            {
-                if (entity.Parent == null) continue;
-                QvxApp.UndoManager.RecordChange(entity.Parent, WhatsChanging.Delete, null);
-                entity.Parent.RemovePoints(new List<IMarkPoint> { (IMarkPoint)entity.Mark });
-                await entity.Parent.Save(true);
-                await UpdateAfterChange(new Selection(entity.Parent), null, WhatsChanging.Delete);
-            }
-        }
-
         private sealed class MarkChangeUpdater
         {
             public CommandManager Owner;

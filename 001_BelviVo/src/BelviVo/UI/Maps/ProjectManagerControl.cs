@@ -623,17 +623,6 @@ namespace BelviVo.UI.Maps
     {
     }
 
-    /// <summary>
-    /// Files dropped on a tree of the explorer: imported into the destination and added to the
-    /// active map, as a drop on the map does.
-    /// </summary>
-    public async Task ActionImportFilesAdd(string[] files, Selection destination, int insertindex)
-    {
-      var imported = await BelviVo.Import.ImportDialogs.ImportFilesAsync(files, null, destination);
-      if (imported != null && imported.Count > 0)
-        QvxApp.MapsManager.Active.ShowSelectionInMap(imported, QvxApp.MapsManager.Active.GetShowInMapParameters());
-    }
-
     bool IDragDrop.AllowInsert => false;
 
     DropAction IDragDrop.DropAllowSelection(Selection selection, IMarkEx mark, DropAction dropAction)
