@@ -7,6 +7,7 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 using LanraVia.Live.Cloud;
+using LanraVia.Db;
 using LanraVia.Files;
 using ZensaLix.Cloud;
 using Xunit;
@@ -81,6 +82,7 @@ namespace BelviVo.Tests
                                 writer.WriteLine($"227 passive (127,0,0,1,{port >> 8},{port & 255})");
                                 break;
                             case "RETR" when !Files.ContainsKey(path): writer.WriteLine("550 not found"); break;
+                            case "DELE": writer.WriteLine(Files.TryRemove(path, out _) ? "250 deleted" : "550 not found"); break;
                             case "LIST":
                             case "RETR":
                             case "STOR":
@@ -123,7 +125,7 @@ namespace BelviVo.Tests
             using var device = new DeviceFtp();
             device.Listing = Entry(1234, "Jun 1 09:15", "track.gpx") + Entry(88, "Dec 24  2023", "old route.gpx")
                 + Entry(5000, "Jun 2 10:00", "photo.jpg") + "total 3\r\n";
-            device.Files["upload/track.gpx"] = Encoding.ASCII.GetBytes("<gpx/>");
+            device.Files["download/track.gpx"] = Encoding.ASCII.GetBytes("<gpx/>");
             var client = new FtpClient(device.Address);
 
             Assert.True(await client.Connect());
@@ -140,6 +142,8 @@ namespace BelviVo.Tests
             Assert.True(await client.Download(files[0], _dir));
             Assert.Equal(Path.Combine(_dir, "track.gpx"), files[0].LocalPathFile);
             Assert.Equal("<gpx/>", File.ReadAllText(files[0].LocalPathFile));
+            await client.Remove(new FileEx(new FileItem(files[0], client), null));
+            Assert.False(device.Files.ContainsKey("download/track.gpx"));
 
             string local = Path.Combine(_dir, "route.gpx");
             File.WriteAllText(local, "<gpx><rte/></gpx>");

@@ -55,6 +55,11 @@ namespace LanraVia.Tests
                 Assert.Equal(47.5, wp.Lat, 5);
                 Assert.Equal("InReach,secret,mapshare", wp.Source);
                 Assert.Equal("Hut, Tracking", wp.Info);
+
+                // A downloaded track point takes the report's event time.
+                var track = new TrackEx(new Track(), null);
+                await LiveLocation.GetServer(wp.Source).DownloadTrack(new WaypointEx(wp, null), track, new DateTime(2019, 1, 20), null);
+                Assert.Equal(new DateTime(2019, 1, 20, 22, 54, 47), track.Track.Single().Single().Datetime);
             }
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
+using System.Xml.Linq;
 using LanraVia.Db;
 using LanraVia.Geo;
 using LanraVia.Live;
@@ -97,6 +98,11 @@ namespace LanraVia.Tests
                 // The second row of the same place is dropped.
                 Assert.Equal(new[] { "Tower", "Bridge" }, result.Marks.Select(m => m.Mark.Name));
                 Assert.Equal(47.6, result.Marks[1].Mark.Coordinate().Latitude, 5);
+
+                // The POI search around the same center sends one well-formed script, its limit in the one print statement.
+                await ((IOnlinePortal)new OsmPoisOverpass()).Search(new SearchJob { Key = "Petrol", Center = new Coordinate(47.5, 11.25), Radius_meter = 1000, MaxResults = 20 });
+                var script = web.Requests.Last();
+                Assert.Equal("20", (string)XElement.Parse(Uri.UnescapeDataString(script.Substring(script.IndexOf("data=") + 5))).Element("print").Attribute("limit"));
             }
         }
 

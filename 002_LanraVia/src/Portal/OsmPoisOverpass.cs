@@ -197,8 +197,8 @@ namespace LanraVia.Portal
                 }
             }
 
-            var q2 = "<osm-script output=\"xml\">{0}<print mode=\"meta\" order=\"quadtile\"/></osm-script>";
-            string queryStream = string.Format(q2, queryStreamS + (thissearch.MaxResults > 0 ? ("<print limit=\"" + thissearch.MaxResults.ToString()) : ""));
+            var q2 = "<osm-script output=\"xml\">{0}<print mode=\"meta\" order=\"quadtile\"{1}/></osm-script>";
+            string queryStream = string.Format(q2, queryStreamS, thissearch.MaxResults > 0 ? (" limit=\"" + thissearch.MaxResults.ToString() + "\"") : "");
 
             // The whole XML script is appended to the URL after "data=" as a GET query string.
             var response = await HelperWeb.DownloadAsyncResult(OverpassApiServer + queryStream, HelperWeb.eWhat.xml);

@@ -225,7 +225,7 @@ namespace ZensaLix.Cloud
 
             try
             {
-                FtpWebRequest ftprequest = CreateFtpWebRequest(Invariants.eForUpload + "/" + file.Name, WebRequestMethods.Ftp.DeleteFile);
+                FtpWebRequest ftprequest = CreateFtpWebRequest(Invariants.eForDownload + "/" + file.Name, WebRequestMethods.Ftp.DeleteFile);
 
                 await SendCommandAndGetAnswers(ftprequest);
             }
@@ -244,7 +244,7 @@ namespace ZensaLix.Cloud
 
             try
             {
-                FtpWebRequest ftprequest = CreateFtpWebRequest(Invariants.eForUpload + "/" + file.Name, WebRequestMethods.Ftp.DownloadFile);
+                FtpWebRequest ftprequest = CreateFtpWebRequest(Invariants.eForDownload + "/" + file.Name, WebRequestMethods.Ftp.DownloadFile);
 
                 WebResponse response = await ftprequest.GetResponseAsync();
                 using (Stream source = response.GetResponseStream())

@@ -260,7 +260,7 @@ namespace LanraVia.Live.InReach
             if (data == null)
                 return null;
 
-            var t = ParseTime(data.First(e => e.name == "Address")?.value);
+            var t = ParseTime(data.First(e => e.name == "Event Time UTC")?.value);
 
             Trackpoint trkpt = new Trackpoint()
             {
