@@ -49,6 +49,12 @@ namespace LanraVia.Tests
                 eSearchInWhichDbs.Wps, eSearchDbFieldsFlags.Name | eSearchDbFieldsFlags.Info);
             result = await search.AsyncSearchAllJobs();
             Assert.Equal(3, result.Marks.Count);
+
+            // the search worker looks in the current table (category) alone
+            vm.SaveWaypoint(new Waypoint { Name = "Summit of another table", IdCat = cat + 1, Lat = 47.42, Lon = 10.98 });
+            var worker = new Search.Worker(new SearchWorkerTests.MapControl(), new SearchWorkerTests.Status(), new System.Collections.Generic.List<ViewModel> { vm }, vm, cat, "search", "Waypoints", null, false);
+            await worker.Run(new Search.SearchParameter { What = Search.SearchParameter.eWhat.Waypoints, Where = Search.SearchParameter.eWhere.TableCurrent, TextToSearch = "summit" });
+            Assert.Equal(new[] { "Summit cross", "Summit far away" }, worker.Results.Marks.Select(m => m.Mark.Name).OrderBy(n => n));
         }
 
         [Fact]

@@ -1,7 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using LanraVia.Db;
+using LanraVia.Portal;
 using LanraVia.Qmv;
 using SQLite;
 using Xunit;
@@ -11,14 +13,18 @@ namespace LanraVia.Tests
     public class QmvTests
     {
         [Fact]
-        public void VectorMapIsWrittenAndReadWithItsRenderTheme()
+        public async Task VectorMapIsWrittenAndReadWithItsRenderTheme()
         {
             var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".qmv");
             var map = new MapItem { Name = "Tour", Url = file };
             using (var writer = new VectorMap(new SQLiteConnectionEx(file, false)))
             {
                 writer.CreateNewWithMarkex(map);
-                writer.AddWaypoint(new Waypoint { Name = "Hut", Lat = 47.5, Lon = 11.5, Symbol = "hut" }, new byte[] { 1, 2, 3 });
+                writer.AddWaypoint(new Waypoint { Name = "Hut", Info = "on the ridge", Lat = 47.5, Lon = 11.5, Symbol = "hut" }, new byte[] { 1, 2, 3 });
+                var walk = new TrackEx(new Track { Name = "Walk", Color1 = unchecked((int)0xffff0000), Size1 = 300 }, null);
+                foreach (var i in new[] { 0, 1, 2 })
+                    walk.AddPoint(new Trackpoint { Lat = 47.6 + i * 0.001, Lon = 11.6 + i * 0.001 });
+                writer.AddMarkex(walk);
                 writer.FinalizeNewMapWithMarkex(null);
             }
 
@@ -38,6 +44,17 @@ namespace LanraVia.Tests
                 var symbol = theme.GetStyleRender(poi).Styles.Single(s => s.IsPoi);
                 Assert.Equal("hut", symbol.ImageSrc);
                 Assert.Equal(new byte[] { 1, 2, 3 }, symbol.Image);
+
+                // the track is a line of its points in its area (beside the map's outline), drawn in the track's colour
+                var line = reader.GetLinesInArea(48, 47, 12, 11, 32, false).Single(l => l.Label == "Walk");
+                Assert.Equal(1, reader.GetLinesInAreaCount(47.7, 47.55, 11.7, 11.55, 32, true));
+                Assert.Equal(3, reader.GetLineById(line.Id).LatLons.Count);
+                Assert.Contains(theme.GetStyleRender(line).Styles, s => s.Color == unchecked((int)0xffff0000));
+
+                // a search in the vector map finds the waypoint by its name
+                var search = new MultiSearch();
+                search.AddVectormapSearch(reader, "Hut", null, 0, null, eSearchDbFieldsFlags.Name);
+                Assert.Equal("Hut", (await search.AsyncSearchAllJobs()).Marks.Single().Mark.Name);
             }
             File.Delete(file);
         }

@@ -508,9 +508,9 @@ namespace LanraVia.Qmv
 
             string query;
             if (fully_inside)
-                query = $"WHERE minx>=? AND maxx<=? AND miny>=? AND maxy<=? AND minz<=? {extra_where};";
+                query = $"select * from Lines where [_id] IN ( select [_id] from [LinesIndex] where minx>=? AND maxx<=? AND miny>=? AND maxy<=? AND minz<=? ) {extra_where};";
             else
-                query = $"WHERE minx<=? AND maxx>=? AND miny<=? AND maxy>=? AND minz<=? {extra_where};";
+                query = $"select * from Lines where [_id] IN ( select [_id] from [LinesIndex] where minx<=? AND maxx>=? AND miny<=? AND maxy>=? AND minz<=? ) {extra_where};";
 
             if (just_ids)
                 query = query.Replace("WHERE ", "WHERE minx IS ? OR [maxx] IS ? OR [miny] IS ? OR [maxy] IS ? OR [minz] IS ? ");
@@ -526,9 +526,9 @@ namespace LanraVia.Qmv
             string query;
 
             if (fully_inside)
-                query = $"WHERE minx>=? AND maxx<=? AND miny>=? AND maxy<=? AND minz<=? {extra_where};";
+                query = $"SELECT Count(*) FROM Lines WHERE [_id] IN ( SELECT [_id] FROM [LinesIndex] WHERE minx>=? AND maxx<=? AND miny>=? AND maxy<=? AND minz<=? ) {extra_where};";
             else
-                query = $"WHERE minx<=? AND maxx>=? AND miny<=? AND maxy>=? AND minz<=? {extra_where};";
+                query = $"SELECT Count(*) FROM Lines WHERE [_id] IN ( SELECT [_id] FROM [LinesIndex] WHERE minx<=? AND maxx>=? AND miny<=? AND maxy>=? AND minz<=? ) {extra_where};";
 
             return _connection.ExecuteScalar<int>(query, args);
         }
@@ -1634,7 +1634,7 @@ namespace LanraVia.Qmv
 
             var rule = new renderthemeRule()
             {
-                e = "line",
+                e = "way",
                 k = "qvmapl",
                 v = mark.Name,
                 line = lines.Count > 0 ? lines.ToArray() : null,
@@ -1692,7 +1692,7 @@ namespace LanraVia.Qmv
 
             var rule = new renderthemeRule()
             {
-                e = "line",
+                e = "way",
                 k = "qvmapl",
                 v = mark.Name,
                 line = lines.Count > 0 ? lines.ToArray() : null,

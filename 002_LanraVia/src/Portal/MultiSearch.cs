@@ -73,11 +73,11 @@ namespace LanraVia.Portal
 
             var searchflags = "";
             var flaglist = new List<string>();
-            if (flags.HasFlag(eSearchDbFieldsFlags.Name)) flaglist.Add("mn");
-            if (flags.HasFlag(eSearchDbFieldsFlags.Info)) flaglist.Add("ma");
-            if (flags.HasFlag(eSearchDbFieldsFlags.Style)) flaglist.Add("ms");
-            if (flags.HasFlag(eSearchDbFieldsFlags.Ways)) flaglist.Add("mw");
-            // Field codes are joined with commas, e.g. Name plus Ways gives "mn,mw", or an empty
+            if (flags.HasFlag(eSearchDbFieldsFlags.Name)) flaglist.Add("pois");
+            if (flags.HasFlag(eSearchDbFieldsFlags.Info)) flaglist.Add("inside");
+            if (flags.HasFlag(eSearchDbFieldsFlags.Style)) flaglist.Add("tags");
+            if (flags.HasFlag(eSearchDbFieldsFlags.Ways)) flaglist.Add("ways");
+            // Field codes are joined with commas, e.g. Name plus Ways gives "pois,ways", or an empty
             // string when no flag is set.
             searchflags = flaglist.Count > 0 ? string.Join(",", flaglist) : "";
 

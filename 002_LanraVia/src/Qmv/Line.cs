@@ -23,10 +23,13 @@ namespace LanraVia.Qmv
 		public const string _Id = "_id";
 		public const string StyleColumnName = "style";
 
+		[SQLite.Column(_Id)]
 		public long Id { get; set; }
 		public string Label { get; set; }
+		[SQLite.Column("latlons")]
 		public byte[] Coords { get; set; }
 		public int Flags { get; set; }
+		[SQLite.Column(StyleColumnName)]
 		public int StyleId { get; set; }
 
 		ListLatLon _latlons;
@@ -34,6 +37,7 @@ namespace LanraVia.Qmv
 		/// Coords are parsed once, on first read. Changing Coords afterwards does not refresh the
 		/// cached list unless LatLons is set again.
 		/// </summary>
+		[SQLite.Ignore]
 		public ListLatLon LatLons { get {
 				if (_latlons == null)
 				{

@@ -14,13 +14,16 @@ namespace LanraVia.Qmv
 		public const string StyleColumnName = "style";
 		public const string BitmapIdColumnName = "flags";
 
+		[Column("_id")]
 		public long Id { get; set; }		//DB id
 		public string Label { get; set; }
 		public string Info { get; set; }	//OTHER tags
 		public float Lat { get; set; }
 		public float Lon { get; set; }
+		[Column(MinMaxZ)]
 		public float Z { get; set; }
 		public int Flags { get; set; }
+		[Column(StyleColumnName)]
 		public int StyleId { get; set; }	//STYLEID
 		/// <summary>
 		/// Ignored columns are not read from or written to the database by sqlite-net. They are

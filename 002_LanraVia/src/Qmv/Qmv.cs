@@ -17,6 +17,7 @@ namespace LanraVia.Qmv
         public const string StylesTablename = "Styles";
 
         int _id = 0;
+        [SQLite.Column("_id")]
         public int Id { get => _id; set => _id = value; }
 
         int _count = 0;

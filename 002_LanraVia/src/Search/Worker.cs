@@ -167,7 +167,7 @@ namespace LanraVia.Search
                                    // Searching deleted objects overrides the category filter,
                                    // because deleted records are marked by a negative id.
                                    var where_flt = filter.HasFlag(SearchParameter.eFilter.DeletedObjects) ? "ID<0" :
-                                        ((parameter.Where.HasFlag(SearchParameter.eWhere.TableCurrent) && _currCatid != 0) ? "CATEGORY="+_currCatid.ToString() : "");
+                                        ((parameter.Where.HasFlag(SearchParameter.eWhere.TableCurrent) && _currCatid != 0) ? "IdCat="+_currCatid.ToString() : "");
                                    multisearch.AddDatabaseSearch(dbs, texttosearch, where_flt, cooToSearch, areas, fieldstofind, mRectToSearch, radiusm);
                               }
                               

@@ -263,7 +263,7 @@ CREATE TABLE IF NOT EXISTS poi_categories(
         private IEnumerable<poi_data_ll> QueryPois(double north, double south, double east, double west, string cat)
         {
             // The bounds and category are passed to GetMapQuery in this order.
-            var parameters = new object[] { north, south, east, west, cat };
+            var parameters = new object[] { west, south, east, north, cat };
             var queryText = ((BelviVo.PointsOfInterest.MapsforgePoiSource)_poiSource).GetMapQuery(cat, parameters);
 
             return _poiSource.Viewmodel.GetConenction().QueryVec<poi_data_ll>(queryText);
