@@ -2,16 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
-using System.Globalization;
 using System.Linq;
-using System.Reflection;
-using System.Resources;
 using System.Threading.Tasks;
 using BelviVo.Export;
 using LanraVia;
 using LanraVia.Db;
 using LanraVia.Export;
-using LanraVia.Localization;
 using LanraVia.Packages;
 using LanraVia.Qmv;
 using LanraVia.Xml;
@@ -32,19 +28,9 @@ namespace BelviVo.Tests
         RouteEx _tour;
         TrackEx _walk;
 
-        /// <summary>
-        /// The program's resource file holds no texts, so the default names of a database's
-        /// categories would be null; here each text answers with its key.
-        /// </summary>
-        sealed class KeyTexts : ResourceManager
-        {
-            public override string GetString(string name, CultureInfo culture) => name;
-        }
-
         public ExportTests()
         {
             Directory.CreateDirectory(_dir);
-            typeof(AppResources).GetField("resourceMan", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new KeyTexts());
         }
 
         public void Dispose()

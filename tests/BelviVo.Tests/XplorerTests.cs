@@ -1,15 +1,11 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Resources;
 using System.Threading;
 using BelviVo.UI.Xplorer;
 using LanraVia;
 using LanraVia.Db;
-using LanraVia.Localization;
 using SQLite;
 using Xunit;
 using static LanraVia.Db.EnumsConsts;
@@ -23,16 +19,9 @@ namespace BelviVo.Tests
     {
         readonly string _dir = Path.Combine(Path.GetTempPath(), "belvivo-xplorer-" + Guid.NewGuid().ToString("N"));
 
-        /// <summary>The program's resource file holds no texts; each text answers with its key.</summary>
-        sealed class KeyTexts : ResourceManager
-        {
-            public override string GetString(string name, CultureInfo culture) => name;
-        }
-
         public XplorerTests()
         {
             Directory.CreateDirectory(_dir);
-            typeof(AppResources).GetField("resourceMan", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new KeyTexts());
         }
 
         public void Dispose()

@@ -18,7 +18,6 @@ namespace LanraVia.Tests
         public DatabaseSearchTests()
         {
             Directory.CreateDirectory(_dir);
-            PlatformDependant.IsLanraVia = true;
         }
 
         public void Dispose()

@@ -17,8 +17,6 @@ namespace LanraVia.Tests
         protected DatabaseTestBase()
         {
             Directory.CreateDirectory(_dir);
-            // the LanraVia host names its default categories by a fixed pattern, not from the texts
-            PlatformDependant.IsLanraVia = true;
         }
 
         public void Dispose()
@@ -42,6 +40,7 @@ namespace LanraVia.Tests
             var vm = Open("mydata.qvmdb");
             Assert.False(vm.CantUse);
             var wpcat = vm.GetOrCreateCategorie(eDatatypes.Waypoint);
+            Assert.Equal("TextDbMy TextDbWps", wpcat.Name);
             var wp = new Waypoint { Name = "Summit", IdCat = wpcat.Id, Lat = 47.42, Lon = 10.98 };
             vm.SaveWaypoint(wp);
 
@@ -100,7 +99,6 @@ namespace LanraVia.Tests
         public DatabaseRulesTests()
         {
             Directory.CreateDirectory(_dir);
-            PlatformDependant.IsLanraVia = true;
         }
 
         public void Dispose()

@@ -18,7 +18,6 @@ namespace LanraVia.Tests
         public UndoSnapshotTests()
         {
             Directory.CreateDirectory(_dir);
-            PlatformDependant.IsLanraVia = true;
         }
 
         public void Dispose()

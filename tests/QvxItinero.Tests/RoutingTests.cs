@@ -2,7 +2,6 @@ using LanraVia;
 using LanraVia.Db;
 using LanraVia.Files;
 using LanraVia.Geo;
-using LanraVia.Localization;
 using LanraVia.Navi;
 using LanraVia.Navi.Profiles;
 using OsmSharp;
@@ -11,10 +10,7 @@ using OsmSharp.Tags;
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Globalization;
 using System.Linq;
-using System.Reflection;
-using System.Resources;
 using System.Threading.Tasks;
 using Xunit;
 
@@ -28,20 +24,6 @@ namespace QvxItinero.Tests
     /// </summary>
     public class RoutingTests : IDisposable
     {
-        /// <summary>
-        /// The program's resource file holds no texts, so the texts a route summary is formatted
-        /// from would be null; here each answers with its key.
-        /// </summary>
-        private sealed class KeyTexts : ResourceManager
-        {
-            public override string GetString(string name, CultureInfo culture) => name;
-        }
-
-        static RoutingTests()
-        {
-            typeof(AppResources).GetField("resourceMan", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new KeyTexts());
-        }
-
         private readonly string _dir = Path.Combine(Path.GetTempPath(), "qvxitinero-" + Guid.NewGuid().ToString("N"));
 
         public RoutingTests()
