@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Threading;
 using Imaging;
 using QvxUserShared.User;
 using Xunit;
@@ -38,6 +40,22 @@ namespace BelviVo.Tests
             trial.Created = DateTime.Today.AddDays(-31);
             Assert.False(trial.CanActivate());
             Assert.Equal(ModuleUsageAllowed.NoLicenseForModuleFound, ModuleLicenseChecker.GetModuleUsageAllowed("13916", session, new TrialEdition(), true));
+        }
+
+        [Fact]
+        public void AnOrdinaryVerifiedCustomerIsNoTester()
+        {
+            // With no stored licence the manager starts a session of this device on its own thread.
+            var manager = new LicenseManager(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString()));
+            Assert.True(SpinWait.SpinUntil(() => manager.GetActiveSession() != null, 10000));
+
+            // The account server verifies the customer, as an activation does.
+            var session = manager.GetActiveSession();
+            session.ClientId = 4711;
+            session.Verified = true;
+
+            // No tester: no override after a refusal, no unlimited map export, no simulator.
+            Assert.False(manager.HasValidSession());
         }
     }
 }

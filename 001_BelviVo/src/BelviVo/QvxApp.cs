@@ -187,6 +187,7 @@ namespace BelviVo
             Diagnose = new Diagnose();
             FileOperations = new QvxWin.Files.WindowsFileOperations();
             AccountManager = new LicenseManager(HomeDir);
+            ModuleSyncService.Load(HomeDir);
 
             if (File.Exists(QvxIni))
             {
@@ -244,6 +245,7 @@ namespace BelviVo
 
             DbRoot = Path.Combine(HomeDir, StringResources.Get(212768));
             Helper.TryCreateDirectory(DbRoot, "");
+            ConnectionManager.RootConnection.Source = DbRoot;
 
             // Needs DbRoot and MapCacheRoot, so it comes after both are set.
             DatabaseFactory = new DatabaseManager(HomeDir, DbRoot, MapCacheRoot, FileOperations, Diagnose);

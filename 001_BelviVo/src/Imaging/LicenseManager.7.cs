@@ -56,8 +56,8 @@ namespace Imaging
 
         private static string GetResourceString(int id) => StringTable.Lookup(id);
 
-        /// <summary>A session holds a valid licence once the account server has verified it.</summary>
-        private static bool IsLicenseValid(ClientActivation session) => session != null && session.Verified;
+        /// <summary>True when the session's account is a tester's, by the tester check of the licence classes.</summary>
+        private static bool IsLicenseValid(ClientActivation session) => ModuleLicenseChecker.IsAuthenticationValid(session);
 
         private static object GetModuleArticleNo(ModuleLicense module) => module.QvArticleNo;
 

@@ -328,8 +328,8 @@ namespace Imaging
             // The error is shown before the trial prompt, so the user always sees why access was
             // denied, including when no trial can be offered.
             AccountPanel.ShowModuleError(articleNo, moduleName, usage, LicenseFeature.Navi);
-            // A trial is offered only when the active session holds a valid license. Without one,
-            // the call fails right after the error message.
+            // A trial is offered only when the active session is a tester's. For any other, the
+            // call fails right after the error message.
             if (!this.HasValidSession())
             {
                 return false;
@@ -402,7 +402,7 @@ namespace Imaging
 				return false;
 			}
 			AccountPanel.ShowModuleError(userArticleNo, userSerial, releaseUnlockType, LicenseFeature.Navi);
-			// Same trial rule as CheckModuleLicense: a valid session is needed, and the user must
+			// Same trial rule as CheckModuleLicense: a tester's session is needed, and the user must
 			// confirm. Yes is the default button.
 			if (this.HasValidSession() && Helper.ConfirmAction(StringTable.Lookup(16250), null, MessageBoxDefaultButton.Yes))
 			{

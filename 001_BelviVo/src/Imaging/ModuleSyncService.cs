@@ -17,6 +17,18 @@ namespace Imaging
         /// </summary>
         public static List<ModuleLicense> AllModules { get => status?.AllModules; }
 
+        /// <summary>
+        /// Reads the catalogue kept in the given folder under the name of its download; without
+        /// that file (or with one that does not read) the catalogue is empty.
+        /// </summary>
+        internal static void Load(string folder)
+        {
+            statusFileName = Path.GetFileName(StringTable.Lookup(214374));
+            statusFilePath = Path.Combine(folder, statusFileName);
+            status = (File.Exists(statusFilePath) ? HelperX.DeserialiseJsonString<ModuleCatalog2>(File.ReadAllText(statusFilePath), true) : null)
+                ?? new ModuleCatalog2 { AllModules = new List<ModuleLicense>() };
+        }
+
         public static async Task RefreshDataAsync()
         {
             try

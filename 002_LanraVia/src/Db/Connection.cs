@@ -55,6 +55,7 @@ namespace LanraVia.Db
 
         /// <summary>The copy has no Id, so saving it adds a new record.</summary>
         [Ignore]
+        [Newtonsoft.Json.JsonIgnore]
         public IMark Clone
         {
             get

@@ -112,6 +112,7 @@ namespace LanraVia.Search
 		public string TextToSearch { get; set; } = "";
 		public string PortalUser { get; set; } = "";
 		public SearchParameter SecondTry { get; set; }
+		[Newtonsoft.Json.JsonProperty(ObjectCreationHandling = Newtonsoft.Json.ObjectCreationHandling.Replace)]
 		public List<eResultColumns> ResultColumns { get; set; } = new List<eResultColumns> { eResultColumns.Name, eResultColumns.Info, eResultColumns.Distance, eResultColumns.Source };
 
 		/// <summary>Text that tells the user what the search is for (the title of its dialog).</summary>
@@ -127,10 +128,13 @@ namespace LanraVia.Search
 		public int FillColumn { get; set; } = -1;
 
 		/// <summary>What the user may pick from, and whether the pickers and the text box are shown.</summary>
+		[Newtonsoft.Json.JsonProperty(ObjectCreationHandling = Newtonsoft.Json.ObjectCreationHandling.Replace)]
 		public List<eWhat> WhatPickerOptions { get; set; } = new List<eWhat>((eWhat[])Enum.GetValues(typeof(eWhat)));
 		public bool WhatPickerOptionsVisible { get; set; } = true;
+		[Newtonsoft.Json.JsonProperty(ObjectCreationHandling = Newtonsoft.Json.ObjectCreationHandling.Replace)]
 		public List<eWhere> WherePickerOptions { get; set; } = new List<eWhere>((eWhere[])Enum.GetValues(typeof(eWhere)));
 		public bool WherePickerOptionsVisible { get; set; } = true;
+		[Newtonsoft.Json.JsonProperty(ObjectCreationHandling = Newtonsoft.Json.ObjectCreationHandling.Replace)]
 		public List<eFilter> FilterPickerOptions { get; set; } = new List<eFilter>((eFilter[])Enum.GetValues(typeof(eFilter)));
 		public bool FilterPickerOptionsVisible { get; set; } = true;
 		public bool TextToSearchVisible { get; set; } = true;

@@ -128,9 +128,7 @@ namespace BelviVo.UI
             // before the stored state changes.
             Eto.Forms.Application.Instance.Invoke(delegate
             {
-                selection3 = selection;
-                _acticveControl = acticveControl;
-                _focussedControl = focusedControl;
+                UpdateCommands(selection, focusedControl, acticveControl);
             });
         }
 
