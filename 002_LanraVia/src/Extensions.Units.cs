@@ -16,10 +16,11 @@ namespace LanraVia
         public static string ToStringSpeed(this double kmh, bool nounit = false, bool exact = false) => Geo.Units.ToStringSpeed(kmh, nounit, exact);
 
         /// <summary>
-        /// The records of the selected marks as JSON: their settable properties, so that computed
-        /// views of a record (Waypoint.ToPoiMark, whose POI leads back to a waypoint) are left out.
+        /// The records of the selected marks as JSON, each with the points of a route or track
+        /// (Db.MarkWithPoints): their settable properties, so that computed views of a record
+        /// (Waypoint.ToPoiMark, whose POI leads back to a waypoint) are left out.
         /// </summary>
-        public static string ToJson(this Db.Selection selection) => Newtonsoft.Json.JsonConvert.SerializeObject(System.Linq.Enumerable.Select(selection, m => m.Mark),
+        public static string ToJson(this Db.Selection selection) => Newtonsoft.Json.JsonConvert.SerializeObject(System.Linq.Enumerable.Select(selection, m => new Db.MarkWithPoints(m)),
             new Newtonsoft.Json.JsonSerializerSettings { TypeNameHandling = Newtonsoft.Json.TypeNameHandling.Auto, ContractResolver = new SettableOnly() });
 
         sealed class SettableOnly : Newtonsoft.Json.Serialization.DefaultContractResolver

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using LanraVia.Db;
@@ -53,6 +54,7 @@ namespace LanraVia.Tests
             var track = new TrackEx(new Track { Name = "Walk", IdCat = vm.GetOrCreateCategorie(eDatatypes.Track).Id }, vm);
             track.AddPoint(new Trackpoint { Lat = 47.0, Lon = 11.0 });
             track.AddPoint(new Trackpoint { Lat = 47.001, Lon = 11.001 });
+            track.AddPoint(null);   // a second segment
             track.AddPoint(new Trackpoint { Lat = 47.002, Lon = 11.002 });
             await track.Save(true);
 
@@ -64,10 +66,19 @@ namespace LanraVia.Tests
             var storedroute = again.GetRoutes(0).Single();
             Assert.Equal(new[] { "Start", "End" }, new RouteEx(storedroute, again).RWPs.Select(p => p.Name));
             Assert.Equal(3, new TrackEx(again.GetTracks(0).Single(), again).CountPoints());
+            Assert.Equal(new[] { 2, 1 }, new TrackEx(again.GetTracks(0).Single(), again).Track.Select(s => s.Count));
 
             Rename.RenameSelection(new IMark[] { stored }, new Rename { Prefix = "Peak ", Start = 1, Increment = 1 });
             again.SaveWaypoint(stored);
             Assert.Equal("Peak 1", Open("mydata.qvmdb").GetWaypoints(0).Single().Name);
+
+            // deleted to the trash bin, the route is what the trash bin's search finds; restored, it is back with its points
+            Assert.True(new Selection(new RouteEx(storedroute, again)).Delete(DeleteMode.ToTrashBin, null));
+            var trash = new Search.Worker(new SearchWorkerTests.MapControl(), new SearchWorkerTests.Status(), new List<ViewModel> { again }, null, 0, "", "", null, false);
+            await trash.Run(Search.SearchParameter.DeletedItems);
+            Assert.Equal("Tour", Assert.Single(trash.Results.Marks).Mark.Name);
+            new Selection(trash.Results.Marks).Restore();
+            Assert.Equal(2, new RouteEx(again.GetRoute(storedroute.Id), again).RWPs.Count);
 
             again.DeleteItem(stored, DeleteMode.Delete);
             Assert.Empty(Open("mydata.qvmdb").GetWaypoints(0));

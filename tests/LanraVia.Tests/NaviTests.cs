@@ -48,6 +48,9 @@ namespace LanraVia.Tests
             Assert.Equal(eManeuver.CompassRed, status.Symbol);
             Assert.Equal(ManeuverSymbols.MessCompassRed, ManeuverSymbols.GetSymbol(status.Symbol));
             Assert.False(status.Arrived);
+
+            // the way back, as the navigation copies it to start, is still to be calculated
+            Assert.True(((RouteEx)route.GetBackRoute(false).Clone).NeedRecalc);
         }
 
         [Fact]

@@ -51,14 +51,18 @@ namespace LanraVia.Tests
                 var wp = new Waypoint { Name = "Drop", Lat = 47.5, Lon = 11.25 };
                 var dest = new DropDestination("peer", "", IPAddress.Loopback, port);
 
-                await Retry(() => dest.Send(new Selection(new WaypointEx(wp, null))));
+                var route = new RouteEx(new Route { Name = "Tour" }, null);
+                route.RWPs.Add(new RouteWaypoint { Lat = 47.5, Lon = 11.25 });
+                route.RWPs.Add(new RouteWaypoint { Lat = 47.6, Lon = 11.25 });
+                await Retry(() => dest.Send(new Selection(new IMarkEx[] { new WaypointEx(wp, null), route })));
 
                 var arrived = await platform.Received.Task.WaitAsync(TimeSpan.FromSeconds(10));
                 var got = (Waypoint)arrived.Selection[0].Mark;
                 Assert.Equal("Drop", got.Name);
                 Assert.Equal(11.25, got.Lon, 5);
+                Assert.Equal(2, ((RouteEx)arrived.Selection[1]).RWPs.Count);
                 await Task.Delay(200);
-                Assert.Equal("imported 1", manager.WorkerStatus);
+                Assert.Equal("imported 2", manager.WorkerStatus);
             }
             finally
             {

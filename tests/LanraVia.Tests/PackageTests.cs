@@ -97,7 +97,12 @@ namespace LanraVia.Tests
             // back into a selection of marks with their wrappers.
             var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".zip");
             var wp = new Waypoint { Name = "Hut", Lat = 47.25, Lon = 11.5 };
-            PackageManager.Export(new Selection(new WaypointEx(wp, null)), file);
+            var route = new RouteEx(new Route { Name = "Tour" }, null);
+            for (int i = 0; i < 3; i++) route.RWPs.Add(new RouteWaypoint { Lat = 47 + i * 0.01, Lon = 11 });
+            var track = new TrackEx(new Track { Name = "Walk" }, null);
+            foreach (var lat in new double?[] { 47, 47.001, null, 47.002 })
+                track.AddPoint(lat == null ? null : new Trackpoint { Lat = lat.Value, Lon = 11 });
+            PackageManager.Export(new Selection(new IMarkEx[] { new WaypointEx(wp, null), route, track }), file);
             string json;
             using (var zip = ZipFile.OpenRead(file))
             using (var reader = new StreamReader(zip.Entries.Single().Open()))
@@ -105,10 +110,12 @@ namespace LanraVia.Tests
             File.Delete(file);
 
             var read = Selection.FromJson(json);
-            var back = Assert.IsType<WaypointEx>(Assert.Single(read));
+            var back = Assert.IsType<WaypointEx>(read[0]);
             Assert.Equal("Hut", back.Mark.Name);
             Assert.Equal(47.25, ((Waypoint)back.Mark).Lat);
             Assert.True(read.IsBasicDatabaseMarkNew);
+            // the route's points and the track's segments come along
+            Assert.Equal(new[] { 3, 2, 3 }, new[] { ((RouteEx)read[1]).RWPs.Count, ((TrackEx)read[2]).Track.Count, ((TrackEx)read[2]).CountPoints() });
         }
     }
 }

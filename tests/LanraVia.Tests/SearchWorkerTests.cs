@@ -15,7 +15,7 @@ namespace LanraVia.Tests
     public class SearchWorkerTests
     {
         /// <summary>The map window the worker moves: its centre and cursor, no loaded maps.</summary>
-        class MapControl : IMapControlQvm3
+        internal class MapControl : IMapControlQvm3
         {
             public Coordinate Center { get; set; } = new Coordinate(50, 11);
             public Coordinate CursorLocation { get; set; } = new Coordinate(50, 11);
@@ -40,7 +40,7 @@ namespace LanraVia.Tests
         }
 
         /// <summary>The progress line of the search screen: keeps what it is told.</summary>
-        class Status : IReportProgressControl
+        internal class Status : IReportProgressControl
         {
             public List<string> Messages { get; } = new List<string>();
             public bool ReportProgress(string message, eReportStatus status = eReportStatus.InProgress, int percent = 0)

@@ -44,7 +44,7 @@ namespace LanraVia.Tests
 
             var selection = new Selection(markex);
             Assert.True(selection.Delete(DeleteMode.MarkAsDeleted, null));
-            Assert.True(vm.GetWaypoint(wp.Id).Deleted);
+            Assert.True(vm.GetWaypoint(-wp.Id).Deleted);
             selection.Restore();
             Assert.False(vm.GetWaypoint(wp.Id).Deleted);
         }

@@ -400,30 +400,39 @@ public static partial class ImageExtensions2
 	/// Decodes a picture file's bytes (as stored) into a new array of RGBA pixels.
 	/// </summary>
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	public unsafe static RgbaColor<byte>[,] KTB(object data)
+	public static RgbaColor<byte>[,] KTB(object data)
 	{
-		byte[] bytes = (byte[])data;
+		using IRasterImage image = DecodeBytes((byte[])data, ImageLoadOptions.Unchanged);
+		return ArrayConversions.CoerceToRgbaArray(image);
+	}
+
+	/// <summary>
+	/// Decodes a picture file's bytes (as stored) in the given mode, as Decode loads a file.
+	/// </summary>
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	private unsafe static IRasterImage DecodeBytes(byte[] bytes, ImageLoadOptions mode)
+	{
+		PinnedBuffer* pointer;
 		fixed (byte* start = bytes)
 		{
 			// A one-row matrix of bytes (continuous, one 8-bit channel) over the file's bytes.
 			NativeMethods.EncodedMatrix matrix = new NativeMethods.EncodedMatrix { Type = 0x42424000, Step = bytes.Length, Data = (IntPtr)start, Rows = 1, Cols = bytes.Length };
-			PinnedBuffer* pointer = NativeMethods.DecodeImage(&matrix, ImageLoadOptions.Unchanged);
-			using IRasterImage image = PinnedPool.LLs(*pointer, delegate
-			{
-				NativeMethods.tF6(ref pointer);
-			});
-			return ArrayConversions.CoerceToRgbaArray(image);
+			pointer = NativeMethods.DecodeImage(&matrix, mode);
 		}
+		return PinnedPool.LLs(*pointer, delegate
+		{
+			NativeMethods.tF6(ref pointer);
+		});
 	}
 
 	/// <summary>
-	/// Loads the picture file in the given mode into a new array of TColor; null when it is not of
-	/// that pixel type.
+	/// Loads the picture file (its path, or its bytes as stored) in the given mode into a new
+	/// array of TColor; null when it is not of that pixel type.
 	/// </summary>
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	private static TColor[,] NTi<TColor>(object image, ImageLoadOptions mode) where TColor : struct
 	{
-		using IRasterImage decoded = Decode(image, mode);
+		using IRasterImage decoded = image is byte[] bytes ? DecodeBytes(bytes, mode) : Decode(image, mode);
 		return decoded is ArrayBox<TColor> box ? ArrayUnwrapper.iwn<TColor>(box) : null;
 	}
 }

@@ -141,7 +141,7 @@ namespace LanraVia.Db
         public long ID { get; set; }
         public LocationVector Vector { get; set; }
         /// <summary>The copy holds copies of the route points, so undo (UndoEdit) can bring them back.</summary>
-        public IMarkEx Clone => new RouteEx(Mark?.Clone as Route, Viewmodel) { RWPs = RWPs.Select(p => (RouteWaypoint)p.Clone).ToList() };
+        public IMarkEx Clone => new RouteEx(Mark?.Clone as Route, Viewmodel) { RWPs = RWPs.Select(p => (RouteWaypoint)p.Clone).ToList(), NeedRecalc = NeedRecalc };
         public Coordinate Startpoint => RWPs.FirstOrDefault()?.Coordinate;
         public MouseHit MouseHit { get; set; }
 

@@ -124,9 +124,9 @@ namespace LanraVia.Db
             return applied;
         }
 
-        /// <summary>The marks written by Extensions.ToJson, each with a wrapper of its kind.</summary>
-        public static Selection FromJson(string json) => new Selection(Newtonsoft.Json.JsonConvert.DeserializeObject<List<IMark>>(json,
-            new Newtonsoft.Json.JsonSerializerSettings { TypeNameHandling = Newtonsoft.Json.TypeNameHandling.Auto }).Select(m => DbHelper.NewMarkEx(m)));
+        /// <summary>The marks written by Extensions.ToJson, each with a wrapper of its kind and its points.</summary>
+        public static Selection FromJson(string json) => new Selection(Newtonsoft.Json.JsonConvert.DeserializeObject<List<MarkWithPoints>>(json,
+            new Newtonsoft.Json.JsonSerializerSettings { TypeNameHandling = Newtonsoft.Json.TypeNameHandling.Auto }).Select(m => m.ToMarkEx()));
 
         /// <summary>A single waypoint, route or track, which the navigation can lead to.</summary>
         public bool CanNavigate => IsSingle && (Datatype == EnumsConsts.eDatatypes.Waypoint || Datatype == EnumsConsts.eDatatypes.Route || Datatype == EnumsConsts.eDatatypes.Track);
@@ -222,8 +222,9 @@ namespace LanraVia.Db
                     fileoperations.DeleteToTrashbin(m.Mark.Source);
                 }
                 else if (m.Viewmodel != null)
-                    // a mark only flagged as deleted keeps its Id, so Restore can take it back
-                    ok &= (deletemode == DeleteMode.MarkAsDeleted ? m.Viewmodel.DeleteItemKeepId(m.Mark, deletemode) : m.Viewmodel.DeleteItem(m.Mark, deletemode)) > 0;
+                    // a mark deleted to the trash bin stays under its Id made negative, where the
+                    // trash bin's search looks for deleted records (ID<0); Restore takes it back
+                    ok &= deletemode == DeleteMode.MarkAsDeleted ? m.Viewmodel.DeleteItemKeepId(m.Mark, deletemode) > 0 && NegateId(m, m.Mark.Id) > 0 : m.Viewmodel.DeleteItem(m.Mark, deletemode) > 0;
                 else
                     ok = false;
             }
@@ -264,9 +265,16 @@ namespace LanraVia.Db
         /// <summary>Takes back the deletion of marks their databases only flagged as deleted.</summary>
         public void Restore()
         {
-            foreach (var m in this)
-                m.Viewmodel?.RestoreItem(m.Mark);
+            foreach (var m in this.Where(x => x.Viewmodel != null))
+            {
+                NegateId(m, -System.Math.Abs(m.Mark.Id));
+                m.Mark.Id = System.Math.Abs(m.Mark.Id);
+                m.Viewmodel.RestoreItem(m.Mark);
+            }
         }
+
+        /// <summary>Turns the sign of the record's Id in its table (named as its class); the number of rows changed.</summary>
+        static int NegateId(IMarkEx m, int id) => m.Viewmodel.GetConenction().Execute("UPDATE " + m.Mark.GetType().Name + " SET Id = -Id WHERE Id = ?", id);
 
         /// <summary>The database of the first mark, where marks put into this selection go.</summary>
         public ViewModel DestViewmodel => MarkExFirstItem?.Viewmodel;
@@ -315,5 +323,36 @@ namespace LanraVia.Db
 
         /// <summary>The marks not stored yet (Id 0).</summary>
         public List<IMark> NewMarks => this.Select(m => m.Mark).Where(m => m != null && m.Id == 0).ToList();
+    }
+
+    /// <summary>
+    /// A mark as a package (Extensions.ToJson) and NetDrop carry it: with the points of a route or
+    /// the segments of a track, which its record does not hold.
+    /// </summary>
+    public class MarkWithPoints
+    {
+        public IMark Mark { get; set; }
+        public List<RouteWaypoint> RWPs { get; set; }
+        public Geo.Segments Track { get; set; }
+
+        public MarkWithPoints()
+        {
+        }
+
+        public MarkWithPoints(IMarkEx markex)
+        {
+            Mark = markex.Mark;
+            RWPs = (markex as RouteEx)?.RWPs;
+            Track = (markex as TrackEx)?.Track;
+        }
+
+        /// <summary>The mark in its wrapper, in no database yet, with the points it carries.</summary>
+        public IMarkEx ToMarkEx()
+        {
+            var markex = DbHelper.NewMarkEx(Mark);
+            if (markex is RouteEx route && RWPs != null) route.RWPs = RWPs;
+            if (markex is TrackEx track && Track != null) track.Track = Track;
+            return markex;
+        }
     }
 }

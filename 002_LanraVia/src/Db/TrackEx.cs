@@ -84,6 +84,8 @@ namespace LanraVia.Db
             var tp = point as Trackpoint ?? new Trackpoint { Coordinate = point.Coordinate, Datetime = point.Datetime };
             if (_newSegmentOnNextPoint || Track.Count == 0)
             {
+                // the first point (Fp) of a segment is where the stored track starts it again
+                tp.Fp = true;
                 Track.Add(new Segment());
                 _newSegmentOnNextPoint = false;
             }

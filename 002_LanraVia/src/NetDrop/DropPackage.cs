@@ -11,9 +11,9 @@ using Newtonsoft.Json.Serialization;
 namespace LanraVia.NetDrop
 {
     /// <summary>
-    /// What one NetDrop send carries: the marks of the selection (each with its type), as
-    /// gzip-compressed JSON of their settable properties (computed views such as
-    /// Waypoint.ToPoiMark are left out). Only mark types of this library are read back.
+    /// What one NetDrop send carries: the marks of the selection (each with its type and the
+    /// points of a route or track), as gzip-compressed JSON of their settable properties (computed
+    /// views such as Waypoint.ToPoiMark are left out). Only mark types of this library are read back.
     /// </summary>
     public class DropPackage
     {
@@ -25,7 +25,7 @@ namespace LanraVia.NetDrop
         };
 
         [JsonProperty]
-        private List<IMark> _marks = new List<IMark>();
+        private List<MarkWithPoints> _marks = new List<MarkWithPoints>();
         private Selection _selection;
 
         public DropPackage()
@@ -34,14 +34,14 @@ namespace LanraVia.NetDrop
 
         internal DropPackage(IEnumerable<IMarkEx> marks)
         {
-            _marks = marks.Select(m => m.Mark).ToList();
+            _marks = marks.Select(m => new MarkWithPoints(m)).ToList();
         }
 
         /// <summary>
-        /// The received marks, each in its wrapper and in no database yet.
+        /// The received marks, each in its wrapper with its points and in no database yet.
         /// </summary>
         [JsonIgnore]
-        public Selection Selection => _selection ?? (_selection = new Selection(_marks.Select(m => DbHelper.NewMarkEx(m, null))));
+        public Selection Selection => _selection ?? (_selection = new Selection(_marks.Select(m => m.ToMarkEx())));
 
         internal byte[] ToBytes()
         {

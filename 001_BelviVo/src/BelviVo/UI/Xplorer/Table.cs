@@ -181,7 +181,7 @@ namespace BelviVo.UI.Xplorer
                         order = _sortColumn.BuildSortLabel();
                 }
 
-                var where = " WHERE CatId = " + _cat.Id.ToString();
+                var where = " WHERE IdCat = " + _cat.Id.ToString();
 
                 // Rating filters are recognised before the text searches, and prefixed searches
                 // have their prefix stripped before escaping.
