@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using LanraVia;
 using LanraVia.Db;
+using LanraVia.Tiles;
 using SQLite;
 using SylaNor.Maps.Source.Sqlite;
 using Xunit;
@@ -43,6 +44,8 @@ namespace BelviVo.Tests
             Assert.Equal(12, map.MinZoomLevel);
             Assert.Equal(eReportStatus.Completed, statuses[statuses.Count - 1]);
             Assert.IsType<MbTilesMapType>(SqliteMapManager.OpenMapSource(map));
+            // its tile is read from the MBTiles columns, the row counted from the south
+            Assert.Equal(new byte[] { 1, 2, 3 }, new MapBoxTileManager(new SQLiteConnectionEx(path, true), null).GetTile(2200, 1343, 12, System.Threading.CancellationToken.None).Result);
             // a database of no known map kind is no map
             Assert.Null(SqliteMapManager.LoadMapItem(other, progress));
         }

@@ -6,6 +6,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
+using BitMiracle.LibTiff.Classic;
 using LanraVia;
 using LanraVia.Db;
 using LanraVia.Geo;
@@ -77,14 +78,17 @@ namespace BelviVo.Tests
             try
             {
                 var map = new MapItem { Url = "http://{0}.tiles.example/{3}/{1}/{2}.png?key={apikey}", Params = "apikey=K1" };
-                using (var online = new WebTileManager(map, null, null, false))
+                var dir = TempDir();
+                var mapCache = Path.Combine(dir, "map.qvmdb");
+                using (var online = new WebTileManager(map, new ViewModel(new SQLiteConnectionEx(mapCache, false), mapCache, "map", EnumsConsts.eDatatypes.MapTile), null, false))
                 {
                     Assert.Equal(tile, online.GetTile(2200, 1343, 12, CancellationToken.None).Result);
                     Assert.Equal("/12/2200/1343.png?key=K1", requests.Single());
+                    // the map's tile cache keeps the tile: read again without asking the server
+                    Assert.Equal(tile, online.GetTile(2200, 1343, 12, CancellationToken.None).Result);
                 }
 
                 // a tile cache database answers without asking the server
-                var dir = TempDir();
                 var cachePath = Path.Combine(dir, "cache.qvmdb");
                 var cached = new byte[] { 1, 2, 3 };
                 using (var db = new SQLiteConnection(cachePath))
@@ -110,7 +114,7 @@ namespace BelviVo.Tests
         // A map of 1000 x 800 pixels from 50N 10E (top left) to 49N 11E, in plain degrees.
         static CalibrationInfo Calibration(params (double lat, double lon, double x, double y)[] points)
         {
-            var calibration = new CalibrationInfo();
+            var calibration = new CalibrationInfo { CalPointsAreLatLon = true };
             foreach (var p in points)
                 calibration.CalibrationPoints.Add(CalibrationInfo.CalibrationPoint.Create(p.lat, p.lon, p.x, p.y));
             return calibration;
@@ -141,6 +145,32 @@ namespace BelviVo.Tests
             var empty = CalibrationPointInterpolation.CreateEmpty("map");
             empty.ProjectionXY2MappixelXY(3, 4, out double ex, out double ey);
             Assert.Equal((3.0, 4.0), (ex, ey));
+            // points in metres (northing, easting) are taken as they are, not as degrees
+            var metres = Calibration((5500000, 600000, 0, 0), (5400000, 700000, 1000, 800));
+            metres.CalPointsAreLatLon = false;
+            new CalibrationPointInterpolation(metres, projection, "map").ProjectionXY2MappixelXY(5450000, 625000, out double mx, out double my);
+            Assert.Equal((250.0, 400.0), (Math.Round(mx, 6), Math.Round(my, 6)));
+
+            // a tiled GeoTIFF of 1000 x 800 pixels, calibrated as its tags give it (mode Auto): a
+            // pixel 600 rows up from its bottom edge lies at 49.75N
+            var dir = TempDir();
+            var tif = Path.Combine(dir, "map.tif");
+            using (var t = Tiff.Open(tif, "w"))
+            {
+                t.SetField(TiffTag.IMAGEWIDTH, 1000); t.SetField(TiffTag.IMAGELENGTH, 800);
+                t.SetField(TiffTag.TILEWIDTH, 256); t.SetField(TiffTag.TILELENGTH, 256);
+                t.SetField(TiffTag.BITSPERSAMPLE, 8); t.SetField(TiffTag.SAMPLESPERPIXEL, 1);
+                for (int i = 0; i < t.NumberOfTiles(); i++) t.WriteEncodedTile(i, new byte[256 * 256], 256 * 256);
+            }
+            var geotiff = new MapItem { Url = tif, Name = "map", AreaNorth = 50, AreaWest = 10, AreaSouth = 49, AreaEast = 11 };
+            geotiff.Calibration = new CalibrationInfo { CalMode = CalMode.Auto, ProjParams = "+proj=longlat +datum=WGS84", CalPointsAreLatLon = true,
+                CalibrationPoints = CalibrationInfo.Create4(new LocationArea(50, 10, 49, 11), 1000, 800) };
+            using (var reader = new TiffMapReader(tif))
+            {
+                reader.Init(new MapEx(geotiff, null), System.Reflection.DispatchProxy.Create<SylaNor.Maps.IMapControlQvx1, SylaNorWorldTests.NoLayer>(), null);
+                Assert.Equal(49.75, reader.ProjectCoordinate(new Coordinate(600, 250)).Latitude, 6);
+            }
+            Directory.Delete(dir, true);
         }
 
         // A Global Mapper grid of 4 x 2 samples, 0.1 degree each, north-west sample at 50N 10E,

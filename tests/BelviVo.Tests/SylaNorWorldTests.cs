@@ -48,6 +48,24 @@ namespace BelviVo.Tests
         }
 
         [Fact]
+        public void MapLayersStartWithoutACalibration()
+        {
+            var control = DispatchProxy.Create<SylaNor.Maps.IMapControlQvx1, NoLayer>();
+            // the map control's layer of waypoints draws them through its marks renderer
+            var marks = new SylaNor.Maps.Source.WaypointsLayerWorld("marks");
+            marks.Init(null, control, null);
+            Assert.IsType<SylaNor.Maps.World.MapmarksRendererWorld>(Assert.Single(marks.RenderObjectsWorld));
+            // and takes the cursor mark as the map control gives it
+            var cursor = SylaNor.Maps.StandardMaps.CursorMarkInMap;
+            marks.MapmarksRenderer.AddMark(cursor, true, true);
+            Assert.True(marks.Contains(cursor));
+            // a vector map overlay stays uncalibrated, in lat/lon: its bounds are its one area
+            var overlay = new SylaNor.Maps.Source.QmvReaderMultiSkia();
+            overlay.Init(null, control, null);
+            Assert.Single(overlay.GetAreas());
+        }
+
+        [Fact]
         public void TheTripPanelShowsTheLengthOfTheTrack()
         {
             var panel = new GpsTripPanel();

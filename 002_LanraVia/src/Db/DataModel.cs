@@ -453,8 +453,8 @@ namespace LanraVia.Db
 
         internal MapTile GetMapTile(int z, int x, int y)
         {
-            // The z argument is matched against the provider_id column.
-            var sql = string.Format(@"SELECT * FROM {0} WHERE provider_id = {1} AND x = {2} AND y = {3}", typeof(MapTile).Name, z, x, y);
+            // The z argument is matched against the zoom level column Z.
+            var sql = string.Format(@"SELECT * FROM {0} WHERE z = {1} AND x = {2} AND y = {3}", typeof(MapTile).Name, z, x, y);
             return _conn.QueryVec<MapTile>(sql).FirstOrDefault();
         }
 

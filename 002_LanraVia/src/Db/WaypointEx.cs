@@ -10,7 +10,7 @@ namespace LanraVia.Db
     /// <summary>
     /// A waypoint with its database, as the explorer and the map show it.
     /// </summary>
-    public class WaypointEx : IMarkEx, IComparable
+    public class WaypointEx : IMarkEx, IComparable, System.ComponentModel.INotifyPropertyChanged
     {
         /// <summary>A waypoint of a portal's result keeps the id the portal gives (id not 0).</summary>
         public WaypointEx(IMark mark, ViewModel viewmodel = null, long id = 0)
@@ -27,7 +27,10 @@ namespace LanraVia.Db
         public Segments Track { get => _track ?? (_track = new Segments()); set => _track = value; }
         Segments _track;
         public LocationArea BoundingBox => new LocationArea((Mark as Waypoint)?.Coordinate);
-        public bool Hidden { get; set; }
+        /// <summary>The map's marks follow a change of Hidden through PropertyChanged.</summary>
+        public bool Hidden { get => _hidden; set { _hidden = value; PropertyChanged?.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs(nameof(Hidden))); } }
+        bool _hidden;
+        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
         public string Name2 { get; set; }
         public bool NeedRecalc { get; set; }
         public long ID { get; set; }

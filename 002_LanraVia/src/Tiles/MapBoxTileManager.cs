@@ -195,12 +195,12 @@ namespace LanraVia.Tiles
 				if (exist)
 				{
 					par = new object[] { tile, zoom, x, iy };
-					query = "update tiles set tile_data=? where zoom_level = ? and tilecolumn = ? and tilerow = ?;";
+					query = "update tiles set tile_data=? where zoom_level = ? and tile_column = ? and tile_row = ?;";
 				}
 				else
 				{
 					par = new object[] { zoom, x, iy, tile };
-					query = "insert or replace into tiles (zoom_level, tilecolumn, tilerow, tile_data) values (?,?,?,?);";
+					query = "insert or replace into tiles (zoom_level, tile_column, tile_row, tile_data) values (?,?,?,?);";
 				}
 
 				return (_connection.Execute(query, par) == 1);
@@ -214,7 +214,7 @@ namespace LanraVia.Tiles
 		bool TileExist(int x, int y, int zoom)
 		{
 			var iy = WebTile.InvertY(y, zoom);
-			var query = "select count(*) from tiles where zoom_level=? and tilecolumn=? and tilerow=?";
+			var query = "select count(*) from tiles where zoom_level=? and tile_column=? and tile_row=?";
 			var i = _connection.ExecuteScalar<int>(query, zoom, x, iy);
 			return i > 0;
 		}
@@ -232,7 +232,7 @@ namespace LanraVia.Tiles
 					var iy = WebTile.InvertY(y, zoom);
 					LastTileInfo = $"mbox X:{x}, Y:{iy}, Z:{zoom}";
 
-					var query = "select * from tiles where zoom_level = ? and tilecolumn = ? and tilerow = ?";
+					var query = "select * from tiles where zoom_level = ? and tile_column = ? and tile_row = ?";
 
 					var t = _connection.QueryVec<MapBoxTile>(query, zoom, x, iy).FirstOrDefault();
 					if (t != null)
@@ -261,13 +261,13 @@ namespace LanraVia.Tiles
 
 		public IEnumerable<MapBoxTile> GetAllTiles()
 		{
-			var query = $"select zoom_level AS Z, tilecolumn AS X, tilerow AS Y, tile_data from tiles;";
+			var query = $"select zoom_level AS Z, tile_column AS X, tile_row AS Y, tile_data from tiles;";
 			return _connection.QueryVec<MapBoxTile>(query);
 		}
 
 		public IEnumerable<MapBoxTile> GetAllTilesJustXYZ()
 		{
-			var query = $"select zoom_level AS Z, tilecolumn AS X, tilerow AS Y from tiles;";
+			var query = $"select zoom_level AS Z, tile_column AS X, tile_row AS Y from tiles;";
 			return _connection.QueryVec<MapBoxTile>(query);
 		}
 

@@ -207,8 +207,7 @@ namespace LanraVia.Tiles
 				if (!int.TryParse(parts[parts.Length - 2], out int a)) continue;
 				if (!int.TryParse(parts[parts.Length - 1], out int b)) continue;
 				var tile = yinvert ? new WebTile(z, b, WebTile.InvertY(a, z)) : new WebTile(z, a, b);
-				area.Join(tile.North, tile.West);
-				area.Join(tile.South, tile.East);
+				area.Join(tile.ToArea());
 			}
 			return area;
 		}

@@ -33,7 +33,10 @@ namespace SylaNor.Maps.Source
             foreach (var cp in calibration.CalibrationPoints)
             {
                 if (!cp.IsOk) continue;
-                projection.LatLon2XY(cp.GeoPoint.Y.Value, cp.GeoPoint.X.Value, out double x, out double y);
+                // points in projected units (metres) are taken as they are
+                double x = cp.GeoPoint.X.Value, y = cp.GeoPoint.Y.Value;
+                if (calibration.CalPointsAreLatLon)
+                    projection.LatLon2XY(cp.GeoPoint.Y.Value, cp.GeoPoint.X.Value, out x, out y);
                 n.Add(y); e.Add(x); px.Add(cp.MapPoint.X.Value); py.Add(cp.MapPoint.Y.Value);
             }
             if (n.Count >= 3 && FitAffine(n, e, px, out _a, out _b, out _c) && FitAffine(n, e, py, out _d, out _e, out _f))

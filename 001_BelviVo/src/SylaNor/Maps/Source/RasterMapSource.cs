@@ -222,7 +222,7 @@ namespace SylaNor.Maps.Source
 
 			if (cali.IsCalibrated)
 			{
-				if (cali.CalMode == CalMode.Proj4)
+				if (cali.CalMode != CalMode.TiePoints)
 				{
 					ProjectionMap = new Proj4(cali, 0.0);
 				}

@@ -86,6 +86,7 @@ namespace SylaNor.Maps.Source
         public override void Init(IMarkEx pMarkup, IMapControlQvx1 mapView, ReportProgressDelegate reportProgress)
         {
             _cache = new ObjectCache<long, PixelImage>(50, "TiffMapReader");
+            BitmapSizePixel = new Rectangle(_pages[0]);
 
             base.Init(pMarkup, mapView, reportProgress);
         }

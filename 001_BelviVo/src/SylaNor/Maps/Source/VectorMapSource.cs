@@ -40,7 +40,8 @@ namespace SylaNor.Maps.Source
         #region members needed for projected calibration
 
         protected List<LocationArea> _globeTiles;
-        bool _noproj;
+        // A layer stays uncalibrated, in plain lat/lon, until InitializeProjection calibrates it.
+        bool _noproj = true;
         CalibrationPointInterpolation _calPointInterpolator;
 
         protected bool _isOverlay;
@@ -59,14 +60,14 @@ namespace SylaNor.Maps.Source
 
         public IRenderObject RenderObjectScreen { get; set; }
 
-        public List<IRenderObject> RenderObjectsWorld { get; set; }
+        public List<IRenderObject> RenderObjectsWorld { get; set; } = new List<IRenderObject>();
 
         /// <summary>
         /// Read/Write
         /// </summary>
         public virtual LocationArea Boundingbox { get; set; }
 
-        public IMapProjection ProjectionMap { get; set; }
+        public IMapProjection ProjectionMap { get; set; } = new SimpleLatLon();
 
         public Rectangle BitmapSizePixel { get; set; }
 
