@@ -145,6 +145,8 @@ namespace BelviVo.Tests
             var e = await Assert.ThrowsAsync<Exception>(() => exporter.Export(new Selection(new IMarkEx[] { _tour }), null));
             Assert.EndsWith("Tour", e.Message);
             Assert.False(File.Exists(gpx.File));
+            // the plain GPX, the one format the export dialog offers every edition, has its exporter too
+            Assert.IsType<GpxExporter>(DbExportWorker.CreateExporterFor(Parameter(MarksExportFormat.Gpx, "marks.gpx"), null));
         }
     }
 }

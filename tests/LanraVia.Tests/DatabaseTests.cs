@@ -64,6 +64,9 @@ namespace LanraVia.Tests
             var storedroute = again.GetRoutes(0).Single();
             Assert.Equal(new[] { "Start", "End" }, new RouteEx(storedroute, again).RWPs.Select(p => p.Name));
             Assert.Equal(3, new TrackEx(again.GetTracks(0).Single(), again).CountPoints());
+            // opened as the Xplorer opens a database file, with the kinds its tables hold
+            var path = Path.Combine(_dir, "mydata.qvmdb");
+            Assert.Equal("Summit", new ViewModel(new SQLiteConnectionEx(path, false), path, "mydata", eDatatypes.Undefined).GetWaypoints(0).Single().Name);
 
             Rename.RenameSelection(new IMark[] { stored }, new Rename { Prefix = "Peak ", Start = 1, Increment = 1 });
             again.SaveWaypoint(stored);
@@ -118,6 +121,11 @@ namespace LanraVia.Tests
             Assert.True(vm.IsNewDb);
             vm.SaveWaypoint(new Waypoint { Name = "First", IdCat = vm.GetOrCreateCategorie(eDatatypes.Waypoint).Id });
             Assert.Single(vm.GetWaypoints(0));
+
+            // a new database as the Xplorer's add dialog makes it gets a table of each kind
+            var added = Path.Combine(_dir, "added.qvmdb");
+            var all = new ViewModel(new SQLiteConnectionEx(added, false), added, "added", eDatatypes.AllDatatypes);
+            Assert.Equal(new[] { eDatatypes.Waypoint, eDatatypes.Track, eDatatypes.Route, eDatatypes.Map }, all.GetCategories(false).Select(c => c.Datatype));
         }
 
         [Fact]

@@ -11,7 +11,7 @@ namespace LanraVia.Tests
     {
         static byte[] WritePackage(string key, byte[] tile)
         {
-            var map = new MapItem { Name = "Alps", MinZoomLevel = 1, MaxZoomLevel = 3, Params = TileSimpleCrypter.CheckSum(key), Crypted_1 = true };
+            var map = new MapItem { Name = "Alps", MinZoomLevel = 1, MaxZoomLevel = 3, Params = TileSimpleCrypter.CheckSum(key), Flags = 1 };   // as the QMZ export marks a keyed package
             var ms = new MemoryStream();
             using (var writer = new QmzManager(ms, key, map, null))
             {

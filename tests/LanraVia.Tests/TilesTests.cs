@@ -51,6 +51,8 @@ namespace LanraVia.Tests
             Assert.Equal(135, map.AreaEast, 6);
             Assert.Equal(79.171, map.AreaNorth, 3);
             Assert.Equal(66.513, map.AreaSouth, 3);
+            // marked as a tile folder, which the map engine opens as one
+            Assert.True(map.IsUrlFolder);
 
             Assert.Equal(new byte[] { 2 }, await new LocalWebTileManager(map).GetTile(6, 1, 3, CancellationToken.None));
             Assert.Null(await tiles.GetTile(7, 1, 3, CancellationToken.None));

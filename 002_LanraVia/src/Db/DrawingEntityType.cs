@@ -27,12 +27,12 @@ namespace LanraVia.Db
         Rubberband,
         Target,
         WebLink,
-        eCircle,
-        eEllipse,
-        eLine,
-        ePolygon,
-        ePolyline,
-        eRectangle,
         pointer,
+        eCircle = Circle,
+        eEllipse = Ellipse,
+        eLine = Line,
+        ePolygon = Polygon,
+        ePolyline = Polyline,
+        eRectangle = Rectangle,
     }
 }

@@ -1,15 +1,16 @@
 namespace LanraVia.Export
 {
     /// <summary>
-    /// The file formats that marks are exported to.
+    /// The file formats that marks are exported to. Gpx is the plain GPX (1.0) format;
+    /// GPX_TomTom and TomtomDive, the formats sent to a TomTom, are its GPX (Gpx_1_1_TomTom).
     /// </summary>
     public enum MarksExportFormat
     {
-        Gpx,
-        Gpx_1_0,
+        Gpx = Gpx_1_0,
+        Gpx_1_0 = 0,
         Gpx_1_1,
         Gpx_1_1_TomTom,
-        GPX_TomTom,
+        GPX_TomTom = Gpx_1_1_TomTom,
         Kml,
         Kmz,
         GeoJson,
@@ -22,6 +23,6 @@ namespace LanraVia.Export
         QPilot,
         QVoyager,
         ItnRoute,
-        TomtomDive,
+        TomtomDive = Gpx_1_1_TomTom,
     }
 }

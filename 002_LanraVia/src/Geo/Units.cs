@@ -21,7 +21,7 @@ namespace LanraVia.Geo
             CoordinatePixel = 0x1,
             CoordinateMeter = 0x4,
             CoordinateMeterBottomToTop = 0x40,
-            eUnitLocalTilePixel = 0x200,
+            eUnitLocalTilePixel = CoordinatePixel, // the pixels of a tile source's bitmap are map pixels
             CoordinateProj4Wgs84 = 0x400,
             CoordinateProj4flippedWgs84 = 0x1000,
             DecimalDegrees = CoordinateWgs84,
