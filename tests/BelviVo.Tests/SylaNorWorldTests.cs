@@ -4,6 +4,7 @@ using Imaging;
 using LanraVia.Db;
 using LanraVia.Geo;
 using LanraVia;
+using LanraVia.Maps.Projection;
 using LanraVia.Qmv;
 using SylaNor.Maps.Dashboard;
 using SylaNor.Maps.Scene;
@@ -59,10 +60,10 @@ namespace BelviVo.Tests
             var cursor = SylaNor.Maps.StandardMaps.CursorMarkInMap;
             marks.MapmarksRenderer.AddMark(cursor, true, true);
             Assert.True(marks.Contains(cursor));
-            // a vector map overlay stays uncalibrated, in lat/lon: its bounds are its one area
-            var overlay = new SylaNor.Maps.Source.QmvReaderMultiSkia();
-            overlay.Init(null, control, null);
-            Assert.Single(overlay.GetAreas());
+            // a drawing layer stays uncalibrated, in lat/lon, as the main layer it is compared with
+            var drawing = new SylaNor.Maps.Source.DrawingLayerSkia();
+            drawing.Init(new DrawingEx(new Drawing()), control, null);
+            Assert.True(drawing.ProjectionMap.IsSame(new SimpleLatLon()));
         }
 
         [Fact]

@@ -53,6 +53,8 @@ namespace LanraVia.Tests
             Assert.Equal(66.513, map.AreaSouth, 3);
             // a tile on the zero meridian keeps it as its west edge
             Assert.Equal(0, WebTiles.GetAreaFromFiles(new System.Collections.Generic.List<string> { "10/512/300.png" }, false).West);
+            // marked as a tile folder, which the map engine opens as one
+            Assert.True(map.IsUrlFolder);
 
             Assert.Equal(new byte[] { 2 }, await new LocalWebTileManager(map).GetTile(6, 1, 3, CancellationToken.None));
             Assert.Null(await tiles.GetTile(7, 1, 3, CancellationToken.None));
