@@ -20,11 +20,14 @@ namespace LanraVia.Tests
             using (var writer = new VectorMap(new SQLiteConnectionEx(file, false)))
             {
                 writer.CreateNewWithMarkex(map);
-                writer.AddWaypoint(new Waypoint { Name = "Hut", Info = "on the ridge", Lat = 47.5, Lon = 11.5, Symbol = "hut" }, new byte[] { 1, 2, 3 });
+                // marks shown from level 12, as the exporter writes them: the map's tiles are read up to that level
+                writer.AddWaypoint(new Waypoint { Name = "Hut", Lat = 47.5, Lon = 11.5, Symbol = "hut" }, new byte[] { 1, 2, 3 }, 12);
                 var walk = new TrackEx(new Track { Name = "Walk", Color1 = unchecked((int)0xffff0000), Size1 = 300 }, null);
                 foreach (var i in new[] { 0, 1, 2 })
                     walk.AddPoint(new Trackpoint { Lat = 47.6 + i * 0.001, Lon = 11.6 + i * 0.001 });
-                writer.AddMarkex(walk);
+                writer.AddMarkex(walk, 12);
+                writer.AddTile(new Tile { Id = 1, StyleId = 100000, Bitmap = new byte[] { 4, 5, 6 }, Left = 11.25f, Right = 11.5f, Bottom = 47.25f, Top = 47.5f,
+                    Boundingbox = new BoundingBox { X0 = 11.25f, X1 = 11.5f, Y0 = 47.25f, Y1 = 47.5f, Z0 = 11.5f, Z1 = 12.5f } });
                 writer.FinalizeNewMapWithMarkex(null);
             }
 
@@ -51,10 +54,15 @@ namespace LanraVia.Tests
                 Assert.Equal(3, reader.GetLineById(line.Id).LatLons.Count);
                 Assert.Contains(theme.GetStyleRender(line).Styles, s => s.Color == unchecked((int)0xffff0000));
 
-                // a search in the vector map finds the waypoint by its name
+                // the raster tile is read back for its area, with its id, style and bitmap
+                var tile = Assert.Single(reader.GetTilesIntersectingArea(47.5, 47.25, 11.5, 11.25, 12, true));
+                Assert.Equal((1L, 100000, "BAUG"), (tile.Id, tile.StyleId, Convert.ToBase64String(tile.Bitmap)));
+
+                // a search in the vector map finds the waypoint by its name, with its (empty) info
                 var search = new MultiSearch();
                 search.AddVectormapSearch(reader, "Hut", null, 0, null, eSearchDbFieldsFlags.Name);
-                Assert.Equal("Hut", (await search.AsyncSearchAllJobs()).Marks.Single().Mark.Name);
+                var found = (await search.AsyncSearchAllJobs()).Marks.Single().Mark;
+                Assert.Equal(("Hut", ""), (found.Name, found.Info));
             }
             File.Delete(file);
         }

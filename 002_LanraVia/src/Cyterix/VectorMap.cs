@@ -564,7 +564,7 @@ namespace LanraVia.Qmv
             try
             {
                 object[] args = new object[] { east, west, north, south, level }; // x is the longitude, y the latitude
-                var query = "SELECT * FROM [Tiles] WHERE minx<? AND maxx>? AND miny<? AND maxy>? AND minz<=? LIMIT 1;";
+                var query = "SELECT * FROM [Tiles] WHERE [_id] IN ( SELECT [_id] FROM [TilesIndex] WHERE minx<? AND maxx>? AND miny<? AND maxy>? AND minz<=? ) LIMIT 1;";
 
                 if (MaxLevel==0)
                     return tiles;
@@ -598,7 +598,7 @@ namespace LanraVia.Qmv
             {
                 if (_maxLevel == null)
                 {
-                    double maxoverlinesminz = _connection.ExecuteScalar<double>("SELECT max(minz) FROM Lines;");
+                    double maxoverlinesminz = _connection.ExecuteScalar<double>("SELECT max(minz) FROM LinesIndex;");
                     double maxoverpoisminz = _connection.ExecuteScalar<double>("SELECT max(minz) FROM Pois;");
 
                     _maxLevel = (maxoverlinesminz + maxoverpoisminz) / 2;
@@ -1502,7 +1502,7 @@ namespace LanraVia.Qmv
             {
                 Id = ++_id,
                 Label = mark.Name,
-                Info = mark.Info,
+                Info = mark.Info ?? "",
                 StyleId = rule.Id,
                 Flags=0,
                 Lat=(float)coords.Latitude,

@@ -10,6 +10,7 @@ namespace LanraVia.Qmv
 		public const string _Id = "_id";
 		public const string BitmapColumnName = "bitmap";
 
+		[SQLite.Column(_Id)]
 		public long Id { get; set; }
 		public byte[] Bitmap { get; set; }
 		public float Top { get; set; }
@@ -77,6 +78,7 @@ namespace LanraVia.Qmv
 
 		public string Label { get; set; }
 		public int Flags { get; set; }
+		[SQLite.Column("style")]
 		public int StyleId { get; set; }
 	}
 }
