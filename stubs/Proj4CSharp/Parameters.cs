@@ -39,6 +39,7 @@ namespace Proj4CSharp
             ("lcc", "+proj=lcc +lat_1=49 +lat_2=46 +lat_0=47.5 +lon_0=13.33333333333333 +x_0=400000 +y_0=400000"),
             ("aea", "+proj=aea +lat_1=29.5 +lat_2=45.5 +lat_0=37.5 +lon_0=-96 +x_0=0 +y_0=0"),
             ("sterea", "+proj=sterea +lat_0=52.15616055555555 +lon_0=5.38763888888889 +k=0.9999079 +x_0=155000 +y_0=463000"),
+            ("somerc", "+proj=somerc +lat_0=46.9524055555556 +lon_0=7.43958333333333 +k_0=1 +x_0=600000 +y_0=200000"),
             ("cass", "+proj=cass +lat_0=0 +lon_0=0 +x_0=0 +y_0=0"),
             ("laea", "+proj=laea +lat_0=52 +lon_0=10 +x_0=4321000 +y_0=3210000"),
             ("poly", "+proj=poly +lat_0=0 +lon_0=0 +x_0=0 +y_0=0"),

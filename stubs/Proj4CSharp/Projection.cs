@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
 using ProjNet.CoordinateSystems;
+using ProjNet.CoordinateSystems.Projections;
 using ProjNet.CoordinateSystems.Transformations;
 
 namespace Proj4CSharp
@@ -45,6 +46,11 @@ namespace Proj4CSharp
 
         readonly CoordinateSystem _cs;
         readonly Dictionary<IProjection, MathTransform> _transforms = new Dictionary<IProjection, MathTransform>();
+
+        static Projection()
+        {
+            ProjectionsRegistry.Register("Swiss_Oblique_Cylindrical", typeof(SwissObliqueCylindrical));
+        }
 
         public Projection(string projparams)
         {
@@ -191,6 +197,12 @@ namespace Proj4CSharp
                     break;
                 case "sterea":
                     projection = "Oblique_Stereographic";
+                    Param("latitude_of_origin", Num("lat_0", 0));
+                    Param("central_meridian", Num("lon_0", 0));
+                    Param("scale_factor", k);
+                    break;
+                case "somerc":
+                    projection = "Swiss_Oblique_Cylindrical";
                     Param("latitude_of_origin", Num("lat_0", 0));
                     Param("central_meridian", Num("lon_0", 0));
                     Param("scale_factor", k);

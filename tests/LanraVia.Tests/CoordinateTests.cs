@@ -29,6 +29,18 @@ namespace LanraVia.Tests
             Assert.True(Coordinatesystems.TryParse("47 30 0 11 15 0", ref dms));
             Assert.Equal(47.5, dms.Latitude, 6);
             Assert.Equal(11.25, dms.Longitude, 6);
+
+            // the Swiss grid: Bern near swisstopo's 600667 E 199657 N, and read back
+            Coordinatesystems.Init(Units.eCoordinatesystem.CH1903);
+            var bern = Coordinatesystems.ToStringCoo(new Coordinate(46.9480, 7.4474));
+            var ch = Coordinatesystems.ParseNumbers(bern.Replace("CH:", ""));
+            Assert.InRange(ch[0], 600662, 600672);
+            Assert.InRange(ch[1], 199652, 199662);
+            var chback = Coordinate.Empty;
+            Assert.True(Coordinatesystems.TryParse(bern, ref chback));
+            Assert.Equal(46.9480, chback.Latitude, 0.00002);
+            Assert.Equal(7.4474, chback.Longitude, 0.00002);
+            Coordinatesystems.Init(Units.eCoordinatesystem.DDDDD);
         }
 
         [Fact]
