@@ -69,7 +69,7 @@ namespace BelviVo
             viewSelect.SetValuesWithSelection (new List <ViewOption> () {ViewOption.About, ViewOption.Diagnose, ViewOption.License, ViewOption.ReleaseNotes}, ViewOption.About);
 
 
-            var txt = new TextBoxReadonly { Wrap = true };
+            var txt = new TextBoxReadonly { Wrap = true, Text = AboutText };
 
             // Each switch reloads its text, so diagnostics show the messages present at the moment
             // of selection.
