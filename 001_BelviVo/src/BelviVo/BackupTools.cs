@@ -210,6 +210,8 @@ namespace BelviVo
             };
             ((Window)dialog).Closing += (s, e) =>
             {
+                if (!dialog.AbortButton.Enabled)
+                    e.Cancel = true;
             };
 
             dialog.ShowModal();
