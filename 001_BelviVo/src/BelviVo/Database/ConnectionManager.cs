@@ -436,6 +436,8 @@ namespace BelviVo.Database
 									c.Source == node.Mark.Source));
 					root.SelectedItem = datastore[0];
 				}
+
+				_allConnections.RemoveAll(c => c.Mark.Source == node.Mark.Source);
 			}
 		}
 
