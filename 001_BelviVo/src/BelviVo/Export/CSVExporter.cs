@@ -238,7 +238,7 @@ namespace BelviVo.Export
 
                         if (PointFlags.HasFlag(MarkExportFlags.RowNumber))
                             HelperX.AddToString(ref header, separator, "#");
-                        if (PointFlags.HasFlag(MarkExportFlags.PointName))
+                        if (PointFlags.HasFlag(MarkExportFlags.Name))
                             HelperX.AddToString(ref header, separator, GetResourceString(16426));
                         if (PointFlags.HasFlag(MarkExportFlags.Type))
                             HelperX.AddToString(ref header, separator, GetResourceString(30172));
@@ -274,7 +274,7 @@ namespace BelviVo.Export
                             if (PointFlags.HasFlag(MarkExportFlags.RowNumber))
                                 HelperX.AddToString(ref res, separator, rwp.Pos.ToString());
 
-                            if (PointFlags.HasFlag(MarkExportFlags.PointName))
+                            if (PointFlags.HasFlag(MarkExportFlags.Name))
                                 HelperX.AddToString(ref res, separator, rwp.Name);
 
                             if (PointFlags.HasFlag(MarkExportFlags.Type))
@@ -439,6 +439,8 @@ namespace BelviVo.Export
             }
             catch (Exception e)
             {
+                _output = string.Empty;
+                _txtPreview.Text = e.Message;
             }
         }
     }
