@@ -222,7 +222,7 @@ namespace BelviVo.Gps
             // back to normal discovery.
             if (this._resumeGps != null)
             {
-                gps1 = this._resumeGps;
+                gps1 = QvxApp.DeviceManager.GetProviders(Capabilities.Gps).FirstOrDefault(g => g.Name == this._resumeGps.Name);
                 this._resumeGps = null;
             }
 
@@ -286,12 +286,11 @@ namespace BelviVo.Gps
                 return;
             }
 
-            // Unsubscribed before disposing and clearing _gps, because LocationHandler reads
+            // Unsubscribed before clearing _gps, because LocationHandler reads
             // _gps.Name.
             this._gps.GpsOnlineActive = false;
             this._gps.OnGpsLocationChanged -= this.LocationHandler;
             this._gps.OnGpsStatusChanged -= this.OnGpsStatusChanged;
-            ((IDisposable)this._gps).Dispose();
             this._gps = null;
 
             // The constructor restores this position as the starting Location on the next start.
@@ -587,7 +586,7 @@ namespace BelviVo.Gps
                 }
                 else if (QvxApp.Settings.Gps.MapOrientation == MapOrientation.RouteUp)
                 {
-                    course = this._naviManager.GetNextBearing();
+                    course = this._naviManager != null ? this._naviManager.GetNextBearing() : 0;
                 }
 
                 QvxApp.MapsManager.ActiveInstance._mapControlQvm3.ViewDirection = (int)course;
