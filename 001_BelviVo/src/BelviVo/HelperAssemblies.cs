@@ -110,7 +110,7 @@ namespace BelviVo
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static object GetCopyright(object attribute)
 		{
-			return ((System.Reflection.AssemblyCopyrightAttribute)attribute).Copyright;
+			return ((System.Reflection.AssemblyCopyrightAttribute)attribute)?.Copyright;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
