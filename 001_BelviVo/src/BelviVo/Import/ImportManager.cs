@@ -367,9 +367,8 @@ namespace BelviVo.Import
                     {
                         WaypointEx wp;
                         // A plain image becomes a waypoint only if it carries usable EXIF position
-                        // data; otherwise ImportedMarks is left unchanged.
-                        if (new ExifFile(file).TryCreateWp(out wp))
-                            ImportedMarks = new List<IMarkEx> { wp };
+                        // data; otherwise ImportedMarks is cleared.
+                        ImportedMarks = new ExifFile(file).TryCreateWp(out wp) ? new List<IMarkEx> { wp } : null;
                     }
                 }
                 else if (ext == GetString(218608))
@@ -388,7 +387,8 @@ namespace BelviVo.Import
                 else
                 {
                     // An unsupported extension is only reported and does not throw. ImportedMarks
-                    // is not reset here.
+                    // is reset here.
+                    ImportedMarks = null;
                     _reportProgress?.Invoke(GetString(218852) + ext.ToUpper() + ": " + file, eReportStatus.Error, 0);
                 }
 
