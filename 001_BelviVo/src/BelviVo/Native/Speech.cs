@@ -45,7 +45,7 @@ namespace BelviVo.Native
         {
             _synth = new SpeechSynthesizer();
             _synth.SetOutputToDefaultAudioDevice();
-            InstalledVoice voice = _synth.GetInstalledVoices().Where(v => v.Enabled).FirstOrDefault(v => v.VoiceInfo.Description == QvxApp.Settings.Navi.SpeechVoice);
+            InstalledVoice voice = _synth.GetInstalledVoices().Where(v => v.Enabled).FirstOrDefault(v => v.VoiceInfo.Description == (string)name);
             // With no enabled voice matching the setting, the default voice stays in use and the
             // voice list is logged.
             if (voice == null)
