@@ -112,12 +112,23 @@ namespace BelviVo.Navi
                 var stopwatchloader = System.DateTime.Now;
 
                 // Disabled during the compile so a second click cannot start another run; it is
-                // enabled again only after the run succeeds.
+                // enabled again when the run ends.
                 start.Enabled = false;
 
                 // Passes the Checked values straight through with .Value, so the boxes are
                 // expected to stay two-state.
-                string foutname = await QvxItinero.QmrTools.CompileQmrMulti(files, QvxApp.RoutingRoot, chkDriving.Checked.Value, chkOverland.Checked.Value, chkWalking.Checked.Value, chkBicycle.Checked.Value, chkContract.Checked.Value, chkJoin.Checked.Value, start.ReportProgress);
+                string foutname;
+                try
+                {
+                    foutname = await QvxItinero.QmrTools.CompileQmrMulti(files, QvxApp.RoutingRoot, chkDriving.Checked.Value, chkOverland.Checked.Value, chkWalking.Checked.Value, chkBicycle.Checked.Value, chkContract.Checked.Value, chkJoin.Checked.Value, start.ReportProgress);
+                }
+                catch (Exception ex)
+                {
+                    txtResults.Text = txtResults.Text + Environment.NewLine + ex.Message;
+                    start.ReportProgress("", LanraVia.eReportStatus.FailedNS, 0);
+                    start.Enabled = true;
+                    return;
+                }
 
                 txtResults.Text = txtResults.Text + Texts.XpSl(24902) + foutname;
 
