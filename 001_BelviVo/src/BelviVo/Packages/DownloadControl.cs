@@ -293,11 +293,11 @@ namespace BelviVo.Packages
     /// The options button builds the same status-dependent menu as the list's context menu, for the
     /// selected row.
     /// </summary>
-    void tragschcontext(object sender, EventArgs e)
+    async void tragschcontext(object sender, EventArgs e)
     {
       var contextMenu = new ContextMenuEx();
 
-      ((IPresenterExtra)this).ContextmenuOpening(contextMenu.Items, _list.SelectedItem as ListPresenterItem);
+      await FillContextMenuAsync(contextMenu.Items, _list.SelectedItem as ListPresenterItem);
       contextMenu.ShowMenuWithoutAnchor();
     }
 
@@ -306,6 +306,11 @@ namespace BelviVo.Packages
     #region ContextmenuOpening
 
     async void IPresenterExtra.ContextmenuOpening(MenuItemCollection menuitems, ListPresenterItem currentlistitem)
+    {
+      await FillContextMenuAsync(menuitems, currentlistitem);
+    }
+
+    async Task FillContextMenuAsync(MenuItemCollection menuitems, ListPresenterItem currentlistitem)
     {
       if (currentlistitem == null)
         return;
