@@ -5,6 +5,7 @@ using Eto.Drawing;
 using BelviVo;
 using BelviVo.UI;
 using System.Threading.Tasks;
+using System.Collections.Generic;
 using BelviVo.Packages;
 using BelviVo.UI.Xplorer;
 
@@ -96,12 +97,19 @@ namespace BelviVo.Packages {
                 RefreshTimer.Elapsed += RefreshTimer_Elapsed;
                 RefreshTimer.Start();
             }
+            if (!_pendingReload.Contains(this))
+                _pendingReload.Add(this);
             timerrefresh = true;
         }
         static bool timerrefresh;
+        static readonly List<PackagefilesTreeGridItem> _pendingReload = new List<PackagefilesTreeGridItem>();
         private void RefreshTimer_Elapsed(object sender, EventArgs e) {
-            if (timerrefresh)
-                _parent.ReloadItem(this);
+            if (timerrefresh) {
+                var items = _pendingReload.ToArray();
+                _pendingReload.Clear();
+                foreach (var item in items)
+                    item._parent.ReloadItem(item);
+            }
             timerrefresh = false;
         }
     }
