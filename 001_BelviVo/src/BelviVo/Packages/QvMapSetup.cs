@@ -56,7 +56,7 @@ namespace BelviVo.Packages
 							{
 								if (!entry.FullName.Contains(_destroot) || entry.FullName == _destroot) continue;
 
-								var file = Path.Combine(productpath, entry.FullName.Replace(_destroot, ""));
+								var file = Path.Combine(productpath, _destroot.Length == 0 ? entry.FullName : entry.FullName.Replace(_destroot, ""));
 								file = file.Replace("/", "\\");
 								// Skips any entry whose resolved path would land outside the
 								// product folder.
@@ -68,6 +68,7 @@ namespace BelviVo.Packages
 									continue;
 								}
 
+								Directory.CreateDirectory(Path.GetDirectoryName(file));
 								entry.ExtractToFile(file, true);
 
 								var extension = Path.GetExtension(entry.Name).ToLower();
@@ -99,7 +100,9 @@ namespace BelviVo.Packages
 					if (!string.IsNullOrEmpty(repositorypath)) RepositoryLoader.ProcessDirectoryFiles(repositorypath);
 
 					var articlename = _articlename;
-					foreach (var importfile in importfiles) await importaction(importfile, articlename);
+					var failed = false;
+					foreach (var importfile in importfiles) if (!await importaction(importfile, articlename)) failed = true;
+					if (failed) throw new Exception(AppResources.Error + " -> " + articlename);
 				});
 				reportprogress($"{string.Format(AppResources.ImportSuccessful, _articlename)}", eReportStatus.ok, 0);
 				importok = true;
@@ -200,7 +203,7 @@ namespace BelviVo.Packages
 			// Matches from the first "012" to the end, e.g. "C:\maps\0123_x.zip" gives
 			// "0123_x.zip".
 			var regex = new Regex($@"(012)(.)*");
-			return regex.Match(a).Value;
+			return regex.Match(Path.GetFileName(a)).Value;
 		}
 	}
 }
