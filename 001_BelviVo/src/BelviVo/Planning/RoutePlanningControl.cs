@@ -53,7 +53,7 @@ namespace BelviVo.Planning
 
         #region IControl
 
-        public string Typename { get => Typename; }
+        public string Typename { get => nameof(RoutePlanningControl); }
 
         public async Task AddPoint(IMarkPoint point, Action<Selection> afterundoaction, ReportProgressDelegate progress)
         {
