@@ -32,11 +32,11 @@ public partial class TourPlanning
 
     internal static async Task SetModeAsync(Mode mode, bool active)
     {
-        // Switching a mode on first drops the current planner, without waiting for it to
+        // Switching a mode on first drops the current planner, waiting for it to
         // deactivate. The new planner then never coexists with the old one.
         if (active && _activePlanner != null)
         {
-            _ = _activePlanner.SetActive(false);
+            await _activePlanner.SetActive(false);
             _activePlanner = null;
         }
 
