@@ -180,8 +180,9 @@ namespace BelviVo.QmvrCompiler
 					start.Enabled = false;
 					// Land polygon files are compiled as additional input files next to the picked
 					// extracts.
+					var infiles = new List<string>(files);
 					if (shps.IsChecked)
-						files.AddRange(landshapes);
+						infiles.AddRange(landshapes);
 
 					// The first language is always included; the two checkboxes only add to it.
 					var languages = new List<string> { StringResources.GetString(152656) };
@@ -194,7 +195,7 @@ namespace BelviVo.QmvrCompiler
 					{
 						Name = txtName.Text,
 						Info = txtInfo.Text,
-						Files = files.ToArray(),
+						Files = infiles.ToArray(),
 						Renderthemes = new List<string> { rtPicker.SelectedItem },
 						Tagmapping = tmPicker.SelectedItem,
 						LabelLanguages = languages,
@@ -217,6 +218,7 @@ namespace BelviVo.QmvrCompiler
 				catch (Exception ex)
 				{
 					start.ReportProgress(HelperX.CreateExeptionMessage(ex, true, null), eReportStatus.Error, 0);
+					start.Enabled = true;
 				}
 			};
 
@@ -339,25 +341,33 @@ namespace BelviVo.QmvrCompiler
 
 			Action importaction = async () =>
 			{
-				var startpausetime = DateTime.Now;
-				start.Enabled = false;
-				var result = await QmrTools.CompileQmrMulti(files,
-					QvxApp.RoutingRoot,
-					chkDriving.Checked.Value,
-					chkOverland.Checked.Value,
-					chkWalking.Checked.Value,
-					chkBicycle.Checked.Value,
-					chkContract.Checked.Value,
-					chkJoin.Checked.Value,
-					start.ReportProgress);
-				txtResults.Text = txtResults.Text + StringResources.GetString(1378) + result;
-				// Refreshes the routing file list so the new files can be found.
-				RouterDbFactory.RefreshQmrList();
-				start.ReportProgress("", eReportStatus.Ready, 0);
-				start.Enabled = true;
-				var rundur = DateTime.Now - startpausetime;
-				txtResults.Text = txtResults.Text + string.Format(StringResources.GetString(232152), Units.ToStringDuration(rundur));
-				dialog.Show();
+				try
+				{
+					var startpausetime = DateTime.Now;
+					start.Enabled = false;
+					var result = await QmrTools.CompileQmrMulti(files,
+						QvxApp.RoutingRoot,
+						chkDriving.Checked.Value,
+						chkOverland.Checked.Value,
+						chkWalking.Checked.Value,
+						chkBicycle.Checked.Value,
+						chkContract.Checked.Value,
+						chkJoin.Checked.Value,
+						start.ReportProgress);
+					txtResults.Text = txtResults.Text + StringResources.GetString(1378) + result;
+					// Refreshes the routing file list so the new files can be found.
+					RouterDbFactory.RefreshQmrList();
+					start.ReportProgress("", eReportStatus.Ready, 0);
+					start.Enabled = true;
+					var rundur = DateTime.Now - startpausetime;
+					txtResults.Text = txtResults.Text + string.Format(StringResources.GetString(232152), Units.ToStringDuration(rundur));
+					dialog.Show();
+				}
+				catch (Exception ex)
+				{
+					start.ReportProgress(HelperX.CreateExeptionMessage(ex, true, null), eReportStatus.Error, 0);
+					start.Enabled = true;
+				}
 			};
 
 			start.Click += (s, e) => { importaction(); };
