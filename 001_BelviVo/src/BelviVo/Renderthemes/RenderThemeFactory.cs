@@ -406,9 +406,9 @@ namespace BelviVo.Renderthemes
 
             // Only the file name is kept and the rendertheme extension is forced. For example
             // "Outdoor" becomes "Outdoor" plus that extension, which is matched case-insensitively
-            // against the end of each scanned file name.
+            // against each whole scanned file name.
             var file = Path.GetFileNameWithoutExtension(rendertheme) + GetResourceString(24978);
-            return FilesRt.Find(f => Path.GetFileName(f).EndsWithCaseInvariant(file));
+            return FilesRt.Find(f => Path.GetFileName(f).EqualCaseInvariant(file));
         }
 
         /// <summary>
