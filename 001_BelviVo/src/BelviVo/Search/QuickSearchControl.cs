@@ -67,6 +67,7 @@ namespace BelviVo.Search
                     if (results.HasResult)
                         Application.Instance.Invoke(() =>
                         {
+                            if (!cancellationToken.IsCancellationRequested)
                             {
                                 // This runs on the UI thread. The list is cleared so it shows only
                                 // this search's names, and the WPF cast below needs the Wpf
