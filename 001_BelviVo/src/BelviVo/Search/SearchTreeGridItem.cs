@@ -27,7 +27,7 @@ namespace BelviVo.Search
             get
             {
                 string db = string.Empty;
-                if (!DbHelper.IsNewMark(Mark))
+                if (DbHelper.IsNewMark(Mark))
                     db = "[" + AppResources.AppBarNewText + "] ";
                 return db + Mark.Name;
             }
