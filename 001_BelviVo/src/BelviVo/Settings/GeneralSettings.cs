@@ -91,7 +91,7 @@ namespace BelviVo.Settings
             BoolSettingControl autoupdate = new BoolSettingControl(QvLoc.Resources.Resources7.r0752, this, nameof(UpdateAutoCheck));
             BoolSettingControl devs = new BoolSettingControl(QvLoc.Resources.Resources7.r4045, this, nameof(UpdateCheckDevs));
             BoolSettingControl bugs = new BoolSettingControl(AppResources.SendBugReportParameter, this, nameof(SendBugReports));
-            new BoolSettingControl(AppResources.SendUsageStats, this, nameof(SendUsageStatistics));
+            BoolSettingControl stats = new BoolSettingControl(AppResources.SendUsageStats, this, nameof(SendUsageStatistics));
             BoolSettingControl automodcheck = new BoolSettingControl(AppResources.AutomaticCheckForNewModules, this, nameof(AutomaticCheckForNewModules));
 
             GroupBox tb = new GroupBox();
@@ -99,7 +99,7 @@ namespace BelviVo.Settings
 
             // Display order comes from this array, not from creation order: the development check
             // comes first, bug reports last.
-            tb.Content = StandardLayouts.CreateVerticalStack(new object[] { devs, autoupdate, automodcheck, bugs, Colors.LightSteelBlue });
+            tb.Content = StandardLayouts.CreateVerticalStack(new object[] { devs, autoupdate, automodcheck, stats, bugs, Colors.LightSteelBlue });
 
             return tb;
         }
