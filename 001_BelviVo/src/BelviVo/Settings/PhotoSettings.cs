@@ -173,7 +173,7 @@ namespace BelviVo.Settings
             var thumbSetting = new NumericSettingControl<string>("Thumbnail size (pixel count)", this, nameof(ThumbnailSize3),0,0,0, false);
             // Values and labels are matched by index; 0 is labelled as the original photo and -1
             // as "Full".
-            var sizeSetting = new PickerSettingControl<int>(AppResources.PhotoSettings3, this, nameof(ThumbnailSize3), new List<int>() { 0, 512, 1024, 1280, 1600, 1920, -1 }, new List<string>() { AppResources.OriginalPhoto, "512 px", "1024 px", "1280 px", "1600 px", "1920 px", "Full" });
+            var sizeSetting = new PickerSettingControl<int>(AppResources.PhotoSettings3, this, nameof(ExportSize), new List<int>() { 0, 512, 1024, 1280, 1600, 1920, -1 }, new List<string>() { AppResources.OriginalPhoto, "512 px", "1024 px", "1280 px", "1600 px", "1920 px", "Full" });
             return StandardLayouts.CreateVerticalStack(useLibRawSetting, thumbSetting, sizeSetting);
         }
     }
