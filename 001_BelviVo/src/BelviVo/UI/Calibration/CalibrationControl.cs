@@ -405,8 +405,8 @@ namespace BelviVo.UI.Calibration
                 Size = new Size(400, 200)
             };
             _grid.Columns.Add(PresenterExtensions.CreateTextColumn(nameof(CalPointGridItem.Name), nameof(CalPointGridItem.Name), null, TextAlignment.Left, false, 0, false));
-            _grid.Columns.Add(PresenterExtensions.CreateTextColumn(AppResources.TextCoordinate, nameof(CalPointGridItem.CooString), null, TextAlignment.Center, false, 110, false));
-            _grid.Columns.Add(PresenterExtensions.CreateTextColumn(AppResources.TextParseResult, AppResources.TextParseResult, null, TextAlignment.Center, true, 200, false));
+            _grid.Columns.Add(PresenterExtensions.CreateTextColumn(nameof(CalPointGridItem.CooString), AppResources.TextCoordinate, null, TextAlignment.Center, false, 110, false));
+            _grid.Columns.Add(PresenterExtensions.CreateTextColumn(nameof(CalPointGridItem.ParseResult), AppResources.TextParseResult, null, TextAlignment.Center, true, 200, false));
             _grid.CellEdited += Grid_CellEdited;
             _grid.SelectionChanged += Grid_SelectionChanged;
             _grid.CellDoubleClick += Grid_CellDoubleClick;
