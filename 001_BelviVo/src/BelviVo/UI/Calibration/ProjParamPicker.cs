@@ -105,7 +105,7 @@ namespace BelviVo.UI.Calibration
 
 			foreach (var x in Proj4CSharp.Proj4CSharp.SplitParametersValues(Proj4CSharp.Parameters.AllProjectionsDatum.First().ProjParams))
 			{
-				if (x.Key != "proj")
+				if (x.Key != "proj" && !Proj4CSharp.Proj4CSharp.SplitParametersValues(parameters).Any(p => p.Key == x.Key))
 					_paramsStack.Items.Add(GetField(x));
 			}
 			_info.Text = Value.Source;
