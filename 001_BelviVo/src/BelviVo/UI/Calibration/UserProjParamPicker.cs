@@ -109,12 +109,14 @@ namespace BelviVo.UI.Calibration
             SetUI(_projPicker.Value?.ProjParams);
             // The text view gets the projection's own parameter string, not the composed Value.
             _textParams.Value = new ProjParams() { Source = a.ProjParams};
+            OnNewValue?.Invoke(this.Value);
         }
 
         void _valueChanged()
         {
             // Every field edit rewrites the text view from the composed string.
             _textParams.Value = this.Value;
+            OnNewValue?.Invoke(this.Value);
         }
 
         void SetUI(string projparams)
@@ -142,7 +144,7 @@ namespace BelviVo.UI.Calibration
                 var xloc1 = Proj4CSharp.Proj4CSharp.SplitParametersValues(System.Linq.Enumerable.First(Proj4CSharp.Parameters.AllProjectionsDatum).ProjParams);
                 foreach (KeyValuePair<string, string> xloc in xloc1)
                 {
-                    if (xloc.Key == "title")
+                    if (xloc.Key == "title" || xloc2.ContainsKey(xloc.Key))
                         continue;
                     _paramsStack.Items.Add(GetTypeForField(xloc).Control);
                 }
