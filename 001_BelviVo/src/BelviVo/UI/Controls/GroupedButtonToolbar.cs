@@ -49,7 +49,7 @@ namespace BelviVo.UI.Controls
 								ch.BackgroundColor = Colors.Transparent;
 
 								string tag1 = ch.Tag as string;
-								if(tag != tag1)
+								if(stackLayout == null || tag != tag1)
 								{
 										tag = tag1;
 
@@ -90,7 +90,7 @@ namespace BelviVo.UI.Controls
 								while(btnList.MoveNext())
 								{
 										List<Button> buttons = (btnList.Current.Control as StackLayout).Children.Select(c => c as Button).ToList();
-										title = (string)buttons.First().Tag;
+										title = (string)buttons.First().Tag ?? "";
 
 										if(title.EndsWith("-"))
 										{
