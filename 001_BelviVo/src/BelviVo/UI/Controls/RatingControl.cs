@@ -91,6 +91,7 @@ namespace BelviVo.UI.Controls
 			Items.Add((Eto.Forms.StackLayoutItem)ToStackLayoutItem(GetButton(r2)));
 			Items.Add((Eto.Forms.StackLayoutItem)ToStackLayoutItem(GetButton(r3)));
 			Items.Add((Eto.Forms.StackLayoutItem)(Eto.Forms.Control)GetButton(r4));
+			Items.Add((Eto.Forms.StackLayoutItem)(Eto.Forms.Control)GetButton(r5));
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
