@@ -101,7 +101,7 @@ namespace BelviVo.UI.Controls
             if (Parent == null)
                 return;
 
-            var size = (int)(Parent.Width * EtoHelper.ScreenDpiFactor);
+            var size = (int)(Parent.Width / EtoHelper.ScreenDpiFactor);
 
             _size = size;
 
