@@ -158,7 +158,7 @@ namespace BelviVo.UI {
         }
 
         void OnShownFocusDefault(object sender, EventArgs e) {
-            DefaultButton.Focus();
+            DefaultButton?.Focus();
         }
     }
 }
