@@ -170,6 +170,11 @@ namespace BelviVo.UI
                     _label.Text = AppResources.TextNone;
                     return;
                 }
+                if (_values == null)
+                {
+                    _label.Text = value.ToString();
+                    return;
+                }
                 try
                 {
                     var labelsToShow = _values.Where(v => _currentvalue.IsFlagSet(Convert.ToInt32(v))).Select(v => _valueLabels[v]);
