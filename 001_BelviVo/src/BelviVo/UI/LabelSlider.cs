@@ -97,11 +97,12 @@ namespace BelviVo.UI
 			if (ticks) {
 				_numeric = new Slider { 
 					MinValue = min,
+					MaxValue = max,
 					TickFrequency = value,
                     SnapToTick = snaptoticks
 				};
 			} else {
-				_numeric = new Slider ();
+				_numeric = new Slider { MaxValue = max };
 			}
 
 			this.valueLabel = new Label { Text = "" };
