@@ -40,7 +40,7 @@ namespace BelviVo.UI
     public void SelectPageOfType(Type type)
     {
       LazyTabPage page = FindPageOfType(type);
-      if (page != null)
+      if (page != null && page.NeedLazyLoad)
       {
         page.LazyLoad();
       }
