@@ -366,7 +366,7 @@ namespace BelviVo.UI.Maps
                         // window creation is passed to the UI thread. Only one window is created
                         // per pass, so the indexes from GetMapwindows must reach each new index
                         // only after every lower one exists.
-                        Application.Instance.Invoke<Task<MapControlWithToolbar>>(() => CreateNew());
+                        Application.Instance.Invoke<Task<MapControlWithToolbar>>(() => CreateNew()).GetAwaiter().GetResult();
                     }
                     // CreateNew gives null when GL support fails, so no window may exist at all;
                     // loading then stops early, and the finally block still resumes the project
