@@ -185,7 +185,7 @@ namespace BelviVo.UI
             for (int i = 0; i< list.Count; i++)
             {
                 if (i == 0) SelectedItem = list[i];
-                else if (!SelectedItem.Equals(list[i])) { _picker.SelectedIndex = -1; break; }
+                else if (!Equals(SelectedItem, list[i])) { _picker.SelectedIndex = -1; break; }
             }
             _noevent = false;
         }
