@@ -203,6 +203,14 @@ namespace BelviVo.UI.Routing
 
             _expander.ExpandedChanged += ExpanderExpandedChanged;
 
+            _expander.Load += (s, e) =>
+            {
+                RouterDbFactory.OnRouterDbsChanged -= RouterDbsChanged;
+                RouterDbFactory.OnRouterDbsChanged += RouterDbsChanged;
+            };
+
+            _expander.UnLoad += (s, e) => RouterDbFactory.OnRouterDbsChanged -= RouterDbsChanged;
+
             SetExpanderText();
 
             return _expander;
