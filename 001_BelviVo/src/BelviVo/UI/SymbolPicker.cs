@@ -100,7 +100,8 @@ namespace BelviVo.UI
 
                 }).ContinueWith(t => Eto.Forms.Application.Instance.Invoke(() =>
                 {
-                    _symbolName.Text = text;
+                    if (this._symbol == value)
+                        _symbolName.Text = text;
                     return text;
                 }));
             }
@@ -117,6 +118,7 @@ namespace BelviVo.UI
 
             // The list is built from the cached items of the last load, so filtering and sorting
             // do not reload bitmaps.
+            if (_symbolGridItems == null) return;
             IEnumerable<Symbol> symbols = _symbolGridItems.Select(s2 => s2.Symbol);
 
             if (!string.IsNullOrEmpty(_filter.Text))
@@ -198,6 +200,9 @@ namespace BelviVo.UI
         private ListPresenter _list;
         LabelTextbox _filter;
         private IEnumerable<SymbolGridItem> _symbolGridItems;
+        private SymbolSet _loadingSet;
+        private int _loadVersion;
+        private readonly object _itemsLock = new object();
         ReportProgressControl progress2;
         OptionPicker<SymbolSet> picker;
         SyncButton symbolsetoptions;
@@ -356,8 +361,13 @@ namespace BelviVo.UI
 
 
             // Building the items loads every icon bitmap, so it runs off the UI thread.
-            // SetItemlist then rebuilds the grid on the UI thread. _currentSymbolSet must be
+            // SetItemlist then rebuilds the grid on the UI thread. _loadingSet must be
             // assigned before this, because UpdateItems reads it.
+            lock (_itemsLock)
+            {
+                _loadingSet = _currentSymbolSet;
+                _loadVersion++;
+            }
             Task.Run(UpdateItems).
               ContinueWith(SetItemlist);
         }
@@ -444,7 +454,18 @@ namespace BelviVo.UI
 
         private void UpdateItems()
         {
-            _symbolGridItems = _currentSymbolSet.Symbols.Select((symbol) => new SymbolGridItem(symbol, _symbolHeight)).ToList();
+            SymbolSet set;
+            int version;
+            lock (_itemsLock)
+            {
+                set = _loadingSet;
+                version = _loadVersion;
+            }
+            var items = set.Symbols.Select((symbol) => new SymbolGridItem(symbol, _symbolHeight)).ToList();
+            lock (_itemsLock)
+            {
+                if (version == _loadVersion) _symbolGridItems = items;
+            }
         }
 
         private void Import()
