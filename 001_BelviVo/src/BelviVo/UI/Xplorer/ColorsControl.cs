@@ -178,10 +178,14 @@ namespace BelviVo.UI.Xplorer
                 if (!_hasDataColors)
                     continue;
 
-                // This replaces the whole Flagstyle, so any other bits an item carried are
-                // dropped: only the picked value stays, plus DisplaySegmentColor when the second
+                // This replaces only the display bits of Flagstyle; any other bits an item carried
+                // are kept. The picked value is set, plus DisplaySegmentColor when the second
                 // radio button is checked.
-                markStyle.Flagstyle = (int)_pickerSegmentColors.SelectedItem | (_rbColors2.Checked ? (int)eFlagsStyle.DisplaySegmentColor : 0);
+                int displayBits = (int)(eFlagsStyle.DisplayParameterColor
+                    | eFlagsStyle.DisplaySpeedColor | eFlagsStyle.DisplayTrafficVolumeColor
+                    | eFlagsStyle.DisplayCadenzColor | eFlagsStyle.DisplayHRColor | eFlagsStyle.DisplayPoiGroupRoadSurfaced
+                    | eFlagsStyle.DisplaySegmentColor);
+                markStyle.Flagstyle = (markStyle.Flagstyle & ~displayBits) | (int)_pickerSegmentColors.SelectedItem | (_rbColors2.Checked ? (int)eFlagsStyle.DisplaySegmentColor : 0);
             }
 
             UpdateSegmentColorsLegend();
