@@ -41,6 +41,8 @@ namespace BelviVo.UI.Xplorer
 		protected async override Task AddChildren()
 		{
 			var children = await GetCursor(null, CancellationToken.None);
+			if (children == null)
+				return;
 
 			Children.Clear();
 			foreach (ListPresenterGridItem item in children)
