@@ -15,7 +15,7 @@ namespace BelviVo.UI.Xplorer
         {
             // Returns when the same selection is picked again, leaving the pages and the
             // remembered tab as they are.
-            if (selection.IsSame(_selection))
+            if (selection != null && selection.IsSame(_selection))
                 return;
             await SaveSelectionChangesP();
 
