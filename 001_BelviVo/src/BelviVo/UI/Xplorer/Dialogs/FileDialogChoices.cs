@@ -46,7 +46,7 @@ namespace BelviVo.UI.Xplorer.Dialogs
                     // The caller's default wins. The stored choice is used only when the default
                     // has no existing folder, and a bare name is placed under ExportRoot, e.g.
                     // "a.png" becomes ExportRoot\a.png.
-                    if (res.NoValidFile)
+                    if (res.NoValidFile && !res.JustFileNoFolder)
                         res.Filename = valid ? Choice.Filename : Path.Combine(QvxApp.ExportRoot, global::Imaging.StringResources.aJl2(42912));
                     else if (res.JustFileNoFolder)
                         res.Filename = Path.Combine(QvxApp.ExportRoot, res.Filename);
@@ -61,7 +61,7 @@ namespace BelviVo.UI.Xplorer.Dialogs
                 case FileDialogPurpose.SaveScreenshot:
                 case FileDialogPurpose.SaveScreenshotWiki:
                 {
-                    if (res.NoValidFile)
+                    if (res.NoValidFile && !res.JustFileNoFolder)
                         res.Filename = valid ? Choice.Filename : Path.Combine(QvxApp.ExportRoot, global::Imaging.StringResources.aJl2(42934));
                     else if (res.JustFileNoFolder)
                         res.Filename = Path.Combine(QvxApp.ExportRoot, res.Filename);
@@ -112,7 +112,7 @@ namespace BelviVo.UI.Xplorer.Dialogs
                 {
                     if (valid)
                         res = Choice;
-                    if (res.NoValidFile)
+                    if (res.NoValidFile && !res.JustFileNoFolder)
                         res.Filename = Path.Combine(QvxApp.ExportRoot, global::Imaging.StringResources.aJl2(42912));
                     else if (res.JustFileNoFolder)
                         res.Filename = Path.Combine(QvxApp.ExportRoot, res.Filename);
@@ -127,7 +127,7 @@ namespace BelviVo.UI.Xplorer.Dialogs
                 {
                     if (valid)
                         res = Choice;
-                    if (res.NoValidFile)
+                    if (res.NoValidFile && !res.JustFileNoFolder)
                         res.Filename = Path.Combine(QvxApp.ExportRoot, global::Imaging.StringResources.aJl2(42934));
                     else if (res.JustFileNoFolder)
                         res.Filename = Path.Combine(QvxApp.ExportRoot, res.Filename);
