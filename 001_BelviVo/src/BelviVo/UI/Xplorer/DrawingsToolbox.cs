@@ -55,7 +55,8 @@ namespace BelviVo.UI.Xplorer
                 {
                     // uncheck this one
                     radiobuttons[mode].Checked = false;
-                    _drex.NewEntityType = DrawingEntityType.None;
+                    if (_drex != null)
+                        _drex.NewEntityType = DrawingEntityType.None;
                     _styleControl.Control.Enabled = false;
                 }
                 else
