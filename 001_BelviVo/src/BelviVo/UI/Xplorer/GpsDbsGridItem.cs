@@ -32,7 +32,7 @@ namespace BelviVo.UI.Xplorer
             var markCursor = await GetCursor(null);
             Children.Clear();
             // Children follow the current filter, and only FileItem rows become Database nodes.
-            foreach (ListPresenterGridItem m in markCursor)
+            foreach (ListPresenterGridItem m in markCursor ?? Enumerable.Empty<object>())
                 if (m.Mark is FileItem)
                     Children.Add(new Database((FileItem) m.Mark));
         }
