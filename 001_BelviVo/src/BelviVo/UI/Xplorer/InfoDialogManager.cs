@@ -99,11 +99,13 @@ namespace BelviVo.UI.Xplorer
 
 
                 childContainer.Size = new Size(500, 500);
-                // Closing is cancelled when CheckDirtySavedCancel returns true; otherwise the
-                // control leaves the list, so later lookups no longer find it.
+                // Closing is cancelled when CheckDirtySavedCancel returns false (the user
+                // cancelled); otherwise the control leaves the list, so later lookups no longer
+                // find it. The check asks modally and its task is already complete at the await,
+                // so Cancel is set while Closing still runs.
                 childContainer.Closing += async (s, e) =>
                 {
-                    if (await details.CheckDirtySavedCancel())
+                    if (!await details.CheckDirtySavedCancel())
                     {
                         e.Cancel = true;
                     }
