@@ -13,9 +13,10 @@ namespace BelviVo.UI.Xplorer
 			{
 				var uid = UID.Create((mark as ProjectItem).RelativeUid, QvxApp.DatabaseFactory);
 				Original = QvxApp.DatabaseFactory.CreateFromUid(uid, out _);
-				// If the linked database cannot be created, Original stays null, so Name is set to
-				// null and Icon falls through to the item's own image.
-				Mark.Name = Original?.Mark.Name;
+				// If the linked database cannot be created, Original stays null, so Name keeps the
+				// item's own value and Icon falls through to the item's own image.
+				if (Original != null)
+					Mark.Name = Original.Mark.Name;
 				Mark.Info = DbHelper.GetDatabaseName(Original, true);
 				Mark.Summary = Mark.Source;
 			}
