@@ -371,13 +371,17 @@ namespace BelviVo.UI.Xplorer
             return tlLayoutMain;
         }
 
-        void PicklRegion_OnNewValue(RegionToCache index)
+        async void PicklRegion_OnNewValue(RegionToCache index)
         {
             QvxApp.Settings.Maps.RegionToCache = (int)index;
 
             // Radius has no effect for the current map detail region, so it is editable only for
             // the regions around tracks, routes and waypoints.
             stepperRadius.Enabled = index != RegionToCache.CurrentMapDetail;
+
+            // The region picker is set during CreateContent before grpFillCache exists.
+            if (grpFillCache != null)
+                await RefreshAwait();
         }
 
         async void OnRadiusChanged(Control control)
@@ -441,7 +445,7 @@ namespace BelviVo.UI.Xplorer
                 else
                 {
                     z2_prev = z2;
-                    _tiles = (_mapLayer as MercatorTileMapSource)?.CollectTiles(z1, z2, radius, region, _progress, out hasMore, MAX);
+                    _tiles = (_mapLayer as MercatorTileMapSource)?.CollectTiles(z1, z2, radius, region, _progress, out hasMore, MAX) ?? new List<WebTile>();
                 }
             }
             catch (Exception) { }
