@@ -135,10 +135,12 @@ namespace BelviVo.UI.Xplorer
             if (NeedLazyLoad)
                 return;
 
+            // With an internal map in the selection the URL, folder, file and scale fields are hidden.
+            bool hasInternal = _details._selection.Find(s => ((MapItem)s.Mark).IsInternalMap) != null;
             for (int i = 0; i < _details._selection.Count; i++)
             {
                 MapItem map = (((Selection)_details._selection)[i]).Mark as MapItem;
-                if (_isLocal)
+                if (_isLocal && !hasInternal)
                 {
                     // A field without a value leaves that part of each map's own URL as it is.
                     // With maps in two folders and only the file name edited, each map keeps its
@@ -147,9 +149,9 @@ namespace BelviVo.UI.Xplorer
                     string file = _txtFile.HasValue ? _txtFile.Text : Path.GetFileName(map.Url);
                     map.Url = Path.Combine(path, file);
                 }
-                else if (_txtUrl.HasValue)
+                else if (_txtUrl.HasValue && !hasInternal)
                     map.Url = _txtUrl.Text;
-                if (_stepperScale.HasValue)
+                if (_stepperScale.HasValue && !hasInternal)
                     map.Scale = (int) _stepperScale.Value;
                 if (_stepperMaxlevel.HasValue)
                     map.MaxZoomLevel = (int)_stepperMaxlevel.Value;
