@@ -192,8 +192,7 @@ namespace BelviVo.UI.Xplorer
                     {
                         HelperX.FlagSet(ref flags, 8192, _syncGeoJpg.Value.Value);
                         i.Flags = flags;
-                        if (_syncGeoJpg.Value.Value)
-                            chg = WhatsChanging.Table;
+                        chg = WhatsChanging.Table;
                     }
                 }
             }
