@@ -64,10 +64,15 @@ namespace BelviVo.UI.Xplorer
 						// last completed result.
 						if (!q.Cancelled)
 							_cursor = q;
-						_jobs.Remove(q);
 					}
 					catch (Exception)
 					{
+						if (!q.Cancelled)
+							throw;
+					}
+					finally
+					{
+						_jobs.Remove(q);
 					}
 				});
 			return _cursor;
