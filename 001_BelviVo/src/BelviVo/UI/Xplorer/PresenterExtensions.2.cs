@@ -53,8 +53,10 @@ namespace BelviVo.UI.Xplorer
                     // Pace is the time for one unit of distance, 1/speed hours; for example, 12
                     // gives 1/12 h, which shows as 00:05:00. Adding the span to today's date and
                     // taking TimeOfDay drops whole days, so a speed of 0.04 (25 h) shows as 1 h. A
-                    // negative speed lands on the previous day's clock time. A speed of zero gives
-                    // an infinite hour count, and TimeSpan.FromHours throws on it.
+                    // negative speed lands on the previous day's clock time. A speed of zero has
+                    // no finite pace, so it shows as empty text.
+                    if (ss == 0)
+                        return string.Empty;
                     return ((DateTime.Now.Date + TimeSpan.FromHours(1.0 / ss)).TimeOfDay.SpeedPaceFormat());
                 }, (Func<string, double>)null);
                 c1.TextAlignment = TextAlignment.Right;
