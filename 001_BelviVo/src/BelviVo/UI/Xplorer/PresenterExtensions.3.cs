@@ -75,7 +75,7 @@ namespace BelviVo.UI.Xplorer
                 var mc = new PresenterGridColumn();
                 // The header is the localized heartbeat label with a fixed English suffix
                 // appended, so the suffix stays English in every language.
-                mc.HeaderText = AppResources.TextHeartbeats + " Sum";
+                mc.HeaderText = AppResources.TextHeartbeats + " Min";
                 mc.SortColumn = "HeartbeatsMin";
                 // The number is turned into a string inside the binding, so the cell only ever
                 // sees text.
@@ -125,7 +125,7 @@ namespace BelviVo.UI.Xplorer
             {
                 var mc = new PresenterGridColumn();
                 // The header is the localized steps label with a fixed English suffix appended.
-                mc.HeaderText = AppResources.TextSteps + " Sum";
+                mc.HeaderText = AppResources.TextSteps + " Min";
                 mc.SortColumn = "StepsMin";
                 // The value goes through ToString in the binding, so it takes the current
                 // culture's number format.
