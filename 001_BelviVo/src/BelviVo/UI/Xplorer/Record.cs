@@ -80,7 +80,7 @@ namespace BelviVo.UI.Xplorer
 
                 if (!string.IsNullOrEmpty (QueryFilter))
                     if (QueryFilter.StartsWithCaseInvariant ("Where "))
-                        strFilter = " and 1 = 1";
+                        strFilter = " and (" + QueryFilter.Substring ("Where ".Length) + ")";
 
                 // With no sort column, or an empty sort label, rows come back ordered by Id.
                 strOrderBy = _sortColumn?.BuildSortLabel ();
