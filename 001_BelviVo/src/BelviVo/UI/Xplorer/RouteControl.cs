@@ -64,12 +64,13 @@ namespace BelviVo.UI.Xplorer
             {
                 var route = (RouteEx)item;
                 // Turning on automatic calculation for the call lifts the restriction that manual
-                // mode applies, so the button can compute a full route. The checkbox value is
-                // restored after each route.
+                // mode applies, so the button can compute a full route. Each route's own setting is
+                // restored after the call.
+                var ownAuto = route.AutoCalcRoute;
                 route.AutoCalcRoute = true;
                 if (await Calculate(route))
                     anySuccess = true;
-                route.AutoCalcRoute = _chkAutorecalc.Value.Value;
+                route.AutoCalcRoute = ownAuto;
             }
             if (anySuccess)
                 _details.UpdateFromSelection(true, true);
@@ -229,8 +230,9 @@ namespace BelviVo.UI.Xplorer
         {
             if (NeedLazyLoad)
                 return;
-            foreach (var t in _details._selection)
-                (t as RouteEx).AutoCalcRoute = _chkAutorecalc.Value.Value;
+            if (_chkAutorecalc.HasValue)
+                foreach (var t in _details._selection)
+                    (t as RouteEx).AutoCalcRoute = _chkAutorecalc.Value.Value;
             // The profile of a newly created route becomes the default navigation profile.
             if (_details._selection.IsBasicDatabaseMarkNew)
             {
