@@ -80,6 +80,7 @@ public class SelectTable
 		model.dialog = new DialogEx(title, hint, layout, (string)StringResources.aJl2(223004), apply, true, true, false);
 		model.dialog.Size = new Size(350, 400);
 		model.dialog.HideKeepOpen();
+		model.dialog.DefaultButton.Enabled = false;
 		// Set only once the dialog exists, because this raises SelectionChanged and its handler
 		// reads dialog.DefaultButton.
 		model.list.SelectedItem = selectedItem;
