@@ -129,6 +129,8 @@ namespace BelviVo.UI.Xplorer
 		void IPresenterExtra.ContextmenuOpening(MenuItemCollection items, ListPresenterItem item)
 		{
 			items.Add(QvxApp.CommandManager.InfoCommand, 0);
+			if (item == null)
+				return;
             // The menu acts on the whole selection when the clicked item is part of it, otherwise
             // on that item alone.
             var MarkEx = _selection.Contains(item.MarkEx) ? _selection : new Selection(item.MarkEx);
