@@ -112,6 +112,7 @@ namespace BelviVo.UI.Xplorer
                 // again near the end. Removing it first also keeps the single subscription made in
                 // CreateContent from being doubled.
                 this._renderThemePicker.OnNewValue -= new OptionPicker<string>.ValueChangedDelegate(this._renderThemePicker_TValueChanged);
+                this._renderThemePicker.Values = new System.Collections.Generic.List<string>();
                 if (this._map.IsQmv)
                 {
                     // For qmv maps the render theme names come from the map's own database, so no
@@ -190,7 +191,7 @@ namespace BelviVo.UI.Xplorer
                     // The slider holds the Z factor in tenths. A HillShadeZFactor of 2.5 shows as
                     // 25, and the slider maximum of 250 stands for 25.0. SaveChanges divides by 10
                     // again.
-                    this._demZFactor.Value = (int)(vmap.HillShadeZFactor * 10f);
+                    this._demZFactor.SetValueSilently((int)(vmap.HillShadeZFactor * 10f));
                 }
                 else
                 {
@@ -453,7 +454,8 @@ namespace BelviVo.UI.Xplorer
             vm.LineFactor = (float)stepperLineFactor.Value;
             vm.IconFactor = (float)stepperIconFactor.Value;
             vm.FontFactor = (float)stepperFontFactor.Value;
-            vm.RenderTheme = _renderThemePicker.SelectedItem;
+            if (_renderThemePicker.HasValues)
+                vm.RenderTheme = _renderThemePicker.SelectedItem;
             vm.DemShaderType = (int)_shaderPicker.SelectedItem;
 
             _map.Layer = (int)stepperLevel.Value;
