@@ -373,6 +373,8 @@ namespace BelviVo.UI.Xplorer
 			else
 			{
 				//cursor changes
+				if ( NoCurves || _diagram == null )
+					return;
 				_cursor = _diagram.GetCurvePointInfo( _curves, b.Location.X - _widthY - _offsetX, b.Location.Y );
 				_cursor.UiX /= _zoom;
 
@@ -604,7 +606,7 @@ namespace BelviVo.UI.Xplorer
 					_pointsMode = true;
 					selection = _selection.Parent;
 					var uid = (UID)selection.UidFirstItem;
-					if ( _linkListPointCursor && _diagram != null )
+					if ( _linkListPointCursor && _diagram != null && uid.IsEqual( _pointsParentUid ) && !NoCurves )
 					{
 						_cursor = _diagram.GetCurvePointInfoIndex( _curves[0], ( _selection.MarkFirstItem as IMarkPoint ).Pos );
 						_cursor.UiX /= _zoom;
@@ -662,6 +664,12 @@ namespace BelviVo.UI.Xplorer
 					if ( _curves.Count > 1 && _prevVisible != null && _prevVisible.TryGetValue( curve.Mark.Name, out bool visible ) )
 						curve.Visible = visible;
 				}
+
+				if ( _pointsMode && _linkListPointCursor && _diagram != null && !NoCurves )
+				{
+					_cursor = _diagram.GetCurvePointInfoIndex( _curves[0], ( _selection.MarkFirstItem as IMarkPoint ).Pos );
+					_cursor.UiX /= _zoom;
+				}
 			}
 			catch ( Exception e ) { Helper.ShowException( e, true, null ); }
 		}
@@ -677,7 +685,7 @@ namespace BelviVo.UI.Xplorer
 		/// <summary>
 		/// render - compose final image and put it to image area
 		/// </summary>
-		void Render()
+		async void Render()
 		{
 			if ( NeedLazyLoad )
 				return;
@@ -818,7 +826,7 @@ namespace BelviVo.UI.Xplorer
 
 			// The image covers the whole panel, margins included.
 			IGraphicsRendererImg32 gr = new GraphicsRendererImg32OpenCv( _panelGraph.Width, _panelGraph.Height, 0, true );
-			_scene.RenderImageAsync( gr, default );
+			await _scene.RenderImageAsync( gr, default );
 			_imgGraph.Image = BitmapConverter.CreateBgraBitmap( ( (PixelImage)gr.Image ).GetPixels() );
 		}
 
