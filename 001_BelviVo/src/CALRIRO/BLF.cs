@@ -266,7 +266,7 @@ namespace CALRIRO
             }
             if (!a.Flags.PAVED)
             {
-                float num = -a.Length * 10f;
+                float num = a.Length * 10f;
                 b.addTime((int)num);
             }
         }
