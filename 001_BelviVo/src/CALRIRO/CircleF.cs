@@ -60,7 +60,9 @@ namespace CALRIRO
 
             var px = (mAB * mBC * (a.Y - c.Y) + mBC * (a.X + b.X) - mAB * (b.X + c.X)) / (2d * (mBC - mAB));
 
-            var py = mAB * (px - a.X) + a.Y;
+            var py = mAB != 0d
+                ? -(px - (a.X + b.X) / 2d) / mAB + (a.Y + b.Y) / 2d
+                : -(px - (b.X + c.X) / 2d) / mBC + (b.Y + c.Y) / 2d;
 
             X = (float)px;
             Y = (float)py;
