@@ -150,9 +150,10 @@ namespace CALRIRO
 
         private void DeleteFolderDbs(string dbName)
         {
-            // Closes and trashes every cached database whose path contains the folder name,
+            // Closes and trashes every cached database whose path lies inside the folder,
             // ignoring case.
-            List<KeyValuePair<string, ViewModel>> list = databases.Where(x => x.Key.ContainsCaseInvariant(dbName)).ToList();
+            string prefix = dbName.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
+            List<KeyValuePair<string, ViewModel>> list = databases.Where(x => x.Key.StartsWith(prefix, StringComparison.OrdinalIgnoreCase)).ToList();
             foreach (KeyValuePair<string, ViewModel> current in list)
             {
                 DeleteDb(current.Key);
@@ -167,7 +168,7 @@ namespace CALRIRO
                 return OpenDatabase(localPath, false, eDatatypes.edtUnknown, true);
             }
             // Falls back to a database file under dbFolder whose path contains localPath. Callers
-            // check the cache rather than the return value.
+            // use the return value, since the cache key may differ from localPath.
             FileProperties fileProperties = fileOperations.GetFiles(dbFolder, "*.gsg", false, true).FirstOrDefault(f => f.LocalPathFile.ContainsCaseInvariant(localPath));
             if (fileProperties != null)
             {
@@ -286,16 +287,12 @@ namespace CALRIRO
                 return null;
             }
             string localPath = Rootfolder.ToRealPath(u.Path);
-            if (!databases.ContainsKey(localPath))
-            {
-                FindAndOpenDb(localPath);
-            }
-            if (!databases.ContainsKey(localPath))
+            ViewModel db = databases.ContainsKey(localPath) ? databases[localPath] : FindAndOpenDb(localPath);
+            if (db == null)
             {
                 rslt = string.Format(AppResources.DbNotFoundError, u.Path);
                 return null;
             }
-            ViewModel db = databases[localPath];
             IMark mark = (IMark)db.GetMark(u.Id, u.Datatype);
             if (mark != null)
             {
