@@ -180,7 +180,7 @@ namespace CALRIRO
         /// <param name="canvasresembles">default=false</param>
         public static Rectangle AttachToCanvasAspect(this Rectangle rect, BoundingBox canvasbb, bool canvasresembles = false)
         {
-            return rect.AttachToAspect(canvasbb.Width / canvasbb.GetHeight());
+            return rect.AttachToAspect(canvasbb.Width / canvasbb.GetHeight(), canvasresembles);
         }
 
 
