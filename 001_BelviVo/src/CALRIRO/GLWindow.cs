@@ -242,6 +242,12 @@ namespace CALRIRO
 
 		private void GLWindow_KeyUp(object sender, KeyEventArgs e)
 		{
+			try
+			{
+				((CurrentMouseKeysStatus)mMouseKeyDirect).keys[e.KeyValue] = false;
+			}
+			catch (Exception)
+			{ }
 			((CurrentMouseKeysStatus)mMouseKeyDirect).keypressed = false;
 			e.Handled = true;
 			GotKey();
@@ -322,7 +328,7 @@ namespace CALRIRO
 			if (QvxApp.Settings.Maps.ReverseMouseWheelZoom)
 				flip *= -1f;
 
-			((CurrentMouseKeysStatus)mMouseKeyDirect).wheelclicks = (float)(e.Delta / SystemInformation.MouseWheelScrollDelta) * flip;
+			((CurrentMouseKeysStatus)mMouseKeyDirect).wheelclicks = ((float)e.Delta / SystemInformation.MouseWheelScrollDelta) * flip;
 
 			GotMouse();
 		}
@@ -373,6 +379,10 @@ namespace CALRIRO
 
 		void Program_Paint(object sender, PaintEventArgs e)
 		{
+			if (mMapControl == null)
+			{
+				return;
+			}
 			((IMapControlQvx1)mMapControl).QueueRenderLoop(eRenderLoopFlags.Render);
 		}
 	}
