@@ -386,7 +386,7 @@ namespace CALRIRO
 					var multi = feature.Geometry as MultipleGeometry;
 					Segments segments = new Segments();
 
-					foreach (LineString line in multi.Geometry)
+					foreach (var line in multi.Geometry.OfType<LineString>())
 						segments.Add(CoordinatesToSegment(line.Coordinates));
 
 					var trackex = new TrackEx(track, null);
