@@ -168,12 +168,15 @@ namespace CALRIRO
 
         public async Task<NaviStatus> CalcRouteAsync(List<RouteWaypoint> rwps, Profile profile, ReportProgressDelegate progress)
         {
-            await CalcRouteCore(rwps, profile);
+            LastStatus = new NaviStatus { ResultOk = false };
+            JustStationDirs = RouteEx.JustStations(rwps);
+            await CalcRouteCore(JustStationDirs, profile);
             return LastStatus;
         }
 
         private async Task CalcRouteCore(List<RouteWaypoint> rwps, Profile profile)
         {
+            var status = LastStatus;
             try
             {
                 List<Geopoint> geopoints = new List<Geopoint>();
@@ -211,6 +214,8 @@ namespace CALRIRO
                     routeResult = await MapRouteFinder.GetDrivingRouteFromWaypointsAsync(geopoints, optimization, restrictions);
                 }
 
+                if (status != LastStatus) return;
+
                 // On failure the summary carries the finder status name, and the earlier route and
                 // caches are left as they were.
                 if (routeResult.Status != MapRouteFinderStatus.Success)
@@ -235,6 +240,7 @@ namespace CALRIRO
 
                 // The delegate is copied to a local so it cannot change between the null check and
                 // the call.
+                LastStatus.IsBusy = false;
                 var tmp = StatusAction;
                 if (tmp != null) tmp(LastStatus);
             }
@@ -242,16 +248,17 @@ namespace CALRIRO
             {
                 // The exception is stored on the status. ResultOk keeps whatever value it had
                 // before the call.
+                if (status != LastStatus) return;
                 LastStatus.Error = ex;
 
+                LastStatus.IsBusy = false;
                 var tmp = StatusAction;
                 if (tmp != null) tmp(LastStatus);
             }
             finally
             {
-                // This runs after the callback, so the status the callback sees still has IsBusy
-                // set.
-                LastStatus.IsBusy = false;
+                // Busy is also cleared before each callback, so the callback sees the final state.
+                status.IsBusy = false;
             }
         }
 
@@ -424,8 +431,10 @@ namespace CALRIRO
                     return eManeuver.Right;
 
                 case MapRouteManeuverKind.TurnLightLeft:
-                case MapRouteManeuverKind.TurnHardLeft:
                     return eManeuver.Slight_Left;
+
+                case MapRouteManeuverKind.TurnHardLeft:
+                    return eManeuver.Sharp_Left;
 
                 case MapRouteManeuverKind.TurnLightRight:
                     return eManeuver.Slight_Right;
