@@ -105,6 +105,7 @@ public class MapTileProviderQvx2 : ITileProvider, IDisposable
       var tileSize = _mapControl.Layer.Basemap.OriginalTilePixelSize;
       var renderer = new GraphicsRendererImg32OpenCv(tileSize.Width, tileSize.Height, QvxApp.Settings.Maps.TileSegmentCount, true);
       renderer.NeedBackground = MapSourceExtensions.xV4(_tiles);
+      var failed = false;
 
       try
       {
@@ -122,11 +123,12 @@ public class MapTileProviderQvx2 : ITileProvider, IDisposable
       }
       catch (Exception)
       {
+        failed = true;
       }
 
-      // A cancelled job or one where sNj reports true drops its image, and a redraw is requested
+      // A cancelled or failed job or one where sNj reports true drops its image, and a redraw is requested
       // only if there was an image to clear.
-      if (renderer.Image.sNj() || job.E0W().Token.IsCancellationRequested)
+      if (failed || renderer.Image.sNj() || job.E0W().Token.IsCancellationRequested)
       {
         changed = job.Image != null;
         job.Image = null;
