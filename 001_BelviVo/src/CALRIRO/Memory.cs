@@ -187,7 +187,7 @@ namespace CALRIRO
             var dr = new V2n(destinationOffset, VMv.bOQ<TColor>(source));
             using (var ss = VMv.MOE<TColor>(source)) {
                 using (var sr = VMv.UOO<TColor>(destination, dr)) {
-                    PCo.qOU(ss.ImageData, sr.ImageData, ss.Stride, sr.Stride, sr.Height);
+                    PCo.lO9(ss.ImageData, sr.ImageData, ss.Stride, sr.Stride, ss.Width * ss.ColorInfo.F4c(), sr.Height);
                 }
             }
         }
@@ -318,6 +318,7 @@ namespace CALRIRO
                         if ((destinationOffset.Y + ys) > dE)
                             ys = dE - destinationOffset.Y;
                     }
+                    ys = Math.Min(ys, dE - Math.Max(destinationOffset.Y, 0));
 
                     // A negative X skips |X| pixels at the start of each source row. For example,
                     // ps 4 and X -3 skips 12 bytes and copies stride minus 12.
@@ -336,6 +337,8 @@ namespace CALRIRO
                             xs = ds - off;
                         }
                     }
+
+                    xs = Math.Min(xs, ds - Math.Max(destinationOffset.X, 0) * ps);
 
                     // A source placed entirely outside the destination copies nothing.
                     if (xs < 1 || ys < 1) {
