@@ -67,7 +67,7 @@ namespace CALRIRO
         {
             // The returned value is kept within 0 to the file count: with 5 files, a base result
             // of 7 or -2 returns 5 or 0.
-            _position = base.BPoy(offset, origin);
+            _position = Math.Max(0, base.BPoy(offset, origin));
 
             return Math.Max(0, Math.Min(_position, jPow()));
         }
