@@ -61,7 +61,7 @@ namespace CALRIRO
         public bool Kerning
         {
             get { return (int)p2h.URV(StreamHandle, Y2x.GET_KERNING) != 0; }
-            set { p2h.ERx(StreamHandle, Y2x.GET_KERNING, value ? 0 : 1); }
+            set { p2h.ERx(StreamHandle, Y2x.GET_KERNING, value ? 1 : 0); }
         }
 
         public FJQ Descriptor
