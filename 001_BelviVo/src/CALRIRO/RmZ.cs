@@ -174,7 +174,7 @@ namespace CALRIRO
                     destData += nrChannels;
                 }
 
-                destData += strideSkip;
+                destData = (short*)((byte*)destData + strideSkip);
             }
         }
 
@@ -211,7 +211,7 @@ namespace CALRIRO
                     destData += nrChannels;
                 }
 
-                destData += strideSkip;
+                destData = (int*)((byte*)destData + strideSkip);
             }
         }
 
@@ -286,7 +286,7 @@ namespace CALRIRO
                     destData += nrChannels;
                 }
 
-                destData += strideSkip;
+                destData = (double*)((byte*)destData + strideSkip);
             }
         }
     }
