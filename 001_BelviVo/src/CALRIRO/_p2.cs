@@ -13,10 +13,10 @@ namespace CALRIRO
         /// </summary>
         unsafe static void ConvolveCell(CCt thread, float* source, int sourceStride, int channels, float* kernel, int kernelWidth, int kernelHeight, float* destination, int destinationStride)
         {
-            source = (float*)((byte*)source + sourceStride * thread.h61) + thread.u6F;
+            source = (float*)((byte*)source + sourceStride * thread.h61) + thread.u6F * channels;
             // The sum is stored at the window centre: a 3x3 kernel at row 0, column 0 writes row
             // 1, column 1.
-            destination = (float*)((byte*)destination + destinationStride * (thread.h61 + kernelHeight / 2)) + (thread.u6F + kernelWidth / 2);
+            destination = (float*)((byte*)destination + destinationStride * (thread.h61 + kernelHeight / 2)) + (thread.u6F + kernelWidth / 2) * channels;
             for (int channel = 0; channel < channels; channel++)
             {
                 float* row = source + channel;
@@ -38,8 +38,8 @@ namespace CALRIRO
         }
 
         /// <summary>
-        /// The job covers width - kernelWidth columns by height - kernelHeight rows. For example,
-        /// width 10 with a 3-wide kernel gives 7 columns. When the image is no larger than the
+        /// The job covers width - kernelWidth + 1 columns by height - kernelHeight + 1 rows. For example,
+        /// width 10 with a 3-wide kernel gives 8 columns. When the image is smaller than the
         /// kernel, nothing is written to destination.
         /// </summary>
         public static unsafe void V6p(float* source, int width, int height, int sourceStride, int channels, float* kernel, int kernelWidth, int kernelHeight, float* destination, int destinationStride)
@@ -54,7 +54,7 @@ namespace CALRIRO
             job.Destination = destination;
             job.DestinationStride = destinationStride;
 
-            NCq.g6u(job.Run, width - job.KernelWidth, height - job.KernelHeight);
+            NCq.g6u(job.Run, width - job.KernelWidth + 1, height - job.KernelHeight + 1);
         }
 
         /// <summary>
