@@ -189,14 +189,15 @@ namespace Galtevio
 				   // The neighbour indices are clamped to the image bounds. Pixels with zero alpha
 				   // are left unchanged.
 				   var pn = AO6()[(int)Math.Max(0, y - 1), x];//up
-				   var np = AO6()[(int)Math.Min(y + 1, Width - 1), x];//down
+				   var np = AO6()[(int)Math.Min(y + 1, MO4() - 1), x];//down
 				   var pp = AO6()[y, (int)Max(0, x - 1)];//left
-				   var nn = AO6()[y, (int)Min(x + 1, a.MO4() - 1)];//right
+				   var nn = AO6()[y, (int)Min(x + 1, Width - 1)];//right
 
 				   p.KQz = (byte)(pn.KQz * (1 - 0.5) * (1 - 0.5) + pp.KQz * 0.5 * (1 - 0.5) + nn.KQz * 0.5 * (1 - 0.5) + np.KQz * (0.5 * 0.5));
 				   p.XQZ = (byte)(pn.XQZ * (1 - 0.5) * (1 - 0.5) + pp.XQZ * 0.5 * (1 - 0.5) + nn.XQZ * 0.5 * (1 - 0.5) + np.XQZ * (0.5 * 0.5));
 				   p.dQx = (byte)(pn.dQx * (1 - 0.5) * (1 - 0.5) + pp.dQx * 0.5 * (1 - 0.5) + nn.dQx * 0.5 * (1 - 0.5) + np.dQx * (0.5 * 0.5));
 				   p.MnN = p.MnN;
+				   AO6()[y, x] = p;
 			   }, Width, CCS.skA(AO6()));
 
 		}
