@@ -131,9 +131,11 @@ namespace Imaging
                         CopyToArray<GrayPixel<byte>>(bmpdat), mapIndex);
                 }
 
-                // other formats: re-encode and read again
-                return (RgbaColor<byte>[,])ReadBitmapAsBgraObject(new Eto.Drawing.Bitmap(
-                    (byte[])EncodeToBytes(bitmap, Eto.Drawing.ImageFormat.Jpeg)));
+                // other formats: draw into a 32bpp bitmap and read again
+                var copy = new Eto.Drawing.Bitmap(((Eto.Drawing.Bitmap)bitmap).Size, Eto.Drawing.PixelFormat.Format32bppRgba);
+                using (var graphics = new Eto.Drawing.Graphics(copy))
+                    graphics.DrawImage((Eto.Drawing.Bitmap)bitmap, 0, 0);
+                return (RgbaColor<byte>[,])ReadBitmapAsBgraObject(copy);
             }
             finally
             {
