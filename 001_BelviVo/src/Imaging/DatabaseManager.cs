@@ -58,6 +58,8 @@ namespace Imaging
             var dbName = DefaultDbs.GetDbNameAndProperties(dbType, out var datatype, out var categories, out var altNames);
             var path = FindDbPath(dbName, altNames, out var isNew);
             viewModel = OpenDatabase(path, false, datatype, false);
+            if (viewModel == null)
+                return null;
             viewModel.DbType = dbType;
             viewModel.IsStandardDb = true;
             foreach (var categorie in categories)
@@ -123,10 +125,11 @@ namespace Imaging
         {
             try
             {
-                // Keys are matched by case-insensitive substring, so any cached database whose
-                // path contains the folder string is closed and trashed; the list is copied before
+                // Keys are matched case-insensitively by folder prefix, so any cached database
+                // located inside the folder is closed and trashed; the list is copied before
                 // the loop because DeleteDb removes entries.
-                foreach (var keyValuePair in databases.Where((KeyValuePair<string, ViewModel> x) => x.Key.ContainsCaseInvariant(folder)).ToList())
+                var folderPrefix = folder.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
+                foreach (var keyValuePair in databases.Where((KeyValuePair<string, ViewModel> x) => x.Key.StartsWith(folderPrefix, StringComparison.OrdinalIgnoreCase)).ToList())
                 {
                     DeleteDb(keyValuePair.Key);
                 }
@@ -291,16 +294,14 @@ namespace Imaging
             if (string.IsNullOrEmpty(uid.Path))
                 return null;
             var path = Rootfolder.ToRealPath(uid.Path);
-            // The database is opened on demand; the second check catches both a missing file and a
+            // The database is opened on demand; the null check catches both a missing file and a
             // failed or refused open.
-            if (!databases.ContainsKey(path))
-                OpenDbByPath(path);
-            if (!databases.ContainsKey(path))
+            var viewModel = databases.ContainsKey(path) ? databases[path] : OpenDbByPath(path);
+            if (viewModel == null)
             {
                 ErrText = string.Format(AppResources.DbNotFoundError, uid.Path);
                 return null;
             }
-            var viewModel = databases[path];
             var imark = viewModel.GetMark(uid.Id, uid.Datatype);
             if (imark == null)
             {
