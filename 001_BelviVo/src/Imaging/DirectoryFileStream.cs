@@ -128,9 +128,9 @@ namespace Imaging
 		/// <param name="origin">From origin.</param>
         public override long Seek(long offset, SeekOrigin origin = SeekOrigin.Current)
 		{
-			// The unclamped base result is stored; only the returned value is limited to
+			// The base result is stored with a floor of 0; only the returned value is limited to
 			// 0..GetLength(), so a later read past the end returns false.
-			position = base.Seek (offset, origin);
+			position = Math.Max (0, base.Seek (offset, origin));
 
             return Math.Max(0, Math.Min (position, GetLength()));
 		}
