@@ -69,7 +69,7 @@ namespace Imaging
             size.IQg((float)Math.Sqrt(minor) * 4f);
             result.Size = size;
             // Returns the major-axis direction in degrees, in the range −180 to 180.
-            double angle = Math.Atan2(2.0 * b, difference + root);
+            double angle = (b == 0.0 && difference < 0.0) ? Math.PI / 2.0 : Math.Atan2(2.0 * b, difference + root);
             result.Angle = (float)(angle * 180.0 / Math.PI);
             // When an eigenvalue is not positive, its square root is NaN or zero and the result is
             // degenerate, yet it is still returned; callers should check success.
