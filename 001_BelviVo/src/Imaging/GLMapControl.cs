@@ -25,7 +25,7 @@ namespace Imaging
 	{
 		/// <summary>
 		/// Set by MakeCurrentInThread. It stays null until then, so HandleResize skips its work and
-		/// the mouse, key and paint handlers pass null to the renderer.
+		/// the mouse, key and paint handlers send nothing to the renderer.
 		/// </summary>
 		private IMapControlQvx1 map;
 		/// <summary>
@@ -358,9 +358,9 @@ namespace Imaging
 			float factor = IsWheelZoomReversed(GetMapSettings(QvxApp.Settings)) ? -0.5f : 0.5f;
 			mouseStatus.x = e.X;
 			mouseStatus.y = base.Height - GetMouseY(e);
-			// The delta is divided as integers first. For example, a delta of 240 with a scroll
-			// delta of 120 gives 2, and 2 × 0.5 = 1.0 click, or −1.0 when reversed.
-			mouseStatus.wheelclicks = e.Delta / SystemInformation.MouseWheelScrollDelta * factor;
+			// The delta is divided as a float, so partial notches count. For example, a delta of 240
+			// with a scroll delta of 120 gives 2, and 2 × 0.5 = 1.0 click, or −1.0 when reversed.
+			mouseStatus.wheelclicks = (float)e.Delta / SystemInformation.MouseWheelScrollDelta * factor;
 			mouseStatus.state = eMouseStatus.ZoomWheel;
 			RaiseMouseEvent();
 		}
@@ -368,12 +368,20 @@ namespace Imaging
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void RaiseMouseEvent()
 		{
+			if (map == null)
+			{
+				return;
+			}
 			RaiseRenderEvent(map, eRenderLoopFlags.MouseEvent, mouseStatus);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void RaiseKeyEvent()
 		{
+			if (map == null)
+			{
+				return;
+			}
 			RaiseRenderEvent(map, eRenderLoopFlags.KeyEvent, mouseStatus);
 		}
 
@@ -419,6 +427,10 @@ namespace Imaging
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void HandlePaint(object sender, PaintEventArgs e)
 		{
+			if (map == null)
+			{
+				return;
+			}
 			RaiseRender(map, eRenderLoopFlags.Render);
 		}
 
