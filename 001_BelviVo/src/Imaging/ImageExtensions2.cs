@@ -14,6 +14,10 @@ public static partial class ImageExtensions2
 	private unsafe static IRasterImage Decode(object image, ImageLoadOptions mode)
 	{
 		PinnedBuffer* pointer = NativeMethods.HT4((string)image, mode);
+		if (pointer == null)
+		{
+			return null;
+		}
 		// The returned image keeps the native buffer alive; the callback releases it, so it must
 		// run once the image is done with, not here.
 		return PinnedPool.LLs(*pointer, delegate
@@ -418,6 +422,10 @@ public static partial class ImageExtensions2
 			// A one-row matrix of bytes (continuous, one 8-bit channel) over the file's bytes.
 			NativeMethods.EncodedMatrix matrix = new NativeMethods.EncodedMatrix { Type = 0x42424000, Step = bytes.Length, Data = (IntPtr)start, Rows = 1, Cols = bytes.Length };
 			pointer = NativeMethods.DecodeImage(&matrix, mode);
+		}
+		if (pointer == null)
+		{
+			return null;
 		}
 		return PinnedPool.LLs(*pointer, delegate
 		{
