@@ -110,9 +110,8 @@ public partial class KmlExporter
         {
             var z = BelviVo.UI.EtoHelper.ToByteArray(BelviVo.QvxApp.StyleFactory.GetBitmap(a, 0f, ""), Eto.Drawing.ImageFormat.Tiff);
             // The entry name is built from the first 30 characters of the style string, so marks
-            // sharing that prefix share one embedded image; a shorter style string makes Substring
-            // throw.
-            var l = a.GetStyleToString().Substring(0, 30) + StringTable.Lookup(438);
+            // sharing that prefix share one embedded image; a shorter style string is used whole.
+            var l = new string(a.GetStyleToString().Take(30).ToArray()) + StringTable.Lookup(438);
             // Assigning by key lets a later mark overwrite an image of the same name instead of
             // failing on a duplicate.
             c[l] = z;
