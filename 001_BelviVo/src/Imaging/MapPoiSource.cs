@@ -64,7 +64,7 @@ namespace Imaging
                 var query4 = ((SQLiteConnectionEx)Viewmodel.GetConenction()).Query<CategoryRow>("SELECT poi_categories.name FROM [poi_views] INNER JOIN [poi_categories] ON poi_views.category_id = poi_categories.id GROUP BY poi_categories.name", false);
 
 
-                categoryFilter = query4.First(m => m.Name == "dpi").GetValue();
+                categoryFilter = query4.First(m => m.Name == "dpi").Name;
 
                 if (categoryFilter != "dpi" && categoryFilter != "poi")
                 {
