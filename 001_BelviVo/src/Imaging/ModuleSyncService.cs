@@ -41,7 +41,7 @@ namespace Imaging
                 ModuleCatalog2 downloaded = HelperX.DeserialiseJsonString<ModuleCatalog2>(downloadResult.ResultAsString, false);
                 // A download that parses to an older or equal catalogue is ignored and the file on
                 // disk is left untouched.
-                if (downloaded.Datetime > status.Datetime)
+                if (status == null || downloaded.Datetime > status.Datetime)
                 {
                     status = downloaded;
                     // The raw downloaded text is written, not a re-serialisation, so the file
