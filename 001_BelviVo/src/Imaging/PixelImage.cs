@@ -281,13 +281,14 @@ namespace Imaging
         /// </summary>
         public static RgbaColor<byte> AlphaBlend(RgbaColor<byte> top, RgbaColor<byte> bottom)
         {
-            // The colour channels come out multiplied by their alpha, while Alpha is the combined
-            // coverage, so the result is not divided back by its own alpha.
+            // The colour channels are weighted by their alpha and then divided back by the combined
+            // coverage, so the result stays in straight colour.
+            int coverage = Math.Max(top.Alpha * 255 + bottom.Alpha * (255 - top.Alpha), 1);
             return new RgbaColor<byte>
             {
-                Blue = (byte)(top.Blue * top.Alpha / 255 + bottom.Blue * bottom.Alpha * (255 - top.Alpha) / 65025),
-                Green = (byte)(top.Green * top.Alpha / 255 + bottom.Green * bottom.Alpha * (255 - top.Alpha) / 65025),
-                Red = (byte)(top.Red * top.Alpha / 255 + bottom.Red * bottom.Alpha * (255 - top.Alpha) / 65025),
+                Blue = (byte)((top.Blue * top.Alpha * 255 + bottom.Blue * bottom.Alpha * (255 - top.Alpha)) / coverage),
+                Green = (byte)((top.Green * top.Alpha * 255 + bottom.Green * bottom.Alpha * (255 - top.Alpha)) / coverage),
+                Red = (byte)((top.Red * top.Alpha * 255 + bottom.Red * bottom.Alpha * (255 - top.Alpha)) / coverage),
                 Alpha = (byte)(top.Alpha + bottom.Alpha * (255 - top.Alpha) / 255)
             };
         }
@@ -672,7 +673,7 @@ namespace Imaging
 
             // The step is (size - 1) / desired, so sx + 1 and sy + 1 stay inside the source.
             // Example: width 11 to 5 gives 2.0, sampling 0..8 plus neighbours up to 9. A 1-pixel
-            // source dimension gives a step of 0, yet sx + 1 is still read.
+            // source dimension gives a step of 0, and the neighbour index is clamped to the edge.
             PixelImage result = new PixelImage(desiredWidth, desiredHeight);
 
             float xm = (float)(Width - 1) / (float)desiredWidth;
@@ -691,9 +692,9 @@ namespace Imaging
 
                     //source pixels
                     RgbaColor<byte> l115 = GetPixels()[sy, sx];
-                    RgbaColor<byte> l116 = GetPixels()[sy, sx + 1];
-                    RgbaColor<byte> l117 = GetPixels()[sy + 1, sx];
-                    RgbaColor<byte> l118 = GetPixels()[sy + 1, sx + 1];
+                    RgbaColor<byte> l116 = GetPixels()[sy, Math.Min(sx + 1, Width - 1)];
+                    RgbaColor<byte> l117 = GetPixels()[Math.Min(sy + 1, GetHeight() - 1), sx];
+                    RgbaColor<byte> l118 = GetPixels()[Math.Min(sy + 1, GetHeight() - 1), Math.Min(sx + 1, Width - 1)];
 
                     RgbaColor<byte> pixel = default(RgbaColor<byte>);
                     pixel.Blue = (byte)(l115.Blue * (1f - dx) * (1f - dy)
