@@ -15,7 +15,7 @@ namespace Imaging
             where TPixel : struct, IPixelValue
         {
             if (scale < 0)
-                new ArgumentOutOfRangeException(StringResources.Lookup(5988), StringResources.Lookup(6002));
+                throw new ArgumentOutOfRangeException(StringResources.Lookup(5988), StringResources.Lookup(6002));
 
             // With no reduction step the source is cast and returned as it is, not copied.
             if (scale == 0)
