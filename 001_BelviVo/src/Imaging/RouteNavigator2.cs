@@ -194,6 +194,7 @@ namespace Imaging
 			}
 			catch (Exception exc)
 			{
+				_status.ResultOk = false;
 				_status.Error = exc;
 				if (StatusAction != null)
 					StatusAction(_status);
