@@ -216,8 +216,8 @@ namespace Imaging
                 // The half-open straddle test counts a vertex shared by two edges only once, and
                 // it rejects vertical edges, so the slope term never divides by zero.
                 if ((current.X < x) == (x <= previous.X) &&
-                    (y - (long)lower.Y) * (upper.X - lower.X) <
-                    (upper.Y - (long)lower.Y) * (x - lower.X))
+                    (y - lower.Y) * (upper.X - lower.X) <
+                    (upper.Y - lower.Y) * (x - lower.X))
                 {
                     inside = !inside;
                 }
