@@ -265,6 +265,10 @@ namespace LanraVia.Map.WinFormsMapCtrl
 
         private void HandleKeyUp(object sender, KeyEventArgs e)
         {
+            mouseStatus.keys[e.KeyValue] = false;
+            mouseStatus.keys[0] = e.Alt;
+            mouseStatus.keys[1] = e.Control;
+            mouseStatus.keys[2] = e.Shift;
             mouseStatus.keypressed = false;
             e.Handled = true;
 
@@ -399,7 +403,7 @@ namespace LanraVia.Map.WinFormsMapCtrl
 
         private void HandlePaint(object sender, PaintEventArgs e)
         {
-            mapControl.TqCC(eRenderLoopFlags.Render);
+            mapControl?.TqCC(eRenderLoopFlags.Render);
         }
 
         #endregion
