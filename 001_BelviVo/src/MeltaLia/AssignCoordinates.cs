@@ -94,7 +94,7 @@ namespace MeltaLia
                 };
 
                 // Starts at int.MaxValue so the first track's gap always wins; trackdelta is
-                // compared signed, so a negative gap counts as smaller than any positive one.
+                // compared by its absolute size, and its sign is kept for the offset.
                 int delta = int.MaxValue;
 
                 // Offset 0 here measures the raw time gap between the positioned photo and each
@@ -103,7 +103,7 @@ namespace MeltaLia
                 {
                     ((Segments)track.Track).ClosestPointTime(photowithcoordinate.Mark as IMarkPoint, 0, out int trackdelta);
 
-                    if (trackdelta < delta)
+                    if (Math.Abs((long)trackdelta) < Math.Abs((long)delta))
                     {
                         delta = trackdelta;
                         phototrack = track;
