@@ -50,7 +50,7 @@ namespace MeltaLia.LibRAW
 
                 int strd = processed.width * processed.colors * (processed.bits / 8);
                 var dst = new byte[strd];
-                var srcs = new byte[processed.width % 4];
+                var srcs = new byte[0];
                 var bitmap_data = new List<byte>();
                 for (int row = 0; row < processed.height; row++)
                 {
@@ -250,6 +250,14 @@ namespace MeltaLia.LibRAW
                 return;
             }
 
+            rt = RAWLib.libraw_dcraw_process(Raw);
+            if (rt != RAWLib.LibRaw_errors.LIBRAW_SUCCESS)
+            {
+                Console.WriteLine("Can't process RAW file: " + Marshal.PtrToStringAnsi(RAWLib.libraw_strerror(rt)));
+                RAWLib.libraw_close(Raw);
+                return;
+            }
+
             int ErrC = 0;
             Img = RAWLib.libraw_dcraw_make_mem_image(Raw, ref ErrC);
             if (ErrC != 0)
@@ -283,6 +291,12 @@ namespace MeltaLia.LibRAW
             for (int row = 0; row < processed.height; row++)
             {
                 System.Buffer.BlockCopy(processed.data, strd * row, dst, 0, strd);
+                for (int px = 0; px + 2 < strd; px += 3)
+                {
+                    byte t = dst[px];
+                    dst[px] = dst[px + 2];
+                    dst[px + 2] = t;
+                }
 
                 bitmap_data.AddRange(dst);
                 bitmap_data.AddRange(srcs);
