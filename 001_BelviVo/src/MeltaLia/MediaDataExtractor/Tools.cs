@@ -93,9 +93,10 @@ namespace MeltaLia.MediaDataExtractor
 						// The cast to long keeps offset plus length from overflowing int, so a
 						// bogus offset or length leaves thumbData null instead of reading past the
 						// file end.
-						if (identifierOffsetPosition >= 0 && thumbLength >= 0 && (long)identifierOffsetPosition + thumbLength <= f.Length) {
+						var tiffBase = GetTiffHeaderOffset(f);
+						if (identifierOffsetPosition >= 0 && thumbLength >= 0 && tiffBase + identifierOffsetPosition + thumbLength <= f.Length) {
 							thumbData = new byte[thumbLength];
-							f.Seek(identifierOffsetPosition, SeekOrigin.Begin);
+							f.Seek(tiffBase + identifierOffsetPosition, SeekOrigin.Begin);
 							f.Read(thumbData, 0, thumbLength);
 						}
 					}
@@ -135,6 +136,24 @@ namespace MeltaLia.MediaDataExtractor
 				// only the message is appended to Info.
 				photo.Info += System.Environment.NewLine + ex.Message;
 			}
+		}
+
+		/// <summary>
+		/// Position of the TIFF header in the file; Exif offsets are relative to it.
+		/// </summary>
+		private static long GetTiffHeaderOffset(Stream f)
+		{
+			var data = new byte[f.Length];
+			f.Seek(0, SeekOrigin.Begin);
+			int read = 0, n;
+			while (read < data.Length && (n = f.Read(data, read, data.Length - read)) > 0)
+				read += n;
+			if (read >= 2 && ((data[0] == 'I' && data[1] == 'I') || (data[0] == 'M' && data[1] == 'M')))
+				return 0;
+			for (int i = 0; i + 6 <= read; i++)
+				if (data[i] == 'E' && data[i + 1] == 'x' && data[i + 2] == 'i' && data[i + 3] == 'f' && data[i + 4] == 0 && data[i + 5] == 0)
+					return i + 6;
+			return 0;
 		}
 
 		/// <summary>
