@@ -118,9 +118,9 @@ namespace MeltaLia
                     Directory.CreateDirectory(folder);
                 }
 
-                // Strips the root path and turns backslashes into underscores, so files from
+                // Strips the root path and turns path separators into underscores, so files from
                 // different subfolders get distinct flat names.
-                var name = (string)file.Replace(path, "").Replace((string)@"\", (string)"_");
+                var name = (string)file.Replace(path, "").Replace((string)@"\", (string)"_").Replace((string)"/", (string)"_");
                 var destination = Path.Combine(folder, name);
 
                 // File.Copy without overwrite throws if the destination already exists, ending the
