@@ -69,6 +69,7 @@ namespace MeltaLia
 			// Several photos show a blank 100x100 placeholder instead of one image.
 			if (_photos.Count > 1)
 			{
+				_photo = null;
 				_image = new Bitmap(100, 100, Eto.Drawing.PixelFormat.Format24bppRgb);
 				using (Graphics graphics = new Graphics((Bitmap)_image))
 				{
