@@ -22,7 +22,7 @@ namespace QvxWin.Location
 			// Course and speed start at 0.0 and are only overwritten below when the reading
 			// carries a usable value. The timestamp is normalised to UTC, whatever offset the
 			// reading had.
-			Coordinate result = new Coordinate(GeoConvert.GetPosition(GeoConvert.GetPoint(a)).Latitude, ((Geopoint)GeoConvert.GetPoint(a)).Position.Longitude, GeoConvert.GetPosition(GeoConvert.GetPoint(a)).Altitude, 0.0, 0.0, GeoConvert.GetTimestamp(a).DateTime.ToUniversalTime(), ((Geocoordinate)a).Accuracy, 0.0, 0.0);
+			Coordinate result = new Coordinate(GeoConvert.GetPosition(GeoConvert.GetPoint(a)).Latitude, ((Geopoint)GeoConvert.GetPoint(a)).Position.Longitude, GeoConvert.GetPosition(GeoConvert.GetPoint(a)).Altitude, 0.0, 0.0, GeoConvert.GetTimestamp(a).UtcDateTime, ((Geocoordinate)a).Accuracy, 0.0, 0.0);
 			// Heading may be null or NaN. Either way the course stays at 0.0 rather than picking
 			// up a NaN.
 			double? num = ((Geocoordinate)a).Heading;
