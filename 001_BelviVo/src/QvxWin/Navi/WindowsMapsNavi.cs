@@ -148,6 +148,10 @@ namespace QvxWin.Navi
                 if (rwps.Count < 2)
                 {
                     // Cannot create a proper route with one or less way points
+                    _route = null;
+                    _directions = null;
+                    _track = null;
+                    Wps = rwps;
                     Status.ResultSummary = LanraVia.Db.DbHelper.CountRecords(LanraVia.Db.EnumsConsts.eDatatypes.RouteWaypoint, rwps.Count);
                     Status.ResultOk = true;
                 }
@@ -157,6 +161,7 @@ namespace QvxWin.Navi
                 }
                 else
                 {
+                    Wps = rwps;
                     // With QuickCalc only progress is reported and no route is calculated.
                     if (profile.QuickCalc)
                     {
@@ -330,6 +335,7 @@ namespace QvxWin.Navi
                                         else
                                         {
                                             dis += m.LengthInMeters;
+                                            dur += avgSpeed > 0 ? m.LengthInMeters / avgSpeed : 0;
                                             continue;
                                         }
 
@@ -368,6 +374,7 @@ namespace QvxWin.Navi
                                 wpt.ManeuverType = mtyp;
                                 _directions.Add(wpt);
                                 dis += m.LengthInMeters;
+                                dur += avgSpeed > 0 ? m.LengthInMeters / avgSpeed : 0;
                             }
                         }
                     }
@@ -457,7 +464,7 @@ namespace QvxWin.Navi
                 case Windows.Services.Maps.MapRouteManeuverKind.TurnRight:
                     return LanraVia.Navi.eManeuver.Right;
                 case Windows.Services.Maps.MapRouteManeuverKind.TurnHardLeft:
-                    return LanraVia.Navi.eManeuver.SlightLeft;
+                    return LanraVia.Navi.eManeuver.SharpLeft;
                 case Windows.Services.Maps.MapRouteManeuverKind.TurnHardRight:
                     return LanraVia.Navi.eManeuver.SharpRight;
                 case Windows.Services.Maps.MapRouteManeuverKind.FreewayEnterLeft:
