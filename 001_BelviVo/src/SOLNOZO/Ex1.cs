@@ -265,9 +265,9 @@ public class Ex1 : IMarkEx
 	public int CompareTo(object other)
 	{
 		// Sorts by mark name with the culture-sensitive string.CompareTo. The other object must be
-		// a MapEx whose Mark has a name; any other type becomes null through the as-cast and
-		// cannot be compared.
-		return ((string)Mark.Name).CompareTo((string)(other as MapEx).Mark.Name);
+		// an Ex1 or a MapEx whose Mark has a name; any other type becomes null through the as-cast
+		// and cannot be compared.
+		return ((string)Mark.Name).CompareTo(other is Ex1 ex ? (string)ex.Mark.Name : (string)(other as MapEx).Mark.Name);
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
