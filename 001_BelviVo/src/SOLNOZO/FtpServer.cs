@@ -86,11 +86,16 @@ namespace SOLNOZO
 			}
 			if (sessions != null)
 			{
-				// Each session's Dispose raises Disposed, and OnSessionDisposed removes it from
-				// the list; this loop relies on that to reach zero.
+				// Each session is disposed and then removed from the list here, since
+				// OnSessionDisposed leaves the list alone while disposing.
 				while (sessions.Count > 0)
 				{
-					sessions[0].Dispose();
+					cxS session = sessions[0];
+					session.Dispose();
+					lock (syncRoot)
+					{
+						sessions.Remove(session);
+					}
 				}
 			}
 			Log((string)p31.wPlS(181058));
