@@ -366,7 +366,7 @@ namespace SOLNOZO
             }
             if (!cri.Flags.PAVED)
             {
-                var unpavedTime = -cri.Length * 10f;
+                var unpavedTime = cri.Length * 10f;
                 cost.addTime((int)unpavedTime);
             }
         }
@@ -396,7 +396,7 @@ namespace SOLNOZO
             var result = text;
             foreach (string[] pair in replacements)
             {
-                result = Regex.Replace(text, pair[0], pair[1], RegexOptions.IgnoreCase).ToProperCase(false);
+                result = Regex.Replace(text, @"\b" + pair[0] + @"\b", pair[1], RegexOptions.IgnoreCase).ToProperCase(false);
                 if (result != text)
                     break;
             }
