@@ -414,7 +414,7 @@ namespace SOLNOZO
 			embeddedFiles = new Dictionary<string, byte[]>();
 			foreach (string spacename in a.Files.ToList())
 			{
-				if (spacename.EndsWithCaseInvariant(".png"))
+				if (spacename.EndsWithCaseInvariant(".kml"))
 				{
 					continue;
 				}
