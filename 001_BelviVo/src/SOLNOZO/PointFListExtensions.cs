@@ -42,7 +42,7 @@ namespace SOLNOZO
                 // The first part is true only when x lies in the half-open span between the two X
                 // values. Vertical edges never match it, and a vertex is counted for one edge
                 // only, so the later division-free comparison never needs an edge of zero width.
-                if (current.X < x == (x <= previous.X) && (y - (long)left.Y) * (right.X - left.X) < (right.Y - (long)left.Y) * (x - left.X))
+                if (current.X < x == (x <= previous.X) && (y - left.Y) * (right.X - left.X) < (right.Y - left.Y) * (x - left.X))
                 {
                     result = !result;
                 }
