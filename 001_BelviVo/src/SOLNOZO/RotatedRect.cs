@@ -74,7 +74,7 @@ public partial struct RotatedRect
 
     public override bool Equals(object obj)
     {
-        return obj is RotatedRect && ((RotatedRect)obj).Angle.Equals(Angle) && ((RotatedRect)obj).Center.Equals(Center);
+        return obj is RotatedRect && ((RotatedRect)obj).Angle.Equals(Angle) && ((RotatedRect)obj).Center.Equals(Center) && ((RotatedRect)obj).Size.Equals(Size);
     }
 
     public override int GetHashCode()
