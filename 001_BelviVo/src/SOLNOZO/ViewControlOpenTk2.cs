@@ -196,6 +196,17 @@ namespace SOLNOZO
         {
             _controllInputStatus.keypressed = false;
 
+            try
+            {
+                _controllInputStatus.keys[e.KeyValue] = false;
+                _controllInputStatus.keys[0] = e.Alt;
+                _controllInputStatus.keys[1] = e.Control;
+                _controllInputStatus.keys[2] = e.Shift;
+            }
+            catch (Exception)
+            {
+            }
+
             e.Handled = true;
 
             _KeyEventsHandleViewer();
