@@ -184,6 +184,11 @@ namespace SOLNOZO
         {
             markex.Viewmodel = StandardDb(dbtype);
 
+            if (markex.Viewmodel == null)
+            {
+                return;
+            }
+
             // The UI is refreshed only when the category was newly created; an existing category
             // needs no update.
             Categorie orCreateCategorie = markex.Viewmodel.GetOrCreateCategorie(table.Name, table.Datatype, out bool flag);
@@ -201,8 +206,8 @@ namespace SOLNOZO
             // ToList takes a snapshot first, because DeleteDb removes entries from dbCache and the
             // query must not run over the cache while it changes. The match is a case-insensitive
             // substring test on the cache key, so every cached database whose path contains the
-            // folder string is closed and deleted.
-            foreach (KeyValuePair<string, ViewModel> entry in dbCache.Where(x => x.Key.ContainsCaseInvariant(folder)).ToList())
+            // folder path followed by a directory separator is closed and deleted.
+            foreach (KeyValuePair<string, ViewModel> entry in dbCache.Where(x => x.Key.ContainsCaseInvariant(folder.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar)).ToList())
             {
                 DeleteDb(entry.Key);
             }
@@ -356,6 +361,11 @@ namespace SOLNOZO
             // Dispose marks the cached entry as disposed, which makes the second OpenDatabase
             // replace it.
             ViewModel viewModel = OpenDatabase(dblocalfull, false, eDatatypes.None, false);
+
+            if (viewModel == null)
+            {
+                return null;
+            }
 
             viewModel.IsTemp = true;
 
