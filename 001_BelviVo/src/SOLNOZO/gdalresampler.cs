@@ -127,7 +127,7 @@ namespace SOLNOZO {
           target += channels;
           ++x;
         }
-        target += ((GGQ)destination).Stride - width * ((GGQ)source).ColorInfo.Vl9();
+        target = (short*)((byte*)target + (((GGQ)destination).Stride - width * ((GGQ)source).ColorInfo.Vl9()));
 
         ++y;
       }
@@ -154,7 +154,7 @@ namespace SOLNOZO {
           target += channels;
           ++x;
         }
-        target += ((GGQ)destination).Stride - width * ((GGQ)source).ColorInfo.Vl9();
+        target = (int*)((byte*)target + (((GGQ)destination).Stride - width * ((GGQ)source).ColorInfo.Vl9()));
 
         ++y;
       }
@@ -210,7 +210,7 @@ namespace SOLNOZO {
           target += channels;
           ++x;
         }
-        target += ((GGQ)destination).Stride - width * ((GGQ)source).ColorInfo.Vl9();
+        target = (double*)((byte*)target + (((GGQ)destination).Stride - width * ((GGQ)source).ColorInfo.Vl9()));
 
         ++y;
       }
