@@ -482,6 +482,8 @@ namespace SOLNOZO
 
         internal string rU8()
         {
+            if (this.qU2().Modules == null) { return string.Empty; }
+
             return String.Join(p31.wPlS(26868), this.qU2().Modules.Where(m => m.cY()).Select(m => m.Name));
         }
         #endregion
