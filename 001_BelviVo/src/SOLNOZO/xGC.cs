@@ -40,12 +40,11 @@ namespace SOLNOZO
             float* pixel;
             // Strides are in bytes, while the column offset counts 4-byte elements. Since an int
             // and a float are both 4 bytes, the int cast gives the same step as a float step, but
-            // the offset is one element per column, not per pixel, which is not scaled by
-            // channels.
-            source = (float*)(( (int*)((byte*)source+sourceStride*index.svJ)+index.Tvx));
+            // the offset is scaled by channels, so it advances one pixel per column.
+            source = (float*)(( (int*)((byte*)source+sourceStride*index.svJ)+index.Tvx*channels));
             // The result is written at the kernel's centre. For example, with a 5x5 kernel, output
             // row r goes to destination row r + 2.
-            destination = (float*)(( (int*)((byte*)destination+destinationStride*(index.svJ+kernelHeight/2))+(index.Tvx+kernelWidth/2)));
+            destination = (float*)(( (int*)((byte*)destination+destinationStride*(index.svJ+kernelHeight/2))+(index.Tvx+kernelWidth/2)*channels));
             for (int channel = 0; channel < channels; channel++) 
             {
                 pixel = source + channel;
