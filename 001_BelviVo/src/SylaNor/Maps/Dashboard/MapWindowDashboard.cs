@@ -385,7 +385,7 @@ namespace SylaNor.Maps.Dashboard
                 var dashboard = new MapWindowDashboard
                 {
                     Name = "GPS Navigation",
-                    Hidden = QvxApp.MyLocationManager.IsActive,
+                    Hidden = !QvxApp.MyLocationManager.IsActive,
                     Panels = new List<IDashPanel>
                     {
                         new NaviInstructionsPanel(),
