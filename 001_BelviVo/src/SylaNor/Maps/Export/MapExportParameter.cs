@@ -316,8 +316,8 @@ namespace SylaNor.Maps.Export
             int pageHeight = (int)Prepare.MaxAreaPixelPage.Height;
             // Integer division plus one reserves an extra page per axis. Pages that receive no
             // tiles stay in the list.
-            int pagesX = totalWidth / pageWidth + 1;
-            int pagesY = totalHeight / pageHeight + 1;
+            int pagesX = first.Columns / (pageWidth / Prepare.TileWidth) + 1;
+            int pagesY = first.Rows / (pageHeight / Prepare.TileHeight) + 1;
 
             List<Preparation.Page> outPages = new List<Preparation.Page>();
             // MaxAreaPixelPage must be at least one tile wide and high. Otherwise these are 0 and
@@ -352,8 +352,8 @@ namespace SylaNor.Maps.Export
 
             foreach (Preparation.Page page in outPages)
             {
-                page.out_pixel_w = page.Columns * Prepare.MaxAreaPixelPage.Width;
-                page.out_pixel_h = page.Rows * Prepare.MaxAreaPixelPage.Height;
+                page.out_pixel_w = page.Columns * Prepare.TileWidth;
+                page.out_pixel_h = page.Rows * Prepare.TileHeight;
             }
 
             // The regrouped list replaces the single tile page.
@@ -363,7 +363,7 @@ namespace SylaNor.Maps.Export
         public void ComputePrintingScaleFactor()
         {
             // Fit-to-page output is not rescaled.
-            if (1 == PrintRealMapScale)
+            if (PrintRealMapScale <= 1)
             {
                 Prepare.info_printingscalefactor = 1;
                 return;
@@ -465,8 +465,8 @@ namespace SylaNor.Maps.Export
                             outPages.Add(new Preparation.Page()
                             {
                                 areapixel = pict,
-                                print_fx = x < needx - 1 ? 1 : (needx - (int)needx),
-                                print_fy = y < needy - 1 ? 1 : (needy - (int)needy)
+                                print_fx = x < needx - 1 ? 1 : (needx - x),
+                                print_fy = y < needy - 1 ? 1 : (needy - y)
                             });
 
                             // With firstPageOnly only the north-west page is added, so a drawn
@@ -547,8 +547,8 @@ namespace SylaNor.Maps.Export
                             Prepare.Pages.Add(new Preparation.Page()
                             {
                                 areapixel = pict,
-                                print_fx = x < anzw - 1 ? 1 : (anzw - (int)anzw),
-                                print_fy = y < anzh - 1 ? 1 : (anzh - (int)anzh)
+                                print_fx = x < anzw - 1 ? 1 : (anzw - x),
+                                print_fy = y < anzh - 1 ? 1 : (anzh - y)
                             });
 
                             // Unlike AddPages there is no first-page-only stop, so the whole grid
