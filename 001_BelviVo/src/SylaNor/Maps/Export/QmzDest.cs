@@ -119,7 +119,7 @@ namespace SylaNor.Maps.Export
 						mapitem.Params = TileSimpleCrypter.CheckSum(_parameter.QmzKey);
 					}
 
-					qmzmanager = new QmzManager(File.OpenWrite(f), _parameter.QmzKey, mapitem, _parameter.ReportProgress);
+					qmzmanager = new QmzManager(new FileStream(f, FileMode.Create, FileAccess.Write), _parameter.QmzKey, mapitem, _parameter.ReportProgress);
 
 					var page = _parameter.Prepare.Pages[0];
 					new Imaging.PixelImage((int)page.out_pixel_w, (int)page.out_pixel_h);
