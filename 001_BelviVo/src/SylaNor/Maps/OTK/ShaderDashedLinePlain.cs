@@ -50,7 +50,7 @@ namespace SylaNor.Maps.OTK
                 {
                     gl_Position =  gl_ModelViewProjectionMatrix * gl_Vertex;
                     texCoord = gl_MultiTexCoord0.xy;
-                    frag_color = ftransform();    
+                    frag_color = gl_Color;    
                 } 
                 ";
             return new Shader(OpenTK.Graphics.OpenGL.ShaderType.VertexShader, vertexShaderSource);
