@@ -49,7 +49,7 @@ void main() {
     //if (in_position.x == 0.0)
     //    outColor = vertexColourEx;
 
-    vec4 pos = vec4 (vertexColour.x + in_position.x, in_position.y, 0.0, 1.0);
+    vec4 pos = vec4 (in_position.x, in_position.y, 0.0, 1.0);
     gl_Position = Projection* ModelViewMatrix *TransformMatrix* pos;
     }
 ");
