@@ -72,9 +72,9 @@ void main() {
     gl_Position = Projection * ModelViewMatrix * TransformMatrix * vec4 (vPosition.x, vPosition.y, 0.0, 1.0);
 
     vec2 pt_ = vec2 (0.0, 0.0);
-    for (int i = 0; i < gl_VerticesIn; ++i)
+    for (int i = 0; i < 1; ++i)
         {
-        pt_ += gl_in[i].gl_Position.xy;
+        pt_ += gl_Position.xy;
         }
     float dx = ((length (pt_) / (2.0)) - 0.5) * 2.0;
 
@@ -156,8 +156,8 @@ EmitVertex();
             // The colour comes from a uniform named outColor, not from an earlier stage.
             return new Shader (ShaderType.FragmentShader, @"
 uniform vec4 outColor;		// received from inbetween vertext and fragment shader
-in float factor;
-in vec2 streamoutTC;
+varying float factor;
+varying vec2 streamoutTC;
 
 void main() {
     gl_FragColor = outColor;
