@@ -95,12 +95,12 @@ void main() {
 		in float factor[];
 
 		// outgoing color (HACK)
-		out vec4 color;
+		out vec4 outColor;
 
 
 		void main() {
 
-			color = vec4(0.8, 0.2, 0.2, 0.7);
+			outColor = vec4(0.8, 0.2, 0.2, 0.7);
 
 
 			// TEST
@@ -112,7 +112,7 @@ void main() {
 
 
 
-			color = vec4(0.8, fac , 1.0 - fac, 0.7);
+			outColor = vec4(0.8, fac , 1.0 - fac, 0.7);
 
 
 
