@@ -85,6 +85,7 @@ namespace SylaNor.Maps.OTK
                 int textureId = entry.Item1;
                 HelperOGL.DeleteTextureHandle(ref textureId);
             }
+            ((ConcurrentDictionary<string, Tuple<Int32, SizeF>>)_textureCache).Clear();
         }
 
         #endregion
