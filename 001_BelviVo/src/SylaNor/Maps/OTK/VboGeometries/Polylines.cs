@@ -353,7 +353,7 @@ namespace SylaNor.Maps.OTK.VboGeometries
                 // The outer line is widened by widthFactor, scaled like the base width.
                 p.SetUniform("width0", widthFactor * QvxApp.Settings.Maps.RenderScaleFactor * quality);
                 p.SetUniform("Color", colour);
-                vaw.DeleteBuffers();
+                vaw.Render();
             }
 
             // Draw coloured inner polyline if it has one
@@ -363,7 +363,7 @@ namespace SylaNor.Maps.OTK.VboGeometries
                 // Zero extra width keeps the inner line at the base width, inside the outer one.
                 p.SetUniform("width0", 0f);
                 p.SetUniform("Color", colour);
-                vaw.DeleteBuffers();
+                vaw.Render();
             }
 
             vaw.UpdateBuffers();
