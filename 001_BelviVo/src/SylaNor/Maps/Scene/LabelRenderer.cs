@@ -104,6 +104,8 @@ namespace SylaNor.Maps.Scene
                 if (gly != null)
                     raster.Add(gly);
             }
+            if (raster.Count == 0)
+                return null;
             // A single glyph is returned as its cached bitmap, without a copy.
             if (raster.Count == 1)
                 return raster.First().Bitmap;
@@ -322,6 +324,7 @@ namespace SylaNor.Maps.Scene
 
                 for (var row = 0; row < bitmap.Rows; ++row)
                 {
+                    i = row * bitmap.Pitch;
                     for (var col = 0; col < bitmap.Width; ++col)
                     {
                         if (fullColor)
