@@ -53,7 +53,7 @@ namespace SylaNor.Maps.Scene
       else
         return;
 
-      if (b == WhatsChanging.MarkColors)
+      if (b == WhatsChanging.MarkColors && mark is Route)
         {
         // On a colour change the route is cut to the part still ahead. Index minus one keeps the
         // leg being travelled now, so NextTrpIndex 5 clips from index 4. The zoom passed in is the
@@ -144,7 +144,7 @@ namespace SylaNor.Maps.Scene
       // A pending array is checked in preference, because it replaces the current one at the next
       // draw.
       IVertexArray vertexesArray = _newVA == null ? _vertexArray : _newVA;
-      _isOutside = vertexesArray.BoundingBox.IntersectsView(_mapControl, b);
+      _isOutside = !vertexesArray.BoundingBox.IntersectsView(_mapControl, b);
       _arrowsRenderer?.AddChild(a, b, c);
       _dotsRenderer?.AddChild(a, b, c);
       _breaksRenderer?.AddChild(a, b, c);
