@@ -79,6 +79,9 @@ namespace SylaNor.Maps.Scene
 					labelBitmaps.Add(bmp);
 			}
 
+			if (labelBitmaps.Count == 0)
+				return null;
+
 			// A single character is returned without baseline padding.
 			if (labelBitmaps.Count == 1)
 				return labelBitmaps.First().Bitmap;
