@@ -67,20 +67,22 @@ namespace SylaNor.Maps.Scene
 				if (te.Style.IsPolylineText)
 				{
 					SKPoint[] pts = te.Points [0];
+					int best = 0;
 					for (int i = 0; i < pts.Length - 1; i++)
 					{
 						double a;
 						SKPoint p;
 						double drworder;
-						if (findLineCenterAndAngle(pts [i], pts [i + 1], wp, out a, out p,out drworder))
+						if (findLineCenterAndAngle(pts [i], pts [i + 1], wp, out a, out p,out drworder) && (int)(drworder*100000) > best)
 						{
 							te.Point1 = p;
 							te.Angle = a;
 							// Longer segments rank higher. A length of 0.0005 gives 50; below
 							// 0.00001 it truncates to 0 and the label is dropped.
 							te.Draworder = (int)(drworder*100000);
+							best = te.Draworder;
 						}
-						else
+						else if (best == 0)
 						{
 							te.Draworder = 0;
 						}
