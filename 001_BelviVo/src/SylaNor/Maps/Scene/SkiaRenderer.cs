@@ -40,6 +40,7 @@ namespace SylaNor.Maps.Scene {
         /// These caches are static, so they are shared by all renderer instances.
         /// </summary>
         static Dictionary<string, SkiaSharp.SKBitmap> BitmapCache;
+        static readonly object BitmapCacheLock = new object();
         static Dictionary<string, SkiaSharp.SKPaint> PaintCache;
         static SkiaSharp.SKTypeface ArialTypeface;
         static SingleStyle _defaultStyle = new SingleStyle() { Color = HelperX.Rgb2Color(0, 0, 0), Size = 20, Flagstyle = 5 };
@@ -351,7 +352,7 @@ namespace SylaNor.Maps.Scene {
                         }
                         if (element.Style != null) {
                             SKPaint paint = GetCachedPaint(element.Style, _lineSizeFactor, _iconSizeFactor);
-                            canvas.DrawRect(myRect, paint);
+                            canvas.DrawOval(myRect, paint);
                         }
                         break;
                     }
@@ -435,8 +436,9 @@ namespace SylaNor.Maps.Scene {
         private void DrawLineSymbols(SKCanvas canvas, SceneElementSK element) {
             // BitmapCache is static and keyed only by Style.Key, so a symbol keeps the scale it
             // was first loaded at, across all renderers and zoom levels.
-            if (BitmapCache == null) BitmapCache = new Dictionary<string, SKBitmap>();
             SKBitmap bitmap;
+            lock (BitmapCacheLock) {
+            if (BitmapCache == null) BitmapCache = new Dictionary<string, SKBitmap>();
             if (!BitmapCache.TryGetValue(element.Style.Key, out bitmap)) {
                 // The symbol scale is half the line factor but never below 1. A factor of 6 gives
                 // 3, and a factor of 1 gives 1.
@@ -445,6 +447,7 @@ namespace SylaNor.Maps.Scene {
                 // with this style.
                 if (bitmap == null) return;
                 BitmapCache.Add(element.Style.Key, bitmap);
+            }
             }
             // A segment only gets its own symbol when it is longer than twice the symbol's width
             // plus height. A 16x16 symbol needs more than 64px.
