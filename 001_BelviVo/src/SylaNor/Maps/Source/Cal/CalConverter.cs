@@ -282,8 +282,8 @@ namespace SylaNor.Maps.Source.Cal
             target[2].GeoPoint.X = points[0].GeoPoint.X;
             target[3].GeoPoint.X = points[2].GeoPoint.X;
             target[1].GeoPoint.Y = points[0].GeoPoint.Y;
-            target[2].GeoPoint.Y = points[2].GeoPoint.Y;
-            target[3].GeoPoint.Y = points[2].GeoPoint.Y;
+            target[2].GeoPoint.Y = points[8].GeoPoint.Y;
+            target[3].GeoPoint.Y = points[8].GeoPoint.Y;
 
             target[1].MapPoint.X = points[2].MapPoint.X;
             target[1].MapPoint.Y = points[2].MapPoint.Y;
@@ -304,7 +304,7 @@ namespace SylaNor.Maps.Source.Cal
                 target[n].GeoPoint.X = points[n % 3].GeoPoint.X;
 
             for (int n = 8; n >= 1; --n)
-                target[n].GeoPoint.Y = points[n / 3].GeoPoint.Y;
+                target[n].GeoPoint.Y = points[n / 3 * 3].GeoPoint.Y;
         }
 
         public CalConverter()
