@@ -107,10 +107,13 @@ namespace SylaNor.Maps.Source
                         // An existing file counts as the cache and is never downloaded again.
                         if (!File.Exists(p))
                         {
+                            bool ok;
                             using (var fs = File.Create(p))
                             {
-                                await HelperWeb.DownloadFile(url, fs, null, false);
+                                ok = await HelperWeb.DownloadFile(url, fs, null, false);
                             }
+                            if (!ok)
+                                File.Delete(p);
                         }
                     }
                 }
