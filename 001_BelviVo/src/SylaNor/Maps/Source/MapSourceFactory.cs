@@ -308,6 +308,12 @@ namespace SylaNor.Maps.Source
                     if (StandardMaps.IsEmptyWorld(mi) == true)
                         map = new EmptyWorld();
 
+                    if (map == null)
+                    {
+                        Helper.ShowMessage(string.Format(AppResources.MapNotSupported, mi.Url), MessageBoxType.Warning);
+                        return null;
+                    }
+
                     map.Init(m, mapcontrol, null);
                     return map;
                 }
