@@ -63,14 +63,18 @@ namespace SylaNor.Maps.Source
 
 			// Only levels 0 to 19 are probed, so tiles at level 20 or higher never affect the min
 			// or max zoom.
+			bool min_found = false;
 			for (int zoom = 0; zoom < 20; zoom++) //find zoom levels with any data
 			{
 				string sql1 = $"SELECT count(*) FROM tiles WHERE zoom_level = {zoom}";
 				var count = Connection.ExecuteScalar<Int64>(sql1);
 				if (count > 0)
 				{
-					if (map_info.MinZoomLevel == 0)
+					if (!min_found)
+					{
 						map_info.MinZoomLevel = zoom;
+						min_found = true;
+					}
 					map_info.MaxZoomLevel = zoom;
 				}
 			}
