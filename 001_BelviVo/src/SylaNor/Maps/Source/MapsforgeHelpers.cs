@@ -93,11 +93,14 @@ namespace SylaNor.Maps.Source
                     }
                     if (s.IsLabel)
                     {
-                        // Label becomes null when no tag has the style's key, and style2 is set
-                        // only for a non-empty value.
-                        label = tags.FirstOrDefault(t => t.Key == s.K)?.Value;
-                        if (!string.IsNullOrEmpty(label))
+                        // Label and style2 are set together, and only for a non-empty value of
+                        // the style's key.
+                        var labelValue = tags.FirstOrDefault(t => t.Key == s.K)?.Value;
+                        if (!string.IsNullOrEmpty(labelValue))
+                        {
+                            label = labelValue;
                             style2 = s;
+                        }
                     }
                 }
             }
