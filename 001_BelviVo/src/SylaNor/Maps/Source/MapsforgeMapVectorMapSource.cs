@@ -243,7 +243,7 @@ namespace SylaNor.Maps.Source
 
             var img = new GraphicsRendererImg32OpenCv(tilePixelWidth, tilePixelHeight, 8, true);
             // Once all ways have been handed over, image rendering ignores cancellation.
-            skiaRenderer.RenderImageAsync(img, CancellationToken.None);
+            skiaRenderer.RenderImageAsync(img, CancellationToken.None).GetAwaiter().GetResult();
 
             MfImageTile tile = new MfImageTile
             {
