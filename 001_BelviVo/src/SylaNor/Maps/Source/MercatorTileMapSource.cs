@@ -108,8 +108,8 @@ namespace SylaNor.Maps.Source
             int tileY = (int)((BitmapSizePixel.Height - tile.North) / tile.Height);
             tile.WebTile = new WebTile(tile.Level, tileX, tileY);
 
-            // Example: with tile.Level three below MaxLevel the shift is 2, so Factor is 1/4.
-            int levelWidth = BitmapSizePixel.Width >> (MaxLevel - tile.Level - 1);
+            // Example: with tile.Level three below MaxLevel the shift is 3, so Factor is 1/8.
+            int levelWidth = BitmapSizePixel.Width >> (MaxLevel - tile.Level);
             tile.Factor = (double)levelWidth / BitmapSizePixel.Width;
 
             // Reprojection stitches every tile covering the area into one image; otherwise a
@@ -142,7 +142,10 @@ namespace SylaNor.Maps.Source
                 // the area unrendered.
                 List<WebTile> tiles = WebTiles.TileListArea(tileareanew, tile.Level, 0, 1000);
                 if (tiles.Count < 1 || tiles.Count >= 1000)
+                {
+                    WebTiles.SetTileSize(256, 256);
                     return false;
+                }
 
                 WebTiles.Point topLeftPixel = WebTiles.FromLatLngToPixel(tileareanew.North, tileareanew.West, tile.Level);
                 WebTiles.Point bottomRightPixel = WebTiles.FromLatLngToPixel(tileareanew.South, tileareanew.East, tile.Level);
@@ -157,7 +160,10 @@ namespace SylaNor.Maps.Source
                     foreach (WebTile webTile in tiles)
                     {
                         if (cancellationtoken.IsCancellationRequested)
+                        {
+                            WebTiles.SetTileSize(256, 256);
                             return false;
+                        }
 
                         // Tile position relative to the stitched image, whose origin is the area's
                         // top-left pixel.
