@@ -35,6 +35,7 @@ namespace SylaNor.Maps.Source
         {
             _jobCache = new ObjectCache<string, bool>();
             _catMinLayer = new Dictionary<string, int>();
+            _currentsCats = new List<Category>();
         }
 
         public override void Init(IMarkEx mark, IMapControlQvx1 mapview, ReportProgressDelegate progress)
@@ -207,7 +208,7 @@ namespace SylaNor.Maps.Source
                     {
                         // The key is recorded before the tile is loaded, so later passes skip it
                         // even while its load is still running. It stays recorded until a category
-                        // is hidden or the mark definition changes.
+                        // is hidden, the mark definition changes, or its load fails or is cancelled.
                         if (_jobCache.ContainsKey(key))
                             continue;
                         _jobCache.AddItem(key, true);
@@ -231,7 +232,10 @@ namespace SylaNor.Maps.Source
                             // An error ends the whole pass, so the remaining tiles and categories
                             // are not loaded in this call.
                             if (searchResults.HasError)
+                            {
+                                if (_jobCache != null) _jobCache.RemoveItem(key);
                                 return;
+                            }
 
                             // This is a lazy projection. It is enumerated again by the loop below,
                             // by SavePoiMarks, by Count() and by StorePoiMarks.
@@ -271,7 +275,10 @@ namespace SylaNor.Maps.Source
                     // Results of a cancelled pass are not drawn, but they may already have been
                     // written to the cache above.
                     if (cancellationtoken.IsCancellationRequested)
+                    {
+                        if (_jobCache != null) _jobCache.RemoveItem(key);
                         return;
+                    }
 
                     StorePoiMarks(all, cat, _vmapSettings.ZoomOffsetPois);
                 }
