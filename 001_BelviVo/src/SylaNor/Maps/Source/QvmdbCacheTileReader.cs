@@ -56,7 +56,7 @@ namespace SylaNor.Maps.Source
                 // Converts the tile column and row at that zoom to latitude and longitude.
                 WebTiles.FromXyToLatLon(minX, minY, zoom, out minLat, out minLon);
                 double maxLat, maxLon;
-                WebTiles.FromXyToLatLon(maxX, maxY, zoom, out maxLat, out maxLon);
+                WebTiles.FromXyToLatLon(maxX + 1, maxY + 1, zoom, out maxLat, out maxLon);
 
                 // Create MapArea
                 var corners = new CoordinateList();
