@@ -235,6 +235,7 @@ namespace SylaNor.Maps.Source
                 new ArrayBox<RgbaColor<byte>>(data.Scan0, source.Width, source.Height, data.Stride, null, null)));
 
             source.UnlockBits(data);
+            source.Dispose();
             map.Dispose();
 
             // When reprojection is needed, the image goes through DrawTileWithTransparency with
