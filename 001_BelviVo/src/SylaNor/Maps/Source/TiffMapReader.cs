@@ -114,8 +114,8 @@ namespace SylaNor.Maps.Source
 
             var tileWidth = _tiles[pg].Width;
             var tileHeight = _tiles[pg].Height;
-            var tilesX = _pages[pg].Width / tileWidth;
-            var tilesY = _pages[pg].Height / tileHeight;
+            var tilesX = (_pages[pg].Width + tileWidth - 1) / tileWidth;
+            var tilesY = (_pages[pg].Height + tileHeight - 1) / tileHeight;
 
             var rc = new Rectangle();
             // Full-resolution source pixels to a tile column on page pg. Example: Left 5000, scale
@@ -128,7 +128,7 @@ namespace SylaNor.Maps.Source
                 rc.Top = 0;
 
             // Right and Bottom are inclusive tile indices, clamped so no tile past the page's last
-            // whole tile is read.
+            // tile is read.
             rc.Right = (int)((_sourceRect.Left + _sourceRect.Width) * scale / tileWidth);
             if (rc.Right >= tilesX)
                 rc.Right = tilesX - 1;
