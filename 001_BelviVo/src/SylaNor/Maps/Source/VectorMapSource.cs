@@ -200,7 +200,7 @@ namespace SylaNor.Maps.Source
                 // Subtraction binds tighter than the shift, so the width is halved once per level
                 // below MaxLevel - 1: a width of 4096 with MaxLevel 19 at level 17 gives 2048 and
                 // a Factor of 0.5. This changes the caller's tile object.
-                int tileWidth = BitmapSizePixel.Width >> MaxLevel - tile.Level - 1;
+                int tileWidth = BitmapSizePixel.Width >> Math.Max(0, MaxLevel - tile.Level - 1);
                 tile.Factor = tileWidth / (double)BitmapSizePixel.Width;
             }
 
