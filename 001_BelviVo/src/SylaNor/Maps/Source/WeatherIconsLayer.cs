@@ -62,6 +62,7 @@ namespace SylaNor.Maps.Source
             _iconsRenderer.ClearMarks();
             _iconCache.Clear();
             // Both the first tick and the period are 3,600,000 ms, which is one hour.
+            _autorefreshTimer?.Dispose();
             _autorefreshTimer = new Timer(autorefreshTimer_Tick, null, 60*60*1000, 60*60*1000);
         }
 
