@@ -110,6 +110,9 @@ namespace SylaNor.Maps.Source
                 return;
             }
 
+            if (segmentColors == null)
+                return;
+
             int pos = 0;
             for (int s = 0; s < segmentColors.Segments.Count; s++)
             {
