@@ -143,7 +143,7 @@ namespace SylaNor.Maps
             var markMap = new MapItem
             {
                Name = "OSM9 Deutsch",
-               Url = "http://{0}.tile.osm.org/{1}/{2}/{3}.png",
+               Url = "http://{0}.tile.osm.org/{3}/{1}/{2}.png",
                Params = "&lc=3082&AT=57EF1FA0314F59E3&DT=tA%3d%3c/%3d%2d%2d%3c%2f%3c%2b%2c%26%23%26%2e%25%26x%25%25t%26%2e%2a%24%25%2f%2a%24t%40%3bt%3b%3du%24%23%2b%2d%24%2b%3cu%3a%2a%2a%3c%25%3at%31%36%2b%2b%2b%31t%31%2d%3cuv%3a%2a%2a%3c%31%3bt%26%2a%3c%25%2e%24%3cut%2f%32%2c%26x%32%26%2e%25%26%23t%2c%2b%2b%24%30%3at%2d%31%2f%39%2b%2a%23%26t%39%33t%2b%3a%26%2a%2cut%26%23%26%26t%32%3a%2d%31xu%3b%35%3a%31xu%3d%32%3d%26xu%2a%2a%3a%26%24%40%26t%2b%2a%40%2b%2a%38%2b%26%3at%24%3a%26%2c%23%25%3at%3e%35%3c%31%3a%25%26t%39%2b%2d%24%2c%23%2b%25%2c%25%3b%2c%3a%2c%38%2b%26%3a%2e%2b%3at%37%2a%2b%2a%23t%31%36%2b%2b%2b%31t%31%31t%39%34%2c%25%39%35t%39%2b%2d%26%26%3ct%2c%3av%32%3a%31v%35%3c%31v%2a%3cuv%24%37v%3e%24%39t%2c%3a%2e%2b%3at%2e%37t%2a%2a%23%26t%2e%3av%3c%36%2e%3ct%2e%2e%26%36%2b%2a%23t%32%3a%2d%31v%2f%39%2d%2a%26%2b%26%3ctut%2f%32%2c%26x%32%26%35%3a%23%3by%3ct%36%39%26%2c%35%26x%2f%32%27t%39%2d%26%26%3c%26&AF=3081&flg=1&Lity=OSM22_OpenStreetMap.encf",
                AreaEast = 180, AreaWest = -180, AreaNorth =90, AreaSouth = -90, MinZoomLevel = 3, MaxZoomLevel = 19
             };
