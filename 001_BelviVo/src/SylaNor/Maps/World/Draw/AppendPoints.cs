@@ -132,14 +132,14 @@ namespace SylaNor.Maps.World.Draw
             // picking a new end.
             if (_appendingObject != null) // we already have an item, wait for mouse click
                 return false;
-            // Side effect: _parent becomes the first editable track, route or waypoint shown in
-            // the manager, or null if there is none.
+            // Side effect: _parent becomes the first editable track, route, waypoint or drawing
+            // shown in the manager, or null if there is none.
             _parent = objects.Find(o =>
             {
                 if (!o.IsEditable())
                     return false;
 
-                if (o is TrackEx || o is RouteEx || o is WaypointEx)
+                if (o is TrackEx || o is RouteEx || o is WaypointEx || o is LanraVia.Db.DrawingEx)
                     return ProjectManagerControl.IsMarkShownInManager(o, o.Parent());
 
                 return false;
@@ -210,7 +210,7 @@ namespace SylaNor.Maps.World.Draw
                     {
                         // The first click only fixes the end to extend and starts a zero-length
                         // rubber band there.
-                        if (CanDrawWith(objects))
+                        if (FindAppendableEnd(objects, coo))
                         {
                             _appendingObject = _appendableObject;
                             _col4 = HelperOGL.ColorFromArgb((_parent.Mark as IMarkStyle).Color1);
