@@ -149,6 +149,7 @@ namespace SylaNor.Maps.World.Draw
                 Helper.Todo(AppResources.DrawedPointDeleted + _deletableObject.ToString());
             }
 
+            _deletableObject = null;
             if (_drawOnce) IsActive = false;
             CursorName = _defaultCursor;
 
