@@ -182,6 +182,7 @@ namespace SylaNor.Maps.World.Draw
             QvxApp.UndoManager.RecordChange(deadTrack, WhatsChanging.Delete, null);
             await Delete.DeleteObjectAsync(deadTrack, DeleteMode.Soft);
             CursorName = _defaultCursor;
+            mx = null;
             mx1 = null;
             mx2 = null;
             if (rubberband != null)
