@@ -128,10 +128,9 @@ namespace SylaNor.Maps.World.Draw {
         private BelviVo.UI.CheckButtonEx _command;
 
         /// <summary>
-        /// Static, so every EnterCoordinate shares the panel built by the most recently constructed
-        /// instance.
+        /// Each EnterCoordinate has its own panel, which sends to its own draw manager.
         /// </summary>
-        private static EnterCoordinateControl _control { get; set; }
+        private EnterCoordinateControl _control { get; set; }
 
         public EnterCoordinate(BelviVo.UI.CheckButtonEx a, DrawManager b) {
             SetControl(new EnterCoordinateControl(b));
@@ -186,7 +185,7 @@ namespace SylaNor.Maps.World.Draw {
             SetCommandChecked(_command, false);
         }
 
-        internal static void SetControl(object a) {
+        internal void SetControl(object a) {
             _control = (EnterCoordinateControl)a;
         }
 
@@ -194,7 +193,7 @@ namespace SylaNor.Maps.World.Draw {
 
         internal static object GetFormTitle() { return QvLoc.Resources.Resources7.r0776; }
 
-        internal static object GetControl() { return _control; }
+        internal object GetControl() { return _control; }
 
         internal static void ShowForm(object a) {
             ((Eto.Forms.Form)a).Show();
