@@ -221,7 +221,7 @@ namespace SylaNor.Maps.World
 				// The same coordinate object is reused for each tile, with its Unit overwritten by
 				// that tile's unit.
 				coord_in_pixels.Unit = tile._area.Unit;
-				if (tile.HitTest(pos_far_where_it_should_be, pos_near_where_it_should_be, coord_in_pixels, ref intersection_tiles))
+				if (tile.HitTest(pos_near_where_it_should_be, pos_far_where_it_should_be, coord_in_pixels, ref intersection_tiles))
 					return true;
 			}
 
