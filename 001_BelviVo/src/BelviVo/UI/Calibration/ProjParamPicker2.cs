@@ -153,7 +153,7 @@ namespace BelviVo.UI.Calibration
                 // proj, are offered below the note.
                 foreach (var field in Proj4CSharp.Proj4CSharp.SplitParametersValues(Proj4CSharp.Parameters.AllProjectionsDatum.First().ProjParams))
                 {
-                    if (field.Key != "proj")
+                    if (field.Key != "proj" && !Proj4CSharp.Proj4CSharp.SplitParametersValues(projParams).ContainsKey(field.Key))
                         _paramsStack.Items.Add(GetField(field));
                 }
             }
