@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Threading.Tasks;
+using BelviVo.Packages;
 using LanraVia.Db;
 using LanraVia.Exif;
 using QvFit;
@@ -106,6 +108,23 @@ namespace BelviVo.Tests
 
             File.WriteAllBytes(path, new byte[] { 12, 0x10, 0, 0, 0, 0, 0, 0, (byte)'.', (byte)'G', (byte)'P', (byte)'X' });
             await Assert.ThrowsAsync<Exception>(() => new FitManager().ReadFit(path));
+        }
+
+        [Fact]
+        public async Task AMapPackageWithItsInfoFileAtTheRootImports()
+        {
+            // no module catalogue on this machine
+            Imaging.ModuleSyncService.Load(_dir);
+            var zip = Path.Combine(_dir, "0123_alps.zip");
+            using (var archive = ZipFile.Open(zip, ZipArchiveMode.Create))
+            {
+                foreach (var name in new[] { "Info_" + LanraVia.Localization.AppResources.ResourceLanguage + ".txt", "readme.txt" })
+                    using (var writer = new StreamWriter(archive.CreateEntry(name).Open()))
+                        writer.Write("alps");
+            }
+
+            Assert.True(await QvMapSetup.ImportFromPath(zip));
+            Assert.True(await QvMapSetup.Import(Path.Combine(_dir, "maps"), (file, name) => Task.FromResult(true), (text, status, percent) => true));
         }
     }
 }
