@@ -38,7 +38,7 @@ namespace BelviVo.UI.Xplorer
         //*************************************************************************
         public async override Task<bool> CheckDirtySavedCancel()
         {
-            // A clean selection returns false without prompting.
+            // A clean selection returns true without prompting.
             if(_selection.Dirty)
             {
                 if (Helper.ConfirmAction(AppResources.NaviCancelRecalc, null, MessageBoxDefaultButton.OK))
@@ -47,9 +47,9 @@ namespace BelviVo.UI.Xplorer
                 }
                 else
                 {
-                    // Declining keeps the pending recalculation and returns true with the
-                    // selection still dirty; this is the only path that returns true.
-                    return true;
+                    // Declining keeps the pending recalculation and returns false with the
+                    // selection still dirty; this is the only path that returns false.
+                    return false;
                 }
 
                 // Reload and preview clearing run only after the user confirms.
@@ -57,7 +57,7 @@ namespace BelviVo.UI.Xplorer
                 ClearPreviewFromMap();
             }
 
-            return false;
+            return true;
         }
     }
 }
