@@ -134,5 +134,15 @@ namespace BelviVo.Tests
             // the plain GPX, the one format the export dialog offers every edition, has its exporter too
             Assert.IsType<GpxExporter>(DbExportWorker.CreateExporterFor(Parameter(MarksExportFormat.Gpx, "marks.gpx"), null));
         }
+
+        [Fact]
+        public void AFileNameWithoutFolderIsOfferedInTheExportFolder()
+        {
+            // the export dialog opens on the name the caller gives, put in the export folder
+            QvxApp.Settings ??= new BelviVo.Settings.Settings();
+            QvxApp.ExportRoot = _dir;
+            var choice = BelviVo.UI.Xplorer.Dialogs.FileDialogChoices.ResolveDialogChoice(BelviVo.UI.Xplorer.Dialogs.FileDialogPurpose.ExportGpx, "Tour.gpx");
+            Assert.Equal(Path.Combine(_dir, "Tour.gpx"), choice.Filename);
+        }
     }
 }
