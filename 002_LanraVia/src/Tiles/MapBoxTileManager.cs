@@ -134,18 +134,19 @@ namespace LanraVia.Tiles
 				if (ok)
 				{
 					// Only zoom levels 0 to 19 are scanned for tiles.
+					bool minFound = false;
 					for (int i = 0; i < 20; i++)
 					{
 						var query2 = "select count(*) from tiles where zoom_level=?";
 						var ntiles = _connection.ExecuteScalar<long>(query2, i);
-						// A zero MinZoomLevel is read as "not yet set", so tiles at level 0 make
-						// level 0 the minimum but the next filled level also lands in
-						// MinZoomLevel. Example: tiles at 0, 3 and 5 give min 3, max 5.
-						if (ntiles > 0 && map.MinZoomLevel == 0)
+						// The first filled level is the minimum, each later one the maximum so far.
+						// Example: tiles at 0, 3 and 5 give min 0, max 5.
+						if (ntiles > 0 && !minFound)
 						{
 							map.MinZoomLevel = i;
+							minFound = true;
 						}
-						else if (ntiles > 0 && map.MinZoomLevel != 0)
+						else if (ntiles > 0)
 						{
 							map.MaxZoomLevel = i;
 						}
