@@ -97,9 +97,11 @@ namespace SylaNor.Maps.Source.Covid19
 				// A missing file or one under 100 bytes counts as a failed download. File.Create
 				// truncates it before the new download.
 				if (!File.Exists(path) || new FileInfo(path).Length < 100) {
+					bool ok;
 					using (FileStream stream = File.Create(path)) {
-						await HelperWeb.DownloadFile(DataSourceUrl, stream, null, false);
+						ok = await HelperWeb.DownloadFile(DataSourceUrl, stream, null, false);
 					}
+					if (!ok) File.Delete(path);
 				}
 				if (File.Exists(path)) {
 					List<CovidData> data = await new CsvImporter(_reportProgress, new CsvImporter.Settings()).ImportCsv<CovidData>(path, JH_CsvToMarkMapping);
