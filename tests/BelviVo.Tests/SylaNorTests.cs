@@ -170,6 +170,14 @@ namespace BelviVo.Tests
                 reader.Init(new MapEx(geotiff, null), System.Reflection.DispatchProxy.Create<SylaNor.Maps.IMapControlQvx1, SylaNorWorldTests.NoLayer>(), null);
                 Assert.Equal(49.75, reader.ProjectCoordinate(new Coordinate(600, 250)).Latitude, 6);
             }
+
+            // a calibration file of nine points, a 3 x 3 grid in degrees (mode geogrid): each row
+            // keeps its own latitude, so the map reaches down to 49N
+            var lines = new List<string> { "Datum=18=WGS 84", "Mode=18=geogrid" };
+            for (int i = 0; i < 9; i++)
+                lines.AddRange(new[] { $"Point{i + 1}.bin=14={i % 3 * 500}", $"Point{i + 1}.y=14={i / 3 * 400}", $"Point{i + 1}.lat=14={50 - i / 3 * 0.5}", $"Point{i + 1}.lon=14={10 + i % 3 * 0.5}" });
+            File.WriteAllLines(Path.Combine(dir, "map.jpg.bil"), lines);
+            Assert.Equal(49, SylaNor.Maps.Source.Cal.CalConverter.OpenMap(Path.Combine(dir, "map.jpg")).AreaSouth, 6);
             Directory.Delete(dir, true);
         }
 
