@@ -46,6 +46,11 @@ namespace BelviVo.Tests
             Assert.IsType<MbTilesMapType>(SqliteMapManager.OpenMapSource(map));
             // its tile is read from the MBTiles columns, the row counted from the south
             Assert.Equal(new byte[] { 1, 2, 3 }, new MapBoxTileManager(new SQLiteConnectionEx(path, true), null).GetTile(2200, 1343, 12, System.Threading.CancellationToken.None).Result);
+            // with a world tile at zoom 0 as well, the zoom levels reach from 0 to 12
+            using (var db = new SQLiteConnection(path))
+                db.Execute("insert into tiles values (0, 0, 0, x'01')");
+            map = SqliteMapManager.LoadMapItem(path, progress);
+            Assert.Equal((0, 12), (map.MinZoomLevel, map.MaxZoomLevel));
             // a database of no known map kind is no map
             Assert.Null(SqliteMapManager.LoadMapItem(other, progress));
         }
