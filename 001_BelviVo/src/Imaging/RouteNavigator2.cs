@@ -232,10 +232,10 @@ namespace Imaging
 				cost.addTime(60000);
 				OverrideLinkCost(ref cost, 2f);
 			}
-			// For an unpaved link the time is reduced by ten units per unit of length, so a
-			// 100-long link loses 1000.
+			// For an unpaved link the time is raised by ten units per unit of length, so a
+			// 100-long link gains 1000.
 			if (!info.Flags.PAVED)
-				cost.addTime((int)(-info.Length * 10f));
+				cost.addTime((int)(info.Length * 10f));
 		}
 
 		/// <summary>
