@@ -243,7 +243,7 @@ namespace cq
                 }
 
             if (info.Flags.PAVED == false)
-                cost.addTime((int)(-info.Length * 10f));
+                cost.addTime((int)(info.Length * 10f));
             }
 
         /// <summary>
