@@ -242,9 +242,9 @@ namespace id
 			if (info.Flags.PAVED)
 				return;
 
-			// Unpaved links get time subtracted, not added: Length 50 gives spd -500 and
-			// addTime(-500). No cost factor is applied here.
-			float spd = -info.Length * 10.0f;
+			// Unpaved links get time added: Length 50 gives spd 500 and addTime(500). No cost
+			// factor is applied here.
+			float spd = info.Length * 10.0f;
 			cost.addTime((int)spd);
 		}
 
