@@ -249,7 +249,7 @@ namespace mp
             }
 
             if (!flag.PAVED)
-                co.addTime((int)(-li.Length * 10));
+                co.addTime((int)(li.Length * 10));
         }
 
         /// <summary>
