@@ -260,9 +260,9 @@ public class Rb5 : LanraVia.Navi.INavi, IDisposable
 
         if (!flags.PAVED)
         {
-            // Unpaved links get a negative time adjustment of ten units per unit of link length,
-            // so a 50-length link has 500 subtracted from its time.
-            float step = -ab.Length * 10.0f;
+            // Unpaved links get a time penalty of ten units per unit of link length, so a
+            // 50-length link has 500 added to its time.
+            float step = ab.Length * 10.0f;
             b.addTime((int)step);
         }
     }
