@@ -265,8 +265,8 @@ public partial class GLMapControl : GLControl, INativeMapControl
 		FmG.x = e.X;
 		FmG.y = base.Height - e.Y;
 		// Converts the delta to notches, then scales by half. One notch of 120 gives 0.5, or -0.5
-		// when reversed. The integer division drops partial notches, so a delta of 60 gives 0.
-		FmG.wheelclicks = e.Delta / SystemInformation.MouseWheelScrollDelta * factor;
+		// when reversed; a delta of 60 gives 0.25.
+		FmG.wheelclicks = (float)e.Delta / SystemInformation.MouseWheelScrollDelta * factor;
 		FmG.state = (eMouseStatus)11;
 		SendMouseEvent();
 	}
@@ -304,6 +304,10 @@ public partial class GLMapControl : GLControl, INativeMapControl
 
 	private void HandlePaint(object sender, PaintEventArgs e)
 	{
+		if (TmK == null)
+		{
+			return;
+		}
 		TmK.VPTE(eRenderLoopFlags.Render);
 	}
 
