@@ -153,9 +153,9 @@ namespace SOLNOZO
             _controllInputStatus.x = e.X;
             _controllInputStatus.y = Height - e.Y;
 
-            // One wheel notch (Delta 120) gives 0.5 clicks, or -0.5 when reversed. Delta is
-            // divided as an integer first, so partial notches from smooth-scroll devices give 0.
-            _controllInputStatus.wheelclicks = e.Delta / SystemInformation.MouseWheelScrollDelta * factor;
+            // One wheel notch (Delta 120) gives 0.5 clicks, or -0.5 when reversed. Partial
+            // notches from smooth-scroll devices give a share of that.
+            _controllInputStatus.wheelclicks = (float)e.Delta / SystemInformation.MouseWheelScrollDelta * factor;
 
             _controllInputStatus.state = eMouseStatus.Wheel;
 
@@ -218,6 +218,8 @@ namespace SOLNOZO
 
         private void PrimView_Paint(object sender, PaintEventArgs e)
         {
+            if (_map == null)
+                return;
             _map.DoRenderCycle(eRenderLoopFlags.Render);
         }
 
