@@ -179,7 +179,7 @@ namespace mp
 			mouse.y = Height - a.Y;
 			// Each notch is half a step; with a delta of 120 and a scroll delta of 120 this gives
 			// 0.5 clicks, or -0.5 when reversed.
-			mouse.wheelclicks = a.Delta / SystemInformation.MouseWheelScrollDelta * onehalf;
+			mouse.wheelclicks = (float)a.Delta / SystemInformation.MouseWheelScrollDelta * onehalf;
 			mouse.state = eMouseStatus.ScrollWheel;
 			SendMouse();
 		}
@@ -236,6 +236,8 @@ namespace mp
 		/// </summary>
 		private void OnPaint(object sender, PaintEventArgs a)
 		{
+			if (map == null)
+				return;
 			map.EcdX(eRenderLoopFlags.Render);
 		}
 
