@@ -247,9 +247,8 @@ namespace nP
                     await ApplyLineStyleAsync(track, style, placemark.Styles);
                     var multi    = placemark.Geometry as MultipleGeometry;
                     var segments = new Segments();
-                    foreach (var geometry in multi.Geometry)
+                    foreach (var line in multi.Geometry.OfType<LineString>())
                     {
-                        var line = (LineString) geometry;
                         segments.Add(ToSegment(line.Coordinates));
                     }
                     var tag = new TrackEx(track, (ViewModel) null);
