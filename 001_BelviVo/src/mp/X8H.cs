@@ -477,9 +477,9 @@ namespace mp
                         MultipleGeometry multi = placemark.Geometry as MultipleGeometry;
                         Segments segs = new Segments();
 
-                        foreach (var geom in multi.Geometry)
+                        foreach (var geom in multi.Geometry.OfType<LineString>())
                         {
-                            track = (LineString) geom;
+                            track = geom;
                             segs.Add(ToSegment(track.Coordinates));
                         }
 
