@@ -310,13 +310,12 @@ namespace id {
 
                         var segs = new Segments();
 
-                        foreach (var seg in mg2.Geometry)
+                        foreach (var seg in mg2.Geometry.OfType<LineString>())
                         {
-                            // Every child geometry is cast to LineString. A MultiGeometry that
-                            // holds points or polygons throws InvalidCastException here.
-                            // Placemarks with any other geometry type are skipped without a
-                            // message.
-                            var singleseg = SegmentFromCoordinates(((LineString)seg).Coordinates);
+                            // Only the line strings of a MultiGeometry are read; its points and
+                            // polygons are skipped. Placemarks with any other geometry type are
+                            // skipped without a message.
+                            var singleseg = SegmentFromCoordinates(seg.Coordinates);
                             segs.Add(singleseg);
                         }
 
