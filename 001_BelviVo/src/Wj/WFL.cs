@@ -124,7 +124,7 @@ namespace Wj
                     for (int channel = 0; channel < channels; ++channel) dest[channel] = sourcePixel[channel];
                     dest += channels;
                 }
-                dest += padding;
+                dest = (short*)((byte*)dest + padding);
             }
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -146,7 +146,7 @@ namespace Wj
                     for (int channel = 0; channel < channels; ++channel) dest[channel] = sourcePixel[channel];
                     dest += channels;
                 }
-                dest += padding;
+                dest = (int*)((byte*)dest + padding);
             }
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -194,7 +194,7 @@ namespace Wj
                     for (int channel = 0; channel < channels; ++channel) dest[channel] = sourcePixel[channel];
                     dest += channels;
                 }
-                dest += padding;
+                dest = (double*)((byte*)dest + padding);
             }
         }
     }
