@@ -16,11 +16,10 @@ namespace SOLNOZO
             smoothKernel.destination = destination;
             smoothKernel.destinationStride = destinationStride;
 
-            // Only width - kernelWidth columns and height - kernelHeight rows are produced. For
-            // example, with width 100 and kernelWidth 5, columns 0 to 94 are visited. The last
-            // fully fitting window, at column 95, is never computed, and the border of the
-            // destination is never written.
-            fGr.Mv6(smoothKernel.Run, width - smoothKernel.kernelWidth, height - smoothKernel.kernelHeight); //병렬연산 사용
+            // Every fully fitting window is computed: width - kernelWidth + 1 columns and
+            // height - kernelHeight + 1 rows. For example, with width 100 and kernelWidth 5,
+            // columns 0 to 95 are visited. The border of the destination is never written.
+            fGr.Mv6(smoothKernel.Run, width - smoothKernel.kernelWidth + 1, height - smoothKernel.kernelHeight + 1); //병렬연산 사용
         }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
