@@ -10,12 +10,12 @@ namespace mp
         /// </summary>
         private static unsafe void Convolve(hng thread, float* source, int sourceStride, int channels, float* kernel, int kernelWidth, int kernelHeight, float* destination, int destinationStride)
         {
-            // Moves to the window's top-left corner, using row t2K and adding v2l directly as a
-            // float offset.
-            source = (float*)((byte*)source + sourceStride * thread.t2K) + thread.v2l;
+            // Moves to the window's top-left corner, using row t2K and column v2l, one pixel of
+            // channels floats per column.
+            source = (float*)((byte*)source + sourceStride * thread.t2K) + thread.v2l * channels;
             // The result goes to the window's centre. With a 5x3 kernel at t2K=0 and v2l=0, it is
-            // written at row 1, float offset 2.
-            destination = (float*)((byte*)destination + destinationStride * (thread.t2K + kernelHeight / 2)) + (thread.v2l + kernelWidth / 2);
+            // written at row 1, column 2.
+            destination = (float*)((byte*)destination + destinationStride * (thread.t2K + kernelHeight / 2)) + (thread.v2l + kernelWidth / 2) * channels;
             for (int channel = 0; channel < channels; channel++)
             {
                 float* row = source + channel;
@@ -43,10 +43,10 @@ namespace mp
 
         public static unsafe void t2s(float* source, int width, int height, int sourceStride, int channels, float* kernel, int kernelWidth, int kernelHeight, float* destination, int destinationStride)
         {
-            // Runs width-kernelWidth by height-kernelHeight placements, so only windows that fit
-            // inside the source are computed. A 10x8 image with a 3x3 kernel gives 7x5 placements.
-            // Border pixels of the destination are never written.
-            Dnk.g2z(new Action<hng>(thread => Convolve(thread, source, sourceStride, channels, kernel, kernelWidth, kernelHeight, destination, destinationStride)), width - kernelWidth, height - kernelHeight);
+            // Runs width-kernelWidth+1 by height-kernelHeight+1 placements, so every window that
+            // fits inside the source is computed. A 10x8 image with a 3x3 kernel gives 8x6
+            // placements. Border pixels of the destination are never written.
+            Dnk.g2z(new Action<hng>(thread => Convolve(thread, source, sourceStride, channels, kernel, kernelWidth, kernelHeight, destination, destinationStride)), width - kernelWidth + 1, height - kernelHeight + 1);
         }
 
         public static float[,] r2i(this object image, object argument)
