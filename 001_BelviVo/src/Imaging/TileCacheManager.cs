@@ -103,6 +103,7 @@ namespace Imaging
         var renderTiles = new SylaNor.Maps.Scene.GraphicsRendererImg32OpenCv(tileSize.Width, tileSize.Height,
           QvxApp.Settings.Maps.TileSegmentCount, true);
         renderTiles.NeedBackground = MapSourceExtensions.HasBitmapDatatype(qvMarkEx);
+        var failed = false;
         try
         {
           await qvMarkEx.RenderAreaAsync(job.GetArea(), renderTiles, null, job.GetCancellation().Token).ConfigureAwait(false);
@@ -118,11 +119,12 @@ namespace Imaging
         }
         catch (Exception)
         {
+          failed = true;
         }
 
-        // When rendering is cancelled, the tile's image is dropped, so a tile whose area is no
-        // longer wanted never keeps a partial image.
-        if (renderTiles.Image.HasVisiblePixels() || job.GetCancellation().Token.IsCancellationRequested)
+        // When rendering fails or is cancelled, the tile's image is dropped, so a tile never
+        // keeps a partial image.
+        if (failed || renderTiles.Image.HasVisiblePixels() || job.GetCancellation().Token.IsCancellationRequested)
         {
           changed = job.Image != null;
           job.Image = null;
