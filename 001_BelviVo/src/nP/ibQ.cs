@@ -116,6 +116,7 @@ namespace nP
                     // tiles line up with basemap tiles.
                     GraphicsRendererImg32OpenCv renderer = new GraphicsRendererImg32OpenCv(tileSize.Width, tileSize.Height, QvxApp.Settings.Maps.TileSegmentCount, true);
                     renderer.NeedBackground = source.CmZ();
+                    var failed = false;
                     try
                     {
                         await source.rqLW(job.Ten(), renderer, null, job.hnP().Token);
@@ -138,11 +139,12 @@ namespace nP
 
                     catch (Exception)
                     {
+                        failed = true;
                     }
 
                     // A result is kept only if not cancelled; a cancelled or failed render drops
                     // any earlier image, and changed is set only if there was one to drop.
-                    if (!renderer.Image.NS8() && !job.hnP().Token.IsCancellationRequested)
+                    if (!failed && !renderer.Image.NS8() && !job.hnP().Token.IsCancellationRequested)
                     {
                         job.Image = (utL)renderer.Image;
                         if (QvxApp.Settings.Maps.TestDebug.UseInternalCaches)
