@@ -109,6 +109,7 @@ namespace SOLNOZO
                     Size tileSize = ((Sxw)mapControl.Layer.Basemap).OriginalTilePixelSize;
                     GraphicsRendererImg32OpenCv big = new GraphicsRendererImg32OpenCv(tileSize.Width, tileSize.Height, QvxApp.Settings.Maps.TileSegmentCount, true);
                     big.NeedBackground = MapSourceExtensions.uxz(host);
+                    var failed = false;
 
                     try
                     {
@@ -135,12 +136,13 @@ namespace SOLNOZO
                     }
                     catch (Exception)
                     {
+                        failed = true;
                     }
 
                     // A render that threw, left the image empty, or was cancelled clears the tile;
                     // changed is set only if a tile was shown before, so an empty result does not
                     // force a redraw.
-                    if (big.Image.DC8() || job.WEW().Token.IsCancellationRequested)
+                    if (failed || big.Image.DC8() || job.WEW().Token.IsCancellationRequested)
                     {
                         changed = job.Image != null;
                         job.Image = null;
