@@ -139,6 +139,7 @@ namespace id
                     Size size = ((lSW)_mapController.Layer.Basemap).OriginalTilePixelSize;
                     GraphicsRendererImg32OpenCv im = new GraphicsRendererImg32OpenCv(size.Width, size.Height, QvxApp.Settings.Maps.TileSegmentCount, true);
                     im.NeedBackground = _layerMapEx.Kh3();
+                    var failed = false;
 
                     // Any exception from rendering is swallowed, and the image state decides the
                     // outcome below, so a failed render ends like an empty or cancelled one.
@@ -163,11 +164,12 @@ namespace id
                     }
                     catch (Exception)
                     {
+                        failed = true;
                     }
 
                     // An empty result or a cancelled token drops the image, and nothing goes into
                     // the level cache.
-                    if (im.Image.Yly() || job.aUu().Token.IsCancellationRequested)
+                    if (failed || im.Image.Yly() || job.aUu().Token.IsCancellationRequested)
                     {
                         changed = job.Image != null;
                         job.Image = null;
