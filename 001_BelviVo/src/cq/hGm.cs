@@ -98,6 +98,7 @@ namespace cq
                 var size = ((TGJ)mapControl.Layer.Basemap).OriginalTilePixelSize;
                 var gr = new GraphicsRendererImg32OpenCv(size.Width, size.Height, QvxApp.Settings.Maps.TileSegmentCount, true);
                 gr.NeedBackground = MapSourceExtensions.Fg4((TGJ)_layer);
+                var failed = false;
 
                 try
                 {
@@ -118,12 +119,13 @@ namespace cq
                 }
                 catch (Exception)
                 {
+                    failed = true;
                 }
 
                 // After a cancelled or failed render, or a fully transparent result, the job image
                 // is cleared and nothing is cached, so a partial tile never reaches the cache or
                 // the screen.
-                if (gr.Image.oxH() || job.Ss0().Token.IsCancellationRequested)
+                if (failed || gr.Image.oxH() || job.Ss0().Token.IsCancellationRequested)
                 {
                     changed = job.Image != null;
                     job.Image = null;
