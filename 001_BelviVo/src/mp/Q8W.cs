@@ -117,6 +117,7 @@ public class Q8W : j8g, IDisposable
 				Size tileSize = ((S8C)layers.Basemap).OriginalTilePixelSize;
 				GraphicsRendererImg32OpenCv renderer = new GraphicsRendererImg32OpenCv(tileSize.Width, tileSize.Height, QvxApp.Settings.Maps.TileSegmentCount, true);
 				renderer.NeedBackground = MapSourceExtensions.QdM(this.layer);
+				var failed = false;
 				try
 				{
 					await ((S8C)this.layer).AcyS(area, renderer, null, job.br1().Token);
@@ -138,11 +139,12 @@ public class Q8W : j8g, IDisposable
 				}
 				catch (Exception)
 				{
+					failed = true;
 				}
 				iDl image = (iDl)renderer.Image;
 				// A render cancelled while awaiting is dropped, so an area that has since gone out
 				// of view never gets an image or a cache entry.
-				if (!image.Gkn() && !job.br1().Token.IsCancellationRequested)
+				if (!failed && !image.Gkn() && !job.br1().Token.IsCancellationRequested)
 				{
 					job.Image = image;
 					if (QvxApp.Settings.Maps.TestDebug.UseInternalCaches)
