@@ -144,8 +144,10 @@ namespace Imaging
 		{
 			try
 			{
+				status = new NaviStatus() { ResultOk = false };
+				stations = RouteEx.JustStations(rwps);
 				status.IsBusy = true;
-				await FindRoute(rwps, profile);
+				await FindRoute(stations, profile);
 			}
 			catch (Exception ex)
 			{
@@ -163,6 +165,7 @@ namespace Imaging
 		async Task FindRoute(List<RouteWaypoint> rwps, Profile profile)
 		{
 			MapRouteFinderResult result = null;
+			var current = status;
 			try
 			{
 				var points = new List<Windows.Devices.Geolocation.Geopoint>();
@@ -195,6 +198,9 @@ namespace Imaging
 					result = await Windows.Services.Maps.MapRouteFinder.GetDrivingRouteFromWaypointsAsync(points, optimize, restrictions);
 				}
 
+				// A newer calculation has replaced the status; its own search reports instead.
+				if (current != status) return;
+
 				//this condition is for checking the status of the response is equal to 0 (or) success.
 				//status =='0' then only we process the remaning data otherwise returns a message 
 				//along with the status of actual response.
@@ -217,16 +223,19 @@ namespace Imaging
 					status.ResultSummary = result.Status.ToString();
 				}
 
+				status.IsBusy = false;
 				StatusAction?.Invoke(status);
 			}
 			catch (Exception ex)
 			{
+				if (current != status) return;
 				status.Error = ex;
+				status.IsBusy = false;
 				StatusAction?.Invoke(status);
 			}
 			finally
 			{
-				status.IsBusy = false;
+				current.IsBusy = false;
 			}
 		}
 		#endregion
@@ -372,8 +381,9 @@ namespace Imaging
 				case MapRouteManeuverKind.TurnRight:
 					return eManeuver.Right;
 				case MapRouteManeuverKind.TurnLightLeft:
-				case MapRouteManeuverKind.TurnHardLeft:
 					return eManeuver.SlightLeft;
+				case MapRouteManeuverKind.TurnHardLeft:
+					return eManeuver.SharpLeft;
 				case MapRouteManeuverKind.TurnLightRight:
 					return eManeuver.SlightRight;
 				case MapRouteManeuverKind.TurnHardRight:
