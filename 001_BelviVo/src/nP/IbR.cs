@@ -180,7 +180,7 @@ namespace nP
         [MethodImpl(MethodImplOptions.NoInlining)]
         async Task FindRouteAsync(List<RouteWaypoint> rwps, Profile profile)
         {
-
+            var current = status;
             try
             {
                 List<Geopoint> list = new List<Geopoint>();
@@ -204,6 +204,8 @@ namespace nP
                     if (profile.HasFlag(OptionFlags.OptimalShortest)) mode = MapRouteOptimization.Distance;
                     res = await MapRouteFinder.GetDrivingRouteFromWaypointsAsync(list, mode, avoid);
                 }
+                // A newer calculation has replaced the status; its own search reports instead.
+                if (current != status) return;
                 // On failure, only the service status name becomes the summary. The earlier route,
                 // track and directions fields are kept and are not cleared.
                 if (res.Status == MapRouteFinderStatus.Success)
@@ -229,15 +231,18 @@ namespace nP
                 {
                     status.ResultSummary = res.Status.ToString();
                 }
+                status.IsBusy = false;
                 StatusAction?.Invoke(status);
             }
             catch (Exception x)
             {
+                if (current != status) return;
                 status.Error = x;
+                status.IsBusy = false;
                 var callback = StatusAction;
                 if (callback != null) callback(status);
             }
-            finally { status.IsBusy = false; }
+            finally { current.IsBusy = false; }
         }
 
         private string Summary
@@ -370,7 +375,7 @@ namespace nP
                 case MapRouteManeuverKind.TurnLightRight: return eManeuver.TurnSlightRight;
                 case MapRouteManeuverKind.TurnLeft: return eManeuver.TurnLeft;
                 case MapRouteManeuverKind.TurnRight: return eManeuver.TurnRight;
-                case MapRouteManeuverKind.TurnHardLeft: return eManeuver.TurnSlightLeft;
+                case MapRouteManeuverKind.TurnHardLeft: return eManeuver.TurnSharpLeft;
                 case MapRouteManeuverKind.TurnHardRight: return eManeuver.TurnSharpRight;
                 case MapRouteManeuverKind.FreewayEnterLeft: return eManeuver.Straight;
                 case MapRouteManeuverKind.FreewayEnterRight: return eManeuver.Straight;
