@@ -165,6 +165,8 @@ namespace id
    {
     try
      {
+      Status_ = new NaviStatus { ResultOk = false };
+      poi = RouteEx.JustStations(rwps);
       if (rwps.Count == 0)
        {
         // If the start report is cancelled, Status is returned as it stands, without a summary.
@@ -192,7 +194,7 @@ namespace id
         // A true return from progress means cancel, so the route is calculated only when progress
         // returns false.
         if (false == progress(Status_.ResultSummary, eReportStatus.eInfo, 50))
-         await DoD(rwps, profile);
+         await DoD(poi, profile);
        }
      }
     catch (Exception ex)
@@ -212,6 +214,7 @@ namespace id
 
   async Task DoD(List<RouteWaypoint> rwps, Profile profile)
    {
+    var current = Status_;
     try
      {
       List<Windows.Devices.Geolocation.Geopoint> lg = new List<Geopoint>();
@@ -240,6 +243,9 @@ namespace id
         res = await MapRouteFinder.GetDrivingRouteFromWaypointsAsync(lg, how, avoid);
        }
 
+      // A newer calculation has replaced the status; its own search reports instead.
+      if (current != Status_) return;
+
       // On failure, the router status name becomes the summary and ResultOk stays false.
       Status.ResultSummary = res.Status.ToString();
 
@@ -259,16 +265,19 @@ namespace id
         _ = ResultDirectons;
        }
       // The callback fires on success and on failure, so the caller always learns the outcome.
+      Status.IsBusy = false;
       StatusAction?.Invoke(Status);
      }
     catch (Exception ex)
      {
+      if (current != Status_) return;
       Status.Error = ex;
+      Status.IsBusy = false;
       StatusAction?.Invoke(Status);
      }
     finally
      {
-      Status.IsBusy = false;
+      current.IsBusy = false;
      }
    }
 
@@ -424,8 +433,10 @@ namespace id
        return eManeuver.eRight;
 
       case MapRouteManeuverKind.TurnLightLeft:
-      case MapRouteManeuverKind.TurnHardLeft:
        return eManeuver.eSlightLeft;
+
+      case MapRouteManeuverKind.TurnHardLeft:
+       return eManeuver.eSharpLeft;
 
       case MapRouteManeuverKind.TurnLightRight:
        return eManeuver.eSlightRight;
