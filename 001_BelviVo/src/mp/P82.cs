@@ -156,6 +156,7 @@ namespace mp
 
         private async Task CalcRouteWindowsAsync(List<RouteWaypoint> rwps, Profile profile)
         {
+            var current = mNaviStatus;
             try
             {
                 var waypoints = new List<Geopoint>();
@@ -187,6 +188,9 @@ namespace mp
                     result = await MapRouteFinder.GetDrivingRouteFromWaypointsAsync(waypoints, optimization, restrictions);
                 }
 
+                // A newer calculation has replaced the status; its own search reports instead.
+                if (current != mNaviStatus) return;
+
                 if (result.Status == MapRouteFinderStatus.Success)
                 {
                     mapRoute = result.Route;
@@ -210,20 +214,23 @@ namespace mp
                     mNaviStatus.ResultSummary = result.Status.ToString();
                 }
 
+                mNaviStatus.IsBusy = false;
                 StatusAction?.Invoke(mNaviStatus);
             }
             catch (Exception ex)
             {
                 // On an exception the error is stored and reported, and the previous route caches
                 // are left as they were.
+                if (current != mNaviStatus) return;
                 mNaviStatus.Error = ex;
+                mNaviStatus.IsBusy = false;
                 StatusAction?.Invoke(mNaviStatus);
             }
             finally
             {
-                // IsBusy is cleared in finally, after StatusAction has already been invoked, so
-                // the listener still sees IsBusy as true.
-                mNaviStatus.IsBusy = false;
+                // IsBusy is also cleared before each callback, so the listener sees the final
+                // state.
+                current.IsBusy = false;
             }
         }
 
@@ -382,8 +389,9 @@ namespace mp
                 case MapRouteManeuverKind.TurnRight:
                     return eManeuver.TurnRight;
                 case MapRouteManeuverKind.TurnLightLeft:
-                case MapRouteManeuverKind.TurnHardLeft:
                     return eManeuver.TurnSlightLeft;
+                case MapRouteManeuverKind.TurnHardLeft:
+                    return eManeuver.TurnSharpLeft;
                 case MapRouteManeuverKind.TurnLightRight:
                     return eManeuver.TurnSlightRight;
                 case MapRouteManeuverKind.TurnHardRight:
