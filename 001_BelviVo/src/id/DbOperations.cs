@@ -161,10 +161,10 @@ namespace id
 
 		private void DeleteFolderDbs(string folder)
 		{
-			// Matches every cached path containing the folder text, ignoring case, and copies the
-			// matches to a list first because DeleteDb removes entries from the cache during the
-			// loop.
-			foreach (KeyValuePair<string, ViewModel> item in ((IEnumerable<KeyValuePair<string, ViewModel>>)_dbs).Where((KeyValuePair<string, ViewModel> x) => x.Key.ContainsCaseInvariant(folder)).ToList())
+			// Matches every cached path inside the folder, ignoring case, and copies the matches to
+			// a list first because DeleteDb removes entries from the cache during the loop.
+			string prefix = folder.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
+			foreach (KeyValuePair<string, ViewModel> item in ((IEnumerable<KeyValuePair<string, ViewModel>>)_dbs).Where((KeyValuePair<string, ViewModel> x) => x.Key.StartsWith(prefix, StringComparison.OrdinalIgnoreCase)).ToList())
 			{
 				DeleteDb(item.Key);
 			}
@@ -292,18 +292,14 @@ namespace id
 				return null;
 			}
 			string text = ToRealPath(uid.Path);
-			// A database that is not in the cache yet is opened on demand; a second check then
-			// tells whether that worked.
-			if (!((ConcurrentDictionary<string, ViewModel>)_dbs).ContainsKey(text))
-			{
-				OpenTempDb(text);
-			}
-			if (!((ConcurrentDictionary<string, ViewModel>)_dbs).ContainsKey(text))
+			// A database that is not in the cache yet is opened on demand; the return value tells
+			// whether that worked, since the cache key may differ from the path.
+			ViewModel val = ((ConcurrentDictionary<string, ViewModel>)_dbs).ContainsKey(text) ? ((ConcurrentDictionary<string, ViewModel>)_dbs)[text] : OpenTempDb(text);
+			if (val == null)
 			{
 				error = string.Format(AppResources.DbNotFoundError, uid.Path);
 				return null;
 			}
-			ViewModel val = ((ConcurrentDictionary<string, ViewModel>)_dbs)[text];
 			IMark mark = val.GetMark(uid.Id, uid.Datatype);
 			if (mark != null)
 			{
