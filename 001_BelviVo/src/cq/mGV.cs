@@ -157,9 +157,10 @@ namespace cq
         {
             try
             {
-                // Every open database whose path contains the folder name as a substring is
-                // removed before the folder goes to the trash bin.
-                List<KeyValuePair<string, ViewModel>> m = dbs.Where(x => x.Key.ContainsCaseInvariant(name)).ToList();
+                // Every open database whose path lies inside the folder is removed before the
+                // folder goes to the trash bin.
+                string prefix = name.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
+                List<KeyValuePair<string, ViewModel>> m = dbs.Where(x => x.Key.StartsWith(prefix, StringComparison.OrdinalIgnoreCase)).ToList();
 
                 foreach (KeyValuePair<string, ViewModel> db in m) RemoveDb(db.Key);
                 BelviVo.QvxApp.FileOperations.DeleteToTrashbin(name);
@@ -320,16 +321,15 @@ namespace cq
 
             string path = Rootfolder.ToRealPath(uid.Path);
 
-            // OpenByName may match a different file by substring, so the exact path key is checked
-            // again before use.
-            if (!dbs.ContainsKey(path)) OpenByName(path);
-            if (!dbs.ContainsKey(path))
+            // OpenByName may match a different file by substring, so its return value is used
+            // rather than the path key.
+            ViewModel db = dbs.ContainsKey(path) ? dbs[path] : OpenByName(path);
+            if (db == null)
             {
                 err = string.Format(AppResources.DbNotFoundError, uid.Path);
                 return null;
             }
 
-            ViewModel db = dbs[path];
             IMark mark = db.GetMark(uid.Id, uid.Datatype);
             if (mark == null)
             {
