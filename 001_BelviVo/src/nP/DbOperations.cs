@@ -206,7 +206,8 @@ namespace nP {
 
             try {
                 // find dbs in the path
-                foreach (var pair in dbs.Where(x => LanraVia.Extensions.ContainsCaseInvariant(x.Key, path)).ToList())
+                var prefix = path.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
+                foreach (var pair in dbs.Where(x => x.Key.StartsWith(prefix, StringComparison.OrdinalIgnoreCase)).ToList())
                     Remove(pair.Key);
 
                 (( IFileOperations ) QvxApp.FileOperations).DeleteToTrashbin(path);
@@ -349,18 +350,14 @@ namespace nP {
             // The cache key is the real path, so the UID path is converted before lookup.
             var fn = Rootfolder.ToRealPath(uid.Path);
 
-            if (dbs.ContainsKey(fn) == false) {
-                // The result is not used; success is seen only through the cache check below.
-                OpenExistingDb(fn);
-            }
+            // The result is used rather than the cache, whose key may differ from fn.
+            var db = dbs.ContainsKey(fn) ? dbs[fn] : OpenExistingDb(fn);
 
-            if (dbs.ContainsKey(fn) == false) {
+            if (db == null) {
                 message = string.Format(AppResources.DbNotFoundError, uid.Path);
 
                 return null;
             }
-
-            var db = dbs[fn];
 
             var mk = db.GetMark(uid.Id, uid.Datatype);
 
