@@ -401,20 +401,15 @@ namespace SOLNOZO
 
             string realPath = Rootfolder.ToRealPath(uvl.Path);
 
-            if (dbCache.ContainsKey(realPath) == false)
-            {
-                // Opening by name adds the database to the cache when it succeeds, so the cache is
-                // checked again instead of the return value.
-                OpenDbByName(realPath);
-            }
-
-            if (dbCache.ContainsKey(realPath) == false)
+            // Opening by name may cache the database under another key, so its return value is
+            // used instead of the cache.
+            ViewModel viewModel = dbCache.ContainsKey(realPath) ? dbCache[realPath] : OpenDbByName(realPath);
+            if (viewModel == null)
             {
                 err = string.Format(AppResources.DbNotFoundError, uvl.Path);
 
                 return null;
             }
-            ViewModel viewModel = dbCache[realPath];
 
             IMark mark = viewModel.GetMark(uvl.Id, uvl.Datatype);
 
