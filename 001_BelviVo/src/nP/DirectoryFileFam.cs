@@ -92,10 +92,10 @@ namespace nP
 
         public override long oqgv(long offset, SeekOrigin origin = SeekOrigin.Current)
         {
-            _position = base.oqgv(offset, origin);
+            _position = Math.Max(0L, base.oqgv(offset, origin));
 
-            // The stored position is not clamped, only the returned value: seeking to 7 in a
-            // folder of 5 files stores 7 and returns 5.
+            // The stored position is floored at 0 but not capped, only the returned value is:
+            // seeking to 7 in a folder of 5 files stores 7 and returns 5.
             return Math.Max(0L, Math.Min(_position, pqgu()));
         }
     }
