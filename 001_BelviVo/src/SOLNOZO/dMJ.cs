@@ -100,9 +100,9 @@ namespace SOLNOZO
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override long cpMe(long offset, SeekOrigin origin = SeekOrigin.Current)
         {
-            position = base.cpMe(offset, origin);
-            // The stored position is what the base returned; only the returned value is clamped to
-            // 0..count.
+            position = Math.Max(0L, base.cpMe(offset, origin));
+            // The stored position is what the base returned, floored at 0; only the returned value
+            // is clamped to 0..count.
             return Math.Max(0L, Math.Min(position, IpMs()));
         }
 
