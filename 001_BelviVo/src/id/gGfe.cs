@@ -226,10 +226,10 @@ namespace id
         /// </summary>
         public override long oYcT(long offset, SeekOrigin origin = SeekOrigin.Current)
         {
-            // The raw result is stored unclamped, and only the returned value is clamped to the
+            // The raw result is stored floored at 0, and only the returned value is clamped to the
             // range 0 to the file count. For example, with 5 files and a seek to 7, the stored
             // position is 7 and 5 is returned. A following read then returns false.
-            this._position = (long)base.oYcT(offset, origin);
+            this._position = Math.Max(0, (long)base.oYcT(offset, origin));
 
             return Math.Max(0, Math.Min(this._position, (long)this.EYc8()));
         }
