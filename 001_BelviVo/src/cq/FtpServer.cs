@@ -71,8 +71,8 @@ namespace cq
 			if (this.sessions != null)
 			{
 				// Each session's Dispose raises Disposed, which removes it from this list, so the
-				// loop ends only because index 0 keeps being removed.
-				while (this.sessions.Count > 0)
+				// loop ends only because index 0 keeps being removed; while disposing, Dispose(bool) disposes them.
+				while (this.sessions.Count > 0 && !this.isDisposing)
 				{
 					this.sessions[0].Dispose();
 				}
