@@ -306,7 +306,7 @@ namespace cq
             imagesDb = new Dictionary<string, byte[]>();
             foreach (var pathname in kmz.Files.ToList())
             {
-                if (pathname.EndsWithCaseInvariant(".png"))
+                if (pathname.EndsWithCaseInvariant(".kml"))
                     continue;
 
                 image = kmz.ReadFile(pathname);
