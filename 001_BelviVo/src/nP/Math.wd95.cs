@@ -23,7 +23,7 @@ namespace nP {
                 // shared vertex is counted once, and the test flips when the point lies below the
                 // edge. Left and right are ordered by X so the cross-multiplication keeps its sign
                 // without a division.
-                if (current.X < x == x <= previous.X && (y - (long)left.Y) * (right.X - left.X) < (right.Y - (long)left.Y) * (x - left.X))
+                if (current.X < x == x <= previous.X && (y - left.Y) * (right.X - left.X) < (right.Y - left.Y) * (x - left.X))
                     inside =! inside;
                 previous = current;
             }
