@@ -133,7 +133,7 @@ namespace eltefen
 		}
 
 		/// <summary>
-		/// Equality compares only center and angle; rectangles differing in size count as equal.
+		/// Equality compares center, size and angle.
 		/// </summary>
 		public override bool Equals(
 			object obj
@@ -147,7 +147,7 @@ namespace eltefen
 			{
 				QOl other = (QOl) obj;
 				if (!other.nuz.Equals(nuz)) { return false; } else { ; }
-				return other.d4D.Equals(d4D);
+				return other.d4D.Equals(d4D) && other.h4E.Equals(h4E);
 			}
 		}
 
