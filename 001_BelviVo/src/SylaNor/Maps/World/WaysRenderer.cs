@@ -110,7 +110,7 @@ namespace SylaNor.Maps.World {
 				draworder = draworder,
 				id = entity.Id,
 				pointscount = entity.Segment.Count,
-				outsideview = va.BoundingBox.IntersectsView(_mapControl, _viewportRect)
+				outsideview = !va.BoundingBox.IntersectsView(_mapControl, _viewportRect)
 			};
 			_ways.Add(w);
 			_needsort = true;
@@ -131,7 +131,7 @@ namespace SylaNor.Maps.World {
 				draworder = style.Draworder,
 				id = id,
 				pointscount = segments.Count,
-				outsideview = va.BoundingBox.IntersectsView(_mapControl, _viewportRect)
+				outsideview = !va.BoundingBox.IntersectsView(_mapControl, _viewportRect)
 			};
 			_ways.Add(w);
 			_needsort = true;
@@ -194,7 +194,7 @@ namespace SylaNor.Maps.World {
 				}
 
 				// BoundingBox
-				w.outsideview = w.va.BoundingBox.IntersectsView(_mapControl, _viewportRect);
+				w.outsideview = !w.va.BoundingBox.IntersectsView(_mapControl, _viewportRect);
 				_ways.Add(w);
 			}
 
@@ -233,7 +233,7 @@ namespace SylaNor.Maps.World {
 			var e = _ways.GetEnumerator();
 			while (e.MoveNext()) {
 				var w = e.Current;
-				w.outsideview = w.va.BoundingBox.IntersectsView(_mapControl, viewportRect);
+				w.outsideview = !w.va.BoundingBox.IntersectsView(_mapControl, viewportRect);
 			}
 		}
 
