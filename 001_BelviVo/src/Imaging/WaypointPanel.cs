@@ -119,10 +119,10 @@ public class WaypointPanel : LanraVia.Db.IMarkEx
     {
     }
     /// <summary>
-    /// The other object must be a MapEx whose Mark is set. Any other type becomes null through the
+    /// The other object must be a WaypointPanel or a MapEx whose Mark is set. Any other type becomes null through the
     /// "as" cast and throws. Ordering is culture-sensitive string comparison of the two mark names.
     /// </summary>
-    public int CompareMarkName(object other) => ((string)Mark.Name).CompareTo(((LanraVia.Db.IMark)((LanraVia.Db.MapEx)(other as LanraVia.Db.MapEx)).Mark).Name);
+    public int CompareMarkName(object other) => ((string)Mark.Name).CompareTo(other is WaypointPanel panel ? (string)panel.Mark.Name : ((LanraVia.Db.IMark)((LanraVia.Db.MapEx)(other as LanraVia.Db.MapEx)).Mark).Name);
 
     /// <summary>
     /// Completes at once without writing anything, whatever full_save is.
