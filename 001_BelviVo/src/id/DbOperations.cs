@@ -151,6 +151,8 @@ namespace id
 		public async Task CheckStandardDbAndTable(IMarkEx markex, DefaultDbs.DbType dbtype, Categorie table)
 		{
 			markex.Viewmodel = StandardDb(dbtype);
+			if (markex.Viewmodel == null)
+				return;
 			Categorie categorie = markex.Viewmodel.GetOrCreateCategorie(table.Name, table.Datatype, out var created);
 			if (created)
 			{
@@ -264,6 +266,8 @@ namespace id
 		public ViewModel CreateSaveTempDb(string path, List<IMarkEx> marks)
 		{
 			ViewModel db = OpenDatabase(path, readOnly: false, NoDatatypes, temp: false);
+			if (db == null)
+				return null;
 			db.IsTemp = true;
 			foreach (IMarkEx item in marks)
 			{
