@@ -169,8 +169,9 @@ namespace nP {
         }
         
         public async Task CheckStandardDbAndTable(IMarkEx markex, DefaultDbs.DbType dbtype, Categorie table) {
-            // StandardDb can return null, which would fail on the next line.
+            // StandardDb can return null, which ends the call here.
             markex.Viewmodel = StandardDb(dbtype);
+            if (markex.Viewmodel == null) return;
 
             // create categorie for marks if not exist
             var cat = markex.Viewmodel.GetOrCreateCategorie(table.Name, table.Datatype, out var created);
@@ -313,9 +314,9 @@ namespace nP {
         public ViewModel CreateSaveTempDb(string db, List < IMarkEx > marks) {
             ViewModel local = null;
 
-            // Opened writable without autoclose to save all marks; a null result would throw on
-            // the next line.
+            // Opened writable without autoclose to save all marks; a null result is returned as is.
             local = OpenDatabase(db, false, default(EnumsConsts.eDatatypes), false);
+            if (local == null) return null;
             local.IsTemp = true;
 
             // save the marks in the db
