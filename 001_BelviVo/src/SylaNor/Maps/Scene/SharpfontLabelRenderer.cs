@@ -261,6 +261,7 @@ namespace SylaNor.Maps.Scene
 				byte[] bmpBufferData = bmp.BufferData;
 				for (int i = 0; i < bmp.Rows; ++i)
 				{
+					g = i * bmp.Pitch;
 					for (int j = 0; j < bmp.Width; ++j)
 					{
 						if (onlyAlpha)
