@@ -63,6 +63,10 @@ namespace BelviVo.Tests
             fit.BuildPageGrid(MapPixels);
             Assert.Equal(1, fit.Prepare.TotalPages);
             Assert.InRange(fit.Prepare.out_realmapscale, 74000, 76500);
+            // A page fitted to the paper is printed as it is.
+            fit.Prepare.MaxAreaPixelPage = new LocationArea(2800, 0, 0, 2000);
+            fit.ComputePrintingScaleFactor();
+            Assert.Equal(1, fit.Prepare.info_printingscalefactor);
 
             // At 1:2000 the print would need 38 x 19 pages; it stops at the first page over the
             // limit of 30, and the summary says it is too much.
@@ -81,6 +85,29 @@ namespace BelviVo.Tests
             print.Prepare.Pages[0].out_pixel_h = 4000;
             print.ComputePrintingScaleFactor();
             Assert.Equal(0.5, print.Prepare.info_printingscalefactor, 6);
+        }
+
+        [Fact]
+        public void OriginalQualityPutsWholeTilesOnPages()
+        {
+            // 13 x 1 tiles of 256 px; a page of 1000 x 1000 px holds 3 x 3 of them, so there are five
+            // pages across, the last with the 13th tile only.
+            var first = new Preparation.Page { Columns = 13, Rows = 1 };
+            for (int i = 0; i < 13; i++)
+                first.Tiles.Add(new LocationArea(1, i, 0, i + 1));
+            var parameter = new MapExportParameter
+            {
+                PrintOriginalQuality = true,
+                Prepare = new Preparation { TileWidth = 256, TileHeight = 256, MaxAreaPixelPage = new LocationArea(1000, 0, 0, 1000) },
+            };
+            parameter.Prepare.Pages.Add(first);
+
+            parameter.BuildTilePages();
+
+            var pages = parameter.Prepare.Pages;
+            Assert.Equal(5, pages.Count);
+            Assert.Equal(768, pages[0].out_pixel_w);
+            Assert.Same(first.Tiles[12], pages[4].Tiles.Single());
         }
     }
 }
