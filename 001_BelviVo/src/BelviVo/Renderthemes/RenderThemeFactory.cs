@@ -141,7 +141,7 @@ namespace BelviVo.Renderthemes
 
             //Download and unpack rendertheme package file
             var fn = Path.Combine(_renderThemeRoot, Path.Combine(GetResourceString(217854), GetResourceString(217888), GetResourceString(218122)));
-            using (var fileStream = File.OpenWrite(fn))
+            using (var fileStream = File.Create(fn))
             {
                 await HelperWeb.DownloadFile(url, fileStream, progress, true);
             }
