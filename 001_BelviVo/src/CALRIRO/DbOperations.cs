@@ -87,6 +87,10 @@ namespace CALRIRO
             string dbNameAndProperties = DefaultDbs.GetDbNameAndProperties(dbtype, out eDatatypes eDatatype, out List<Categorie> categories, out List<string> altnames);
             string path = FindDbFile(dbNameAndProperties, altnames, out bool isNew);
             viewModel = OpenDatabase(path, false, eDatatype, false);
+            if (viewModel == null)
+            {
+                return null;
+            }
             viewModel.DbType = dbtype;
             viewModel.IsStandardDb = true;
             foreach (Categorie categorie in categories)
