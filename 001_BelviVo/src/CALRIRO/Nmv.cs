@@ -7,7 +7,7 @@ namespace CALRIRO
         public static T[,] AsM<T>(this object image, int times = 1, int zoomFactor = 2) where T : struct, teW
         {
             if (times < 0)
-                new ArgumentOutOfRangeException(swa.Ko63(38218), swa.Ko63(38232));
+                throw new ArgumentOutOfRangeException(swa.Ko63(38218), swa.Ko63(38232));
 
             // Zero steps returns the input itself, only cast; no resize or copy happens.
             if (times == 0)
