@@ -8,7 +8,7 @@ namespace Wj
         public static TPixel[,] ocS<TPixel>(this TPixel[,] image, int down = 1, int smoothness = 2) where TPixel : struct, Y1h
         {
             if (down < 0)
-                new ArgumentOutOfRangeException((string)hHR.fIHj(31856), (string)hHR.fIHj(31870));
+                throw new ArgumentOutOfRangeException((string)hHR.fIHj(31856), (string)hHR.fIHj(31870));
             // A value of zero means no scaling, and the same array instance is returned without
             // copying.
             if (down == 0)
