@@ -52,7 +52,7 @@ namespace CALRIRO
 			double root = Sqrt(diff * diff + 4.0 * covXY * covXY);
 			double major = (varX + varY + root) / 2.0;
 			double minor = (varX + varY - root) / 2.0;
-			double angle = Atan2(2.0 * covXY, diff + root);
+			double angle = (covXY == 0.0 && diff < 0.0) ? PI / 2.0 : Atan2(2.0 * covXY, diff + root);
 			// false when either eigenvalue is not positive. The ellipse is still returned, so
 			// callers must check the flag.
 			success = major > 0.0 && minor > 0.0;
