@@ -83,7 +83,7 @@ namespace Galtevio
 
             // The angle of the major axis comes from the eigenvector of the larger eigenvalue,
             // giving a value in radians in (-pi, pi].
-            double rotation = Math.Atan2(2d * covarianceXY, diff + root);
+            double rotation = (covarianceXY == 0d && diff < 0d) ? Math.PI / 2d : Math.Atan2(2d * covarianceXY, diff + root);
 
             // A negative eigenvalue makes Math.Sqrt return NaN below, so callers should check this
             // flag before using Size.
