@@ -58,7 +58,7 @@ namespace mp
             var l2 = (l1 - sqrt) / 2;
             // Angle of the eigenvector of the larger eigenvalue; the half-angle form stays defined
             // when b is 0, e.g. a=4, b=0, c=1 gives 0 rather than 0/0.
-            var angle = Math.Atan2(2 * b, diff + sqrt);
+            var angle = (b == 0 && diff < 0) ? Math.PI / 2 : Math.Atan2(2 * b, diff + sqrt);
             var size = new ifA();
             // Each axis is 4 times the square root of its eigenvalue; eigenvalues 4 and 1 give 8
             // by 4.
