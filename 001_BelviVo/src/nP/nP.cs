@@ -230,7 +230,7 @@ namespace nP
             double minor = (sum - root) / 2.0;
             // Direction of the major eigenvector, in radians. Example: a=4, b=0, c=1 gives root 3,
             // major 4, minor 1, angle 0, so the width is 8 and the other radius 4.
-            double angle = Math.Atan2(2.0 * b, difference + root);
+            double angle = (b == 0.0 && difference < 0.0) ? Math.PI / 2.0 : Math.Atan2(2.0 * b, difference + root);
             // A matrix that is not positive definite gives a zero or negative eigenvalue and
             // success false; Math.Sqrt of a negative value gives NaN, so the radius is then NaN.
             success = major > 0.0 && minor > 0.0;
