@@ -94,7 +94,7 @@ namespace cq
 
             // Direction of the major eigenvector in radians. When diff+sqrtDiff and mu11 are both
             // zero (equal variances, no covariance) Atan2 returns 0.
-            double angle = Math.Atan2(2d * mu11, diff + sqrtDiff);
+            double angle = (mu11 == 0d && diff < 0d) ? Math.PI / 2d : Math.Atan2(2d * mu11, diff + sqrtDiff);
 
             // A singular or non-positive matrix still yields an ellipse; callers must check
             // success, because Sqrt of a negative gives NaN sizes.
