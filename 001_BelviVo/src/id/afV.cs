@@ -63,7 +63,7 @@ namespace id
 			double major = (sum + root) / 2.0;
 			double minor = (sum - root) / 2.0;
 			// Angle of the major axis from the X axis, in radians, converted to degrees below.
-			double angle = Math.Atan2(2.0 * covariance, difference + root);
+			double angle = (covariance == 0.0 && difference < 0.0) ? Math.PI / 2.0 : Math.Atan2(2.0 * covariance, difference + root);
 			// A degenerate or non-positive-definite covariance gives a zero or negative
 			// eigenvalue; the result is still built, so callers must check valid.
 			valid = major > 0.0 && minor > 0.0;
