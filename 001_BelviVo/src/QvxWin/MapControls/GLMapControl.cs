@@ -273,11 +273,19 @@ public partial class GLMapControl : GLControl, INativeMapControl
 
 	private void SendMouseEvent()
 	{
+		if (TmK == null)
+		{
+			return;
+		}
 		TmK.VPTE(eRenderLoopFlags.MouseEvent, FmG);
 	}
 
 	private void SendKeyEvent()
 	{
+		if (TmK == null)
+		{
+			return;
+		}
 		TmK.VPTE(eRenderLoopFlags.KeyEvent, FmG);
 	}
 
