@@ -164,11 +164,15 @@ namespace SOLNOZO
 
         private void _MouseEventsHandleViewer()
         {
+            if (_map == null)
+                return;
             _map.DoRenderCycle(eRenderLoopFlags.MouseEvent, _controllInputStatus);
         }
 
         private void _KeyEventsHandleViewer()
         {
+            if (_map == null)
+                return;
             _map.DoRenderCycle(eRenderLoopFlags.KeyEvent, _controllInputStatus);
         }
 
