@@ -189,6 +189,8 @@ namespace mp
 		/// </summary>
 		private void SendMouse()
 		{
+			if (map == null)
+				return;
 			map.EcdX(eRenderLoopFlags.MouseEvent, mouse);
 		}
 
@@ -197,6 +199,8 @@ namespace mp
 		/// </summary>
 		private void SendKey()
 		{
+			if (map == null)
+				return;
 			map.EcdX(eRenderLoopFlags.KeyEvent, mouse);
 		}
 		#endregion
