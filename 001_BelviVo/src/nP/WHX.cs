@@ -16,6 +16,10 @@ namespace nP {
 			// object to capture; its constructor also runs EnsureRuntime before any native call.
 			NativeImageHolder holder = new NativeImageHolder();
 			holder.Image = gHZ.eai((string)fileName, mode);
+			if (holder.Image == null)
+			{
+				return null;
+			}
 			// The returned wrapper takes ownership of the native image: the header is copied by
 			// dereference, and holder.Release is passed so the native memory is freed when the
 			// wrapper releases it, not when this method returns.
