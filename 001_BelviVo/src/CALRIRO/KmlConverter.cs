@@ -158,7 +158,7 @@ namespace CALRIRO
 			{
 				var bitmap = StyleFactory.GetBitmap(mark, 0);
 				var bytes = bitmap.ToByteArray(Eto.Drawing.ImageFormat.Png);
-				var name = mark.GetStyleToString().Substring(0, 30) + ".png";
+				var name = new string(mark.GetStyleToString().Take(30).ToArray()) + ".png";
 				files[name] = bytes;
 				icon = new Uri(name, UriKind.Relative);
 			}
