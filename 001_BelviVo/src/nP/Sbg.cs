@@ -140,7 +140,7 @@ namespace nP
             if (kmz)
             {
                 var kmzicon = BelviVo.UI.EtoHelper.olj(BelviVo.QvxApp.StyleFactory.GetBitmap(style, 0f, ""), Eto.Drawing.ImageFormat.Png);
-                var key     = style.GetStyleToString().Substring(0, 30) + ".png";
+                var key     = new string(style.GetStyleToString().Take(30).ToArray()) + ".png";
                 kmzfiles[key] = kmzicon;
                 href          = new Uri(key, UriKind.Relative);
             }
