@@ -195,7 +195,7 @@ namespace SOLNOZO
 			if (saveaskmz)
 			{
 				byte[] pngdata = EtoHelper.B40(BelviVo.QvxApp.StyleFactory.GetBitmap(a, 0f), Eto.Drawing.ImageFormat.Png);
-				string imagefile = a.GetStyleToString().Substring(0, 30) + ".png";
+				string imagefile = new string(a.GetStyleToString().Take(30).ToArray()) + ".png";
 				files[imagefile] = pngdata;
 				hrefUri = new Uri(imagefile, UriKind.Relative);
 			}
