@@ -160,9 +160,8 @@ namespace id {
                 var image = BelviVo.UI.EtoHelper.ToBytes(BelviVo.QvxApp.StyleFactory.GetBitmap(ms, 0), Eto.Drawing.ImageFormat.Png);
                 // Icon entry names in the KMZ are the first 30 characters of the style string plus
                 // ".png". Marks with the same style therefore share one image entry, and the last
-                // one written replaces the earlier ones. Substring throws when the style string is
-                // shorter than 30 characters.
-                var imagename = (ms.GetStyleToString().Substring(0, 30) + ".png");
+                // one written replaces the earlier ones. A shorter style string is used whole.
+                var imagename = (new string(ms.GetStyleToString().Take(30).ToArray()) + ".png");
                 imageList[imagename] = image;
                 uri = new Uri(imagename, UriKind.Relative);
             }
