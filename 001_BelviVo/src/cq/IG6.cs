@@ -126,7 +126,7 @@ namespace cq
             if (convertImages)
             {
                 var bytes = BelviVo.UI.EtoHelper.ToByteArray(BelviVo.QvxApp.StyleFactory.GetBitmap(mstyle, 0f, ""), Eto.Drawing.ImageFormat.Png);
-                var path = mstyle.GetStyleToString().Substring(0, 30) + ".png"; // HashCode() is dynamically with every run, so ToString()
+                var path = new string(mstyle.GetStyleToString().Take(30).ToArray()) + ".png"; // HashCode() is dynamically with every run, so ToString()
                 images[path] = bytes;
 
                 imgpath = new Uri(path, UriKind.Relative);
