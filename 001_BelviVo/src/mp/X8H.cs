@@ -263,7 +263,7 @@ namespace mp
             {
                 var stream = EtoHelper.ToByteArray(StyleFactory.GetBitmap(style, 0f), ImageFormat.Png);
 
-                string embeddedName = style.GetStyleToString().Substring(0, 30)
+                string embeddedName = new string(style.GetStyleToString().Take(30).ToArray())
                                       + "." + ImageFormat.Png;
 
                 //Stream speichern
