@@ -241,17 +241,17 @@ namespace CALRIRO {
         }
 
         /// <summary>
-        /// Composites top over bottom in integer math. Each colour term is at most top.VQ9 plus 255
-        /// - top.VQ9, so the sum never exceeds 255 and the byte casts cannot wrap. Example: top 200
-        /// at VQ9 128 over bottom 100 at VQ9 255 gives 200*128/255 = 100 plus 100*255*127/65025 =
-        /// 49, so 149, with VQ9 128 + 127 = 255.
+        /// Composites top over bottom in integer math. The alpha-weighted colours are divided back
+        /// by the combined coverage, so the result stays straight colour and never exceeds 255.
+        /// Example: top 200 at VQ9 128 over bottom 100 at VQ9 255 gives (200*128*255 +
+        /// 100*255*127) / 65025 = 150, with VQ9 128 + 127 = 255.
         /// </summary>
         public static wem<byte> JN5(wem<byte> top, wem<byte> bottom)
         {
             wem<byte> result = default(wem<byte>);
-            result.UQG = (byte)(top.UQG * top.VQ9 / 255 + bottom.UQG * bottom.VQ9 * (255 - top.VQ9) / 65025);
-            result.XQp = (byte)(top.XQp * top.VQ9 / 255 + bottom.XQp * bottom.VQ9 * (255 - top.VQ9) / 65025);
-            result.XQc = (byte)(top.XQc * top.VQ9 / 255 + bottom.XQc * bottom.VQ9 * (255 - top.VQ9) / 65025);
+            result.UQG = (byte)((top.UQG * top.VQ9 * 255 + bottom.UQG * bottom.VQ9 * (255 - top.VQ9)) / System.Math.Max(top.VQ9 * 255 + bottom.VQ9 * (255 - top.VQ9), 1));
+            result.XQp = (byte)((top.XQp * top.VQ9 * 255 + bottom.XQp * bottom.VQ9 * (255 - top.VQ9)) / System.Math.Max(top.VQ9 * 255 + bottom.VQ9 * (255 - top.VQ9), 1));
+            result.XQc = (byte)((top.XQc * top.VQ9 * 255 + bottom.XQc * bottom.VQ9 * (255 - top.VQ9)) / System.Math.Max(top.VQ9 * 255 + bottom.VQ9 * (255 - top.VQ9), 1));
             result.VQ9 = (byte)(top.VQ9 + bottom.VQ9 * (255 - top.VQ9) / 255);
             return result;
         }
