@@ -258,17 +258,17 @@ namespace nP
         }
 
         /// <summary>
-        /// Composites a over b. Colour channels are weighted by their own alpha, so the result is
-        /// premultiplied. For example, a = 128 alpha red 255 over opaque b red 0 gives 255*128/255
-        /// + 0 = 128 red, alpha 128 + 255*127/255 = 255.
+        /// Composites a over b. Colour channels are weighted by their own alpha and divided back by
+        /// the combined coverage, so the result stays straight. For example, a = 128 alpha red 255
+        /// over opaque b red 0 gives 128 red, alpha 128 + 255*127/255 = 255.
         /// </summary>
         public static S7H<byte> AlphaBlend(S7H<byte> a, S7H<byte> b)
         {
             return new S7H<byte>
             {
-                xvc = (byte)(a.xvc * a.vvK / 255 + b.xvc * b.vvK * (255 - a.vvK) / 65025),
-                xv9 = (byte)(a.xv9 * a.vvK / 255 + b.xv9 * b.vvK * (255 - a.vvK) / 65025),
-                Qv4 = (byte)(a.Qv4 * a.vvK / 255 + b.Qv4 * b.vvK * (255 - a.vvK) / 65025),
+                xvc = (byte)((a.xvc * a.vvK * 255 + b.xvc * b.vvK * (255 - a.vvK)) / System.Math.Max(a.vvK * 255 + b.vvK * (255 - a.vvK), 1)),
+                xv9 = (byte)((a.xv9 * a.vvK * 255 + b.xv9 * b.vvK * (255 - a.vvK)) / System.Math.Max(a.vvK * 255 + b.vvK * (255 - a.vvK), 1)),
+                Qv4 = (byte)((a.Qv4 * a.vvK * 255 + b.Qv4 * b.vvK * (255 - a.vvK)) / System.Math.Max(a.vvK * 255 + b.vvK * (255 - a.vvK), 1)),
                 vvK = (byte)(a.vvK + b.vvK * (255 - a.vvK) / 255)
             };
         }
