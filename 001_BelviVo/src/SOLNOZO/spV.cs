@@ -234,16 +234,16 @@ namespace SOLNOZO
         /// Source-over blend with straight alpha, using integer math that truncates. The
         /// destination colour is weighted by its own alpha times the inverse source alpha. Example:
         /// a source of alpha 128 and value 200 over an opaque destination of value 100 gives
-        /// 200*128/255 + 100*255*127/65025 = 100 + 49 = 149, and alpha 128 + 255*127/255 = 255. The
-        /// intermediate products stay within int range.
+        /// (200*128*255 + 100*255*127) / 65025 = 150, and alpha 128 + 255*127/255 = 255; the sum is
+        /// divided by the combined coverage. The intermediate products stay within int range.
         /// </summary>
         public static Hvt<byte> QCm(Hvt<byte> source, Hvt<byte> pixelMy)
         {
             return new Hvt<byte>
             {
-                UmZ = (byte)(source.UmZ * source.QmD / 255 + pixelMy.UmZ * pixelMy.QmD * (255 - source.QmD) / (255 * 255)),
-                nmB = (byte)(source.nmB * source.QmD / 255 + pixelMy.nmB * pixelMy.QmD * (255 - source.QmD) / (255 * 255)),
-                fm9 = (byte)(source.fm9 * source.QmD / 255 + pixelMy.fm9 * pixelMy.QmD * (255 - source.QmD) / (255 * 255)),
+                UmZ = (byte)((source.UmZ * source.QmD * 255 + pixelMy.UmZ * pixelMy.QmD * (255 - source.QmD)) / System.Math.Max(source.QmD * 255 + pixelMy.QmD * (255 - source.QmD), 1)),
+                nmB = (byte)((source.nmB * source.QmD * 255 + pixelMy.nmB * pixelMy.QmD * (255 - source.QmD)) / System.Math.Max(source.QmD * 255 + pixelMy.QmD * (255 - source.QmD), 1)),
+                fm9 = (byte)((source.fm9 * source.QmD * 255 + pixelMy.fm9 * pixelMy.QmD * (255 - source.QmD)) / System.Math.Max(source.QmD * 255 + pixelMy.QmD * (255 - source.QmD), 1)),
                 QmD = (byte)(source.QmD + (pixelMy.QmD * (255 - source.QmD) / 255))
             };
         }
