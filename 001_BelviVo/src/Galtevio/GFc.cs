@@ -166,13 +166,13 @@ namespace Galtevio
 
 		/// <summary>
 		/// Composites a over b using integer math. For colour, a contributes by a's alpha, and b
-		/// contributes by b's alpha times (255 - a's alpha), which is why that term divides by 255
-		/// * 255 = 65025. For example, a.MnN = 128 and b.MnN = 255 give MnN = 128 + 255 * 127 / 255
-		/// = 255.
+		/// contributes by b's alpha times (255 - a's alpha), and the sum is divided by that
+		/// combined coverage. For example, a.MnN = 128 and b.MnN = 255 give MnN = 128 + 255 * 127
+		/// / 255 = 255.
 		/// </summary>
 		public static L40<byte> kOp(L40<byte> a, L40<byte> b)
 		{
-			return new L40<byte>() { KQz = (byte)(a.KQz * a.MnN / 255 + b.KQz * b.MnN * (255 - a.MnN) / 65025), XQZ = (byte)(a.XQZ * a.MnN / 255 + b.XQZ * b.MnN * (255 - a.MnN) / 65025), dQx = (byte)(a.dQx * a.MnN / 255 + b.dQx * b.MnN * (255 - a.MnN) / 65025), MnN = (byte)(a.MnN + b.MnN * (255 - a.MnN) / 255) };
+			return new L40<byte>() { KQz = (byte)((a.KQz * a.MnN * 255 + b.KQz * b.MnN * (255 - a.MnN)) / System.Math.Max(a.MnN * 255 + b.MnN * (255 - a.MnN), 1)), XQZ = (byte)((a.XQZ * a.MnN * 255 + b.XQZ * b.MnN * (255 - a.MnN)) / System.Math.Max(a.MnN * 255 + b.MnN * (255 - a.MnN), 1)), dQx = (byte)((a.dQx * a.MnN * 255 + b.dQx * b.MnN * (255 - a.MnN)) / System.Math.Max(a.MnN * 255 + b.MnN * (255 - a.MnN), 1)), MnN = (byte)(a.MnN + b.MnN * (255 - a.MnN) / 255) };
 		}
 
 		public void eOj(GFc a)
