@@ -218,15 +218,15 @@ namespace cq
         }
 
         /// <summary>
-        /// Draws a over b. The colour of b is weighted by both alphas, so 65025 = 255 * 255. With
-        /// a.Wri = 128, a.qrR = 200 and an opaque b with qrR = 100, qrR = 100 + 49 = 149 and Wri =
-        /// 128 + 127 = 255.
+        /// Draws a over b. The colour of b is weighted by both alphas and the sum is divided by the
+        /// combined coverage. With a.Wri = 128, a.qrR = 200 and an opaque b with qrR = 100, qrR =
+        /// 150 and Wri = 128 + 127 = 255.
         /// </summary>
         public static gUO<byte> Blend(gUO<byte> a, gUO<byte> b) => new gUO<byte>
         {
-	        qrR = (byte) (a.qrR * a.Wri / 255 + b.qrR * b.Wri * (255 - a.Wri) / 65025),
-	        Arl = (byte) (a.Arl * a.Wri / 255 + b.Arl * b.Wri * (255 - a.Wri) / 65025),
-	        qrN = (byte) (a.qrN * a.Wri / 255 + b.qrN * b.Wri * (255 - a.Wri) / 65025),
+	        qrR = (byte) ((a.qrR * a.Wri * 255 + b.qrR * b.Wri * (255 - a.Wri)) / System.Math.Max(a.Wri * 255 + b.Wri * (255 - a.Wri), 1)),
+	        Arl = (byte) ((a.Arl * a.Wri * 255 + b.Arl * b.Wri * (255 - a.Wri)) / System.Math.Max(a.Wri * 255 + b.Wri * (255 - a.Wri), 1)),
+	        qrN = (byte) ((a.qrN * a.Wri * 255 + b.qrN * b.Wri * (255 - a.Wri)) / System.Math.Max(a.Wri * 255 + b.Wri * (255 - a.Wri), 1)),
 	        Wri = (byte) (a.Wri + b.Wri * (255 - a.Wri) / 255)
         };
 
