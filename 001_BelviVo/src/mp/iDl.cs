@@ -221,9 +221,9 @@ public partial class iDl
     {
         return new FFS<byte>
         {
-            Dur = (byte)(a.Dur * a.Iui / 255 + b.Dur * b.Iui * (255 - a.Iui) / 65025),
-            cus = (byte)(a.cus * a.Iui / 255 + b.cus * b.Iui * (255 - a.Iui) / 65025),
-            cuA = (byte)(a.cuA * a.Iui / 255 + b.cuA * b.Iui * (255 - a.Iui) / 65025),
+            Dur = (byte)((a.Dur * a.Iui * 255 + b.Dur * b.Iui * (255 - a.Iui)) / System.Math.Max(a.Iui * 255 + b.Iui * (255 - a.Iui), 1)),
+            cus = (byte)((a.cus * a.Iui * 255 + b.cus * b.Iui * (255 - a.Iui)) / System.Math.Max(a.Iui * 255 + b.Iui * (255 - a.Iui), 1)),
+            cuA = (byte)((a.cuA * a.Iui * 255 + b.cuA * b.Iui * (255 - a.Iui)) / System.Math.Max(a.Iui * 255 + b.Iui * (255 - a.Iui), 1)),
             Iui = (byte)(a.Iui + b.Iui * (255 - a.Iui) / 255)
         };
     }
