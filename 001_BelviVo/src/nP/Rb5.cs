@@ -216,6 +216,7 @@ public class Rb5 : LanraVia.Navi.INavi, IDisposable
         }
         catch (Exception ex)
         {
+            ((NaviStatus)status).ResultOk = false;
             ((NaviStatus)status).Error = ex;
             {
                 // The status action is copied to a local so a concurrent change to the property
