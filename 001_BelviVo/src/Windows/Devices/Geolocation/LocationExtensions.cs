@@ -35,7 +35,7 @@ namespace Windows.Devices.Geolocation
                  a.Point.Position.Altitude,
                  0.0,
                  0.0,
-                 a.Timestamp.DateTime.ToUniversalTime(),
+                 a.Timestamp.UtcDateTime,
                  a.Accuracy,
                  0,
                  0);
