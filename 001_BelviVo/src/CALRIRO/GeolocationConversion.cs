@@ -19,7 +19,7 @@ namespace CALRIRO
 		{
 			// The timestamp is stored as UTC. Course and speed start at 0 and are set only when
 			// the reading supplies them.
-			var c = new Coordinate(GetPosition(GetPoint(a)).Latitude, GetPosition(GetPoint(a)).Longitude, GetPosition(GetPoint(a)).Altitude, 0, 0, ((Geocoordinate)a).Timestamp.DateTime.ToUniversalTime(), GetAccuracy(a), 0, 0);
+			var c = new Coordinate(GetPosition(GetPoint(a)).Latitude, GetPosition(GetPoint(a)).Longitude, GetPosition(GetPoint(a)).Altitude, 0, 0, ((Geocoordinate)a).Timestamp.UtcDateTime, GetAccuracy(a), 0, 0);
 
 			// Heading is nullable and can hold NaN; either case leaves the course at 0.
 			if (((Geocoordinate)a).Heading.HasValue && !double.IsNaN(((Geocoordinate)a).Heading.Value))
