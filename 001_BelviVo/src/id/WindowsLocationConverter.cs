@@ -32,7 +32,7 @@ namespace id
 			// The timestamp is normalised to UTC and the accuracy value is passed through
 			// unchanged.
 			var b = new Coordinate(position.Latitude, position.Longitude, position.Altitude, 0d, 0d,
-					c.Timestamp.DateTime.ToUniversalTime(), c.Accuracy, 0d, 0d);
+					c.Timestamp.UtcDateTime, c.Accuracy, 0d, 0d);
 
 			double? heading = c.Heading;
 			// Course keeps its default of 0 when the platform reports no heading or reports NaN.
