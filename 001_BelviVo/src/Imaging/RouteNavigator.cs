@@ -263,7 +263,7 @@ namespace Imaging
 
 					if (mapRoute != null) {
 						double lenall = 0;
-						int secall = 0;
+						double secall = 0;
 						RouteWaypoint rwp = null;
 						// The station polyline maps each stopover maneuver back to the nearest
 						// station's index. Stopovers then reuse the caller's station objects
@@ -271,6 +271,7 @@ namespace Imaging
 						Segment segroute = new Segment(stations);
 						double dremain = 0;
 						foreach (var leg in mapRoute.Legs) {
+							var avgSpeed = leg.LengthInMeters / leg.EstimatedDuration.TotalSeconds;
 							foreach (var m in leg.Maneuvers) {
 								var mt = ManType(m.Kind, m.InstructionText);
 								// Only the first Origin maneuver becomes an entry, and it reuses
@@ -281,6 +282,7 @@ namespace Imaging
 									}
 									else {
 										lenall += m.LengthInMeters;
+										secall += avgSpeed > 0 ? m.LengthInMeters / avgSpeed : 0;
 										// Each leg after the first starts with its own Origin
 										// maneuver at the previous stopover. Its length still goes
 										// into the running total so later distances stay
@@ -313,6 +315,7 @@ namespace Imaging
 								rwp.ManeuverType = mt;
 								directions.Add(rwp);
 								lenall += m.LengthInMeters;
+								secall += avgSpeed > 0 ? m.LengthInMeters / avgSpeed : 0;
 							}
 						}
 					}
