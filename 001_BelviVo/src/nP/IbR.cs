@@ -277,7 +277,7 @@ namespace nP
                     if (mapRoute != null)
                     {
                         double tm = 0;
-                        int secs = 0;
+                        double secs = 0;
                         RouteWaypoint rwp = null;
                         // Waypoint maneuvers are matched back to the nearest requested station by
                         // position, so the shown station (with its name and flags) is reused
@@ -285,6 +285,7 @@ namespace nP
                         Segment stationTrack = new Segment(stations);
                         foreach (var leg in mapRoute.Legs)
                         {
+                            var avgSpeed = leg.LengthInMeters / leg.EstimatedDuration.TotalSeconds;
                             foreach (var mnv in leg.Maneuvers)
                             {
                                 var ttype = ManeuverOf(mnv.Kind, mnv.InstructionText);
@@ -299,6 +300,7 @@ namespace nP
                                     else
                                     {
                                         tm += mnv.LengthInMeters;
+                                        secs += avgSpeed > 0 ? mnv.LengthInMeters / avgSpeed : 0;
                                         continue;
                                     }
                                 }
@@ -317,13 +319,12 @@ namespace nP
                                 // maneuver's own length is added afterwards. For example,
                                 // maneuvers of 120 m and 300 m get totals of 0 and 120.
                                 rwp.TotalMeters = tm;
-                                // secs is never increased, so every direction gets TotalSeconds of
-                                // 0.
                                 rwp.TotalSeconds = secs;
                                 rwp.Info = (ttype == eManeuver.StartNavi ? GqN.tDvw(165738) : "") + mnv.InstructionText;
                                 rwp.ManeuverType = ttype;
                                 directions.Add(rwp);
                                 tm += mnv.LengthInMeters;
+                                secs += avgSpeed > 0 ? mnv.LengthInMeters / avgSpeed : 0;
                             }
                         }
                     }
