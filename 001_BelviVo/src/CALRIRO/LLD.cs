@@ -282,7 +282,7 @@ namespace CALRIRO
             {
                 if (MergedDirections == null)
                 {
-                    int i;
+                    double i;
                     double totalMeters;
                     // directions
                     MergedDirections = new List<RouteWaypoint>();
@@ -297,6 +297,7 @@ namespace CALRIRO
 
                         foreach (var leg in Route.Legs)
                         {
+                            var avgSpeed = leg.LengthInMeters / leg.EstimatedDuration.TotalSeconds;
                             foreach (var man in leg.Maneuvers)
                             {
                                 eManeuver m = ToManeuver(man.Kind, man.InstructionText);
@@ -309,6 +310,7 @@ namespace CALRIRO
                                     if (MergedDirections.Count != 0)
                                     {
                                         totalMeters += man.LengthInMeters;
+                                        i += avgSpeed > 0 ? man.LengthInMeters / avgSpeed : 0;
                                         continue;
                                     }
                                     // section Start only a link in Maneuvers list
@@ -345,6 +347,7 @@ namespace CALRIRO
 
                                 MergedDirections.Add(sta);
                                 totalMeters += man.LengthInMeters;
+                                i += avgSpeed > 0 ? man.LengthInMeters / avgSpeed : 0;
                             }
                         }
                     }
