@@ -44,6 +44,21 @@ namespace BelviVo.Tests
         }
 
         [Fact]
+        public void OnePixelWideImageIsResizedBilinear()
+        {
+            var colour = new RgbaColor<byte>(10, 20, 30, 255);
+            PixelImage resized = new PixelImage(1, 3, colour).ResizeImage(4, 2);
+            Assert.True(resized.GetPixels()[1, 3].IsEqualTo(colour));
+        }
+
+        [Fact]
+        public void SemiTransparentPixelOverTransparentKeepsItsColour()
+        {
+            RgbaColor<byte> blended = PixelImage.AlphaBlend(new RgbaColor<byte>(200, 100, 50, 128), RgbaColor<byte>.Transparent);
+            Assert.Equal(new byte[] { 200, 100, 50, 128 }, new[] { blended.Red, blended.Green, blended.Blue, blended.Alpha });
+        }
+
+        [Fact]
         public void ConversionRulesHoldForSameTypesRegionsAndMixedChannels()
         {
             var gray = new GrayPixel<byte>[3, 5];
