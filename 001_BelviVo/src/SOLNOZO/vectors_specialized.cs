@@ -75,7 +75,7 @@ namespace SOLNOZO
             double minorEigenvalue = (sum - root) / 2.0;
             // Angle of the major eigenvector, in radians, measured from the X axis. With
             // covariance 0 and varianceX above varianceY it is 0, so the ellipse lies along X.
-            double angle = System.Math.Atan2(2.0 * covariance, difference + root);
+            double angle = (covariance == 0.0 && difference < 0.0) ? System.Math.PI / 2.0 : System.Math.Atan2(2.0 * covariance, difference + root);
             bMh value = default(bMh);
             // Each axis is 4 times the square root of its eigenvalue, so each half-axis is two
             // standard deviations. For eigenvalues 4 and 1 the size is 8 by 4.
