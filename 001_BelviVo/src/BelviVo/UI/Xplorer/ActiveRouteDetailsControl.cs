@@ -38,8 +38,8 @@ namespace BelviVo.UI.Xplorer
         //*************************************************************************
         public async override Task<bool> CheckDirtySavedCancel()
         {
-            // A clean selection returns true without prompting.
-            if(_selection.Dirty)
+            // A clean selection, or none yet (the first ShowDetails), returns true without prompting.
+            if(_selection?.Dirty == true)
             {
                 if (Helper.ConfirmAction(AppResources.NaviCancelRecalc, null, MessageBoxDefaultButton.OK))
                 {
