@@ -9,6 +9,10 @@ using SQLite;
 using Xunit;
 using static LanraVia.Db.EnumsConsts;
 
+// MultiSearch keeps one static cancellation source, so a search that one test starts cancels the
+// search of another test running beside it: the tests of this project run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace LanraVia.Tests
 {
     public class DatabaseSearchTests : IDisposable
