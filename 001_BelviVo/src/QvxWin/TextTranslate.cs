@@ -86,22 +86,10 @@ namespace QvxWin
             .Replace(swap3.Item2, swap3.Item1)
             .Replace(swap4.Item2, swap4.Item1)
             .Replace(hHR.fIHj(36002) + (string)sourceLang + hHR.fIHj(26808), hHR.fIHj(36002) + (string)destLang + hHR.fIHj(26808));
-        private static string EscapeLong(string s)
-        {
-            var sb = new System.Text.StringBuilder();
-            for (int i = 0; i < s.Length;)
-            {
-                int n = Math.Min(32000, s.Length - i);
-                if (n < s.Length - i && char.IsHighSurrogate(s[i + n - 1])) n--;
-                sb.Append(Uri.EscapeDataString(s.Substring(i, n)));
-                i += n;
-            }
-            return sb.ToString();
-        }
         async Task<string> TranslateAsync(string text, string sourcelang, string destlang)
         {
             string url = hHR.fIHj(229744);
-            string beta = string.Format(hHR.fIHj(229816), EscapeLong(hHR.fIHj(230028)), EscapeLong(text), EscapeLong(sourcelang), EscapeLong(destlang));
+            string beta = string.Format(hHR.fIHj(229816), Uri.EscapeDataString(hHR.fIHj(230028)), Uri.EscapeDataString(text), Uri.EscapeDataString(sourcelang), Uri.EscapeDataString(destlang));
             var result = await HelperWeb.DownloadAsyncPost(url, beta, hHR.fIHj(225720));
             // Gives back null on an HTTP failure and on an empty Translations array, and Run skips
             // that file.

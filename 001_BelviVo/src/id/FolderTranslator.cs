@@ -114,24 +114,11 @@ namespace id
 				.Replace(Kc9.XpSl(35498), Kc9.XpSl(35506))
 				.Replace(Kc9.XpSl(35520), Kc9.XpSl(35528));
 
-		private static string EscapeLong(string s)
-		{
-			var sb = new System.Text.StringBuilder();
-			for (int i = 0; i < s.Length;)
-			{
-				int n = Math.Min(32000, s.Length - i);
-				if (n < s.Length - i && char.IsHighSurrogate(s[i + n - 1])) n--;
-				sb.Append(Uri.EscapeDataString(s.Substring(i, n)));
-				i += n;
-			}
-			return sb.ToString();
-		}
-
 		private async Task<string> TranslateAsync(string text, string sourcelang, string destlang)
 		{
 			string url = Kc9.XpSl(220782);
 			// Each field is escaped on its own, so reserved characters in the text stay inside it.
-			string postData = string.Format(Kc9.XpSl(220854), new object[] { EscapeLong(Kc9.XpSl(221066)), EscapeLong(text), EscapeLong(sourcelang), EscapeLong(destlang) });
+			string postData = string.Format(Kc9.XpSl(220854), new object[] { Uri.EscapeDataString(Kc9.XpSl(221066)), Uri.EscapeDataString(text), Uri.EscapeDataString(sourcelang), Uri.EscapeDataString(destlang) });
 			HelperWeb.DownloadResult result = await HelperWeb.DownloadAsyncPost(url, postData, Kc9.XpSl(216806));
 			if (!result.IsOk)
 				return null;
