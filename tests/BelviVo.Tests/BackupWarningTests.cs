@@ -1,6 +1,11 @@
 using System;
 using Xunit;
 
+// QvxApp.Settings is one static that several test classes set when they find it empty, so a class
+// running beside this one could swap the settings between its set-up and the rule's read: the
+// tests of this project run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace BelviVo.Tests
 {
     public class BackupWarningTests
