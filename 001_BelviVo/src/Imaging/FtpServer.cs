@@ -135,13 +135,13 @@ namespace Imaging
             asyncState.BeginAcceptTcpClient(new AsyncCallback(AcceptCallback), asyncState);
             TcpClient item = asyncState.EndAcceptTcpClient(result);
             FtpServer2 client = new FtpServer2((string)rootFolder);
-            // Disposed is subscribed before ReceiveData starts, so a session that ends at once is
-            // still removed from the list.
+            // The handlers are subscribed before ReceiveData starts the session, so a session that
+            // ends, or takes an upload, at once is still seen.
             client.Disposed += new EventHandler<EventArgs>(ClientDisposed);
-            client.ReceiveData(item);
             client.OnFileAdded += new FileAddedDelegate(ClientFileAdded);
             client.OnFileDeleted += new FileDeletedDelegate(ClientFileDeleted);
             client.OnMessage += new MessageDelegate(ClientMessage);
+            client.ReceiveData(item);
             bool flag = false;
             // The lock is static and so shared by every server instance; the callbacks run on
             // thread-pool threads and can touch the client list at the same time.

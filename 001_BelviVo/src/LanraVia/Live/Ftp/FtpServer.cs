@@ -124,13 +124,13 @@ namespace LanraVia.Live.Ftp
 
 
             var fc = new Imaging.FtpServer2(_root);
-            // Subscribed before the connection is handed over so a client that is disposed at once
-            // is still removed from the list.
+            // Subscribed before the connection is handed over: the session answers at once, so a client
+            // that is disposed, or uploads, before the handlers are in would be missed.
             fc.Disposed += fc_disposed;
-            fc.ReceiveData(client);
             fc.OnFileAdded += Client_OnFileAdded;
             fc.OnFileDeleted += Client_OnFileDeleted;
             fc.OnMessage += Client_OnMessage;
+            fc.ReceiveData(client);
 
             lock (LOCK_OBJECT)
             {
