@@ -26,6 +26,37 @@ namespace BelviVo.Tests
                 => targetMethod.ReturnType.IsValueType && targetMethod.ReturnType != typeof(void) ? Activator.CreateInstance(targetMethod.ReturnType) : null;
         }
 
+        /// <summary>A map layer at a draw order that holds every mark.</summary>
+        public class StackedLayer : NoLayer
+        {
+            public int Order;
+            public IMarkEx Mark = new WaypointEx(new Waypoint());
+
+            protected override object Invoke(MethodInfo targetMethod, object[] args)
+                => targetMethod.Name == "get_DrawOrder" ? Order
+                 : targetMethod.Name == "get_MarkEx" ? Mark
+                 : targetMethod.Name == "Contains" ? true
+                 : base.Invoke(targetMethod, args);
+        }
+
+        [Fact]
+        public void AWaypointIsFoundInTheTopLayerAfterSorting()
+        {
+            var layers = new SylaNor.Maps.World.Layers();
+            var lower = DispatchProxy.Create<IMapLayer, StackedLayer>();
+            var upper = DispatchProxy.Create<IMapLayer, StackedLayer>();
+            ((StackedLayer)(object)lower).Order = 1;
+            ((StackedLayer)(object)upper).Order = 2;
+            layers.AddLayer(lower);
+            layers.AddLayer(upper);
+            var waypoint = new WaypointEx(new Waypoint());
+            Assert.Same(lower, layers.GetLayerForMark(waypoint));
+
+            // sorting puts the higher draw order first, and the lookup follows the new order
+            layers.SortByDrawOrder();
+            Assert.Same(upper, layers.GetLayerForMark(waypoint));
+        }
+
         [Fact]
         public void TheGlobePlacesPointsAndFitsTheCameraToAnArea()
         {

@@ -105,6 +105,9 @@ namespace SylaNor.Maps.World {
         public void SortByDrawOrder() {
             // Comparing b to a sorts in descending DrawOrder.
             base.Sort((a,b)=> b.DrawOrder.CompareTo(a.DrawOrder) );
+            _InvalidateCache();
+            if (Dems != null)
+                _CalcBasemap();
         }
 
         /// <summary>
