@@ -45,6 +45,7 @@ namespace SylaNor.Maps.World
 		private Dictionary<long, bool> _poiIndex;
 		private ConversionContext _vpRect;
 		private CancellationTokenSource _updateCancelTokenSource;
+		private Task _renderWorkTask;
 
 		/// <summary>
 		/// The marks renderer of a layer; the name tells it apart from the other layers'.
@@ -83,7 +84,8 @@ namespace SylaNor.Maps.World
 
             var canceltoken = _updateCancelTokenSource.Token;
 
-			Task.Run(() => RunRenderWork(canceltoken), canceltoken);
+			// Passes run one after another, so a new pass starts only once the previous one has returned.
+			_renderWorkTask = (_renderWorkTask ?? Task.FromResult(0)).ContinueWith(t => RunRenderWork(canceltoken), TaskScheduler.Default);
 		}
 
 		/// <summary>
@@ -800,7 +802,7 @@ namespace SylaNor.Maps.World
 
 				if (DbHelper.IsInternalCursor((IMark)mm.Markex.Mark))
 				{
-					return;
+					continue;
 				}
 
 				var mark = (IMark)mm.Markex.Mark;
@@ -855,7 +857,7 @@ namespace SylaNor.Maps.World
 						mm.Visible = !markEx.Hidden;
 						// Reset drops cached textures and position, so the changed mark is rebuilt
 						// with its new style and coordinate.
-						mm.Reset();
+						ResetMark(mm);
 						break;
 					}
 				}
@@ -1059,10 +1061,19 @@ namespace SylaNor.Maps.World
 		{
 			foreach (Mapmark mapmark in _mapmarks)
 			{
-				mapmark.Reset();
+				ResetMark(mapmark);
 			}
 
 			_needVisibleCheck = true;
+		}
+
+		private void ResetMark(Mapmark mm)
+		{
+			foreach (Texture texture in mm.Textures)
+			{
+				_mapControl.RegisterDisposable(texture);
+			}
+			mm.Reset();
 		}
         #endregion
 
