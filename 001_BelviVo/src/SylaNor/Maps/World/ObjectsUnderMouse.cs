@@ -97,10 +97,16 @@ namespace SylaNor.Maps.World
             LocationArea LocationArea = new LocationArea(_coo, _mapControlQvx1.ResolutionMeterPerPixel * _radiusPixel);
             _found = new List<IMarkEx>();
 
-            foreach (var l in _mapControlQvx1.Layer)
+            try
             {
-                if (l.Visible)
-                    await l.LoadMarksAsync(LocationArea, _found);
+                foreach (var l in _mapControlQvx1.Layer)
+                {
+                    if (l.Visible)
+                        await l.LoadMarksAsync(LocationArea, _found);
+                }
+            }
+            catch (Exception)
+            {
             }
 
             OnFoundObjects?.Invoke(_found);
@@ -115,7 +121,7 @@ namespace SylaNor.Maps.World
         {
             // Only layers whose MarkEx is a MapEx are searched.
             foreach (var l in _mapControlQvx1.Layer.Where(m => m.MarkEx as LanraVia.Db.MapEx != null).ToList())
-                l.LoadMarksAsync(coo, lst);
+                Task.Run(() => l.LoadMarksAsync(coo, lst)).GetAwaiter().GetResult();
 
             // Add the basemap unless it is already listed or is a QmvReaderMultiSkia.
             if (!lst.Contains(_mapControlQvx1.Layer.Basemap.MarkEx) && !(_mapControlQvx1.Layer.Basemap is QmvReaderMultiSkia))
