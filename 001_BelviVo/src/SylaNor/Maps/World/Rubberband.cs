@@ -74,7 +74,7 @@ namespace SylaNor.Maps.World
         public void RedrawUndo()
         {
             if (_undoC0 == null) { Hide(); return; }
-            Configure(_color, _undoC0, _undoC0, _drawMode);
+            Configure(_color, _undoC0, _undoC1, _drawMode);
         }
 
 
