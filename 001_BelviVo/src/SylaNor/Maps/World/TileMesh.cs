@@ -121,7 +121,7 @@ namespace SylaNor.Maps.World
       // Halve the DEM-based step count until it fits the requested one. The mesh then stays no
       // finer than the DEM. Example: 1000 DEM columns across the tile and stepscount 64 give 1000,
       // 500, 250, 125, 62, so 62 steps.
-      int stepscount2 = (int)(area.Width / dem.ColumnWidth);
+      int stepscount2 = Math.Max(1, (int)(area.Width / dem.ColumnWidth));
       while (stepscount2 > stepscount)
         stepscount2 /= 2;
       stepscount = stepscount2;
