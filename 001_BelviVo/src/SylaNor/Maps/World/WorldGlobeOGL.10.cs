@@ -87,9 +87,8 @@ namespace SylaNor.Maps.World
 									locationArea = firstMap?.Boundingbox;
 									break;
 								}
-								// The chosen area is always widened to include the main layer's
-								// bounding box; an invalid or null area falls back to that box
-								// alone.
+								// The chosen area is cut to the main layer's bounding box (Union keeps
+								// the overlap); an invalid or null area falls back to that box alone.
 								if (LocationArea.IsValid(locationArea))
 								{
 									parameter.AreaWgs = locationArea.Union(globe._mainLayer.Boundingbox);
