@@ -61,9 +61,8 @@ namespace SylaNor.Maps.World
             set
             {
                 var dif = value - _camViewDirection;
-                // A repeat of the previous difference is skipped so the same rotation is not
-                // applied twice.
-                if (_prevAngle == dif)
+                // A zero difference is skipped as there is no rotation to apply.
+                if (dif == 0)
                     return;
 
                 _prevAngle = dif;
