@@ -119,7 +119,7 @@ namespace SylaNor.Maps.World
                         {
                             _rotcenter = WorldCenterScreen;
                             if (_rotcenter != Vector3.Zero)
-                                mymc.dragdirection = mymc.AbsDx > mymc.AbsDy
+                                _mouse.dragdirection = mymc.dragdirection = mymc.AbsDx > mymc.AbsDy
                                     ? eMouseStatus.DragHorizontal
                                     : eMouseStatus.DragVertical;
                         }
