@@ -148,6 +148,7 @@ namespace SylaNor.Maps
       {
         Vector3 vxyz = _mapControlLanravia1.ScreenToWorld(selection.DropPointInMap.x, selection.DropPointInMap.y);
         ((IWorldShape)_mapControlLanravia1.WorldShape).ToGeoCoordinate(vxyz);
+        _mapControlLanravia1.ReportProgress("", eReportStatus.HideBusy, 0);
         return false;
       }
       #endregion
