@@ -58,6 +58,14 @@ namespace BelviVo.Tests
         }
 
         [Fact]
+        public void TheCrosshairFollowsTheMouseBeforeItsFirstFrame()
+        {
+            var crosshair = new SylaNor.World.Crosshair(DispatchProxy.Create<SylaNor.Maps.IMapControlQvx1, NoLayer>(), true);
+            crosshair.OnSourceChanged(new System.Collections.Generic.List<int> { 400, 300, 800, 600 }, WhatsChanging.Position);
+            Assert.False(crosshair.Hidden);
+        }
+
+        [Fact]
         public void TheGlobePlacesPointsAndFitsTheCameraToAnArea()
         {
             var globe = new Globe3D(DispatchProxy.Create<IMapLayer, NoLayer>());

@@ -28,6 +28,9 @@ namespace SylaNor.World
 		ShaderProgram _shader;
 		IMapControlQvx1 _mapControl;
 
+		object _pendingSender;
+		WhatsChanging _pendingChange;
+
 
 
 		public Crosshair(IMapControlQvx1 mapControl, bool visible)
@@ -74,6 +77,9 @@ namespace SylaNor.World
 
 			CreateMap();
 
+			if (_pendingSender != null)
+				OnSourceChanged(_pendingSender, _pendingChange);
+
 			_shader.SetUniforms(shader_params);
 
 			GL.LineWidth(1.0f);
@@ -90,8 +96,11 @@ namespace SylaNor.World
 
 		public void OnSourceChanged(object sender, WhatsChanging w)
 		{
-			if (Hidden)
+			_pendingSender = sender;
+			_pendingChange = w;
+			if (Hidden || _vertexBuffer == null)
 				return;
+			_pendingSender = null;
 
 			// sender must be a List<int> holding cx, cy, width, height in that order.
 			List<int> list=(List<int>)sender;
