@@ -102,7 +102,7 @@ namespace Wj
                         continue;
                 }
 
-                if (!f.EndsWithCaseInvariant(@"/lib/."))
+                if (!f.EndsWithCaseInvariant(@".eex"))
                     continue;
 
                 var repoItem = new SimpleRepository(f);
