@@ -69,7 +69,7 @@ internal abstract class BilinearResampler
 	static BilinearResampler()
 	{
 		resamplers = new Dictionary<Type, ResampleHandler>();
-		resamplers.Add(typeof(zpt), ResampleBytes);
+		resamplers.Add(typeof(byte), ResampleBytes);
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
