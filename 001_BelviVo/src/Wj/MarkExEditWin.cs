@@ -82,11 +82,12 @@ namespace Wj
 		}
 
 		/// <summary>
-		/// Orders by mark name; throws if obj is not a MapEx or either name is null.
+		/// Orders by mark name; throws if obj is not a MapEx or MarkExEditWin, or either name is null.
 		/// </summary>
 		public int CompareTo(object obj)
 		{
-			return Mark.Name.CompareTo((obj as MapEx).Mark.Name);
+			IMark other = obj is MarkExEditWin ? ((MarkExEditWin)obj).Mark : (obj as MapEx).Mark;
+			return Mark.Name.CompareTo(other.Name);
 		}
 
 		public void Save(bool force)
