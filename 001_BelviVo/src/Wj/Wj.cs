@@ -32,6 +32,8 @@ namespace Wj
 
         [DllImport("opencv_world320", EntryPoint = "cvCreateMat", CallingConvention = CallingConvention.Cdecl)]
         public static extern IntPtr CreateMat(int rows, int cols, nFw type);
+        [DllImport("opencv_world320", EntryPoint = "cvReleaseMat", CallingConvention = CallingConvention.Cdecl)]
+        public static extern void ReleaseMat(ref IntPtr mat);
 
         [DllImport("opencv_world320", EntryPoint = "cvGetPerspectiveTransform", CallingConvention = CallingConvention.Cdecl)]
         public static extern void GetPerspectiveTransform(uiV[] src, uiV[] dst, IntPtr mapMatrix);
@@ -91,6 +93,7 @@ namespace Wj
 
             // Warp the Image using Rotated matrix
             CvNative.WarpAffine(&src, &dest, map, fFv.Linear | fFv.FillOutliers, default(IFG));
+            CvNative.ReleaseMat(ref map);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -102,6 +105,7 @@ namespace Wj
             // InvalidCastException before any native call.
             CvNative.GetPerspectiveTransform((uiV[])srcCorners, (uiV[])dstCorners, map);
             CvNative.WarpPerspective(&src, &dest, map, fFv.Linear, default(IFG));
+            CvNative.ReleaseMat(ref map);
         }
 
         /// <summary>
