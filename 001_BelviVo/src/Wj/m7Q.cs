@@ -614,6 +614,12 @@ namespace Wj
             catch (Exception ex)
             {
                 BelviVo.Helper.rsS(HelperX.CreateExeptionMessage(ex, false, null), MessageBoxType.Information);
+                if (UserAccount == null)
+                {
+                    UserAccount = NO.OIL(S73.pVt().yb());
+                }
+                UserAuthentification = new Authentification { UserPassword64 = UserAccount.Auth64 };
+                ShopAuthentification = new Authentification { UserPassword64 = UserAccount.AuthEr64 };
             }
         }
 
