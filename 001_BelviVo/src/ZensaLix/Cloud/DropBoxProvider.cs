@@ -466,13 +466,13 @@ namespace ZensaLix.Cloud
                     var client = HttpClientWithToken
                         .GetWithToken(_account.Token);
 
-                    // The upload target is the bare file name under the root. For example,
-                    // C:\maps\trip.gpx becomes "/trip.gpx". With mode "add" and autorename true, a
+                    // The upload target is the bare file name under the gazetteer folder. For example,
+                    // C:\maps\trip.gpx becomes "/gazetteer/trip.gpx". With mode "add" and autorename true, a
                     // name clash stores the file under a new name instead of overwriting the
                     // existing one.
                     client.DefaultRequestHeaders.Add("Dropbox-API-Arg",
                         JsonConvert.SerializeObject(
-                        new upload_file_request() { path = String.Format("/{0}", Path.GetFileName(localpathfile)), mode = "add" }));
+                        new upload_file_request() { path = String.Format("/gazetteer/{0}", Path.GetFileName(localpathfile)), mode = "add" }));
 
                     using (var localstream = File.OpenRead(localpathfile))
                     {
