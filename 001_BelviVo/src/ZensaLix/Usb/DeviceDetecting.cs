@@ -68,9 +68,15 @@ namespace ZensaLix.Usb
         public async Task UpdateDeviceList()
         {
             _manager.NotifyBusy(true, null);
-            var devices = GetDevices();
-            await _manager.Find(devices);
-            _manager.NotifyBusy(false, null);
+            try
+            {
+                var devices = GetDevices();
+                await _manager.Find(devices);
+            }
+            finally
+            {
+                _manager.NotifyBusy(false, null);
+            }
         }
 
         /// <summary>
@@ -121,7 +127,14 @@ namespace ZensaLix.Usb
         private async void UpdateDevicesTimerProc(object state)
         {
             QvxApp.Diagnose.AddEvent("UpdateDeviceListTimercallback_ERROR", EventType.Error, "Updating device list", false);
-            await UpdateDeviceList();
+            try
+            {
+                await UpdateDeviceList();
+            }
+            catch (Exception ex)
+            {
+                QvxApp.Diagnose.AddEvent("UpdateDeviceListTimercallback_ERROR", EventType.Error, ex.Message, false);
+            }
 
             // _timer is cleared only after the refresh completes, so events arriving during the
             // refresh are also dropped.
