@@ -33,6 +33,8 @@ namespace ZensaLix.Usb
 
 		private List<IGpsDataProvider> _cache;
 
+		private volatile bool _reprobe;
+
 		public DeviceManager()
 		{
 			_cache = new List<IGpsDataProvider>();
@@ -73,7 +75,7 @@ namespace ZensaLix.Usb
 		{
 			// The next device list update probes every device again instead of reusing earlier
 			// results.
-			_cache.Clear();
+			_reprobe = true;
 		}
 
 
@@ -85,9 +87,9 @@ namespace ZensaLix.Usb
 
 		private async Task UpdateDevices()
 		{
-			// Clearing the cache forces every device to be probed again, and needevent makes sure
+			// Marking the cache stale forces every device to be probed again, and needevent makes sure
 			// listeners are notified afterwards.
-			_cache.Clear();
+			_reprobe = true;
 			needevent = true;
 
 			await _deviceWatcher.UpdateDeviceList();
@@ -96,6 +98,19 @@ namespace ZensaLix.Usb
 		internal async Task Find(List<IDevice> devices)
 		{
 			Providers = new List<IGpsDataProvider>();
+			var closed = new List<IGpsDataProvider>();
+			if (_reprobe)
+			{
+				_reprobe = false;
+				// Providers probed again are released first so the new probes can open the same devices.
+				foreach (var item in _cache.Where(d => d != LocationSimulator.Instance))
+				{
+					item.Dispose();
+					closed.Add(item);
+				}
+				_cache = _cache.Where(d => d == LocationSimulator.Instance).ToList();
+				needevent = true;
+			}
 
 			foreach (var item in devices)
 			{
@@ -125,7 +140,6 @@ namespace ZensaLix.Usb
 			if (QvxApp.AccountManager.HasValidSession())
 				Providers.Add(LocationSimulator.Instance);
 
-			var closed = new List<IGpsDataProvider>();
 			// Cached providers missing from the new list are disposed and handed to listeners as
 			// closed.
 			foreach (var item in _cache)
