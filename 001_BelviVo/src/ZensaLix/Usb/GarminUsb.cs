@@ -29,6 +29,8 @@ namespace ZensaLix.Usb
         private bool _gpsOnlineActive;
         private bool _paused;
         private double _lastCourse;
+        private int _pvtGeneration;
+        private Task _pvtTask;
 
 
         public GpsDeviceLimits Limits { get; set; }
@@ -114,6 +116,9 @@ namespace ZensaLix.Usb
                 }
                 catch (Exception)
                 {
+                    _paused = false;
+                    if (!_gpsOnlineActive)
+                        CloseGarmin();
                     throw;
                 }
             });
@@ -182,6 +187,9 @@ namespace ZensaLix.Usb
                 }
                 catch (Exception)
                 {
+                    _paused = false;
+                    if (!_gpsOnlineActive)
+                        CloseGarmin();
                     throw;
                 }
             });
@@ -196,8 +204,8 @@ namespace ZensaLix.Usb
 
             set
             {
-                // Setting the same value again does nothing, so a second polling task is never
-                // started.
+                // Setting the same value again does nothing. A new polling task waits until an
+                // earlier one has ended.
                 if (_gpsOnlineActive == value)
                     return;
 
@@ -346,10 +354,14 @@ namespace ZensaLix.Usb
 
         void RunPvt()
         {
-            Task.Run(() =>
+            var generation = ++_pvtGeneration;
+            var previous = _pvtTask;
+            _pvtTask = Task.Run(() =>
             {
                 try
                 {
+                    if (previous != null)
+                        previous.Wait();
                     Status = Resources.STRING_INITIALIZING_GPS_DEVICE;
                     if (!OpenGarmin())
                         return;
@@ -359,7 +371,7 @@ namespace ZensaLix.Usb
 
                     // Polls about once a second until GpsOnlineActive is cleared, so stopping
                     // takes up to a second. The connection is closed only after the loop ends.
-                    while (_gpsOnlineActive)
+                    while (_gpsOnlineActive && generation == _pvtGeneration)
                     {
                         Thread.Sleep(1000);
                         // Receive and Send set this while they use the shared connection, so the
@@ -461,6 +473,9 @@ namespace ZensaLix.Usb
                 }
                 catch (Exception ex)
                 {
+                    if (generation == _pvtGeneration)
+                        _gpsOnlineActive = false;
+                    CloseGarmin();
                     Status = ex.Message;
                 }
             });
@@ -629,6 +644,7 @@ namespace ZensaLix.Usb
 
         void IDisposable.Dispose()
         {
+            Dispose();
         }
 
         public async Task<Capabilities> CheckCapabilities()
