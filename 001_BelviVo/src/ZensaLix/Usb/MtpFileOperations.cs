@@ -136,8 +136,12 @@ namespace ZensaLix.Usb
                     foreach (PortableDeviceObject portableDeviceObject in rootFolder.Files)
                     {
                         // Every '*' is removed and the rest must end the file name, so "*.JPG"
-                        // becomes ".JPG" and matches "IMG_1.jpg" as a suffix test.
-                        if (portableDeviceObject.Filename.EndsWithCaseInvariant(searchPattern.Replace("*", "")))
+                        // becomes ".JPG" and matches "IMG_1.jpg" as a suffix test; "*.*" matches
+                        // every file.
+                        var suffix = searchPattern.Replace("*", "");
+                        if (suffix == ".")
+                            suffix = "";
+                        if (portableDeviceObject.Filename.EndsWithCaseInvariant(suffix))
                         {
                             // download it
                             _device.DownloadFile(portableDeviceObject, tempfolder);
