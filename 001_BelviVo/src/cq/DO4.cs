@@ -65,9 +65,9 @@ namespace cq
         [System.Runtime.CompilerServices.SpecialName]
         public void Xu5(bool value)
         {
-            // The stored value is inverted: true writes 0 and false writes 1, yet the getter
-            // reports true for any non-zero value, so setting true then reading gives false.
-            AOH.H9z(quO, (fOT)16, value ? 0 : 1);
+            // True writes 1 and false writes 0, matching the getter, which reports true for any
+            // non-zero value.
+            AOH.H9z(quO, (fOT)16, value ? 1 : 0);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
