@@ -102,11 +102,11 @@ namespace cq {
 
 		// compare the mark names
 		public int CompareTo(object o) {
-			// The other object is cast with "as", so a null or an object that is not a MapEx
+			// The other object is cast with "as", so a null or an object that is not an IMarkEx
 			// throws instead of returning an ordering.
 			var t = Mark.Name;
 
-			return t.CompareTo((o as MapEx).Mark.Name);
+			return t.CompareTo((o as IMarkEx).Mark.Name);
 		}
 
 		/// <summary>
