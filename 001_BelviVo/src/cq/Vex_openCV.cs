@@ -42,6 +42,9 @@ namespace cq {
 		[DllImport("opencv_world320", EntryPoint = "cvCreateMat", CallingConvention=CallingConvention.Cdecl)]
 		public unsafe static extern CvMat CreateMat( int rows, int cols, bNl type); 
 		
+		[DllImport("opencv_world320", EntryPoint = "cvReleaseMat", CallingConvention=CallingConvention.Cdecl)]
+		public unsafe static extern void ReleaseMat(ref CvMat mat);
+		
 		[DllImport("opencv_world320", EntryPoint = "cvrotate", CallingConvention=CallingConvention.Cdecl)]
 		public unsafe static extern void Rotate( xwJ* src, xwJ* dst, int code);
 		
@@ -123,13 +126,14 @@ namespace cq {
 	
     public unsafe static class   CvImageExtensions {
 	    public unsafe static void Rotate(this xwJ source, xwJ destination, double angle) {
-		    // A 2x3 matrix receives the affine rotation. It is created on every call, and nothing
-		    // here releases it.
+		    // A 2x3 matrix receives the affine rotation. It is created on every call and released
+		    // once the warp is done.
 		    CvMat mapMatrix = CvNative.CreateMat(2, 3, (bNl)5);
 		    // Rotates about the image centre. Integer halving means a 101-pixel side gives 50, not
 		    // 50.5.
 		    CvNative.RotationMatrix2D(new MGf(source.wdo / 2, source.dd2 / 2), angle, 1, mapMatrix);
 		    CvNative.WarpAffine(&source, &destination, mapMatrix, (hN6)9, default(AN2));
+		    CvNative.ReleaseMat(ref mapMatrix);
 	    }
 	    
 	    public static   void WarpPerspective(this xwJ source, xwJ destination, object sourcePoints, object destinationPoints) {
@@ -138,6 +142,7 @@ namespace cq {
 		    CvMat mapMatrix = CvNative.CreateMat(3, 3, (bNl)5);
 		    CvNative.GetPerspectiveTransform((MGf[]) sourcePoints, (MGf[]) destinationPoints, mapMatrix);
 		    CvNative.WarpPerspective(&source, &destination, mapMatrix, (hN6)1, default(AN2));
+		    CvNative.ReleaseMat(ref mapMatrix);
 	    }
 
 
