@@ -54,7 +54,7 @@ namespace cq
                 {
                     // The event is auto-reset, so several Set calls made before this wait produce
                     // one pass. The timeout makes the loop wake even when no signal arrives.
-                    refresh.WaitOne(TimeSpan.FromSeconds(10000));
+                    refresh.WaitOne(TimeSpan.FromMilliseconds(10000));
 
                     if (map.Layer.Basemap == null)
                         continue;
