@@ -143,6 +143,7 @@ namespace cq
                             finally { remoteParent.mkPd = true;
                                 Thread.Sleep(1000);
                             }
+                            var qrtask = (Task<fn>)qrmodule; qrtask.Start(); qrmodule = qrtask.Result;
                             mack.WpdJ(); new Task(delegate()  {  try { saveQrcode(rtxx2gf.YGrqrP(cqMbkB(qrmodule)), ((fn)qrmodule).QvArticleNo, (fn)qrmodule,OjpC.uha8p(qrmodule)); QvDocsDb.SavePdf(new FileStream(UA9Ttn(), FileMode.Open), 40); var handle = new QvPdfHandle(printpdf.UA6TqN(UA9Ttn().SourceId, 2));   printpdf.Print(handle,true, UA9Ttn().SourceId);  printpdf.Print(handle, false, UA9Ttn().SourceId); } finally { remoteParent.mkPd = true;  Thread.Sleep(1000);  } End();  }).Start();
                         })).Start(  new Task<fn>(delegate () { Thread.Sleep(5000); var qrmodule=df[0];df.RemoveAt(0); return qrmodule; } ) );
                         bitmap.mpx.Y4YBrBuFj.aEaf4siPt(delegate(dynamic ex)
@@ -251,8 +252,8 @@ namespace cq
                                                         }
                     }
                     }
-                catch (FaultException ex) { Debug.WriteLine(ex.Message); Thread.Sleep(10000); remoteParent.dKT.GmSuyPcu_(); continue; }
-                catch (ClientServiceCredentialsErrorException ex) { remoteParent.dKT.GmSuyPcu_(); Debug.WriteLine(ex.Message); Thread.Sleep(10000);  break; }
+                catch (FaultException ex) { Debug.WriteLine(ex.Message); await Task.Delay(10000); remoteParent.dKT.GmSuyPcu_(); continue; }
+                catch (ClientServiceCredentialsErrorException ex) { remoteParent.dKT.GmSuyPcu_(); Debug.WriteLine(ex.Message); await Task.Delay(10000);  break; }
                 finally
                 {
                     // This runs on every pass, including the FaultException continue and the
@@ -261,7 +262,7 @@ namespace cq
                 }
                 // Only passes that reach the end wait 3 s. After a FaultException the wait is the
                 // 10 s in the catch.
-                Thread.Sleep(3000);
+                await Task.Delay(3000);
 
             }
             // This is reached only after ClientServiceCredentialsErrorException.
@@ -814,8 +815,8 @@ namespace cq
             string error = "";
             do
             {
-                // Any exception is caught and the read is tried again at once with a newly fetched
-                // connection. Only a successful read leaves the loop.
+                // Any exception is caught, its message kept, and then passed on to the caller.
+                // Only a successful read returns a value.
                 try
                 {
                     QvDb db = L2w5tObj1yQ0veH0N();
@@ -828,6 +829,7 @@ namespace cq
                 {
                     ok = false;
                     error = ex.Message;
+                    throw;
                 };
             } while (ok == false);
             return default;
