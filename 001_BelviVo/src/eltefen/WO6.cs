@@ -33,7 +33,7 @@ namespace eltefen
 
 		public double M4t()
 		{
-			return D4d * D4d * Math.PI;
+			return (double)D4d * D4d * Math.PI;
 		}
 
 		public double p4e()
