@@ -15,6 +15,7 @@ public static partial class Ck8
         // The returned pointer is owned by the wrapper built below; it must not be freed here, or
         // the image data would be released while still in use.
         EkA* c = Qkn.UEQ((string)a, b);
+        if (c == null) throw new ArgumentException("The image could not be read.", nameof(a));
 
         // The callback passed with the dereferenced image frees the unmanaged block once the
         // wrapper no longer needs it.
