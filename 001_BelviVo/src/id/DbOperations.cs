@@ -98,6 +98,10 @@ namespace id
 			// database will be created empty at the primary path.
 			string path = GetStandardDbPath(dbNameAndProperties, viewFilterString, out var flag);
 			val = OpenDatabase(path, readOnly: false, datatypes, temp: false);
+			if (val == null)
+			{
+				return null;
+			}
 			val.DbType = dbType;
 			val.IsStandardDb = true;
 			// Makes sure every default table of this database type exists, also on an existing
