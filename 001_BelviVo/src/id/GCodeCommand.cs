@@ -44,10 +44,10 @@ namespace id {
 				// Text is used as a resource key here, and its looked-up string is the format for
 				// Arguments.
 				return Command + " "
-					+ String.Format(ResourceManager.GetString(Text, Culture), Arguments.ToArray<Object>());
+					+ String.Format(Culture, ResourceManager.GetString(Text, Culture), Arguments.ToArray<Object>());
 			} else if (Text != null) {
 				return Command + " "
-					+ String.Format(Text, Arguments.ToArray<Object>());
+					+ String.Format(Culture, Text, Arguments.ToArray<Object>());
 			} else {
 				return Command;
 			}
