@@ -138,10 +138,10 @@ namespace id
         {
             var reading = ReadAsync();
             reading.Wait(this.Timeout);
-            // The flag is set when the wait ends before the task completes. Reading Result
-            // afterwards still blocks until the read finishes.
+            // The flag is set when the wait ends before the task completes. A timed-out read
+            // returns the default value without waiting further.
             timeout = !reading.IsCompleted;
-            return reading.Result;
+            return timeout ? default(T) : reading.Result;
         }
         // Synchronous read of the sensor data ignoring the timeout flag
         [MethodImpl(MethodImplOptions.NoInlining)]
