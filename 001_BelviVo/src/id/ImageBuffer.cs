@@ -81,6 +81,7 @@ namespace id
             image.Width = columns;
             image.Height = rows;
             image.Stride = rowStride;
+            image.ColorInfo = RKO.HiM<Pixel>();
         }
 
         // Image data destination
