@@ -264,7 +264,7 @@ namespace id
 		{
 			get
 			{
-				status.LengthMeters = directions.GetTotalDistance(Telogis.GeoBase.DistanceUnit.Kilometer);
+				status.LengthMeters = directions.GetTotalDistance(Telogis.GeoBase.DistanceUnit.Kilometer) * 1000.0;
 				status.DurationSeconds = directions.GetTotalTime().TotalSeconds;
 				status.CountPoints = directions.Count;
 				return string.Format(AppResources.TextRouteSummary, LanraVia.Geo.Units.ToStringDist(status.LengthMeters), LanraVia.Geo.Units.ToStringDuration(status.DurationSeconds), status.CountPoints);
@@ -410,9 +410,7 @@ namespace id
 
 			if (type.HasFlag(MovementType.ThroughWay))
 			{
-				if (isCesarean)
-					return LanraVia.Navi.eManeuver.ArriveL;
-				return LanraVia.Navi.eManeuver.Destination;
+				return LanraVia.Navi.eManeuver.Straight;
 			}
 
 			if (type.HasFlag(MovementType.TurnAround))
@@ -450,8 +448,9 @@ namespace id
 			{
 				// When no pattern matches, result is whatever the last attempt returned, which
 				// includes the ToProperCase call.
-				result = Regex.Replace(p1, t[0], t[1], RegexOptions.IgnoreCase).ToProperCase(false);
-				if (result != p1)
+				var replaced = Regex.Replace(p1, t[0], t[1], RegexOptions.IgnoreCase);
+				result = replaced.ToProperCase(false);
+				if (replaced != p1)
 					break;
 			}
 			return result;
