@@ -93,13 +93,14 @@ namespace id
             byte* target = (byte*)Nwn.qKg(destination).ToPointer();
             reader.Data = Nwn.qKg(source);
             reader.Stride = Nwn.xK5(source);
-            // The read step is Qi1 while the write step is miN, so the two can differ if the
-            // format has padding bytes.
+            // Reads and writes step by each image's pixel size (Qi1), which can differ from the
+            // channel count (miN) if the format has padding bytes.
             reader.BytesPerPixel = ((RKO)Nwn.TKy(source)).Qi1();
             Func<int, int, IKW<byte>> readPixel = new System.Func<int, int, IKW<byte>>(reader.ReadPixel);
 
             for (int y = 0; y < height; y++)
             {
+                target = (byte*)Nwn.qKg(destination).ToPointer() + y * Nwn.xK5(destination);
                 for (int x = 0; x < width; x++)
                 {
                     // Truncation is a floor here because scale and x are never negative. The
@@ -128,11 +129,11 @@ namespace id
                     *target = pixel.vL1;
                     target[1] = pixel.kLa;
                     target[2] = pixel.iLw;
-                    // Only 4-channel images get the fourth byte written; 3-channel output advances
-                    // three bytes per pixel.
+                    // Only 4-channel images get the fourth byte written; output advances by the
+                    // destination pixel size.
                     if (channels == 4)
                         target[3] = pixel.YLB;
-                    target += channels;
+                    target += Nwn.NK8(Nwn.TKy(destination));
                 }
             }
         }
