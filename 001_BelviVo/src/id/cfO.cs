@@ -70,9 +70,11 @@ namespace id
 			double slopeB = (c.Y - b.Y) / (c.X - b.X);
 			double centerX = (slopeA * slopeB * (a.Y - c.Y) + slopeB * (a.X + b.X) - slopeA * (b.X + c.X)) / (2.0 * (slopeB - slopeA));
 			mAa = (float)centerX;
-			// Uses the bisector of a-b, so slopeA must be nonzero. Points (0,0), (2,0), (1,1) give
+			// Uses the bisector of a-b, or of b-c when slopeA is zero. Points (0,0), (2,0), (1,1) give
 			// slopeA 0 here.
-			double centerY = -1.0 / slopeA * (centerX - (a.X + b.X) / 2.0) + (a.Y + b.Y) / 2.0;
+			double centerY = slopeA != 0.0
+				? -1.0 / slopeA * (centerX - (a.X + b.X) / 2.0) + (a.Y + b.Y) / 2.0
+				: -1.0 / slopeB * (centerX - (b.X + c.X) / 2.0) + (b.Y + c.Y) / 2.0;
 			YAw = (float)centerY;
 			oAB = (float)Math.Sqrt((mAa - a.X) * (mAa - a.X) + (YAw - a.Y) * (YAw - a.Y));
 		}
