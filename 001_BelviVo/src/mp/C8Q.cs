@@ -476,13 +476,13 @@ namespace mp
             // result is returned.
             foreach (var rr in patterns)
             {
-                result = Regex.Replace(s0, rr[0], rr[1], RegexOptions.IgnoreCase).ToProperCase(false);
+                result = Regex.Replace(s0, rr[0], rr[1], RegexOptions.IgnoreCase);
 
                 if (result != s0)
                     break;
             }
 
-            return result;
+            return result.ToProperCase(false);
         }
 
         public static void TestDirectionsPatterns()
