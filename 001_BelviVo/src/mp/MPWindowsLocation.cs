@@ -88,10 +88,10 @@ namespace mp
             else
             {
                 Geopoint geopoint = null;
-                if (a.Center != null)
+                if (a.Center != null && a.Center.IsOk)
                 {
-                    // Reached even when Center fails IsOk, so a centre with an invalid position is
-                    // still passed to the service as the search reference point.
+                    // Only a centre that passes IsOk is passed to the service as the search
+                    // reference point.
                     geopoint = (Geopoint)I8K.Lij(a.Center);
                 }
                 locationFinderResult = await MapLocationFinder.FindLocationsAsync(a.Phrase, geopoint, (uint)a.MaxResults);
@@ -108,7 +108,7 @@ namespace mp
                         waypoint.Info = current.Address.FormattedAddress;
                         waypoint.Name = current.DisplayName;
                         double distance = 0.0d;
-                        if (a.Center != null)
+                        if (a.Center != null && a.Center.IsOk)
                         {
                             distance = LanraVia.Geo.Calculations.CalcDistanceMeter(a.Center, waypoint.Coordinate);
                         }
