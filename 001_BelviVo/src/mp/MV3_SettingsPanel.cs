@@ -244,9 +244,9 @@ namespace mp
 
             page.SetupOkButton(_okbutton);
             page.SetupCancelButton(_cancelbutton);
-            // Show opens the dialog without blocking, so this method returns while the dialog
+            // ShowModalAsync opens the dialog without blocking, so this method returns while the dialog
             // stays open and all later work happens in the event handlers.
-            d.Show();
+            d.ShowModalAsync();
         }
     }
 }
