@@ -10,9 +10,9 @@ using System.Text.RegularExpressions;
 internal class NaturalStringComparer: IComparer<string>
 {
     /// <summary>
-    /// Never set here, so it stays false and every result is negated, giving descending order.
+    /// Set to true here, so results are not negated and the order is ascending.
     /// </summary>
-    private bool isAscending;
+    private bool isAscending = true;
     /// <summary>
     /// Split results are cached per input string and never evicted, so the cache grows with every
     /// distinct string compared.
