@@ -55,9 +55,9 @@ namespace mp
 
 		public void sqS( bool value )
 		{
-			// The flag is written inverted: true stores 0, false stores 1, while lqP reports
+			// The flag is written directly: true stores 1, false stores 0, and lqP reports
 			// nonzero as true.
-			rfa.Mhx( aqG, Tfr.msn, value ? 0 : 1 );
+			rfa.Mhx( aqG, Tfr.msn, value ? 1 : 0 );
 		}
 
 		public mfs OqH( )
