@@ -94,8 +94,8 @@ namespace mp
         /// </summary>
         public Point(int dw)
         {
-            // X is masked to 0..65535, so a negative low word is read as positive.
-            x = dw & (int)0xffff;
+            // The low word is sign-extended, so X ranges -32768..32767 like Y.
+            x = unchecked((short)(dw & 0xffff));
 
             // Arithmetic shift keeps the sign, so Y ranges -32768..32767; 0x00030002 gives (2,3).
             this.y = dw >> 16;
