@@ -75,7 +75,8 @@ namespace mp
 			{
 				if (d == typeof(byte))
 				{
-					// A same-type pair returns without writing anything to the target.
+					// A same-type pair is copied sample for sample without conversion.
+					CopySameType(a, b, sizeof(byte));
 					return;
 				}
 				if (d == typeof(short))
@@ -110,6 +111,7 @@ namespace mp
 				}
 				if (d == typeof(short))
 				{
+					CopySameType(a, b, sizeof(short));
 					return;
 				}
 				if (d == typeof(int))
@@ -144,6 +146,7 @@ namespace mp
 				}
 				if (d == typeof(int))
 				{
+					CopySameType(a, b, sizeof(int));
 					return;
 				}
 				if (d == typeof(float))
@@ -178,6 +181,7 @@ namespace mp
 				}
 				if (d == typeof(float))
 				{
+					CopySameType(a, b, sizeof(float));
 					return;
 				}
 				if (d == typeof(double))
@@ -212,6 +216,7 @@ namespace mp
 				}
 				if (d == typeof(double))
 				{
+					CopySameType(a, b, sizeof(double));
 					return;
 				}
 				throw new NotSupportedException();
@@ -704,6 +709,25 @@ namespace mp
 					source += sourceStride / sizeof(double);
 					target += targetStride / sizeof(float);
 				}
+			}
+		}
+
+		private static unsafe void CopySameType(object a, object b, int elementSize)
+		{
+			int rowBytes = WidthOf(a) * ChannelCount(ColorInfoOf(a)) * elementSize;
+			int height = HeightOf(a);
+			int sourceStride = StrideOf(a);
+			int targetStride = StrideOf(b);
+			byte* source = (byte*)DataOf(a).ToPointer();
+			byte* target = (byte*)DataOf(b).ToPointer();
+			for (int row = 0; row < height; row++)
+			{
+				for (int x = 0; x < rowBytes; x++)
+				{
+					target[x] = source[x];
+				}
+				source += sourceStride;
+				target += targetStride;
 			}
 		}
 
