@@ -52,8 +52,8 @@ namespace mp
                         return;
                     }
 
-                    // Both buttons stay disabled while the background check runs; an exception
-                    // from here on skips the re-enabling below.
+                    // Both buttons stay disabled while the background check runs; the catch below
+                    // enables them again after an exception.
                     Wlm.Enabled = false;
                     RgK.Enabled = false;
                     Nla.Text = "";
@@ -100,6 +100,8 @@ namespace mp
                 catch (Exception exception)
                 {
                     Helper.dwk(exception, false, null);
+                    Wlm.Enabled = true;
+                    RgK.Enabled = pgO != null && pgO.Count > 0;
                     Wlm.ReportProgress(B6X.rmQz(246136), eReportStatus.Error, 0);
                 }
             }
