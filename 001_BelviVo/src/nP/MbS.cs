@@ -198,7 +198,7 @@ namespace nP
             {
                 serverquery = string.Format("SELECT line AS Point,abs(sl_x-{0}) as dx,abs(sl_y-{1}) as dy,{2} as Masstab" +
                                         " FROM IndexZOrder" +
-                                        " WHERE cistrcmp('{3}', osm_id) == 0 ORDER BY dx+dy LIMIT 1",
+                                        " WHERE cistrcmp('{4}', osm_id) == 0 ORDER BY dx+dy LIMIT 1",
                                         LanraVia.Geo.Units.FormatDouble5US((double)para[0]),
                                         LanraVia.Geo.Units.FormatDouble5US((double)para[1]),
                                         LanraVia.Geo.Units.FormatDouble5US((double)para[2]),
