@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
 namespace nP
 {
     public static class PixelDepthExtensions
@@ -33,7 +34,12 @@ namespace nP
         {
             if (typeof(TSource) == typeof(TTarget))
             {
-                return null;
+                var copy = new TTarget[image.Height, image.Width];
+                using (var copyTarget = A8u.k1J<TTarget>(copy))
+                {
+                    CopyPixels(image, copyTarget, Marshal.SizeOf(image.ColorInfo.cdu()));
+                }
+                return copy;
             }
             // The array is laid out as [row, column], so its first dimension is the image height.
             // It has no separate channel dimension, so its element count equals width times
@@ -248,6 +254,19 @@ namespace nP
                     sourceRow += sourceStride / 1;
                     targetRow += targetStride / 2;
                 }
+            }
+        }
+        private static unsafe void CopyPixels(object source, object target, int elementSize)
+        {
+            int rowBytes = GetWidth(source) * GetChannelCount(GetColorInfo(source)) * elementSize;
+            int height = GetHeight(source), sourceStride = GetStride(source), targetStride = GetStride(target);
+            byte* sourceRow = (byte*)GetImageData(source).ToPointer();
+            byte* targetRow = (byte*)GetImageData(target).ToPointer();
+            for (int row = 0; row < height; row++)
+            {
+                Buffer.MemoryCopy(sourceRow, targetRow, targetStride, rowBytes);
+                sourceRow += sourceStride;
+                targetRow += targetStride;
             }
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
