@@ -68,11 +68,10 @@ namespace nP
             }
 
             RgbaImage cropped = Crop(crop.X, crop.Y, crop.Width, crop.Height);
-            // The crop is scaled back up by the integer ratio of the full width to the crop width.
-            // For example, 1000 / 300 = 3, so the result can be smaller than the original. A crop
-            // wider than the image gives 0, and ScaleBy(0) then asks Resize for 0x0, which returns
-            // the crop unchanged.
-            int scale = Width / cropped.Width;
+            // The crop is scaled back up by the ratio of the full width to the crop width.
+            // For example, 1000 / 300 gives about 3.33, so the result matches the original width. A
+            // crop wider than the image gives a ratio below 1, which shrinks the crop.
+            float scale = (float)Width / cropped.Width;
             RgbaImage scaled = cropped.ScaleBy(scale);
             Pixels = scaled.Pixels;
         }
@@ -586,7 +585,7 @@ namespace nP
             // The ratios use Width - 1 and Height - 1, so the reads at x + 1 and y + 1 stay in
             // range. For example, 10 -> 20 pixels gives ratio 0.45, and the last column reads x =
             // 8 and x + 1 = 9. A source only 1 pixel wide or high gives ratio 0, so the + 1 read
-            // falls outside the array.
+            // is clamped to the last row or column.
             float xRatio = (float)(Width - 1) / width;
 
             float yRatio = (float)(Height - 1) / height;
@@ -605,11 +604,11 @@ namespace nP
 
                     S7H<byte> topLeft = Pixels[y, x];
 
-                    S7H<byte> topRight = Pixels[y, x + 1];
+                    S7H<byte> topRight = Pixels[y, Math.Min(x + 1, Width - 1)];
 
-                    S7H<byte> bottomLeft = Pixels[y + 1, x];
+                    S7H<byte> bottomLeft = Pixels[Math.Min(y + 1, Height - 1), x];
 
-                    S7H<byte> bottomRight = Pixels[y + 1, x + 1];
+                    S7H<byte> bottomRight = Pixels[Math.Min(y + 1, Height - 1), Math.Min(x + 1, Width - 1)];
 
                     S7H<byte> pixel = default;
 
