@@ -151,7 +151,7 @@ namespace nP {
             float widthError = ((AreaOf(rect) / (fitWidth * rect.KJP())) - 1f);
             float heightError = (AreaOf(rect) / (fitHeight * rect.Width));
             heightError--;
-            if ((Magnitude(widthError) >= Magnitude(heightError))) {
+            if ((Magnitude(widthError) <= Magnitude(heightError))) {
                 float yOffset = 0f;
                 if (center) {
                     // Centring moves the origin by half the change in size, so a shrink moves it
