@@ -28,7 +28,7 @@ public partial struct cHS
 	}
 
 	/// <summary>
-	/// True when position and angle match the default value.
+	/// True when position, size and angle match the default value.
 	/// </summary>
 	public bool vOH()
 	{
@@ -104,7 +104,7 @@ public partial struct cHS
 		{
 			return false;
 		}
-		return other.RZD.Equals(RZD);
+		return other.zZE.Equals(zZE) && other.RZD.Equals(RZD);
 	}
 
 	public override int GetHashCode()
