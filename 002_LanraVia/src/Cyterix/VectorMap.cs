@@ -731,7 +731,7 @@ namespace LanraVia.Qmv
                 foreach (var tag in tagsmustnotcontain)
                     tagsnotin.Add(string.Format("tags like '%{0}%'", EscapeSql(tag)));
 
-                query = query + " and tags not in (" + string.Join(" or ", tagsnotin) + ");";
+                query = query.TrimEnd(';') + " and not (" + string.Join(" or ", tagsnotin) + ");";
             }
             return _connection.QueryVec<StyleTags>(query);
         }
@@ -945,8 +945,6 @@ namespace LanraVia.Qmv
             long smplineid = _connection.ExecuteScalar<long>($"select max({Line._Id}) from {Line.LinesTablename};");
             var smpstyle = new StyleTags() { Id = new_styleid++, Tags = rule.Tag };
 
-            _connection.Execute("BEGIN TRANSACTION;");
-
             bool linewasmerged = false;
             Line smpline_line = null;
             Line line = null;
@@ -961,7 +959,7 @@ namespace LanraVia.Qmv
                 // Progress is reported about 20 times per pass, e.g. with 1000 lines every 51st
                 // index.
                 if (midx % (simple.Count / 20 + 1) == 0)
-                    reportprogress(progressmessage + rule.Tag, eReportStatus.Progress, (int)(((float)midx / (float)simple.Count) * 100 + 1));
+                    reportprogress?.Invoke(progressmessage + rule.Tag, eReportStatus.Progress, (int)(((float)midx / (float)simple.Count) * 100 + 1));
 
                 long newstart = 0;
                 long newend = 0;
@@ -2044,7 +2042,7 @@ namespace LanraVia.Qmv
             string cmd = $"CREATE TABLE IF NOT EXISTS [{tablename}] ([{columnname}] TEXT, PRIMARY KEY({columnname}));";
             _connection.Execute(cmd);
 
-            string cmdcreate = $"CREATE INDEX Index_{tablename}_{columnname} ON {tablename} ({columnname} {collate});";
+            string cmdcreate = $"CREATE INDEX IF NOT EXISTS Index_{tablename}_{columnname} ON {tablename} ({columnname} {collate});";
             _connection.Execute(cmdcreate);
         }
 
