@@ -73,8 +73,8 @@ namespace LanraVia.Db
 
         public int CompareTo(object obj)
         {
-            // Compares by Mark.Name and expects the other object to be a MapEx.
-            return this.Mark.Name.CompareTo((obj as MapEx).Mark.Name);
+            // Compares by Mark.Name and expects the other object to be a ConnectionEx.
+            return this.Mark.Name.CompareTo((obj as ConnectionEx).Mark.Name);
         }
 
     }
