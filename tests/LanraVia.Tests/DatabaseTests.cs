@@ -87,6 +87,20 @@ namespace LanraVia.Tests
         }
 
         [Fact]
+        public void MarksAreFoundByNameAndTilesCounted()
+        {
+            var vm = Open("find.qvmdb");
+            vm.SaveWaypoint(new Waypoint { Name = "Summit", IdCat = vm.GetOrCreateCategorie(eDatatypes.Waypoint).Id });
+            Assert.Equal("Summit", vm.FindFirstMark("Summit", eDatatypes.Waypoint)?.Name);
+
+            var path = Path.Combine(_dir, "tiles.qvmdb");
+            var tiles = new ViewModel(new SQLiteConnectionEx(path, false), path, "tiles", eDatatypes.MapTile);
+            tiles.SaveMapTile(12, 1, 2, new byte[] { 1 });
+            tiles.SaveMapTile(12, 1, 3, new byte[] { 2 });
+            Assert.Equal(2, tiles.CountTiles);
+        }
+
+        [Fact]
         public void UndoBringsBackTheEditedPoints()
         {
             var track = new TrackEx(new Track { Name = "Edit" }, null);

@@ -167,10 +167,10 @@ namespace LanraVia.Db
         internal IEnumerable<T> GetItems<T>(int catid, string sort, string where) where T : IMark, new()
         {
             var t = typeof(T);
-            // A catid of 0 or below drops the WHERE clause, so a non-empty where part is then
-            // appended after "AND" with no WHERE before it.
+            // A catid of 0 or below drops the idcat filter, so a non-empty where part then
+            // opens the WHERE clause itself.
             var sql = catid > 0 ? string.Format(@"SELECT * FROM {0} WHERE idcat = {1}", t.Name, catid) : string.Format(@"SELECT * FROM {0}", t.Name);
-            if (!string.IsNullOrWhiteSpace(where)) { sql = sql + @" AND " + where; }
+            if (!string.IsNullOrWhiteSpace(where)) { sql = sql + (catid > 0 ? @" AND " : @" WHERE ") + where; }
             if (!string.IsNullOrWhiteSpace(sort)) { sql = sql + @" ORDER BY " + sort; }
 
             return _conn.Query<T>(sql, false);
@@ -181,7 +181,7 @@ namespace LanraVia.Db
         {
             var t = typeof(T);
             var sql = catid > 0 ? string.Format(@"SELECT * FROM {0} WHERE idcat = {1}", t.Name, catid) : string.Format(@"SELECT * FROM {0}", t.Name);
-            if (!string.IsNullOrWhiteSpace(where)) { sql = sql + @" AND " + where; }
+            if (!string.IsNullOrWhiteSpace(where)) { sql = sql + (catid > 0 ? @" AND " : @" WHERE ") + where; }
             if (!string.IsNullOrWhiteSpace(sort)) { sql = sql + @" ORDER BY " + sort; }
 
             return _conn.Query<T>(sql, false, args);
@@ -412,7 +412,7 @@ namespace LanraVia.Db
         {
             // Reads the autoincrement counter from SQLITE_SEQUENCE rather than counting rows, so
             // it reflects ids issued, not tiles stored.
-            var sql = string.Format(@"SELECT seq FROM SQLITE_SEQUENCE WHERE name='{0}'", @"SELECT COUNT(*) FROM tilestore");
+            var sql = string.Format(@"SELECT seq FROM SQLITE_SEQUENCE WHERE name='{0}'", typeof(MapTile).Name);
             return _conn.ExecuteScalar<int>(sql);
         }
 

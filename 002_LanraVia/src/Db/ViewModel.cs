@@ -334,7 +334,7 @@ namespace LanraVia.Db
         }
         public IEnumerable<PoiMark> GetPoiMarks(string tilekey)
         {
-            return this.Datamodel.GetItems<PoiMark>(0, "", "WHERE TileKey = ?", new object[] { tilekey });
+            return this.Datamodel.GetItems<PoiMark>(0, "", "TileKey = ?", new object[] { tilekey });
         }
 
         public int SavePoiMarks(IEnumerable<PoiMark> pois)
@@ -399,7 +399,7 @@ namespace LanraVia.Db
             try
             {
                 object[] args = idcat == 0 ? new object[] { name } : new object[] { name, idcat };
-                string where = idcat == 0 ? "where name=?" : "where name=? and idcat=?";
+                string where = idcat == 0 ? "name=?" : "name=? and idcat=?";
                 if (datatype == EnumsConsts.eDatatypes.Track && HasTracks)
                 {
                     var track = Datamodel.GetItems<Track>(0, null, where, args).FirstOrDefault();
