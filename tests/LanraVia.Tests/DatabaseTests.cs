@@ -101,6 +101,16 @@ namespace LanraVia.Tests
         }
 
         [Fact]
+        public void MovingACopiedDrawingLeavesTheOriginal()
+        {
+            var original = new DrawingEntity { Segment = new Segment(new[] { new Coordinate(10, 20), new Coordinate(11, 21) }) };
+            var copy = (DrawingEntity)original.Clone;
+            copy.Coordinate = new Coordinate(12, 22);
+            Assert.Equal((12.0, 22.0), (copy.Coordinate.Latitude, copy.Coordinate.Longitude));
+            Assert.Equal((10.0, 20.0), (original.Coordinate.Latitude, original.Coordinate.Longitude));
+        }
+
+        [Fact]
         public void UndoBringsBackTheEditedPoints()
         {
             var track = new TrackEx(new Track { Name = "Edit" }, null);

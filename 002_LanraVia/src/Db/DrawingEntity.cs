@@ -143,10 +143,10 @@ namespace LanraVia.Db
         {
             [MethodImpl(MethodImplOptions.NoInlining)] get
             {
-                // MemberwiseClone copies fields shallowly, so the copy shares the same Segment
-                // instance and also keeps WaysId. Moving the copy's points also moves the
-                // original's.
+                // MemberwiseClone copies fields shallowly, so the copy also keeps WaysId. The
+                // Segment is copied separately, so moving the copy's points leaves the original's.
                 IMark cpy = (IMark)MemberwiseClone();
+                ((DrawingEntity)cpy)._segment = _segment == null ? null : new Segment(_segment.ToBlob());
                 // A zero Id lets an insert assign a fresh auto-increment key instead of
                 // overwriting the source row.
                 cpy.Id = 0;
@@ -201,12 +201,12 @@ namespace LanraVia.Db
         public Coordinate Coordinate
         {
             // The position of a drawing is the position of its first point.
-            [MethodImpl(MethodImplOptions.NoInlining)]get => Segment.FirstOrDefault()?.Coordinate;
+            [MethodImpl(MethodImplOptions.NoInlining)]get => Segment?.FirstOrDefault()?.Coordinate;
             [MethodImpl(MethodImplOptions.NoInlining)]set
             {
                 // With no points there is no reference to move from, so the assignment does
                 // nothing.
-                var itemcoord = Segment.FirstOrDefault()?.Coordinate;
+                var itemcoord = Segment?.FirstOrDefault()?.Coordinate;
                 if (itemcoord == null) return;
                 var latdif = value.Latitude - itemcoord.Latitude;
                 var londif = value.Longitude - itemcoord.Longitude;
