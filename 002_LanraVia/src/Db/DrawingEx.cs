@@ -240,7 +240,7 @@ namespace LanraVia.Db
 
         public int CompareTo(object obj)
         {
-            return Mark.Name.CompareTo((obj as MapEx).Mark.Name);
+            return Mark.Name.CompareTo(obj is DrawingEx other ? other.Mark.Name : (obj as MapEx).Mark.Name);
 
         }
 
