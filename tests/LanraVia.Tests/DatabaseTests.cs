@@ -111,6 +111,19 @@ namespace LanraVia.Tests
         }
 
         [Fact]
+        public void ATrashFileCountsItsRecordsLessTheDeletedOnes()
+        {
+            var path = Path.Combine(_dir, "old" + Constants.FileExtensionDeleted);
+            using (var db = new SQLiteConnection(path))
+            {
+                db.Execute("create table Waypoint (Name text, Deleted integer)");
+                db.Execute("insert into Waypoint values ('a', null), ('b', 1)");
+            }
+            using (var connection = new SQLiteConnectionEx(path, false))
+                Assert.Equal(1, connection.GetCounts("Waypoint"));
+        }
+
+        [Fact]
         public void UndoBringsBackTheEditedPoints()
         {
             var track = new TrackEx(new Track { Name = "Edit" }, null);

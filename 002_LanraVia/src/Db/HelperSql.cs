@@ -24,10 +24,10 @@ namespace LanraVia.Db
 			string condition = deleted ? "Deleted IS NOT NULL" : "Deleted IS NULL";
 			string q;
 
-			int from_here = query.IndexOfCaseInvariant(" FROM ");
+			int from_here = query.IndexOfCaseInvariant(" WHERE ");
 			if (from_here < 0)
 			{
-				q = query + " FROM " + condition;
+				q = query + " WHERE " + condition;
 			}
 			else
 			{
@@ -49,7 +49,7 @@ namespace LanraVia.Db
 
 			// The Timestamps insert goes in front of the command, so its placeholder is the first
 			// "?" in the text.
-			string q = command.Replace("INSERT INTO ", "INSERT INTO [Timestamps] (Modified) VALUES(?);\r\n");
+			string q = command.Replace("INSERT INTO ", "INSERT INTO [Timestamps] (Modified) VALUES(?);\r\nINSERT INTO ");
 
 			List<object> l = args.ToList();
 			// The timestamp must be at index 0 to line up with the prepended placeholder.
