@@ -53,6 +53,12 @@ namespace LanraVia.Tests
         }
 
         [Fact]
+        public void AMapImageIsUsableBeforeItsCalibrationIsRead()
+        {
+            Assert.False(new MapItem { Url = TempImage() }.Qv7CantUse);
+        }
+
+        [Fact]
         public void PrjFileGivesTheProjectionOfItsRoot()
         {
             var image = TempImage();

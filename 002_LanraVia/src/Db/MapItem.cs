@@ -539,7 +539,7 @@ namespace LanraVia.Db
                 {
                     return false;
                 }
-                if (_cali.Qv7ProjMode == "Internal" && string.IsNullOrEmpty(Url))
+                if (Calibration.Qv7ProjMode == "Internal" && string.IsNullOrEmpty(Url))
                 {
                     return true;
                 }
