@@ -36,14 +36,13 @@ namespace LanraVia.Db
             }
 
             /// <summary>
-            /// Equality is decided only by comparing hash codes, so any object whose hash matches
-            /// compares equal, whatever its type. A null obj gives a null hash and never matches.
+            /// Equality compares Unit, Duration and DurationMax with another BreaksStyle. A null obj
+            /// or an object of another type never matches.
             /// </summary>
             public override bool Equals(object obj)
             {
-                var hc = GetHashCode();
-                var hc2 = obj?.GetHashCode();
-                return hc == hc2;
+                var other = obj as BreaksStyle;
+                return other != null && Unit == other.Unit && Duration == other.Duration && DurationMax == other.DurationMax;
             }
 
             /// <summary>
