@@ -100,9 +100,9 @@ namespace LanraVia.Db
 
         public override string ToString() => Mark.Name;
         /// <summary>
-        /// Comparison assumes obj is a MapEx; any other type makes the cast null and the access
+        /// Comparison assumes obj is an IMarkEx; any other type makes the cast null and the access
         /// throws.
         /// </summary>
-        public int CompareTo(object obj) => Mark.Name.CompareTo((obj as MapEx).Mark.Name);
+        public int CompareTo(object obj) => Mark.Name.CompareTo((obj as IMarkEx).Mark.Name);
     }
 }
