@@ -30,6 +30,13 @@ namespace LanraVia.Tests
         }
 
         [Fact]
+        public void RatingFilterCountsItsStars()
+        {
+            Assert.True(Ratings.IsRatingFilter(">=★★", out int rating, out string comparer));
+            Assert.Equal((2, ">="), (rating, comparer));
+        }
+
+        [Fact]
         public async Task NameSearchInTheDatabaseWithinARadius()
         {
             var path = Path.Combine(_dir, "search.qvmdb");

@@ -38,8 +38,10 @@ namespace LanraVia.Db
 					break;
 				}
 			} 
-			// Equals signs are turned into stars before the filter is compared against the rating
-			// list and counted.
+			// Equals signs outside the comparer are turned into stars before the filter is compared
+			// against the rating list and counted.
+			if ( comparer == ">=" || comparer == "<=" )
+				filter = filter.Replace( comparer, "" );
 			filter = filter.Replace( "=", blackstar );
 			if ( filter == FilterRatings[ 0 ] )
 			{
