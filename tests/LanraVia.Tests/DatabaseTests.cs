@@ -73,6 +73,10 @@ namespace LanraVia.Tests
             Rename.RenameSelection(new IMark[] { stored }, new Rename { Prefix = "Peak ", Start = 1, Increment = 1 });
             again.SaveWaypoint(stored);
             Assert.Equal("Peak 1", Open("mydata.qvmdb").GetWaypoints(0).Single().Name);
+            // a name pattern with a counter numbers the selected marks one after another
+            var two = new Selection(new IMarkEx[] { new WaypointEx(stored, again), new WaypointEx(new Waypoint(), again) });
+            var pattern = new RenameX("Peak [counter]", two);
+            Assert.Equal(new[] { "Peak 1", "Peak 2" }, two.Select(m => pattern.DoRename(m.Mark.Name, m)));
 
             // deleted to the trash bin, the route is what the trash bin's search finds; restored, it is back with its points
             Assert.True(new Selection(new RouteEx(storedroute, again)).Delete(DeleteMode.ToTrashBin, null));

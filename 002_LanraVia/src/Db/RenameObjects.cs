@@ -18,8 +18,7 @@ namespace LanraVia.Db
 
 		public string DoRename( string name, IMarkEx markex )
 		{
-			// The counter is local, so it restarts at 1 on every call.
-			int counter = 0;
+			// The counter is kept across calls, so each renamed mark gets the next number.
 			string result = "";
 			foreach ( var x in _patterns )
 			{
@@ -42,7 +41,7 @@ namespace LanraVia.Db
 				}
 				else if ( x == "counter" )
 				{
-					result += ( ++counter ).ToString( _formatLeadingZeros );
+					result += ( ++_counter ).ToString( _formatLeadingZeros );
 
 				}
 				else
@@ -55,6 +54,7 @@ namespace LanraVia.Db
 		}
 		private string[] _patterns;
 		private string _formatLeadingZeros;
+		private int _counter = 0;
 	}
 
 
