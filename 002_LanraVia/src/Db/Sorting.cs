@@ -155,7 +155,7 @@ namespace LanraVia.Db
 			}
 			else if (_sortMode == Mode.TimeNewest)
 			{
-				temp = _data.OrderByDescending(m => m.Mark.Created).ToList();
+				temp = _data.OrderByDescending(m => m.Mark.DatetimeLocal).ToList();
 			}
 			else if (_sortMode == Mode.Position) //positon
 			{
