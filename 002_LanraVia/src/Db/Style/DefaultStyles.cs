@@ -408,7 +408,7 @@ namespace LanraVia.Db.Style
         {
             // Drops all user overrides at once, so every lookup falls back to the built-in
             // defaults.
-            UserStyles = null;
+            UserStyles?.Clear();
         }
 
         /// <summary>Resets back to default settings</summary>
@@ -579,8 +579,7 @@ namespace LanraVia.Db.Style
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static void ChangeDefaultStyle(DefaultStyles.StyleTypes defaultstyletype, IMark markstyle)
         {
-            // The map is created on first change, so after ResetUserStyles the next change starts
-            // a fresh one.
+            // The map is created on first change when no map has been set yet.
             if (UserStyles == null) UserStyles = new Dictionary<StyleTypes, IMarkStyle>();
             // None means the type is taken from the mark's own datatype, so an unknown datatype is
             // stored as WaypointStyle.
