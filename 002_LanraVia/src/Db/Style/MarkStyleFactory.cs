@@ -617,7 +617,7 @@ namespace LanraVia.Db.Style
                             x = await HelperWeb.DownloadAsyncResult(url, HelperWeb.eWhat.text);
                             if (x.IsOk)
                             {
-                                _webIconCache.AddItem(url, x.ResultAsString.Base64Decode());
+                                _webIconCache.AddItem(url, x.ResultAsString.Base64Encode());
                             }
                         }
                         else
