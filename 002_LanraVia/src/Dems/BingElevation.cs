@@ -28,7 +28,7 @@ namespace LanraVia.Dems
                 // Each coordinate becomes one formatted entry, and "%2C" is an encoded comma
                 // joining them into a single request.
                 var temp = coo.Select((Coordinate c) => { return Units.FormatLatLon5US(c); });
-                var url = string.Format(BASEURL, "points=" + string.Join("%2C", temp));
+                var url = string.Format(BASEURL, string.Join("%2C", temp));
                 HelperWeb.DownloadResult response = await HelperWeb.DownloadAsyncResult(url, HelperWeb.eWhat.text);
                 // A download that is not OK returns false without setting LastError.
                 if (response.IsOk)
@@ -77,7 +77,7 @@ namespace LanraVia.Dems
                     {
                         var temp = seg.Select((IMarkPoint c) => { return Units.FormatLatLon5US(c.Coordinate); });
                         var url = "points=" + string.Join("%2C", temp);
-                        bool ok = await HelperWeb.DownloadAsyncJsonPost(BASEURL, (HelperWeb.DownloadResult response) =>
+                        bool ok = await HelperWeb.DownloadAsyncJsonPost(BASEURL.Replace("points={0}&", ""), (HelperWeb.DownloadResult response) =>
                         {
                             var jj = response.ResultAsString;
                             Rootobject reobj = HelperX.DeserialiseJsonString<Rootobject>(jj);
