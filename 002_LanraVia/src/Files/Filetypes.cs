@@ -140,7 +140,8 @@ namespace LanraVia.Files
             // using a case-insensitive comparison under the current culture.
             if (file.StartsWith(EnumsConsts.Startmappacks, StringComparison.CurrentCultureIgnoreCase)) return false;
             string ext = System.IO.Path.GetExtension(file);
-            return All.Find(f => f.Extension.EqualCaseInvariant(ext) && (f.Subtypes & subtype) != 0) != null;
+            string ext2 = System.IO.Path.GetExtension(System.IO.Path.GetFileNameWithoutExtension(file)) + ext;
+            return All.Find(f => (f.Extension.EqualCaseInvariant(ext) || f.Extension.EqualCaseInvariant(ext2)) && (f.Subtypes & subtype) != 0) != null;
         }
 
         /// <summary>
