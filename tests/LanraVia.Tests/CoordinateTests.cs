@@ -90,6 +90,14 @@ namespace LanraVia.Tests
         }
 
         [Fact]
+        public void NormalizeTurnsALongitudeBackByWholeTurns()
+        {
+            var c = new Coordinate(10, 560);
+            c.Normalize();
+            Assert.Equal(-160, c.Longitude, 9);
+        }
+
+        [Fact]
         public void MoonAgeFollowsTheLunarMonth()
         {
             // new moon on 11 January 2024, full moon on 25 January 2024

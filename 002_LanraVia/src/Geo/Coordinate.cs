@@ -101,9 +101,9 @@ namespace LanraVia.Geo
                     Latitude -= 90;
 
                 while (Longitude < -180)
-                    Longitude += 180;
+                    Longitude += 360;
                 while (Longitude > 180)
-                    Longitude -= 180;
+                    Longitude -= 360;
             }
         }
 
