@@ -44,6 +44,7 @@ namespace LanraVia.Geo
         }
 
         Address _address = new Address();
+        readonly object _addressLock = new object();
 
         // #############################################################################################
         // the main location and all of its states
@@ -147,10 +148,13 @@ namespace LanraVia.Geo
             }
             // The old address is dropped so that no address of the previous point is reported with
             // the new location.
-            _address = new Address();
+            lock (_addressLock)
+            {
+                _address = new Address();
 
-            _previousCursorLocation = _cursorLocation;
-            _cursorLocation = location;
+                _previousCursorLocation = _cursorLocation;
+                _cursorLocation = location;
+            }
             _zoom = zoom;
             // The first event carries the new location at once; the online lookups below can raise
             // further events as their results arrive.
@@ -181,12 +185,11 @@ namespace LanraVia.Geo
 
             if (RequestDistFromMe)
             {
-                // Without a known own position or navi options there is nothing to measure, and
-                // the early return also skips the elevation and time zone steps below.
+                // Without a known own position or navi options there is nothing to measure; the
+                // elevation and time zone steps below still run.
                 if (!Coordinate.IsCoordinateOk(_currentLocation) || _naviOptions == 0)
                 {
                     _distText = "";
-                    return;
                 }
                 else
                 {
@@ -214,11 +217,11 @@ namespace LanraVia.Geo
                 }
             }
 
-            // RequestTimezone is reset to false just before it is tested, so the time zone lookup
-            // below is never reached from here and a true value set by a caller is lost on each
-            // update.
+            // RequestTimezone is taken once and then reset to false, so a true value set by a
+            // caller runs the time zone lookup below on the next update.
+            var requestTimezone = RequestTimezone;
             RequestTimezone = false;
-            if (RequestTimezone)
+            if (requestTimezone)
             {
                 if (await Portal.Geonames.GeoNamesTimezones.GetTimezone(_cursorLocation))
                 {
@@ -262,16 +265,24 @@ namespace LanraVia.Geo
         // search with place searcher
         async Task<bool> SearchAddress()
         {
+            var center = _cursorLocation;
             var sj = new SearchJob(RequestCursorAddressSearchEngine)
             {
-                Center = _cursorLocation,
+                Center = center,
                 Phrase = null,
                 ZoomLevel = (int)_zoom,
             };
             var result = await MultiSearch.AsyncSearchJob(sj, null);
             if (result.HasResult)
             {
-                _address = result.Address;
+                lock (_addressLock)
+                {
+                    if (!ReferenceEquals(center, _cursorLocation))
+                    {
+                        return false;
+                    }
+                    _address = result.Address;
+                }
                 return true;
             }
             return false;
