@@ -98,6 +98,15 @@ namespace LanraVia.Tests
         }
 
         [Fact]
+        public void SunRisesAndSetsOnTimeBefore2000()
+        {
+            // Berlin on midsummer day 1990 (UTC+2): sunrise 4:42, sunset 21:33
+            var full = SunMonnRiseSet.CalcAstro(SunMonnRiseSet.SolarObject.Sun, 52.52, 13.405, new System.DateTime(1990, 6, 21), 2).Full;
+            Assert.StartsWith("<i><b>" + new System.DateTime(1990, 6, 21, 4, 42, 0).ToString(Units.DEFAULT_SHORT_TIME) + ":", full);
+            Assert.Contains("<b>" + new System.DateTime(1990, 6, 21, 21, 33, 0).ToString(Units.DEFAULT_SHORT_TIME) + ":", full);
+        }
+
+        [Fact]
         public void MoonAgeFollowsTheLunarMonth()
         {
             // new moon on 11 January 2024, full moon on 25 January 2024

@@ -736,13 +736,12 @@ namespace LanraVia.Geo
         }
 
         /// <summary>
-        /// For negative x this returns |x| - |floor(x)|, which is not within [0,1); for example,
-        /// -0.3 gives -0.7. Inputs here are normally positive.
+        /// Returns x - floor(x), always within [0,1); for example, -0.3 gives 0.7.
         /// </summary>
         private static double fpart(double x)
         {
             // Fractional part of x
-            return Math.Abs(x) - Math.Abs(Math.Floor(x));
+            return x - Math.Floor(x);
         }
 
         #endregion
