@@ -64,7 +64,7 @@ namespace LanraVia.Live.Azure
             int cntcifre = 0;
             int cntletters = 0;
 
-            string k = key.ToLower();
+            string k = key.ToUpper();
             for (int i = 0; i < k.Length; i++)
             {
                 char c = k[i];
