@@ -79,6 +79,10 @@ namespace LanraVia.Tests
                 Assert.Equal(11.25, wp.Lon, 5);
                 Assert.Equal(new DateTime(2024, 5, 1, 10, 0, 0), wp.Datetime);
                 Assert.Equal("QV_TrackingGateway,alice,secret", wp.Source);
+
+                // the same user with a changed password asks with the new one
+                await LiveLocation.GetWaypoints(eLiveLocationServer.QV_TrackingGateway, "alice,changed", null);
+                Assert.Contains("&password=" + LanraVia.Crypt.MD5.MD5.GetHashString("changed").ToLower() + "&", web.Requests.Last());
             }
         }
 

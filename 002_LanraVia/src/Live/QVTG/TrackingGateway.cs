@@ -68,11 +68,11 @@ namespace LanraVia.Live.QVTG
                 AllSources = new Dictionary<string, TrackingGateway>();
             }
             var conn = new Connection(source);
-            if (!AllSources.ContainsKey(conn.User))
+            if (!AllSources.ContainsKey(conn.Source))
             {
-                AllSources.Add(conn.User, new TrackingGateway(conn));
+                AllSources.Add(conn.Source, new TrackingGateway(conn));
             }
-            return AllSources[conn.User];
+            return AllSources[conn.Source];
 
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -127,7 +127,7 @@ namespace LanraVia.Live.QVTG
         private async Task ReadAllNewLocations(DateTime fromdate, ReportProgressDelegate reportprogress)
         {
             var d = HelperX.ToOADate(fromdate);
-            var result = await HelperWeb.DownloadAsyncResult(Uri.EscapeUriString($"https://qvtrackgw.spot.gy/api/track/sharp?user={_conn.User}&password={_conn.PasswordMd5}&fromdate={d - 0.5}"), HelperWeb.eWhat.text);
+            var result = await HelperWeb.DownloadAsyncResult(Uri.EscapeUriString($"https://qvtrackgw.spot.gy/api/track/sharp?user={_conn.User}&password={_conn.PasswordMd5}&fromdate={(d - 0.5).ToString(System.Globalization.CultureInfo.InvariantCulture)}"), HelperWeb.eWhat.text);
             if (result.IsOk)
             {
                 var lines = result.ResultAsString.Split('\n');
