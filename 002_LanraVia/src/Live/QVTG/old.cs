@@ -30,7 +30,7 @@ namespace LanraVia.Live.QVTG
                 string[] c = mark_source.Split(',');
                 if (c.Length == 3)
                 {
-                    if (c[0] == eLiveLocationServer.Spot.ToString())
+                    if (string.Equals(c[0], eLiveLocationServer.Spot.ToString(), StringComparison.OrdinalIgnoreCase))
                     {
                         GLID = c[1];
                         MessangerID = c[2];
