@@ -430,8 +430,13 @@ namespace LanraVia.Maps.Projection
                 return parameter;
             }
             // ParameterForProj4 supplies its own leading space when it is built from numeric
-            // fields, but a ProjParamsSource string is appended exactly as stored.
-            return parameter + this.ParameterForProj4;
+            // fields, and a ProjParamsSource string is given one before it is appended.
+            string ellipse = this.ParameterForProj4;
+            if (ellipse.Length > 0 && ellipse[0] != ' ')
+            {
+                ellipse = " " + ellipse;
+            }
+            return parameter + ellipse;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
