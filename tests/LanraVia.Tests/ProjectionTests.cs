@@ -73,6 +73,13 @@ namespace LanraVia.Tests
             Assert.Equal(CalMode.Proj4, map.Calibration.CalMode);
             Assert.StartsWith("+proj=tmerc +k=0.9996 +lon_0=9 +x_0=500000", map.Calibration.ProjParams);
 
+            // an ordinary file: the root first, the meridian and origin under their usual keys
+            var plain = new MapItem { Url = TempImage() };
+            File.WriteAllText(Path.ChangeExtension(plain.Url, ".prj"),
+                "PROJCS[\"UTM 32\",GEOGCS[\"WGS84\"],PARAMETER[\"latitude_of_origin\",0],PARAMETER[\"central_meridian\",9],PARAMETER[\"scale_factor\",0.9996]]");
+            PrjReader.ApplyProjFromPrjFile(plain);
+            Assert.StartsWith("+proj=tmerc +k=0.9996 +lat_0=0 +lon_0=9", plain.Calibration.ProjParams);
+
             var geographic = new MapItem { Url = TempImage() };
             File.WriteAllText(Path.ChangeExtension(geographic.Url, ".prj"), "PRJ[WKT[GEOGCS[\"GCS_WGS_1984\",DATUM[\"WGS84\"]]]]");
             PrjReader.ApplyProjFromPrjFile(geographic);

@@ -49,6 +49,11 @@ namespace LanraVia.Maps.Projection
             List<string> values = GetValues(prjcontent);
             int foundatindex;
             string wkt = GetPrjValue(values, "WKT", 0, out foundatindex);
+            if (string.IsNullOrEmpty(wkt) && values.Count > 0)
+            {
+                wkt = values[0];
+                foundatindex = 0;
+            }
             if (string.IsNullOrEmpty(wkt)) return false;
             // Only a geographic or projected root is understood; any other root returns false with
             // empty parameters.
@@ -65,6 +70,8 @@ namespace LanraVia.Maps.Projection
                 AddParms("+lat_1", "standard_parallel_1", values, foundatindex, ref projparams);
                 AddParms("+lat_0", "latitude_of_center", values, foundatindex, ref projparams);
                 AddParms("+lon_0", "longitude_of_center", values, foundatindex, ref projparams);
+                AddParms("+lat_0", "latitude_of_origin", values, foundatindex, ref projparams);
+                AddParms("+lon_0", "central_meridian", values, foundatindex, ref projparams);
                 AddParms("+x_0", "false_easting", values, foundatindex, ref projparams);
             }
             else
