@@ -42,12 +42,8 @@ namespace LanraVia.Maps.Projection
             ValidGeoArea = LocationArea.World;
             _wgs84 = GeoDatum.CreateProj(GeoDatum.WGS84.ParameterForProj4);
             _flipY = flipy;
-            if (_flipY != 0)
-            {
-                // This branch only runs when _flipY is non-zero, so Unit is always the flipped
-                // kind here; otherwise Unit keeps its default.
-                Unit = (_flipY != 0) ? eUnits.CoordinateProj4flippedWgs84 : eUnits.CoordinateProj4Wgs84;
-            }
+            // Unit is the flipped kind when _flipY is non-zero, otherwise the unflipped kind.
+            Unit = (_flipY != 0) ? eUnits.CoordinateProj4flippedWgs84 : eUnits.CoordinateProj4Wgs84;
 
             try
             {
@@ -119,8 +115,7 @@ namespace LanraVia.Maps.Projection
             var xs = new double[] { lat * Proj4CSharp.Proj4CSharp.DEG_TO_RAD };
             var ys = new double[] { lon * Proj4CSharp.Proj4CSharp.DEG_TO_RAD };
 
-            // A failing transform is swallowed and the output is whatever the arrays hold,
-            // possibly the radian input.
+            // A failing transform is swallowed and the output is NaN.
             try
             {
                 double[] z = new double[1];
@@ -136,6 +131,8 @@ namespace LanraVia.Maps.Projection
             }
             catch (Exception ex)
             {
+                xs[0] = double.NaN;
+                ys[0] = double.NaN;
             }
 
             x = ys[0];
@@ -172,7 +169,8 @@ namespace LanraVia.Maps.Projection
             }
             catch (Exception ex)
             {
-
+                xs[0] = double.NaN;
+                ys[0] = double.NaN;
             }
             // The library returns radians; both values are converted back to degrees, latitude
             // first.
