@@ -15,10 +15,10 @@ namespace LanraVia.Maps.Projection
         public static bool IsSame(this IMapProjection source, IMapProjection other_projection)
         {
             if (other_projection == null) return false;
-            // Two projections count as the same when they are equal or share an id; a null other
+            // Two projections count as the same when they are equal or share a set id; a null other
             // never matches.
             if (source.Equals(other_projection)) return true;
-            if (source.Id != other_projection.Id) return false;
+            if (source.Id == null || source.Id != other_projection.Id) return false;
             return true;
         }
 
