@@ -9,6 +9,7 @@ using Xunit;
 
 namespace LanraVia.Tests
 {
+    [Collection("web")]
     public class NaviTests
     {
         static RouteEx Route(OptionFlags flags)
@@ -82,6 +83,20 @@ namespace LanraVia.Tests
             Assert.InRange(seen[1].Latitude, 48.0049, 48.0051);
             Assert.InRange(seen[2].Latitude, 48.0099, 48.0101);
             Assert.Null(seen[3]);   // the end of the simulation
+        }
+
+        [Fact]
+        public async Task OnlineRoutingSendsKeyVehicleAndViaPoints()
+        {
+            var bing = Route(OptionFlags.EngineOnroadBing | OptionFlags.VehicleCar);
+            bing.RWPs[1].IsIntermediatePoint = true;
+            NaviBing.SetApiKey("bingkey", false);
+            using (var web = new LoopbackWeb("{}"))
+            {
+                await bing.Navi.CalcRouteAsync(bing.RWPs, bing.Profile, null);
+
+                Assert.Equal("/REST/V1/Routes/driving?key=bingkey&wp.1=48.00000,11.00000&vwp.2=48.01000,11.00000&wp.3=48.02000,11.00000&c=" + Localization.AppResources.ResourceLanguage, web.Requests[0]);
+            }
         }
 
         [Fact]

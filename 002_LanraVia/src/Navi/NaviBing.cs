@@ -31,9 +31,11 @@ namespace LanraVia.Navi
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void SetApiKey(string apikey, bool limitedoptions)
         {
+            _apiKey = apikey;
             _limitedOptions = limitedoptions;
         }
         private static bool _limitedOptions = false;
+        private static string _apiKey = "";
 
         private NaviStatus _status;
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -236,8 +238,8 @@ namespace LanraVia.Navi
             try
             {
                 // from http://msdn.microsoft.com/en-us/library/dd877908.aspx
-                string query = "http://dev.virtualearth.net/REST/V1/Routes/{0}";
-                query += "{1}" + AppResources.ResourceLanguage; // for localized instructions
+                string query = "http://dev.virtualearth.net/REST/V1/Routes/{2}?key=" + Uri.EscapeDataString(_apiKey ?? "") + "{0}{3}";
+                query += "{1}&c=" + AppResources.ResourceLanguage; // for localized instructions
 
 
                 // always pass all 3 requested waypoints on the url to the server so it stays a logical route between these points
@@ -248,7 +250,7 @@ namespace LanraVia.Navi
                 int stationnumber = 0;
                 string points = "";
                 string waypointformat = "&wp.{0}={1},{2}";
-                string viapointformat = "&vip{0}={1},{2}";
+                string viapointformat = "&vwp.{0}={1},{2}";
                 _viapoints = new List<RouteWaypoint>();
                 for (int i = 0; i < rwps.Count; i++)
                 {
@@ -258,7 +260,7 @@ namespace LanraVia.Navi
                     // flagged as intermediate. Inner points flagged as intermediate go out as via
                     // points. Both kinds share one running counter, so the numbers stay
                     // continuous. For example, four points where the third is intermediate give
-                    // wp.1, wp.2, vip3, wp.4.
+                    // wp.1, wp.2, vwp.3, wp.4.
                     if (i == 0 || i == rwps.Count - 1 || !rwp.IsIntermediatePoint)
                     {
                         // first and last always regular waypoint
