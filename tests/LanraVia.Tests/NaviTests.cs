@@ -90,12 +90,16 @@ namespace LanraVia.Tests
         {
             var bing = Route(OptionFlags.EngineOnroadBing | OptionFlags.VehicleCar);
             bing.RWPs[1].IsIntermediatePoint = true;
+            var tomtom = Route(OptionFlags.EngineTomTom | OptionFlags.VehicleCar);
             NaviBing.SetApiKey("bingkey", false);
             using (var web = new LoopbackWeb("{}"))
             {
                 await bing.Navi.CalcRouteAsync(bing.RWPs, bing.Profile, null);
+                await tomtom.Navi.CalcRouteAsync(tomtom.RWPs, tomtom.Profile, null);
 
                 Assert.Equal("/REST/V1/Routes/driving?key=bingkey&wp.1=48.00000,11.00000&vwp.2=48.01000,11.00000&wp.3=48.02000,11.00000&c=" + Localization.AppResources.ResourceLanguage, web.Requests[0]);
+                Assert.StartsWith("/routing/1/calculateRoute/48.00000,11.00000;48.01000,11.00000;48.02000,11.00000/json?key=", web.Requests[1]);
+                Assert.Contains("&routeType=fast&travelMode=car&", web.Requests[1]);
             }
         }
 

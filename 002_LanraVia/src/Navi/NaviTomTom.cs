@@ -124,6 +124,7 @@ namespace LanraVia.Navi
             _resultTrack = null;
             _directions = null;
             _routingResult = null;
+            _alternativeRoute = 0;
             // StatusAction is invoked without a null check on every path below, so it must be set
             // before calling.
             _status = new NaviStatus() { ResultOk = false };
@@ -272,7 +273,7 @@ namespace LanraVia.Navi
                 }
 
                 var baseurl = "https://api.tomtom.com/routing/1/calculateRoute/{0}/json"
-                      + "?instructionsType=human&language={4}";
+                      + "?key={5}&routeType={1}&travelMode={2}&instructionsType=human&language={4}&avoid={3}";
                 string activeurl = string.Format(baseurl,
                         points,
                         calctype,
@@ -280,8 +281,7 @@ namespace LanraVia.Navi
                         avoid,
                         AppResources.ResourceLanguage,
                         APIKEY);
-                // Only {0} (the stops) and {4} (the language) appear in baseurl, so string.Format
-                // ignores the other arguments.
+                // Every argument of string.Format fills one placeholder of baseurl.
                 var result = await HelperWeb.DownloadAsyncResult(activeurl, HelperWeb.eWhat.text);
                 if (result.IsOk)
                 {
@@ -289,12 +289,12 @@ namespace LanraVia.Navi
 
                     var alt = new List<string>();
                     // RouteSummary also writes length, duration and point count into _status.
-                    // After this loop, those fields hold the values of the last route in the
-                    // response.
+                    // After this loop, those fields are set again from the selected route.
                     for (int i = 0; i < _routingResult.routes.Count; i++)
                     {
                         alt.Add(RouteSummary(i));
                     }
+                    RouteSummary(_alternativeRoute);
                     _status.ResultSummaries = alt;
 
                     _status.ResultOk = true;
@@ -363,6 +363,7 @@ namespace LanraVia.Navi
             // index on their next access.
             _resultDirectons = null;
             _resultTrack = null;
+            _directions = null;
             _alternativeRoute = index;
             _alternativeSegments = null;
             // This adds sections to the existing MoreData. It does not clear sections that are
