@@ -86,6 +86,20 @@ namespace LanraVia.Tests
         }
 
         [Fact]
+        public void SimulatorWithoutRouteKeepsItsClockRunning()
+        {
+            var seen = new List<Coordinate>();
+            using (var simulator = new Simulator(null, new Coordinate(48.0, 11.0)) { Course = 90 })
+            {
+                simulator.OnSimulatedLocation += c => seen.Add(c);
+                Assert.Equal(SimulatorMode.CourseSpeed, simulator.Mode);
+                simulator.OneShot();
+                simulator.OneShot();
+            }
+            Assert.Equal(1, (seen[1].Datetime - seen[0].Datetime).TotalSeconds, 3);
+        }
+
+        [Fact]
         public async Task OnlineRoutingSendsKeyVehicleAndViaPoints()
         {
             var bing = Route(OptionFlags.EngineOnroadBing | OptionFlags.VehicleCar);

@@ -28,6 +28,9 @@ namespace LanraVia.Navi
                     // Two identical points give the track a first and last point, so First() and
                     // Last() work without a route.
                     _track.Add(new Db.Trackpoint { Coordinate = startpoint });
+                    _startTime = DateTime.UtcNow;
+                    _stopTime = DateTime.MaxValue;
+                    _currentTime = _startTime;
                 }
                 else
                 {
