@@ -83,6 +83,36 @@ namespace LanraVia.Tests
         }
 
         [Fact]
+        public async Task ListenerGoesOnAfterAPeerResetsItsConnection()
+        {
+            int port = LoopbackWeb.FreePort();
+            var platform = new Platform { SettingsInstance = new DropSettings { Port = port, Listening = true } };
+            var manager = new DropManager(platform);
+            try
+            {
+                await Retry(async () =>
+                {
+                    using (var socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp))
+                    {
+                        await socket.ConnectAsync(IPAddress.Loopback, port);
+                        await socket.SendAsync(new byte[] { 1, 2, 3 }, SocketFlags.None);
+                        // closed this way, the connection is reset instead of ended
+                        socket.LingerState = new LingerOption(true, 0);
+                    }
+                });
+
+                var dest = new DropDestination("peer", "", IPAddress.Loopback, port);
+                await Retry(() => dest.Send(new Selection(new IMarkEx[] { new WaypointEx(new Waypoint { Name = "Drop", Lat = 47.5, Lon = 11.25 }, null) })));
+                var arrived = await platform.Received.Task.WaitAsync(TimeSpan.FromSeconds(10));
+                Assert.Equal("Drop", arrived.Selection[0].Mark.Name);
+            }
+            finally
+            {
+                platform.SettingsInstance.Listening = false;
+            }
+        }
+
+        [Fact]
         public async Task PackageNamingOtherTypesIsRefused()
         {
             int port = LoopbackWeb.FreePort();

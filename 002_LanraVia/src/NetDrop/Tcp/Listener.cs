@@ -92,6 +92,10 @@ namespace LanraVia.NetDrop.Tcp
                                     OnDataReceived?.Invoke(bytes, _myName, _returnAddress);
                                 }
                             }
+                            catch (Exception exception)
+                            {
+                                Console.WriteLine("CLL-Exception: " + exception);
+                            }
                             finally
                             {
                                 tcpClient.Close();
