@@ -41,12 +41,14 @@ namespace LanraVia.Packages
 
         /// <summary>
         /// Turns the provider's XML download list into the app's file list. If deserialisation
-        /// fails, ex is set but raw is still dereferenced right after.
+        /// fails, ex is set and null is returned.
         /// </summary>
         private static QvFiles.FileList OpenAndroMapsDeserialise(string xml, out Exception ex)
         {
             // Type FileList here is the nested deserialisation class, not QvFiles.FileList.
             var raw = HelperX.DeserialiseXmlString<FileList>(xml, out ex);
+            if (raw == null)
+                return null;
             // The donation note is appended after two line breaks, so it always follows the
             // provider's own info text.
             var list = new QvFiles.FileList
