@@ -76,6 +76,10 @@ namespace LanraVia.Tests
             var april = new QvFiles.File { Url = "maps/alps.qmv", SizeMB = 5, Date = new DateTime(2026, 4, 1) };
             var february = new QvFiles.File { Url = "maps/alps.qmv", SizeMB = 5, Date = new DateTime(2026, 2, 1) };
             var link = new QvFiles.File { Url = "maps/alps.qmv", SizeMB = 0 };
+            // a manager whose first call is the status check reads the installed info as well
+            var first = new QvFiles.File { Url = "maps/alps.qmv", SizeMB = 5, Date = new DateTime(2026, 4, 1) };
+            await new PackageManager(LocalFolders.Create(root), (text, status, percent) => true).CheckPackageStatus(first);
+            Assert.Equal(PackageManager.eNewPackageStatus.UPDATE, first.VersionInfo);
             await packages.CheckPackageStatus(april);
             await packages.CheckPackageStatus(february);
             await packages.CheckPackageStatus(link);
@@ -87,6 +91,22 @@ namespace LanraVia.Tests
             Assert.Null(packages.DeleteFiles("maps/alps.qmv"));
             Assert.False(Directory.Exists(folder));
             Assert.Null(packages.GetInstalledFiles("maps/alps.qmv"));
+            Directory.Delete(root, true);
+        }
+
+        [Fact]
+        public async Task ArchiveWithFolderEntriesIsUnpacked()
+        {
+            var root = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            Directory.CreateDirectory(root);
+            var zipfile = Path.Combine(root, "theme.zip");
+            using (var zip = ZipFile.Open(zipfile, ZipArchiveMode.Create))
+            {
+                zip.CreateEntry("theme/");
+                using (var s = zip.CreateEntry("theme/theme.xml").Open()) s.Write(new byte[10], 0, 10);
+            }
+            Assert.True(await PackageManager.UnpackAll(zipfile, root, (text, status, percent) => true));
+            Assert.Equal(new[] { Path.Combine(root, "theme.xml") }, PackageManager.FilesUnpacked);
             Directory.Delete(root, true);
         }
 

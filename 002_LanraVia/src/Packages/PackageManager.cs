@@ -323,16 +323,16 @@ public class PackageManager : IDisposable
             qmpfile.VersionInfo = eNewPackageStatus.ORDERED;
         }
 
-        else if (!string.IsNullOrEmpty(qmpfile.Url) && !string.IsNullOrEmpty(_packageXML))
+        else if (!string.IsNullOrEmpty(qmpfile.Url))
         {
             // Stays NEW if the info file is missing, empty or cannot be read. The empty catch
             // keeps a broken info file from stopping the status check.
             qmpfile.VersionInfo = eNewPackageStatus.NEW;
             SetFolders(qmpfile.Url);
 
-            string file = Path.Combine(_packageFolder, _packageXML);
+            string file = Path.Combine(_packageFolder, _packageXML ?? "");
 
-            if (_alldata.GetFileExists(file))
+            if (!string.IsNullOrEmpty(_packageXML) && _alldata.GetFileExists(file))
             {
                 try
                 {
@@ -440,6 +440,12 @@ public class PackageManager : IDisposable
                         // Folder paths in an entry are dropped, so entries with the same name in
                         // different folders overwrite each other in destdirectory.
                         string name = Path.GetFileName(entry.Name.Replace(@"\", "/"));
+
+                        if (string.IsNullOrEmpty(name))
+                        {
+                            continue;
+                        }
+
                         string destpath = Path.Combine(destdirectory, name);
 
                         // When the progress callback returns false, unpacking is cancelled. Files
