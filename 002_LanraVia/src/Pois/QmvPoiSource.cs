@@ -162,7 +162,7 @@ namespace LanraVia.Pois
 		public void GetQueryParams(string filter, out string tablename, out string where, out string sql)
 		{
 			tablename = "poi_marks";
-			where = !string.IsNullOrEmpty(filter) ? string.Format(" where ({0}) ", "groupname = " + filter + " ") : "";
+			where = !string.IsNullOrEmpty(filter) ? string.Format(" where ({0}) ", "groupname in (" + string.Join(",", filter.Split(',').Select(k => "'" + k.Replace("'", "''") + "'")) + ") ") : "";
 			sql = @"select * from " + tablename + " p ";
 		}
 	}
