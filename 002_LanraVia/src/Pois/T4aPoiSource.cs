@@ -165,7 +165,7 @@ namespace LanraVia.Pois
                           "CITY, " +
                           " COUNTRY, " +
                           "EXTRA1 as info1, " +
-                          "jQA(\"\"@categorylist,\"\",\"\" as cat_name, " +
+                          "jQA(\"\"@categorylist,\"\",\"\") as cat_name, " +
                           "WXGEOREFX as x, " +
                           "WYGEOREFY as y, " +
                           "guid as idx, " +
