@@ -41,7 +41,7 @@ namespace LanraVia.Portal.Google
                                 Lat = rt.geometry.location.lat,
                                 Lon = rt.geometry.location.lng,
                                 Symbol = string.IsNullOrEmpty(rt.icon) ? "Balloon Blue Dot" : rt.icon,
-                                Source = "Google " + (rt.rating * 10).ToString("f0") + "%",
+                                Source = "Google " + (rt.rating * 20).ToString("f0") + "%",
                                 Info = info
                             };
                             // Any name containing "Home", in any case, replaces the icon with an
