@@ -56,7 +56,7 @@ namespace LanraVia.Portal
         }
 
         /// <summary>
-        /// The phrase goes into the URL unescaped; the whole URL is escaped once before download.
+        /// The phrase is escaped as query data before it goes into the URL; the bounds part is escaped as URI text.
         /// The result is tagged with the job's tag on both the success and the error path.
         /// </summary>
         public async Task<SearchResults> Search(SearchJob search)
@@ -64,7 +64,7 @@ namespace LanraVia.Portal
             var thisSearchResult = new SearchResults();
 
             // possible locations: https://developers.google.com/maps/documentation/geocoding/intro#RegionCodes
-            string url = string.Format(Address.GoogleGeocodeUrl, search.Phrase, AppResources.ResourceLanguage, string.Empty);
+            string url = string.Format(Address.GoogleGeocodeUrl, System.Uri.EscapeDataString(search.Phrase ?? string.Empty), AppResources.ResourceLanguage, string.Empty);
 
 			//set Viewport
 			if (search.Radius_meter > 0d && Coordinate.IsCoordinateOk(search.Center))
@@ -75,15 +75,15 @@ namespace LanraVia.Portal
 
                 // Coordinates are formatted with five decimals in US culture so the decimal
                 // separator is always a dot, whatever the device locale.
-                url += string.Format(Address.GoogleGeocodeBounds, 
+                url += System.Uri.EscapeUriString(string.Format(Address.GoogleGeocodeBounds, 
                     Units.FormatDouble5US(area.South),
                     Units.FormatDouble5US(area.West),
                     Units.FormatDouble5US(area.North),
-                    Units.FormatDouble5US(area.East));
+                    Units.FormatDouble5US(area.East)));
             }
 
             // download and parse
-            var dr = await HelperWeb.DownloadAsyncResult(System.Uri.EscapeUriString(url), HelperWeb.eWhat.text);
+            var dr = await HelperWeb.DownloadAsyncResult(url, HelperWeb.eWhat.text);
             if (dr.IsOk)
                 thisSearchResult = Google.Helper.ParseResult(dr.ResultAsString, search);
             else
