@@ -82,6 +82,20 @@ namespace LanraVia.Tests
         }
 
         [Fact]
+        public async Task GooglePlacesOfACategory()
+        {
+            const string json = @"{""status"":""OK"",""results"":[{""name"":""City Hospital"",""vicinity"":""Main Street"",""rating"":4.5,""geometry"":{""location"":{""lat"":47.5,""lng"":11.25}}}]}";
+            using (var web = new LoopbackWeb(json))
+            {
+                var result = await MultiSearch.AsyncSearchJob(new SearchJob(eSearchWhere.GooglePlaces) { Key = "type", Phrase = "hospital", Center = new Coordinate(47.5, 11.25), Radius_meter = 1000 });
+
+                Assert.StartsWith("/maps/api/place/nearbysearch/json?type=hospital&location=47.50000,11.25000&", web.Requests.Single());
+                // A rating of 4.5 out of 5
+                Assert.Equal("Google 90%", result.Marks.Single().Mark.Source);
+            }
+        }
+
+        [Fact]
         public async Task WikidataPlacesAroundACenter()
         {
             const string json = @"{""head"":{""vars"":[""place""]},""results"":{""bindings"":[

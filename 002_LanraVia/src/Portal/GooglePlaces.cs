@@ -117,7 +117,7 @@ namespace LanraVia.Portal
             }
 
             if (!string.IsNullOrEmpty(phrase))
-                part += "&keyword=" + phrase.Trim();
+                part += (part.Length == 0 ? "&keyword=" : "") + phrase.Trim();
 
             return part;
         }
