@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Xml.Linq;
@@ -78,6 +79,39 @@ namespace LanraVia.Tests
                 Assert.Equal(48.13743, wp.Lat, 5);
                 Assert.Contains("DE = Germany", wp.Info);
                 Assert.Contains("München", wp.Info);
+            }
+        }
+
+        [Fact]
+        public async Task NominatimPlaceByNameAndAddressOfAPlace()
+        {
+            const string xml = @"<searchresults more_url=""""><place place_id=""1"" osm_id=""11"" lat=""51.5"" lon=""-0.1"" display_name=""Fish &amp; Chips, London"" class=""amenity"" type=""fast_food""/>
+<place place_id=""2"" osm_id=""12"" lat=""53.4"" lon=""-2.9"" display_name=""Fish &amp; Chips, Liverpool"" class=""amenity"" type=""fast_food""/></searchresults>";
+            using (var web = new LoopbackWeb(xml))
+            {
+                var wp = await Nominatim.FindPlaceFromNameAsync("Fish & Chips");
+
+                Assert.StartsWith("/search.php?q=Fish%20%26%20Chips&format=xml", web.Requests.Single());
+                // The service's best match comes first.
+                Assert.Equal(51.5, wp.Lat, 5);
+            }
+
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                using (var web = new LoopbackWeb(@"<reversegeocode><result lat=""48.1371"" lon=""11.5754"" osm_id=""5"">Marienplatz, München</result></reversegeocode>"))
+                {
+                    var result = await MultiSearch.AsyncSearchJob(new SearchJob(eSearchWhere.NominatimReverse) { Center = new Coordinate(48.1371, 11.5754) });
+
+                    Assert.Equal("Marienplatz, München", result.Address.Default);
+                    Assert.Equal(48.1371, result.Address.Lat, 4);
+                    Assert.Equal(11.5754, result.Address.Lon, 4);
+                }
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
             }
         }
 

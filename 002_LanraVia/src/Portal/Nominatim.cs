@@ -6,6 +6,7 @@ using LanraVia.Geo;
 using LanraVia.Localization;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Xml.Linq;
@@ -84,8 +85,8 @@ namespace LanraVia.Portal
 
 		private async Task<SearchResults> Forward(SearchJob thissearch)
         {
-            // Spaces become '+' here; the whole URL is escaped again before each download.
-            string url = "https://nominatim.openstreetmap.org/search.php?q=" + thissearch.Phrase.Replace(" ", "+") + "&format=xml&limit=" + thissearch.MaxResults.ToString();
+            // The phrase is escaped here as query data; later page URLs are escaped before download.
+            string url = "https://nominatim.openstreetmap.org/search.php?q=" + Uri.EscapeDataString(thissearch.Phrase) + "&format=xml&limit=" + thissearch.MaxResults.ToString();
 
             // The area limit is applied only with a positive radius and a valid center; otherwise
             // the search is worldwide.
@@ -108,9 +109,9 @@ namespace LanraVia.Portal
 
             do
             {
-                // On later passes url holds the service's more_url, so it is escaped the same way
-                // as the first request.
-                var rr=await HelperWeb.DownloadAsyncResult(Uri.EscapeUriString(url), HelperWeb.eWhat.xml);
+                // On later passes url holds the service's more_url, so it is escaped before the
+                // request; the first request is already escaped.
+                var rr=await HelperWeb.DownloadAsyncResult(check_more ? Uri.EscapeUriString(url) : url, HelperWeb.eWhat.xml);
 
                 if (rr.IsOk)
                 {
@@ -132,12 +133,12 @@ namespace LanraVia.Portal
 
             } while (check_more);
 
-            // Marks are sorted by Source, descending, and trimmed to MaxResults, because several
+            // Marks keep the service's order and are trimmed to MaxResults, because several
             // pages can overshoot the limit.
             if (results.HasResult)
             {
                 // reduce results
-                var x = results.Marks.OrderByDescending(m => m.Mark.Source).Take(thissearch.MaxResults).ToList();
+                var x = results.Marks.Take(thissearch.MaxResults).ToList();
 
                 results.Marks = x;
 
@@ -302,8 +303,8 @@ namespace LanraVia.Portal
 
                         // A missing lat, lon or osm_id attribute throws here, leaving the fields
                         // after it unset while Default is kept.
-                        double.TryParse(result.Attribute("lat").Value, out results.Address.Lat);
-                        double.TryParse(result.Attribute("lon").Value, out results.Address.Lon);
+                        double.TryParse(result.Attribute("lat").Value, NumberStyles.Float, CultureInfo.InvariantCulture, out results.Address.Lat);
+                        double.TryParse(result.Attribute("lon").Value, NumberStyles.Float, CultureInfo.InvariantCulture, out results.Address.Lon);
                         long id;
                         if (long.TryParse(result.Attribute("osm_id").Value, out id))
                         {
