@@ -50,7 +50,7 @@ namespace LanraVia.Portal
             if (_cache.ContainsKey(key)
                     && _cache[key].DatetimeLocal.NotOlderThen(TimeSpan.FromMinutes(30)))
             {
-                var r = new SearchResults();
+                var r = new SearchResults { Tag = thissearch.Tag };
                 // The returned mark carries the requested position rather than the coordinates the
                 // service reported and the cache stored.
                 var wp = _cache[key].Clone as Waypoint;
