@@ -38,18 +38,18 @@ namespace LanraVia.Portal.Petrol
                     // NOTE we parse from resource, not from local file, to use the string parse as done in DoList()
                     var s = HelperX.ReadTextFromResource(AppConfig.Settings.PortalUri("") + "/tankerkoenig/" + LATEST + ".txt");
                     var r = HelperX.DeserialiseJsonString<RootobjectTk>(s);
-                    // A null result from deserialising makes stations null, so the loop below
-                    // throws inside the task.
-                    var stations = r?.AllStations.ToList();
+                    // A null result from deserialising gives an empty station list.
+                    var stations = r?.AllStations?.ToList() ?? new List<Station>();
 
                     _rtree = new RTreePointInsideRect();
                     _allStations = new Dictionary<string, Poi>();
 
                     foreach (var st in stations)
                     {
+                        // A duplicate uuid is skipped, so the first station with that uuid is kept.
+                        if (_allStations.ContainsKey(st.uuid))
+                            continue;
                         _rtree.AddPoint(st.longitude, st.latitude, st.uuid);
-                        // Dictionary.Add throws on a duplicate uuid, which would stop the load
-                        // before _isInit is set.
                         _allStations.Add(st.uuid, st.ToPoi());
                     }
                     // Set only after both the index and the dictionary are filled, so GetPrices
@@ -149,9 +149,9 @@ namespace LanraVia.Portal.Petrol
                     if (st.IsOk)
                         list.Add(st);
                 }
-                var json = HelperX.SerialiseJsonString<List<Station>>(list, false, Formatting.Indented, DefaultValueHandling.Ignore);
-                // The written file is a plain array of stations, while Init and the read below
-                // expect an object with an AllStations property.
+                var json = HelperX.SerialiseJsonString<RootobjectTk>(new RootobjectTk { AllStations = list.ToArray() }, false, Formatting.Indented, DefaultValueHandling.Ignore);
+                // The written file is an object with an AllStations property, as Init and the
+                // read below expect.
                 File.WriteAllText(jsonFile, "" + json + "");
             }
             var r = HelperX.DeserialiseJsonString<RootobjectTk>(File.ReadAllText(jsonFile, Encoding.UTF8));
