@@ -159,6 +159,7 @@ namespace LanraVia.Portal.Petrol
             /// Null when the source holds no station list at all; an empty array means a list with
             /// zero stations, so callers must handle both.
             /// </summary>
+            [JsonProperty("stations")]
             public StationCsv[] AllStations { get; set; }
         }
     }
