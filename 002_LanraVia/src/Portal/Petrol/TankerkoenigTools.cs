@@ -53,6 +53,8 @@ namespace LanraVia.Portal.Petrol
                 tasks.Add(ProcessSlice(voronoi, stationList,i));
 
             }//end outer
+
+            await Task.WhenAll(tasks);
         }
 
         private static async Task ProcessSlice(List<PointInt> voronoi, List<StationCsv> stationList,int offset)
@@ -84,7 +86,7 @@ namespace LanraVia.Portal.Petrol
                 // back; for example, offset 200 with Id 5 selects station 205.
                 var station = stationList[item.Id+offset];
                 // The query asks only for amenity=fuel nodes within 2000 metres of the station.
-                var overpass = $"[out:json]; node (around:2000.0, {station.latitude}, {station.longitude})[amenity=fuel]; out;";
+                var overpass = FormattableString.Invariant($"[out:json]; node (around:2000.0, {station.latitude}, {station.longitude})[amenity=fuel]; out;");
                 // The query contains spaces, brackets and semicolons, so it must be URL-encoded
                 // before it goes into the data parameter.
                 var overpassEncoded = WebUtility.UrlEncode(overpass);
