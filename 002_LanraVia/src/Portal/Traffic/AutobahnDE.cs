@@ -158,9 +158,9 @@ public class AutobahnDe : IOnlinePortal
 	{
 		// Comma-pads the joined route point infos and drops the space in "A " so a road key
 		// matches only as a whole entry, e.g. "a 7" becomes ",A7," and matches A7 but not A70.
-		var x = "," + string.Join(",", route.RWPs.Select(r => r.Info)).Replace("A ", "A").ToUpper() + ",";
+		var x = "," + string.Join(",", route.RWPs.Select(r => r.Info)).ToUpper().Replace("A ", "A") + ",";
 		var list = new List<string>();
-		foreach (var r in _allRoads)
+		foreach (var r in _allRoads ?? new List<string>())
 		{
 			if (x.Contains("," + r + ",")) list.Add(r);
 		}
