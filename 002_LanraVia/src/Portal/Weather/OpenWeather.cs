@@ -198,6 +198,12 @@ namespace LanraVia.Portal.Weather
         // A cached forecast holds every time slot, and only the one closest to now plus the
         // requested hours is returned, as a single mark.
         Waypoint mark = this.GetClosestTime(result, time.AddHours((double) hour));
+        if (mark == null)
+          return new SearchResults()
+          {
+            ErrorMessage = result.ErrorMessage,
+            Tag = thissearch.Tag
+          };
         // The mark is placed on the requested center rather than on the coordinate the service
         // reported.
         mark.Lat = center.Latitude;
@@ -223,6 +229,16 @@ namespace LanraVia.Portal.Weather
         // A failed download is not cached. Parse errors come back through ErrorMessage rather than
         // being thrown, so such a result is cached for the rest of the hour as well.
         this._cacheForecast.AddItem(key, result);
+        Waypoint closest = this.GetClosestTime(result, time.AddHours((double) hour));
+        if (closest != null)
+        {
+          closest.Lat = center.Latitude;
+          closest.Lon = center.Longitude;
+          result = new SearchResults()
+          {
+            Marks = { new WaypointEx(closest, null, closest.Coordinate.GetHashLong()) }
+          };
+        }
       }
       // The caller's Tag is handed back with the result, for errors too.
       result.Tag = thissearch.Tag;
@@ -295,7 +311,8 @@ namespace LanraVia.Portal.Weather
       else
       {
         result = await this.ParseResultCurrent(download.ResultAsString, what);
-        this._cacheCurrent.AddItem(key, result.Marks[0].Mark as Waypoint);
+        if (result.Marks.Count > 0)
+          this._cacheCurrent.AddItem(key, result.Marks[0].Mark as Waypoint);
       }
       result.Tag = thissearch.Tag;
       return result;
