@@ -231,7 +231,7 @@ namespace LanraVia.Portal.Weather
         private string ToMeter(float meter)
         {
             // For example, 1.26 is shown as "1.3 m".
-            return meter.ToString("#.#") + " m";
+            return meter.ToString("0.#") + " m";
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
