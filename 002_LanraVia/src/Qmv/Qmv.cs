@@ -273,7 +273,7 @@ namespace LanraVia.Qmv
             var maxzooms = pois_or_ways == "pois" ? _maxZoomsPois : _maxZoomsWays;
             foreach (var maxzoom in maxzooms)
             {
-                if (tags.Contains(maxzoom.Item1 + " ") || tags.Contains(maxzoom.Item1.Replace(":", "=")))
+                if (tags.Contains(maxzoom.Item1 + " ") || (maxzoom.Item1.Contains(":") && tags.Contains(maxzoom.Item1.Replace(":", "="))))
                 {
                     // The disappear zoom is made exclusive by stepping just below it. For example,
                     // zoomdisappear 14 gives 13.9999, so the feature is absent at 14.
