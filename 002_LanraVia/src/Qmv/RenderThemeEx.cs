@@ -384,7 +384,7 @@ namespace LanraVia.Qmv
             }
         }
         private List<string> _mapsforgeAllKeys = null;
-        private Dictionary<string, Style> _mapsforgeStyleCache = null;
+        private Dictionary<string, Style> _mapsforgeStyleCache = new Dictionary<string, Style>();
 
         /// <summary>
         /// Mapsforges the get style.
@@ -400,11 +400,6 @@ namespace LanraVia.Qmv
 
             // The cache is keyed only by the tag string and not by way_or_node. The first element
             // type requested decides the cached result.
-            if (_mapsforgeStyleCache == null)
-            {
-                _mapsforgeStyleCache = new Dictionary<string, Style>();
-            }
-
             lock (_mapsforgeStyleCache)
             {
                 if (_mapsforgeStyleCache.ContainsKey(keyvalues) == false)
@@ -413,10 +408,10 @@ namespace LanraVia.Qmv
                     GetStyleFromRules(style, way_or_node);
                     _mapsforgeStyleCache.Add(keyvalues, style);
                 }
-            }
 
-            // Read after the lock is released; the entry was guaranteed above.
-            return _mapsforgeStyleCache[keyvalues];
+                // Read while the lock is held; the entry was guaranteed above.
+                return _mapsforgeStyleCache[keyvalues];
+            }
         }
 
         /// <summary>
