@@ -70,9 +70,9 @@ namespace LanraVia.Qmv
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static bool To10003(SQLiteConnectionEx conn, ReportProgressDelegate reportprogress)
         {
-            // A file already at 65536 is left alone and reported as not upgraded.
+            // Only a file at 65536 is upgraded; any other version is left alone and reported as not upgraded.
             int ver = conn.ExecuteScalar<int>("PRAGMA user_version");
-            if (ver != 65536)
+            if (ver == 65536)
             {
                 reportprogress(@"Upgrading 'Qmv' to supported version." + Environment.NewLine + @"Upgraded file will be moved to a backup file with '.61010' extension." + Environment.NewLine + Environment.NewLine + conn.Name, eReportStatus.ModalWait, 0);
                 try
