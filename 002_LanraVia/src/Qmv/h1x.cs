@@ -1,6 +1,7 @@
 using LanraVia.Qmv;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace LanraVia.Qmv
 {
@@ -730,9 +731,8 @@ namespace LanraVia.Qmv
             {
                 if (K[i] == k)
                 {
-                    // Parsing uses the current culture, so a decimal separator differing from the
-                    // culture's makes the value read as 0.
-                    float.TryParse(V[i], out res);
+                    // Parsing uses the invariant culture, so a dot is always the decimal separator.
+                    float.TryParse(V[i], NumberStyles.Float, CultureInfo.InvariantCulture, out res);
                     break;
                 }
             }
