@@ -321,17 +321,17 @@ namespace SQLite
             lock (_lock)
             {
                 // fast blindly derived line/poi:
-                if (typeof(T) == typeof(Trackpoint) && query.ContainsCaseInvariant("select *"))
+                if (typeof(T) == typeof(Trackpoint) && !(args?.Length > 0) && query.ContainsCaseInvariant("select *"))
                 {
                     var fastQuery = query.Replace("select *", Trackpoint.SqlSelectAll);
                     return _nativeConnection.DeferredQueryFAST<T>(fastQuery);
                 }
-                else if (typeof(T) == typeof(Waypoint) && query.ContainsCaseInvariant("select *"))
+                else if (typeof(T) == typeof(Waypoint) && !(args?.Length > 0) && query.ContainsCaseInvariant("select *"))
                 {
                     var fastQuery = query.Replace("select *", Waypoint.SqlSelectAll);
                     return _nativeConnection.DeferredQueryFAST<T>(fastQuery);
                 }
-                else if (typeof(T) == typeof(Photo) && query.ContainsCaseInvariant("select *"))
+                else if (typeof(T) == typeof(Photo) && !(args?.Length > 0) && query.ContainsCaseInvariant("select *"))
                 {
                     var fastQuery = query.Replace("select *", Photo.SqlSelectAll);
                     return _nativeConnection.DeferredQueryFAST<T>(fastQuery);
@@ -413,11 +413,13 @@ namespace SQLite
         [MethodImpl(MethodImplOptions.NoInlining)]
         public IEnumerable<LanraVia.Qmv.Line> QueryVecLines(string query, params object[] args)
         {
+            AutoCloseReset();
             return _nativeConnection.DeferredQueryLines(query, args);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public IEnumerable<LanraVia.Qmv.Poi> QueryVecPois(string query, params object[] args)
         {
+            AutoCloseReset();
             return _nativeConnection.DeferredQueryPois(query, args);
         }
 
