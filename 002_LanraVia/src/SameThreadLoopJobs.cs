@@ -18,6 +18,8 @@ namespace LanraVia
 
         private AutoResetEvent _signalLoop;
         private AutoResetEvent _signalJob;
+        private ManualResetEvent _signalFault;
+        private Exception _loopException;
 
         public void Dispose()
         {
@@ -51,7 +53,8 @@ namespace LanraVia
             //signal loop...
             _signalLoop.Set();
             //wait for render loop to finish
-            _signalJob.WaitOne();
+            if (WaitHandle.WaitAny(new WaitHandle[] { _signalJob, _signalFault }) == 1)
+                throw new InvalidOperationException("The render loop has ended with an error.", _loopException);
         }
 
         protected void ReportJobDone()
@@ -68,9 +71,19 @@ namespace LanraVia
             var canceltoken = _cancelTokenSource.Token;
             _signalLoop = new AutoResetEvent(false);
             _signalJob = new AutoResetEvent(false);
-            // The empty continuation swallows the task's outcome, so an exception from InitLoop or
-            // RenderJob ends the loop silently.
-            Task.Run(() => LoopInternal(canceltoken), canceltoken).ContinueWith(t => { });
+            _signalFault = new ManualResetEvent(false);
+            _loopException = null;
+            var signalFault = _signalFault;
+            // The continuation records an exception from InitLoop or RenderJob and releases
+            // callers waiting in ReportNewJob.
+            Task.Run(() => LoopInternal(canceltoken), canceltoken).ContinueWith(t =>
+            {
+                if (t.IsFaulted)
+                {
+                    _loopException = t.Exception;
+                    signalFault.Set();
+                }
+            });
         }
 
         private void LoopInternal(CancellationToken canceltoken)
