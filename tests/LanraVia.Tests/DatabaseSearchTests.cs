@@ -84,6 +84,11 @@ namespace LanraVia.Tests
 
             Assert.Null(result.ErrorMessage);
             Assert.Equal(new[] { "Alps map" }, result.Marks.Select(m => m.Mark.Name));
+
+            // a text with "no online maps" ticked, and neither name nor info, is looked for in the names
+            var worker = new Search.Worker(new SearchWorkerTests.MapControl(), new SearchWorkerTests.Status(), new System.Collections.Generic.List<ViewModel> { vm }, vm, cat, "maps", "Maps", null, false);
+            await worker.Run(new Search.SearchParameter { What = Search.SearchParameter.eWhat.Maps, Filter = Search.SearchParameter.eFilter.NoOnlineMaps, TextToSearch = "alps" });
+            Assert.Equal(new[] { "Alps map" }, worker.Results.Marks.Select(m => m.Mark.Name));
         }
     }
 }

@@ -91,7 +91,7 @@ namespace LanraVia.Search
 
                          //wenn nix angegeben, dann in allen Feldern suchen, ausser gefilterte Kategorie
                          if (!string.IsNullOrEmpty(parameter.TextToSearch) && !filter.HasFlag(SearchParameter.eFilter.Name) && !filter.HasFlag(SearchParameter.eFilter.Info))
-                              parameter.Filter |= SearchParameter.eFilter.Name;
+                              filter |= SearchParameter.eFilter.Name;
 
                          var fieldstofind = (eSearchDbFieldsFlags)((filter.HasFlag(SearchParameter.eFilter.Name) ? (int)eSearchDbFieldsFlags.ContentName : 0) |
                                               (filter.HasFlag(SearchParameter.eFilter.Info) ? (int)eSearchDbFieldsFlags.ContentInfo : 0) |
