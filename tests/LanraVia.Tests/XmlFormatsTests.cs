@@ -143,6 +143,18 @@ namespace LanraVia.Tests
             Assert.Same(marks, gpx.Marks);
         }
 
+        [Theory]
+        [InlineData("1.0")]
+        [InlineData("1.1")]
+        public async Task ARouteWithoutPointsKeepsTheTrackAfterIt(string version)
+        {
+            var gpx = new GpxManager();
+            await gpx.Read($@"<gpx version=""{version}"" creator=""test"" xmlns=""http://www.topografix.com/GPX/{version.Replace('.', '/')}"">
+  <rte><name>Empty</name></rte><trk><name>Walk</name><trkseg><trkpt lat=""46.0"" lon=""7.0""/></trkseg></trk></gpx>");
+            Assert.Null(gpx.Error);
+            Assert.Equal(new[] { "Empty", "Walk" }, gpx.Marks.Select(m => m.Mark.Name));
+        }
+
         [Fact]
         public async Task XmlOfAnotherKindGivesNoMarks()
         {

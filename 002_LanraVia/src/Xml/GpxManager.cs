@@ -179,8 +179,9 @@ namespace LanraVia.Xml
                         if (rte.urlname != null) { rt.Info += (rt.Info == "" ? "" : Extensions.CrLf) + rte.urlname; }
                         if (rte.url != null) { rt.Info += (rt.Info == "" ? "" : Extensions.CrLf) + rte.url; }
 
-                        // rte.rtept is not null-checked. A route with no points throws, and the
-                        // catch ends the whole read.
+                        // rte.rtept is null-checked, so a route with no points is still added,
+                        // just without points.
+                        if (rte.rtept != null)
                         foreach (var rtept in rte.rtept)
                         {
                             var wpt_r = new RouteWaypoint
@@ -242,7 +243,7 @@ namespace LanraVia.Xml
                                 if (trkpt.eleSpecified) { pr.Alt = (double)trkpt.ele; }
                                 if (trkpt.timeSpecified) { pr.Datetime = trkpt.time; }
                                 if (trkpt.courseSpecified) { pr.Course = (double)trkpt.course; }
-                                if (trkpt.speedSpecified) { pr.Speed = (double)trkpt.speed; }
+                                if (trkpt.speedSpecified) { pr.Speed = (double)trkpt.speed * 3.6; } //gpx speed is value m/s
 
                                 twex.Track.AddPoint(pr);
                             }
@@ -328,6 +329,7 @@ namespace LanraVia.Xml
                         if (rte.src != null) { rt.Info += (rt.Info == "" ? "" : Extensions.CrLf) + rte.src; }
                         if (rte.number != null) { rt.Info += (rt.Info == "" ? "" : Extensions.CrLf) + rte.number; }
 
+                        if (rte.rtept != null)
                         foreach (var rtept in rte.rtept)
                         {
                             var wpt_r = new RouteWaypoint
