@@ -153,6 +153,13 @@ namespace QvxItinero.Tests
             Assert.False(island.ResultOk);
             Assert.IsType<Itinero.Exceptions.RouteNotFoundException>(island.Error);
             Assert.StartsWith("No route found for these points and vehicle:\ncar\n", island.ResultSummary);
+
+            // the same with a heading at the start
+            var heading = Station("West", 50.0001, 7.001);
+            heading.Course = 90;
+            var (_, headed) = await PlanAsync(qmr, heading, Station("Island", 50.1, 7.505));
+            Assert.False(headed.ResultOk);
+            Assert.IsType<Itinero.Exceptions.RouteNotFoundException>(headed.Error);
         }
     }
 }

@@ -280,6 +280,8 @@ namespace QvxItinero
                                     warn = ", directions on rwps not supported with this profile";
                                 }
                             }
+                            else
+                                throw;
                         }
                     }
                     else
