@@ -53,8 +53,8 @@ namespace QvxItinero
         }
 
         /// <summary>
-        /// Maps Itinero profile names to app presets. Profiles with no match are left out, and two
-        /// that map to the same preset flags would throw on Add.
+        /// Maps Itinero profile names to app presets. Profiles with no match are left out, and a
+        /// later profile that maps to the same preset flags as an earlier one is skipped.
         /// </summary>
         private void ReadVehiclesAndProfiles()
         {
@@ -125,7 +125,7 @@ namespace QvxItinero
                         { QmrContracted = contractedprofiles.Contains(profile.FullName) };
                 }
 
-                if (p != null)
+                if (p != null && !ItineroProfiles.ContainsKey(p.Flags))
                 {
                     ItineroProfiles.Add(p.Flags, profile);
                     QvxProfiles.Add(p);
