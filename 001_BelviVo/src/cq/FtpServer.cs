@@ -92,8 +92,17 @@ namespace cq
 
 			// The next accept is posted before this one is ended, so the listener keeps taking
 			// connections while this session is set up.
-			tcpListener.BeginAcceptTcpClient(new AsyncCallback(this.AcceptCallback), tcpListener);
-			TcpClient tcp = tcpListener.EndAcceptTcpClient(result);
+			TcpClient tcp;
+			try
+			{
+				tcpListener.BeginAcceptTcpClient(new AsyncCallback(this.AcceptCallback), tcpListener);
+				tcp = tcpListener.EndAcceptTcpClient(result);
+			}
+			catch (Exception ex)
+			{
+				this.Log(ex.Message);
+				return;
+			}
 			TGD tgd = new TGD(this.rootPath);
 			// Disposed is hooked before the session starts so a session that closes at once still
 			// leaves the list.
