@@ -104,13 +104,13 @@ namespace cq
 				return;
 			}
 			TGD tgd = new TGD(this.rootPath);
-			// Disposed is hooked before the session starts so a session that closes at once still
-			// leaves the list.
+			// The handlers are hooked before the session starts, so a session that closes, or takes
+			// an upload, at once is still seen.
 			tgd.Disposed += this.SessionDisposed;
-			tgd.mauO(tcp);
 			tgd.OnFileAdded += new FileAddedDelegate(this.SessionFileAdded);
 			tgd.OnFileDeleted += new FileDeletedDelegate(this.SessionFileDeleted);
 			tgd.OnMessage += new MessageDelegate(this.SessionMessage);
+			tgd.mauO(tcp);
 			lock (FtpServer.SyncRoot)
 			{
 				this.sessions.Add(tgd);
