@@ -132,8 +132,17 @@ namespace Imaging
             }
             // The next accept is queued before this one is completed, so another client can
             // connect while this session is being set up.
-            asyncState.BeginAcceptTcpClient(new AsyncCallback(AcceptCallback), asyncState);
-            TcpClient item = asyncState.EndAcceptTcpClient(result);
+            TcpClient item;
+            try
+            {
+                asyncState.BeginAcceptTcpClient(new AsyncCallback(AcceptCallback), asyncState);
+                item = asyncState.EndAcceptTcpClient(result);
+            }
+            catch (Exception exception)
+            {
+                LogMessage(exception.Message);
+                return;
+            }
             FtpServer2 client = new FtpServer2((string)rootFolder);
             // The handlers are subscribed before ReceiveData starts the session, so a session that
             // ends, or takes an upload, at once is still seen.
