@@ -113,14 +113,23 @@ namespace LanraVia.Live.Ftp
 
             var TcpListener = res.AsyncState as TcpListener;
 
-            // Wait for other clients
-            if (_serverActive)
-                _ = TcpListener.BeginAcceptTcpClient(new AsyncCallback(AcceptTcpClient), TcpListener);
-            else
-                return;
+            TcpClient client;
+            try
+            {
+                // Wait for other clients
+                if (_serverActive)
+                    _ = TcpListener.BeginAcceptTcpClient(new AsyncCallback(AcceptTcpClient), TcpListener);
+                else
+                    return;
 
-            // Accept the incoming client connection
-            TcpClient client = TcpListener.EndAcceptTcpClient(res);
+                // Accept the incoming client connection
+                client = TcpListener.EndAcceptTcpClient(res);
+            }
+            catch (Exception ex)
+            {
+                Debug(ex.Message);
+                return;
+            }
 
 
             var fc = new Imaging.FtpServer2(_root);
