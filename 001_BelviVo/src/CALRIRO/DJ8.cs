@@ -117,14 +117,23 @@ namespace CALRIRO
 			}
 			// Re-arm the accept before ending this one so the next connection is queued even if
 			// setting up this client throws.
-			listener.BeginAcceptTcpClient(OnAcceptTcpClient, listener);
-			TcpClient tcpClient = listener.EndAcceptTcpClient(ar);
+			TcpClient tcpClient;
+			try
+			{
+				listener.BeginAcceptTcpClient(OnAcceptTcpClient, listener);
+				tcpClient = listener.EndAcceptTcpClient(ar);
+			}
+			catch (Exception ex)
+			{
+				RaiseMessage(ex.Message);
+				return;
+			}
 			iJ0 ftpClient = new iJ0(_rootPath);
 			ftpClient.Disposed += Client_Disposed;
-			((eJS)ftpClient).rPw7(tcpClient);
 			ftpClient.OnFileAdded += Client_OnFileAdded;
 			ftpClient.OnFileDeleted += Client_OnFileDeleted;
 			ftpClient.OnMessage += Client_OnMessage;
+			((eJS)ftpClient).rPw7(tcpClient);
 			lock (_syncRoot)
 			{
 				_clients.Add(ftpClient);
