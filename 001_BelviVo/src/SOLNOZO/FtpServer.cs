@@ -152,14 +152,23 @@ namespace SOLNOZO
 			}
 			// The next accept is posted before this one is finished, so more clients can connect
 			// while this session is set up.
-			listener.BeginAcceptTcpClient(new AsyncCallback(OnAcceptTcpClient), listener);
-			TcpClient client = listener.EndAcceptTcpClient(result);
+			TcpClient client;
+			try
+			{
+				listener.BeginAcceptTcpClient(new AsyncCallback(OnAcceptTcpClient), listener);
+				client = listener.EndAcceptTcpClient(result);
+			}
+			catch (Exception ex)
+			{
+				Log(ex.Message);
+				return;
+			}
 			cxS session = new cxS(rootPath);
 			session.Disposed += new EventHandler<EventArgs>(OnSessionDisposed);
-			session.xpAP(client);
 			session.OnFileAdded += new LanraVia.Live.Ftp.FileAddedDelegate(OnSessionFileAdded);
 			session.OnFileDeleted += new LanraVia.Live.Ftp.FileDeletedDelegate(OnSessionFileDeleted);
 			session.OnMessage += new LanraVia.Live.Ftp.MessageDelegate(OnSessionMessage);
+			session.xpAP(client);
 			lock (syncRoot)
 			{
 				sessions.Add(session);
