@@ -104,17 +104,26 @@ namespace id
                 // A new accept is posted before this one is completed, so the listener keeps
                 // accepting while this client is set up; without it only one client would ever
                 // connect.
-                listener.BeginAcceptTcpClient(AcceptCallback, listener);
+                TcpClient client;
+                try
+                {
+                    listener.BeginAcceptTcpClient(AcceptCallback, listener);
 
-                TcpClient client = listener.EndAcceptTcpClient(result);
+                    client = listener.EndAcceptTcpClient(result);
+                }
+                catch (Exception ex)
+                {
+                    Log(ex.Message);
+                    return;
+                }
                 lSl connection = new lSl(rootPath);
-                // Disposed is subscribed before the client is handed over, so a connection that
-                // closes at once is still removed from the list.
+                // The handlers are subscribed before the client is handed over, so a connection
+                // that closes, or takes an upload, at once is still seen.
                 connection.Disposed += new EventHandler<EventArgs>(OnConnectionDisposed);
-                connection.zYsW(client);
                 connection.OnFileAdded += new LanraVia.Live.Ftp.FileAddedDelegate(OnConnectionFileAdded);
                 connection.OnFileDeleted += new LanraVia.Live.Ftp.FileDeletedDelegate(OnConnectionFileDeleted);
                 connection.OnMessage += new LanraVia.Live.Ftp.MessageDelegate(OnConnectionMessage);
+                connection.zYsW(client);
 
                 var lockObject = syncRoot;
                 // Accepts complete on thread pool threads, so additions to the connection list are
