@@ -132,7 +132,7 @@ namespace cq
                 imgpath = new Uri(path, UriKind.Relative);
             }
             else
-                imgpath = new Uri(mstyle as RouteWaypoint == null ? "files/images/symbol1.png" : "files/images/waypoint1.png");
+                imgpath = new Uri(mstyle as RouteWaypoint == null ? "files/images/symbol1.png" : "files/images/waypoint1.png", UriKind.Relative);
 
             var color = mstyle.Color1 == 0 ? HelperX.Rgb2Color(255, 0, 0) : mstyle.Color1; // Red point if no color
 
