@@ -125,7 +125,7 @@ namespace cq
             if (profile.RouterDb != null)
                 {
                 var fn = Path.GetFileName(profile.RouterDb);
-                if (!progress(QCu.rDrO(196710) + fn, eReportStatus.TITLE, 5))
+                if (progress != null && !progress(QCu.rDrO(196710) + fn, eReportStatus.TITLE, 5))
                     {
                     rInfo.IsBusy = false;
                     return rInfo;
