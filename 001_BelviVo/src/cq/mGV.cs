@@ -290,6 +290,8 @@ namespace cq
             // The marks are written through a writable connection. The file is then reopened
             // read-only with auto-close.
             ViewModel db = OpenDatabase(file, false, eDatatypes.None, false);
+            if (db == null)
+                return null;
             db.IsTemp = true;
             foreach (var markex in markexs)
             {
@@ -303,6 +305,8 @@ namespace cq
             // evicts it and creates a new one.
             db.Dispose();
             db = OpenDatabase(file, true, eDatatypes.None, true);
+            if (db == null)
+                return null;
             db.IsTemp = true;
             // Every mark is repointed to the reopened instance, because the one they were saved
             // with is now disposed.
