@@ -16,6 +16,7 @@ namespace Imaging
             OpenCvNative.Cv2DRotationMatrix(new FloatPoint(source.DLy / 2, source.ILf / 2), angle, 1, matrix);
             // Pixels mapped from outside the source are filled with the zero scalar.
             OpenCvNative.WarpAffine(&source, &destination, matrix, WarpFlags.CV_INTER_LINEAR | WarpFlags.CV_WARP_FILL_OUTLIERS, default(DoubleRect));
+            OpenCvNative.ReleaseMat(ref matrix);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -24,6 +25,7 @@ namespace Imaging
             var matrix = OpenCvNative.CreateMat(3, 3, MatType.CV_32F);
             OpenCvNative.GetPerspectiveTransform((FloatPoint[])sourcePoints, (FloatPoint[])destinationPoints, matrix);
             OpenCvNative.WarpPerspective(&source, &destination, matrix, WarpFlags.CV_INTER_LINEAR, default(DoubleRect));
+            OpenCvNative.ReleaseMat(ref matrix);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -49,6 +49,9 @@ namespace Imaging
         [DllImport("opencv_world320", EntryPoint = "cvCreateMat", CallingConvention = CallingConvention.Cdecl)]
         public static extern IntPtr CreateMat(int rows, int cols, MatType type);
 
+        [DllImport("opencv_world320", EntryPoint = "cvReleaseMat", CallingConvention = CallingConvention.Cdecl)]
+        public static extern void ReleaseMat(ref IntPtr mapMatrix);
+
         /// <summary>
         /// Angle is passed as an integer, unlike the double used by the rotation-matrix call.
         /// </summary>
