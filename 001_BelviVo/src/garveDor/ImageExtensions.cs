@@ -9,12 +9,13 @@ namespace garveDor
     {
         public static unsafe void Rotate(this bKA a, bKA b, double c)
         {
-            // A 2x3 float matrix that receives the rotation; it is not released in this method.
+            // A 2x3 float matrix that receives the rotation; it is released after the warp.
             nint d = NativeMethods.CreateMat((int)2, (int)3, ntS.CV_32FC1);
             // Rotates about the image centre at scale 1.
             NativeMethods.RotationMatrix2D(new mb0(a.MQl / 2, a.mQ5 / 2), c, 1, d);
             qt6 e = default(qt6);
             NativeMethods.WarpAffine(&a, &b, d, Xtg.LinearFillOutliers, e);
+            NativeMethods.ReleaseMat(ref d);
         }
 
         public static unsafe void WarpPerspective(this bKA a, bKA b, object c, object d)
@@ -22,6 +23,7 @@ namespace garveDor
             nint g = NativeMethods.CreateMat((int)3, (int)3, ntS.CV_32FC1);
             NativeMethods.GetPerspectiveTransform((mb0[])c, (mb0[])d, g);
             NativeMethods.WarpPerspective(&a, &b, g, Xtg.Linear, default(qt6));
+            NativeMethods.ReleaseMat(ref g);
         }
 
         public static unsafe void ResizeTo(this bKA a, bKA b, XtD c = XtD.Auto)

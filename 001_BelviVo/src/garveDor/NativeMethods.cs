@@ -52,6 +52,9 @@ namespace garveDor
         [DllImport("opencv_world320", EntryPoint = "cvCreateMat", CallingConvention = CallingConvention.Cdecl)]
         public static extern nint CreateMat(int p0, int p1, ntS p2);
 
+        [DllImport("opencv_world320", EntryPoint = "cvReleaseMat", CallingConvention = CallingConvention.Cdecl)]
+        public static extern void ReleaseMat(ref nint p0);
+
         [DllImport("opencv_world320", EntryPoint = "cvrotate", CallingConvention = CallingConvention.Cdecl)]
         public static extern unsafe void Rotate(bKA* p0, bKA* p1, int p2);
 
