@@ -10,10 +10,10 @@ namespace mp
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static unsafe void lpM(this knH source, knH destination, double angle)
         {
-            // The matrix from CreateMat is never released here.
             nint mapMatrix = OpenCvNative.CreateMat(2, 3, XDe.Float32C1);
             OpenCvNative.RotationMatrix2D(new xfZ(source.j2b / 2, source.f26 / 2), angle, 1.0, mapMatrix);
             OpenCvNative.WarpAffine(&source, &destination, mapMatrix, yDM.Linear | yDM.FillOutliers, default(dDI));
+            OpenCvNative.ReleaseMat(ref mapMatrix);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -22,6 +22,7 @@ namespace mp
             nint mapMatrix = OpenCvNative.CreateMat(3, 3, XDe.Float32C1);
             OpenCvNative.GetPerspectiveTransform((xfZ[])sourcePoints, (xfZ[])destinationPoints, mapMatrix);
             OpenCvNative.WarpPerspective(&source, &destination, mapMatrix, yDM.Linear, default(dDI));
+            OpenCvNative.ReleaseMat(ref mapMatrix);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -36,6 +36,9 @@ namespace mp
         [DllImport("opencv_world320", CallingConvention = CallingConvention.Cdecl, EntryPoint = "cvCreateMat", SetLastError = false)]
         public static extern nint CreateMat(int rows, int cols, XDe type);
 
+        [DllImport("opencv_world320", CallingConvention = CallingConvention.Cdecl, EntryPoint = "cvReleaseMat", SetLastError = false)]
+        public static extern void ReleaseMat(ref nint mapMatrix);
+
         [DllImport("opencv_world320", CallingConvention = CallingConvention.Cdecl, EntryPoint = "cvrotate", SetLastError = false)]
         public static extern unsafe void Rotate(knH* source, knH* destination, int rotateCode);
 
