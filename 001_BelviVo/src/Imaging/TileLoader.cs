@@ -38,7 +38,7 @@ namespace Imaging
                 // between passes.
                 while (!f_.IsCancellationRequested)
                 {
-                    ((WaitHandle)wakeEvent).WaitOne(TimeSpan.FromSeconds(10000));
+                    ((WaitHandle)wakeEvent).WaitOne(TimeSpan.FromSeconds(10));
 
                     var control = (IMapControlQvx1)mapControl;
                     // Without a basemap the pass is skipped and the loop goes back to waiting.
