@@ -64,10 +64,9 @@ namespace SOLNOZO
 
             while( !jobCanceler.IsCancellationRequested )
             {
-                // Wakes on PerfectFill or Dispose; the long timeout means the loop in practice
-                // runs only when signalled. AutoResetEvent merges several Set calls made before
-                // this wait into one pass.
-                tileArrivedEvent_perfectFill.WaitOne(TimeSpan.FromSeconds(10000));
+                // Wakes on PerfectFill or Dispose, or after 10 s, so skipped jobs are retried.
+                // AutoResetEvent merges several Set calls made before this wait into one pass.
+                tileArrivedEvent_perfectFill.WaitOne(TimeSpan.FromSeconds(10));
 
                 if( iMapControlModel.Layer.Basemap != null )
                 {
