@@ -45,7 +45,7 @@ namespace id
                     if (cancelToken.IsCancellationRequested) break;
                     // The loop runs a pass whether the wait was signalled or timed out; the result
                     // is not checked.
-                    var result = _wakeEvent.WaitOne(TimeSpan.FromSeconds(10000));
+                    var result = _wakeEvent.WaitOne(TimeSpan.FromSeconds(10));
 
                     {
                         if (_mapControl.Layer.Basemap != null)
