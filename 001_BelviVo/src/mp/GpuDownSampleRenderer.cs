@@ -39,7 +39,7 @@ namespace mp
               // The wait times out on its own, so the loop also re-checks cancellation and
               // re-scans the layers without a Trigger call. Terminate sets the event so a sleeping
               // worker wakes and exits at once.
-              _WaitHandle.WaitOne(TimeSpan.FromSeconds(10000));
+              _WaitHandle.WaitOne(TimeSpan.FromSeconds(10));
               if (_Owner.Layer.Basemap == null)
                 continue;
               var fullyCoveredLevels = new Dictionary<string, bool>();
