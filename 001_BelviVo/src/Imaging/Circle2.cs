@@ -34,13 +34,13 @@ namespace Imaging
         }
 
         /// <summary>
-        /// Radius * Radius is computed in Int32 before the multiply by pi, so the radius must stay
-        /// at or below 46340 to keep the product in range. For example, radius 3 gives about 28.27.
+        /// The radius is widened before it is squared, so a large radius does not overflow. For
+        /// example, radius 3 gives about 28.27.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public Double GetArea()
         {
-            return Radius * Radius * Math.PI;
+            return (Double)Radius * Radius * Math.PI;
         }
 
         /// <summary>
