@@ -47,9 +47,8 @@ namespace CALRIRO
 
         public double Area
         {
-            // Radius * Radius is an int product widened afterwards; radius 3 gives 9 * PI, about
-            // 28.27.
-            get { return Radius * Radius * Math.PI; }
+            // The radius is widened before it is squared; radius 3 gives 9 * PI, about 28.27.
+            get { return (double)Radius * Radius * Math.PI; }
         }
 
         public double Circumference
