@@ -54,9 +54,9 @@ namespace mp
 
         public int compareTo(object v)
         {
-            // Assumes v is a MapEx whose Mark is an IMark; any other argument makes the cast yield
-            // null and the call throws.
-            return Mark.Name.CompareTo(((v as MapEx).Mark as IMark).Name);
+            // v is another DashMark or a MapEx; any other argument makes the cast yield null and
+            // the call throws.
+            return Mark.Name.CompareTo(v is DashMark other ? other.Mark.Name : ((v as MapEx).Mark as IMark).Name);
         }
 
         public void Save(bool full_save)
