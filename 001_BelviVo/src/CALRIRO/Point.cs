@@ -74,9 +74,9 @@ namespace CALRIRO
 
         public int Compare(object a)
         {
-            // Orders marks by name with culture-sensitive string comparison. a must be a MapEx
-            // whose Mark has a name, or the call throws.
-            return (Mark.Name.CompareTo((a as MapEx).Mark.Name));
+            // Orders marks by name with culture-sensitive string comparison. a must be another
+            // Point or a MapEx whose Mark has a name, or the call throws.
+            return (Mark.Name.CompareTo(a is Point other ? other.Mark.Name : (a as MapEx).Mark.Name));
         }
 
         public void Save(bool full_save)
