@@ -197,19 +197,6 @@ namespace Imaging
             {
                 SecureProfileStore store = new SecureProfileStore((string)configSource);
                 SetActiveSession(store.Load());
-
-                // When the store holds no session, one is built from the current locale, so the
-                // credential lines below never see a null session.
-                if (GetActiveSession() == null)
-                    SetActiveSession(ClientActivation.CreateFromFingerprint(UserLocale.Current.Join));
-
-                LanraVia.User.Authentification verification = new LanraVia.User.Authentification();
-                verification.UserPassword64 = GetActiveSession().Auth64;
-                SetAuthentication(verification);
-
-                LanraVia.User.Authentification pending = new LanraVia.User.Authentification();
-                pending.UserPassword64 = GetActiveSession().AuthEr64;
-                SetPendingAuthentication(pending);
             }
             catch (CryptographicException)
             {
@@ -220,6 +207,19 @@ namespace Imaging
             {
                 BelviVo.Helper.ShowMessage(LanraVia.HelperX.CreateExeptionMessage(ex, false, null), MessageBoxType.Information);
             }
+
+            // When the store holds no session or could not be read, one is built from the current
+            // locale, so the credential lines below and the report never see a null session.
+            if (GetActiveSession() == null)
+                SetActiveSession(ClientActivation.CreateFromFingerprint(UserLocale.Current.Join));
+
+            LanraVia.User.Authentification verification = new LanraVia.User.Authentification();
+            verification.UserPassword64 = GetActiveSession().Auth64;
+            SetAuthentication(verification);
+
+            LanraVia.User.Authentification pending = new LanraVia.User.Authentification();
+            pending.UserPassword64 = GetActiveSession().AuthEr64;
+            SetPendingAuthentication(pending);
         }
 
         /// <summary>
