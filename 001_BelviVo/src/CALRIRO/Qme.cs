@@ -590,8 +590,15 @@ namespace CALRIRO
             }
             catch (Exception ex)
             {
-                // Load errors are only shown as information, and Account may stay null.
+                // Load errors are shown as information; a missing account falls back to a fresh one
+                // as above.
                 BelviVo.Helper.Wh0(LanraVia.HelperX.CreateExeptionMessage(ex, false, null), MessageBoxType.Information);
+                if (Account == null)
+                {
+                    Account = (bF2)bF2.E5b(((TU)cm2.uYA()).w3z());
+                }
+                UserAuthentification = new LanraVia.User.Authentification { UserPassword64 = Account.Auth64 };
+                AuthentificationEr = new LanraVia.User.Authentification { UserPassword64 = Account.AuthEr64 };
             }
         }
 
