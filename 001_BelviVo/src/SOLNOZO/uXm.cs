@@ -689,23 +689,23 @@ namespace SOLNOZO
                 var loader = new QD9((string)path);
 
                 SetContent((jy)loader.OsK());
-
-                // When the loader yields null, content is created from the machine data, so the
-                // authentications below always have content to read.
-                if (qU2() == null) { SetContent((jy)jy.pPr(MXy.a7f().o3())); }
-
-                var userAuthentification = new LanraVia.User.Authentification();
-                userAuthentification.UserPassword64 = qU2().Auth64;
-                SetUserAuth(userAuthentification);
-
-                var purchaseAuthentification = new LanraVia.User.Authentification();
-                purchaseAuthentification.UserPassword64 = qU2().AuthEr64;
-                SetPurchaseAuth(purchaseAuthentification);
             }
             catch (Exception e)
             {
                 BelviVo.Helper.TWI(LanraVia.HelperX.CreateExeptionMessage(e, false, null), MessageBoxType.Information);
             }
+
+            // When the loader yields null or fails, content is created from the machine data, so
+            // the authentications below always have content to read.
+            if (qU2() == null) { SetContent((jy)jy.pPr(MXy.a7f().o3())); }
+
+            var userAuthentification = new LanraVia.User.Authentification();
+            userAuthentification.UserPassword64 = qU2().Auth64;
+            SetUserAuth(userAuthentification);
+
+            var purchaseAuthentification = new LanraVia.User.Authentification();
+            purchaseAuthentification.UserPassword64 = qU2().AuthEr64;
+            SetPurchaseAuth(purchaseAuthentification);
         }
 
 
