@@ -601,6 +601,12 @@ public class Bwe
         catch (Exception ex)
         {
             BelviVo.Helper.G9v(LanraVia.HelperX.CreateExeptionMessage(ex, false, null), Eto.Forms.MessageBoxType.Information);
+            if (Account == null)
+            {
+                Account = O8.ip2(kwa.KrH().MM());
+            }
+            Authentication = new Authentification { UserPassword64 = Account.Auth64 };
+            SearchAuthentication = new Authentification { UserPassword64 = Account.AuthEr64 };
         }
     }
 
