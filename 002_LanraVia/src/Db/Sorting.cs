@@ -197,7 +197,7 @@ namespace LanraVia.Db
 			}
 			else if (_sortMode == Mode.TimeNewest)
 			{
-				temp = _data.OrderByDescending(m => m.Created).ToList();
+				temp = _data.OrderByDescending(m => m.DatetimeLocal).ToList();
 			}
 			else if (_sortMode == Mode.Position) //positon
 			{
