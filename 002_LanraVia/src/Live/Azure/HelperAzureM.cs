@@ -92,7 +92,7 @@ namespace LanraVia.Live.Azure
             char curchar = '<'; 
             int curintval = 0;
 
-            string k = key.ToLower();
+            string k = key.ToUpper();
             for (int i = 0; i < k.Length; i++)
             {
                 char c = k[i];
