@@ -3,6 +3,7 @@ using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
 using LanraVia.Tiles;
+using SQLite;
 using Xunit;
 
 namespace LanraVia.Tests
@@ -29,6 +30,23 @@ namespace LanraVia.Tests
             Assert.Equal(20, ZoomLevel.FromMeterpixelWithFraction(0.01), 3);
             Assert.Equal(5, ZoomLevel.FromLevel(5).Level);
             Assert.Equal(20, ZoomLevel.FromLevel(25).Level);
+        }
+
+        [Fact]
+        public void MbTilesOfOneLevelGiveItAsMinimumAndMaximumZoom()
+        {
+            var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".mbtiles");
+            using (var db = new SQLiteConnection(path))
+            {
+                db.Execute("create table metadata (name text, value text)");
+                db.Execute("create table tiles (zoom_level integer, tile_column integer, tile_row integer, tile_data blob)");
+                db.Execute("insert into metadata (name, value) values ('name', 'Alps')");
+                db.Execute("insert into tiles values (12, 2200, 2752, x'01')");
+            }
+            var map = new LanraVia.Db.MapItem();
+            using (var connection = new SQLiteConnectionEx(path, true))
+                Assert.True(new MapBoxTileManager(connection, null).ReadMetas(map));
+            Assert.Equal((12, 12), (map.MinZoomLevel, map.MaxZoomLevel));
         }
 
         [Fact]

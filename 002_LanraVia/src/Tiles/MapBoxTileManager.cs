@@ -139,14 +139,14 @@ namespace LanraVia.Tiles
 					{
 						var query2 = "select count(*) from tiles where zoom_level=?";
 						var ntiles = _connection.ExecuteScalar<long>(query2, i);
-						// The first filled level is the minimum, each later one the maximum so far.
-						// Example: tiles at 0, 3 and 5 give min 0, max 5.
+						// The first filled level is the minimum, each filled one the maximum so far.
+						// Example: tiles at 0, 3 and 5 give min 0, max 5; tiles at 4 alone give 4, 4.
 						if (ntiles > 0 && !minFound)
 						{
 							map.MinZoomLevel = i;
 							minFound = true;
 						}
-						else if (ntiles > 0)
+						if (ntiles > 0)
 						{
 							map.MaxZoomLevel = i;
 						}
