@@ -201,6 +201,7 @@ namespace LanraVia.Navi
 			_resultTrack     = null;
 			_directions      = null;
 			_googleResult    = null;
+			_alternativeRoute = 0;
 
 			_status          = new NaviStatus { ResultOk = false };
 
@@ -249,6 +250,7 @@ namespace LanraVia.Navi
 			_resultTrack     = null;
 			_directions      = null;
 			_googleResult    = null;
+			_alternativeRoute = 0;
 
 			_status          = new NaviStatus { ResultOk = false };
 
@@ -458,6 +460,7 @@ namespace LanraVia.Navi
 		{
 			_resultDirectons = null;
 			_resultTrack     = null;
+			_directions      = null;
 
 			_alternativeRoute   = index;
 			_alternativeSegments = null;
