@@ -534,6 +534,10 @@ public class PackageManager : IDisposable
         {
             // get target file in the package folder:
             string file = Path.GetFileName(entry.Name.Replace(@"\", "/"));
+            if (string.IsNullOrEmpty(file))
+            {
+                continue;
+            }
             string targetfile = Path.Combine(_packageFolder, file);
 
             bool isinfofile = file.EndsWithCaseInvariant(".xml");
