@@ -67,9 +67,9 @@ namespace LanraVia.Portal.Geonames
             }
 
             // The phrase goes in last, after the optional box and country parts.
-            downloadstring += string.Format(downloadstring2, thissearch.Phrase);
+            downloadstring += string.Format(downloadstring2, Uri.EscapeDataString(thissearch.Phrase ?? ""));
 
-            var resultado = await HelperWeb.DownloadAsyncResult(Uri.EscapeUriString(downloadstring), HelperWeb.eWhat.text);
+            var resultado = await HelperWeb.DownloadAsyncResult(downloadstring, HelperWeb.eWhat.text);
             SearchResults results;
             if (resultado.IsOk)
                 results = ParseResult(resultado.ResultAsString, thissearch);
