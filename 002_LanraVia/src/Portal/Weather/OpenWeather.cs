@@ -210,7 +210,8 @@ namespace LanraVia.Portal.Weather
         mark.Lon = center.Longitude;
         return new SearchResults()
         {
-          Marks = { new WaypointEx(mark, null, mark.Coordinate.GetHashLong()) }
+          Marks = { new WaypointEx(mark, null, mark.Coordinate.GetHashLong()) },
+          Tag = thissearch.Tag
         };
       }
       // Coordinates are sent with five decimals, the same precision the cache key uses.
@@ -289,7 +290,7 @@ namespace LanraVia.Portal.Weather
       string key = string.Concat(center.Latitude.ToString("f5"), "_", center.Longitude.ToString("f5"), "_", time.ToString(), "_", what.ToString());
       if (this._cacheCurrent.ContainsKey(key))
       {
-        SearchResults cached = new SearchResults();
+        SearchResults cached = new SearchResults() { Tag = thissearch.Tag };
         // The cached waypoint is cloned so that moving it to the new center leaves the stored
         // entry unchanged.
         Waypoint mark = this._cacheCurrent[key].Clone as Waypoint;
