@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -67,6 +68,22 @@ namespace BelviVo.Tests
             var answer = new LineAnswer { CommandName = "LIST", Text = "{0} files" }.WithArgs(3);
             Assert.Equal("LIST:3 files", answer.ToString());
             Assert.Equal("QUIT", new LineAnswer { CommandName = "QUIT" }.ToString());
+        }
+
+        [Fact]
+        public void AnswerFormatsNumbersInItsCulture()
+        {
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                var answer = new LineAnswer { CommandName = "SIZE", Text = "{0}" }.WithArgs(1.5).WithCulture(CultureInfo.InvariantCulture);
+                Assert.Equal("SIZE:1.5", answer.ToString());
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
     }
 }

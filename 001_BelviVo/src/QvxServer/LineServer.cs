@@ -35,8 +35,8 @@ namespace QvxServer
             // Text is used as the resource key here, not as a format string; the looked-up entry
             // is then filled with Args. Culture picks the resource variant and also the number and
             // date formatting of the arguments.
-            if (RM != null) return CommandName + ':' + string.Format(RM.GetString(Text, Culture), Args.ToArray());
-            if (Text != null) return CommandName + ':' + string.Format(Text, Args.ToArray());
+            if (RM != null) return CommandName + ':' + string.Format(Culture, RM.GetString(Text, Culture), Args.ToArray());
+            if (Text != null) return CommandName + ':' + string.Format(Culture, Text, Args.ToArray());
             return CommandName;
         }
     }
