@@ -69,8 +69,8 @@ namespace Imaging
       if (this.Culture == null)
         this.Culture = CultureInfo.CurrentCulture;
       if (this.GetResourceManager() != null)
-        return this.GetMessage() + StringTable.Lookup(588) + string.Format(this.GetResourceManager().GetString(this.Text, this.Culture), this.GetArguments().ToArray());
-      return this.Text != null ? this.GetMessage() + StringTable.Lookup(588) + string.Format(this.Text, this.GetArguments().ToArray()) : this.GetMessage();
+        return this.GetMessage() + StringTable.Lookup(588) + string.Format(this.Culture, this.GetResourceManager().GetString(this.Text, this.Culture), this.GetArguments().ToArray());
+      return this.Text != null ? this.GetMessage() + StringTable.Lookup(588) + string.Format(this.Culture, this.Text, this.GetArguments().ToArray()) : this.GetMessage();
     }
   }
 }
