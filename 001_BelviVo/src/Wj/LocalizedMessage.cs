@@ -52,13 +52,13 @@ namespace Wj
 			if (Resources != null)
 			{
 				// With a resource manager set, Text is a resource name, not a format string.
-				return Key + hHR.fIHj(190) + string.Format(Resources.GetString(Text, Culture), Arguments.ToArray());
+				return Key + hHR.fIHj(190) + string.Format(Culture, Resources.GetString(Text, Culture), Arguments.ToArray());
 			}
 			if (Text == null)
 			{
 				return Key;
 			}
-			return Key + hHR.fIHj(190) + string.Format(Text, Arguments.ToArray());
+			return Key + hHR.fIHj(190) + string.Format(Culture, Text, Arguments.ToArray());
 		}
 	}
 }
