@@ -47,19 +47,18 @@ namespace CALRIRO
         public T Read(out bool waited)
         {
             Task<T> task = this.ReadWrapped();
-            // "waited" is true when the read had not finished within WaitTimeOut. Result below
-            // still blocks until the read does finish, so the timeout does not limit how long the
-            // call takes.
+            // "waited" is true when the read had not finished within WaitTimeOut; a timed-out
+            // read returns the default value without waiting further.
             task.Wait(this.WaitTimeOut);
             waited = !task.IsCompleted;
-            return task.Result;
+            return waited ? default(T) : task.Result;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public T Read()
         {
             bool waited;
-            // Drops the wait flag. The call still blocks until the value has been read.
+            // Drops the wait flag.
             return this.Read(out waited);
         }
 
