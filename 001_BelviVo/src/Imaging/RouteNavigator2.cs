@@ -391,11 +391,11 @@ namespace Imaging
 			// The first expression that changes the text wins
 			foreach (var ts in list)
 			{
-				text = Regex.Replace(plain, ts[0], ts[1], RegexOptions.IgnoreCase).ToProperCase(false);
+				text = Regex.Replace(plain, ts[0], ts[1], RegexOptions.IgnoreCase);
 				if (text != plain)
 					break;
 			}
-			return text;
+			return text.ToProperCase(false);
 		}
 
 		public static void CheckInstructionPatterns()
