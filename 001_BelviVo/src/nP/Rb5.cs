@@ -517,17 +517,16 @@ public class Rb5 : LanraVia.Navi.INavi, IDisposable
         foreach (var nndi in rules)
         {
             // Each rule is tried on the text with the fixed fragment removed, and the first rule
-            // that changes it wins; if none changes it, the result is the proper-cased output of
-            // the last rule tried.
+            // that changes it wins; the result is proper-cased afterwards.
             kdn = System.Text.RegularExpressions.Regex.Replace(idp, nndi[0], nndi[1],
-                System.Text.RegularExpressions.RegexOptions.IgnoreCase).ToProperCase(false);
+                System.Text.RegularExpressions.RegexOptions.IgnoreCase);
             if (kdn != idp)
             {
                 break;
             }
         }
 
-        return kdn;
+        return kdn.ToProperCase(false);
     }
 
     /// <summary>
