@@ -396,11 +396,11 @@ namespace SOLNOZO
             var result = text;
             foreach (string[] pair in replacements)
             {
-                result = Regex.Replace(text, @"\b" + pair[0] + @"\b", pair[1], RegexOptions.IgnoreCase).ToProperCase(false);
+                result = Regex.Replace(text, @"\b" + pair[0] + @"\b", pair[1], RegexOptions.IgnoreCase);
                 if (result != text)
                     break;
             }
-            return result;
+            return result.ToProperCase(false);
         }
 
         public static void CheckReplacements()
