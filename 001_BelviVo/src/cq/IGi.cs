@@ -431,7 +431,7 @@ namespace cq
             {
             // Each pair is applied to this stripped text, not to the result of an earlier pair, so
             // pairs never chain. The first pair whose result differs from this text is the one
-            // returned. That comparison includes the ToProperCase step.
+            // returned, proper-cased.
             var Instructions = t.Replace(QCu.rDrO(165800), "");
 
             string final = Instructions;
@@ -441,14 +441,14 @@ namespace cq
 
             foreach (var pair in swapPairs)
                 {
-                final = System.Text.RegularExpressions.Regex.Replace(Instructions, pair[0], pair[1], RegexOptions.IgnoreCase).ToProperCase(false);
+                final = System.Text.RegularExpressions.Regex.Replace(Instructions, pair[0], pair[1], RegexOptions.IgnoreCase);
 
                 // the first pair that changes the text wins
                 if (final != Instructions)
                     break;
                 }
 
-            return final;
+            return final.ToProperCase(false);
             }
 
         public static void osl()
