@@ -456,15 +456,14 @@ namespace CALRIRO
             foreach (string[] item in rules)
             {
                 // Each rule is applied to the same input, not chained. The comparison is made
-                // after proper-casing, so a case change alone counts as a match and stops at that
-                // rule. With an empty rule list, the text is returned without proper-casing.
-                text2 = LanraVia.Extensions.ToProperCase(Regex.Replace(text, item[0], item[1], RegexOptions.IgnoreCase), false);
+                // before proper-casing, so only a rule that matches stops the loop.
+                text2 = Regex.Replace(text, item[0], item[1], RegexOptions.IgnoreCase);
                 if (text2 != text)
                 {
                     break;
                 }
             }
-            return text2;
+            return LanraVia.Extensions.ToProperCase(text2, false);
         }
 
         /// <summary>
