@@ -104,6 +104,7 @@ namespace cq
 			Func<int, int, gUO<byte>> readPixel = new Func<int, int, gUO<byte>>(reader.GetPixel);
 			for (int row = 0; row < height; row++)
 			{
+				target = (byte*)(void*)((COO)destination).ImageData + row * GetStride(destination);
 				for (int col = 0; col < width; col++)
 				{
 					// The same sampling as ProcessPixel, run row by row on one thread.
@@ -127,9 +128,9 @@ namespace cq
 					{
 						target[3] = color.Wri;
 					}
-					// The target pointer advances by channelCount bytes per pixel with no per-row
-					// stride step.
-					target += channelCount;
+					// The target pointer advances by the destination pixel size; each row starts
+					// at its stride.
+					target += ((S5Y)GetColorInfo(destination)).JvN();
 				}
 			}
 		}
