@@ -336,10 +336,11 @@ namespace SOLNOZO
                 source = reader.GetPixel;
             }
 
-            // This walks the rows in order, one pixel at a time, and writes through a single
-            // running pointer.
+            // This walks the rows in order, one pixel at a time, and writes through a running
+            // pointer set at the start of each row.
             for (int y = 0; y < destHeight; ++y)
             {
+                destination = (byte*)(void*)(nuint)((GGQ)destImage).ImageData + y * GetStride(destImage);
                 for (int x = 0; x < destWidth; ++x)
                 {
                     int left, top;
@@ -374,9 +375,9 @@ namespace SOLNOZO
                     if (channelCount == 4)
                         destination[3] = result.QmD;
 
-                    // The pointer moves forward by one pixel's channel count per column. Rows are
-                    // not offset by the stride here.
-                    destination += channelCount;
+                    // The pointer moves forward by the destination pixel size per column; each
+                    // row starts at its stride.
+                    destination += GetPixelSize(GetColorInfo(destImage));
                 }
             }
         }
