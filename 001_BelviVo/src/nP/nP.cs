@@ -109,8 +109,10 @@ namespace nP
             // second-third.
             double centerX = (slopeFirst * slopeSecond * (first.Y - third.Y) + slopeSecond * (first.X + second.X) - slopeFirst * (second.X + third.X)) / (2.0 * (slopeSecond - slopeFirst));
             // Y is taken on the bisector of first-second, which has slope -1/slopeFirst and passes
-            // through that chord's midpoint.
-            double centerY = -(centerX - (first.X + second.X) / 2.0) / slopeFirst + (first.Y + second.Y) / 2.0;
+            // through that chord's midpoint, or on that of second-third when slopeFirst is zero.
+            double centerY = slopeFirst != 0.0
+                ? -(centerX - (first.X + second.X) / 2.0) / slopeFirst + (first.Y + second.Y) / 2.0
+                : -(centerX - (second.X + third.X) / 2.0) / slopeSecond + (second.Y + third.Y) / 2.0;
             CenterX = (float)centerX;
             CenterY = (float)centerY;
             // The radius is measured from the rounded float center, so all three points lie on the
