@@ -86,9 +86,9 @@ get
         async Task<SearchResults> SearchLocations(SearchJob thissearch)
         {
             Geopoint geopoint;
-            // A null centre passes no reference point, so the search is not biased towards any
-            // position.
-            if (thissearch.Center == null)
+            // A null centre, or one that fails IsOk, passes no reference point, so the search is
+            // not biased towards any position.
+            if (thissearch.Center == null || !thissearch.Center.IsOk)
             {
                 geopoint = null;
             }
@@ -120,7 +120,7 @@ get
                         waypoint.Name = result.DisplayName;
                         Waypoint mark = waypoint;
                         double num = 0.0;
-                        if (thissearch.Center != null)
+                        if (thissearch.Center != null && thissearch.Center.IsOk)
                         {
                             num = Calculations.CalcDistanceMeter(thissearch.Center, mark.Coordinate);
                         }
