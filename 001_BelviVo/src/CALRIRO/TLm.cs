@@ -66,7 +66,7 @@ namespace CALRIRO
       {
       MapLocationFinderResult res =  await MapLocationFinder.FindLocationsAsync(
         thissearch.Phrase, 
-        thissearch.Center == null ? null : QLj.caq(thissearch.Center), (uint)thissearch.MaxResults);
+        thissearch.Center == null || !thissearch.Center.IsOk ? null : QLj.caq(thissearch.Center), (uint)thissearch.MaxResults);
 
       // On failure the status name becomes the error message and no marks are returned.
       if(res.Status != MapLocationFinderStatus.Success)
@@ -89,7 +89,7 @@ namespace CALRIRO
             Name = loc.DisplayName,
             };
 
-          var dist = thissearch.Center == null ? 0 : Calculations.CalcDistanceMeter(thissearch.Center, wp.Coordinate);
+          var dist = thissearch.Center == null || !thissearch.Center.IsOk ? 0 : Calculations.CalcDistanceMeter(thissearch.Center, wp.Coordinate);
 
           // CalcDistanceMeter works in meters, so 1000000 is 1000 km. Places at exactly that
           // distance or farther are dropped. With no center the distance is 0 and nothing is
