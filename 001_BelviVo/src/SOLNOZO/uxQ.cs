@@ -104,7 +104,7 @@ namespace SOLNOZO
             SearchResults result = default;
             string phrase = job.Phrase;
             Geopoint nearLocation = null;
-            if (job.Center != null)
+            if (job.Center != null && job.Center.IsOk)
             {
                 nearLocation = fxt.uuL(job.Center);
             }
@@ -133,7 +133,7 @@ namespace SOLNOZO
                     // The limit applies to the returned hits, so fewer than MaxResults marks can
                     // come back.
                     double distance = 0.0;
-                    if (job.Center != null)
+                    if (job.Center != null && job.Center.IsOk)
                     {
                         distance = Calculations.CalcDistanceMeter(job.Center, waypoint.Coordinate);
                     }
