@@ -51,7 +51,7 @@ namespace id
             string q = a.Phrase;
             {
                  Geopoint p = null;
-                 if (a.Center != null)
+                 if (a.Center != null && a.Center.IsOk)
                      p = new Geopoint(new BasicGeoposition { Latitude = a.Center.Latitude, Longitude = a.Center.Longitude });
                  // The center, when given, is passed only as a reference point; results are then
                  // filtered by distance below, not by the service.
@@ -74,7 +74,7 @@ namespace id
                 wp.Info = x.Address.FormattedAddress;
                 wp.Name = x.DisplayName;
                 double distance = 0;
-                if (a.Center != null)
+                if (a.Center != null && a.Center.IsOk)
                     distance = Calculations.CalcDistanceMeter(a.Center, wp.Coordinate);
                 // 1000000 meters is 1000 km. Without a center the distance stays 0, so every
                 // result is kept.
