@@ -62,7 +62,7 @@ namespace LanraVia
         {
             string strquery = thissearch.Phrase;
             Geopoint pnt = null;
-            if (thissearch.Center != null) pnt = thissearch.Center.ToGeopoint();
+            if (thissearch.Center != null && thissearch.Center.IsOk) pnt = thissearch.Center.ToGeopoint();
             // Center, when present, is passed as the reference point for ranking results.
             // MaxResults is cast to uint, so a negative value wraps to a very large count.
             MapLocationFinderResult r = await MapLocationFinder.FindLocationsAsync(strquery, pnt, (uint)thissearch.MaxResults);
@@ -84,7 +84,7 @@ namespace LanraVia
                 wpt.Info = address.Address.FormattedAddress;
                 wpt.Name = address.DisplayName;
                 double distance = 0;
-                if (thissearch.Center != null) distance = Calculations.CalcDistanceMeter(thissearch.Center, wpt.Coordinate);
+                if (thissearch.Center != null && thissearch.Center.IsOk) distance = Calculations.CalcDistanceMeter(thissearch.Center, wpt.Coordinate);
                 // Results whose distance from Center is 1,000,000 m (about 1000 km) or more are
                 // dropped. Without a Center the distance stays 0, so every result is kept.
                 if (distance >= 1000000) continue;
