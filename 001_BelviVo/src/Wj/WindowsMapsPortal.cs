@@ -61,7 +61,7 @@ namespace Wj
 			SearchResults results;
 			string query = thissearch.Phrase;
 			Geopoint center = null;
-			if(thissearch.Center != null) {
+			if(thissearch.Center != null && thissearch.Center.IsOk) {
 				center = (Geopoint)dgy.bMQ(thissearch.Center);
 			}
 			var locationTask = MapLocationFinder.FindLocationsAsync(query, center, (uint)thissearch.MaxResults);
@@ -81,7 +81,7 @@ namespace Wj
 				wp.Info = loc.Address.FormattedAddress;//--address to info
 				wp.Name = loc.DisplayName;
 				double distance = 0.0;
-				if(thissearch.Center != null) {
+				if(thissearch.Center != null && thissearch.Center.IsOk) {
 					distance = LanraVia.Geo.Calculations.CalcDistanceMeter(thissearch.Center, wp.Coordinate);
 				}//----------
 				// Locations 1,000 km or more from the centre are dropped. With no centre the
