@@ -106,14 +106,13 @@ namespace Imaging
             return new FloatPoint(point.X, point.Y);
         }
 		/// <summary>
-		/// Takes X from the low 16 bits without sign extension, in the range 0 to 65535. Y is the
-		/// high 16 bits with an arithmetic shift, so it keeps its sign: 0xFFFF0001 gives X = 1 and
-		/// Y = −1.
+		/// Takes X from the low 16 bits and Y from the high 16 bits, both with their sign:
+		/// 0xFFFF0001 gives X = 1 and Y = −1, 0x0001FFFF gives X = −1 and Y = 1.
 		/// </summary>
 		public IntPoint (int packed)
         {
             Bootstrap.Initialize();
-            x = (packed & 65535);
+            x = unchecked((short)(packed & 65535));
             y = packed >> 16;
         }
 		public IntPoint (IntSize size)
