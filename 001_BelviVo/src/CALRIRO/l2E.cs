@@ -94,12 +94,12 @@ public struct l2E
 	}
 
 	/// <summary>
-	/// Low 16 bits give X as 0..65535. The arithmetic shift keeps the sign for Y. Example:
+	/// Low 16 bits give X as -32768..32767. The arithmetic shift keeps the sign for Y. Example:
 	/// 0x00030005 gives X=5, Y=3.
 	/// </summary>
 	public l2E(int packed)
 	{
-		x = packed & 0xFFFF;
+		x = unchecked((short)(packed & 0xFFFF));
 		y = packed >> 16;
 	}
 
