@@ -114,9 +114,9 @@ namespace id
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public Vfu(int packed)
 		{
-			// Low 16 bits give X unsigned (0..65535); the arithmetic shift gives Y with sign.
-			// Packed 0x0002FFFF gives (65535, 2).
-			x = packed & 0xFFFF;
+			// Low 16 bits give X with sign (-32768..32767); the arithmetic shift gives Y with sign.
+			// Packed 0x0002FFFF gives (-1, 2).
+			x = unchecked((short)(packed & 0xFFFF));
 			y = packed >> 16;
 		}
 
