@@ -73,5 +73,14 @@ namespace BelviVo.Tests
             // A different channel count is refused.
             Assert.Throws<NotSupportedException>(() => gray.ToPixelArray<GrayPixel<byte>, RgbTriple<float>>());
         }
+
+        [Fact]
+        public void PixelTypesOfOneSampleTypeAreCopied()
+        {
+            var picture = new RgbTriple<byte>[2, 3];
+            picture[1, 2] = new RgbTriple<byte>(40, 40, 40);
+            RgbPixel<byte>[,] copy = picture.ToPixelArray<RgbTriple<byte>, RgbPixel<byte>>();
+            Assert.Equal(new byte[] { 40, 40, 40 }, new[] { copy[1, 2].Red, copy[1, 2].Green, copy[1, 2].Blue });
+        }
     }
 }

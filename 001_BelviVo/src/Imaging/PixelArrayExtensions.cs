@@ -94,12 +94,12 @@ namespace Imaging
             System.Type targetType = target.ColorInfo.PrimitiveType();
 
             // The dispatch uses the primitive type of each colour layout, not the generic
-            // arguments. When both primitive types match, nothing is copied and the target keeps
-            // the values it already holds.
+            // arguments. When both primitive types match, the samples are copied unchanged.
             if (sourceType == typeof(System.Byte))
             {
                 if (targetType == typeof(System.Byte))
                 {
+                    CopySameType(source, target, sizeof(System.Byte));
                     return;
                 }
 
@@ -142,6 +142,7 @@ namespace Imaging
 
                 if (targetType == typeof(System.Int16))
                 {
+                    CopySameType(source, target, sizeof(System.Int16));
                     return;
                 }
                 
@@ -182,6 +183,7 @@ namespace Imaging
 
                 if (targetType == typeof(System.Int32))
                 {
+                    CopySameType(source, target, sizeof(System.Int32));
                     return;
                 }
 
@@ -222,6 +224,7 @@ namespace Imaging
 
                 if (targetType == typeof(System.Single))
                 {
+                    CopySameType(source, target, sizeof(System.Single));
                     return;
                 }
 
@@ -262,6 +265,7 @@ namespace Imaging
 
                 if (targetType == typeof(System.Double))
                 {
+                    CopySameType(source, target, sizeof(System.Double));
                     return;
                 }
 
@@ -270,6 +274,24 @@ namespace Imaging
 
             // This throws when the source primitive type is not one of the five handled types.
             throw new System.NotSupportedException();
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private static unsafe void CopySameType(System.Object source, System.Object target, int sampleSize)
+        {
+            // Same sample type on both sides: each row's samples are copied byte for byte, and
+            // each image's own stride leads to its next row.
+            int rowBytes = GetImageWidth(source) * GetChannelCount(GetColorInfo(source)) * sampleSize;
+            int height = GetImageHeight(source);
+            byte* sourceRow = (byte*)GetImageDataPointer(source);
+            byte* targetRow = (byte*)GetImageDataPointer(target);
+
+            for (int y = 0; y < height; y++)
+            {
+                System.Buffer.MemoryCopy(sourceRow, targetRow, rowBytes, rowBytes);
+                sourceRow += GetImageStride(source);
+                targetRow += GetImageStride(target);
+            }
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
