@@ -67,10 +67,12 @@ namespace CALRIRO
             Type targetType = b.ColorInfo.r4H();
             if (sourceType == typeof(byte))
             {
-                // Pairs of the same type return without writing anything, so the target keeps
-                // whatever it already held.
+                // Pairs of the same type are copied unchanged.
                 if (targetType == typeof(byte))
+                {
+                    CopySameType(a, b, sizeof(byte));
                     return;
+                }
                 if (targetType == typeof(short))
                 {
                     ConvertByteToShort(a, b);
@@ -101,7 +103,10 @@ namespace CALRIRO
                     return;
                 }
                 if (targetType == typeof(short))
+                {
+                    CopySameType(a, b, sizeof(short));
                     return;
+                }
                 if (targetType == typeof(int))
                 {
                     ConvertShortToInt(a, b);
@@ -132,7 +137,10 @@ namespace CALRIRO
                     return;
                 }
                 if (targetType == typeof(int))
+                {
+                    CopySameType(a, b, sizeof(int));
                     return;
+                }
                 if (targetType == typeof(float))
                 {
                     ConvertIntToFloat(a, b);
@@ -163,7 +171,10 @@ namespace CALRIRO
                     return;
                 }
                 if (targetType == typeof(float))
+                {
+                    CopySameType(a, b, sizeof(float));
                     return;
+                }
                 if (targetType == typeof(double))
                 {
                     ConvertFloatToDouble(a, b);
@@ -194,12 +205,33 @@ namespace CALRIRO
                     return;
                 }
                 if (targetType == typeof(double))
+                {
+                    CopySameType(a, b, sizeof(double));
                     return;
+                }
                 throw new NotSupportedException();
             }
             // Element types other than byte, short, int, float and double are rejected here or in
             // the inner branches.
             throw new NotSupportedException();
+        }
+
+        /// <summary>
+        /// Same element type on both sides: each row's samples are copied byte for byte, and each
+        /// image's own stride leads to its next row.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static unsafe void CopySameType(object source, object target, int elementSize)
+        {
+            int rowBytes = GetWidth(source) * GetChannelCount(GetColorInfo(source)) * elementSize;
+            byte* sourceRow = (byte*)GetImageData(source).ToPointer();
+            byte* targetRow = (byte*)GetImageData(target).ToPointer();
+            for (int row = 0; row < GetHeight(source); row++)
+            {
+                Buffer.MemoryCopy(sourceRow, targetRow, rowBytes, rowBytes);
+                sourceRow += GetStride(source);
+                targetRow += GetStride(target);
+            }
         }
 
         /// <summary>
