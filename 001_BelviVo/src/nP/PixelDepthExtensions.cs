@@ -75,8 +75,7 @@ namespace nP
             {
                 if (targetDepth == typeof(byte))
                 {
-                    // When the source and target depths match, the target buffer is left exactly
-                    // as it was allocated.
+                    CopyPixels(source, target, sizeof(byte));
                     return;
                 }
                 if (targetDepth == typeof(short))
@@ -110,6 +109,7 @@ namespace nP
                 }
                 if (targetDepth == typeof(short))
                 {
+                    CopyPixels(source, target, sizeof(short));
                     return;
                 }
                 if (targetDepth == typeof(int))
@@ -143,6 +143,7 @@ namespace nP
                 }
                 if (targetDepth == typeof(int))
                 {
+                    CopyPixels(source, target, sizeof(int));
                     return;
                 }
                 if (targetDepth == typeof(float))
@@ -176,6 +177,7 @@ namespace nP
                 }
                 if (targetDepth == typeof(float))
                 {
+                    CopyPixels(source, target, sizeof(float));
                     return;
                 }
                 if (targetDepth == typeof(double))
@@ -209,6 +211,7 @@ namespace nP
                 }
                 if (targetDepth == typeof(double))
                 {
+                    CopyPixels(source, target, sizeof(double));
                     return;
                 }
                 throw new NotSupportedException();
