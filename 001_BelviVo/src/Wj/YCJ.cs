@@ -80,6 +80,7 @@ namespace Wj
             {
                 if(targetDepth==typeof(byte))
                 {
+                    CopySameType(source, target, sizeof(byte));
                     return;
                 }
                 else if(targetDepth==typeof(short))
@@ -113,6 +114,7 @@ namespace Wj
                 }
                 else if(targetDepth==typeof(short))
                 {
+                    CopySameType(source, target, sizeof(short));
                     return;
                 }
                 else if(targetDepth==typeof(int))
@@ -146,6 +148,7 @@ namespace Wj
                 }
                 else if(targetDepth==typeof(int))
                 {
+                    CopySameType(source, target, sizeof(int));
                     return;
                 }
                 else if(targetDepth==typeof(float))
@@ -179,6 +182,7 @@ namespace Wj
                 }
                 else if(targetDepth==typeof(float))
                 {
+                    CopySameType(source, target, sizeof(float));
                     return;
                 }
                 else if(targetDepth==typeof(double))
@@ -212,11 +216,29 @@ namespace Wj
                 }
                 else if(targetDepth==typeof(double))
                 {
+                    CopySameType(source, target, sizeof(double));
                     return;
                 }
                 throw new System.NotSupportedException();
             }
             throw new System.NotSupportedException();
+        }
+        /// <summary>
+        /// Same depth on both sides: each row's samples are copied byte for byte, and each image's
+        /// own stride leads to its next row.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        static unsafe void CopySameType(System.Object source, System.Object target, int elementSize)
+        {
+            var rowBytes=GetWidth(source)*GetChannelCount(GetColorInfo(source))*elementSize;
+            var sourceRow=(byte*)GetImageData(source).ToPointer();
+            var targetRow=(byte*)GetImageData(target).ToPointer();
+            for(int row=0; row<GetHeight(source); row++)
+            {
+                System.Buffer.MemoryCopy(sourceRow, targetRow, rowBytes, rowBytes);
+                sourceRow+=GetStride(source);
+                targetRow+=GetStride(target);
+            }
         }
         /// <summary>
         /// Shared layout of all Convert routines below: channels are interleaved in each row, and
