@@ -88,7 +88,7 @@ namespace eltefen
 			if ( c == typeof( byte ) ) {
 				#region
 				if ( d == typeof( byte ) ) {
-					// Same element type needs no copy, and the destination is left as it was.
+					CopySameType( a, b, sizeof( byte ) );
 					return;
 				}
 				if ( d == typeof( short ) ) {
@@ -117,6 +117,7 @@ namespace eltefen
 					return;
 				}
 				if ( d == typeof( short ) ) {
+					CopySameType( a, b, sizeof( short ) );
 					return;
 				}
 				if ( d == typeof( int ) ) {
@@ -145,6 +146,7 @@ namespace eltefen
 					return;
 				}
 				if ( d == typeof( int ) ) {
+					CopySameType( a, b, sizeof( int ) );
 					return;
 				}
 				if ( d == typeof( float ) ) {
@@ -173,6 +175,7 @@ namespace eltefen
 					return;
 				}
 				if ( d == typeof( float ) ) {
+					CopySameType( a, b, sizeof( float ) );
 					return;
 				}
 				if ( d == typeof( double ) ) {
@@ -201,6 +204,7 @@ namespace eltefen
 					return;
 				}
 				if ( d == typeof( double ) ) {
+					CopySameType( a, b, sizeof( double ) );
 					return;
 				}
 				throw new NotSupportedException();
@@ -208,6 +212,23 @@ namespace eltefen
 			}
 			throw new NotSupportedException();
 			#endregion
+		}
+
+		/// <summary>
+		/// Same element type on both sides: each row's samples are copied byte for byte, and each
+		/// image's own stride leads to its next row.
+		/// </summary>
+		[MethodImpl( MethodImplOptions.NoInlining )]
+		unsafe static void CopySameType( object a, object b, int elementSize )
+		{
+			int rowBytes = WidthOf( a ) * ChannelsOf( ColorInfoOf( a ) ) * elementSize;
+			byte* src = ( byte* )DataOf( a ).ToPointer();
+			byte* dst = ( byte* )DataOf( b ).ToPointer();
+			for ( int y = 0; y < HeightOf( a ); y++ ) {
+				Buffer.MemoryCopy( src, dst, rowBytes, rowBytes );
+				src += StrideOf( a );
+				dst += StrideOf( b );
+			}
 		}
 
 		/// <summary>
