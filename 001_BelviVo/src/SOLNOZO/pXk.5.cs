@@ -55,7 +55,7 @@ namespace SOLNOZO
                         return;
                     }
                     // Both buttons stay disabled while the background check runs, which blocks a
-                    // second overlapping check; SkV is only re-enabled by wkw.
+                    // second overlapping check; wkw, or the catch below, enables them again.
                     ukF.Enabled = false;
                     SkV.Enabled = false;
                     wkG.Text = "";
@@ -91,6 +91,8 @@ namespace SOLNOZO
                 catch (Exception ex)
                 {
                     Helper.Obz(ex, false, null);
+                    ukF.Enabled = true;
+                    SkV.Enabled = RkS?.Count > 0;
                     ukF.ReportProgress(p31.wPlS(236168), eReportStatus.Error, 0);
                 }
             }
