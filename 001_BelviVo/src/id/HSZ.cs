@@ -167,6 +167,8 @@ namespace id
      {
       Status_ = new NaviStatus { ResultOk = false };
       poi = RouteEx.JustStations(rwps);
+      if (rwps.Count <= 1)
+       {mapRoute = null; dir = null; wdirs = null; trk = null;}
       if (rwps.Count == 0)
        {
         // If the start report is cancelled, Status is returned as it stands, without a summary.
