@@ -94,6 +94,17 @@ namespace mp
 		/// </summary>
 		private void OnKeyUp(object sender, KeyEventArgs a)
 		{
+			try
+			{
+				mouse.keys[a.KeyValue] = false;
+				mouse.keys[0] = a.Alt;
+				mouse.keys[1] = a.Control;
+				mouse.keys[2] = a.Shift;
+			}
+			catch (Exception)
+			{
+				// ignored
+			}
 			mouse.keypressed = false;
 			a.Handled = true;
 			SendKey();
