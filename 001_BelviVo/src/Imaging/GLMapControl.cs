@@ -275,6 +275,16 @@ namespace Imaging
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void HandleKeyUp(object sender, KeyEventArgs e)
 		{
+			try
+			{
+				mouseStatus.keys[e.KeyValue] = false;
+				mouseStatus.keys[0] = e.Alt;
+				mouseStatus.keys[1] = e.Control;
+				mouseStatus.keys[2] = e.Shift;
+			}
+			catch (Exception)
+			{
+			}
 			mouseStatus.keypressed = false;
 			e.Handled = true;
 			RaiseKeyEvent();
