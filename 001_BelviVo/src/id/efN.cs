@@ -264,6 +264,17 @@ namespace id
 
 		private void Control_KeyUp(object a, KeyEventArgs e)
 		{
+			try
+			{
+				MyMouseKeysStatus.keys[e.KeyValue] = false;
+				MyMouseKeysStatus.keys[0] = e.Alt;
+				MyMouseKeysStatus.keys[1] = e.Control;
+				MyMouseKeysStatus.keys[2] = e.Shift;
+			}
+			catch (Exception)
+			{
+				// just to catch bad key
+			}
 			MyMouseKeysStatus.keypressed = false;
 			e.Handled = true;
 			HandleKey();
