@@ -186,6 +186,16 @@ public partial class GLMapControl : GLControl, INativeMapControl
 	private void HandleKeyUp(object sender, KeyEventArgs e)
 	{
 		e.Handled = true;
+		try
+		{
+			FmG.keys[e.KeyValue] = false;
+			FmG.keys[0] = e.Alt;
+			FmG.keys[1] = e.Control;
+			FmG.keys[2] = e.Shift;
+		}
+		catch (Exception)
+		{
+		}
 		FmG.keypressed = false;
 		SendKeyEvent();
 	}
