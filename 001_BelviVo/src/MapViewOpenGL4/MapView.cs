@@ -247,6 +247,16 @@ namespace MapViewOpenGL4
 
         private void MapView_KeyUp(object sender, KeyEventArgs e)
         {
+            try
+            {
+                _status.keys[e.KeyValue] = false;
+                _status.keys[0] = e.Alt;
+                _status.keys[1] = e.Control;
+                _status.keys[2] = e.Shift;
+            }
+            catch (Exception)
+            {
+            }
             _status.keypressed = false;
             e.Handled = true;
 
