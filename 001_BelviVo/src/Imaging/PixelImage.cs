@@ -49,16 +49,14 @@ namespace Imaging
         {
             PixelImage orgRaster;
             this.SetPixels((RgbaColor<byte>[,])ConvertArray(data));
-            // With a non-empty limiter the area is cut out and scaled up by the integer ratio of
-            // full width to area width, e.g. 1000 / 300 = 3, so the result is generally not the
-            // full width again.
+            // With a non-empty limiter the area is cut out and scaled up by the ratio of full
+            // width to area width, e.g. 1000 / 300 gives about 3.33, so the result has the full
+            // width again.
             if (!limiter.IsEmpty) //if a measurement area is used
             {
-                int scaleFactor;
+                float scaleFactor;
                 orgRaster = this.Crop(limiter.X, limiter.Y, limiter.Width, limiter.Height);
-                // Integer division; an area wider than half the image gives 1, and ScaleBy returns
-                // the crop unchanged.
-                scaleFactor = this.Width / orgRaster.Width;
+                scaleFactor = (float)this.Width / orgRaster.Width;
                 this.SetPixels(((PixelImage)ScaleObject(orgRaster, scaleFactor)).GetPixels());
             }
         }
