@@ -63,8 +63,10 @@ namespace BelviVo.Tests
         {
             var gray = new GrayPixel<byte>[3, 5];
             gray[2, 4] = 200;
-            // Converting to the same type gives no copy, and no reduction step hands back the source itself.
-            Assert.Null(gray.ToPixelArray<GrayPixel<byte>, GrayPixel<byte>>());
+            // Converting to the same type gives a copy, and no reduction step hands back the source itself.
+            GrayPixel<byte>[,] same = gray.ToPixelArray<GrayPixel<byte>, GrayPixel<byte>>();
+            Assert.Equal((byte)200, same[2, 4].Value);
+            Assert.NotSame(gray, same);
             Assert.Same(gray, gray.Scale<GrayPixel<byte>>(0));
             // A rectangle is converted on its own.
             GrayPixel<short>[,] corner = gray.ToPixelArrayInRect<GrayPixel<byte>, GrayPixel<short>>(new ConversionContext(3, 1, 2, 2));

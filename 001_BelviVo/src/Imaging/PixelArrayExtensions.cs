@@ -27,12 +27,11 @@ namespace Imaging
 
         /// <summary>
         /// Converts only the given rectangle. The source view is released before returning, and the
-        /// result is null when the source and target types match.
+        /// result is a copy when the source and target types match.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static TTarget[,] ToPixelArrayInRect<TSource, TTarget>(this System.Object image, ConversionContext bounds) where TSource : struct where TTarget : struct
         {
-            // The result stays null when ConvertPixels skips conversion for identical types.
             TTarget[,] result = null;
 
             // The source wrapper covers only the requested rectangle and is disposed after
@@ -46,19 +45,25 @@ namespace Imaging
         }
         
         /// <summary>
-        /// Allocates a height by width target array and fills it from the source. This returns null
-        /// instead of copying when the source and target types are identical.
+        /// Allocates a height by width target array and fills it from the source; identical source
+        /// and target types are copied row by row.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static TTarget[,] ConvertPixels<TSource, TTarget>(this ArrayBox<TSource> source)
             where TSource : struct
             where TTarget : struct
         {
-            // When the source and target generic types are the same, no array is allocated and the
-            // caller gets null rather than a copy.
             if (typeof(TSource) == typeof(TTarget))
             {
-                return null;
+                TTarget[,] copy = new TTarget[source.Height, source.Width];
+                using (ArrayBox<TTarget> target = ImageFactory.mwh<TTarget>(copy))
+                {
+                    for (int y = 0; y < source.Height; y++)
+                    {
+                        unsafe { Buffer.MemoryCopy(source.GetData(y).ToPointer(), target.GetData(y).ToPointer(), target.Stride, target.Stride); }
+                    }
+                }
+                return copy;
             }
 
             // The array is laid out as [row, column] to match the image's height and width.
