@@ -46,26 +46,13 @@ namespace Imaging
         
         /// <summary>
         /// Allocates a height by width target array and fills it from the source; identical source
-        /// and target types are copied row by row.
+        /// and target types are copied like any pair of one sample type.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static TTarget[,] ConvertPixels<TSource, TTarget>(this ArrayBox<TSource> source)
             where TSource : struct
             where TTarget : struct
         {
-            if (typeof(TSource) == typeof(TTarget))
-            {
-                TTarget[,] copy = new TTarget[source.Height, source.Width];
-                using (ArrayBox<TTarget> target = ImageFactory.mwh<TTarget>(copy))
-                {
-                    for (int y = 0; y < source.Height; y++)
-                    {
-                        unsafe { Buffer.MemoryCopy(source.GetData(y).ToPointer(), target.GetData(y).ToPointer(), target.Stride, target.Stride); }
-                    }
-                }
-                return copy;
-            }
-
             // The array is laid out as [row, column] to match the image's height and width.
             TTarget[,] result = new TTarget[source.Height, source.Width];
 

@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.CompilerServices;
-using System.Runtime.InteropServices;
 namespace nP
 {
     public static class PixelDepthExtensions
@@ -32,15 +31,6 @@ namespace nP
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static TTarget[,] ToPixelArray<TSource, TTarget>(this zHb<TSource> image) where TSource : struct where TTarget : struct
         {
-            if (typeof(TSource) == typeof(TTarget))
-            {
-                var copy = new TTarget[image.Height, image.Width];
-                using (var copyTarget = A8u.k1J<TTarget>(copy))
-                {
-                    CopyPixels(image, copyTarget, Marshal.SizeOf(image.ColorInfo.cdu()));
-                }
-                return copy;
-            }
             // The array is laid out as [row, column], so its first dimension is the image height.
             // It has no separate channel dimension, so its element count equals width times
             // height.
