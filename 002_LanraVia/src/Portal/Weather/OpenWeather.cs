@@ -193,57 +193,43 @@ namespace LanraVia.Portal.Weather
       // Positions that round to the same five decimals share an entry.
       string key = string.Concat(center.Latitude.ToString("f5"), "_", center.Longitude.ToString("f5"), "_", time.ToString(), "_", thissearch.Tag?.ToString());
       SearchResults result;
-      if (this._cacheForecast.TryGetValue(key, out result))
+      if (!this._cacheForecast.TryGetValue(key, out result))
       {
-        // A cached forecast holds every time slot, and only the one closest to now plus the
-        // requested hours is returned, as a single mark.
-        Waypoint mark = this.GetClosestTime(result, time.AddHours((double) hour));
-        if (mark == null)
+        // Coordinates are sent with five decimals, the same precision the cache key uses.
+        string url = string.Format("https://api.openweathermap.org/data/2.5/forecast?lat={0}&lon={1}&units=metric&appid={2}", (object) center.Latitude.ToString("f5"), (object) center.Longitude.ToString("f5"), (object) OpenWeather.APIKEYQVX);
+        HelperWeb.DownloadResult download = await HelperWeb.DownloadAsyncResult(Uri.EscapeUriString(url), HelperWeb.eWhat.text);
+        if (!download.IsOk)
+        {
+          // The caller's Tag is handed back with the result, for errors too.
           return new SearchResults()
           {
-            ErrorMessage = result.ErrorMessage,
+            ErrorMessage = download.ErrorMessage,
             Tag = thissearch.Tag
           };
-        // The mark is placed on the requested center rather than on the coordinate the service
-        // reported.
-        mark.Lat = center.Latitude;
-        mark.Lon = center.Longitude;
-        return new SearchResults()
-        {
-          Marks = { new WaypointEx(mark, null, mark.Coordinate.GetHashLong()) },
-          Tag = thissearch.Tag
-        };
-      }
-      // Coordinates are sent with five decimals, the same precision the cache key uses.
-      string url = string.Format("https://api.openweathermap.org/data/2.5/forecast?lat={0}&lon={1}&units=metric&appid={2}", (object) center.Latitude.ToString("f5"), (object) center.Longitude.ToString("f5"), (object) OpenWeather.APIKEYQVX);
-      HelperWeb.DownloadResult download = await HelperWeb.DownloadAsyncResult(Uri.EscapeUriString(url), HelperWeb.eWhat.text);
-      if (!download.IsOk)
-      {
-        result = new SearchResults()
-        {
-          ErrorMessage = download.ErrorMessage
-        };
-      }
-      else
-      {
+        }
         result = await this.ParseResultForecast(download.ResultAsString, what);
         // A failed download is not cached. Parse errors come back through ErrorMessage rather than
         // being thrown, so such a result is cached for the rest of the hour as well.
         this._cacheForecast.AddItem(key, result);
-        Waypoint closest = this.GetClosestTime(result, time.AddHours((double) hour));
-        if (closest != null)
-        {
-          closest.Lat = center.Latitude;
-          closest.Lon = center.Longitude;
-          result = new SearchResults()
-          {
-            Marks = { new WaypointEx(closest, null, closest.Coordinate.GetHashLong()) }
-          };
-        }
       }
-      // The caller's Tag is handed back with the result, for errors too.
-      result.Tag = thissearch.Tag;
-      return result;
+      // A forecast holds every time slot, and only the one closest to now plus the requested
+      // hours is returned, as a single mark.
+      Waypoint mark = this.GetClosestTime(result, time.AddHours((double) hour));
+      if (mark == null)
+        return new SearchResults()
+        {
+          ErrorMessage = result.ErrorMessage,
+          Tag = thissearch.Tag
+        };
+      // The mark is placed on the requested center rather than on the coordinate the service
+      // reported.
+      mark.Lat = center.Latitude;
+      mark.Lon = center.Longitude;
+      return new SearchResults()
+      {
+        Marks = { new WaypointEx(mark, null, mark.Coordinate.GetHashLong()) },
+        Tag = thissearch.Tag
+      };
     }
 
     private async Task<SearchResults> ParseResultForecast(string json, eWhatWeather what)
