@@ -76,7 +76,7 @@ public string GetDownloadText()
 {
 // The two looked-up strings are joined before formatting, so the placeholder can sit in either
 // part. Download fills index 0, and a null Download formats as empty.
-return string.Format((string)Concat(swa.Ko63(30346), GetString(30426)), (object)Download);
+return string.Format((string)Concat(swa.Ko63(30346), GetString(30426)), Download);
 }
 [MethodImpl(MethodImplOptions.NoInlining)]
 public override string ToString()
