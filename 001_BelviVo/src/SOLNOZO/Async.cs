@@ -43,9 +43,9 @@ namespace SOLNOZO
     #region Rectangle extension
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    public static RM4 PCx(this Rectangle rectangle)
+    public static PixelRect PCx(this Rectangle rectangle)
     {
-      return new RM4(rectangle.X, rectangle.Y, rectangle.Width, rectangle.Height);
+      return new PixelRect(rectangle.X, rectangle.Y, rectangle.Width, rectangle.Height);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -55,11 +55,11 @@ namespace SOLNOZO
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    public static Rectangle dCr(this RM4 rectangle)
+    public static Rectangle dCr(this PixelRect rectangle)
     {
-      // Height is read through gwe() rather than a field; the other three values are copied
+      // Height is read through GetHeight() rather than a field; the other three values are copied
       // directly.
-      return new Rectangle(rectangle.X, rectangle.Y, rectangle.Width, rectangle.gwe());
+      return new Rectangle(rectangle.X, rectangle.Y, rectangle.Width, rectangle.GetHeight());
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]

@@ -15,11 +15,11 @@ namespace SOLNOZO
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public static qv1<byte>[,] Pp3(this object source) => uG6.O3i<pgW<byte>, qv1<byte>>(source, new XGO<pgW<byte>, qv1<byte>>(pgW<byte>.omr));
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		public static qv1<byte>[,] Spv(this object source, RM4 options) => uG6.R39<pgW<byte>, qv1<byte>>(source, new XGO<pgW<byte>, qv1<byte>>(pgW<byte>.omr), options);
+		public static qv1<byte>[,] Spv(this object source, PixelRect options) => uG6.R39<pgW<byte>, qv1<byte>>(source, new XGO<pgW<byte>, qv1<byte>>(pgW<byte>.omr), options);
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public static Hvt<byte>[,] spT(this object source) => uG6.O3i<pgW<byte>, Hvt<byte>>(source, new XGO<pgW<byte>, Hvt<byte>>(pgW<byte>.vm6));
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		public static Hvt<byte>[,] xpV(this object source, RM4 options) => uG6.R39<pgW<byte>, Hvt<byte>>(source, new XGO<pgW<byte>, Hvt<byte>>(pgW<byte>.vm6), options);
+		public static Hvt<byte>[,] xpV(this object source, PixelRect options) => uG6.R39<pgW<byte>, Hvt<byte>>(source, new XGO<pgW<byte>, Hvt<byte>>(pgW<byte>.vm6), options);
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public static qv1<TDepth>[,] gpS<TDepth>(this object source) where TDepth : struct => JWA.Bpc<qv1<byte>, qv1<TDepth>>(source);
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -33,15 +33,15 @@ namespace SOLNOZO
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public static Hvt<byte>[,] Epb(this object source) => uG6.O3i<qv1<byte>, Hvt<byte>>(source, new XGO<qv1<byte>, Hvt<byte>>(qv1<byte>.FlE));
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		public static Hvt<byte>[,] MpW(this object source, RM4 options) => uG6.R39<qv1<byte>, Hvt<byte>>(source, new XGO<qv1<byte>, Hvt<byte>>(qv1<byte>.FlE), options);
+		public static Hvt<byte>[,] MpW(this object source, PixelRect options) => uG6.R39<qv1<byte>, Hvt<byte>>(source, new XGO<qv1<byte>, Hvt<byte>>(qv1<byte>.FlE), options);
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public static pgW<byte>[,] dp5(this object source) => uG6.O3i<qv1<byte>, pgW<byte>>(source, new XGO<qv1<byte>, pgW<byte>>(qv1<byte>.Mle));
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		public static pgW<byte>[,] mpK(this object source, RM4 options) => uG6.R39<qv1<byte>, pgW<byte>>(source, new XGO<qv1<byte>, pgW<byte>>(qv1<byte>.Mle), options);
+		public static pgW<byte>[,] mpK(this object source, PixelRect options) => uG6.R39<qv1<byte>, pgW<byte>>(source, new XGO<qv1<byte>, pgW<byte>>(qv1<byte>.Mle), options);
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public static egO<byte>[,] IpM(this object source) => uG6.O3i<qv1<byte>, egO<byte>>(source, new XGO<qv1<byte>, egO<byte>>(qv1<byte>.Slc));
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		public static egO<byte>[,] LpQ(this object source, RM4 options) => uG6.R39<qv1<byte>, egO<byte>>(source, new XGO<qv1<byte>, egO<byte>>(qv1<byte>.Slc), options);
+		public static egO<byte>[,] LpQ(this object source, PixelRect options) => uG6.R39<qv1<byte>, egO<byte>>(source, new XGO<qv1<byte>, egO<byte>>(qv1<byte>.Slc), options);
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public static WgV<TDepth>[,] WpR<TDepth>(this object source) where TDepth : struct => JWA.Bpc<WgV<byte>, WgV<TDepth>>(source);
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -55,7 +55,7 @@ namespace SOLNOZO
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public static qv1<byte>[,] Cpg(this object source) => uG6.O3i<WgV<byte>, qv1<byte>>(source, new XGO<WgV<byte>, qv1<byte>>(WgV<byte>.WpI));
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		public static qv1<byte>[,] XpY(this object source, RM4 options) => uG6.R39<WgV<byte>, qv1<byte>>(source, new XGO<WgV<byte>, qv1<byte>>(WgV<byte>.WpI), options);
+		public static qv1<byte>[,] XpY(this object source, PixelRect options) => uG6.R39<WgV<byte>, qv1<byte>>(source, new XGO<WgV<byte>, qv1<byte>>(WgV<byte>.WpI), options);
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public static Hvt<TDepth>[,] Cpa<TDepth>(this object source) where TDepth : struct => JWA.Bpc<Hvt<byte>, Hvt<TDepth>>(source);
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -69,11 +69,11 @@ namespace SOLNOZO
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public static qv1<byte>[,] Vpf(this object source) => uG6.O3i<Hvt<byte>, qv1<byte>>(source, new XGO<Hvt<byte>, qv1<byte>>(Hvt<byte>.emT));
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		public static qv1<byte>[,] Xp8(this object source, RM4 options) => uG6.R39<Hvt<byte>, qv1<byte>>(source, new XGO<Hvt<byte>, qv1<byte>>(Hvt<byte>.emT), options);
+		public static qv1<byte>[,] Xp8(this object source, PixelRect options) => uG6.R39<Hvt<byte>, qv1<byte>>(source, new XGO<Hvt<byte>, qv1<byte>>(Hvt<byte>.emT), options);
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public static pgW<byte>[,] xpX(this object source) => uG6.O3i<Hvt<byte>, pgW<byte>>(source, new XGO<Hvt<byte>, pgW<byte>>(Hvt<byte>.pmV));
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		public static pgW<byte>[,] dpj(this object source, RM4 options) => uG6.R39<Hvt<byte>, pgW<byte>>(source, new XGO<Hvt<byte>, pgW<byte>>(Hvt<byte>.pmV), options);
+		public static pgW<byte>[,] dpj(this object source, PixelRect options) => uG6.R39<Hvt<byte>, pgW<byte>>(source, new XGO<Hvt<byte>, pgW<byte>>(Hvt<byte>.pmV), options);
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public static egO<TDepth>[,] mph<TDepth>(this object source) where TDepth : struct => JWA.Bpc<egO<byte>, egO<TDepth>>(source);
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -87,7 +87,7 @@ namespace SOLNOZO
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public static qv1<byte>[,] EpD(this object source) => uG6.O3i<egO<byte>, qv1<byte>>(source, new XGO<egO<byte>, qv1<byte>>(egO<byte>.cmE));
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		public static qv1<byte>[,] qpx(this object source, RM4 options) => uG6.R39<egO<byte>, qv1<byte>>(source, new XGO<egO<byte>, qv1<byte>>(egO<byte>.cmE), options);
+		public static qv1<byte>[,] qpx(this object source, PixelRect options) => uG6.R39<egO<byte>, qv1<byte>>(source, new XGO<egO<byte>, qv1<byte>>(egO<byte>.cmE), options);
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public static qv1<byte>[,] mpJ(this object source)
 		{

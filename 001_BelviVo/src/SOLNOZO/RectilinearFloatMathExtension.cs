@@ -293,12 +293,12 @@ namespace SOLNOZO
 		}
 
 		/// <summary>
-		/// Gets the min and max result of a set of <see cref="SOLNOZO.RM4"/>'s.  includes x, width, y, height.
+		/// Gets the min and max result of a set of <see cref="SOLNOZO.PixelRect"/>'s.  includes x, width, y, height.
 		/// </summary>
-		/// <param name="list">Sequence of <see cref="SOLNOZO.RM4"/>'s.</param>
-		/// <returns>Min and max result of <see cref="SOLNOZO.RM4"/>'s.</returns>
+		/// <param name="list">Sequence of <see cref="SOLNOZO.PixelRect"/>'s.</param>
+		/// <returns>Min and max result of <see cref="SOLNOZO.PixelRect"/>'s.</returns>
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		public static RM4 GetEnclosingBounds(this IEnumerable<RM4> list)
+		public static PixelRect GetEnclosingBounds(this IEnumerable<PixelRect> list)
 		{
 			// As in GetBounds, the seeds are Int16 limits. An empty sequence returns a rectangle
 			// built from these seeds unchanged.
@@ -307,7 +307,7 @@ namespace SOLNOZO
 			int widthMax = Int16.MinValue;
 			int heightMax = Int16.MinValue;
 
-			foreach (RM4 r in list)
+			foreach (PixelRect r in list)
 			{
 				if (r.hw9() < xMin) xMin = r.hw9();
 
@@ -318,7 +318,7 @@ namespace SOLNOZO
 				if (r.rwr() > heightMax) heightMax = r.rwr();
 			}
 
-			return RM4.rwQ(xMin, yMin, widthMax, heightMax);
+			return PixelRect.rwQ(xMin, yMin, widthMax, heightMax);
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

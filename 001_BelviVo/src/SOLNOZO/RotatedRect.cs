@@ -45,7 +45,7 @@ public partial struct RotatedRect
     /// <summary>
     /// Converted rectangles are unrotated, so their angle is zero.
     /// </summary>
-    public static implicit operator RotatedRect(RM4 rect)
+    public static implicit operator RotatedRect(PixelRect rect)
     {
         return new RotatedRect((QMT)rect, 0f);
     }

@@ -193,13 +193,13 @@ public partial class ipJ{
 		public ipJ vqD(double angle)
 		{
 			ipJ rotated = this.gqZ(angle);
-			RM4 bounds = this.GetInnerRectangle(angle, rotated.Width, rotated.mqc());
+			PixelRect bounds = this.GetInnerRectangle(angle, rotated.Width, rotated.mqc());
 			// The rotated output keeps the original size, so its corners hold empty fill. The crop
 			// keeps only the inner rectangle, centred on the original size.
-			return rotated.IqJ(bounds.hw9(), bounds.Qwx(), bounds.Width, bounds.gwe());
+			return rotated.IqJ(bounds.hw9(), bounds.Qwx(), bounds.Width, bounds.GetHeight());
 		}
 
-		private RM4 GetInnerRectangle(double angle, int width, int height)
+		private PixelRect GetInnerRectangle(double angle, int width, int height)
 		{
 			double radians;
 			double folded;
@@ -249,13 +249,13 @@ public partial class ipJ{
 			innerHeight = (int)(rotatedHeight - ((double)2 * inset));
 			// The rectangle is centred by halving with integer division, which may shift it by one
 			// pixel.
-			return new RM4((width / 2) - (innerWidth / 2), (height / 2) - (innerHeight / 2), innerWidth, innerHeight);
+			return new PixelRect((width / 2) - (innerWidth / 2), (height / 2) - (innerHeight / 2), innerWidth, innerHeight);
 		}
 
 		public ipJ IqJ(int x, int y, int width, int height)
 		{
-			RM4 bounds = new RM4(x, y, width, height);
-			ipJ result = new ipJ(bounds.Width, bounds.gwe());
+			PixelRect bounds = new PixelRect(x, y, width, height);
+			ipJ result = new ipJ(bounds.Width, bounds.GetHeight());
 			using(KGt<qv1<byte>> source = tWf.t3b<qv1<byte>>(this.qq6(), bounds))
 			{
 				using(KGt<qv1<byte>> target = tWf.g3G<qv1<byte>>(result.qq6()))

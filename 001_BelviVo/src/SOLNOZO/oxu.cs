@@ -55,7 +55,7 @@ public interface IPixelImage : global::System.IDisposable, global::System.IEquat
 
 	nint GetData(int offset);
 
-	IPixelImage GetSubRect(RM4 region);
+	IPixelImage GetSubRect(PixelRect region);
 }
 
 public interface IMapLayerRenderer : global::System.IDisposable

@@ -408,8 +408,8 @@ namespace SOLNOZO
         /// </summary>
         public spV WCb(int newX, int newY, int srcWidth, int srcHeight)
         {
-            RM4 cropRect = new RM4(newX, newY, srcWidth, srcHeight);
-            var newImage = new spV(cropRect.Width, cropRect.gwe());
+            PixelRect cropRect = new PixelRect(newX, newY, srcWidth, srcHeight);
+            var newImage = new spV(cropRect.Width, cropRect.GetHeight());
             var src = ICg().t3b(cropRect);
             try
             {

@@ -278,7 +278,7 @@ namespace SOLNOZO
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static qMC GoD(this qMC point, RM4 bounds)
+        public static qMC GoD(this qMC point, PixelRect bounds)
         {
             qMC result = default(qMC);
             result.X = System.Math.Min(System.Math.Max(bounds.X, point.X), bounds.iwZ());

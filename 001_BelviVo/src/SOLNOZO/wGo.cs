@@ -9,18 +9,18 @@ namespace SOLNOZO
         {
             this.Pve = array;
             // Without a region, the view covers the whole array starting at [0, 0].
-            this.Uvc = new RM4(0, 0, tWf.Width<T>(array), tWf.g3w<T>(array));
+            this.Uvc = new PixelRect(0, 0, tWf.Width<T>(array), tWf.g3w<T>(array));
         }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public wGo(T[,] array, RM4 region) 
+        public wGo(T[,] array, PixelRect region) 
         {
             this.Pve = array;
             this.Uvc = region;
         }
 
         public T[,] Pve {get; private set;}
-        public RM4 Uvc {get; private set;}
+        public PixelRect Uvc {get; private set;}
 
         /// <summary>
         /// Indices are relative to the region's top-left corner; only the array is bounds-checked,
@@ -57,7 +57,7 @@ namespace SOLNOZO
             } 
             else 
             {
-                RM4 operandRow = Uvc;
+                PixelRect operandRow = Uvc;
                 if (false == operandRow.Equals((object)operand.Uvc))
                 {
                     return false;

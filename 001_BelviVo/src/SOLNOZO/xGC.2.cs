@@ -6,14 +6,14 @@ namespace SOLNOZO
         /// Smooths the region of a one-channel float image with the kernel; the result has the
         /// region's size, and its border of half a kernel stays 0.
         /// </summary>
-        internal static unsafe object ivB(float[,] image, float[,] kernel, RM4 region)
+        internal static unsafe object ivB(float[,] image, float[,] kernel, PixelRect region)
         {
-            float[,] result = new float[region.gwe(), region.Width];
+            float[,] result = new float[region.GetHeight(), region.Width];
             fixed (float* source = &image[region.Y, region.X])
             fixed (float* weights = kernel)
             fixed (float* destination = result)
             {
-                iv9(source, region.Width, region.gwe(), tWf.Width(image) * sizeof(float), 1, weights, tWf.Width(kernel), tWf.g3w(kernel), destination, region.Width * sizeof(float));
+                iv9(source, region.Width, region.GetHeight(), tWf.Width(image) * sizeof(float), 1, weights, tWf.Width(kernel), tWf.g3w(kernel), destination, region.Width * sizeof(float));
             }
             return result;
         }

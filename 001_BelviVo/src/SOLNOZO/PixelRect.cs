@@ -1,9 +1,9 @@
 namespace SOLNOZO
 {
     /// <summary>
-    /// A rectangle of whole pixels; gwe reads the height.
+    /// A rectangle of whole pixels; GetHeight reads the height.
     /// </summary>
-    public struct RM4
+    public struct PixelRect
     {
         public int X;
 
@@ -13,7 +13,7 @@ namespace SOLNOZO
 
         private int height;
 
-        public RM4(int x, int y, int width, int height)
+        public PixelRect(int x, int y, int width, int height)
         {
             X = x;
             Y = y;
@@ -21,6 +21,6 @@ namespace SOLNOZO
             this.height = height;
         }
 
-        public int gwe() => height;
+        public int GetHeight() => height;
     }
 }
