@@ -113,15 +113,15 @@ namespace SOLNOZO
             }
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			internal unsafe void ScalePixel(pGu thread)
+			internal unsafe void ScalePixel(CellIndex thread)
 			{
 				int row, col, sourceRow, sourceCol;
 				Hvt<byte> topLeft, topRight, bottomLeft, bottomRight, result;
 				float xFraction, yFraction;
 				byte* destination;
 
-				row = thread.Tvx;
-				col = thread.svJ;
+				row = thread.Column;
+				col = thread.Row;
 
 				// The cast truncates toward zero, and these coordinates are never negative, so
 				// this is the floor. The truncated part becomes the interpolation weight below.
@@ -304,7 +304,7 @@ namespace SOLNOZO
             // ScalePixel runs once per destination pixel, destHeight by destWidth. Every field
             // above must be set before this call, because the scaler instance is shared by all the
             // calls.
-            fGr.Mv6(new Action<pGu>(scaler.ScalePixel), destHeight, destWidth);
+            fGr.Mv6(new Action<CellIndex>(scaler.ScalePixel), destHeight, destWidth);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

@@ -10,7 +10,7 @@ namespace SOLNOZO
         /// not rely on either for this method.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining|System.Runtime.CompilerServices.MethodImplOptions.AggressiveInlining)]
-        public static void Avr<T>(this T[,] array, Action<pGu, T[,]> kernel, int columns, int rows)
+        public static void Avr<T>(this T[,] array, Action<CellIndex, T[,]> kernel, int columns, int rows)
         {
             ArrayKernel<T> arrayKernel = new ArrayKernel<T>();
             arrayKernel.kernel = kernel;
@@ -21,7 +21,7 @@ namespace SOLNOZO
             Mv6(arrayKernel.Run, columns, rows);
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining|System.Runtime.CompilerServices.MethodImplOptions.AggressiveInlining)]
-        public static void Mv6(Action<pGu> kernel, int columns, int rows)
+        public static void Mv6(Action<CellIndex> kernel, int columns, int rows)
         {
             RowRunner rowRunner = new RowRunner();
             rowRunner.kernel = kernel;
@@ -33,18 +33,18 @@ namespace SOLNOZO
         }
         private sealed class ArrayKernel<T>
         {
-            public Action<pGu, T[,]> kernel;
+            public Action<CellIndex, T[,]> kernel;
             public T[,] array;
             
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            internal void Run(pGu thread)
+            internal void Run(CellIndex thread)
             {
                 kernel(thread, array);
             }
         }
         private sealed class RowRunner
         {
-            public Action<pGu> kernel;
+            public Action<CellIndex> kernel;
             public int columns;
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -52,12 +52,12 @@ namespace SOLNOZO
             {
                 // One index per row task, reused across that row's columns, so no two tasks share
                 // an index.
-                pGu index = new pGu();
-                index.svJ = row;
+                CellIndex index = new CellIndex();
+                index.Row = row;
                 for (int column = 0; column < columns; column++) 
                 {
                     // Columns within a row always run in order, from 0 to columns - 1.
-                    index.Tvx = column;
+                    index.Column = column;
                     kernel(index);
                 }
             }

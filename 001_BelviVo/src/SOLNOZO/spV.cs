@@ -257,7 +257,7 @@ namespace SOLNOZO
             fGr.Mv6((thread) =>
             {
                 #region opt1
-                ICg()[thread.svJ, thread.Tvx] = QCm(source.ICg()[thread.svJ, thread.Tvx], ICg()[thread.svJ, thread.Tvx]);
+                ICg()[thread.Row, thread.Column] = QCm(source.ICg()[thread.Row, thread.Column], ICg()[thread.Row, thread.Column]);
                 #endregion
             }, Width, qC0());
         }
@@ -485,13 +485,13 @@ namespace SOLNOZO
         {
             fGr.Mv6((thread) =>
             {
-                var currentColor = ICg()[thread.svJ, thread.Tvx];
+                var currentColor = ICg()[thread.Row, thread.Column];
 
                 if (currentColor.QmD != 0)
                 {
                     if (currentColor.QmD > newOpacity)
                     {
-                        ICg()[thread.svJ, thread.Tvx].QmD = newOpacity;
+                        ICg()[thread.Row, thread.Column].QmD = newOpacity;
                     }
                 }
             }, Width, qC0());
@@ -506,13 +506,13 @@ namespace SOLNOZO
             fGr.Mv6((thread) =>
             {
 
-                Hvt<byte> currentColor = ICg()[thread.svJ, thread.Tvx];
+                Hvt<byte> currentColor = ICg()[thread.Row, thread.Column];
 
                 if (currentColor.QmD == 255)
                 {
                     if (clrs.Any(c => currentColor.ymJ(c)))
                     {
-                        ICg()[thread.svJ, thread.Tvx].QmD = 0;
+                        ICg()[thread.Row, thread.Column].QmD = 0;
                     }
                 }
 
@@ -531,7 +531,7 @@ namespace SOLNOZO
             fGr.Mv6((thread) =>
             {
 
-                Hvt<byte> currentColor = ICg()[thread.svJ, thread.Tvx];
+                Hvt<byte> currentColor = ICg()[thread.Row, thread.Column];
 
                 if (currentColor.QmD != 0)
                 {
@@ -548,7 +548,7 @@ namespace SOLNOZO
                     currentColor.QmD = fillColor.QmD;
                 }
 
-                ICg()[thread.svJ, thread.Tvx] = currentColor;
+                ICg()[thread.Row, thread.Column] = currentColor;
             }, Width, qC0());
         }
 
@@ -618,7 +618,7 @@ namespace SOLNOZO
         }
 
         /// <summary>
-        /// Bilinear resize. The loop runs over (newHeight, newWidth), and Tvx and svJ are used as
+        /// Bilinear resize. The loop runs over (newHeight, newWidth), and Column and Row are used as
         /// the row and column of the output. Alpha is taken from the top-left neighbour A and is
         /// not interpolated.
         /// </summary>
@@ -638,8 +638,8 @@ namespace SOLNOZO
             var srcImage = this;
             fGr.Mv6((thread) =>
             {
-                var px = thread.Tvx;
-                var py = thread.svJ;
+                var px = thread.Column;
+                var py = thread.Row;
 
                 var left = (int)( ratio * py );
                 var top = (int)( yRatio * px );

@@ -24,7 +24,7 @@ namespace SOLNOZO
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private static unsafe void Jvi(
-            pGu index, 
+            CellIndex index, 
             float* source, 
             int sourceStride, 
             int channels, 
@@ -40,10 +40,10 @@ namespace SOLNOZO
             // Strides are in bytes, while the column offset counts 4-byte elements. Since an int
             // and a float are both 4 bytes, the int cast gives the same step as a float step, but
             // the offset is scaled by channels, so it advances one pixel per column.
-            source = (float*)(( (int*)((byte*)source+sourceStride*index.svJ)+index.Tvx*channels));
+            source = (float*)(( (int*)((byte*)source+sourceStride*index.Row)+index.Column*channels));
             // The result is written at the kernel's centre. For example, with a 5x5 kernel, output
             // row r goes to destination row r + 2.
-            destination = (float*)(( (int*)((byte*)destination+destinationStride*(index.svJ+kernelHeight/2))+(index.Tvx+kernelWidth/2)*channels));
+            destination = (float*)(( (int*)((byte*)destination+destinationStride*(index.Row+kernelHeight/2))+(index.Column+kernelWidth/2)*channels));
             for (int channel = 0; channel < channels; channel++) 
             {
                 pixel = source + channel;
@@ -86,7 +86,7 @@ namespace SOLNOZO
             public int destinationStride;
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            internal unsafe void Run(pGu thread)
+            internal unsafe void Run(CellIndex thread)
             {
                 Jvi(thread, source, sourceStride, channels, kernel, kernelWidth, kernelHeight, destination, destinationStride);
             }
