@@ -304,7 +304,7 @@ namespace SOLNOZO
             // ScalePixel runs once per destination pixel, destHeight by destWidth. Every field
             // above must be set before this call, because the scaler instance is shared by all the
             // calls.
-            fGr.Mv6(new Action<CellIndex>(scaler.ScalePixel), destHeight, destWidth);
+            ParallelRunner.ForEachCell(new Action<CellIndex>(scaler.ScalePixel), destHeight, destWidth);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

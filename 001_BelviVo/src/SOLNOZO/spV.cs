@@ -254,7 +254,7 @@ namespace SOLNOZO
         /// </summary>
         public void KCp(spV source)
         {
-            fGr.Mv6((thread) =>
+            ParallelRunner.ForEachCell((thread) =>
             {
                 #region opt1
                 ICg()[thread.Row, thread.Column] = QCm(source.ICg()[thread.Row, thread.Column], ICg()[thread.Row, thread.Column]);
@@ -483,7 +483,7 @@ namespace SOLNOZO
         /// </summary>
         public void PCK(byte newOpacity)
         {
-            fGr.Mv6((thread) =>
+            ParallelRunner.ForEachCell((thread) =>
             {
                 var currentColor = ICg()[thread.Row, thread.Column];
 
@@ -503,7 +503,7 @@ namespace SOLNOZO
         /// </summary>
         public void QCM(List<Hvt<byte>> clrs)
         {
-            fGr.Mv6((thread) =>
+            ParallelRunner.ForEachCell((thread) =>
             {
 
                 Hvt<byte> currentColor = ICg()[thread.Row, thread.Column];
@@ -528,7 +528,7 @@ namespace SOLNOZO
         {
             var addColor = Hvt<byte>.YmS(colorToAdd);
             var fillColor = Hvt<byte>.YmS(transparentColor.HasValue ? transparentColor.Value : 0);
-            fGr.Mv6((thread) =>
+            ParallelRunner.ForEachCell((thread) =>
             {
 
                 Hvt<byte> currentColor = ICg()[thread.Row, thread.Column];
@@ -636,7 +636,7 @@ namespace SOLNOZO
             float yRatio = (float)( qC0() - 1 ) / newHeight;
 
             var srcImage = this;
-            fGr.Mv6((thread) =>
+            ParallelRunner.ForEachCell((thread) =>
             {
                 var px = thread.Column;
                 var py = thread.Row;

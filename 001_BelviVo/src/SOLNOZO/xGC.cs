@@ -19,7 +19,7 @@ namespace SOLNOZO
             // Every fully fitting window is computed: width - kernelWidth + 1 columns and
             // height - kernelHeight + 1 rows. For example, with width 100 and kernelWidth 5,
             // columns 0 to 95 are visited. The border of the destination is never written.
-            fGr.Mv6(smoothKernel.Run, width - smoothKernel.kernelWidth + 1, height - smoothKernel.kernelHeight + 1); //병렬연산 사용
+            ParallelRunner.ForEachCell(smoothKernel.Run, width - smoothKernel.kernelWidth + 1, height - smoothKernel.kernelHeight + 1); //병렬연산 사용
         }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -3,14 +3,14 @@ using System.Threading.Tasks;
 
 namespace SOLNOZO
 {
-    public static class fGr
+    public static class ParallelRunner
     {
         /// <summary>
         /// Both NoInlining and AggressiveInlining are set, so the JIT gets contradictory hints; do
         /// not rely on either for this method.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining|System.Runtime.CompilerServices.MethodImplOptions.AggressiveInlining)]
-        public static void Avr<T>(this T[,] array, Action<CellIndex, T[,]> kernel, int columns, int rows)
+        public static void ForEachCell<T>(this T[,] array, Action<CellIndex, T[,]> kernel, int columns, int rows)
         {
             ArrayKernel<T> arrayKernel = new ArrayKernel<T>();
             arrayKernel.kernel = kernel;
@@ -18,10 +18,10 @@ namespace SOLNOZO
 
             // Each call to the row kernel adapts it to the two-argument kernel by passing the same
             // array every time.
-            Mv6(arrayKernel.Run, columns, rows);
+            ForEachCell(arrayKernel.Run, columns, rows);
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining|System.Runtime.CompilerServices.MethodImplOptions.AggressiveInlining)]
-        public static void Mv6(Action<CellIndex> kernel, int columns, int rows)
+        public static void ForEachCell(Action<CellIndex> kernel, int columns, int rows)
         {
             RowRunner rowRunner = new RowRunner();
             rowRunner.kernel = kernel;
@@ -37,9 +37,9 @@ namespace SOLNOZO
             public T[,] array;
             
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            internal void Run(CellIndex thread)
+            internal void Run(CellIndex cell)
             {
-                kernel(thread, array);
+                kernel(cell, array);
             }
         }
         private sealed class RowRunner
