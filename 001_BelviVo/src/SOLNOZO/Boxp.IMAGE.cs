@@ -8,7 +8,7 @@ namespace SOLNOZO
             T[,] result = null;
             // The buffer is disposed on exit, even if J3r throws, so J3r's result must not depend
             // on the buffer after that.
-            using (KGt<T> buffer = tWf.t3b<T>(wrapper.Pve, wrapper.Uvc))
+            using (KGt<T> buffer = PixelArray.t3b<T>(wrapper.Pve, wrapper.Uvc))
             {
                 result = nGn.J3r<T>(buffer);
             }

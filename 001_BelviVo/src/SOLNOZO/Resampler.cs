@@ -28,7 +28,7 @@ namespace SOLNOZO
 		{
             // The array is sized with the height first and then the width, matching the row-major
             // indexing of the scalers.
-            KGt<TPixel> result = tWf.g3G<TPixel>(new TPixel[destArea.iG5(), destArea.Width]);
+            KGt<TPixel> result = PixelArray.g3G<TPixel>(new TPixel[destArea.iG5(), destArea.Width]);
 			ResampleImage(source, result);
 			return result;
 		}
@@ -40,9 +40,9 @@ namespace SOLNOZO
             // The result array outlives both wrappers. The wrappers are disposed once scaling
             // ends, and the filled array is returned.
             TPixel[,] result = new TPixel[destArea.iG5(), destArea.Width];
-            using (KGt<TPixel> source = tWf.g3G<TPixel>(sourceImage))
+            using (KGt<TPixel> source = PixelArray.g3G<TPixel>(sourceImage))
             {
-                using (KGt<TPixel> destination = tWf.g3G<TPixel>(result))
+                using (KGt<TPixel> destination = PixelArray.g3G<TPixel>(result))
                 {
                     ResampleImage(source, destination);
                 }

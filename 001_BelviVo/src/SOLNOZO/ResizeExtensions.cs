@@ -28,8 +28,8 @@ namespace SOLNOZO
         internal static T[,] Scale<T>(this object image, float factor, jpG mode) where T : struct, PgK
         {
             var size = default(UMB);
-            size.Width = (int)Math.Round(tWf.Width<T>(image) * factor);
-            size.pGK((int)Math.Round(tWf.g3w<T>(image) * factor));
+            size.Width = (int)Math.Round(PixelArray.Width<T>(image) * factor);
+            size.pGK((int)Math.Round(PixelArray.Height<T>(image) * factor));
             return image.Resize<T>(size, mode);
         }
     }

@@ -35,7 +35,7 @@ namespace SOLNOZO
                 // (ScanWidth) and the destination row width (Stride) are passed separately, so
                 // they may differ. For example, a 10 pixel row at 24 bits holds 30 bytes of pixel
                 // data.
-                using (var image_block = tWf.g3G<TPixel>(pixels)) {
+                using (var image_block = PixelArray.g3G<TPixel>(pixels)) {
                     nGn.h3x(
                         data.Data,
                         image_block.ImageData,
@@ -265,7 +265,7 @@ namespace SOLNOZO
                 Eto.Drawing.Bitmap nB = null;
                 // The block wraps the caller's array for the copy only. It is disposed in the
                 // finally block even if CreateBitmap throws.
-                KGt<pgW<byte>> pixelBlock = tWf.g3G<pgW<byte>>(a);
+                KGt<pgW<byte>> pixelBlock = PixelArray.g3G<pgW<byte>>(a);
 
                 try {
                     nB = CreateBitmap(
@@ -286,7 +286,7 @@ namespace SOLNOZO
             /// Convert a qv1<byte> pixel array to a 24bit Bitmap.
             public static Eto.Drawing.Bitmap yHu(this object a) {
                 Eto.Drawing.Bitmap nB = null;
-                KGt<qv1<byte>> pixelBlock = tWf.g3G<qv1<byte>>(a);
+                KGt<qv1<byte>> pixelBlock = PixelArray.g3G<qv1<byte>>(a);
 
                 try {
                     nB = (Eto.Drawing.Bitmap)ToBitmap(
@@ -310,7 +310,7 @@ namespace SOLNOZO
                 // throws InvalidCastException without allocating one.
                 object pixels = AsBgraArray(a);
                 Eto.Drawing.Bitmap nB = null;
-                KGt<Hvt<byte>> pixelBlock = tWf.g3G<Hvt<byte>>(pixels);
+                KGt<Hvt<byte>> pixelBlock = PixelArray.g3G<Hvt<byte>>(pixels);
 
                 try {
                     nB = (Eto.Drawing.Bitmap)ToBitmap(

@@ -30,7 +30,7 @@ namespace SOLNOZO {
     /// columns], so iG5() supplies the row count.
     /// </summary>
     internal static KGt<TDepth> Resize<TDepth>(KGt<TDepth> image, UMB size) where TDepth : struct, PgK {
-      KGt<TDepth> result = tWf.g3G<TDepth>(new TDepth[size.iG5(), size.Width]);
+      KGt<TDepth> result = PixelArray.g3G<TDepth>(new TDepth[size.iG5(), size.Width]);
       ResizeInto(image, result);
       return result;
     }
@@ -40,8 +40,8 @@ namespace SOLNOZO {
     /// </summary>
     internal static TDepth[,] ResizeData<TDepth>(object data, UMB size) where TDepth : struct, PgK {
       TDepth[,] result = new TDepth[size.iG5(), size.Width];
-      using (KGt<TDepth> source = tWf.g3G<TDepth>(data)) {
-        using (KGt<TDepth> destination = tWf.g3G<TDepth>(result)) {
+      using (KGt<TDepth> source = PixelArray.g3G<TDepth>(data)) {
+        using (KGt<TDepth> destination = PixelArray.g3G<TDepth>(result)) {
           ResizeInto(source, destination);
         }
       }

@@ -21,11 +21,11 @@ public partial class ipJ{
 		}
 
 		public int Width{ get {
-				return tWf.Width<qv1<byte>>(qq6());
+				return PixelArray.Width<qv1<byte>>(qq6());
 			}}
 		public int mqc()
 		{
-			return tWf.g3w<qv1<byte>>(qq6());
+			return PixelArray.Height<qv1<byte>>(qq6());
 		}
 
 		public int iqA()
@@ -49,8 +49,8 @@ public partial class ipJ{
 			int height = mqc();
 			int destinationWidth = Width;
 			int sourceOffset = 0;
-			int sourceHeight = tWf.g3w<Hvt<byte>>(source);
-			int sourceWidth = tWf.Width<Hvt<byte>>(source);
+			int sourceHeight = PixelArray.Height<Hvt<byte>>(source);
+			int sourceWidth = PixelArray.Width<Hvt<byte>>(source);
 			int columns = sourceWidth;
 			int rows = sourceHeight;
 			if(y < 0)
@@ -163,10 +163,10 @@ public partial class ipJ{
 		private ipJ Resample(int width, int height)
 		{
 			ipJ result = new ipJ(width, height);
-			using(KGt<qv1<byte>> source = tWf.g3G<qv1<byte>>(this.qq6()))
+			using(KGt<qv1<byte>> source = PixelArray.g3G<qv1<byte>>(this.qq6()))
 			{
 				QGH sourceView = kG1.jv8(source);
-				using(KGt<qv1<byte>> target = tWf.g3G<qv1<byte>>(result.qq6()))
+				using(KGt<qv1<byte>> target = PixelArray.g3G<qv1<byte>>(result.qq6()))
 				{
 					QGH targetView = kG1.jv8(target);
 					cpP.yHL(sourceView, targetView, UpS.Bilinear);
@@ -178,10 +178,10 @@ public partial class ipJ{
 		public ipJ gqZ(double angle)
 		{
 			ipJ result = new ipJ(this.Width, this.mqc());
-			using(KGt<qv1<byte>> source = tWf.g3G<qv1<byte>>(this.qq6()))
+			using(KGt<qv1<byte>> source = PixelArray.g3G<qv1<byte>>(this.qq6()))
 			{
 				QGH sourceView = kG1.jv8(source);
-				using(KGt<qv1<byte>> target = tWf.g3G<qv1<byte>>(result.qq6()))
+				using(KGt<qv1<byte>> target = PixelArray.g3G<qv1<byte>>(result.qq6()))
 				{
 					QGH targetView = kG1.jv8(target);
 					cpP.WH0(sourceView, targetView, angle);
@@ -256,9 +256,9 @@ public partial class ipJ{
 		{
 			PixelRect bounds = new PixelRect(x, y, width, height);
 			ipJ result = new ipJ(bounds.Width, bounds.GetHeight());
-			using(KGt<qv1<byte>> source = tWf.t3b<qv1<byte>>(this.qq6(), bounds))
+			using(KGt<qv1<byte>> source = PixelArray.t3b<qv1<byte>>(this.qq6(), bounds))
 			{
-				using(KGt<qv1<byte>> target = tWf.g3G<qv1<byte>>(result.qq6()))
+				using(KGt<qv1<byte>> target = PixelArray.g3G<qv1<byte>>(result.qq6()))
 				{
 					nGn.z36<qv1<byte>>(source, target);
 				}

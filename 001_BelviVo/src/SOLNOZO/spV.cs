@@ -32,7 +32,7 @@ namespace SOLNOZO
 
         public int qC0()
         {
-            return ICg().g3w();
+            return ICg().Height();
         }
 
         public int XCL()
@@ -145,7 +145,7 @@ namespace SOLNOZO
             var dstHeight = qC0();
             var dstWidth = Width;
 
-            var srcHeight = source.g3w();
+            var srcHeight = source.Height();
             var srcWidth = source.Width();
 
             var positionInDst = 0;

@@ -9,7 +9,7 @@ namespace SOLNOZO
         {
             this.Pve = array;
             // Without a region, the view covers the whole array starting at [0, 0].
-            this.Uvc = new PixelRect(0, 0, tWf.Width<T>(array), tWf.g3w<T>(array));
+            this.Uvc = new PixelRect(0, 0, PixelArray.Width<T>(array), PixelArray.Height<T>(array));
         }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

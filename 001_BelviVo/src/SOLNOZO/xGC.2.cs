@@ -13,7 +13,7 @@ namespace SOLNOZO
             fixed (float* weights = kernel)
             fixed (float* destination = result)
             {
-                iv9(source, region.Width, region.GetHeight(), tWf.Width(image) * sizeof(float), 1, weights, tWf.Width(kernel), tWf.g3w(kernel), destination, region.Width * sizeof(float));
+                iv9(source, region.Width, region.GetHeight(), PixelArray.Width(image) * sizeof(float), 1, weights, PixelArray.Width(kernel), PixelArray.Height(kernel), destination, region.Width * sizeof(float));
             }
             return result;
         }

@@ -70,7 +70,7 @@ namespace SOLNOZO
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static float[,] jvZ(this float[,] image, float[,] kernel)
         {
-            PixelRect region = new PixelRect(0, 0, tWf.Width<float>(image), tWf.g3w<float>(image));
+            PixelRect region = new PixelRect(0, 0, PixelArray.Width<float>(image), PixelArray.Height<float>(image));
             return (float[,])ivB(image, kernel, region);
         }
 
