@@ -2,25 +2,25 @@ using System;
 
 namespace SOLNOZO
 {
-    public class wGo<T> //2차원 배열용이며, 참조형식
+    public class ArrayRegion<T> //2차원 배열용이며, 참조형식
     {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public wGo(T[,] array) 
+        public ArrayRegion(T[,] array) 
         {
-            this.Pve = array;
+            this.Data = array;
             // Without a region, the view covers the whole array starting at [0, 0].
-            this.Uvc = new PixelRect(0, 0, PixelArray.Width<T>(array), PixelArray.Height<T>(array));
+            this.Region = new PixelRect(0, 0, PixelArray.Width<T>(array), PixelArray.Height<T>(array));
         }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public wGo(T[,] array, PixelRect region) 
+        public ArrayRegion(T[,] array, PixelRect region) 
         {
-            this.Pve = array;
-            this.Uvc = region;
+            this.Data = array;
+            this.Region = region;
         }
 
-        public T[,] Pve {get; private set;}
-        public PixelRect Uvc {get; private set;}
+        public T[,] Data {get; private set;}
+        public PixelRect Region {get; private set;}
 
         /// <summary>
         /// Indices are relative to the region's top-left corner; only the array is bounds-checked,
@@ -30,41 +30,41 @@ namespace SOLNOZO
         {
             get
             {
-                return Pve[Uvc.Y + row, Uvc.X + column];
+                return Data[Region.Y + row, Region.X + column];
             }
             set
             {
                 // Writes go straight into the shared array, so every view over that array sees
                 // them.
-                Pve[Uvc.Y + row, Uvc.X + column] = value;
+                Data[Region.Y + row, Region.X + column] = value;
             }
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static implicit operator wGo<T>(T[,] array)
+        public static implicit operator ArrayRegion<T>(T[,] array)
         {
             // The conversion wraps the same array without copying it, so writes through the view
             // change the caller's array.
-            return new wGo<T>(array);
+            return new ArrayRegion<T>(array);
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override bool Equals(object obj)
         {
-            wGo<T> operand = obj as wGo<T>; //operand 피연산자
+            ArrayRegion<T> operand = obj as ArrayRegion<T>; //operand 피연산자
             if (operand == null) 
             {
                 return false;
             } 
             else 
             {
-                PixelRect operandRow = Uvc;
-                if (false == operandRow.Equals((object)operand.Uvc))
+                PixelRect thisRegion = Region;
+                if (false == thisRegion.Equals((object)operand.Region))
                 {
                     return false;
                 }
                 // Arrays are compared by reference, so two views over equal but separate arrays
                 // are not equal.
-                if (false == Pve.Equals(operand.Pve))
+                if (false == Data.Equals(operand.Data))
                 {
                     return false;
                 }
@@ -76,7 +76,7 @@ namespace SOLNOZO
         public override int GetHashCode()
         {
             // This matches Equals, which uses the region and the array reference.
-            return (Pve == null ? 0 : Pve.GetHashCode()) ^ Uvc.GetHashCode();
+            return (Data == null ? 0 : Data.GetHashCode()) ^ Region.GetHashCode();
         }
     }
 }
