@@ -1,10 +1,10 @@
 namespace SOLNOZO
 {
-    public static partial class xGC
+    public static partial class FloatConvolution
     {
         #region tdk_float14_SmoothImage2
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static unsafe void iv9(float* source, int width, int height, int sourceStride, int channels, float* kernel, int kernelWidth, int kernelHeight, float* destination, int destinationStride)
+        public static unsafe void ConvolveBuffer(float* source, int width, int height, int sourceStride, int channels, float* kernel, int kernelWidth, int kernelHeight, float* destination, int destinationStride)
         {
             SmoothKernel smoothKernel = new SmoothKernel();
             smoothKernel.source = source;
@@ -23,7 +23,7 @@ namespace SOLNOZO
         }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private static unsafe void Jvi(
+        private static unsafe void ConvolveCell(
             CellIndex index, 
             float* source, 
             int sourceStride, 
@@ -68,10 +68,10 @@ namespace SOLNOZO
         #endregion
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static float[,] jvZ(this float[,] image, float[,] kernel)
+        public static float[,] Convolve(this float[,] image, float[,] kernel)
         {
             PixelRect region = new PixelRect(0, 0, PixelArray.Width<float>(image), PixelArray.Height<float>(image));
-            return (float[,])ivB(image, kernel, region);
+            return (float[,])ConvolveRegion(image, kernel, region);
         }
 
         private sealed class SmoothKernel
@@ -86,9 +86,9 @@ namespace SOLNOZO
             public int destinationStride;
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            internal unsafe void Run(CellIndex thread)
+            internal unsafe void Run(CellIndex cell)
             {
-                Jvi(thread, source, sourceStride, channels, kernel, kernelWidth, kernelHeight, destination, destinationStride);
+                ConvolveCell(cell, source, sourceStride, channels, kernel, kernelWidth, kernelHeight, destination, destinationStride);
             }
         }
     }
