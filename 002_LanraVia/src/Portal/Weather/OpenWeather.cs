@@ -62,7 +62,7 @@ namespace LanraVia.Portal.Weather
     {
       get
       {
-        return (List<Category>) null;
+        return null;
       }
     }
 
@@ -95,7 +95,7 @@ namespace LanraVia.Portal.Weather
     {
       // Only the first weather entry is used. An empty array throws here, and a null array throws
       // from FirstOrDefault.
-      Weather weather = ((IEnumerable<Weather>) data.weather).FirstOrDefault<Weather>();
+      Weather weather = data.weather.FirstOrDefault<Weather>();
       if (weather == null)
         throw new Exception("Missing weather value");
       Waypoint waypoint = new Waypoint()
@@ -116,7 +116,7 @@ namespace LanraVia.Portal.Weather
       {
         // The icon code from the service names an embedded PNG resource. When no resource matches,
         // bytes is null and the waypoint keeps no symbol.
-        byte[] bytes = HelperX.ReadImageFromResource(string.Format("Plugins.QvX.QvX.Portal.Weather.Icons.{0}.png", (object) weather.icon.Trim()), null);
+        byte[] bytes = HelperX.ReadImageFromResource(string.Format("Plugins.QvX.QvX.Portal.Weather.Icons.{0}.png", weather.icon.Trim()), null);
         if (bytes != null)
         {
           waypoint.Symbol = bytes.ArrayToBase64String();
@@ -162,7 +162,7 @@ namespace LanraVia.Portal.Weather
     private Waypoint GetClosestTime(SearchResults cacheresult, DateTime time)
     {
       double bestDifference = double.MaxValue;
-      Waypoint closest = (Waypoint) null;
+      Waypoint closest = null;
       foreach (IMarkEx mark in cacheresult.Marks)
       {
         if (mark.Mark is Waypoint)
@@ -196,7 +196,7 @@ namespace LanraVia.Portal.Weather
       if (!this._cacheForecast.TryGetValue(key, out result))
       {
         // Coordinates are sent with five decimals, the same precision the cache key uses.
-        string url = string.Format("https://api.openweathermap.org/data/2.5/forecast?lat={0}&lon={1}&units=metric&appid={2}", (object) center.Latitude.ToString("f5"), (object) center.Longitude.ToString("f5"), (object) OpenWeather.APIKEYQVX);
+        string url = string.Format("https://api.openweathermap.org/data/2.5/forecast?lat={0}&lon={1}&units=metric&appid={2}", center.Latitude.ToString("f5"), center.Longitude.ToString("f5"), OpenWeather.APIKEYQVX);
         HelperWeb.DownloadResult download = await HelperWeb.DownloadAsyncResult(Uri.EscapeUriString(url), HelperWeb.eWhat.text);
         if (!download.IsOk)
         {
@@ -214,7 +214,7 @@ namespace LanraVia.Portal.Weather
       }
       // A forecast holds every time slot, and only the one closest to now plus the requested
       // hours is returned, as a single mark.
-      Waypoint mark = this.GetClosestTime(result, time.AddHours((double) hour));
+      Waypoint mark = this.GetClosestTime(result, time.AddHours(hour));
       if (mark == null)
         return new SearchResults()
         {
@@ -244,9 +244,8 @@ namespace LanraVia.Portal.Weather
           TypeNameHandling = TypeNameHandling.None,
           NullValueHandling = NullValueHandling.Ignore
         });
-        foreach (RootobjectCurrent objectCurrent in rootobjectForecast.list)
+        foreach (RootobjectCurrent current in rootobjectForecast.list)
         {
-          RootobjectCurrent current = objectCurrent;
           // Forecast list entries carry no coordinates of their own, so the city coordinate is
           // copied into each one for Parse to set Lat and Lon. A missing city throws here and ends
           // up in ErrorMessage.
@@ -261,7 +260,7 @@ namespace LanraVia.Portal.Weather
       catch (Exception ex)
       {
         // Marks parsed before the failure stay in the result alongside the message.
-        forecasts.ErrorMessage = HelperX.CreateExeptionMessage(ex, true, (string) null);
+        forecasts.ErrorMessage = HelperX.CreateExeptionMessage(ex, true, null);
       }
       return forecasts;
     }
@@ -285,7 +284,7 @@ namespace LanraVia.Portal.Weather
         cached.Marks.Add(new WaypointEx(mark, null, mark.Coordinate.GetHashLong()));
         return cached;
       }
-      string url = string.Format("https://api.openweathermap.org/data/2.5/weather?lat={0}&lon={1}&units=metric&appid={2}", (object) center.Latitude.ToString("f5"), (object) center.Longitude.ToString("f5"), (object) OpenWeather.APIKEYQVX);
+      string url = string.Format("https://api.openweathermap.org/data/2.5/weather?lat={0}&lon={1}&units=metric&appid={2}", center.Latitude.ToString("f5"), center.Longitude.ToString("f5"), OpenWeather.APIKEYQVX);
       HelperWeb.DownloadResult download = await HelperWeb.DownloadAsyncResult(Uri.EscapeUriString(url), HelperWeb.eWhat.text);
       SearchResults result;
       if (!download.IsOk)
@@ -316,14 +315,14 @@ namespace LanraVia.Portal.Weather
           NullValueHandling = NullValueHandling.Ignore
         });
         // Checked here as well as in Parse so that the message carries the raw JSON.
-        if (((IEnumerable<Weather>) data.weather).FirstOrDefault<Weather>() == null)
+        if (data.weather.FirstOrDefault<Weather>() == null)
           throw new Exception("Missing weather value:" + json);
         Waypoint waypoint = await this.Parse(data, what);
         resultJson.Marks.Add(new WaypointEx(waypoint, null, waypoint.Coordinate.GetHashLong()));
       }
       catch (Exception ex)
       {
-        resultJson.ErrorMessage = HelperX.CreateExeptionMessage(ex, true, (string) null);
+        resultJson.ErrorMessage = HelperX.CreateExeptionMessage(ex, true, null);
       }
       return resultJson;
     }
