@@ -55,7 +55,7 @@ namespace LanraVia.Db
     static IMarkEx ReCreate(EnumsConsts.eDatatypes dt)
     {
       var myexdbdata = _dbOperations.StandardDb(DbType.MyData);
-      var catex = new CatEx((IMark)myexdbdata.GetOrCreateCategorie(null, dt, out bool created), myexdbdata);
+      var catex = new CatEx(myexdbdata.GetOrCreateCategorie(null, dt, out bool created), myexdbdata);
       if (created)
       {
         // The callback runs only for a newly created category, not for one that already existed.
@@ -87,15 +87,15 @@ namespace LanraVia.Db
     public static IMarkEx SetNewDefaultTable(IMarkEx markex)
     {
       // Expects markex to wrap a Categorie; anything else throws here.
-      var dt = ((IMark)markex.Mark as Categorie).Datatype;
+      var dt = (markex.Mark as Categorie).Datatype;
       var olddefaultmarkex = GetDefaultTableForMenu(dt).Item2;
       // When the table is already active nothing changes, and the current default is still
       // returned.
-      if (!((IMark)markex.Mark as Categorie).IsActive)
+      if (!(markex.Mark as Categorie).IsActive)
       {
-        ((IMark)olddefaultmarkex.Mark as Categorie).IsActive = false;
+        (olddefaultmarkex.Mark as Categorie).IsActive = false;
         DefaultTablesUid[(int)dt] = UID.Create(markex).ToString();
-        ((IMark)markex.Mark as Categorie).IsActive = true;
+        (markex.Mark as Categorie).IsActive = true;
       }
       // Returns the previous default so the caller can refresh it.
       return olddefaultmarkex;
@@ -134,9 +134,9 @@ namespace LanraVia.Db
     public static bool Match(IMarkEx cat)
     {
       // Null input or a non-category mark gives false, not an exception.
-      if ((IMark)cat?.Mark is not Categorie)
+      if (cat?.Mark is not Categorie)
         return false;
-      var dt = ((IMark)cat.Mark as Categorie).Datatype;
+      var dt = (cat.Mark as Categorie).Datatype;
       if (DefaultTablesUid.TryGetValue((int)dt, out string catuid))
       {
         var defaulttab = UID.Create(catuid, _dbOperations);
