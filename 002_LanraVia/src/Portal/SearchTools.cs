@@ -220,8 +220,7 @@ namespace LanraVia.Portal
                 }
             }
 
-            SearchResults result = await mp.AsyncSearchAllJobs();
-            SearchResults results = result as SearchResults;
+            SearchResults results = await mp.AsyncSearchAllJobs();
             SearchTools.SortResult(results, sort);
 
             // map center is at my gps position
@@ -269,7 +268,7 @@ namespace LanraVia.Portal
                     return new SearchResults { ErrorMessage = AppResources.TextNoGpsPosition };
             }
 
-            SearchResults result = await mp.AsyncSearchAllJobs() as SearchResults;
+            SearchResults result = await mp.AsyncSearchAllJobs();
             SearchTools.SortResult(result, sort);
             return result;
         }
