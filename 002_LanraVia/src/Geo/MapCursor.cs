@@ -78,7 +78,7 @@ namespace LanraVia.Geo
                 {
                     _wpex = new WaypointEx(new Waypoint { Name = "(cursorpoint?)" }, null);
                 }
-                ((_wpex.Mark as IMarkPoint) as IMarkPoint).Coordinate = _cursorLocation;
+                (_wpex.Mark as IMarkPoint).Coordinate = _cursorLocation;
                 return _wpex;
             }
         }
