@@ -243,7 +243,7 @@ namespace SylaNor.Maps.Dems.Gmg {
 
         // Read the projection from the file...
         if (header.mProjSize > 0)
-          mProjection = (string)mFile.FileReadString(header.mProjOffset, header.mProjSize);
+          mProjection = mFile.FileReadString(header.mProjOffset, header.mProjSize);
 
         // All done...
         mLoaded = true;
@@ -283,7 +283,7 @@ namespace SylaNor.Maps.Dems.Gmg {
 
       var gmgResult = GetElevationAtPointOnLayer(pos_y, pos_x, ref single);
 
-      if (0 == (int)gmgResult) {
+      if (ElevationResult.Ok == gmgResult) {
         if (1 == mElevUnits) {
           single /= 10.0f;
         } else if (2 == mElevUnits) {

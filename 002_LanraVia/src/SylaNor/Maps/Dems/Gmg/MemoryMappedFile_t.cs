@@ -26,7 +26,7 @@ namespace SylaNor.Maps.Dems.Gmg
             m_stream.Seek(nPosition, SeekOrigin.Begin);
             // A short read at end of stream leaves the rest of the buffer zeroed, and the count
             // read is not checked.
-            m_stream.Read(bytes, 0, (int)bytes.Length);
+            m_stream.Read(bytes, 0, bytes.Length);
         }
 
 
