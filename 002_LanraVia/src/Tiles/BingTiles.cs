@@ -16,7 +16,7 @@ namespace LanraVia.Tiles
             var quadKey = new StringBuilder();
             for (int i = levelOfDetail; i > 0; i--)
             {
-                char digit = (char)'0';
+                char digit = '0';
                 int mask = 1 << (i - 1);
                 if ((tileX & mask) != 0)
                 {
