@@ -179,7 +179,7 @@ namespace LanraVia.Qmv
                                 // The population threshold is paired with the poi's appear zoom.
                                 // CheckPopulation returns that zoom once the threshold is met.
                                 if (poi.populationSpecified)
-                                    _minPopulation.Add(Tuple.Create(poi.key + "=" + poi.value, (float)poi.zoomappear, (int)poi.population));
+                                    _minPopulation.Add(Tuple.Create(poi.key + "=" + poi.value, (float)poi.zoomappear, poi.population));
                             }
                         }
                     }

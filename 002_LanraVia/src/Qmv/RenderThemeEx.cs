@@ -806,12 +806,12 @@ namespace LanraVia.Qmv
                             {
                                 foreach (var area in rule.area)
                                 {
-                                    ris.Add(Tuple.Create((object)area, (byte)rule.zoommin, (byte)rule.zoommax));
+                                    ris.Add(Tuple.Create((object)area, rule.zoommin, rule.zoommax));
                                 }
                             }
                             if (rule.pathText != null)
                             {
-                                ris.Add(Tuple.Create((object)rule.pathText, (byte)rule.zoommin, (byte)rule.zoommax));
+                                ris.Add(Tuple.Create((object)rule.pathText, rule.zoommin, rule.zoommax));
                             }
 
                             if (rule.caption != null)
@@ -819,15 +819,15 @@ namespace LanraVia.Qmv
                                 // Only the first caption gets the "k_v" marker that
                                 // GetStyleFromRules tests for natural_peak.
                                 rule.caption.First().kv = rule.k + "_" + rule.v;
-                                ris.Add(Tuple.Create((object)rule.caption, (byte)rule.zoommin, (byte)rule.zoommax));
+                                ris.Add(Tuple.Create((object)rule.caption, rule.zoommin, rule.zoommax));
                             }
                             if (rule.symbol != null)
                             {
-                                ris.Add(Tuple.Create((object)rule.symbol, (byte)rule.zoommin, (byte)rule.zoommax));
+                                ris.Add(Tuple.Create((object)rule.symbol, rule.zoommin, rule.zoommax));
                             }
                             if (rule.lineSymbol != null)
                             {
-                                ris.Add(Tuple.Create((object)rule.lineSymbol, (byte)rule.zoommin, (byte)rule.zoommax));
+                                ris.Add(Tuple.Create((object)rule.lineSymbol, rule.zoommin, rule.zoommax));
                             }
 
                             // Once a matching rule's key starts with "area", collection ends for
