@@ -703,7 +703,7 @@ namespace LanraVia
         /// The colour is stored as a signed ARGB int. Opaque black is 0xFF000000, which is
         /// -16777216 as an int.
         /// </summary>
-        public int SketchColor { get => GetValueOrDefault(nameof(SketchColor), (int)System.Drawing.Color.Black.ToArgb()); set => AddOrUpdateValue(nameof(SketchColor), value); }
+        public int SketchColor { get => GetValueOrDefault(nameof(SketchColor), System.Drawing.Color.Black.ToArgb()); set => AddOrUpdateValue(nameof(SketchColor), value); }
 
         /// <summary>
         /// The minimum and maximum cache zoom levels are stored independently. Nothing here keeps
