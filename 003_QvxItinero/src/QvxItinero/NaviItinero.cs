@@ -363,7 +363,7 @@ namespace QvxItinero
                     _resultTrack = new Segment();
                     for (int i = 0; i < _calculatedRoute.Shape.Length; i++)
                     {
-                        var c = (Itinero.LocalGeo.Coordinate)_calculatedRoute.Shape[i];
+                        var c = _calculatedRoute.Shape[i];
                         _resultTrack.Add(new Trackpoint() { Lat = c.Latitude, Lon = c.Longitude, Alt = c.Elevation ?? 0 });
                     }
                 }
