@@ -382,9 +382,9 @@ namespace LanraVia.Db
             {
                 return new LocationArea(89.9999, -179.9999, -89.9999, 179.9999);
             }
-            double num = (AreaNorth - AreaSouth) * expand_percent / 100;
-            double num2 = (AreaEast - AreaWest) * expand_percent / 100;
-            return new LocationArea(AreaNorth + num, AreaWest - num2, AreaSouth - num, AreaEast + num2);
+            double latMargin = (AreaNorth - AreaSouth) * expand_percent / 100;
+            double lonMargin = (AreaEast - AreaWest) * expand_percent / 100;
+            return new LocationArea(AreaNorth + latMargin, AreaWest - lonMargin, AreaSouth - latMargin, AreaEast + lonMargin);
         }
 
         public void SetArea(LocationArea area)
@@ -543,8 +543,8 @@ namespace LanraVia.Db
                 {
                     return true;
                 }
-                string a = Url.Extension();
-                if (a == ".qmv" || a == ".qmz" || a == ".map" || a == ".poi" || a == ".svm" || a == ".res" || a == ".r")
+                string extension = Url.Extension();
+                if (extension == ".qmv" || extension == ".qmz" || extension == ".map" || extension == ".poi" || extension == ".svm" || extension == ".res" || extension == ".r")
                 {
                     return true;
                 }
@@ -669,26 +669,26 @@ namespace LanraVia.Db
             }
             set
             {
-                int num = Flags;
-                HelperX.FlagClear(ref num, Mapitemflags.Server_auto);
-                HelperX.FlagClear(ref num, Mapitemflags.Cache_false);
-                HelperX.FlagClear(ref num, Mapitemflags.Server_false);
+                int flags = Flags;
+                HelperX.FlagClear(ref flags, Mapitemflags.Server_auto);
+                HelperX.FlagClear(ref flags, Mapitemflags.Cache_false);
+                HelperX.FlagClear(ref flags, Mapitemflags.Server_false);
                 if (value == 1)
                 {
-                    HelperX.FlagSet(ref num, Mapitemflags.Server_auto);
+                    HelperX.FlagSet(ref flags, Mapitemflags.Server_auto);
                 }
                 else if (value == 2)
                 {
-                    HelperX.FlagSet(ref num, Mapitemflags.Cache_false);
+                    HelperX.FlagSet(ref flags, Mapitemflags.Cache_false);
                 }
                 else if (value != 3)
                 {
                     if (value == 4)
                     {
-                        HelperX.FlagSet(ref num, Mapitemflags.Server_false);
+                        HelperX.FlagSet(ref flags, Mapitemflags.Server_false);
                     }
                 }
-                Flags = num;
+                Flags = flags;
             }
         }
 
