@@ -45,17 +45,17 @@ namespace LanraVia.Db
             // Step 1 is the base catalogue. For a new step, add a new block with the next number
             // after the last one rather than editing an existing block, because databases already
             // past that number never run it again.
-            int b = 1;
+            int step = 1;
             // Each GetOrCreateCategorieId call below sets cat for the SaveMap calls that follow
             // it, so every row belongs to the category looked up most recently before it.
-            if (val < b)
+            if (val < step)
             {
                 int cat;
 
                 #region Map Categories
 
                 cat = vm.GetOrCreateCategorieId(MetaKeys.SpecialCategParkingVehicle, EnumsConsts.eDatatypes.Map);
-                vm.SaveMap(new MapItem { IdCat = cat, Layer = 10, Name = "1 " + AppResources.MapDisplayTraffic, Flags = 4096, Url = "asset:///Traffic2.htm", Info = "Google", Params = "mxn.service=multideck" });
+                vm.SaveMap(new MapItem { IdCat = cat, Layer = 10, Name = "1 " + AppResources.MapDisplayTraffic, Flags = Mapitemflags.Cache_false, Url = "asset:///Traffic2.htm", Info = "Google", Params = "mxn.service=multideck" });
                 vm.SaveMap(new MapItem { IdCat = cat, Layer = 0, Name = AppResources.MapDisplayConstruc, Info = "Google", Url = HelperX.IsGerman ? "PreDef|/13|32 Baustellen|77D1010001C1382D38876BC13632BBC9" : "PreDef|/12|32 Construc|77D1010001C1382D38876BC13632BBC9", Params = "mxn.service=multideck" });
                 vm.SaveMap(new MapItem { IdCat = cat, Layer = 0, Name = AppResources.TrafficMap + " (Alerts)", Url = HelperX.IsGerman ? "PreDef|/13|33 Alerts|01E960703F1792AFE9E00A1AB88F85EC" : "PreDef|/12|33 Alerts|01E960703F1792AFE9E00A1AB88F85EC", Info = "Google", Params = "mxn.service=multideck" });
 
@@ -74,10 +74,10 @@ namespace LanraVia.Db
                 vm.SaveMap(new MapItem { IdCat = cat, Layer = 20, Name = string.Format(AppResources.NoScaleRightsProtectedXandY, "(Web) Mobil-funk-netz"), Url = "", Info = "", MinZoomLevel = 7, MaxZoomLevel = 18 });
 
                 cat = vm.GetOrCreateCategorieId(AppResources.TextWeather, EnumsConsts.eDatatypes.Map);
-                vm.SaveMap(new MapItem { IdCat = cat, Layer = 10, Name = "Wetter 2-TTl-non transp", Info = "MM", Flags = 4096, Url = "https://maps.hereapi.com/v3/background/mc/12/1847/1261/png8?style=logistics.day&size=512&apikey=YOUR_HERE_API_KEY" });
-                vm.SaveMap(new MapItem { IdCat = cat, Layer = 10, Name = "Wetter 2-TTl-hidddden 03", Info = "MM", Flags = 4096, Url = "https://maps.hereapi.com/v3/base/mc/12/1847/1261/png8?style=normal.day.grey&size=512&hidden=transport,border,region,background&apikey=YOUR_HERE_API_KEY" });
-                vm.SaveMap(new MapItem { IdCat = cat, Layer = 10, Name = "Wetter 2-TTl-hidddden xx", Info = "MM", Flags = 4096, Url = "https://maps.hereapi.com/v3/base/mc/12/1847/1261/png8?style=normal.day&size=512&hidden=transport,border,region,background&apikey=YOUR_HERE_API_KEY" });
-                vm.SaveMap(new MapItem { IdCat = cat, Layer = 10, Name = "Wetter 2-TTl-hidddden yy", Info = "MM", Flags = 4096, Url = "https://-maps.hereapi.com/v3/background/mc/12/1847/1261/png8?style=logistics.day&size=512&apikey=YOUR_HERE_API_KEY" });
+                vm.SaveMap(new MapItem { IdCat = cat, Layer = 10, Name = "Wetter 2-TTl-non transp", Info = "MM", Flags = Mapitemflags.Cache_false, Url = "https://maps.hereapi.com/v3/background/mc/12/1847/1261/png8?style=logistics.day&size=512&apikey=YOUR_HERE_API_KEY" });
+                vm.SaveMap(new MapItem { IdCat = cat, Layer = 10, Name = "Wetter 2-TTl-hidddden 03", Info = "MM", Flags = Mapitemflags.Cache_false, Url = "https://maps.hereapi.com/v3/base/mc/12/1847/1261/png8?style=normal.day.grey&size=512&hidden=transport,border,region,background&apikey=YOUR_HERE_API_KEY" });
+                vm.SaveMap(new MapItem { IdCat = cat, Layer = 10, Name = "Wetter 2-TTl-hidddden xx", Info = "MM", Flags = Mapitemflags.Cache_false, Url = "https://maps.hereapi.com/v3/base/mc/12/1847/1261/png8?style=normal.day&size=512&hidden=transport,border,region,background&apikey=YOUR_HERE_API_KEY" });
+                vm.SaveMap(new MapItem { IdCat = cat, Layer = 10, Name = "Wetter 2-TTl-hidddden yy", Info = "MM", Flags = Mapitemflags.Cache_false, Url = "https://-maps.hereapi.com/v3/background/mc/12/1847/1261/png8?style=logistics.day&size=512&apikey=YOUR_HERE_API_KEY" });
 
                 cat = vm.GetOrCreateCategorieId(MetaKeys.HereMap, EnumsConsts.eDatatypes.Map);
                 vm.SaveMap(new MapItem { IdCat = cat, Name = "Infrarot", Url = "https://maps.ls.hereapi.com/maptile/2.1/maptile/newest/satellite/{zoom}/{tilex}/{tiley}/256/gif?apikey=YOUR_HERE_API_KEY", Info = "here.com (jan. 2016)", Params = "mxn.service=multideck" });
@@ -113,26 +113,26 @@ namespace LanraVia.Db
                 // Raising val right after a block is what lets the next block decide whether it
                 // still has to run in this same call; from 0 all blocks run in sequence and val
                 // ends at the highest step reached.
-                val = b;
+                val = step;
                 valHasChanged = true;
             }
-            b = 2;
+            step = 2;
             // Each step compares against the version reached so far, so a catalogue stored at 1
             // skips the first block and runs only this one and the later ones. Steps must stay in
             // ascending order and an existing number must never be reused, or rows that were
             // already added get saved a second time.
-            if (val < b)
+            if (val < step)
             {
                 // This step's named entries are the only ones reported from step 2; the strings
                 // passed to addedItems.Add are display labels and are not read back anywhere in
                 // this method.
                 int cat = vm.GetOrCreateCategorieId(MetaKeys.Tourenfahrer, EnumsConsts.eDatatypes.Map);
-                vm.SaveMap(new MapItem { IdCat = cat, Layer = 1000, Name = "Touren-/Motorrad-Zentrum", Info = "http://www.motorradzentrum.de" + Environment.NewLine + "Bereits eingefügte Geo-Referenzen bleiben wirksam, Änderungen/Ergänzungen sind" + Environment.NewLine + "ohne Einschränkung möglich.", Flags = 98816, Source = eSearchWhere.TourenfahrerDB.ToString(), Url = "http://www.motorradzentrum.de", Vecmapsettings = new VecmapSettings { VisiblePoiCategories = TourenfahrerDatabase.DefaultCategories } });
+                vm.SaveMap(new MapItem { IdCat = cat, Layer = 1000, Name = "Touren-/Motorrad-Zentrum", Info = "http://www.motorradzentrum.de" + Environment.NewLine + "Bereits eingefügte Geo-Referenzen bleiben wirksam, Änderungen/Ergänzungen sind" + Environment.NewLine + "ohne Einschränkung möglich.", Flags = Mapitemflags.Predefined | Mapitemflags.Cache_true | Mapitemflags.Poi_online, Source = eSearchWhere.TourenfahrerDB.ToString(), Url = "http://www.motorradzentrum.de", Vecmapsettings = new VecmapSettings { VisiblePoiCategories = TourenfahrerDatabase.DefaultCategories } });
                 addedItems.Add("TierenfahrerDb");
-                vm.SaveMap(new MapItem { IdCat = cat, Layer = 1000, Name = "Touren-/Motorrad-Zentrum Alt", Info = "http://www.motorradzentrum.de" + Environment.NewLine + "Nur Orginal-Referenzpunkte, keine Kalendereinträge, Änderungen nicht zulässig", Flags = 98816, Source = eSearchWhere.OsmOverpass.ToString(), Url = "http://www.motorradzentrum.de", Vecmapsettings = new VecmapSettings { VisiblePoiCategories = OsmPoisOverpass.DefaultCategories } });
+                vm.SaveMap(new MapItem { IdCat = cat, Layer = 1000, Name = "Touren-/Motorrad-Zentrum Alt", Info = "http://www.motorradzentrum.de" + Environment.NewLine + "Nur Orginal-Referenzpunkte, keine Kalendereinträge, Änderungen nicht zulässig", Flags = Mapitemflags.Predefined | Mapitemflags.Cache_true | Mapitemflags.Poi_online, Source = eSearchWhere.OsmOverpass.ToString(), Url = "http://www.motorradzentrum.de", Vecmapsettings = new VecmapSettings { VisiblePoiCategories = OsmPoisOverpass.DefaultCategories } });
                 addedItems.Add("OsmPoisOverpass");
 
-                val = b;
+                val = step;
                 valHasChanged = true;
             }
             // Steps 3 to 6 run only when PlatformDependant.IsQvX is true. On other platforms the
@@ -142,8 +142,8 @@ namespace LanraVia.Db
             { 
                 // Steps in this branch continue the same single numbering as steps 1 and 2, so any
                 // step added outside the branch has to take a number after 6.
-                int b2 = 3;
-                if (val < b2)
+                int qvxStep = 3;
+                if (val < qvxStep)
                 {
                     // GetOrCreateCategorieId returns the category created in step 1 when it
                     // exists, so this row joins that group instead of creating a duplicate
@@ -152,41 +152,41 @@ namespace LanraVia.Db
                     vm.SaveMap(new MapItem { IdCat = cat2, Name = "😊 #24 Yandex Дорожная ситуация и пробки (testing only)", Url = "http://jgo.maps.yandex.net/1.1/tiles?l=trf&x={tilex}&y={tiley}&z={zoom}&lang=ru_RU&tm=1490182668&scale=1&projection=web_mercator&callback=jQuery111306789796321839688_1490182667712&_=1490182667713", Info = "Google" + Environment.NewLine + "Yandex" + Environment.NewLine + "Demo per Yandex", Params = "yandex.jsonp=true", MinZoomLevel = 0, MaxZoomLevel = 18 });
                     addedItems.Add("Yandex");
 
-                    val = b2;
+                    val = qvxStep;
                     valHasChanged = true;
                 }
-                b2 = 4;
-                if (val < b2)
+                qvxStep = 4;
+                if (val < qvxStep)
                 {
                     // These rows are added to the HereMap category from step 1, beside its earlier
                     // Traffic entry, and do not replace it; two rows named "Traffic" then exist in
                     // that category.
                     int cat = vm.GetOrCreateCategorieId(MetaKeys.HereMap, EnumsConsts.eDatatypes.Map);
-                    vm.SaveMap(new MapItem { IdCat = cat, Name = "Traffic", Url = "https://maps.ls.hereapi.com/maptile/2.1/traffictile/newest/normal.day/{zoom}/{tilex}/{tiley}/256/png8?apikey=YOUR_HERE_API_KEY", Info = "here.com (jan. 2016)", Params = "mxn.service=multideck", Flags = 4096, Layer = 20 });
+                    vm.SaveMap(new MapItem { IdCat = cat, Name = "Traffic", Url = "https://maps.ls.hereapi.com/maptile/2.1/traffictile/newest/normal.day/{zoom}/{tilex}/{tiley}/256/png8?apikey=YOUR_HERE_API_KEY", Info = "here.com (jan. 2016)", Params = "mxn.service=multideck", Flags = Mapitemflags.Cache_false, Layer = 20 });
                     vm.SaveMap(new MapItem { IdCat = cat, Name = "Traffic_old", Url = "https://1.traffic.maps.api.here.com/maptile/2.1/traffictile/newest/normal.day/{zoom}/{tilex}/{tiley}/200/png8?app_id=YOUR_HERE_APP_ID&app_code=YOUR_HERE_APP_CODE", Info = "here.com (jan. 2016)", Params = "mxn.service=multideck", Layer = 20 });
 
-                    val = b2;
+                    val = qvxStep;
                     valHasChanged = true;
                 }
-                b2 = 5;
-                if (val < b2)
+                qvxStep = 5;
+                if (val < qvxStep)
                 {
                     int cat = vm.GetOrCreateCategorieId(MetaKeys.Mapillary, EnumsConsts.eDatatypes.Map);
                     vm.SaveMap(new MapItem { IdCat = cat, Name = "Mapillary Bilder", Url = "https://d1cuyjsrcm0gby.cloudfront.net/YOUR_MAPILLARY_KEY/{zoom}/{tilex}/{tiley}.jpg", Info = "Mapillary.com", Layer = 20 });
                     addedItems.Add("Mapillary");
 
-                    val = b2;
+                    val = qvxStep;
                     valHasChanged = true;
                 }
-                b2 = 6;
-                if (val < b2)
+                qvxStep = 6;
+                if (val < qvxStep)
                 {
                     // The new map goes into the existing Openstreetmap category from step 1.
                     int cat = vm.GetOrCreateCategorieId(MetaKeys.Openstreetmap, EnumsConsts.eDatatypes.Map);
                     vm.SaveMap(new MapItem { IdCat = cat, Name = "HikeBikeMap", Url = "http://[abc].tiles.wmflabs.org/hikebike/{zoom}/{tilex}/{tiley}.png", Info = "provided by osm.org and precision", Layer = 20 });
                     addedItems.Add("OsmMap");
 
-                    val = b2;
+                    val = qvxStep;
                     valHasChanged = true;
                 }
             }
