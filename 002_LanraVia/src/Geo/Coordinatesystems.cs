@@ -385,30 +385,30 @@ namespace LanraVia.Geo
                 // value.
                 HelperX.Fix180(ref value);
                 double d = System.Math.Abs(value);
-                string s2 = null;
+                string degreeFormat = null;
 
                 // Short form uses an empty format string, so the number is printed with the
                 // default format.
                 if (Coordinatesystems.Parent_ShortForm)
                 {
-                    s2 = "";
+                    degreeFormat = "";
                 }
                 else
                 {
                     if ((Coordinatesystems.Parent_Settings_FormatInternational) & (IsLatOrLon == Units.eLatLon.eLat))
                     {
-                        s2 = "0.00000000";
+                        degreeFormat = "0.00000000";
                     }
                     else if ((Coordinatesystems.Parent_Settings_FormatInternational) & (IsLatOrLon == Units.eLatLon.eLon))
                     {
-                        s2 = "000.00000000";
+                        degreeFormat = "000.00000000";
                     }
                     else
                     {
-                        s2 = "00.00000000";
+                        degreeFormat = "00.00000000";
                     }
                 }
-                return HemisLetter(value, IsLatOrLon) + " " + d.ToString(s2) + Units.Degree;
+                return HemisLetter(value, IsLatOrLon) + " " + d.ToString(degreeFormat) + Units.Degree;
 
             }
 
@@ -486,8 +486,8 @@ namespace LanraVia.Geo
                 double d = System.Math.Abs(value);
                 double m = 0;
 
-                string s1 = null;
-                string s2 = null;
+                string degreeFormat = null;
+                string minuteFormat = null;
                 // Minutes are rounded to three decimals. Rounding can reach 60, for example
                 // 10.99999999° gives 60.000', so the value is carried into the degrees to print
                 // 11° 0.000'.
@@ -499,32 +499,32 @@ namespace LanraVia.Geo
                 }
                 if (Coordinatesystems.Parent_ShortForm)
                 {
-                    s1 = "0";
-                    s2 = "";
+                    degreeFormat = "0";
+                    minuteFormat = "";
                 }
                 else
                 {
                     if ((Coordinatesystems.Parent_Settings_FormatInternational) & (IsLatOrLon == Units.eLatLon.eLat))
                     {
-                        s1 = "00";
-                        s2 = "00.000000";
+                        degreeFormat = "00";
+                        minuteFormat = "00.000000";
                     }
                     else if ((Coordinatesystems.Parent_Settings_FormatInternational) & (IsLatOrLon == Units.eLatLon.eLon))
                     {
-                        s1 = "000";
-                        s2 = "00.000000";
+                        degreeFormat = "000";
+                        minuteFormat = "00.000000";
                     }
                     else
                     {
-                        s1 = "0";
-                        s2 = "0.000000";
+                        degreeFormat = "0";
+                        minuteFormat = "0.000000";
                     }
                 }
-                sout = HemisLetter(value, IsLatOrLon) + " " + System.Math.Floor(d).ToString(s1) + Units.Degree;
+                sout = HemisLetter(value, IsLatOrLon) + " " + System.Math.Floor(d).ToString(degreeFormat) + Units.Degree;
                 // In short form a zero minute part is left out, so 8.0° prints as "8°".
                 if (m > 0 || !Coordinatesystems.Parent_ShortForm)
                 {
-                    sout = sout + " " + m.ToString(s2) + "'";
+                    sout = sout + " " + m.ToString(minuteFormat) + "'";
                 }
                 return sout;
 
@@ -599,9 +599,9 @@ namespace LanraVia.Geo
                 double mm = 0;
                 double ss = 0;
 
-                string s1 = null;
-                string s2 = null;
-                string s3 = null;
+                string degreeFormat = null;
+                string minuteFormat = null;
+                string secondFormat = null;
                 // Minutes are not rounded here, so only the later carries can make them reach 60.
                 mm = (dd - (System.Math.Floor(dd))) * 60;
                 if (mm >= 60)
@@ -624,40 +624,40 @@ namespace LanraVia.Geo
                 }
                 if (Coordinatesystems.Parent_ShortForm)
                 {
-                    s1 = "0";
-                    s2 = "0";
-                    s3 = "";
+                    degreeFormat = "0";
+                    minuteFormat = "0";
+                    secondFormat = "";
                 }
                 else
                 {
                     if ((Coordinatesystems.Parent_Settings_FormatInternational) & (IsLatOrLon == Units.eLatLon.eLat))
                     {
-                        s1 = "00";
-                        s2 = "00";
-                        s3 = "0.00";
+                        degreeFormat = "00";
+                        minuteFormat = "00";
+                        secondFormat = "0.00";
                     }
                     else if ((Coordinatesystems.Parent_Settings_FormatInternational) & (IsLatOrLon == Units.eLatLon.eLon))
                     {
-                        s1 = "000";
-                        s2 = "00";
-                        s3 = "0.00";
+                        degreeFormat = "000";
+                        minuteFormat = "00";
+                        secondFormat = "0.00";
                     }
                     else
                     {
-                        s1 = "0";
-                        s2 = "0";
-                        s3 = "0.0";
+                        degreeFormat = "0";
+                        minuteFormat = "0";
+                        secondFormat = "0.0";
                     }
                 }
-                sout = HemisLetter(value, IsLatOrLon) + " " + System.Math.Floor(dd).ToString(s1) + Units.Degree;
+                sout = HemisLetter(value, IsLatOrLon) + " " + System.Math.Floor(dd).ToString(degreeFormat) + Units.Degree;
                 if (mm > 0 || !Coordinatesystems.Parent_ShortForm)
                 {
-                    sout = sout + " " + System.Math.Floor(mm).ToString(s2) + "'";
+                    sout = sout + " " + System.Math.Floor(mm).ToString(minuteFormat) + "'";
                     // Seconds are only printed inside the minutes part, so in short form 8° 0' 5"
                     // prints as "8°".
                     if (ss > 0 || !Coordinatesystems.Parent_ShortForm)
                     {
-                        sout = sout + " " + ss.ToString(s3) + @"""";
+                        sout = sout + " " + ss.ToString(secondFormat) + @"""";
                     }
                 }
                 return sout;
