@@ -836,9 +836,9 @@ namespace LanraVia.Db
             if (deletemode == DeleteMode.Delete)
             {
                 if (cat.Datatype == EnumsConsts.eDatatypes.Map)
-                    Datamodel.DeleteAllFromTable<MapItem>((cat as Categorie).Id, deletemode);
+                    Datamodel.DeleteAllFromTable<MapItem>(cat.Id, deletemode);
                 else if (cat.Datatype == EnumsConsts.eDatatypes.Waypoint)
-                    Datamodel.DeleteAllFromTable<Waypoint>((cat as Categorie).Id, deletemode);
+                    Datamodel.DeleteAllFromTable<Waypoint>(cat.Id, deletemode);
                 else
                 {
                     var marks = GetCategorieRecords(cat.Datatype, cat.Id, null, null);
