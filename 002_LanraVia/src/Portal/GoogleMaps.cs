@@ -77,7 +77,7 @@ namespace LanraVia.Portal
                     ZoomLevel = 16
                 }).ConfigureAwait(false);
 
-                if (results?.Address != null) // #235
+                if (results?.Address != null)
                     query.Add(results.Address.Default);
             }
 
