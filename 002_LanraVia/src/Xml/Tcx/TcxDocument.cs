@@ -126,8 +126,7 @@ namespace LanraVia.Xml.Tcx {
                         throw new XmlException("Unknown TCX version (root element namespace)");
                 }
 
-                var serializer = (XmlSerializer)null;
-                serializer = new XmlSerializer(type);
+                var serializer = new XmlSerializer(type);
 
                 XmlReader xr = _source.GetReader();
                 _tcx_object = serializer.Deserialize(xr);
