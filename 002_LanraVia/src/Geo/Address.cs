@@ -395,12 +395,12 @@ namespace LanraVia.Geo
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                string text = Road;
+                string roadAndNumber = Road;
                 if (!string.IsNullOrEmpty(StreetNumber))
                 {
-                    text += MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(11110) + StreetNumber;
+                    roadAndNumber += MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(11110) + StreetNumber;
                 }
-                return text;
+                return roadAndNumber;
             }
         }
 
@@ -420,20 +420,20 @@ namespace LanraVia.Geo
                     // Default of "12 High St, Springfield, County" gives those two parts joined by
                     // the Add separator, and the third part is dropped. A Default with no comma
                     // gives one part.
-                    string[] array = Default.Split(new char[]
+                    string[] parts = Default.Split(new char[]
                     {
                         ','
                     });
-                    int[] array2 = new int[]
+                    int[] partIndexes = new int[]
                     {
                         0,
                         1
                     };
-                    foreach (int num in array2)
+                    foreach (int index in partIndexes)
                     {
-                        if (array.Length > num)
+                        if (parts.Length > index)
                         {
-                            Add(ref _short, array[num].Trim());
+                            Add(ref _short, parts[index].Trim());
                         }
                     }
                 }
