@@ -7,38 +7,38 @@ namespace LanraVia.Qmv
 {
     public class SingleStyle
     {
-        private static readonly SingleStyle bsd;
+        private static readonly SingleStyle _labelDontRender;
 
-        private int bse;
-        private TextAlign bsf;
-        private int bsg;
-        private int bsh;
-        private float bsi;
-        private float bsj;
-        private int? bsk;
-        private float? bsl;
-        private eLabelBackground bsm;
-        private bool bsn;
-        private int bso;
-        private int bsp;
-        private string bsq;
-        private int bsr;
-        private int[] bss;
-        private int bst;
-        private object bsu;
-        private byte[] bsv;
-        private string bsw;
-        private float bsx;
-        private float bsy;
-        private bool bsz;
-        private bool bta;
-        private string btb;
+        private int _flagstyle;
+        private TextAlign _textAlign;
+        private int _draworder;
+        private int _color;
+        private float _size;
+        private float _factor;
+        private int? _color2;
+        private float? _size2;
+        private eLabelBackground _labelBackground;
+        private bool _bold;
+        private int _dx;
+        private int _dy;
+        private string _k;
+        private int _dyIcon;
+        private int[] _dashes;
+        private int _linecap;
+        private object _imageData;
+        private byte[] _image;
+        private string _imageSrc;
+        private float _minZoom;
+        private float _maxZoom;
+        private bool _cubic;
+        private bool _allowMultipleLabelCopies;
+        private string _tempLabel;
 
         public static SingleStyle LabelDontRender
         {
             get
             {
-                return bsd;
+                return _labelDontRender;
             }
         }
 
@@ -46,12 +46,12 @@ namespace LanraVia.Qmv
         {
             internal get
             {
-                return bse;
+                return _flagstyle;
             }
 
             set
             {
-                bse = value;
+                _flagstyle = value;
             }
         }
 
@@ -59,12 +59,12 @@ namespace LanraVia.Qmv
         {
             get
             {
-                return bsf;
+                return _textAlign;
             }
 
             set
             {
-                bsf = value;
+                _textAlign = value;
             }
         }
 
@@ -72,12 +72,12 @@ namespace LanraVia.Qmv
         {
             get
             {
-                return bsg;
+                return _draworder;
             }
 
             set
             {
-                bsg = value;
+                _draworder = value;
             }
         }
 
@@ -85,12 +85,12 @@ namespace LanraVia.Qmv
         {
             get
             {
-                return bsh;
+                return _color;
             }
 
             set
             {
-                bsh = value;
+                _color = value;
             }
         }
 
@@ -98,12 +98,12 @@ namespace LanraVia.Qmv
         {
             get
             {
-                return bsi;
+                return _size;
             }
 
             set
             {
-                bsi = value;
+                _size = value;
             }
         }
 
@@ -111,12 +111,12 @@ namespace LanraVia.Qmv
         {
             get
             {
-                return bsj;
+                return _factor;
             }
 
             set
             {
-                bsj = value;
+                _factor = value;
             }
         }
 
@@ -124,12 +124,12 @@ namespace LanraVia.Qmv
         {
             get
             {
-                return bsk;
+                return _color2;
             }
 
             set
             {
-                bsk = value;
+                _color2 = value;
             }
         }
 
@@ -137,12 +137,12 @@ namespace LanraVia.Qmv
         {
             get
             {
-                return bsl;
+                return _size2;
             }
 
             set
             {
-                bsl = value;
+                _size2 = value;
             }
         }
 
@@ -150,12 +150,12 @@ namespace LanraVia.Qmv
         {
             get
             {
-                return bsm;
+                return _labelBackground;
             }
 
             set
             {
-                bsm = value;
+                _labelBackground = value;
             }
         }
 
@@ -163,12 +163,12 @@ namespace LanraVia.Qmv
         {
             get
             {
-                return bsn;
+                return _bold;
             }
 
             set
             {
-                bsn = value;
+                _bold = value;
             }
         }
 
@@ -176,12 +176,12 @@ namespace LanraVia.Qmv
         {
             get
             {
-                return bso;
+                return _dx;
             }
 
             set
             {
-                bso = value;
+                _dx = value;
             }
         }
 
@@ -189,12 +189,12 @@ namespace LanraVia.Qmv
         {
             get
             {
-                return bsp;
+                return _dy;
             }
 
             set
             {
-                bsp = value;
+                _dy = value;
             }
         }
 
@@ -202,12 +202,12 @@ namespace LanraVia.Qmv
         {
             get
             {
-                return bsq;
+                return _k;
             }
 
             set
             {
-                bsq = value;
+                _k = value;
             }
         }
 
@@ -215,12 +215,12 @@ namespace LanraVia.Qmv
         {
             get
             {
-                return bsr;
+                return _dyIcon;
             }
 
             set
             {
-                bsr = value;
+                _dyIcon = value;
             }
         }
 
@@ -228,12 +228,12 @@ namespace LanraVia.Qmv
         {
             get
             {
-                return bss;
+                return _dashes;
             }
 
             set
             {
-                bss = value;
+                _dashes = value;
             }
         }
 
@@ -241,12 +241,12 @@ namespace LanraVia.Qmv
         {
             get
             {
-                return bst;
+                return _linecap;
             }
 
             set
             {
-                bst = value;
+                _linecap = value;
             }
         }
 
@@ -254,12 +254,12 @@ namespace LanraVia.Qmv
         {
             get
             {
-                return bsu;
+                return _imageData;
             }
 
             set
             {
-                bsu = value;
+                _imageData = value;
             }
         }
 
@@ -267,12 +267,12 @@ namespace LanraVia.Qmv
         {
             get
             {
-                return bsv;
+                return _image;
             }
 
             set
             {
-                bsv = value;
+                _image = value;
             }
         }
 
@@ -280,12 +280,12 @@ namespace LanraVia.Qmv
         {
             get
             {
-                return bsw;
+                return _imageSrc;
             }
 
             set
             {
-                bsw = value;
+                _imageSrc = value;
             }
         }
 
@@ -293,12 +293,12 @@ namespace LanraVia.Qmv
         {
             get
             {
-                return bsx;
+                return _minZoom;
             }
 
             set
             {
-                bsx = value;
+                _minZoom = value;
             }
         }
 
@@ -306,12 +306,12 @@ namespace LanraVia.Qmv
         {
             get
             {
-                return bsy;
+                return _maxZoom;
             }
 
             set
             {
-                bsy = value;
+                _maxZoom = value;
             }
         }
 
@@ -425,12 +425,12 @@ namespace LanraVia.Qmv
         {
             get
             {
-                return bsz;
+                return _cubic;
             }
 
             set
             {
-                bsz = value;
+                _cubic = value;
             }
         }
         /// <summary>
@@ -448,12 +448,12 @@ namespace LanraVia.Qmv
         {
             get
             {
-                return bta;
+                return _allowMultipleLabelCopies;
             }
 
             set
             {
-                bta = value;
+                _allowMultipleLabelCopies = value;
             }
         }
 
@@ -485,12 +485,12 @@ namespace LanraVia.Qmv
         {
             get
             {
-                return btb;
+                return _tempLabel;
             }
 
             set
             {
-                btb = value;
+                _tempLabel = value;
             }
         }
 
@@ -515,17 +515,17 @@ namespace LanraVia.Qmv
             if (Dashes == null)
                 return Dashes;
 
-            float num = 0;
+            float scaledSum = 0;
             int[] tmp = new int[Dashes.Length];
             for (int i = 0; i < Dashes.Length; i++)
             {
                 tmp[i] = (int)(Dashes[i] * factor);
-                num += tmp[i];
+                scaledSum += tmp[i];
             }
             // When every scaled dash truncates to 0 the unscaled array is returned instead, e.g.
             // dashes {1,2} with factor 0.3 give {0,0}, so {1,2} is kept and an all-zero pattern is
             // never produced.
-            if (num == 0)
+            if (scaledSum == 0)
                 return Dashes;
             else
                 return tmp;
@@ -582,16 +582,16 @@ namespace LanraVia.Qmv
         /// </summary>
         public SingleStyle()
         {
-            bsj = 1;
-            bsx = 1;
-            bsy = 32;
+            _factor = 1;
+            _minZoom = 1;
+            _maxZoom = 32;
         }
 
         static SingleStyle()
         {
             // Shared label style of size 0; it is one static instance, so changing its properties
             // affects every user.
-            bsd = new SingleStyle { Flagstyle = 2, Size = 0 };
+            _labelDontRender = new SingleStyle { Flagstyle = 2, Size = 0 };
         }
     }
 
@@ -601,22 +601,22 @@ namespace LanraVia.Qmv
     /// </summary>
     public class TagsList
     {
-        private int btc;
-        private string btd;
-        private string[] btf;
-        private string[] bte;
+        private int _count;
+        private string _allKeyValues;
+        private string[] _v;
+        private string[] _k;
         private string _all;
 
         public int Count
         {
             get
             {
-                return btc;
+                return _count;
             }
 
             private set
             {
-                btc = value;
+                _count = value;
             }
         }
 
@@ -624,12 +624,12 @@ namespace LanraVia.Qmv
         {
             get
             {
-                return btd;
+                return _allKeyValues;
             }
 
             set
             {
-                btd = value;
+                _allKeyValues = value;
             }
         }
 
@@ -637,12 +637,12 @@ namespace LanraVia.Qmv
         {
             get
             {
-                return bte;
+                return _k;
             }
 
             set
             {
-                bte = value;
+                _k = value;
             }
         }
 
@@ -650,12 +650,12 @@ namespace LanraVia.Qmv
         {
             get
             {
-                return btf;
+                return _v;
             }
 
             set
             {
-                btf = value;
+                _v = value;
             }
         }
 
