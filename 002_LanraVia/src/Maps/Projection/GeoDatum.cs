@@ -7,35 +7,35 @@ namespace LanraVia.Maps.Projection
 
     public class GeoDatum
     {
-        private string fse;
-        private double fsf;
-        private double fsg;
-        private double fsh;
-        private double fsi;
-        private double fsj;
-        private double fsk;
-        private double fsl;
-        private double fsm;
-        private double fsn;
-        private double fso;
-        private double fsp;
-        private string fsq;
-        private int fsr;
-        private string fss;
-        private static readonly GeoDatum fst;
-        private static readonly GeoDatum fsu;
+        private string _name;
+        private double _er;
+        private double _b;
+        private double _rf;
+        private double _f2;
+        private double _dx;
+        private double _dy;
+        private double _dz;
+        private double _rx;
+        private double _ry;
+        private double _rz;
+        private double _m;
+        private string _info;
+        private int _number;
+        private string _projParamsSource;
+        private static readonly GeoDatum _wgs84;
+        private static readonly GeoDatum _potsdam;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         static GeoDatum()
         {
-            fst = new GeoDatum()
+            _wgs84 = new GeoDatum()
             {
                 Name = "WGS 84",
                 Er = 6378137,
                 Rf = 298.257223560493d,
                 ProjParamsSource = "+proj=longlat +ellps=WGS84 +datum=WGS84 +no_defs",
             };
-            fsu = new GeoDatum()
+            _potsdam = new GeoDatum()
             {
                 Name = "Potsdam",
                 Er = 6377397.155,
@@ -51,12 +51,12 @@ namespace LanraVia.Maps.Projection
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return this.fse;
+                return this._name;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                this.fse = value;
+                this._name = value;
             }
         }
 
@@ -65,12 +65,12 @@ namespace LanraVia.Maps.Projection
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return this.fsf;
+                return this._er;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                this.fsf = value;
+                this._er = value;
             }
         }
 
@@ -79,12 +79,12 @@ namespace LanraVia.Maps.Projection
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return this.fsg;
+                return this._b;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                this.fsg = value;
+                this._b = value;
             }
         }
 
@@ -93,12 +93,12 @@ namespace LanraVia.Maps.Projection
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return this.fsh;
+                return this._rf;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                this.fsh = value;
+                this._rf = value;
             }
         }
 
@@ -107,12 +107,12 @@ namespace LanraVia.Maps.Projection
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return this.fsi;
+                return this._f2;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                this.fsi = value;
+                this._f2 = value;
             }
         }
 
@@ -121,12 +121,12 @@ namespace LanraVia.Maps.Projection
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return this.fsj;
+                return this._dx;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                this.fsj = value;
+                this._dx = value;
             }
         }
 
@@ -135,12 +135,12 @@ namespace LanraVia.Maps.Projection
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return this.fsk;
+                return this._dy;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                this.fsk = value;
+                this._dy = value;
             }
         }
 
@@ -149,12 +149,12 @@ namespace LanraVia.Maps.Projection
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return this.fsl;
+                return this._dz;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                this.fsl = value;
+                this._dz = value;
             }
         }
 
@@ -163,12 +163,12 @@ namespace LanraVia.Maps.Projection
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return this.fsm;
+                return this._rx;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                this.fsm = value;
+                this._rx = value;
             }
         }
 
@@ -177,12 +177,12 @@ namespace LanraVia.Maps.Projection
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return this.fsn;
+                return this._ry;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                this.fsn = value;
+                this._ry = value;
             }
         }
 
@@ -191,12 +191,12 @@ namespace LanraVia.Maps.Projection
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return this.fso;
+                return this._rz;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                this.fso = value;
+                this._rz = value;
             }
         }
 
@@ -205,12 +205,12 @@ namespace LanraVia.Maps.Projection
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return this.fsp;
+                return this._m;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                this.fsp = value;
+                this._m = value;
             }
         }
 
@@ -219,12 +219,12 @@ namespace LanraVia.Maps.Projection
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return this.fsq;
+                return this._info;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                this.fsq = value;
+                this._info = value;
             }
         }
 
@@ -233,12 +233,12 @@ namespace LanraVia.Maps.Projection
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return this.fsr;
+                return this._number;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                this.fsr = value;
+                this._number = value;
             }
         }
 
@@ -247,12 +247,12 @@ namespace LanraVia.Maps.Projection
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return this.fss;
+                return this._projParamsSource;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                this.fss = value;
+                this._projParamsSource = value;
             }
         }
 
@@ -261,7 +261,7 @@ namespace LanraVia.Maps.Projection
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return GeoDatum.fst;
+                return GeoDatum._wgs84;
             }
         }
 
@@ -270,7 +270,7 @@ namespace LanraVia.Maps.Projection
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return GeoDatum.fsu;
+                return GeoDatum._potsdam;
             }
         }
 
@@ -284,13 +284,13 @@ namespace LanraVia.Maps.Projection
         [MethodImpl(MethodImplOptions.NoInlining)]
         public GeoDatum()
         {
-            this.fse = "";
+            this._name = "";
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public GeoDatum(string qv7string)
         {
-            this.fse = "";
+            this._name = "";
             // The legacy record is '#'-separated: name, semi-major axis, inverse flattening, three
             // shifts, info, then optionally three rotations and a scale. Split never returns null,
             // so an empty string yields one element and leaves every field at its default.
@@ -324,7 +324,7 @@ namespace LanraVia.Maps.Projection
         [MethodImpl(MethodImplOptions.NoInlining)]
         public GeoDatum(ProjParams parameter)
         {
-            this.fse = "";
+            this._name = "";
             // A stored record with null Info yields an empty name, so Equals treats all such
             // datums as one.
             this.Name = (parameter.Info ?? "");

@@ -5,28 +5,28 @@ namespace LanraVia.Maps.Projection
 
     public class GeoGrid
     {
-        private string fsv;
-        private string fsw;
-        private string fsx;
-        private string fsy;
-        private GeoDatum fsz;
-        private double fta;
-        private double ftb;
-        private double ftc;
-        private double ftd;
-        private double fte;
-        private double ftf;
-        private double ftg;
+        private string _name;
+        private string _prefix;
+        private string _proj;
+        private string _info;
+        private GeoDatum _datum;
+        private double _k;
+        private double _lon_0;
+        private double _lat_0;
+        private double _lat_1;
+        private double _lat_2;
+        private double _x0;
+        private double _y0;
 
         public string Name
         {
             get
             {
-                return this.fsv;
+                return this._name;
             }
             set
             {
-                this.fsv = value;
+                this._name = value;
             }
         }
 
@@ -34,11 +34,11 @@ namespace LanraVia.Maps.Projection
         {
             get
             {
-                return this.fsw;
+                return this._prefix;
             }
             set
             {
-                this.fsw = value;
+                this._prefix = value;
             }
         }
 
@@ -46,11 +46,11 @@ namespace LanraVia.Maps.Projection
         {
             get
             {
-                return this.fsx;
+                return this._proj;
             }
             set
             {
-                this.fsx = value;
+                this._proj = value;
             }
         }
 
@@ -58,11 +58,11 @@ namespace LanraVia.Maps.Projection
         {
             get
             {
-                return this.fsy;
+                return this._info;
             }
             set
             {
-                this.fsy = value;
+                this._info = value;
             }
         }
 
@@ -70,11 +70,11 @@ namespace LanraVia.Maps.Projection
         {
             get
             {
-                return this.fsz;
+                return this._datum;
             }
             set
             {
-                this.fsz = value;
+                this._datum = value;
             }
         }
 
@@ -82,11 +82,11 @@ namespace LanraVia.Maps.Projection
         {
             get
             {
-                return this.fta;
+                return this._k;
             }
             set
             {
-                this.fta = value;
+                this._k = value;
             }
         }
 
@@ -94,11 +94,11 @@ namespace LanraVia.Maps.Projection
         {
             get
             {
-                return this.ftb;
+                return this._lon_0;
             }
             set
             {
-                this.ftb = value;
+                this._lon_0 = value;
             }
         }
 
@@ -106,11 +106,11 @@ namespace LanraVia.Maps.Projection
         {
             get
             {
-                return this.ftc;
+                return this._lat_0;
             }
             set
             {
-                this.ftc = value;
+                this._lat_0 = value;
             }
         }
 
@@ -118,11 +118,11 @@ namespace LanraVia.Maps.Projection
         {
             get
             {
-                return this.ftd;
+                return this._lat_1;
             }
             set
             {
-                this.ftd = value;
+                this._lat_1 = value;
             }
         }
 
@@ -130,11 +130,11 @@ namespace LanraVia.Maps.Projection
         {
             get
             {
-                return this.fte;
+                return this._lat_2;
             }
             set
             {
-                this.fte = value;
+                this._lat_2 = value;
             }
         }
 
@@ -142,11 +142,11 @@ namespace LanraVia.Maps.Projection
         {
             get
             {
-                return this.ftf;
+                return this._x0;
             }
             set
             {
-                this.ftf = value;
+                this._x0 = value;
             }
         }
 
@@ -154,11 +154,11 @@ namespace LanraVia.Maps.Projection
         {
             get
             {
-                return this.ftg;
+                return this._y0;
             }
             set
             {
-                this.ftg = value;
+                this._y0 = value;
             }
         }
 
