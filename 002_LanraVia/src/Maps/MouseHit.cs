@@ -8,22 +8,22 @@ namespace LanraVia.Maps
     /// </summary>
     public class MouseHit
     {
-        private int? fqs;
-        private int? fqt;
-        private int? fqu;
-        private object fqv;
+        private int? _lineIdx;
+        private int? _pointIdx;
+        private int? _idxLast;
+        private object _tag;
 
         public int? LineIdx
         {
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return fqs;
+                return _lineIdx;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
-                fqs = value;
+                _lineIdx = value;
             }
         }
 
@@ -32,12 +32,12 @@ namespace LanraVia.Maps
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return fqt;
+                return _pointIdx;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
-                fqt = value;
+                _pointIdx = value;
             }
         }
 
@@ -46,12 +46,12 @@ namespace LanraVia.Maps
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return fqu;
+                return _idxLast;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
-                fqu = value;
+                _idxLast = value;
             }
         }
 
@@ -60,12 +60,12 @@ namespace LanraVia.Maps
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return fqv;
+                return _tag;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
-                fqv = value;
+                _tag = value;
             }
         }
 
