@@ -21,10 +21,10 @@ namespace LanraVia.Geo
 
         static CultureInfo ci = new CultureInfo("en-US");
 
-        private static ICoordinatesystem cc1;
-        private static ICoordinatesystem cc2;
-        private static ICoordinatesystem cc3;
-        private static ICoordinatesystem cc4;
+        private static ICoordinatesystem _dddddParser;
+        private static ICoordinatesystem _ddmmmParser;
+        private static ICoordinatesystem _ddmmssParser;
+        private static ICoordinatesystem _utmParser;
 
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -309,17 +309,17 @@ namespace LanraVia.Geo
                     if (_current.TryParse(value, ref coo)) return true;
 
                 // The fallback parsers are created lazily and kept in static fields for reuse.
-                if (cc1 == null) cc1 = new DDDDD(null);
-                if (cc1.TryParse(value, ref coo)) return true;
+                if (_dddddParser == null) _dddddParser = new DDDDD(null);
+                if (_dddddParser.TryParse(value, ref coo)) return true;
 
-                if (cc2 == null) cc2 = new DDMMM(null);
-                if (cc2.TryParse(value, ref coo)) return true;
+                if (_ddmmmParser == null) _ddmmmParser = new DDMMM(null);
+                if (_ddmmmParser.TryParse(value, ref coo)) return true;
 
-                if (cc3 == null) cc3 = new DDMMSS(null);
-                if (cc3.TryParse(value, ref coo)) return true;
+                if (_ddmmssParser == null) _ddmmssParser = new DDMMSS(null);
+                if (_ddmmssParser.TryParse(value, ref coo)) return true;
 
-                if (cc4 == null) cc4 = new UTM(null);
-                if (cc4.TryParse(value, ref coo)) return true;
+                if (_utmParser == null) _utmParser = new UTM(null);
+                if (_utmParser.TryParse(value, ref coo)) return true;
 
             }
             catch (Exception)
