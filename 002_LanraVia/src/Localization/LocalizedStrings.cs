@@ -10,7 +10,7 @@ namespace LanraVia.Localization
     public class LocalizedStrings
     {
         private static  AppResources _localizedResources = new AppResources();
-        private static bool fub;
+        private static bool _allCulturesAdmin;
         public static bool IsGerman => AppResources.ResourceLanguage == "de";
 
         public static void SetLanguage(string culture)
@@ -35,7 +35,7 @@ namespace LanraVia.Localization
             var bs = AppResources.ResourceManager.GetString(idx, AppResources.Culture);
             return string.IsNullOrEmpty(bs) ? value.ToString() + "???" : bs;
         }
-        public static bool AllCulturesAdmin { get => fub; set => fub = value; }
+        public static bool AllCulturesAdmin { get => _allCulturesAdmin; set => _allCulturesAdmin = value; }
         static List<string> _allCultures;
         /// <summary>
         /// Entries in AppResources.AllCultures are separated by ';' and each starts with its code
