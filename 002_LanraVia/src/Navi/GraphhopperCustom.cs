@@ -63,50 +63,50 @@ namespace LanraVia.Navi
         /// </summary>
         public class Rootobject
         {
-            private double[,] fds;
+            private double[,] _points;
             public double[,] points
             {
-                get { return fds; }
-                set { fds = value; }
+                get { return _points; }
+                set { _points = value; }
             }
 
-            private string fdt;
+            private string _profile;
             public string profile
             {
-                get { return fdt; }
-                set { fdt = value; }
+                get { return _profile; }
+                set { _profile = value; }
             }
 
-            private bool fdu;
+            private bool _chdisable;
             /// <summary>
             /// A dot cannot appear in a C# identifier, so the wire name is mapped here.
             /// </summary>
             [JsonProperty("ch.disable")]
             public bool chdisable
             {
-                get { return fdu; }
-                set { fdu = value; }
+                get { return _chdisable; }
+                set { _chdisable = value; }
             }
 
-            private string[] fdv;
+            private string[] _point_hints;
             public string[] point_hints
             {
-                get { return fdv; }
-                set { fdv = value; }
+                get { return _point_hints; }
+                set { _point_hints = value; }
             }
 
-            private string[] fdw;
+            private string[] _snap_preventions;
             public string[] snap_preventions
             {
-                get { return fdw; }
-                set { fdw = value; }
+                get { return _snap_preventions; }
+                set { _snap_preventions = value; }
             }
 
-            private string[] fdx;
+            private string[] _details;
             public string[] details
             {
-                get { return fdx; }
-                set { fdx = value; }
+                get { return _details; }
+                set { _details = value; }
             }
 
             /// <summary>
@@ -114,126 +114,126 @@ namespace LanraVia.Navi
             /// </summary>
             public Rootobject()
             {
-                fdx = new[] { MessEmpty };
+                _details = new[] { MessEmpty };
             }
 
-            private string fdy;
+            private string _locale;
             public string locale
             {
-                get { return fdy; }
-                set { fdy = value; }
+                get { return _locale; }
+                set { _locale = value; }
             }
 
             /// <summary>
             /// elevation and points_encoded are nullable so that an explicit false is still written
             /// when defaults are ignored, while null is left out.
             /// </summary>
-            private bool? fdz;
+            private bool? _elevation;
             public bool? elevation
             {
-                get { return fdz; }
-                set { fdz = value; }
+                get { return _elevation; }
+                set { _elevation = value; }
             }
 
-            private bool? fea;
+            private bool? _points_encoded;
             public bool? points_encoded
             {
-                get { return fea; }
-                set { fea = value; }
+                get { return _points_encoded; }
+                set { _points_encoded = value; }
             }
 
-            private Custom_Model feb;
+            private Custom_Model _custom_model;
             public Custom_Model custom_model
             {
-                get { return feb; }
-                set { feb = value; }
+                get { return _custom_model; }
+                set { _custom_model = value; }
             }
         }
 
         public class Custom_Model
         {
-            private Speed[] fec;
+            private Speed[] _speed;
             public Speed[] speed
             {
-                get { return fec; }
-                set { fec = value; }
+                get { return _speed; }
+                set { _speed = value; }
             }
 
-            private Priority[] fed;
+            private Priority[] _priority;
             public Priority[] priority
             {
-                get { return fed; }
-                set { fed = value; }
+                get { return _priority; }
+                set { _priority = value; }
             }
 
             /// <summary>
             /// A value of 0 is not sent, which leaves the service's own default in effect.
             /// </summary>
-            private int fef;
+            private int _distance_influence;
             public int distance_influence
             {
-                get { return fef; }
-                set { fef = value; }
+                get { return _distance_influence; }
+                set { _distance_influence = value; }
             }
         }
 
         public class Priority
         {
-            private string feg;
+            private string _ifCondition;
             /// <summary>
             /// "if" is a C# keyword, so the property uses another name and maps back to it.
             /// </summary>
             [JsonProperty("if")]
             public string _if
             {
-                get { return feg; }
-                set { feg = value; }
+                get { return _ifCondition; }
+                set { _ifCondition = value; }
             }
 
-            private string feh;
+            private string _else_if;
             public string else_if
             {
-                get { return feh; }
-                set { feh = value; }
+                get { return _else_if; }
+                set { _else_if = value; }
             }
 
-            private float fei;
+            private float _multiply_by;
             public float multiply_by
             {
-                get { return fei; }
-                set { fei = value; }
+                get { return _multiply_by; }
+                set { _multiply_by = value; }
             }
 
-            private int fej;
+            private int _limit_to;
             public int limit_to
             {
-                get { return fej; }
-                set { fej = value; }
+                get { return _limit_to; }
+                set { _limit_to = value; }
             }
         }
 
         public class Speed
         {
-            private string fek;
+            private string _ifCondition;
             [JsonProperty("if")]
             public string _if
             {
-                get { return fek; }
-                set { fek = value; }
+                get { return _ifCondition; }
+                set { _ifCondition = value; }
             }
 
-            private float fel;
+            private float _multiply_by;
             public float multiply_by
             {
-                get { return fel; }
-                set { fel = value; }
+                get { return _multiply_by; }
+                set { _multiply_by = value; }
             }
 
-            private int fem;
+            private int _limit_to;
             public int limit_to
             {
-                get { return fem; }
-                set { fem = value; }
+                get { return _limit_to; }
+                set { _limit_to = value; }
             }
         }
     }
