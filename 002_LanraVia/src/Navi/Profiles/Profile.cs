@@ -11,17 +11,17 @@ namespace LanraVia.Navi.Profiles
         //settings
         public static bool IncludeEgineInToString = true;
 
-        private List<double> fql;
+        private List<double> _blocked;
 
-        private Truck fqm;
+        private Truck _truck;
 
         //other field
         private OptionFlags _flags;
-        private string fqn;
-        private MoreOptionFlags fqo;
-        private bool fqp;
-        private bool fqq;
-        private double fqr;
+        private string _routerDb;
+        private MoreOptionFlags _moreOptions;
+        private bool _qmrContracted;
+        private bool _quickCalc;
+        private double _currentCourse;
 
         /// <summary>
         /// Each of these static properties builds a new instance on every read, so changing the
@@ -67,12 +67,12 @@ namespace LanraVia.Navi.Profiles
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return fql;
+                return _blocked;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
-                fql = value;
+                _blocked = value;
             }
         }
 
@@ -81,12 +81,12 @@ namespace LanraVia.Navi.Profiles
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return fqm;
+                return _truck;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
-                fqm = value;
+                _truck = value;
             }
         }
 
@@ -166,12 +166,12 @@ namespace LanraVia.Navi.Profiles
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return fqn;
+                return _routerDb;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
-                fqn = value;
+                _routerDb = value;
             }
         }
 
@@ -190,12 +190,12 @@ namespace LanraVia.Navi.Profiles
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return fqo;
+                return _moreOptions;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
-                fqo = value;
+                _moreOptions = value;
             }
         }
 
@@ -361,12 +361,12 @@ namespace LanraVia.Navi.Profiles
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return fqp;
+                return _qmrContracted;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
-                fqp = value;
+                _qmrContracted = value;
             }
         }
 
@@ -377,12 +377,12 @@ namespace LanraVia.Navi.Profiles
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return fqq;
+                return _quickCalc;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
-                fqq = value;
+                _quickCalc = value;
             }
         }
 
@@ -392,12 +392,12 @@ namespace LanraVia.Navi.Profiles
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                return fqr;
+                return _currentCourse;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
-                fqr = value;
+                _currentCourse = value;
             }
         }
 
