@@ -52,17 +52,17 @@ namespace BelviVo.UI.Xplorer
                 }
                 else
                 {
-                    if ((int) datatype != 1048576)
+                    if (datatype != eDatatypes.GpsDevice)
                         _lazyTabControl.Pages.Add(new InfoControl(this));
 
                     if (selection.CanHaveLinks)
                         _lazyTabControl.Pages.Add(new LinksControl(this));
-                    else if ((int) datatype == 1048576)
+                    else if (datatype == eDatatypes.GpsDevice)
                         _lazyTabControl.Pages.Add(new GpsOnlineControl(this));
 
-                    if (datatype == eDatatypes.Waypoint || datatype == eDatatypes.Area || (int) datatype == 1024 ||
+                    if (datatype == eDatatypes.Waypoint || datatype == eDatatypes.Area || datatype == eDatatypes.Poi ||
                         datatype == eDatatypes.Route || datatype == eDatatypes.Track ||
-                        (int) datatype == 33554432 || (int) datatype == 16777216)
+                        datatype == eDatatypes.Photo || datatype == eDatatypes.Tour)
                         _lazyTabControl.Pages.Add(new StyleControl(this));
 
                     if (datatype == eDatatypes.Track)
@@ -89,11 +89,11 @@ namespace BelviVo.UI.Xplorer
                     {
                         _lazyTabControl.Pages.Add(new SharedLocationControl(this));
                     }
-                    else if ((int) datatype == 4096)
+                    else if (datatype == eDatatypes.Drawing)
                     {
                         _lazyTabControl.Pages.Add(new DrawingDetailsControl(this));
                     }
-                    else if ((int) datatype == 33554432)
+                    else if (datatype == eDatatypes.Photo)
                     {
                         _lazyTabControl.Pages.Add(new PhotoMetaControl(this));
                         _lazyTabControl.Pages.Add(new PhotoDetailsControl(this));
