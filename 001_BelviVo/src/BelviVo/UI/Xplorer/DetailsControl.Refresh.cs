@@ -243,7 +243,7 @@ public partial class DetailsControl : Panel
     internal static void ApplySelectionCreator(object commands, object selection, object control, LanraVia.Db.SelectionCreator creator) => ((CommandManager) commands).ApplySelectionState((Selection) selection, (Control) control, creator);
     internal static void SetTimerInterval(object timer, double seconds) => ((UITimer) timer).Interval = seconds;
     internal static void StartTimer(object timer) => ((UITimer) timer).Start();
-    internal static void SetListControlIndex(object list, int index) => ((ListControl) list).SelectRow4(index);
+    internal static void SetListControlIndex(object list, int index) => ((ListControl) list).SelectSingleRow(index);
     internal static void UnloadLazyTabPage(object page) => ((LazyTabPage) page).LazyUnLoad();
     internal static object GetSelectedPage(object tabControl) => ((TabControl) tabControl).SelectedPage;
     internal static bool CheckAfterMouseDownSelection(object page) => ((LazyTabPage) page).CheckSelectionAfterMouseDown();

@@ -69,14 +69,14 @@ namespace BelviVo.UI.Xplorer
 			var index=FindRowIndex(m.Mark);
 			if (index < 0)
 				return false;
-			SelectRow4(index);
+			SelectSingleRow(index);
 			return true;
 		}
 
 		/// <summary>
 		/// Replaces any multiple selection with this single row and scrolls it into view.
 		/// </summary>
-		public void SelectRow4(int index)
+		public void SelectSingleRow(int index)
 		{
 			_list.SelectedRows = new List<int>() { index };
 			ScrollGridToRow(_list, index);

@@ -86,7 +86,7 @@ namespace BelviVo.UI.Xplorer
             }
         }
 
-        internal async Task UmAfterNew(Selection selection, bool selectionisparentofnewdata)
+        internal async Task UpdateAfterNew(Selection selection, bool selectionisparentofnewdata)
         {
             // When the selection is not in the list, its parent is selected instead.
             if (!await SelectWithOptionsAsync(selection, null, selectionisparentofnewdata))

@@ -35,9 +35,9 @@ namespace BelviVo.UI.Xplorer
             }
             // A false result for the selection repeats the call on its parent; only that retry
             // passes true.
-            if (!await this.ListControl.u5O(selection, null, false))
+            if (!await this.ListControl.SelectWithOptionsAsync(selection, null, false))
             {
-                await this.ListControl.u5O(selection.Parent, null, true);
+                await this.ListControl.SelectWithOptionsAsync(selection.Parent, null, true);
             }
         }
         private async Task xupdateListAbsolute(Selection selection)
@@ -45,15 +45,15 @@ namespace BelviVo.UI.Xplorer
             // Parent is read once and shared by the tree refresh and the list fallback.
             var parent = selection.Parent;
             await this.TreeControl.RefreshSelectionAsync(parent, true);
-            if (!await this.ListControl.u5O(selection, null, true))
+            if (!await this.ListControl.SelectWithOptionsAsync(selection, null, true))
             {
-                await this.ListControl.u5O(parent, null, true);
+                await this.ListControl.SelectWithOptionsAsync(parent, null, true);
             }
         }
 
         private async Task xupdatelistrecurse()
         {
-            await this.ListControl.u5O(this.Selection, null, true);
+            await this.ListControl.SelectWithOptionsAsync(this.Selection, null, true);
         }
     }
 }

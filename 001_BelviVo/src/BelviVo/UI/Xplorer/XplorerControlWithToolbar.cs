@@ -114,7 +114,7 @@ namespace BelviVo.UI.Xplorer
         {
             this.Selection = selection;
             this.InvokeUpdateCommands();
-            await this.ListControl.UmAfterNew(selection, selectionisparentofnewdata);
+            await this.ListControl.UpdateAfterNew(selection, selectionisparentofnewdata);
             await this.TreeControl.RefreshSelectionAsync(selection, selectionisparentofnewdata);
         }
         public async Task UpdateAfterUnitsChange()
