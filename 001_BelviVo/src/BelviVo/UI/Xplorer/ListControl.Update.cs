@@ -39,14 +39,14 @@ namespace BelviVo.UI.Xplorer
 
         internal async Task ApplySelectionAsync(Selection selection)
         {
-            var iets = _list?.DataStore as QueryCursor;
-            if (iets == null)
+            var cursor = _list?.DataStore as QueryCursor;
+            if (cursor == null)
             {
                 await SelectWithOptionsAsync(selection, null, true);
                 return;
             }
 
-            if (!iets.hRh(selection))
+            if (!cursor.hRh(selection))
             {
                 if (_treeItem.MarkEx.IsSame(selection.MarkExFirstItem))
                     await SelectWithOptionsAsync(selection, null, true);
@@ -58,7 +58,7 @@ namespace BelviVo.UI.Xplorer
 
             var selrows = _list?.SelectedRows.ToList();
 
-            var r = iets.RefreshMarks(selection);
+            var r = cursor.RefreshMarks(selection);
             _list.ReloadData(r);
 
             _list.SelectedRows = selrows;
