@@ -18,16 +18,16 @@ namespace BelviVo.UI.Xplorer;
 public partial class DetailsControl : Panel
 {
     /// <summary>
-    /// Edits are saved only when a and b are both true, and a is cleared for a read-only selection.
+    /// Edits are saved only when changed and save are both true, and changed is cleared for a read-only selection.
     /// Existing marks save later through the timer; new marks and tour plans save at once.
     /// </summary>
-    internal void UpdateFromSelection(bool a, bool b = true)
+    internal void UpdateFromSelection(bool changed, bool save = true)
     {
         if (_selection == null)
             return;
         if (!IsSelectionWritable(_selection))
-            a = false;
-        if (a && b)
+            changed = false;
+        if (changed && save)
         {
             if (!_selection.IsNewMark)
             {
@@ -47,7 +47,7 @@ public partial class DetailsControl : Panel
                 UpdateCommandsAfterChange(GetCommandManager(), _selection, this, changing);
             }
         }
-        MarkDirty(a);
+        MarkDirty(changed);
     }
 
     private void InitializeTimer()
@@ -172,7 +172,7 @@ public partial class DetailsControl : Panel
 
     private void HandleNameEdited(TextControl control)
     {
-        // Passing false for b only marks the panel dirty while typing and never saves.
+        // Passing false for save only marks the panel dirty while typing and never saves.
         UpdateFromSelection(true, false);
     }
 
