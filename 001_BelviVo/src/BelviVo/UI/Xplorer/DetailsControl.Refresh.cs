@@ -57,7 +57,7 @@ public partial class DetailsControl : Panel
         // pending save.
         if (_timer != null)
             return;
-        _timer = new UITimer(OnTimerTickAsync);
+        _timer = new UITimer(OnSaveTimerTick);
         SetTimerInterval(_timer, 0.5);
         StartTimer(_timer);
     }
@@ -150,7 +150,7 @@ public partial class DetailsControl : Panel
         if (IsSelectionTourPlanning(_selection))
         {
             // This command is rebuilt on every opening so its text follows the current datatype.
-            Command newCommand = new Command(OnNewCommandExecuted);
+            Command newCommand = new Command(OnNewTourPlanAsync);
             SetCommandMenuText(newCommand, LanraVia.Db.DbHelper.NewRecord(_selection.Datatype));
             _newCommand = newCommand;
             contextMenu.Items.Add(new SeparatorMenuItem());
@@ -165,7 +165,7 @@ public partial class DetailsControl : Panel
         }
     }
 
-    private void ForceRefresh(int value)
+    private void OnRatingChanged(int value)
     {
         UpdateFromSelection(true, true);
     }
@@ -313,37 +313,37 @@ public partial class DetailsControl : Panel
 
     private ITourPlanner TourPlanner => (_selection?.MarkExFirstItem as IMarkWithPointsEx)?.TourPlanner ?? (_selection?.MarkExFirstItem as WaypointEx)?.TourPlanner;
 
-    private void OnTimerTickAsync(object sender, EventArgs e) => Save();
+    private void OnSaveTimerTick(object sender, EventArgs e) => Save();
 
-    private void OnNameEditedAsync(TextControl sender) => UpdateFromSelection(true, true);
+    private void OnNameEnterPressed(TextControl sender) => UpdateFromSelection(true, true);
 
     private async void OnSaveRequestedAsync(object sender, EventArgs e) => await SaveChangesP();
 
     /// <summary>Shows the selection in the explorer.</summary>
-    private void OnDeleteRequestedAsync(object sender, EventArgs e)
+    private void OnShowInXplorer(object sender, EventArgs e)
     {
         ApplySelectionCreator(GetCommandManager(), _selection, this, LanraVia.Db.SelectionCreator.Properties);
         QvxApp.CommandManager.ShowInXplorerCommand.Execute();
     }
 
     /// <summary>Lets the user pick the table a new mark goes into.</summary>
-    private async void OnRefreshRequestedAsync(object sender, EventArgs e) => await SelectTable.ShowSelectAsync(_selection);
+    private async void OnChangeTableAsync(object sender, EventArgs e) => await SelectTable.ShowSelectAsync(_selection);
 
     /// <summary>Closes the tour plan.</summary>
-    private async void OnSelectionChangedAsync(object sender, EventArgs e) => await (TourPlanner?.SetActive(false) ?? System.Threading.Tasks.Task.CompletedTask);
+    private async void OnCloseTourPlanAsync(object sender, EventArgs e) => await (TourPlanner?.SetActive(false) ?? System.Threading.Tasks.Task.CompletedTask);
 
     /// <summary>Starts a new tour plan.</summary>
-    private async void OnNewCommandExecuted(object sender, EventArgs e) => await (TourPlanner?.SetActive(true) ?? System.Threading.Tasks.Task.CompletedTask);
+    private async void OnNewTourPlanAsync(object sender, EventArgs e) => await (TourPlanner?.SetActive(true) ?? System.Threading.Tasks.Task.CompletedTask);
 
     /// <summary>Handlers that need no panel: the name field's Esc and the row buttons of the explorer list.</summary>
     private sealed class DelegateCache
     {
         public static readonly DelegateCache Instance = new DelegateCache();
 
-        public void ApplyTextAsync(TextControl sender) => QvxApp.XplorerManager.Active?.ListControl.Focus();
+        public void FocusActiveList(TextControl sender) => QvxApp.XplorerManager.Active?.ListControl.Focus();
 
-        public void OnListChangedAsync(object sender, EventArgs e) => QvxApp.XplorerManager.Active?.ListControl.SelectRow2(1);
+        public void SelectNextListRow(object sender, EventArgs e) => QvxApp.XplorerManager.Active?.ListControl.SelectRow2(1);
 
-        public void OnListResetAsync(object sender, EventArgs e) => QvxApp.XplorerManager.Active?.ListControl.SelectRow2(-1);
+        public void SelectPreviousListRow(object sender, EventArgs e) => QvxApp.XplorerManager.Active?.ListControl.SelectRow2(-1);
     }
 }

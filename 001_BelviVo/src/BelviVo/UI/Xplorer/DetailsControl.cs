@@ -213,20 +213,20 @@ namespace BelviVo.UI.Xplorer
             _txtName = new LabelTextbox("", "", 0, 0, false, true, "");
             _txtName.AllowDrop = false;
             _txtName.OnNewValue += HandleNameEdited;
-            _txtName.OnEnterPressed += OnNameEditedAsync;
-            SubscribeLabelEscPressed(_txtName, new LabelTextbox.EnterPressedDelegate(DelegateCache.Instance.ApplyTextAsync));
+            _txtName.OnEnterPressed += OnNameEnterPressed;
+            SubscribeLabelEscPressed(_txtName, new LabelTextbox.EnterPressedDelegate(DelegateCache.Instance.FocusActiveList));
 
             _ratingControl = new RatingControl();
-            _ratingControl.OnNewValue += ForceRefresh;
+            _ratingControl.OnNewValue += OnRatingChanged;
 
-            _nextCommand = new StatusButtonEx(DelegateCache.Instance.OnListChangedAsync)
+            _nextCommand = new StatusButtonEx(DelegateCache.Instance.SelectNextListRow)
             {
                 Text = (string)GetRegistryObject(38308),
                 ToolTip = StringResources.GetString(38314),
                 Enabled = true,
                 ToolbarGroup = ""
             };
-            _previousCommand = new StatusButtonEx(DelegateCache.Instance.OnListResetAsync)
+            _previousCommand = new StatusButtonEx(DelegateCache.Instance.SelectPreviousListRow)
             {
                 Text = (string)GetRegistryObject(38362),
                 ToolTip = (string)GetRegistryObject(38368),
@@ -253,14 +253,14 @@ namespace BelviVo.UI.Xplorer
             _saveButton.ToolbarGroup = "";
             SetStatusButtonAllowedInitially(_saveButton, LicenseFeature.WriteableDbs);
 
-            _showInXplorerCommand = new Command(OnDeleteRequestedAsync);
+            _showInXplorerCommand = new Command(OnShowInXplorer);
             _showInXplorerCommand.Image = IconFactory.GetToolbarBitmap(StringResources.GetString(31094), 0, 2);
 
-            _changeTableCommand = new Command(OnRefreshRequestedAsync);
+            _changeTableCommand = new Command(OnChangeTableAsync);
             _changeTableCommand.MenuText = "";
             _changeTableCommand.Image = IconFactory.GetToolbarBitmap(StringResources.GetString(38424), 0, 2);
 
-            _closeCommand = new Command(OnSelectionChangedAsync);
+            _closeCommand = new Command(OnCloseTourPlanAsync);
             SetCommandMenuText(_closeCommand, GetCloseButtonText());
         }
 
