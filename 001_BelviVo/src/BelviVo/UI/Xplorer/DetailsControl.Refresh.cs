@@ -161,7 +161,7 @@ public partial class DetailsControl : Panel
         // The menu opens only if at least one item was added.
         if (contextMenu.Items.Count > 0)
         {
-            contextMenu.Show((Control) _optionsButton);
+            contextMenu.Show(_optionsButton);
         }
     }
 
@@ -188,11 +188,11 @@ public partial class DetailsControl : Panel
             _lazyTabControl.SetPageVisibility(GetTypeFromRuntimeHandle(ResolveTypeHandleByToken(33555806)), _selection.IsSharedLocation);
         }
         SetControlEnabled(_txtName, !_selection.IsStandardDb && !IsSelectionFolders(_selection) && (_selection.IsWritable || IsSelectionBasicDatabaseMarkNew(_selection)));
-        ((Control) _txtName).Visible = _selection.Datatype != LanraVia.Db.EnumsConsts.eDatatypes.Group;
+        _txtName.Visible = _selection.Datatype != LanraVia.Db.EnumsConsts.eDatatypes.Group;
         // Distinct values let one shared name or rating be told apart from mixed ones.
-        List<string> list1 = _selection.Select<LanraVia.Db.IMarkEx, string>((Func<LanraVia.Db.IMarkEx, string>) (_ => _.Mark.Name)).Distinct<string>().ToList<string>();
+        List<string> list1 = _selection.Select(_ => _.Mark.Name).Distinct().ToList();
         _txtName.SetTextFromValues(list1);
-        List<int> list2 = _selection.Select<LanraVia.Db.IMarkEx, int>((Func<LanraVia.Db.IMarkEx, int>) (_ => _.Mark.Rating)).Distinct<int>().ToList<int>();
+        List<int> list2 = _selection.Select(_ => _.Mark.Rating).Distinct().ToList();
         _ratingControl.SelectCommonValue(list2);
         foreach (TabPage page in _lazyTabControl.Pages)
         {
