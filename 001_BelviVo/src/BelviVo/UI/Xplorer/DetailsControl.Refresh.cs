@@ -190,10 +190,10 @@ public partial class DetailsControl : Panel
         SetControlEnabled(_txtName, !_selection.IsStandardDb && !IsSelectionFolders(_selection) && (_selection.IsWritable || IsSelectionBasicDatabaseMarkNew(_selection)));
         _txtName.Visible = _selection.Datatype != LanraVia.Db.EnumsConsts.eDatatypes.Group;
         // Distinct values let one shared name or rating be told apart from mixed ones.
-        List<string> list1 = _selection.Select(_ => _.Mark.Name).Distinct().ToList();
-        _txtName.SetTextFromValues(list1);
-        List<int> list2 = _selection.Select(_ => _.Mark.Rating).Distinct().ToList();
-        _ratingControl.SelectCommonValue(list2);
+        List<string> names = _selection.Select(m => m.Mark.Name).Distinct().ToList();
+        _txtName.SetTextFromValues(names);
+        List<int> ratings = _selection.Select(m => m.Mark.Rating).Distinct().ToList();
+        _ratingControl.SelectCommonValue(ratings);
         foreach (TabPage page in _lazyTabControl.Pages)
         {
             (page as IDetails).Refresh();
