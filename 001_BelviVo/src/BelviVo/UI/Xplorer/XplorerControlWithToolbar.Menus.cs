@@ -51,7 +51,7 @@ namespace BelviVo.UI.Xplorer
             menu.ShowMenu(sender as Control);
         }
 
-        private async void RefreshAsync(object sender, EventArgs e)
+        private async void ShowStorageSearchAsync(object sender, EventArgs e)
         {
             var dlg = new StorageSearchDialog();
             await dlg.ShowModelessAsync((Control) Application.Instance.MainForm);
@@ -184,9 +184,9 @@ namespace BelviVo.UI.Xplorer
 
         }
 
-        private void OnDataChanged(object sender, EventArgs e)
+        private void OnActiveTableClick(object sender, EventArgs e)
         {
-            HandleDataChanged(sender, e);
+            ActivateDefaultTable(sender, e);
         }
 
         private void ShowArrangeMenu(object sender, EventArgs e)
@@ -240,29 +240,29 @@ namespace BelviVo.UI.Xplorer
             ApplyPanelsMode(XplorerPanelsMode.ListDetailsSideBySide);
         }
 
-        private void OnAddMenuClick(object sender, EventArgs e)
+        private void OnShowTablesClick(object sender, EventArgs e)
         {
             BuildTableMenu(sender, e);
         }
 
+        private void OnAddClick(object sender, EventArgs e)
+        {
+            ShowStorageSearchAsync(sender, e);
+        }
+
+        private void OnImportClick(object sender, EventArgs e)
+        {
+            RunImport(sender, e);
+        }
+
+        private void OnConnectedChanged(object sender, EventArgs e)
+        {
+            ApplyConnected();
+        }
+
         private void OnRefreshClick(object sender, EventArgs e)
         {
-            RefreshAsync(sender, e);
-        }
-
-        private void OnResetClick(object sender, EventArgs e)
-        {
-            ResetAsync(sender, e);
-        }
-
-        private void OnPanelsChanged(object sender, EventArgs e)
-        {
-            UpdatePanelLayout();
-        }
-
-        private void OnStartupClick(object sender, EventArgs e)
-        {
-            StartupAsync(sender, e);
+            RefreshTreeNode(sender, e);
         }
 
         /// <summary>

@@ -64,22 +64,22 @@ namespace BelviVo.UI.Xplorer
             UpdateActiveTableCommand();
         }
 
-        private void HandleDataChanged(object sender, EventArgs e)
+        private void ActivateDefaultTable(object sender, EventArgs e)
         {
             XplorerControl_SelectRec(sender, e);
         }
 
-        private void ResetAsync(object sender, EventArgs e)
+        private void RunImport(object sender, EventArgs e)
         {
             ButtonImport_Click(sender, e);
         }
 
-        private void UpdatePanelLayout()
+        private void ApplyConnected()
         {
             ApplyConnectedToSelection();
         }
 
-        private void StartupAsync(object sender, EventArgs e)
+        private void RefreshTreeNode(object sender, EventArgs e)
         {
             RefreshSelectedNode();
         }

@@ -149,7 +149,7 @@ namespace BelviVo.UI.Xplorer
         private void BuildActiveTableCommand()
         {
             XplorerControlWithToolbar _am = this;
-            StatusButtonEx sBE = new StatusButtonEx(this.OnDataChanged)
+            StatusButtonEx sBE = new StatusButtonEx(this.OnActiveTableClick)
             {
                 Text = (string)GetActiveTableActivateText()
             };
@@ -194,20 +194,20 @@ namespace BelviVo.UI.Xplorer
             SetButtonAllowedInitially(arrange, Imaging.LicenseFeature.OnlyQvNotEr);
             this._arrangePanels = arrange;
 
-            StatusButtonEx showTables = new StatusButtonEx(this.OnAddMenuClick);
+            StatusButtonEx showTables = new StatusButtonEx(this.OnShowTablesClick);
             SetCommandImage(showTables, Icons.IconFactory.GetToolbarBitmap(GetResourceString(42436), 0, 2));
             showTables.ToolTip = (string)GetActiveTableShortcut();
             SetButtonToolbarGroup(showTables, GetResourceString(42416));
             this.ShowTablesCommand = showTables;
 
-            StatusButtonEx add = new StatusButtonEx(this.OnRefreshClick);
+            StatusButtonEx add = new StatusButtonEx(this.OnAddClick);
             SetCommandShortcut(add, GetControlKey() | Keys.N);
             add.Image = (Image)Icons.IconFactory.GetToolbarBitmap(GetResourceString(42458), 0, 2);
             add.ToolbarGroup = (string)GetResourceString(42334);
             SetButtonAllowed(add, Imaging.LicenseFeature.WriteableDbs);
             this.AddCommand = add;
 
-            StatusButtonEx import = new StatusButtonEx(this.OnResetClick);
+            StatusButtonEx import = new StatusButtonEx(this.OnImportClick);
             SetButtonText(import, GetResourceString(42488));
             import.Enabled = false;
             SetCommandImage(import, Icons.IconFactory.GetToolbarBitmap(GetResourceString(42510), 0, 2));
@@ -215,11 +215,11 @@ namespace BelviVo.UI.Xplorer
             SetButtonAllowed(import, Imaging.LicenseFeature.WriteableDbs);
             this.ImportCommand = import;
 
-            var fp = new Eto.Forms.CheckCommand(this.OnPanelsChanged);
+            var fp = new Eto.Forms.CheckCommand(this.OnConnectedChanged);
             SetCommandMenuText(fp, GetCloudConnected());
             this.ConnectedCheckCommand = fp;
 
-            StatusButtonEx refresh = new StatusButtonEx(this.OnStartupClick)
+            StatusButtonEx refresh = new StatusButtonEx(this.OnRefreshClick)
             {
                 Text = (string)GetTextRefresh()
             };
