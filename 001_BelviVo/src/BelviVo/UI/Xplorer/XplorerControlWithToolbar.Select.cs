@@ -39,12 +39,12 @@ namespace BelviVo.UI.Xplorer
 				if (defaultTable.IsSame(marker))
 					return;
 
-				var Sel = new Selection();
-				Sel.Add(marker);
-				Sel.Add(defaultTable);
+				var selection = new Selection();
+				selection.Add(marker);
+				selection.Add(defaultTable);
 
-				await TreeControl.LoadSelectionAsync(Sel);
-				await ListControl.SelectWithOptionsAsync(Sel, null, true);
+				await TreeControl.LoadSelectionAsync(selection);
+				await ListControl.SelectWithOptionsAsync(selection, null, true);
 			}
 			catch (Exception)
 			{
