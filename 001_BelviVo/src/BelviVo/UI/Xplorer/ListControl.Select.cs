@@ -237,7 +237,6 @@ namespace BelviVo.UI.Xplorer
 
 		async Task IDragDrop.DropFiles(string[] files, IMarkEx item)
 		{
-			int insertindex = -1;
 			// Files are imported into the tree selection; the item dropped on is not used.
 			await AddMarkList(files);
 		}
