@@ -159,7 +159,7 @@ namespace SylaNor.Maps.World
         }
         // The mouse position as a waypoint; it is the target for single-map drawing and the
         // fallback tour target.
-        var cursorwp = (Waypoint)Owner.GeoMouse.ToWp(AppResources.MapPageTitle + StringResources.aJl2(588));
+        var cursorwp = Owner.GeoMouse.ToWp(AppResources.MapPageTitle + StringResources.aJl2(588));
 
         bool drawn = selection.IsSingleMap
           ? Owner.DrawInMap.BuildContextMenu(contextmenu.Items, cursorwp, false, true)

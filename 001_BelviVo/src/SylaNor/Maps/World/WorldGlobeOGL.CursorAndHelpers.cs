@@ -124,7 +124,7 @@ namespace SylaNor.Maps.World
       get
       {
         if (_myLocationMark != null)
-          return (Coordinate) (_myLocationMark.Mark as IMarkPoint).Coordinate;
+          return (_myLocationMark.Mark as IMarkPoint).Coordinate;
         return null;
       }
     }
@@ -186,9 +186,9 @@ namespace SylaNor.Maps.World
     private bool HasMarkMenu(IMarkEx mark)
     {
       {
-        if ((object) mark is Imaging.WaypointPanel)
+        if (mark is Imaging.WaypointPanel)
         {
-          if (((Imaging.WaypointPanel) (object) mark).GetDashPanel().PopupFunc == null)
+          if (((Imaging.WaypointPanel) mark).GetDashPanel().PopupFunc == null)
           {
             return false;
           }
@@ -261,8 +261,8 @@ namespace SylaNor.Maps.World
                   Tag = mark,
                   Image = image
                 };
-                (clickHandler.item as MenuItem).Click += clickHandler.OnMenuItemClicked;
-                menu.Items.Add(clickHandler.item as MenuItem);
+                clickHandler.item.Click += clickHandler.OnMenuItemClicked;
+                menu.Items.Add(clickHandler.item);
               }
             }
           }
@@ -281,7 +281,7 @@ namespace SylaNor.Maps.World
       {
         if (layer.Visible)
         {
-          return !((object) layer == _wpsLayer);
+          return !(layer == _wpsLayer);
         }
       }
 

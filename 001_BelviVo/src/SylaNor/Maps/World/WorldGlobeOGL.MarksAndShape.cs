@@ -108,7 +108,7 @@ namespace SylaNor.Maps.World
             {
                 foreach (IMapLayer l in Layer.Where(DelegateCache.Instance.HasDatatype64))
                     RemoveLayers2(new IMapLayer[] { l });
-                RemoveLayer((IMapLayer)MapSourceFactory.CreateMapLayer((MapEx)GetEmptyWorld(), this));
+                RemoveLayer(MapSourceFactory.CreateMapLayer((MapEx)GetEmptyWorld(), this));
             }
 
             bool ready;

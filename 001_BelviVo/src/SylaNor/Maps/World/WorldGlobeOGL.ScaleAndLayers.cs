@@ -136,7 +136,7 @@ namespace SylaNor.Maps.World
             var coords = new CoordinateList();
             foreach (var v in corners)
             {
-                ((List<Coordinate>)coords).Add(WorldShape.ToGeoCoordinate(v));
+                coords.Add(WorldShape.ToGeoCoordinate(v));
             }
             _currentMapDetail = new LocationArea(coords);
         }
