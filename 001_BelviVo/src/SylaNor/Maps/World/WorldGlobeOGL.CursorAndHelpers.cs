@@ -170,9 +170,8 @@ namespace SylaNor.Maps.World
 
         items.Add(BelviVo.QvxApp.MyLocationManager.GotoCursorCommand.CreateMenuItem());
 
-        PopupMenuCommandEx command = new PopupMenuCommandEx(OnCopyCursorClick) {MenuText = LanraVia.Localization.AppResources.AppBarCopy};
-        command.Image = IconFactory.GetToolbarBitmap(GetLocalizedString(30954), 0, 2);
-        copyCommand = command;
+        copyCommand = new PopupMenuCommandEx(OnCopyCursorClick) {MenuText = LanraVia.Localization.AppResources.AppBarCopy};
+        copyCommand.Image = IconFactory.GetToolbarBitmap(GetLocalizedString(30954), 0, 2);
 
         items.Add(copyCommand, 0);
       }
@@ -679,8 +678,7 @@ namespace SylaNor.Maps.World
     [MethodImpl(MethodImplOptions.NoInlining)]
     internal static System.Runtime.CompilerServices.AsyncTaskMethodBuilder CreateAsyncTaskBuilder()
     {
-      System.Runtime.CompilerServices.AsyncTaskMethodBuilder builder = System.Runtime.CompilerServices.AsyncTaskMethodBuilder.Create();
-      return builder;
+      return System.Runtime.CompilerServices.AsyncTaskMethodBuilder.Create();
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]

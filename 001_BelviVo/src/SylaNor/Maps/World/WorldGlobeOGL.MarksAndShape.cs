@@ -286,15 +286,14 @@ namespace SylaNor.Maps.World
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void UpdateAltitude(Coordinate geo)
         {
-            IDemReader ider;
+            IDemReader demReader;
             // Only the first DEM reader is used. With no DEMs, the altitude is left unchanged.
             if (Layer.Dems != null)
-                ider = Layer.Dems.FirstOrDefault();
-            else ider = null;
+                demReader = Layer.Dems.FirstOrDefault();
+            else demReader = null;
 
             double alt;
             bool valid;
-            LanraVia.Dems.IDemReader demReader = ider;
             if (demReader == null) return;
 
             alt = DemTools.GetSingleAlt(GetCoordinateLatitude(geo), geo.Longitude, demReader, out valid);
