@@ -98,14 +98,14 @@ namespace SylaNor.Maps.World
           return;
         }
         var selection = new Selection(mx);
-        var selmapsab = selection;
+        var commandSelection = selection;
         if (selection.IsCalpoint)
         {
           // A calpoint is registered with the command manager as its parent map, so commands act
           // on that map; the menu conditions still test the calpoint selection.
-          selmapsab = new Selection((selection.MarkExFirstItem as CalpointEx).ParentMap);
+          commandSelection = new Selection((selection.MarkExFirstItem as CalpointEx).ParentMap);
         }
-        QvxApp.CommandManager.ApplySelectionState(selmapsab, null, SelectionCreator.WorldGlobe);
+        QvxApp.CommandManager.ApplySelectionState(commandSelection, null, SelectionCreator.WorldGlobe);
 
         var contextmenu = new ContextMenuEx();
         contextmenu.Items.Add(QvxApp.CommandManager.InfoCommand.CreateMenuItem());
@@ -170,7 +170,7 @@ namespace SylaNor.Maps.World
         {
           // Uses the selected point when the registered selection holds points, otherwise the
           // cursor waypoint.
-          IMark target = selmapsab.IsIMarkPoints ? selmapsab.MarkFirstItem : cursorwp;
+          IMark target = commandSelection.IsIMarkPoints ? commandSelection.MarkFirstItem : cursorwp;
           TourPlanning.BuildContextMenu(contextmenu.Items, target, Owner.ReportProgress);
         }
         // Built items are shown only after every conditional group has been added.
