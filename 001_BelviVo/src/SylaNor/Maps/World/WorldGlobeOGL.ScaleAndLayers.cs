@@ -166,15 +166,15 @@ namespace SylaNor.Maps.World
         {
             if (_animateTimer == null)
             {
-                // Created stopped (-1 disables it); enabled it ticks every 50 ms, about 20 times a
+                // Created stopped (Timeout.Infinite disables it); enabled it ticks every 50 ms, about 20 times a
                 // second.
-                _animateTimer = new System.Threading.Timer(OnAnimationTick, null, -1, -1);
+                _animateTimer = new System.Threading.Timer(OnAnimationTick, null, System.Threading.Timeout.Infinite, System.Threading.Timeout.Infinite);
             }
 
             if (enabled)
                 _animateTimer.Change(50, 50);
             else
-                _animateTimer.Change(-1, -1);
+                _animateTimer.Change(System.Threading.Timeout.Infinite, System.Threading.Timeout.Infinite);
         }
 
         /// <summary>
