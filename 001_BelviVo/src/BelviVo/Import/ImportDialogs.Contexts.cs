@@ -111,8 +111,7 @@ namespace BelviVo.Import
 				var folder = destination.MarkFirstItem as FolderItem;
 				String target_path = folder.Source;
 
-				Task<int> tres = im.CopyFilesAsync( sources, target_path );
-				int results = await tres;
+				int results = await im.CopyFilesAsync( sources, target_path );
 
 				// With zero results there is no success message or refresh, but the summary is
 				// still shown.

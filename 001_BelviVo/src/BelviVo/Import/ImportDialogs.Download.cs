@@ -27,16 +27,11 @@ namespace BelviVo.Import
           return;
         }
 
-      var cmd = (CommandManager)QvxApp.CommandManager;
-      var t2 = cmd.PasteSelectionAsync(context.device, (Selection)ImportDialogs.DefaultDest, DropAction.Download);
-
       // The subfolder is only created when the paste reports success.
-      if (await t2)
+      if (await QvxApp.CommandManager.PasteSelectionAsync(context.device, ImportDialogs.DefaultDest, DropAction.Download))
         {
           var destvm = QvxApp.DatabaseFactory.AllDbs.Find(context.IsNameUnused);
-          var t = QvxApp.XplorerManager.Active.TreeControl.SelectItemAsync(new UID() { Datatype = EnumsConsts.eDatatypes.DatabaseFolder, Path = destvm.Path }, null, false);
-
-          await t;
+          await QvxApp.XplorerManager.Active.TreeControl.SelectItemAsync(new UID() { Datatype = EnumsConsts.eDatatypes.DatabaseFolder, Path = destvm.Path }, null, false);
         }
     }
 
@@ -116,8 +111,7 @@ namespace BelviVo.Import
           action = ImportHandlers.SelectionRefresh;
         }
 
-        string messagebox_content;
-        messagebox_content = string.Format(AppResources.ImportSaveHint, rss.ToString(), destination.ToString());
+        string messagebox_content = string.Format(AppResources.ImportSaveHint, rss.ToString(), destination.ToString());
         QvxApp.XplorerManager.InfoDialogs.ShowDetailsDialog(rss, action, messagebox_content, null, null, null, null);
       }
       catch (Exception fex)

@@ -47,9 +47,7 @@ namespace BelviVo.Import
 
 			// await dialog to be canceled
 			await importdialog.dialog.ShowModalAsync();
-            Selection newmarks = importdialog.newmarks;
-
-            return newmarks;
+            return importdialog.newmarks;
         }
 
         public static async Task ImportDialog(Selection destination)
@@ -82,8 +80,8 @@ namespace BelviVo.Import
             {
                 // GPS files are always imported as single tracks into the default destination,
                 // which is refreshed afterwards.
-                await ImportFilesAsync(files.ToArray(), new List<eDatatypes>() { eDatatypes.Tracksingle }, (Selection)DefaultDest);
-                RefreshAction((Selection)DefaultDest);
+                await ImportFilesAsync(files.ToArray(), new List<eDatatypes>() { eDatatypes.Tracksingle }, DefaultDest);
+                RefreshAction(DefaultDest);
             }
         }
 

@@ -23,8 +23,7 @@ namespace BelviVo.Import
     /// </summary>
     public async static Task DoMigration()
     {
-      var dest = DefaultDest;
-      await DownloadAndImportFile(null, dest, RefreshAction);
+      await DownloadAndImportFile(null, DefaultDest, RefreshAction);
     }
 
     public async static Task ImportFromFolder()

@@ -93,7 +93,7 @@ public partial class ImportDialogs
 										var importedMarks = worker.factory.ImportedMarks;
 										if (importedMarks != null)
 										{
-											((List<IMarkEx>)worker.dialogState.newmarks).AddRange(importedMarks);
+											worker.dialogState.newmarks.AddRange(importedMarks);
 										}
 									}
 									else
@@ -101,7 +101,7 @@ public partial class ImportDialogs
 										IMarkEx item = worker.factory.OpenDatabaseMark(currentFile, worker.dialogState.createdbindestfolder, null);
 										if (item != null)
 										{
-											((List<IMarkEx>)worker.dialogState.newmarks).Add(item);
+											worker.dialogState.newmarks.Add(item);
 										}
 									}
 								}
@@ -223,7 +223,7 @@ public partial class ImportDialogs
 				ImportDialogView view = owner;
 				try
 				{
-					string text = (string)SelectFolderDialogEx.SelectFolder(FileDialogPurpose.ImportDbs, Imaging.StringResources.aJl2(231760), null, view.dialog);
+					string text = SelectFolderDialogEx.SelectFolder(FileDialogPurpose.ImportDbs, Imaging.StringResources.aJl2(231760), null, view.dialog);
 					// A null result leaves the previous folder in place.
 					if (text != null)
 					{
