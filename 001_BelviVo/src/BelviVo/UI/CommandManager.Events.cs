@@ -125,7 +125,7 @@ namespace BelviVo.UI
             MapControlWithToolbar activeInstance = ((AllControls<MapControlWithToolbar>)GetMapsManager()).ActiveInstance;
             // marks is null when no map is active.
             List<IMarkEx> marks = activeInstance != null ? activeInstance._mapControlQvm3.GetLoadedMarks(EnumsConsts.eDatatypes.Selfmade) : null;
-            Selection selection = new Selection((IEnumerable<IMarkEx>)marks);
+            Selection selection = new Selection(marks);
 
             MapControlWithToolbar tMapWithToolbar = ((AllControls<MapControlWithToolbar>)GetMapsManager()).ActiveInstance;
             if(tMapWithToolbar != null)

@@ -29,9 +29,8 @@ namespace BelviVo.UI
             // here.
             try
             {
-                // Paste targets the selection's parent; a parent that is not a Selection throws
-                // here and is reported below.
-                var pasteTo = (Selection) Selection.Parent;
+                // Paste targets the selection's parent.
+                var pasteTo = Selection.Parent;
                 var action = await CopyPasteSelections.Paste(Selection, pasteTo, DropAction.Copy, -1, QvxApp.MainWindow.ShowStatus);
                 await UpdateAfterPaste(pasteTo, action, null);
             }

@@ -42,7 +42,7 @@ namespace BelviVo.UI
 				{
 					// Files download to the first destination mark's Source, or to the downloads
 					// folder when that is null.
-					string folderPath = (string)(((IMark)coordinator.destselection.MarkFirstItem).Source ?? QvxApp.DownloadsDir);
+					string folderPath = coordinator.destselection.MarkFirstItem.Source ?? QvxApp.DownloadsDir;
 					
 					BelviVo.UI.Xplorer.Dialogs.ExternalData.Download(
 						sourceselection, 

@@ -20,8 +20,7 @@ private async Task NewSelectionImpl(Selection selection, bool selectionisparento
 	{
 		foreach (var table in QvxApp.XplorerManager)
 		{
-			var task = table.UpdateAfterNew(selection, selectionisparentofnewdata);
-			await task;
+			await table.UpdateAfterNew(selection, selectionisparentofnewdata);
 		}
 		// Listeners run only after every browser has finished.
 		this._moreUpdater.ForEach(x => x.UpdateAfterNew(selection, selectionisparentofnewdata));
@@ -41,13 +40,11 @@ private async Task DeleteSelectionImpl(Selection selection)
 		await QvxApp.XplorerManager.InfoDialogs.UpdateAfterDelete(selection);
 		foreach (var table in QvxApp.XplorerManager)
 		{
-			var task = table.UpdateAfterDelete(selection);
-			await task;
+			await table.UpdateAfterDelete(selection);
 		}
 		foreach (var maptable in QvxApp.MapsManager)
 		{
-			var task = maptable.UpdateAfterDelete(selection);
-			await task;
+			await maptable.UpdateAfterDelete(selection);
 		}
 		this._moreUpdater.ForEach(x => x.UpdateAfterDelete(selection));
 

@@ -25,17 +25,14 @@ namespace BelviVo.UI
 
         private async void PerformRenameInXplorer()
         {
-            // Needs a first selected item that is an IMarkEx; otherwise the cast or the Datatype
-            // read below throws.
-            var mark = (IMarkEx)this.Selection.MarkExFirstItem;
-            string markName;
-
-            markName = await BelviVo.UI.Xplorer.Dialogs.Ask.PromptNameAsync(AppResources.RenameText + ' ' + DbHelper.DatatypesToString(mark.Datatype), ((IMark)mark.Mark).Name);
+            // Needs a first selected item; otherwise the Datatype read below throws.
+            var mark = this.Selection.MarkExFirstItem;
+            string markName = await BelviVo.UI.Xplorer.Dialogs.Ask.PromptNameAsync(AppResources.RenameText + ' ' + DbHelper.DatatypesToString(mark.Datatype), mark.Mark.Name);
 
             // A null or empty name leaves the mark unchanged and skips the save and refresh.
             if (!string.IsNullOrEmpty(markName))
             {
-                ((IMark)mark.Mark).Name = markName;
+                mark.Mark.Name = markName;
                 mark.Save(false);
                 // Only the first mark was renamed, but the whole selection is refreshed.
                 await UpdateAfterChange(this.Selection, null, WhatsChanging.VALUE_FOR_ALL_DATATYPES);
