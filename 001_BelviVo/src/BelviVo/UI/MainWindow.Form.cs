@@ -449,7 +449,7 @@ namespace BelviVo.UI
             // CreateMainCommands. For example, the settings group uses the same key as
             // SettingsCommand, and the window group uses the same key as the three layout
             // commands.
-            var sett = (ToolbarSettings)QvxApp.Settings.Toolbars;
+            var sett = QvxApp.Settings.Toolbars;
             tb1.FilterButtons(StringResources.aJl2(25732), sett.MainPlanning);
             tb1.FilterButtons(StringResources.aJl2(25912), sett.MainPlanning);
             tb1.FilterButtons(StringResources.aJl2(29606), sett.MainEdit);
@@ -639,9 +639,8 @@ namespace BelviVo.UI
         {
             try
             {
-                // The cast expects every position to hold a MultiControlPanel. A failure here,
-                // like any exception in this method, is swallowed.
-                var mpnl = (MultiControlPanel)_mainLayout.GetPanel(position);
+                // Any exception in this method is swallowed.
+                var mpnl = _mainLayout.GetPanel(position);
                 mpnl.Visible = visible;
                 if (visible)
                 {
