@@ -45,7 +45,6 @@ namespace BelviVo.Import
         {
             progress.Shown += async delegate
             {
-                float i = 0;
                 var factory = new ImportManager(null);
 
                 await Task.Run(async () =>
