@@ -64,7 +64,7 @@ namespace LanraVia.Portal.Petrol
                 {
                     var dist = osm.center == null
                         ? Calculations.CalcDistanceMeter(osm.lat, osm.lon, tkstation.latitude, tkstation.longitude)
-                        : Calculations.CalcDistanceMeter((double) osm.center.lat, (double) osm.center.lon,
+                        : Calculations.CalcDistanceMeter(osm.center.lat, osm.center.lon,
                             tkstation.latitude, tkstation.longitude);
 
                     if (dist <= distmin)
