@@ -17,8 +17,8 @@ namespace SylaNor.Maps.Dashboard
         readonly DashElement element;
         readonly List<DashElementInfos> availableinfos;
 
-        string text1;
-        string text4;
+        string fpsText;
+        string cameraText;
 
         public CameraInfoPanel()
         {
@@ -31,8 +31,8 @@ namespace SylaNor.Maps.Dashboard
                 DashElementInfos.CamZ
             };
 
-            text1 = string.Empty;
-            text4 = string.Empty;
+            fpsText = string.Empty;
+            cameraText = string.Empty;
 
             SetText(StringResources.aJl2(148958));
             _foreColor = RgbaColor<byte>.Black;
@@ -62,50 +62,50 @@ namespace SylaNor.Maps.Dashboard
                 {
                     // Kept in its own field so later kind-5 updates still show the last frame-rate
                     // text.
-                    text1 = (string)parameter[1];
+                    fpsText = (string)parameter[1];
                 }
                 else
                 {
-                    text1 = string.Empty;
+                    fpsText = string.Empty;
                 }
             }
             else if ((int)parameter[0] != 4 && (int)parameter[0] == 5)
             {
                 // Rebuilt from empty each time so parts whose flags were cleared disappear.
-                text4 = string.Empty;
+                cameraText = string.Empty;
 
                 if (ElementInfos.HasFlag(DashElementInfos.ViewAngles))
                 {
                     // Indexes 1 and 7 must hold boxed floats and 0 and 4 boxed ints, or the casts
                     // throw.
-                    HelperX.AddToString(ref text4, StringResources.aJl2(1378),
+                    HelperX.AddToString(ref cameraText, StringResources.aJl2(1378),
                         StringResources.aJl2(227614) + Units.ToStringCourse((float)parameter[1]));
                 }
 
                 if (ElementInfos.HasFlag(DashElementInfos.CamZ))
                 {
-                    HelperX.AddToString(ref text4, StringResources.aJl2(1378),
+                    HelperX.AddToString(ref cameraText, StringResources.aJl2(1378),
                         StringResources.aJl2(227630) + ((float)parameter[7]).ToString(StringResources.aJl2(227644)));
                 }
 
                 if (ElementInfos.HasFlag(DashElementInfos.Level))
                 {
                     // The index-4 suffix is added only when that value is nonzero.
-                    HelperX.AddToString(ref text4, StringResources.aJl2(1378),
+                    HelperX.AddToString(ref cameraText, StringResources.aJl2(1378),
                         StringResources.aJl2(227652) + parameter[3].ToString() + ((int)parameter[4] != 0 ? string.Format(StringResources.aJl2(15066), parameter[4]) : ""));
 
-                    HelperX.AddToString(ref text4, StringResources.aJl2(1378),
+                    HelperX.AddToString(ref cameraText, StringResources.aJl2(1378),
                         StringResources.aJl2(227670) + parameter[2].ToString());
                 }
 
                 if (ElementInfos.HasFlag(DashElementInfos.Fps))
                 {
-                    HelperX.AddToString(ref text4, StringResources.aJl2(1378), parameter[5].ToString());
+                    HelperX.AddToString(ref cameraText, StringResources.aJl2(1378), parameter[5].ToString());
                 }
             }
 
-            result = text4;
-            HelperX.AddToString(ref result, StringResources.aJl2(1378), text1);
+            result = cameraText;
+            HelperX.AddToString(ref result, StringResources.aJl2(1378), fpsText);
 
             SetText(result);
         }
