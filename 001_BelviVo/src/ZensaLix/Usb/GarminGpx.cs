@@ -139,45 +139,45 @@ namespace ZensaLix.Usb
             {
                 List<Tuple<List<FileProperties>, string>> list = new List<Tuple<List<FileProperties>, string>>();
 
-                List<FileProperties> list2 = _fileOperations.GetFiles(_gdx.mDownloadPath, "*.gpx", false, false);
-                if (list2.Count > 0)
+                List<FileProperties> files = _fileOperations.GetFiles(_gdx.mDownloadPath, "*.gpx", false, false);
+                if (files.Count > 0)
                 {
-                    list.Add(new Tuple<List<FileProperties>, string>(list2, StringResources.aJl2(231138)));
+                    list.Add(new Tuple<List<FileProperties>, string>(files, StringResources.aJl2(231138)));
                 }
                 // When upload and download share one folder, it is read only once so its files are
                 // not imported twice.
                 if (_gdx.mUploadPath != _gdx.mDownloadPath)
                 {
-                    list2 = _fileOperations.GetFiles(_gdx.mUploadPath, "*.gpx", false, false);
-                    if (list2.Count > 0)
+                    files = _fileOperations.GetFiles(_gdx.mUploadPath, "*.gpx", false, false);
+                    if (files.Count > 0)
                     {
-                        list.Add(new Tuple<List<FileProperties>, string>(list2, ""));
+                        list.Add(new Tuple<List<FileProperties>, string>(files, ""));
                     }
                 }
                 // TCX and FIT folders are optional. They are searched only when the description
                 // supplied a path.
                 if (!string.IsNullOrEmpty(_gdx.mDownloadPathTcx))
                 {
-                    list2 = _fileOperations.GetFiles(_gdx.mDownloadPathTcx, "*.tcx", false, false);
-                    if (list2.Count > 0)
+                    files = _fileOperations.GetFiles(_gdx.mDownloadPathTcx, "*.tcx", false, false);
+                    if (files.Count > 0)
                     {
-                        list.Add(new Tuple<List<FileProperties>, string>(list2, StringResources.aJl2(219454)));
+                        list.Add(new Tuple<List<FileProperties>, string>(files, StringResources.aJl2(219454)));
                     }
                 }
                 if (!string.IsNullOrEmpty(_gdx.mDownloadPathFit))
                 {
-                    list2 = _fileOperations.GetFiles(_gdx.mDownloadPathFit, "*.fit", false, false);
-                    if (list2.Count > 0)
+                    files = _fileOperations.GetFiles(_gdx.mDownloadPathFit, "*.fit", false, false);
+                    if (files.Count > 0)
                     {
-                        list.Add(new Tuple<List<FileProperties>, string>(list2, StringResources.aJl2(219430)));
+                        list.Add(new Tuple<List<FileProperties>, string>(files, StringResources.aJl2(219430)));
                     }
                 }
                 // This subfolder of the upload path is always searched, whatever the description
                 // file says.
-                list2 = _fileOperations.GetFiles(Path.Combine(_gdx.mUploadPath, "Garmin"), "*.gpx", false, false);
-                if (list2.Count > 0)
+                files = _fileOperations.GetFiles(Path.Combine(_gdx.mUploadPath, "Garmin"), "*.gpx", false, false);
+                if (files.Count > 0)
                 {
-                    list.Add(new Tuple<List<FileProperties>, string>(list2, "Garmin"));
+                    list.Add(new Tuple<List<FileProperties>, string>(files, "Garmin"));
                 }
 
                 // One ImportManager serves all files. ImportedMarks is read right after each
@@ -185,11 +185,11 @@ namespace ZensaLix.Usb
                 ImportManager im = new ImportManager(ReportProgress);
                 foreach (Tuple<List<FileProperties>, string> item in list)
                 {
-                    foreach (FileProperties item2 in item.Item1)
+                    foreach (FileProperties file in item.Item1)
                     {
                         // The second tuple item is passed to the import as given, so files from
                         // the separate upload folder get an empty string.
-                        if (await im.ImportFileAsync(item2.LocalPathFile, eDatatypes.all, null, item.Item2, false))
+                        if (await im.ImportFileAsync(file.LocalPathFile, eDatatypes.all, null, item.Item2, false))
                         {
                             _marks.AddRange(im.ImportedMarks);
                         }
