@@ -9,34 +9,34 @@ namespace QvxWin.Location
 	internal class GeoConvert
 	{
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static Coordinate FromGeoposition(object a)
+		public static Coordinate FromGeoposition(object geoposition)
 		{
 			// A Geoposition is reduced to its Geocoordinate, so both entry points produce
 			// identical Coordinates.
-			return (Coordinate)GeoConvert.ConvertCoordinate(GeoConvert.GetCoordinate(a));
+			return (Coordinate)GeoConvert.ConvertCoordinate(GeoConvert.GetCoordinate(geoposition));
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static Coordinate FromGeocoordinate(object a)
+		public static Coordinate FromGeocoordinate(object geocoordinate)
 		{
 			// Course and speed start at 0.0 and are only overwritten below when the reading
 			// carries a usable value. The timestamp is normalised to UTC, whatever offset the
 			// reading had.
-			Coordinate result = new Coordinate(GeoConvert.GetPosition(GeoConvert.GetPoint(a)).Latitude, ((Geopoint)GeoConvert.GetPoint(a)).Position.Longitude, GeoConvert.GetPosition(GeoConvert.GetPoint(a)).Altitude, 0.0, 0.0, GeoConvert.GetTimestamp(a).UtcDateTime, ((Geocoordinate)a).Accuracy, 0.0, 0.0);
+			Coordinate result = new Coordinate(GeoConvert.GetPosition(GeoConvert.GetPoint(geocoordinate)).Latitude, ((Geopoint)GeoConvert.GetPoint(geocoordinate)).Position.Longitude, GeoConvert.GetPosition(GeoConvert.GetPoint(geocoordinate)).Altitude, 0.0, 0.0, GeoConvert.GetTimestamp(geocoordinate).UtcDateTime, ((Geocoordinate)geocoordinate).Accuracy, 0.0, 0.0);
 			// Heading may be null or NaN. Either way the course stays at 0.0 rather than picking
 			// up a NaN.
-			double? num = ((Geocoordinate)a).Heading;
-			if (num.HasValue && !GeoConvert.IsNaN(num.Value))
+			double? reading = ((Geocoordinate)geocoordinate).Heading;
+			if (reading.HasValue && !GeoConvert.IsNaN(reading.Value))
 			{
-				GeoConvert.SetCourse(result, num.Value);
+				GeoConvert.SetCourse(result, reading.Value);
 			}
 			// Speed follows the same null/NaN rule as heading.
-			num = ((Geocoordinate)a).Speed;
-			if (num.HasValue && !GeoConvert.IsNaN(num.Value))
+			reading = ((Geocoordinate)geocoordinate).Speed;
+			if (reading.HasValue && !GeoConvert.IsNaN(reading.Value))
 			{
 				// The reading is in metres per second and the Coordinate holds km/h, e.g. 10 m/s *
 				// 3.6 = 36 km/h.
-				GeoConvert.SetSpeed(result, num.Value * 3.6);
+				GeoConvert.SetSpeed(result, reading.Value * 3.6);
 			}
 			return result;
 		}
@@ -46,22 +46,22 @@ namespace QvxWin.Location
 		/// are dropped, and the Geopoint gets the platform's default altitude reference.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static Geopoint ToGeopoint(object a)
+		public static Geopoint ToGeopoint(object coordinate)
 		{
 			BasicGeoposition basicGeoposition = default(BasicGeoposition);
-			basicGeoposition.Altitude = GeoConvert.GetAltitude(a);
-			basicGeoposition.Latitude = GeoConvert.GetLatitude(a);
-			basicGeoposition.Longitude = ((Coordinate)a).Longitude;
+			basicGeoposition.Altitude = GeoConvert.GetAltitude(coordinate);
+			basicGeoposition.Latitude = GeoConvert.GetLatitude(coordinate);
+			basicGeoposition.Longitude = ((Coordinate)coordinate).Longitude;
 			return new Geopoint(basicGeoposition);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static BasicGeoposition ToBasicGeoposition(object a)
+		public static BasicGeoposition ToBasicGeoposition(object coordinate)
 		{
 			BasicGeoposition result = default(BasicGeoposition);
-			result.Altitude = ((Coordinate)a).Altitude;
-			result.Latitude = GeoConvert.GetLatitude(a);
-			result.Longitude = GeoConvert.GetLongitude(a);
+			result.Altitude = ((Coordinate)coordinate).Altitude;
+			result.Latitude = GeoConvert.GetLatitude(coordinate);
+			result.Longitude = GeoConvert.GetLongitude(coordinate);
 			return result;
 		}
 
@@ -70,23 +70,22 @@ namespace QvxWin.Location
 		/// no speed.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static Coordinate FromGeopoint(object a)
+		public static Coordinate FromGeopoint(object geopoint)
 		{
-			double num = GeoConvert.GetPosition(a).Latitude;
-			double longitude = GeoConvert.GetPosition(a).Longitude;
-			double num2;
+			double latitude = GeoConvert.GetPosition(geopoint).Latitude;
+			double longitude = GeoConvert.GetPosition(geopoint).Longitude;
+			double altitude;
 			// With an unspecified reference system the altitude has no defined meaning, so 0.0 is
 			// used instead of the stored number.
-			if (GeoConvert.GetAltitudeReferenceSystem(a) == AltitudeReferenceSystem.Unspecified)
+			if (GeoConvert.GetAltitudeReferenceSystem(geopoint) == AltitudeReferenceSystem.Unspecified)
 			{
-				num2 = 0.0;
+				altitude = 0.0;
 			}
 			else
 			{
-				num2 = ((Geopoint)a).Position.Altitude;
+				altitude = ((Geopoint)geopoint).Position.Altitude;
 			}
-			double num3 = num2;
-			return new Coordinate(num, longitude, num3, 0.0, 0.0, default(DateTime), 0.0, 0.0, 0.0);
+			return new Coordinate(latitude, longitude, altitude, 0.0, 0.0, default(DateTime), 0.0, 0.0, 0.0);
 		}
 
 		/// <summary>
