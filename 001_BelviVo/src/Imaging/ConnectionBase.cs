@@ -76,7 +76,7 @@ namespace Imaging
     /// </summary>
     protected virtual long CopyStream(Stream objSource, Stream objSink, int nBuffer)
     {
-      long num1 = 0;
+      long total = 0;
       byte[] buffer = new byte[nBuffer];
       while (true)
       {
@@ -84,12 +84,12 @@ namespace Imaging
         if ((count = objSource.Read(buffer, 0, buffer.Length)) > 0)
         {
           objSink.Write(buffer, 0, count);
-          num1 += (long) count;
+          total += count;
         }
         else
           break;
       }
-      return num1;
+      return total;
     }
 
     /// <summary>
@@ -98,7 +98,7 @@ namespace Imaging
     /// </summary>
     protected virtual long CopyStreamAsText(System.IO.Stream objSource, System.IO.Stream objSink, int nBuffer, Encoding oEnc)
     {
-      long num1 = 0;
+      long total = 0;
       char[] buffer = new char[nBuffer];
       // The reader detects the source encoding itself, defaulting to UTF-8; only the output side
       // uses oEnc.
@@ -110,11 +110,11 @@ namespace Imaging
           while ((count = objReader.Read(buffer, 0, buffer.Length)) > 0)
           {
             objWriter.Write(buffer, 0, count);
-            num1 += (long) count;
+            total += count;
           }
         }
       }
-      return num1;
+      return total;
     }
 
     protected ConnectionBase()
