@@ -256,20 +256,20 @@ namespace SylaNor.Maps.Source
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private Trackpoint CreatePoint(double value1, double value, Proj4 proj)
+        private Trackpoint CreatePoint(double y, double x, Proj4 proj)
         {
             Trackpoint result;
             if (proj != null)
             {
-                // value1 is the northing or latitude and value the easting or longitude, so x is
+                // y is the northing or latitude and x the easting or longitude, so x is
                 // passed first.
-                var coordinate = proj.XY2LatLon(value, value1);
+                var coordinate = proj.XY2LatLon(x, y);
                 result = new Trackpoint { Lat = coordinate.Latitude, Lon = coordinate.Longitude };
 
                 return result;
             }
 
-            result = new Trackpoint { Lat = value1, Lon = value };
+            result = new Trackpoint { Lat = y, Lon = x };
 
             return result;
         }
