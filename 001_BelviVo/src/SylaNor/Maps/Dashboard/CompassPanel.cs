@@ -104,9 +104,8 @@ public class CompassPanel : DashTextPanel
 	{
 		// Leaves room for two text lines under the square icon. For example, a width of 64 and a
 		// font size of 12 give 88.
-		int num = base.Width + base.FontSize * 2;
-		Height = num;
-		Coordinate obj = parameter[0] as Coordinate;
+		Height = base.Width + base.FontSize * 2;
+		Coordinate coordinate = parameter[0] as Coordinate;
 		NaviStatus naviStatus = parameter[1] as NaviStatus;
 		// parameter[2] must hold a boxed float, or the unboxing cast throws.
 		int mapviewrotation = (int)(float)parameter[2];
@@ -119,11 +118,11 @@ public class CompassPanel : DashTextPanel
 			PixelImage image;
 			if (naviStatus.LostRoute)
 			{
-				double num2 = Calculations.CalcAngleBetween(naviStatus.LostBackCourse, obj.Course);
+				double angle = Calculations.CalcAngleBetween(naviStatus.LostBackCourse, coordinate.Course);
 				// Below 20 degrees gives GoAgainLeft, 80 or more gives GoAgainRight, and anything
 				// between gives GoAgainForward.
-				eManeuver eManeuver2 = ((!(num2 < 20.0)) ? ((num2 >= 80.0) ? eManeuver.GoAgainRight : eManeuver.GoAgainForward) : eManeuver.GoAgainLeft);
-				image = Draw(eManeuver2, (int)obj.Course, mapviewrotation, (int)naviStatus.LostBackCourse);
+				eManeuver maneuver = ((!(angle < 20.0)) ? ((angle >= 80.0) ? eManeuver.GoAgainRight : eManeuver.GoAgainForward) : eManeuver.GoAgainLeft);
+				image = Draw(maneuver, (int)coordinate.Course, mapviewrotation, (int)naviStatus.LostBackCourse);
 				if (image != null)
 				{
 					SetIcon(image);
@@ -131,7 +130,7 @@ public class CompassPanel : DashTextPanel
 				SetText(StringResources.aJl2(1378) + Units.ToStringDist(naviStatus.LostBackDist, false, false, false, false));
 				return;
 			}
-			image = Draw(naviStatus.Symbol, (int)obj.Course, mapviewrotation, (int)naviStatus.NextBearingDegree);
+			image = Draw(naviStatus.Symbol, (int)coordinate.Course, mapviewrotation, (int)naviStatus.NextBearingDegree);
 			if (image != null)
 			{
 				SetIcon(image);
@@ -142,11 +141,11 @@ public class CompassPanel : DashTextPanel
 		}
 		else if (ElementInfos.HasFlag(DashElementInfos.GpsCourse))
 		{
-			PixelImage image = Draw(eManeuver.Arrow, (int)obj.Course, mapviewrotation);
+			PixelImage image = Draw(eManeuver.Arrow, (int)coordinate.Course, mapviewrotation);
 			if (image != null)
 			{
 				SetIcon(image);
-				SetText(StringResources.aJl2(1378) + Units.ToStringCourse(obj.Course));
+				SetText(StringResources.aJl2(1378) + Units.ToStringCourse(coordinate.Course));
 			}
 		}
 	}
