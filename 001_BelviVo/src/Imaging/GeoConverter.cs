@@ -18,13 +18,11 @@ namespace Imaging
 			double latitude = position.Latitude;
 			double longitude = position.Longitude;
 			double altitude = position.Altitude;
-			double num3 = 0.0;
-			double num4 = 0.0;
 			DateTimeOffset timestamp = geocoordinate.Timestamp;
 			// DateTime drops the offset, so ToUniversalTime treats the value by its Kind rather
 			// than by the fix's own offset.
 			DateTime val = timestamp.DateTime;
-			Coordinate coordinate = new Coordinate(latitude, longitude, altitude, num3, num4, val.ToUniversalTime(), geocoordinate.Accuracy, 0.0, 0.0);
+			Coordinate coordinate = new Coordinate(latitude, longitude, altitude, 0.0, 0.0, val.ToUniversalTime(), geocoordinate.Accuracy, 0.0, 0.0);
 
 			double? heading = geocoordinate.Heading;
 			// Heading is null or NaN when the device is still or cannot tell direction; Course
