@@ -97,11 +97,11 @@ namespace Imaging
             }
             foreach (var name in altNames)
             {
-                var str2 = Path.Combine(dbFolder, name + StringResources.Lookup(26140));
-                if (!string.IsNullOrEmpty(name) && File.Exists(str2))
+                var altPath = Path.Combine(dbFolder, name + StringResources.Lookup(26140));
+                if (!string.IsNullOrEmpty(name) && File.Exists(altPath))
                 {
                     isNew = false;
-                    return str2;
+                    return altPath;
                 }
             }
             // When nothing exists, the primary path is returned so the new file is created under
