@@ -89,15 +89,15 @@ public static partial class ImageExtensions2
 	{
 		// The converted copy is disposed in the finally block, so it is released even when the
 		// native write throws.
-		ArrayBox<TColor> image2 = ImageFactory.mwh<TColor>(image);
+		ArrayBox<TColor> converted = ImageFactory.mwh<TColor>(image);
 		try
 		{
-			PinnedBuffer buffer = PinnedPool.jL5(image2);
+			PinnedBuffer buffer = PinnedPool.jL5(converted);
 			NativeMethods.wTv((string)fileName, &buffer, IntPtr.Zero);
 		}
 		finally
 		{
-			((IDisposable)image2)?.Dispose();
+			((IDisposable)converted)?.Dispose();
 		}
 	}
 
