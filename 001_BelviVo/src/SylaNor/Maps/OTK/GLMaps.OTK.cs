@@ -310,17 +310,17 @@ namespace SylaNor.Maps.OTK
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)] public static float ComputeSignedAngle(float originX, float originZ, float fromX, float fromZ, float toX, float toZ)
 		{
-			float a2 = AngleBetweenVectors(new Vector3(originX, 0f, originZ), new Vector3(originX + 10f, 0f, originZ), new Vector3(fromX, 0f, fromZ));
-			float a3 = AngleBetweenVectors(new Vector3(originX, 0f, originZ), new Vector3(originX + 10f, 0f, originZ), new Vector3(toX, 0f, toZ));
-			float num = a3 - a2;
+			float fromAngle = AngleBetweenVectors(new Vector3(originX, 0f, originZ), new Vector3(originX + 10f, 0f, originZ), new Vector3(fromX, 0f, fromZ));
+			float toAngle = AngleBetweenVectors(new Vector3(originX, 0f, originZ), new Vector3(originX + 10f, 0f, originZ), new Vector3(toX, 0f, toZ));
+			float difference = toAngle - fromAngle;
 			float result;
 			if (fromZ >= originZ)
 			{
-				result = num * 1f;
+				result = difference * 1f;
 			}
 			else
 			{
-				result = num * -1f;
+				result = difference * -1f;
 			}
 			return result;
 		}
