@@ -209,9 +209,9 @@ namespace SylaNor.Maps.Source
 
                 LibTIFF.ReadTileRGBA(_tiff, x * width, y * height, img32Ptr);
 
-                var b2 = new PixelImage(img32Gch, img32Data, width, height, true, true);
+                var tileImage = new PixelImage(img32Gch, img32Data, width, height, true, true);
 
-                _cache.AddItem(key, b2);
+                _cache.AddItem(key, tileImage);
             }
             return _cache.GetItem(key);
         }
