@@ -151,18 +151,18 @@ namespace Imaging
             client.OnFileDeleted += new FileDeletedDelegate(ClientFileDeleted);
             client.OnMessage += new MessageDelegate(ClientMessage);
             client.ReceiveData(item);
-            bool flag = false;
+            bool lockTaken = false;
             // The lock is static and so shared by every server instance; the callbacks run on
             // thread-pool threads and can touch the client list at the same time.
             object lockObject = FtpServer.syncRoot;
             try
             {
-                Monitor.Enter(lockObject, ref flag);
+                Monitor.Enter(lockObject, ref lockTaken);
                 clients.Add(client);
             }
             finally
             {
-                if (flag)
+                if (lockTaken)
                 {
                     Monitor.Exit(lockObject);
                 }
@@ -191,16 +191,16 @@ namespace Imaging
             // so a client is not removed from it here.
             if (isDisposing) return;
             FtpServer2 client = (FtpServer2)sender;
-            bool flag = false;
+            bool lockTaken = false;
             object lockObject = FtpServer.syncRoot;
             try
             {
-                Monitor.Enter(lockObject, ref flag);
+                Monitor.Enter(lockObject, ref lockTaken);
                 clients.Remove(client);
             }
             finally
             {
-                if (flag)
+                if (lockTaken)
                 {
                     Monitor.Exit(lockObject);
                 }
@@ -235,11 +235,11 @@ namespace Imaging
                 Stop();
                 if (clients != null)
                 {
-                    bool flag = false;
+                    bool lockTaken = false;
                     object lockObject = FtpServer.syncRoot;
                     try
                     {
-                        Monitor.Enter(lockObject, ref flag);
+                        Monitor.Enter(lockObject, ref lockTaken);
                         foreach (FtpServer2 client in clients)
                         {
                             if (client == null)
@@ -253,7 +253,7 @@ namespace Imaging
                     }
                     finally
                     {
-                        if (flag)
+                        if (lockTaken)
                         {
                             Monitor.Exit(lockObject);
                         }
