@@ -53,18 +53,18 @@ namespace SylaNor.Maps.Dems
         [MethodImpl(MethodImplOptions.NoInlining)]
 		public float ACL(double value, double level)
         {
-            float num = _active.GetAlt(value, level);
+            float altitude = _active.GetAlt(value, level);
             // Heights below 0 or above 90000 are treated as invalid and become 0, so -5 gives 0
             // and 120000 gives 0.
-            if (num < 0f)
+            if (altitude < 0f)
             {
-                num = 0f;
+                altitude = 0f;
             }
-            else if (num > 90000f)
+            else if (altitude > 90000f)
             {
-                num = 0f;
+                altitude = 0f;
             }
-            return num;
+            return altitude;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
