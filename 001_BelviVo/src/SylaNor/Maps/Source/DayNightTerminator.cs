@@ -91,10 +91,10 @@ namespace SylaNor.Maps.Source
 
             this.sunstyle = new SingleStyle();
             this.sunstyle.Flagstyle = 3;
-            object obj = StringResources.GetString(151546);
-            this.sunstyle.ImageSrc = (string)obj;
+            string sunImage = StringResources.GetString(151546);
+            this.sunstyle.ImageSrc = sunImage;
             this.sunstyle.Size = 34f;
-            this.sunstyle.Image = QvxApp.StyleFactory.GetBitmapBytesResource((string)obj);
+            this.sunstyle.Image = QvxApp.StyleFactory.GetBitmapBytesResource(sunImage);
 
             this.moonstyle = new SingleStyle();
             this.moonstyle.Flagstyle = 3;
