@@ -143,31 +143,31 @@ namespace SylaNor.Maps.Source.Cal
                         continue;
                     }
 
-                    object text = null;
+                    object value = null;
                     switch ((ProjectionCode)int.Parse(split[1]))
                     {
                         case ProjectionCode.Boolean:
-                            text = split[2] != "0";
+                            value = split[2] != "0";
                             break;
                         case ProjectionCode.Byte:
-                            text = Convert.ToByte(split[2]);
+                            value = Convert.ToByte(split[2]);
                             break;
                         case ProjectionCode.Int64:
-                            text = Convert.ToInt64(split[2]);
+                            value = Convert.ToInt64(split[2]);
                             break;
                         case ProjectionCode.Double:
                         case ProjectionCode.Single:
-                            text = LanraVia.Geo.Units.StringToDouble(split[2]);
+                            value = LanraVia.Geo.Units.StringToDouble(split[2]);
                             break;
                         case ProjectionCode.String:
-                            text = split[2];
+                            value = split[2];
                             break;
                         case ProjectionCode.Text:
-                            text = split[2].Replace(@"\n", Environment.NewLine);
+                            value = split[2].Replace(@"\n", Environment.NewLine);
                             break;
                     }
 
-                    mapdata.Add(split[0], text);
+                    mapdata.Add(split[0], value);
                 }
 
                 CalibrationInfo calibration = new CalibrationInfo();
