@@ -118,18 +118,17 @@ get
                         waypoint.Lon = result.Point.Position.Longitude;
                         waypoint.Info = ((MapAddress)result.Address).FormattedAddress;
                         waypoint.Name = result.DisplayName;
-                        Waypoint mark = waypoint;
-                        double num = 0.0;
+                        double distance = 0.0;
                         if (thissearch.Center != null && thissearch.Center.IsOk)
                         {
-                            num = Calculations.CalcDistanceMeter(thissearch.Center, mark.Coordinate);
+                            distance = Calculations.CalcDistanceMeter(thissearch.Center, waypoint.Coordinate);
                         }
                         // This keeps hits under 1,000,000 m (1,000 km) from the centre. Without a
-                        // centre, num stays 0, so every hit is kept. The negated test also keeps a
+                        // centre, distance stays 0, so every hit is kept. The negated test also keeps a
                         // NaN distance, since NaN >= 1000000.0 is false.
-                        if (!(num >= 1000000.0))
+                        if (!(distance >= 1000000.0))
                         {
-                            searchResults.Marks.Add(new WaypointEx(mark, null));
+                            searchResults.Marks.Add(new WaypointEx(waypoint, null));
                         }
                     }
                 }
