@@ -332,15 +332,15 @@ namespace ZensaLix.Usb
             }
             // Without a description file, an existing folder alone enables full send and receive,
             // with one folder for both directions. If neither is found, _gdx stays unchanged.
-            string text = Path.Combine(drive, StringResources.aJl2(9792), StringResources.aJl2(12518));
-            if (Directory.Exists(text))
+            string folder = Path.Combine(drive, StringResources.aJl2(9792), StringResources.aJl2(12518));
+            if (Directory.Exists(folder))
             {
                 _gdx = new GarminDeviceXml
                 {
                     Capabilities = Capabilities.SendWaypoints | Capabilities.SendTracks | Capabilities.SendRoutes
                         | Capabilities.ReceiveWaypoints | Capabilities.ReceiveTracks | Capabilities.ReceiveRoutes,
-                    mUploadPath = text,
-                    mDownloadPath = text,
+                    mUploadPath = folder,
+                    mDownloadPath = folder,
                     mModel = _device.Name,
                     Name = _device.Name
                 };
