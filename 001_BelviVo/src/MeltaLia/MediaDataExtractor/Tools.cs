@@ -181,8 +181,7 @@ namespace MeltaLia.MediaDataExtractor
 				}
 
 				var degrees = MetadataExtractor.GeoLocation.DegreesMinutesSecondsToDecimal(rationals[0], rationals[1], rationals[2], negative);
-				var result = degrees.Value;
-				return result;
+				return degrees.Value;
 			}
 			catch (Exception)
 			{
