@@ -28,65 +28,65 @@ namespace SylaNor.Maps.Dashboard
             {
                 // Reading lines are rebuilt from scratch on every Coordinate, so an info turned
                 // off disappears at the next update.
-                textc = string.Empty;
+                readingsText = string.Empty;
                 Coordinate coordinate = parameter[0] as Coordinate;
                 if (ElementInfos.HasFlag(DashElementInfos.GpsSpeed))
                 {
-                    HelperX.AddToString(ref textc, StringResources.aJl2(1378), coordinate.Speed.ToStringSpeed(false, false));
+                    HelperX.AddToString(ref readingsText, StringResources.aJl2(1378), coordinate.Speed.ToStringSpeed(false, false));
                 }
                 if (ElementInfos.HasFlag(DashElementInfos.GpsCourse))
                 {
-                    HelperX.AddToString(ref textc, StringResources.aJl2(1378), coordinate.Course.ToStringCourse());
+                    HelperX.AddToString(ref readingsText, StringResources.aJl2(1378), coordinate.Course.ToStringCourse());
                 }
                 if (ElementInfos.HasFlag(DashElementInfos.GpsAlt))
                 {
-                    HelperX.AddToString(ref textc, StringResources.aJl2(1378), coordinate.Altitude.ToStringAlt(false, false));
+                    HelperX.AddToString(ref readingsText, StringResources.aJl2(1378), coordinate.Altitude.ToStringAlt(false, false));
                 }
                 if (ElementInfos.HasFlag(DashElementInfos.GpsTime))
                 {
-                    HelperX.AddToString(ref textc, StringResources.aJl2(1378), coordinate.Datetime.ToLocalTime().ToLongTimeString());
+                    HelperX.AddToString(ref readingsText, StringResources.aJl2(1378), coordinate.Datetime.ToLocalTime().ToLongTimeString());
                 }
                 if (ElementInfos.HasFlag(DashElementInfos.GpsHorizontalAccuracy))
                 {
-                    HelperX.AddToString(ref textc, StringResources.aJl2(1378), StringResources.aJl2(227688) + coordinate.More.HorizontalAccuracy.ToStringAlt(false, false));
+                    HelperX.AddToString(ref readingsText, StringResources.aJl2(1378), StringResources.aJl2(227688) + coordinate.More.HorizontalAccuracy.ToStringAlt(false, false));
                 }
                 if (ElementInfos.HasFlag(DashElementInfos.GpsVerticalAccuracy))
                 {
-                    HelperX.AddToString(ref textc, StringResources.aJl2(1378), StringResources.aJl2(227700) + coordinate.More.VerticalAccuracy.ToStringAlt(false, false));
+                    HelperX.AddToString(ref readingsText, StringResources.aJl2(1378), StringResources.aJl2(227700) + coordinate.More.VerticalAccuracy.ToStringAlt(false, false));
                 }
                 if (ElementInfos.HasFlag(DashElementInfos.GpsSatellites))
                 {
-                    HelperX.AddToString(ref textc, StringResources.aJl2(1378), StringResources.aJl2(227712));
+                    HelperX.AddToString(ref readingsText, StringResources.aJl2(1378), StringResources.aJl2(227712));
                 }
                 // The fix text is always set from the coordinate. For fix values below 6 the GPS
                 // name is appended. Otherwise it is shown only when GpsOkFix is selected.
-                texts = coordinate.More.Fix.ToString();
+                statusText = coordinate.More.Fix.ToString();
                 if ((int)coordinate.More.Fix < 6)
                 {
-                    texts = texts + StringResources.aJl2(1378) + coordinate.More.GpsName;
+                    statusText = statusText + StringResources.aJl2(1378) + coordinate.More.GpsName;
                 }
                 else if (!ElementInfos.HasFlag(DashElementInfos.GpsOkFix))
                 {
-                    texts = string.Empty;
+                    statusText = string.Empty;
                 }
             }
             else if (parameter[0] is string)
             {
-                texts = parameter[0] as string;
+                statusText = parameter[0] as string;
                 // This particular incoming string clears the status part instead of being shown.
-                if (texts == StringResources.aJl2(12280))
+                if (statusText == StringResources.aJl2(12280))
                 {
-                    texts = string.Empty;
+                    statusText = string.Empty;
                 }
             }
             // Status comes first, then the last reading lines, which are kept even when only a
             // string arrived.
-            string text = texts;
-            HelperX.AddToString(ref text, StringResources.aJl2(1378), textc);
+            string text = statusText;
+            HelperX.AddToString(ref text, StringResources.aJl2(1378), readingsText);
             SetText(text);
         }
-        string textc = string.Empty;
-        string texts = string.Empty;
+        string readingsText = string.Empty;
+        string statusText = string.Empty;
         public GpsCurrentPanel()
         {
             SetText(StringResources.aJl2(31454));
