@@ -111,7 +111,7 @@ public abstract class TcpSessionBase : ConnectionBase, IDisposable
         {
             if (Disposed != null)
             {
-                Disposed((object)this, EventArgs.Empty);
+                Disposed(this, EventArgs.Empty);
             }
         }
 
@@ -147,7 +147,7 @@ public abstract class TcpSessionBase : ConnectionBase, IDisposable
         public void Dispose()
         {
             Dispose(true);
-            GC.SuppressFinalize((object)this);
+            GC.SuppressFinalize(this);
         }
 
         private void OnWriteCompleted(IAsyncResult result)
