@@ -160,7 +160,7 @@ public struct IntSize
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public override string ToString()
 	{
-		return (string)FormatString(GetResource(9676), (object)width, (object)height);
+		return (string)FormatString(GetResource(9676), width, height);
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
