@@ -38,9 +38,9 @@ namespace SylaNor.Maps.Dems
             _dems.Clear();
             foreach (var layer in layers)
             {
-                if ((object)layer is IDemReader)
+                if (layer is IDemReader)
                 {
-                    _dems.Add((object)layer as IDemReader);
+                    _dems.Add(layer as IDemReader);
                 }
             }
             // Null when no layer is a reader; HasDems is then false, and ColumnWidth and ACL
