@@ -55,7 +55,7 @@ namespace Imaging
             TcpListener tcpListener;
             if (disposed)
             {
-                throw new ObjectDisposedException((string)StringResources.Lookup(161006));
+                throw new ObjectDisposedException(StringResources.Lookup(161006));
             }
             // Only one end point, on every local address, is used; the list form lets the start
             // loop serve several.

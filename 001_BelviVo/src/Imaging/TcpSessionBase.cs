@@ -88,7 +88,7 @@ public abstract class TcpSessionBase : ConnectionBase, IDisposable
             }
             try
             {
-                byte[] bytes = GetTextEncoding().GetBytes(text + (string)StringResources.Lookup(160998));
+                byte[] bytes = GetTextEncoding().GetBytes(text + StringResources.Lookup(160998));
                 stream.BeginWrite(bytes, 0, bytes.Length, new AsyncCallback(OnWriteCompleted), stream);
             }
             catch (Exception)
@@ -250,6 +250,6 @@ public abstract class TcpSessionBase : ConnectionBase, IDisposable
             readBuffer = new byte[128];
             received = new StringBuilder();
             textEncoding = Encoding.ASCII;
-            delimiter = (string)StringResources.Lookup(160998);
+            delimiter = StringResources.Lookup(160998);
         }
 }
