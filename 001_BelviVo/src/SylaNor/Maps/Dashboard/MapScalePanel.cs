@@ -73,12 +73,12 @@ namespace SylaNor.Maps.Dashboard
 
                 if (px > 0)
                 {
-                    s = s + (string)StringResources.aJl2(1378) + Units.ToStringMapscale(px);
+                    s = s + StringResources.aJl2(1378) + Units.ToStringMapscale(px);
                 }
             }
             else if (px > 0)
             {
-                s = px.ToString() + (string)StringResources.aJl2(158860);
+                s = px.ToString() + StringResources.aJl2(158860);
                 this.Width = 80;
             }
 
@@ -87,7 +87,7 @@ namespace SylaNor.Maps.Dashboard
             if (this.Width < 10 || this.Width > ViewportSize.Width / 2 || s == "")
             {
                 this.Width = 80;
-                s = LanraVia.Localization.AppResources.MapScale1.Replace((string)StringResources.aJl2(227794), "");
+                s = LanraVia.Localization.AppResources.MapScale1.Replace(StringResources.aJl2(227794), "");
             }
 
             this.SetText(s);

@@ -42,7 +42,7 @@ namespace SylaNor.Maps.Dems
                     this._sqlitecache.Dispose();
                 }
                 MapItem mapItem1 = new MapItem();
-                mapItem1.Name = mapItem.Name + (string)StringResources.aJl2(148898);
+                mapItem1.Name = mapItem.Name + StringResources.aJl2(148898);
                 mapItem1.Flags = 32768;
                 MapItem mapItem2 = mapItem1;
                 this._sqlitecache = (ViewModel)QvxApp.DatabaseFactory.GetTileCache(mapItem2);
@@ -163,7 +163,7 @@ namespace SylaNor.Maps.Dems
                 rf.CopyParallel(ref2);
             }
 
-            return rf.EncodeToBytes((string)StringResources.aJl2(136));
+            return rf.EncodeToBytes(StringResources.aJl2(136));
         }
 
         public byte[] GetTileBlocking(int x, int y, int zoom, CancellationToken ct, bool fromDemOnly = false)
