@@ -159,7 +159,7 @@ namespace SylaNor.Maps.Source
 
                 // The moon icon name ends in the altitude cast to int, which truncates toward zero
                 // (23.7 gives 23, -0.5 gives 0).
-                string arg = (string)StringResources.GetString(228688) + ((int)this._moonZenith.Altitude).ToString();
+                string arg = StringResources.GetString(228688) + ((int)this._moonZenith.Altitude).ToString();
                 // The bitmap is reloaded only when that name changes, not on every recalculation.
                 if (arg != this.moonstyle.ImageSrc)
                 {

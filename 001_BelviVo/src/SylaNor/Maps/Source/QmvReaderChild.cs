@@ -179,16 +179,16 @@ namespace SylaNor.Maps.Source
 
                             if (LanraVia.Qmv.TagMappingEx.CheckTagShowInPopup(tags))
                             {
-                                LanraVia.HelperX.AddToString(ref info, (string)StringResources.aJl2(8468), tags);
+                                LanraVia.HelperX.AddToString(ref info, StringResources.aJl2(8468), tags);
                             }
 
-                            LanraVia.HelperX.AddToString(ref name, (string)StringResources.aJl2(17054), tags);
+                            LanraVia.HelperX.AddToString(ref name, StringResources.aJl2(17054), tags);
 
                             // Items with neither a label nor tags are skipped.
                             if (string.IsNullOrEmpty(name))
                                 continue;
 
-                            info = string.Format((string)StringResources.aJl2(228886), info, (string)LanraVia.HelperX.HtmlLink(VecMap.GetUrlItem(item), null, false));
+                            info = string.Format(StringResources.aJl2(228886), info, LanraVia.HelperX.HtmlLink(VecMap.GetUrlItem(item), null, false));
 
                             // The hit is placed at the tap center, not at the line's own position.
                             var waypoint = new Waypoint { Name = name, Info = info, Coordinate = searchArea.Center };

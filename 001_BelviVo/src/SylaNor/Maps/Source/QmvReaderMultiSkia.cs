@@ -477,7 +477,7 @@ namespace SylaNor.Maps.Source
 
 		private static string GetResource(int id)
 		{
-			return (string)StringResources.aJl2(id);
+			return StringResources.aJl2(id);
 		}
     }
 }
