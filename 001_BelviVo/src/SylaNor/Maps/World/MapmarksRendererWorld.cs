@@ -387,7 +387,7 @@ namespace SylaNor.Maps.World
 
 		private FloatSize GetIconOffset(string symbol, float size)
 		{
-			if (!symbol.StartsWith((string)StringResources.aJl2(48786)))
+			if (!symbol.StartsWith(StringResources.aJl2(48786)))
 			{
 				return FloatSize.PQj;
 			}
@@ -626,14 +626,14 @@ namespace SylaNor.Maps.World
 			{
 				(m.Mark as INotifyPropertyChanged).PropertyChanged += delegate(object s, PropertyChangedEventArgs e)
 				{
-					if (e.PropertyName == (string)StringResources.aJl2(226266))
+					if (e.PropertyName == StringResources.aJl2(226266))
 					{
 						GenerateMmLocationWorld(mm);
 					}
 				};
 				(m as INotifyPropertyChanged).PropertyChanged += delegate(object s, PropertyChangedEventArgs e)
 				{
-					if (e.PropertyName == (string)StringResources.aJl2(226290))
+					if (e.PropertyName == StringResources.aJl2(226290))
 					{
 						mm.Visible = !(s as IMarkEx).Hidden;
 					}
@@ -1243,7 +1243,7 @@ namespace SylaNor.Maps.World
 
 			public override string ToString()
 			{
-				return Draworder.ToString() + (string)StringResources.aJl2(588) + DebugLabel;
+				return Draworder.ToString() + StringResources.aJl2(588) + DebugLabel;
 			}
 
 			private void RenderLabelBitmap(SingleStyle style, string label)
