@@ -689,27 +689,27 @@ namespace Imaging
                     float dy = ym * y - sy;
 
                     //source pixels
-                    RgbaColor<byte> l115 = GetPixels()[sy, sx];
-                    RgbaColor<byte> l116 = GetPixels()[sy, Math.Min(sx + 1, Width - 1)];
-                    RgbaColor<byte> l117 = GetPixels()[Math.Min(sy + 1, GetHeight() - 1), sx];
-                    RgbaColor<byte> l118 = GetPixels()[Math.Min(sy + 1, GetHeight() - 1), Math.Min(sx + 1, Width - 1)];
+                    RgbaColor<byte> topLeft = GetPixels()[sy, sx];
+                    RgbaColor<byte> topRight = GetPixels()[sy, Math.Min(sx + 1, Width - 1)];
+                    RgbaColor<byte> bottomLeft = GetPixels()[Math.Min(sy + 1, GetHeight() - 1), sx];
+                    RgbaColor<byte> bottomRight = GetPixels()[Math.Min(sy + 1, GetHeight() - 1), Math.Min(sx + 1, Width - 1)];
 
                     RgbaColor<byte> pixel = default(RgbaColor<byte>);
-                    pixel.Blue = (byte)(l115.Blue * (1f - dx) * (1f - dy)
-                     + l116.Blue * dx * (1f - dy)
-                     + l117.Blue * dy * (1f - dx)
-                     + l118.Blue * (dx * dy));
-                    pixel.Green = (byte)(l115.Green * (1f - dx) * (1f - dy)
-                     + l116.Green * dx * (1f - dy)
-                     + l117.Green * dy * (1f - dx)
-                     + l118.Green * (dx * dy));
-                    pixel.Red = (byte)(l115.Red * (1f - dx) * (1f - dy)
-                     + l116.Red * dx * (1f - dy)
-                     + l117.Red * dy * (1f - dx)
-                     + l118.Red * (dx * dy));
+                    pixel.Blue = (byte)(topLeft.Blue * (1f - dx) * (1f - dy)
+                     + topRight.Blue * dx * (1f - dy)
+                     + bottomLeft.Blue * dy * (1f - dx)
+                     + bottomRight.Blue * (dx * dy));
+                    pixel.Green = (byte)(topLeft.Green * (1f - dx) * (1f - dy)
+                     + topRight.Green * dx * (1f - dy)
+                     + bottomLeft.Green * dy * (1f - dx)
+                     + bottomRight.Green * (dx * dy));
+                    pixel.Red = (byte)(topLeft.Red * (1f - dx) * (1f - dy)
+                     + topRight.Red * dx * (1f - dy)
+                     + bottomLeft.Red * dy * (1f - dx)
+                     + bottomRight.Red * (dx * dy));
 
                     //only alpha copy
-                    pixel.Alpha = l115.Alpha;
+                    pixel.Alpha = topLeft.Alpha;
 
                     result.GetPixels()[y, x] = pixel;
                 }
