@@ -131,9 +131,9 @@ namespace SylaNor.Maps.OTK
 		{
 			const Int32 _bitmapClampSettings = (Int32)TextureWrapMode.ClampToBorder;
 
-			Int32 text = GL.GenTexture();
+			Int32 textureId = GL.GenTexture();
 
-			GL.BindTexture(TextureTarget.Texture2D, text);
+			GL.BindTexture(TextureTarget.Texture2D, textureId);
 
 			if (clamp)
 			{
@@ -148,7 +148,7 @@ namespace SylaNor.Maps.OTK
 
 			CreateTextureFromBitmap(bmp);
 
-			return text;
+			return textureId;
 		}
 
 		/// <summary>
@@ -431,7 +431,7 @@ namespace SylaNor.Maps.OTK
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)] public static bool TryIntersectTriangle(Vector3 a, Vector3 b, Vector3 c, Vector3 p0, Vector3 dir, out Vector3 p)
 		{
-			double f32 = 1e-06;
+			double epsilon = 1e-06;
 
 			p = Vector3.Zero;
 
@@ -443,30 +443,30 @@ namespace SylaNor.Maps.OTK
 
 			float det_e1_h = Vector3.Dot(e1, h);
 
-			if (det_e1_h < f32)
+			if (det_e1_h < epsilon)
 				return false;
 
 			Vector3 s = p0 - a;
 
-			float f7 = Vector3.Dot(s, h);
+			float u = Vector3.Dot(s, h);
 
-			// f7 and f9 are the barycentric u and v scaled by det_e1_h, so they are compared
+			// u and v are the barycentric coordinates scaled by det_e1_h, so they are compared
 			// against det_e1_h instead of 1.
-			if (f7 < 0f || f7 > det_e1_h)
+			if (u < 0f || u > det_e1_h)
 				return false;
 
 			Vector3 qvec = Vector3.Cross(s, e1);
 
-			float f9 = Vector3.Dot(dir, qvec);
+			float v = Vector3.Dot(dir, qvec);
 
-			if (f9 < 0f || f7 + f9 > det_e1_h)
+			if (v < 0f || u + v > det_e1_h)
 				return false;
 
-			// f8 is the ray parameter t. It is not range-checked, so a hit behind p0 also returns
+			// t is the ray parameter. It is not range-checked, so a hit behind p0 also returns
 			// true.
-			float f8 = Vector3.Dot(e2, qvec) / det_e1_h;
+			float t = Vector3.Dot(e2, qvec) / det_e1_h;
 
-			p = p0 + f8 * dir;
+			p = p0 + t * dir;
 			return true;
 		}
 
