@@ -172,8 +172,8 @@ public PixelImage2 ScaleToFit( int a )
      return rotated.CropTo( bounds.X, bounds.Y, bounds.Width, bounds.GetHeight() );
    }
 
-   private ConversionContext ComputeBounds( double angle, int v1, int u1 )
-   { // angle in degrees; v1,u1 = width, height
+   private ConversionContext ComputeBounds( double angle, int width, int height )
+   { // angle in degrees
      double radians = angle * (Math.PI / 180);
      double reduced;
      // In odd quarter-turn sectors the angle is mirrored across pi, so the crop maths sees the
@@ -186,17 +186,17 @@ public PixelImage2 ScaleToFit( int a )
      double flip_angle = (reduced % Math.PI + Math.PI) % Math.PI;
 
      // The bounding box of a width-by-height rectangle turned by the angle.
-     double outer_x = v1 * Math.Cos( flip_angle ) + u1 * Math.Sin( flip_angle );
-     double outer_y = v1 * Math.Sin( flip_angle ) + u1 * Math.Cos( flip_angle );
+     double outer_x = width * Math.Cos( flip_angle ) + height * Math.Sin( flip_angle );
+     double outer_y = width * Math.Sin( flip_angle ) + height * Math.Cos( flip_angle );
 
      double diagonal;
-     if (v1 < u1)
+     if (width < height)
      { diagonal = Math.Atan2( outer_x, outer_y ); }
      else
      { diagonal = Math.Atan2( outer_y, outer_x ); }
      double opposite = Math.PI - flip_angle - diagonal;
 
-     int side = v1 >= u1 ? v1 : u1;
+     int side = width >= height ? width : height;
      // The cut uses the longer side, so the result depends on which of width and height is larger.
      double cut_y = side * Math.Cos( flip_angle ) * Math.Sin( flip_angle ) / Math.Sin( opposite ) * Math.Cos( diagonal );
      double cut_x = cut_y * Math.Tan( diagonal );
@@ -205,7 +205,7 @@ public PixelImage2 ScaleToFit( int a )
      // original picture's midpoint.
      int new_x = (int)( outer_x - 2d * cut_x );
      int new_y = (int)( outer_y - 2d * cut_y );
-     return new ConversionContext( v1/2-new_x/2, u1/2-new_y/2, new_x, new_y );
+     return new ConversionContext( width/2-new_x/2, height/2-new_y/2, new_x, new_y );
    }
 
  public PixelImage2 CropTo( int a, int b, int c, int d )
