@@ -68,7 +68,7 @@ namespace Imaging
             }
             // Only this database type asks the OEM configuration to resolve text, and a message is
             // shown only when that text is non-empty.
-            if (dbType == (DefaultDbs.DbType)4)
+            if (dbType == DefaultDbs.DbType.OnlineMapsPois)
             {
                 QvxApp.OemConfig.ResolveText(viewModel, isNew, out var text);
                 if (!string.IsNullOrEmpty(text))
@@ -191,7 +191,7 @@ namespace Imaging
                 // Opened lazily once, read-only and auto-closing; a null result is not cached, so
                 // a failed open is retried on the next access.
                 if (projectionsDb == null)
-                    projectionsDb = OpenDatabase(StringResources.Lookup(161080), true, (EnumsConsts.eDatatypes)4194304, true);
+                    projectionsDb = OpenDatabase(StringResources.Lookup(161080), true, EnumsConsts.eDatatypes.ProjParams, true);
                 return projectionsDb;
             }
         }
@@ -252,7 +252,7 @@ namespace Imaging
             if (!mapItem.UseCache)
                 return null;
             var name = GetTileCacheName(mapItem);
-            return OpenDatabase(name, false, mapItem.IsPoiLayer ? (EnumsConsts.eDatatypes)1024 : (EnumsConsts.eDatatypes)256, true);
+            return OpenDatabase(name, false, mapItem.IsPoiLayer ? EnumsConsts.eDatatypes.Poi : EnumsConsts.eDatatypes.MapTile, true);
         }
 
         public string GetTileCacheName(MapItem mapItem)
@@ -358,7 +358,7 @@ namespace Imaging
             }
             else
             {
-                OpenDatabase(Dest, false, (EnumsConsts.eDatatypes)33591382, true);
+                OpenDatabase(Dest, false, EnumsConsts.eDatatypes.AllDatatypes, true);
             }
             return true;
         }
