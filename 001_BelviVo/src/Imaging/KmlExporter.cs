@@ -43,10 +43,10 @@ public partial class KmlExporter
                 {
                     // A route becomes its own folder holding the route line followed by its
                     // station waypoints.
-                    Folder f2 = new Folder { Name = StringTable.Lookup(166294) + mark.Mark.Name };
-                    f.AddFeature(f2);
-                    f2.AddFeature(CreateTrackPlacemark(mark.Mark, (mark as RouteEx).Track));
-                    foreach (RouteWaypoint rw in (mark as RouteEx).JustStations()) f2.AddFeature(CreateWaypointPlacemark(rw, !(images == null), images));
+                    Folder routeFolder = new Folder { Name = StringTable.Lookup(166294) + mark.Mark.Name };
+                    f.AddFeature(routeFolder);
+                    routeFolder.AddFeature(CreateTrackPlacemark(mark.Mark, (mark as RouteEx).Track));
+                    foreach (RouteWaypoint rw in (mark as RouteEx).JustStations()) routeFolder.AddFeature(CreateWaypointPlacemark(rw, !(images == null), images));
                 }
             }
             k.Feature = f;
@@ -75,68 +75,68 @@ public partial class KmlExporter
 
     Placemark CreateWaypointPlacemark(IMark mark, bool isKmz, Dictionary<string, byte[]> images)
     {
-        var p1 = mark as IMarkPoint;
-        Placemark p2 = new Placemark { Geometry = new Point { Coordinate = new Vector(p1.Lat, p1.Lon, p1.Alt) }, Name = mark.Name, Description = new Description() { Text = mark.Info } };
-        p2.AddStyle(CreateIconStyle(mark as IMarkStyle, isKmz, images));
-        return p2;
+        var point = mark as IMarkPoint;
+        Placemark placemark = new Placemark { Geometry = new Point { Coordinate = new Vector(point.Lat, point.Lon, point.Alt) }, Name = mark.Name, Description = new Description() { Text = mark.Info } };
+        placemark.AddStyle(CreateIconStyle(mark as IMarkStyle, isKmz, images));
+        return placemark;
     }
 
     Placemark CreateTrackPlacemark(IMark mark, Segments tr)
     {
-        var m1 = new MultipleGeometry();
+        var geometry = new MultipleGeometry();
         foreach (var seg in tr)
         {
             var cs = new CoordinateCollection();
             foreach (IMarkPoint imp in seg) cs.Add(ToVector(imp.Coordinate));
-            m1.AddGeometry(new LineString { Tessellate = true, Coordinates = cs });
+            geometry.AddGeometry(new LineString { Tessellate = true, Coordinates = cs });
         }
-        var pm = new Placemark { Geometry = m1, Name = mark.Name, Description = new Description { Text = mark.Info }};
+        var pm = new Placemark { Geometry = geometry, Name = mark.Name, Description = new Description { Text = mark.Info }};
         pm.AddStyle(CreateLineStyle(mark as IMarkStyle));
         return pm;
     }
 
-    Style CreateLineStyle(IMarkStyle a)
+    Style CreateLineStyle(IMarkStyle style)
     {
         // Defaults are applied first so that colour and size are filled in before they are read.
-        a.SetDefaultStyle(false);
-        return new Style { Line = new LineStyle { Color = ToColor32(a.Color1), Width = a.Size1.StyleSizeToLinePixel() } };
+        style.SetDefaultStyle(false);
+        return new Style { Line = new LineStyle { Color = ToColor32(style.Color1), Width = style.Size1.StyleSizeToLinePixel() } };
     }
 
-    Style CreateIconStyle(IMarkStyle a, bool b, Dictionary<string, byte[]> c)
+    Style CreateIconStyle(IMarkStyle style, bool isKmz, Dictionary<string, byte[]> images)
     {
-        a.SetDefaultStyle(false);
-        Uri u;
-        if (b)
+        style.SetDefaultStyle(false);
+        Uri iconUri;
+        if (isKmz)
         {
-            var z = BelviVo.UI.EtoHelper.ToByteArray(BelviVo.QvxApp.StyleFactory.GetBitmap(a, 0f, ""), Eto.Drawing.ImageFormat.Tiff);
+            var imageBytes = BelviVo.UI.EtoHelper.ToByteArray(BelviVo.QvxApp.StyleFactory.GetBitmap(style, 0f, ""), Eto.Drawing.ImageFormat.Tiff);
             // The entry name is built from the first 30 characters of the style string, so marks
             // sharing that prefix share one embedded image; a shorter style string is used whole.
-            var l = new string(a.GetStyleToString().Take(30).ToArray()) + StringTable.Lookup(438);
+            var entryName = new string(style.GetStyleToString().Take(30).ToArray()) + StringTable.Lookup(438);
             // Assigning by key lets a later mark overwrite an image of the same name instead of
             // failing on a duplicate.
-            c[l] = z;
-            u = new Uri(l, UriKind.Relative);
+            images[entryName] = imageBytes;
+            iconUri = new Uri(entryName, UriKind.Relative);
         }
         else
         {
-            u = new Uri(a is RouteWaypoint ? StringTable.Lookup(166440) : StringTable.Lookup(166310));
+            iconUri = new Uri(style is RouteWaypoint ? StringTable.Lookup(166440) : StringTable.Lookup(166310));
         }
         // A colour of 0 is treated as unset and replaced by red so the icon stays visible.
-        var c1 = a.Color1 == 0 ? LanraVia.HelperX.Rgb2Color(255, 0, 0) : a.Color1;
-        return new Style {  Icon = new IconStyle { Color = ToColor32(c1), Icon = new IconStyle.IconLink(u) } };
+        var color = style.Color1 == 0 ? LanraVia.HelperX.Rgb2Color(255, 0, 0) : style.Color1;
+        return new Style {  Icon = new IconStyle { Color = ToColor32(color), Icon = new IconStyle.IconLink(iconUri) } };
     }
 
-    Vector ToVector(Coordinate a)
+    Vector ToVector(Coordinate coordinate)
     {
-        return new Vector(a.Latitude, a.Longitude, a.Altitude);
+        return new Vector(coordinate.Latitude, coordinate.Longitude, coordinate.Altitude);
     }
 
-    Color32 ToColor32(int a)
+    Color32 ToColor32(int color)
     {
-        var z = LanraVia.HelperX.Color2Argb(a);
+        var argb = LanraVia.HelperX.Color2Argb(color);
         // KML colours are stored alpha first; the helper returns the channels in an order where
         // alpha is the last element, hence the reordering.
-        return new Color32(z[3], z[0], z[1], z[2]);
+        return new Color32(argb[3], argb[0], argb[1], argb[2]);
     }
 
     public List<IMarkEx> GetMarks()
@@ -179,18 +179,18 @@ public partial class KmlExporter
         }
     }
 
-    void LoadImages(KmzFile a)
+    void LoadImages(KmzFile kmz)
     {
-        var gh = a.Files.ToList();
+        var files = kmz.Files.ToList();
         kmzImages = new Dictionary<string, byte[]>();
         byte[] origin = null;
-        foreach (var file in gh)
+        foreach (var file in files)
         {
             // Only archive entries with the configured extension are loaded as images; everything
             // else in the KMZ is ignored.
             if (LanraVia.Extensions.EndsWithCaseInvariant(file, StringTable.Lookup(35264)))
             {
-                origin = a.ReadFile(file);
+                origin = kmz.ReadFile(file);
                 kmzImages.Add(file, origin);
             }
         }
@@ -212,7 +212,7 @@ public partial class KmlExporter
         }
         foreach (var pm in organizedplacemarks)
         {
-            var style = pIN(pm.StyleUrl, localStyles, globalStyles);
+            var style = FindSharedStyle(pm.StyleUrl, localStyles, globalStyles);
             if (pm.Geometry is MultipleGeometry)
             {
                 var mg = pm.Geometry as MultipleGeometry;
@@ -235,11 +235,11 @@ public partial class KmlExporter
             }
             else if (pm.Geometry is SharpKml.Dom.Point)
             {
-                var j = pm.Geometry as SharpKml.Dom.Point;
+                var point = pm.Geometry as SharpKml.Dom.Point;
                 // A missing altitude is stored as 0.
-                var lul = new Waypoint { Lat = j.Coordinate.Latitude, Lon = j.Coordinate.Longitude, Alt = j.Coordinate.Altitude ?? 0, Name = pm.Name, Info = pm.Description?.Text };
-                await ApplyIconStyleAsync(lul, style, pm.Styles);
-                importedMarks.Add(new WaypointEx(lul, null));
+                var waypoint = new Waypoint { Lat = point.Coordinate.Latitude, Lon = point.Coordinate.Longitude, Alt = point.Coordinate.Altitude ?? 0, Name = pm.Name, Info = pm.Description?.Text };
+                await ApplyIconStyleAsync(waypoint, style, pm.Styles);
+                importedMarks.Add(new WaypointEx(waypoint, null));
             }
             else if (pm.Geometry is SharpKml.Dom.LineString)
             {
@@ -260,21 +260,21 @@ public partial class KmlExporter
         }
     }
 
-    LanraVia.Geo.Segment ToSegment(CoordinateCollection a)
+    LanraVia.Geo.Segment ToSegment(CoordinateCollection coordinates)
     {
-        LanraVia.Geo.Segment b = new LanraVia.Geo.Segment();
-        foreach (SharpKml.Base.Vector c in a)
+        LanraVia.Geo.Segment segment = new LanraVia.Geo.Segment();
+        foreach (SharpKml.Base.Vector vector in coordinates)
         {
-            b.Add(new LanraVia.Db.Trackpoint { Lat = c.Latitude, Lon = c.Longitude, Alt = c.Altitude ?? 0 });
+            segment.Add(new LanraVia.Db.Trackpoint { Lat = vector.Latitude, Lon = vector.Longitude, Alt = vector.Altitude ?? 0 });
         }
-        return b;
+        return segment;
     }
 
     /// <summary>
     /// The shared style a placemark's style url names: the style of that id, or for a style map the
     /// style its "normal" entry names; null when there is none.
     /// </summary>
-    static Style pIN(Uri styleurl, List<StyleSelector> localstyles, List<StyleSelector> globalstyles)
+    static Style FindSharedStyle(Uri styleurl, List<StyleSelector> localstyles, List<StyleSelector> globalstyles)
     {
         string id = styleurl?.OriginalString.Substring(styleurl.OriginalString.LastIndexOf('#') + 1);
         if (id == null) return null;
@@ -282,7 +282,7 @@ public partial class KmlExporter
         if (map != null)
         {
             var normal = map.FirstOrDefault(p => p.Key == "normal").Value;
-            return normal == null ? null : pIN(normal, localstyles, new List<StyleSelector>());
+            return normal == null ? null : FindSharedStyle(normal, localstyles, new List<StyleSelector>());
         }
         return localstyles.FirstOrDefault(s => s.Id == id) as Style;
     }
@@ -291,19 +291,19 @@ public partial class KmlExporter
     {
         // An inline style on the placemark is used only when the shared style lookup gives no
         // icon; only the first inline selector is consulted.
-        IconStyle d = globalstyle?.Icon ?? (localstyles.FirstOrDefault() as Style)?.Icon;
-        Uri e = d?.Icon?.Href;
-        if (e == null) return;
+        IconStyle iconStyle = globalstyle?.Icon ?? (localstyles.FirstOrDefault() as Style)?.Icon;
+        Uri href = iconStyle?.Icon?.Href;
+        if (href == null) return;
         // Icons packed inside a KMZ are matched by the exact href text, so the key must equal the
         // archive entry name as LoadImages stored it.
-        if (kmzImages != null && kmzImages.TryGetValue(e.OriginalString, out byte[] g))
+        if (kmzImages != null && kmzImages.TryGetValue(href.OriginalString, out byte[] imageBytes))
         {
-            markstyle.Symbol = LanraVia.Extensions.ArrayToBase64String(g);
+            markstyle.Symbol = LanraVia.Extensions.ArrayToBase64String(imageBytes);
             markstyle.Flagstyle = 1;
         }
-        else if (!string.IsNullOrEmpty(e.OriginalString))
+        else if (!string.IsNullOrEmpty(href.OriginalString))
         {
-            markstyle.Symbol = e.OriginalString;
+            markstyle.Symbol = href.OriginalString;
             markstyle.Flagstyle = 1;
             if (LanraVia.Extensions.IsWebUrl(markstyle.Symbol))
             {
