@@ -186,41 +186,41 @@ namespace Imaging {
 				SendEncoded((Stream)GetStream2(), a);
 		}
 		// privates
-		bool IsInsideRoot(string a) {
-			return a.StartsWith(rootPath, StringComparison.OrdinalIgnoreCase);
+		bool IsInsideRoot(string path) {
+			return path.StartsWith(rootPath, StringComparison.OrdinalIgnoreCase);
 		}
-		string ResolvePath(string a) {
-			if (a == null)
-				a = string.Empty;
+		string ResolvePath(string path) {
+			if (path == null)
+				path = string.Empty;
 
-			if (invalidPathPattern.IsMatch(a))
+			if (invalidPathPattern.IsMatch(path))
 				return null;
 
-			if (a == StringTable.Lookup(6444))
+			if (path == StringTable.Lookup(6444))
 				return rootPath;
 
-			if (!a.StartsWith(StringTable.Lookup(6444), StringComparison.OrdinalIgnoreCase))
-				a = new FileInfo(Path.Combine(currentPath, a)).FullName;
+			if (!path.StartsWith(StringTable.Lookup(6444), StringComparison.OrdinalIgnoreCase))
+				path = new FileInfo(Path.Combine(currentPath, path)).FullName;
 
-			if (!IsInsideRoot(a))
+			if (!IsInsideRoot(path))
 				return null;
 
-			return a;
+			return path;
 		}
 		FormattedMessage CheckLogin() {
 			return null;
 		}
-		long CopyData(Stream a, Stream b) {
+		long CopyData(Stream source, Stream sink) {
 			if (transferMode == ModeKind.Binary)
-				return CopyStream(a, b, 8096);
+				return CopyStream(source, sink, 8096);
 			else
-				return CopyStreamAsText(a, b, 8096, textEncoding);
+				return CopyStreamAsText(source, sink, 8096, textEncoding);
 		}
-		FormattedMessage Localize(FormattedMessage a) {
-			return (FormattedMessage)a.WithCulture(culture);
+		FormattedMessage Localize(FormattedMessage message) {
+			return (FormattedMessage)message.WithCulture(culture);
 		}
-		FormattedMessage User(string a) {
-			userName = a;
+		FormattedMessage User(string name) {
+			userName = name;
 			return Localize(ResponseMessages.EncodingResult);
 		}
 		FormattedMessage Password(string password) {
@@ -230,25 +230,25 @@ namespace Imaging {
 		FormattedMessage RejectCommand(string a) {
 			return Localize(ResponseMessages.GenericErrorResult);
 		}
-		FormattedMessage ChangeDirectory(string a) {
+		FormattedMessage ChangeDirectory(string path) {
 			string fullPath;
 
-			if (a == StringTable.Lookup(6444)) {
+			if (path == StringTable.Lookup(6444)) {
 				currentPath = rootPath;
 				return Localize(ResponseMessages.OkResult);
 			}
 
-			if (string.IsNullOrEmpty(a)) {
+			if (string.IsNullOrEmpty(path)) {
 				currentPath = rootPath;
 				return Localize(ResponseMessages.OkResult);
 			}
 
-			if (a.StartsWith(StringTable.Lookup(6444), StringComparison.OrdinalIgnoreCase)) {
-				a = a.Substring(1).Replace('/', '\\');
-				fullPath = Path.Combine(rootPath, a);
+			if (path.StartsWith(StringTable.Lookup(6444), StringComparison.OrdinalIgnoreCase)) {
+				path = path.Substring(1).Replace('/', '\\');
+				fullPath = Path.Combine(rootPath, path);
 			} else {
-				a = a.Replace('/', '\\');
-				fullPath = Path.Combine(currentPath, a);
+				path = path.Replace('/', '\\');
+				fullPath = Path.Combine(currentPath, path);
 			}
 
 			if (Directory.Exists(fullPath)) {
@@ -274,10 +274,10 @@ namespace Imaging {
 			activeEndPoint = new IPEndPoint(address, port);
 			return Localize(ResponseMessages.OkResult);
 		}
-		FormattedMessage ExtendedPort(string a) {
+		FormattedMessage ExtendedPort(string hostPort) {
 			listenState = ListenState.Active;
-			char delimiter = a[0];
-			var parts = a.Split(new char[] { delimiter }, StringSplitOptions.RemoveEmptyEntries);
+			char delimiter = hostPort[0];
+			var parts = hostPort.Split(new char[] { delimiter }, StringSplitOptions.RemoveEmptyEntries);
 			string ip = parts[1];
 			string port = parts[2];
 			activeEndPoint = new IPEndPoint(IPAddress.Parse(ip), int.Parse(port));
@@ -355,45 +355,45 @@ namespace Imaging {
 		FormattedMessage Mode(string mode) {
 			return mode.ToUpperInvariant() == StringTable.Lookup(1468) ? Localize(ResponseMessages.OkResult) : Localize(ResponseMessages.SyntaxErrorResult);
 		}
-		FormattedMessage Retrieve(string a) {
-			a = ResolvePath(a);
+		FormattedMessage Retrieve(string path) {
+			path = ResolvePath(path);
 
-			if (a == null)
+			if (path == null)
 				return Localize(ResponseMessages.NotFoundResult);
 
-			if (File.Exists(a)) {
-				var f = new ActionRequest();
-				f.SetPath(a);
-				f.SetHandler(SendFileData);
-				OpenDataConnection(f);
+			if (File.Exists(path)) {
+				var request = new ActionRequest();
+				request.SetPath(path);
+				request.SetHandler(SendFileData);
+				OpenDataConnection(request);
 
 				return Localize(ResponseMessages.FormattedResult.WithArguments(new object[] { listenState, StringTable.Lookup(160252) }));
 			}
 
 			return Localize(ResponseMessages.NotFoundResult);
 		}
-		FormattedMessage Store(string a) {
-			a = ResolvePath(a);
+		FormattedMessage Store(string path) {
+			path = ResolvePath(path);
 
-			if (a == null)
+			if (path == null)
 				return Localize(ResponseMessages.InvalidArgumentResult);
 
-			var f = new ActionRequest();
-			f.SetPath(a);
-			f.SetHandler(ReceiveFileData);
-			OpenDataConnection(f);
+			var request = new ActionRequest();
+			request.SetPath(path);
+			request.SetHandler(ReceiveFileData);
+			OpenDataConnection(request);
 
 			return Localize(ResponseMessages.FormattedResult.WithArguments(new object[] { listenState, StringTable.Lookup(160264) }));
 		}
-		FormattedMessage Delete(string a) {
-			a = ResolvePath(a);
+		FormattedMessage Delete(string path) {
+			path = ResolvePath(path);
 
-			if (a == null)
+			if (path == null)
 				return Localize(ResponseMessages.NotFoundResult);
 
-			if (File.Exists(a)) {
-				File.Delete(a);
-				OnFileDeleted.Invoke(a);
+			if (File.Exists(path)) {
+				File.Delete(path);
+				OnFileDeleted.Invoke(path);
 				return Localize(ResponseMessages.FileErrorResult);
 			}
 
@@ -405,28 +405,28 @@ namespace Imaging {
 				path = StringTable.Lookup(6444);
 			return Localize(ResponseMessages.DirectoryNameResult.WithArguments(new object[] { path }));
 		}
-		FormattedMessage NameList(string a) {
-			a = ResolvePath(a);
+		FormattedMessage NameList(string path) {
+			path = ResolvePath(path);
 
-			if (a == null)
+			if (path == null)
 				return Localize(ResponseMessages.InvalidArgumentResult);
 
-			var f = new ActionRequest();
-			f.SetPath(a);
-			f.SetHandler(WriteNameList);
-			OpenDataConnection(f);
+			var request = new ActionRequest();
+			request.SetPath(path);
+			request.SetHandler(WriteNameList);
+			OpenDataConnection(request);
 			return Localize(ResponseMessages.FormattedResult.WithArguments(new object[] { listenState, StringTable.Lookup(160348) }));
 		}
-		FormattedMessage List(string a) {
-			a = ResolvePath(a);
+		FormattedMessage List(string path) {
+			path = ResolvePath(path);
 
-			if (a == null)
+			if (path == null)
 				return Localize(ResponseMessages.InvalidArgumentResult);
 
-			var f = new ActionRequest();
-			f.SetPath(a);
-			f.SetHandler(WriteListing);
-			OpenDataConnection(f);
+			var request = new ActionRequest();
+			request.SetPath(path);
+			request.SetHandler(WriteListing);
+			OpenDataConnection(request);
 
 			return Localize(ResponseMessages.FormattedResult.WithArguments(new object[] { listenState, StringTable.Lookup(160288) }));
 		}
@@ -436,8 +436,8 @@ namespace Imaging {
 
 			return Localize(ResponseMessages.SyntaxErrorResult);
 		}
-		FormattedMessage Options(List<string> a) {
-			if (a.FirstOrDefault() == StringTable.Lookup(160644) && a.Skip(1).FirstOrDefault() == StringTable.Lookup(160656)) {
+		FormattedMessage Options(List<string> arguments) {
+			if (arguments.FirstOrDefault() == StringTable.Lookup(160644) && arguments.Skip(1).FirstOrDefault() == StringTable.Lookup(160656)) {
 				textEncoding = Encoding.UTF8;
 				SetTextEncoding(Encoding.UTF8);
 				return Localize(ResponseMessages.UtfResult);
@@ -445,64 +445,64 @@ namespace Imaging {
 			else
 				return Localize(ResponseMessages.OkResult);
 		}
-		FormattedMessage ModificationTime(string a) {
-			a = ResolvePath(a);
-			if (a == null || !File.Exists(a))
+		FormattedMessage ModificationTime(string path) {
+			path = ResolvePath(path);
+			if (path == null || !File.Exists(path))
 				return Localize(ResponseMessages.NotFoundResult);
 
-			FormattedMessage b = new FormattedMessage();
-			b.SetMessage(StringTable.Lookup(160664));
-			b.Text = File.GetLastWriteTime(a).ToString(StringTable.Lookup(160674), CultureInfo.InvariantCulture);
-			return b;
+			FormattedMessage reply = new FormattedMessage();
+			reply.SetMessage(StringTable.Lookup(160664));
+			reply.Text = File.GetLastWriteTime(path).ToString(StringTable.Lookup(160674), CultureInfo.InvariantCulture);
+			return reply;
 		}
-		FormattedMessage FileSize(string a) {
-			a = ResolvePath(a);
-			if (a == null || !File.Exists(a))
+		FormattedMessage FileSize(string path) {
+			path = ResolvePath(path);
+			if (path == null || !File.Exists(path))
 				return Localize(ResponseMessages.NotFoundResult);
 
-			long c = 0L;
-			FileStream b = null;
+			long size = 0L;
+			FileStream file = null;
 			try {
-				b = File.Open(a, FileMode.Open, FileAccess.Read, FileShare.Read);
-				c = b.Length;
+				file = File.Open(path, FileMode.Open, FileAccess.Read, FileShare.Read);
+				size = file.Length;
 			} finally {
-				if (b != null)
-					b.Dispose();
+				if (file != null)
+					file.Dispose();
 			}
 
-			FormattedMessage d = new FormattedMessage();
-			d.SetMessage(StringTable.Lookup(160664));
-			d.Text = c.ToString(CultureInfo.InvariantCulture);
-			return d;
+			FormattedMessage reply = new FormattedMessage();
+			reply.SetMessage(StringTable.Lookup(160664));
+			reply.Text = size.ToString(CultureInfo.InvariantCulture);
+			return reply;
 		}
 		FormattedMessage StaticReply(string a) {
-			FormattedMessage c = new FormattedMessage();
-			c.SetMessage(StringTable.Lookup(160714));
-			c.Text = StringTable.Lookup(160724);
-			return c;
+			FormattedMessage reply = new FormattedMessage();
+			reply.SetMessage(StringTable.Lookup(160714));
+			reply.Text = StringTable.Lookup(160724);
+			return reply;
 		}
-		void EndDataConnection(IAsyncResult p_0) {
+		void EndDataConnection(IAsyncResult result) {
 			if (listenState == ListenState.Active)
-				dataClient.EndConnect(p_0);
+				dataClient.EndConnect(result);
 			else
-				dataClient = passiveListener.EndAcceptTcpClient(p_0);
+				dataClient = passiveListener.EndAcceptTcpClient(result);
 		}
-		void OpenDataConnection(ActionRequest a) {
+		void OpenDataConnection(ActionRequest request) {
 			if (listenState == ListenState.Active) {
 				dataClient = new TcpClient(activeEndPoint.AddressFamily);
-				dataClient.BeginConnect(activeEndPoint.Address, activeEndPoint.Port, OnDataConnection, a);
+				dataClient.BeginConnect(activeEndPoint.Address, activeEndPoint.Port, OnDataConnection, request);
 			} else
-				passiveListener.BeginAcceptTcpClient(OnDataConnection, a);
+				passiveListener.BeginAcceptTcpClient(OnDataConnection, request);
 		}
-		void OnDataConnection(IAsyncResult p_0) {
-			FormattedMessage b;
-			EndDataConnection(p_0);
-			var m = p_0.AsyncState as ActionRequest;
+		void OnDataConnection(IAsyncResult result) {
+			FormattedMessage reply;
+			EndDataConnection(result);
+			var request = result.AsyncState as ActionRequest;
 			try {
-				using (NetworkStream sO = dataClient.GetStream())
-					b = m.GetHandler()(sO, m.GetPath());
+				using (NetworkStream dataStream = dataClient.GetStream())
+					reply = request.GetHandler()(dataStream, request.GetPath());
 			} catch (Exception) {
-				b = Localize(ResponseMessages.ReadErrorResult);
+				reply = Localize(ResponseMessages.ReadErrorResult);
 			}
 
 			if (dataClient != null) {
@@ -512,76 +512,76 @@ namespace Imaging {
 			if (listenState == ListenState.Passive)
 				ListenerPool.RemoveListener(passiveListener);
 
-			WriteLine2(b.ToString());
+			WriteLine2(reply.ToString());
 		}
-		FormattedMessage SendFileData(NetworkStream a, string b) {
-			using (var sO = new FileStream(b, FileMode.Open, FileAccess.Read))
-				CopyData(sO, a);
+		FormattedMessage SendFileData(NetworkStream stream, string path) {
+			using (var file = new FileStream(path, FileMode.Open, FileAccess.Read))
+				CopyData(file, stream);
 			return Localize(ResponseMessages.TransferResult);
 		}
-		FormattedMessage ReceiveFileData(NetworkStream a, string b) {
-			using (var sO = new FileStream(b, FileMode.Create, FileAccess.Write, FileShare.None, 8096, FileOptions.SequentialScan))
-				CopyData(a, sO);
-			OnFileAdded.Invoke(b);
+		FormattedMessage ReceiveFileData(NetworkStream stream, string path) {
+			using (var file = new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.None, 8096, FileOptions.SequentialScan))
+				CopyData(stream, file);
+			OnFileAdded.Invoke(path);
 			return Localize(ResponseMessages.TransferResult);
 		}
-		FormattedMessage WriteListing(NetworkStream a, string b) {
-			DateTime c = DateTime.Now;
-			var sO = new StreamWriter(a, textEncoding);
-			sO.WriteLine();
+		FormattedMessage WriteListing(NetworkStream stream, string path) {
+			DateTime now = DateTime.Now;
+			var writer = new StreamWriter(stream, textEncoding);
+			writer.WriteLine();
 
-			foreach (var d in Directory.EnumerateDirectories(b)) {
-				DateTime dt = Directory.GetLastWriteTime(d);
+			foreach (var directory in Directory.EnumerateDirectories(path)) {
+				DateTime dt = Directory.GetLastWriteTime(directory);
 				string s;
 
-				if (dt < c.Subtract(TimeSpan.FromDays(180d)))
+				if (dt < now.Subtract(TimeSpan.FromDays(180d)))
 					s = dt.ToString(StringTable.Lookup(13134), CultureInfo.InvariantCulture);
 				else
 					s = dt.ToString(StringTable.Lookup(160802), CultureInfo.InvariantCulture);
 
-				sO.Write(StringTable.Lookup(160830));
-				sO.Write(s);
-				sO.Write(' ');
-				sO.WriteLine(Path.GetFileName(d));
-				sO.Flush();
+				writer.Write(StringTable.Lookup(160830));
+				writer.Write(s);
+				writer.Write(' ');
+				writer.WriteLine(Path.GetFileName(directory));
+				writer.Flush();
 			}
 
-			foreach (var f in Directory.EnumerateFiles(b)) {
+			foreach (var file in Directory.EnumerateFiles(path)) {
 				string dtString, sizeString;
 				DateTime dt;
 				FileInfo i;
 
-				i = new FileInfo(f);
+				i = new FileInfo(file);
 				dt = i.LastWriteTime;
 
-				if (dt < c.Subtract(TimeSpan.FromDays(180d)))
+				if (dt < now.Subtract(TimeSpan.FromDays(180d)))
 					dtString = dt.ToString(StringTable.Lookup(13134), CultureInfo.InvariantCulture);
 				else
 					dtString = dt.ToString(StringTable.Lookup(160802), CultureInfo.InvariantCulture);
 
-				sO.Write(StringTable.Lookup(160920));
+				writer.Write(StringTable.Lookup(160920));
 				sizeString = i.Length.ToString(CultureInfo.InvariantCulture);
 
 				if (sizeString.Length < 8) {
 					for (int g = 0; g < (8 - sizeString.Length); g++)
-						sO.Write(' ');
+						writer.Write(' ');
 				}
 
-				sO.Write(sizeString);
-				sO.Write(' ');
-				sO.Write(dtString);
-				sO.Write(' ');
-				sO.WriteLine(i.Name);
-				sO.Flush();
+				writer.Write(sizeString);
+				writer.Write(' ');
+				writer.Write(dtString);
+				writer.Write(' ');
+				writer.WriteLine(i.Name);
+				writer.Flush();
 			}
 
 			return Localize(ResponseMessages.TransferResult);
 		}
-		FormattedMessage WriteNameList(NetworkStream a, string b) {
-			var sO = new StreamWriter(a, textEncoding);
-			foreach (var f in Directory.EnumerateFiles(b)) {
-				sO.WriteLine(Path.GetFileName(f));
-				sO.Flush();
+		FormattedMessage WriteNameList(NetworkStream stream, string path) {
+			var writer = new StreamWriter(stream, textEncoding);
+			foreach (var file in Directory.EnumerateFiles(path)) {
+				writer.WriteLine(Path.GetFileName(file));
+				writer.Flush();
 			}
 			return Localize(ResponseMessages.TransferResult);
 		}
