@@ -46,86 +46,86 @@ namespace Imaging {
 		public event FileDeletedDelegate OnFileDeleted;
 		public event MessageDelegate OnMessage;
 
-		protected override FormattedMessage HandleCommand(ParsedCommand a) {
-			FormattedMessage b = null;
-			if (!openCommands.Contains(a.GetVerb()))
-				b = CheckLogin();
-			if (a.GetVerb() != StringTable.Lookup(160100))
+		protected override FormattedMessage HandleCommand(ParsedCommand command) {
+			FormattedMessage reply = null;
+			if (!openCommands.Contains(command.GetVerb()))
+				reply = CheckLogin();
+			if (command.GetVerb() != StringTable.Lookup(160100))
 				pendingState = null;
-			if (b != null)
-				return b;
+			if (reply != null)
+				return reply;
 
-			string c = a.GetPayload();
-			string f = a.GetVerb();
+			string payload = command.GetPayload();
+			string verb = command.GetVerb();
 
-			if (f == StringTable.Lookup(160112))
-				b = User(a.GetArguments().FirstOrDefault());
-			else if (f == StringTable.Lookup(160124))
-				b = Password(a.GetArguments().FirstOrDefault());
-			else if (f == StringTable.Lookup(160136))
-				b = ChangeDirectory(c);
-			else if (f == StringTable.Lookup(160146))
-				b = ChangeDirectory(StringTable.Lookup(160528));
-			else if (f == StringTable.Lookup(160158))
-				b = Localize(ResponseMessages.EmptyResult);
-			else if (f == StringTable.Lookup(160170)) {
+			if (verb == StringTable.Lookup(160112))
+				reply = User(command.GetArguments().FirstOrDefault());
+			else if (verb == StringTable.Lookup(160124))
+				reply = Password(command.GetArguments().FirstOrDefault());
+			else if (verb == StringTable.Lookup(160136))
+				reply = ChangeDirectory(payload);
+			else if (verb == StringTable.Lookup(160146))
+				reply = ChangeDirectory(StringTable.Lookup(160528));
+			else if (verb == StringTable.Lookup(160158))
+				reply = Localize(ResponseMessages.EmptyResult);
+			else if (verb == StringTable.Lookup(160170)) {
 				userName = null;
 				dataClient = null;
 				culture = CultureInfo.CurrentCulture;
 				textEncoding = Encoding.ASCII;
 				SetTextEncoding(Encoding.ASCII);
-				b = Localize(ResponseMessages.ActionFailedResult);
+				reply = Localize(ResponseMessages.ActionFailedResult);
 			}
-			else if (f == StringTable.Lookup(160182))
-				b = Port(c);
-			else if (f == StringTable.Lookup(160194))
-				b = EnterPassiveMode();
-			else if (f == StringTable.Lookup(160206))
-				b = Type(a.GetArguments().FirstOrDefault(), a.GetArguments().Skip(1).FirstOrDefault());
-			else if (f == StringTable.Lookup(160218))
-				b = Structure(a.GetArguments().FirstOrDefault());
-			else if (f == StringTable.Lookup(160230))
-				b = Mode(a.GetArguments().FirstOrDefault());
-			else if (f == StringTable.Lookup(160242))
-				b = PrintDirectory();
-			else if (f == StringTable.Lookup(160252))
-				b = Retrieve(c);
-			else if (f == StringTable.Lookup(160264))
-				b = Store(c);
-			else if (f == StringTable.Lookup(160276))
-				b = Delete(c);
-			else if (f == StringTable.Lookup(160288))
-				b = List(c ?? currentPath);
-			else if (f == StringTable.Lookup(160300))
-				b = Localize(ResponseMessages.PlatformResult);
-			else if (f == StringTable.Lookup(160312))
-				b = Localize(ResponseMessages.OkResult);
-			else if (f == StringTable.Lookup(160324))
-				b = RejectCommand(c);
-			else if (f == StringTable.Lookup(160336))
-				b = Localize(ResponseMessages.OkResult);
-			else if (f == StringTable.Lookup(160348))
-				b = NameList(c ?? currentPath);
-			else if (f == StringTable.Lookup(160432))
-				b = Authenticate(a.GetArguments().FirstOrDefault());
-			else if (f == StringTable.Lookup(160444))
-				b = Localize(ResponseMessages.ParseResult);
-			else if (f == StringTable.Lookup(160456))
-				b = Options(a.GetArguments());
-			else if (f == StringTable.Lookup(160468))
-				b = ModificationTime(c);
-			else if (f == StringTable.Lookup(160480))
-				b = FileSize(c);
-			else if (f == StringTable.Lookup(160492))
-				b = ExtendedPort(c);
-			else if (f == StringTable.Lookup(160504))
-				b = EnterExtendedPassiveMode();
-			else if (f == StringTable.Lookup(160516))
-				b = StaticReply(c);
+			else if (verb == StringTable.Lookup(160182))
+				reply = Port(payload);
+			else if (verb == StringTable.Lookup(160194))
+				reply = EnterPassiveMode();
+			else if (verb == StringTable.Lookup(160206))
+				reply = Type(command.GetArguments().FirstOrDefault(), command.GetArguments().Skip(1).FirstOrDefault());
+			else if (verb == StringTable.Lookup(160218))
+				reply = Structure(command.GetArguments().FirstOrDefault());
+			else if (verb == StringTable.Lookup(160230))
+				reply = Mode(command.GetArguments().FirstOrDefault());
+			else if (verb == StringTable.Lookup(160242))
+				reply = PrintDirectory();
+			else if (verb == StringTable.Lookup(160252))
+				reply = Retrieve(payload);
+			else if (verb == StringTable.Lookup(160264))
+				reply = Store(payload);
+			else if (verb == StringTable.Lookup(160276))
+				reply = Delete(payload);
+			else if (verb == StringTable.Lookup(160288))
+				reply = List(payload ?? currentPath);
+			else if (verb == StringTable.Lookup(160300))
+				reply = Localize(ResponseMessages.PlatformResult);
+			else if (verb == StringTable.Lookup(160312))
+				reply = Localize(ResponseMessages.OkResult);
+			else if (verb == StringTable.Lookup(160324))
+				reply = RejectCommand(payload);
+			else if (verb == StringTable.Lookup(160336))
+				reply = Localize(ResponseMessages.OkResult);
+			else if (verb == StringTable.Lookup(160348))
+				reply = NameList(payload ?? currentPath);
+			else if (verb == StringTable.Lookup(160432))
+				reply = Authenticate(command.GetArguments().FirstOrDefault());
+			else if (verb == StringTable.Lookup(160444))
+				reply = Localize(ResponseMessages.ParseResult);
+			else if (verb == StringTable.Lookup(160456))
+				reply = Options(command.GetArguments());
+			else if (verb == StringTable.Lookup(160468))
+				reply = ModificationTime(payload);
+			else if (verb == StringTable.Lookup(160480))
+				reply = FileSize(payload);
+			else if (verb == StringTable.Lookup(160492))
+				reply = ExtendedPort(payload);
+			else if (verb == StringTable.Lookup(160504))
+				reply = EnterExtendedPassiveMode();
+			else if (verb == StringTable.Lookup(160516))
+				reply = StaticReply(payload);
 			else
-				b = Localize(ResponseMessages.GenericErrorResult);
+				reply = Localize(ResponseMessages.GenericErrorResult);
 
-			return b;
+			return reply;
 		}
 		protected override void OnStarted() {
 			started = true;
@@ -143,8 +143,8 @@ namespace Imaging {
 			dataClient = new TcpClient();
 			Receive();
 		}
-		protected override void OnCommand(ParsedCommand a) {
-			if (a.GetVerb() == StringTable.Lookup(160432)) {
+		protected override void OnCommand(ParsedCommand command) {
+			if (command.GetVerb() == StringTable.Lookup(160432)) {
 				try {
 					certificate = new X509Certificate(StringTable.Lookup(160536));
 					secureStream = new SslStream((Stream)GetStream2());
@@ -154,11 +154,11 @@ namespace Imaging {
 				}
 			}
 		}
-		protected override void Dispose(bool a) {
+		protected override void Dispose(bool disposing) {
 			try {
 				if (!disposed) {
 					disposed = true;
-					if (a) {
+					if (disposing) {
 						if (dataClient != null) {
 							dataClient.Close();
 							dataClient = null;
@@ -170,7 +170,7 @@ namespace Imaging {
 					}
 				}
 			} finally {
-				base.Dispose(a);
+				base.Dispose(disposing);
 			}
 		}
 		protected override void Receive() {
@@ -179,11 +179,11 @@ namespace Imaging {
 			else
 				ReceiveFromStream((Stream)GetStream2());
 		}
-		protected override void WriteLine2(string a) {
+		protected override void WriteLine2(string line) {
 			if (secureStream != null)
-				SendEncoded(secureStream, a);
+				SendEncoded(secureStream, line);
 			else
-				SendEncoded((Stream)GetStream2(), a);
+				SendEncoded((Stream)GetStream2(), line);
 		}
 		// privates
 		bool IsInsideRoot(string path) {
