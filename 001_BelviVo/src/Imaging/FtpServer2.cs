@@ -147,7 +147,7 @@ namespace Imaging {
 			if (command.GetVerb() == StringTable.Lookup(160432)) {
 				try {
 					certificate = new X509Certificate(StringTable.Lookup(160536));
-					secureStream = new SslStream((Stream)GetStream2());
+					secureStream = new SslStream(GetStream2());
 					((SslStream)secureStream).AuthenticateAsServer(certificate);
 				} catch (Exception) {
 					throw;
@@ -177,13 +177,13 @@ namespace Imaging {
 			if (secureStream != null)
 				ReceiveFromStream(secureStream);
 			else
-				ReceiveFromStream((Stream)GetStream2());
+				ReceiveFromStream(GetStream2());
 		}
 		protected override void WriteLine2(string line) {
 			if (secureStream != null)
 				SendEncoded(secureStream, line);
 			else
-				SendEncoded((Stream)GetStream2(), line);
+				SendEncoded(GetStream2(), line);
 		}
 		// privates
 		bool IsInsideRoot(string path) {
@@ -217,7 +217,7 @@ namespace Imaging {
 				return CopyStreamAsText(source, sink, 8096, textEncoding);
 		}
 		FormattedMessage Localize(FormattedMessage message) {
-			return (FormattedMessage)message.WithCulture(culture);
+			return message.WithCulture(culture);
 		}
 		FormattedMessage User(string name) {
 			userName = name;
