@@ -44,7 +44,7 @@ public abstract class TcpSessionBase : ConnectionBase, IDisposable
 
         protected virtual void Receive()
         {
-            ReceiveFromStream((Stream)GetStream2());
+            ReceiveFromStream(GetStream2());
         }
 
         protected virtual void ReceiveFromStream(Stream stream)
@@ -71,7 +71,7 @@ public abstract class TcpSessionBase : ConnectionBase, IDisposable
 
         protected override void WriteLine2(string line)
         {
-            SendEncoded((Stream)GetStream2(), line);
+            SendEncoded(GetStream2(), line);
         }
 
         protected virtual void SendEncoded(Stream stream, string text)
@@ -199,21 +199,21 @@ public abstract class TcpSessionBase : ConnectionBase, IDisposable
                 Dispose();
                 return;
             }
-            int num;
+            int bytesRead;
             try
             {
-                num = stream.EndRead(result);
+                bytesRead = stream.EndRead(result);
             }
             catch (IOException)
             {
-                num = 0;
+                bytesRead = 0;
             }
-            if (num == 0)
+            if (bytesRead == 0)
             {
                 Dispose();
                 return;
             }
-            text = GetTextEncoding().GetString(readBuffer, 0, num);
+            text = GetTextEncoding().GetString(readBuffer, 0, bytesRead);
             received.Append(text);
             if (!received.ToString().EndsWith(GetDelimiter()))
             {
@@ -222,8 +222,8 @@ public abstract class TcpSessionBase : ConnectionBase, IDisposable
             }
             text = received.ToString().Trim();
             received.Clear();
-            command = (ParsedCommand)ParseCommand(text);
-            message = (FormattedMessage)HandleCommand(command);
+            command = ParseCommand(text);
+            message = HandleCommand(command);
             if (GetClient() == null)
             {
                 return;
