@@ -61,11 +61,11 @@ namespace BelviVo.UI
             }
         }
 
-        public void ExecuteNamedImport(string name)
+        public void ShowPathOnDisk(string path)
         {
             try
             {
-                ProcessFileSystemItem(name);
+                ProcessFileSystemItem(path);
             }
             catch(Exception ex)
             {
@@ -110,17 +110,17 @@ namespace BelviVo.UI
             ((InfoDialogManager)GetInfoDialogs(GetXplorerManager())).ShowDetailsDialog(Selection, null, null, null, null, null, null);
         }
 
-        private void test(object a, EventArgs b)
+        private void FullRefreshMaps(object sender, EventArgs e)
         {
             ((MapsManager)GetMapsManager()).RequestRenderAll(eRenderLoopFlags.UpdateVisibleTiles | eRenderLoopFlags.RedrawAllTiles);
         }
 
-        private void test2(object a, EventArgs b)
+        private void QuickRefreshMaps(object sender, EventArgs e)
         {
             ((MapsManager)GetMapsManager()).RequestRenderAll(eRenderLoopFlags.QRefresh);
         }
 
-        private void EditIcon_Click(object sender, EventArgs e)
+        private void RemoveAllFromMap_Click(object sender, EventArgs e)
         {
             MapControlWithToolbar activeInstance = ((AllControls<MapControlWithToolbar>)GetMapsManager()).ActiveInstance;
             // marks is null when no map is active.
@@ -134,7 +134,7 @@ namespace BelviVo.UI
             }
         }
 
-        private void OpenLive_Click(object sender, EventArgs e)
+        private void RemoveFromMap_Click(object sender, EventArgs e)
         {
             ((BelviVo.Live.LiveManager)GetLiveManager()).UpdateWaypointsForSelection(Selection);
             MapControlWithToolbar tMapWithToolbar = QvxApp.MapsManager.ActiveInstance;
@@ -174,7 +174,7 @@ namespace BelviVo.UI
 
         private void Duplicate_Click(object sender, EventArgs e)
         {
-            HandleDuplicateAsync(sender, e);
+            HandleDuplicate(sender, e);
         }
 
         private void DeleteSelection_Click(object sender, EventArgs e)

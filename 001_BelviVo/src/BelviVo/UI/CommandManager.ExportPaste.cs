@@ -17,13 +17,13 @@ namespace BelviVo.UI
         }
 
 
-        private async void DoCopy(object sender, EventArgs e)
+        private async void ExportSelection(object sender, EventArgs e)
         {
             await Export.Export.ExportSelectionAsync(Selection, CachedCommands.Default.InitializeAsync);
         }
 
 
-        private async void DoPaste(object sender, EventArgs e)
+        private async void DuplicateSelection(object sender, EventArgs e)
         {
             // An async void handler has no caller to receive exceptions, so paste errors are shown
             // here.

@@ -16,38 +16,49 @@ namespace BelviVo.UI
     public partial class CommandManager : Access.ISelectionUpdater
     {
         /// <summary>
-        /// Each handler below passes sender and args through unchanged. What a menu item does is
-        /// set by the method called, not by the handler's name. NoInlining keeps every handler and
-        /// helper as its own call frame.
+        /// Each handler below passes sender and args through unchanged. NoInlining keeps every
+        /// handler and helper as its own call frame.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void HandleCopyClick(object sender, EventArgs e)
+        private void HandleRenameClick(object sender, EventArgs e)
         {
-            OnCopy(sender, e);
+            OnRename(sender, e);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void HandleRefreshClick(object sender, EventArgs e)
+        private void HandleDuplicateClick(object sender, EventArgs e)
         {
-            OnRefresh(sender, e);
+            OnDuplicate(sender, e);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void HandleSelectAllClick(object sender, EventArgs e)
+        {
+            OnSelectAll(sender, e);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void HandleTrashbinClick(object sender, EventArgs e)
+        {
+            OpenTrashbin(sender, e);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void HandleQuickRefreshMapClick(object sender, EventArgs e)
+        {
+            OnQuickRefreshMap(sender, e);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void HandleFullRefreshMapClick(object sender, EventArgs e)
+        {
+            OnFullRefreshMap(sender, e);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void HandleShowInMapClick(object sender, EventArgs e)
         {
-            HandleRenameAsync(sender, e);
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private void HandlePasteClick(object sender, EventArgs e)
-        {
-            OnTrashbinOpened(sender, e);
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private void HandleRenameClick(object sender, EventArgs e)
-        {
-            OnRename(sender, e);
+            OnShowInMap(sender, e);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -57,15 +68,15 @@ namespace BelviVo.UI
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void HandleShowInDbClick(object sender, EventArgs e)
+        private void HandleRemoveAllFromMapClick(object sender, EventArgs e)
         {
-            OnShowInDb(sender, e);
+            OnRemoveAllFromMap(sender, e);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void HandleShowOnDiscClick(object sender, EventArgs e)
+        private void HandleShowInXplorerClick(object sender, EventArgs e)
         {
-            OnShowOnDisc(sender, e);
+            OnShowInXplorer(sender, e);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -75,32 +86,20 @@ namespace BelviVo.UI
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void HandleCutClick(object sender, EventArgs e)
+        private void HandleSaveNewClick(object sender, EventArgs e)
         {
-            OnCut(sender, e);
+            OnSaveNew(sender, e);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void HandleDeleteClick(object sender, EventArgs e)
-        {
-            OnDelete(sender, e);
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private void HandleTrashClick(object sender, EventArgs e)
-        {
-            OnTrash(sender, e);
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private void HandleRemoveAllClick(object sender, EventArgs e)
+        private void HandleShowOnDiskClick(object sender, EventArgs e)
         {
             OnShowOnDiskClicked(sender, e);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         [AsyncStateMachine(typeof(ImportSelectionStateMachine))]
-        private void HandleAsyncCopyClick(object sender, EventArgs e)
+        private void HandleBackupGpsClick(object sender, EventArgs e)
         {
             // The state machine is a struct built here and passed by reference to Start. It has to
             // be fully set up before Start because the builder copies it if the body suspends.
@@ -117,7 +116,7 @@ namespace BelviVo.UI
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         [AsyncStateMachine(typeof(BackupSelectionStateMachine))]
-        private void HandleAsyncRefreshClick(object sender, EventArgs e)
+        private void HandleBackupDbClick(object sender, EventArgs e)
         {
             BackupSelectionStateMachine stateMachine = default(BackupSelectionStateMachine);
             stateMachine.builder = CreateVoidBuilder();
@@ -127,20 +126,20 @@ namespace BelviVo.UI
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void HandleSelectionChanged(object sender, EventArgs e)
+        private void HandleImportPhotoClick(object sender, EventArgs e)
         {
-            HandleSaveNewClickAsync(sender, e);
+            OnImportPhoto(sender, e);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void HandleDeleteConfirm(object sender, EventArgs e)
+        private void HandleExportClick(object sender, EventArgs e)
         {
-            HandlePasteAsync(sender, e);
+            OnExport(sender, e);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         [AsyncStateMachine(typeof(CloseStateMachine))]
-        private void HandleAsyncCloseClick(object sender, EventArgs e)
+        private void HandlePrintListClick(object sender, EventArgs e)
         {
             CloseStateMachine stateMachine = default(CloseStateMachine);
             stateMachine.builder = CreateVoidBuilder();
@@ -150,9 +149,9 @@ namespace BelviVo.UI
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void HandleInfoDialogClick(object sender, EventArgs e)
+        private void HandleSendClick(object sender, EventArgs e)
         {
-            HandleRefreshAsync(sender, e);
+            OnSend(sender, e);
         }
 
         /// <summary>
@@ -209,7 +208,7 @@ namespace BelviVo.UI
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetButtonText(object button) { return ((StatusButtonEx)button).Text; }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object ResolveMapLabel(int id) { return Imaging.StringResources.GetString(id); }
+        internal static object LookupText(int id) { return Imaging.StringResources.GetString(id); }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool IsNewMark(object selection) { return ((LanraVia.Db.Selection)selection).IsNewMark; }
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -306,7 +305,7 @@ namespace BelviVo.UI
         /// observe the result to see the user's choice or a failure.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object ShowDeleteDialog(object owner, object selection) { return Xplorer.Dialogs.Delete.DeleteSelectionAsync(owner, selection); }
+        internal static object ShowDeleteDialog(object selection, object onConfirm) { return Xplorer.Dialogs.Delete.DeleteSelectionAsync(selection, onConfirm); }
         /// <summary>
         /// Row and column go straight to the grid's BeginEdit with no range check here.
         /// </summary>

@@ -81,91 +81,91 @@ namespace BelviVo.UI
         }
 
         // Rename
-        private void OnCopy(object sender, EventArgs e)
+        private void OnRename(object sender, EventArgs e)
         {
             PerformRenameInXplorer();
         }
 
         // Duplicate
-        private void OnRefresh(object sender, EventArgs e)
+        private void OnDuplicate(object sender, EventArgs e)
         {
             Duplicate_Click(sender, e);
         }
 
-        private void HandleDuplicateAsync(object sender, EventArgs e)
+        private void HandleDuplicate(object sender, EventArgs e)
         {
-            DoPaste(sender, e);
+            DuplicateSelection(sender, e);
         }
 
         // Select all: in the list or tree that has the focus.
-        private void HandleRenameAsync(object sender, EventArgs e)
+        private void OnSelectAll(object sender, EventArgs e)
         {
             (_acticveControl as Grid)?.SelectAll();
         }
 
         // Quick refresh of the maps
-        private void OnRename(object sender, EventArgs e)
+        private void OnQuickRefreshMap(object sender, EventArgs e)
         {
-            test2(sender, e);
+            QuickRefreshMaps(sender, e);
         }
 
         // Full refresh of the maps
-        private void OnRemoveFromMap(object sender, EventArgs e)
+        private void OnFullRefreshMap(object sender, EventArgs e)
         {
-            test(sender, e);
+            FullRefreshMaps(sender, e);
         }
 
-        private void OnShowInDb(object sender, EventArgs e)
+        private void OnShowInMap(object sender, EventArgs e)
         {
             showInMap();
         }
 
         // Remove from map
-        private void OnShowOnDisc(object sender, EventArgs e)
+        private void OnRemoveFromMap(object sender, EventArgs e)
         {
-            OpenLive_Click(sender, e);
+            RemoveFromMap_Click(sender, e);
         }
 
         // Remove all from map
-        private void OnProperties(object sender, EventArgs e)
+        private void OnRemoveAllFromMap(object sender, EventArgs e)
         {
-            EditIcon_Click(sender, e);
+            RemoveAllFromMap_Click(sender, e);
         }
 
         // Show in the explorer
-        private void OnCut(object sender, EventArgs e)
+        private void OnShowInXplorer(object sender, EventArgs e)
         {
-            SelectGridItem();
+            ShowInXplorer();
         }
 
         // Properties
-        private void OnDelete(object sender, EventArgs e)
+        private void OnProperties(object sender, EventArgs e)
         {
             Properties_Click(sender, e);
         }
 
         // Save a new mark: its details dialog saves it.
-        private void OnTrash(object sender, EventArgs e)
+        private void OnSaveNew(object sender, EventArgs e)
         {
             ShowProperties(sender, e);
         }
 
         // Import photos
-        private void HandleSaveNewClickAsync(object sender, EventArgs e)
+        private void OnImportPhoto(object sender, EventArgs e)
         {
             CommandPhotos(sender, e);
         }
 
         // Export
-        private void HandlePasteAsync(object sender, EventArgs e)
+        private void OnExport(object sender, EventArgs e)
         {
-            DoCopy(sender, e);
+            ExportSelection(sender, e);
         }
 
         // Send
-        private void HandleRefreshAsync(object sender, EventArgs e)
+        private void OnSend(object sender, EventArgs e)
         {
-            PerformGuiSaveData();
+            SendSelection();
         }
 
         // The name chosen in the list of the selection's names selects that mark in the explorer.

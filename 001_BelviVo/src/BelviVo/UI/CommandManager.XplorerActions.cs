@@ -39,12 +39,12 @@ namespace BelviVo.UI
             }
         }
 
-        private async void SelectGridItem()
+        private async void ShowInXplorer()
         {
             await QvxApp.XplorerManager.ProcessMarkAsync(this.Selection.MarkExFirstItem);
         }
 
-        private async void PerformGuiSaveData()
+        private async void SendSelection()
         {
             Xplorer.Dialogs.ExternalData.SendSelection(this.Selection);
         }

@@ -21,8 +21,8 @@ namespace BelviVo.UI
         public StatusButtonEx ShowInXplorerCommand;
         public StatusButtonEx RemoveFromMapCommand;
         public StatusButtonEx RemoveAllFromMapCommand;
-        public StatusButtonEx QQRefreshMapCommand;
-        public StatusButtonEx QRefreshMapCommand;
+        public StatusButtonEx FullRefreshMapCommand;
+        public StatusButtonEx QuickRefreshMapCommand;
         public StatusButtonEx InfoCommand;
         public StatusButtonEx SaveNewCommand;
         public StatusButtonEx ShowOnDiskCommand;
@@ -37,7 +37,7 @@ namespace BelviVo.UI
         public StatusButtonEx ZoomInMapCommand_old;
 
 
-        private LanraVia.Db.Selection selection3;
+        private LanraVia.Db.Selection _selection;
         private Eto.Forms.Control _acticveControl;
         private SelectionCreator _focussedControl;
 
@@ -52,7 +52,7 @@ namespace BelviVo.UI
         {
             InitializeApp();
 
-            selection3 = new LanraVia.Db.Selection();
+            _selection = new LanraVia.Db.Selection();
 
             _moreUpdater = new List<ISelectionUpdater>();
 
@@ -90,8 +90,8 @@ namespace BelviVo.UI
 
         public LanraVia.Db.Selection Selection
         {
-            get { return selection3; }
-            private set { selection3 = value; }
+            get { return _selection; }
+            private set { _selection = value; }
         }
 
 
@@ -152,119 +152,119 @@ namespace BelviVo.UI
         {
             this.CutCommand = new StatusButtonEx(new EventHandler<EventArgs>(Cut_Click)) { Text = (string)GetCutText() };
             this.CutCommand.Shortcut = ControlKey | Eto.Forms.Keys.X;
-            this.CutCommand.Image = (Eto.Drawing.Image)Icons.IconFactory.GetToolbarBitmap(ResolveMapLabel(30944), 0, 2);
-            this.CutCommand.ToolbarGroup = (string)ResolveMapLabel(29606);
+            this.CutCommand.Image = (Eto.Drawing.Image)Icons.IconFactory.GetToolbarBitmap(LookupText(30944), 0, 2);
+            this.CutCommand.ToolbarGroup = (string)LookupText(29606);
             // Allowed ties the command to a license feature. Commands that never set Allowed have
             // no license gate here.
             this.CutCommand.Allowed = LicenseFeature.WriteableDbs;
 
             this.CopyCommand = new StatusButtonEx(new EventHandler<EventArgs>(Copy_Click)) { Text = (string)GetCopyText() };
             this.CopyCommand.Shortcut = ControlKey | Eto.Forms.Keys.C;
-            this.CopyCommand.Image = (Eto.Drawing.Image)Icons.IconFactory.GetToolbarBitmap(ResolveMapLabel(30954), 0, 2);
-            this.CopyCommand.ToolbarGroup = (string)ResolveMapLabel(29606);
+            this.CopyCommand.Image = (Eto.Drawing.Image)Icons.IconFactory.GetToolbarBitmap(LookupText(30954), 0, 2);
+            this.CopyCommand.ToolbarGroup = (string)LookupText(29606);
             this.CopyCommand.Allowed = LicenseFeature.WriteableDbs;
 
             this.PasteCommand = new StatusButtonEx(new EventHandler<EventArgs>(OnPasteClick));
             this.PasteCommand.Text = (string)GetPasteText();
             this.PasteCommand.Shortcut = ControlKey | Eto.Forms.Keys.V;
-            this.PasteCommand.Image = (Eto.Drawing.Image)Icons.IconFactory.GetToolbarBitmap(ResolveMapLabel(30966), 0, 2);
-            this.PasteCommand.ToolbarGroup = (string)ResolveMapLabel(29606);
+            this.PasteCommand.Image = (Eto.Drawing.Image)Icons.IconFactory.GetToolbarBitmap(LookupText(30966), 0, 2);
+            this.PasteCommand.ToolbarGroup = (string)LookupText(29606);
             this.PasteCommand.Allowed = LicenseFeature.WriteableDbs;
 
             this.DeleteCommand = new StatusButtonEx(new EventHandler<EventArgs>(DeleteSelection_Click));
-            this.DeleteCommand.Text = (string)GetDeleteButtonText() + (string)ResolveMapLabel(32);
+            this.DeleteCommand.Text = (string)GetDeleteButtonText() + (string)LookupText(32);
             this.DeleteCommand.Shortcut = Eto.Forms.Keys.Delete;
-            this.DeleteCommand.Image = (Eto.Drawing.Image)Icons.IconFactory.GetToolbarBitmap(ResolveMapLabel(30980), 0, 2);
-            this.DeleteCommand.ToolbarGroup = (string)ResolveMapLabel(29606);
+            this.DeleteCommand.Image = (Eto.Drawing.Image)Icons.IconFactory.GetToolbarBitmap(LookupText(30980), 0, 2);
+            this.DeleteCommand.ToolbarGroup = (string)LookupText(29606);
             this.DeleteCommand.Allowed = LicenseFeature.WriteableDbs;
 
-            this.RenameCommand = new StatusButtonEx(new EventHandler<EventArgs>(HandleCopyClick)) { Text = (string)GetRenameText() + (string)ResolveMapLabel(32) };
-            this.RenameCommand.ToolbarGroup = (string)ResolveMapLabel(29606);
+            this.RenameCommand = new StatusButtonEx(new EventHandler<EventArgs>(HandleRenameClick)) { Text = (string)GetRenameText() + (string)LookupText(32) };
+            this.RenameCommand.ToolbarGroup = (string)LookupText(29606);
             this.RenameCommand.Allowed = LicenseFeature.WriteableDbs;
 
-            this.DuplicateCommand = new StatusButtonEx(new EventHandler<EventArgs>(HandleRefreshClick)) { Text = AppResources.AppBarDuplicate, Shortcut = ControlKey | Eto.Forms.Keys.D };
+            this.DuplicateCommand = new StatusButtonEx(new EventHandler<EventArgs>(HandleDuplicateClick)) { Text = AppResources.AppBarDuplicate, Shortcut = ControlKey | Eto.Forms.Keys.D };
             this.DuplicateCommand.Allowed = LicenseFeature.WriteableDbs;
 
-            this.SelectAllCommand = new StatusButtonEx(new EventHandler<EventArgs>(HandleShowInMapClick));
+            this.SelectAllCommand = new StatusButtonEx(new EventHandler<EventArgs>(HandleSelectAllClick));
             this.SelectAllCommand.Text = AppResources.SelectAll;
             this.SelectAllCommand.Shortcut = ControlKey | Eto.Forms.Keys.A;
 
-            this.TrashbinCommand = new StatusButtonEx(new EventHandler<EventArgs>(HandlePasteClick));
-            this.TrashbinCommand.Text = (string)GetTrashbinText() + (string)ResolveMapLabel(32);
-            this.TrashbinCommand.Image = (Eto.Drawing.Image)Icons.IconFactory.GetToolbarBitmap(ResolveMapLabel(31014), 0, 2);
-            this.TrashbinCommand.ToolbarGroup = (string)ResolveMapLabel(29726);
+            this.TrashbinCommand = new StatusButtonEx(new EventHandler<EventArgs>(HandleTrashbinClick));
+            this.TrashbinCommand.Text = (string)GetTrashbinText() + (string)LookupText(32);
+            this.TrashbinCommand.Image = (Eto.Drawing.Image)Icons.IconFactory.GetToolbarBitmap(LookupText(31014), 0, 2);
+            this.TrashbinCommand.ToolbarGroup = (string)LookupText(29726);
             this.TrashbinCommand.Allowed = LicenseFeature.WriteableDbs;
 
-            this.QRefreshMapCommand = new StatusButtonEx(new EventHandler<EventArgs>(HandleRenameClick)) { Text = (string)GetRefreshText() + (string)ResolveMapLabel(31034) };
+            this.QuickRefreshMapCommand = new StatusButtonEx(new EventHandler<EventArgs>(HandleQuickRefreshMapClick)) { Text = (string)GetRefreshText() + (string)LookupText(31034) };
 
-            this.QQRefreshMapCommand = new StatusButtonEx(new EventHandler<EventArgs>(HandleRemoveFromMapClick)) { Text = AppResources.TextRefresh + (string)ResolveMapLabel(31044) };
+            this.FullRefreshMapCommand = new StatusButtonEx(new EventHandler<EventArgs>(HandleFullRefreshMapClick)) { Text = AppResources.TextRefresh + (string)LookupText(31044) };
 
-            this.ShowInMapCommand = new StatusButtonEx(new EventHandler<EventArgs>(HandleShowInDbClick));
+            this.ShowInMapCommand = new StatusButtonEx(new EventHandler<EventArgs>(HandleShowInMapClick));
             this.ShowInMapCommand.Text = (string)GetShowInMapText();
             this.ShowInMapCommand.Shortcut = ControlKey | Eto.Forms.Keys.M;
-            this.ShowInMapCommand.Image = (Eto.Drawing.Image)Icons.IconFactory.GetToolbarBitmap(ResolveMapLabel(31056), 0, 2);
-            this.ShowInMapCommand.ToolbarGroup = (string)ResolveMapLabel(29646);
+            this.ShowInMapCommand.Image = (Eto.Drawing.Image)Icons.IconFactory.GetToolbarBitmap(LookupText(31056), 0, 2);
+            this.ShowInMapCommand.ToolbarGroup = (string)LookupText(29646);
 
-            this.RemoveFromMapCommand = new StatusButtonEx(new EventHandler<EventArgs>(HandleShowOnDiscClick));
+            this.RemoveFromMapCommand = new StatusButtonEx(new EventHandler<EventArgs>(HandleRemoveFromMapClick));
             this.RemoveFromMapCommand.Text = (string)GetRemoveFromMapText();
             this.RemoveFromMapCommand.Shortcut = ControlKey | Eto.Forms.Keys.R;
-            this.RemoveFromMapCommand.Image = (Eto.Drawing.Image)Icons.IconFactory.GetToolbarBitmap(ResolveMapLabel(31078), 0, 2);
-            this.RemoveFromMapCommand.ToolbarGroup = (string)ResolveMapLabel(29646);
+            this.RemoveFromMapCommand.Image = (Eto.Drawing.Image)Icons.IconFactory.GetToolbarBitmap(LookupText(31078), 0, 2);
+            this.RemoveFromMapCommand.ToolbarGroup = (string)LookupText(29646);
 
-            this.RemoveAllFromMapCommand = new StatusButtonEx(new EventHandler<EventArgs>(HandlePropertiesClick));
+            this.RemoveAllFromMapCommand = new StatusButtonEx(new EventHandler<EventArgs>(HandleRemoveAllFromMapClick));
             this.RemoveAllFromMapCommand.Text = (string)GetRemoveAllFromMapText();
 
-            this.ShowInXplorerCommand = new StatusButtonEx(new EventHandler<EventArgs>(HandleCutClick));
+            this.ShowInXplorerCommand = new StatusButtonEx(new EventHandler<EventArgs>(HandleShowInXplorerClick));
             this.ShowInXplorerCommand.Text = (string)GetShowInDbText();
             this.ShowInXplorerCommand.Shortcut = ControlKey | Eto.Forms.Keys.B;
-            this.ShowInXplorerCommand.Image = (Eto.Drawing.Image)Icons.IconFactory.GetToolbarBitmap(ResolveMapLabel(31094), 0, 2);
-            this.ShowInXplorerCommand.ToolbarGroup = (string)ResolveMapLabel(29686);
+            this.ShowInXplorerCommand.Image = (Eto.Drawing.Image)Icons.IconFactory.GetToolbarBitmap(LookupText(31094), 0, 2);
+            this.ShowInXplorerCommand.ToolbarGroup = (string)LookupText(29686);
 
-            this.InfoCommand = new StatusButtonEx(new EventHandler<EventArgs>(HandleDeleteClick));
+            this.InfoCommand = new StatusButtonEx(new EventHandler<EventArgs>(HandlePropertiesClick));
             this.InfoCommand.Text = (string)GetPropertiesText();
             this.InfoCommand.Shortcut = Eto.Forms.Keys.F2;
-            this.InfoCommand.Image = (Eto.Drawing.Image)Icons.IconFactory.GetToolbarBitmap(ResolveMapLabel(25414), 0, 2);
-            this.InfoCommand.ToolbarGroup = (string)ResolveMapLabel(29686);
+            this.InfoCommand.Image = (Eto.Drawing.Image)Icons.IconFactory.GetToolbarBitmap(LookupText(25414), 0, 2);
+            this.InfoCommand.ToolbarGroup = (string)LookupText(29686);
 
-            this.SaveNewCommand = new StatusButtonEx(new EventHandler<EventArgs>(HandleTrashClick)) { Text = (string)ResolveMapLabel(31112) };
-            this.SaveNewCommand.Image = (Eto.Drawing.Image)Icons.IconFactory.GetToolbarBitmap(ResolveMapLabel(31124), 0, 2);
-            this.SaveNewCommand.ToolbarGroup = (string)ResolveMapLabel(29686);
+            this.SaveNewCommand = new StatusButtonEx(new EventHandler<EventArgs>(HandleSaveNewClick)) { Text = (string)LookupText(31112) };
+            this.SaveNewCommand.Image = (Eto.Drawing.Image)Icons.IconFactory.GetToolbarBitmap(LookupText(31124), 0, 2);
+            this.SaveNewCommand.ToolbarGroup = (string)LookupText(29686);
 
-            this.ShowOnDiskCommand = new StatusButtonEx(new EventHandler<EventArgs>(HandleRemoveAllClick));
+            this.ShowOnDiskCommand = new StatusButtonEx(new EventHandler<EventArgs>(HandleShowOnDiskClick));
             this.ShowOnDiskCommand.Text = (string)GetShowOnDiscText();
 
-            this.BackupGpsCommand = new StatusButtonEx(new EventHandler<EventArgs>(HandleAsyncCopyClick));
-            this.BackupGpsCommand.Text = (string)ResolveMapLabel(31136);
+            this.BackupGpsCommand = new StatusButtonEx(new EventHandler<EventArgs>(HandleBackupGpsClick));
+            this.BackupGpsCommand.Text = (string)LookupText(31136);
             this.BackupGpsCommand.Allowed = LicenseFeature.WriteableDbs;
 
-            this.BackupDbCommand = new StatusButtonEx(new EventHandler<EventArgs>(HandleAsyncRefreshClick));
-            this.BackupDbCommand.Text = (string)ResolveMapLabel(31160);
+            this.BackupDbCommand = new StatusButtonEx(new EventHandler<EventArgs>(HandleBackupDbClick));
+            this.BackupDbCommand.Text = (string)LookupText(31160);
             this.BackupDbCommand.Allowed = LicenseFeature.WriteableDbs;
 
-            this.ImportPhotoCommand = new StatusButtonEx(new EventHandler<EventArgs>(HandleSelectionChanged)) { Text = (string)ResolveMapLabel(31182) };
+            this.ImportPhotoCommand = new StatusButtonEx(new EventHandler<EventArgs>(HandleImportPhotoClick)) { Text = (string)LookupText(31182) };
             // Import, export, print and send start disabled.
             this.ImportPhotoCommand.Enabled = false;
-            this.ImportPhotoCommand.Image = (Eto.Drawing.Image)Icons.IconFactory.GetToolbarBitmap(ResolveMapLabel(31220), 0, 2);
-            this.ImportPhotoCommand.ToolbarGroup = (string)ResolveMapLabel(31236);
+            this.ImportPhotoCommand.Image = (Eto.Drawing.Image)Icons.IconFactory.GetToolbarBitmap(LookupText(31220), 0, 2);
+            this.ImportPhotoCommand.ToolbarGroup = (string)LookupText(31236);
             this.ImportPhotoCommand.Allowed = LicenseFeature.QvPhoto;
 
-            this.ExportCommand = new StatusButtonEx(new EventHandler<EventArgs>(HandleDeleteConfirm)) { Text = (string)ResolveMapLabel(31256) };
+            this.ExportCommand = new StatusButtonEx(new EventHandler<EventArgs>(HandleExportClick)) { Text = (string)LookupText(31256) };
             this.ExportCommand.Enabled = false;
-            this.ExportCommand.Image = (Eto.Drawing.Image)Icons.IconFactory.GetToolbarBitmap(ResolveMapLabel(25966), 0, 2);
-            this.ExportCommand.ToolbarGroup = (string)ResolveMapLabel(29748);
+            this.ExportCommand.Image = (Eto.Drawing.Image)Icons.IconFactory.GetToolbarBitmap(LookupText(25966), 0, 2);
+            this.ExportCommand.ToolbarGroup = (string)LookupText(29748);
 
-            this.PrintListCommand = new StatusButtonEx(new EventHandler<EventArgs>(HandleAsyncCloseClick));
-            this.PrintListCommand.Text = AppResources.TextPrintLists + (string)ResolveMapLabel(32);
+            this.PrintListCommand = new StatusButtonEx(new EventHandler<EventArgs>(HandlePrintListClick));
+            this.PrintListCommand.Text = AppResources.TextPrintLists + (string)LookupText(32);
             this.PrintListCommand.Enabled = false;
-            this.PrintListCommand.Image = (Eto.Drawing.Image)Icons.IconFactory.GetToolbarBitmap(ResolveMapLabel(31278), 0, 2);
-            this.PrintListCommand.ToolbarGroup = (string)ResolveMapLabel(25912);
+            this.PrintListCommand.Image = (Eto.Drawing.Image)Icons.IconFactory.GetToolbarBitmap(LookupText(31278), 0, 2);
+            this.PrintListCommand.ToolbarGroup = (string)LookupText(25912);
             this.PrintListCommand.Allowed = LicenseFeature.Print;
 
-            this.SendCommand = new StatusButtonEx(new EventHandler<EventArgs>(HandleInfoDialogClick));
-            this.SendCommand.Text = AppResources.TextSend + (string)ResolveMapLabel(32);
+            this.SendCommand = new StatusButtonEx(new EventHandler<EventArgs>(HandleSendClick));
+            this.SendCommand.Text = AppResources.TextSend + (string)LookupText(32);
             this.SendCommand.Enabled = false;
-            this.SendCommand.Image = (Eto.Drawing.Image)Icons.IconFactory.GetToolbarBitmap(ResolveMapLabel(31292), 0, 2);
-            this.SendCommand.ToolbarGroup = (string)ResolveMapLabel(29748);
+            this.SendCommand.Image = (Eto.Drawing.Image)Icons.IconFactory.GetToolbarBitmap(LookupText(31292), 0, 2);
+            this.SendCommand.ToolbarGroup = (string)LookupText(29748);
             this.SendCommand.Allowed = LicenseFeature.GpsSendReceive;
         }
 
@@ -295,7 +295,7 @@ namespace BelviVo.UI
             InitCopyPaste(Selection, DropAction.Move);
         }
 
-        private void OnTrashbinOpened(object sender, EventArgs e)
+        private void OpenTrashbin(object sender, EventArgs e)
         {
             new Xplorer.Trashbin().InitializeAsync();
         }
