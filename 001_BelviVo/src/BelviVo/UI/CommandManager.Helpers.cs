@@ -98,12 +98,12 @@ namespace BelviVo.UI
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        [AsyncStateMachine(typeof(ImportSelectionStateMachine))]
+        [AsyncStateMachine(typeof(BackupGpsStateMachine))]
         private void HandleBackupGpsClick(object sender, EventArgs e)
         {
             // The state machine is a struct built here and passed by reference to Start. It has to
             // be fully set up before Start because the builder copies it if the body suspends.
-            ImportSelectionStateMachine stateMachine = default(ImportSelectionStateMachine);
+            BackupGpsStateMachine stateMachine = default(BackupGpsStateMachine);
             stateMachine.builder = CreateVoidBuilder();
             stateMachine.owner = this;
             // A state of -1 marks the machine as not yet started. Start then runs its body on this
@@ -111,7 +111,7 @@ namespace BelviVo.UI
             stateMachine.state = -1;
             // This method returns as soon as the body first suspends, so the click handler never
             // waits for the import to finish.
-            stateMachine.builder.Start<ImportSelectionStateMachine>(ref stateMachine);
+            stateMachine.builder.Start<BackupGpsStateMachine>(ref stateMachine);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -138,14 +138,14 @@ namespace BelviVo.UI
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        [AsyncStateMachine(typeof(CloseStateMachine))]
+        [AsyncStateMachine(typeof(PrintListStateMachine))]
         private void HandlePrintListClick(object sender, EventArgs e)
         {
-            CloseStateMachine stateMachine = default(CloseStateMachine);
+            PrintListStateMachine stateMachine = default(PrintListStateMachine);
             stateMachine.builder = CreateVoidBuilder();
             stateMachine.owner = this;
             stateMachine.state = -1;
-            stateMachine.builder.Start<CloseStateMachine>(ref stateMachine);
+            stateMachine.builder.Start<PrintListStateMachine>(ref stateMachine);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -4,9 +4,9 @@ using System.Runtime.CompilerServices;
 namespace BelviVo.UI
 {
     /// <summary>
-    /// The async body of a command handler of CommandManager: the GPS device's files downloaded into the default database (backup of the device).
+    /// The async body of a command handler of CommandManager: the selection's list printed.
     /// </summary>
-    internal struct ImportSelectionStateMachine : IAsyncStateMachine
+    internal struct PrintListStateMachine : IAsyncStateMachine
     {
         public AsyncVoidMethodBuilder builder;
         public CommandManager owner;
@@ -19,7 +19,7 @@ namespace BelviVo.UI
             {
                 if (state != 0)
                 {
-                    awaiter = Import.ImportDialogs.DownloadFile(owner.Selection).GetAwaiter();
+                    awaiter = Export.Export.RunSelectionAsync(owner.Selection).GetAwaiter();
                     if (!awaiter.IsCompleted)
                     {
                         state = 0;

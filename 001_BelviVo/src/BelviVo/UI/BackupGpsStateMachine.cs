@@ -4,9 +4,9 @@ using System.Runtime.CompilerServices;
 namespace BelviVo.UI
 {
     /// <summary>
-    /// The async body of a command handler of CommandManager: the selection's list printed.
+    /// The async body of a command handler of CommandManager: the GPS device's files downloaded into the default database (backup of the device).
     /// </summary>
-    internal struct CloseStateMachine : IAsyncStateMachine
+    internal struct BackupGpsStateMachine : IAsyncStateMachine
     {
         public AsyncVoidMethodBuilder builder;
         public CommandManager owner;
@@ -19,7 +19,7 @@ namespace BelviVo.UI
             {
                 if (state != 0)
                 {
-                    awaiter = Export.Export.RunSelectionAsync(owner.Selection).GetAwaiter();
+                    awaiter = Import.ImportDialogs.DownloadFile(owner.Selection).GetAwaiter();
                     if (!awaiter.IsCompleted)
                     {
                         state = 0;
