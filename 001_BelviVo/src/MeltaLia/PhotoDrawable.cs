@@ -307,7 +307,7 @@ namespace MeltaLia
 				case Keys.Right:
 				{
 					// Arrow keys step the explorer list selection instead of panning.
-					QvxApp.XplorerManager.Active.ListControl.SelectRow2((e.Key == Keys.Left) ? -1 : 1);
+					QvxApp.XplorerManager.Active.ListControl.MoveSelectedRow((e.Key == Keys.Left) ? -1 : 1);
 					return;
 				}
 			}

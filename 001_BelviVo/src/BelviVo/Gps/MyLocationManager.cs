@@ -373,7 +373,7 @@ namespace BelviVo.Gps
 
                         if (QvxApp.Settings.Gps.TracklogShowInMap)
                         {
-                            QvxApp.MapsManager.hB7();
+                            QvxApp.MapsManager.EnsureActive();
                             var map = QvxApp.MapsManager.ActiveInstance;
 
                             if (map != null)

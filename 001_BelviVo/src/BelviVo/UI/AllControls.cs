@@ -87,7 +87,7 @@ namespace BelviVo.UI
         /// <summary>
         /// Called when the panel is shown: it gets a control if it has none.
         /// </summary>
-        public void hB7()
+        public void EnsureActive()
         {
             _ = EnsureActiveAsync();
         }

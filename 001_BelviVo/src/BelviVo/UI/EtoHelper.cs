@@ -37,7 +37,7 @@ namespace BelviVo.UI
         /// <summary>
         /// True for a splitter position that lies inside the splitter (between 0 and 1).
         /// </summary>
-        public static bool iBv(double relativePosition)
+        public static bool IsInsideSplitter(double relativePosition)
         {
             return relativePosition > 0 && relativePosition < 1;
         }
@@ -45,16 +45,16 @@ namespace BelviVo.UI
         /// <summary>
         /// A stored splitter position, or the middle when it lies outside the splitter.
         /// </summary>
-        public static double kB4(double relativePosition)
+        public static double SplitterPositionOrMiddle(double relativePosition)
         {
-            return iBv(relativePosition) ? relativePosition : 0.5;
+            return IsInsideSplitter(relativePosition) ? relativePosition : 0.5;
         }
 
         /// <summary>
         /// Puts a window at the given bounds; where they lie on no screen, it goes to the primary
         /// screen's working area.
         /// </summary>
-        public static void YBr(Window window, int left, int top, int width, int height)
+        public static void MoveOntoScreen(Window window, int left, int top, int width, int height)
         {
             var bounds = new RectangleF(left, top, width, height);
             if (Screen.Screens.Any(s => s.WorkingArea.Intersects(bounds)))
@@ -73,7 +73,7 @@ namespace BelviVo.UI
                 return;
             window.Location = new Point(p[0], p[1]);
             window.Size = new Size(p[2], p[3]);
-            YBr(window, p[0], p[1], p[2], p[3]);
+            MoveOntoScreen(window, p[0], p[1], p[2], p[3]);
         }
 
         public static void SaveWindowPosition(Window window)

@@ -69,15 +69,15 @@ public class FourSplitterLayout : Panel
 
     public void SaveLayout(ref MainWindowLayout a)   //what actual position is each panel in?
     {
-        // Only positions that pass EtoHelper.iBv are kept. Otherwise the last stored value stays.
+        // Only positions that pass EtoHelper.IsInsideSplitter are kept. Otherwise the last stored value stays.
         // Slots are 0 left, 1 centre, 2 right.
-        if (EtoHelper.iBv(_leftSplitter.RelativePosition))
+        if (EtoHelper.IsInsideSplitter(_leftSplitter.RelativePosition))
             _relPositions[0] = _leftSplitter.RelativePosition;
 
-        if (EtoHelper.iBv(_centerSplitter.RelativePosition))
+        if (EtoHelper.IsInsideSplitter(_centerSplitter.RelativePosition))
             _relPositions[1] = _centerSplitter.RelativePosition;
 
-        if (EtoHelper.iBv(_rightSplitter.RelativePosition))
+        if (EtoHelper.IsInsideSplitter(_rightSplitter.RelativePosition))
             _relPositions[2] = _rightSplitter.RelativePosition;
 
         // This stores the array itself, not a copy, so later saves change what the layout holds.
@@ -179,14 +179,14 @@ public class FourSplitterLayout : Panel
 
     public void RestoreSplitterPositions()
     {
-        // Only splitters whose current position fails iBv get the stored one back.
-        if (!EtoHelper.iBv(_leftSplitter.RelativePosition))
+        // Only splitters whose current position fails IsInsideSplitter get the stored one back.
+        if (!EtoHelper.IsInsideSplitter(_leftSplitter.RelativePosition))
             _leftSplitter.RelativePosition = _relPositions[0];
 
-        if (!EtoHelper.iBv(_centerSplitter.RelativePosition))
+        if (!EtoHelper.IsInsideSplitter(_centerSplitter.RelativePosition))
             _centerSplitter.RelativePosition = _relPositions[1];
 
-        if (!EtoHelper.iBv(_rightSplitter.RelativePosition))
+        if (!EtoHelper.IsInsideSplitter(_rightSplitter.RelativePosition))
             _rightSplitter.RelativePosition = _relPositions[2];
     }
 }

@@ -19,7 +19,7 @@ public class MainLayoutFive : Panel
 
 	void StoreRelativePosition(object sender, EventArgs e)
 	{
-		if(EtoHelper.iBv(_center.RelativePosition))
+		if(EtoHelper.IsInsideSplitter(_center.RelativePosition))
 		{
 			_relPos = _center.RelativePosition;
 		}
@@ -190,9 +190,9 @@ public class MainLayoutFive : Panel
 
 	public void ApplyRelativePosition()
 	{
-		if(!EtoHelper.iBv(_center.RelativePosition))
+		if(!EtoHelper.IsInsideSplitter(_center.RelativePosition))
 		{
-			_center.RelativePosition = EtoHelper.kB4(_relPos);
+			_center.RelativePosition = EtoHelper.SplitterPositionOrMiddle(_relPos);
 		}
 	}
 

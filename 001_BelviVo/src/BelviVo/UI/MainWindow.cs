@@ -189,7 +189,7 @@ namespace BelviVo.UI
             // close.
             Location = new Point(_layout.MainWindow.Left, _layout.MainWindow.Top);
             Size = new Size(_layout.MainWindow.Width, _layout.MainWindow.Height);
-            EtoHelper.YBr(this, _layout.MainWindow.Left, _layout.MainWindow.Top, _layout.MainWindow.Width, _layout.MainWindow.Height);
+            EtoHelper.MoveOntoScreen(this, _layout.MainWindow.Left, _layout.MainWindow.Top, _layout.MainWindow.Width, _layout.MainWindow.Height);
 
             _mainLayout = new FourSplitterLayout(_layout);
             // Order matters here. The commands must exist before the menu and toolbar, which read
@@ -665,8 +665,8 @@ namespace BelviVo.UI
                     else if (name == typeof(PrintMapControl).Name) mpnl.Set(PrintMapControl.Instance);
                     else if (name == typeof(PrintMapControlExport).Name) mpnl.Set(PrintMapControlExport.Instance);
                     else if (name == typeof(DrawingPlanningControl).Name) mpnl.Set(DrawingPlanningControl.Instance);
-                    else if (name == typeof(MapsManager).Name) QvxApp.MapsManager.hB7();
-                    else if (name == typeof(XplorerManager).Name) QvxApp.XplorerManager.hB7();
+                    else if (name == typeof(MapsManager).Name) QvxApp.MapsManager.EnsureActive();
+                    else if (name == typeof(XplorerManager).Name) QvxApp.XplorerManager.EnsureActive();
                 }
                 else if (name != typeof(MapsManager).Name && name != typeof(XplorerManager).Name)
                 {
@@ -767,7 +767,7 @@ namespace BelviVo.UI
         {
             if (!_mainLayout.IsMapVisible)
             {
-                QvxApp.MapsManager.hB7();
+                QvxApp.MapsManager.EnsureActive();
                 // Whenever the map is hidden, this switches to the combined layout, so the map
                 // appears next to the explorer.
                 QvxApp.CommandManager.ExecuteCommand(LayoutDbMapCommand);

@@ -112,7 +112,7 @@ namespace BelviVo.UI.Xplorer
             if (_segmentColorsLegend == null)
                 return;
             // The legend reflects only the first selected item.
-            _segmentColorsLegend.Image = _details._selection.MarkExFirstItem.hBa();
+            _segmentColorsLegend.Image = _details._selection.MarkExFirstItem.CreateSegmentColorsLegend();
         }
 
         public void RefreshFromSelection(LanraVia.Db.Selection selection)

@@ -342,8 +342,8 @@ public partial class DetailsControl : Panel
 
         public void FocusActiveList(TextControl sender) => QvxApp.XplorerManager.Active?.ListControl.Focus();
 
-        public void SelectNextListRow(object sender, EventArgs e) => QvxApp.XplorerManager.Active?.ListControl.SelectRow2(1);
+        public void SelectNextListRow(object sender, EventArgs e) => QvxApp.XplorerManager.Active?.ListControl.MoveSelectedRow(1);
 
-        public void SelectPreviousListRow(object sender, EventArgs e) => QvxApp.XplorerManager.Active?.ListControl.SelectRow2(-1);
+        public void SelectPreviousListRow(object sender, EventArgs e) => QvxApp.XplorerManager.Active?.ListControl.MoveSelectedRow(-1);
     }
 }

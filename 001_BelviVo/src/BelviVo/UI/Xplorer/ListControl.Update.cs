@@ -46,7 +46,7 @@ namespace BelviVo.UI.Xplorer
                 return;
             }
 
-            if (!cursor.hRh(selection))
+            if (!cursor.ContainsAnyMark(selection))
             {
                 if (_treeItem.MarkEx.IsSame(selection.MarkExFirstItem))
                     await SelectWithOptionsAsync(selection, null, true);

@@ -146,7 +146,7 @@ public partial class ListControl : Panel, IDragDrop
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    public void SelectRow2(int direction)
+    public void MoveSelectedRow(int direction)
     {
         int previous = _list.SelectedRow;
         int index = previous + direction;

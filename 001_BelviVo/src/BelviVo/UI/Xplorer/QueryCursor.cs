@@ -247,7 +247,7 @@ namespace BelviVo.UI.Xplorer
         }
 
         /// <summary>True when a row of the cursor holds one of the selection's marks.</summary>
-        public bool hRh(Selection selection)
+        public bool ContainsAnyMark(Selection selection)
         {
             return selection.Any(m => m?.Mark != null && IndexOfMarkId(m.Mark.Id) > -1);
         }

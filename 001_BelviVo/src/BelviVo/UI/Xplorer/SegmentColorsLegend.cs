@@ -11,7 +11,7 @@ namespace BelviVo.UI.Xplorer
         /// A strip of the colours the mark's points get, from its first point on the left to its
         /// last on the right; null when its style gives the points no colours.
         /// </summary>
-        internal static Image hBa(this IMarkEx markex)
+        internal static Image CreateSegmentColorsLegend(this IMarkEx markex)
         {
             ISegmentColors colors = null;
             if (!SegmentColors.Create(markex.Mark, markex.Track, true, ref colors))

@@ -322,7 +322,7 @@ namespace BelviVo.UI.Xplorer
 
         internal static double ToLogicalSize(double value)
         {
-            return EtoHelper.kB4(value);
+            return EtoHelper.SplitterPositionOrMiddle(value);
         }
 
         internal static void SetPanel1MinimumSize(object splitter, int size)
