@@ -14,12 +14,12 @@ namespace BelviVo.UI.Controls
 	{
 		public delegate void ValueChangedDelegate(int value);
 
-		StatusButtonEx r0;
-		StatusButtonEx r1;
-		StatusButtonEx r2;
-		StatusButtonEx r3;
-		StatusButtonEx r4;
-		StatusButtonEx r5;
+		StatusButtonEx star0;
+		StatusButtonEx star1;
+		StatusButtonEx star2;
+		StatusButtonEx star3;
+		StatusButtonEx star4;
+		StatusButtonEx star5;
 
 		int _rating;
 
@@ -34,51 +34,51 @@ namespace BelviVo.UI.Controls
 			// Read once so that every button shares the same tooltip text.
 			strRating = (string)GetRatingText();
 
-			r0 = new StatusButtonEx(r4Click);
-			SetButtonText(r0, Imaging.StringResources.GetString(35024));
-			SetToolTip(r0, strRating);
-			r0.Tag = 0;
-			SetEnabled(r0, true);
-			SetToolbarGroup(r0, "");
+			star0 = new StatusButtonEx(OnStarClick);
+			SetButtonText(star0, Imaging.StringResources.GetString(35024));
+			SetToolTip(star0, strRating);
+			star0.Tag = 0;
+			SetEnabled(star0, true);
+			SetToolbarGroup(star0, "");
 
-			r1 = new StatusButtonEx(r4Click);
-			SetButtonText(r1, LanraVia.Db.Ratings.whitestar);
-			SetToolTip(r1, strRating);
-			SetTag(r1, 1);
-			SetEnabled(r1, true);
-			SetToolbarGroup(r1, "");
+			star1 = new StatusButtonEx(OnStarClick);
+			SetButtonText(star1, LanraVia.Db.Ratings.whitestar);
+			SetToolTip(star1, strRating);
+			SetTag(star1, 1);
+			SetEnabled(star1, true);
+			SetToolbarGroup(star1, "");
 
-			r2 = new StatusButtonEx(r4Click);
-			SetButtonText(r2, LanraVia.Db.Ratings.whitestar);
-			SetToolTip(r2, strRating);
-			SetTag(r2, 2);
-			SetEnabled(r2, true);
-			SetToolbarGroup(r2, "");
+			star2 = new StatusButtonEx(OnStarClick);
+			SetButtonText(star2, LanraVia.Db.Ratings.whitestar);
+			SetToolTip(star2, strRating);
+			SetTag(star2, 2);
+			SetEnabled(star2, true);
+			SetToolbarGroup(star2, "");
 
-			r3 = new StatusButtonEx(r4Click);
-			SetButtonText(r3, LanraVia.Db.Ratings.whitestar);
-			SetToolTip(r3, strRating);
-			r3.Tag = 3;
-			SetEnabled(r3, true);
-			SetToolbarGroup(r3, "");
+			star3 = new StatusButtonEx(OnStarClick);
+			SetButtonText(star3, LanraVia.Db.Ratings.whitestar);
+			SetToolTip(star3, strRating);
+			star3.Tag = 3;
+			SetEnabled(star3, true);
+			SetToolbarGroup(star3, "");
 
-			r4 = new StatusButtonEx(r4Click)
+			star4 = new StatusButtonEx(OnStarClick)
 			{
 				Text = LanraVia.Db.Ratings.whitestar,
 				ToolTip = strRating
 			};
-			SetTag(r4, 4);
-			SetEnabled(r4, true);
-			r4.ToolbarGroup = "";
+			SetTag(star4, 4);
+			SetEnabled(star4, true);
+			star4.ToolbarGroup = "";
 
-			r5 = new StatusButtonEx(r4Click)
+			star5 = new StatusButtonEx(OnStarClick)
 			{
 				Text = LanraVia.Db.Ratings.whitestar
 			};
-			SetToolTip(r5, strRating);
-			SetTag(r5, 5);
-			SetEnabled(r5, true);
-			SetToolbarGroup(r5, "");
+			SetToolTip(star5, strRating);
+			SetTag(star5, 5);
+			SetEnabled(star5, true);
+			SetToolbarGroup(star5, "");
 
 			// Zero spacing and padding keep the stars together as one strip.
 			Orientation = Eto.Forms.Orientation.Horizontal;
@@ -87,15 +87,15 @@ namespace BelviVo.UI.Controls
 
 			// Items show left to right in the order they are added, so this order sets the star
 			// order.
-			Items.Add((Eto.Forms.StackLayoutItem)(Eto.Forms.Control)GetButton(r1));
-			Items.Add((Eto.Forms.StackLayoutItem)ToStackLayoutItem(GetButton(r2)));
-			Items.Add((Eto.Forms.StackLayoutItem)ToStackLayoutItem(GetButton(r3)));
-			Items.Add((Eto.Forms.StackLayoutItem)(Eto.Forms.Control)GetButton(r4));
-			Items.Add((Eto.Forms.StackLayoutItem)(Eto.Forms.Control)GetButton(r5));
+			Items.Add((Eto.Forms.StackLayoutItem)(Eto.Forms.Control)GetButton(star1));
+			Items.Add((Eto.Forms.StackLayoutItem)ToStackLayoutItem(GetButton(star2)));
+			Items.Add((Eto.Forms.StackLayoutItem)ToStackLayoutItem(GetButton(star3)));
+			Items.Add((Eto.Forms.StackLayoutItem)(Eto.Forms.Control)GetButton(star4));
+			Items.Add((Eto.Forms.StackLayoutItem)(Eto.Forms.Control)GetButton(star5));
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		void r4Click(object sender, EventArgs e)
+		void OnStarClick(object sender, EventArgs e)
 		{
 			int newValue;
 			// The tag is the star's value. Clicking the current star lowers the rating by one: at
@@ -115,16 +115,16 @@ namespace BelviVo.UI.Controls
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		void UpdateStars(int _r)
+		void UpdateStars(int rating)
 		{
 			// The value is stored unclamped. Stars compare with >=, so 0 or -1 shows all white and
 			// 3 fills stars 1 to 3.
-			_rating = _r;
-			SetTextValue(GetButton(r1), _r >= 1 ? LanraVia.Db.Ratings.blackstar : LanraVia.Db.Ratings.whitestar);
-			SetTextValue(GetButton(r2), _r >= 2 ? LanraVia.Db.Ratings.blackstar : LanraVia.Db.Ratings.whitestar);
-			SetTextValue(r3.Button, _r >= 3 ? LanraVia.Db.Ratings.blackstar : LanraVia.Db.Ratings.whitestar);
-			SetTextValue(GetButton(r4), _r >= 4 ? LanraVia.Db.Ratings.blackstar : LanraVia.Db.Ratings.whitestar);
-			SetTextValue(GetButton(r5), _r >= 5 ? LanraVia.Db.Ratings.blackstar : LanraVia.Db.Ratings.whitestar);
+			_rating = rating;
+			SetTextValue(GetButton(star1), rating >= 1 ? LanraVia.Db.Ratings.blackstar : LanraVia.Db.Ratings.whitestar);
+			SetTextValue(GetButton(star2), rating >= 2 ? LanraVia.Db.Ratings.blackstar : LanraVia.Db.Ratings.whitestar);
+			SetTextValue(star3.Button, rating >= 3 ? LanraVia.Db.Ratings.blackstar : LanraVia.Db.Ratings.whitestar);
+			SetTextValue(GetButton(star4), rating >= 4 ? LanraVia.Db.Ratings.blackstar : LanraVia.Db.Ratings.whitestar);
+			SetTextValue(GetButton(star5), rating >= 5 ? LanraVia.Db.Ratings.blackstar : LanraVia.Db.Ratings.whitestar);
 		}
 
 		public int SelectedItem
