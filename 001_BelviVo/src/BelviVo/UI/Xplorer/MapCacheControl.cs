@@ -50,9 +50,9 @@ namespace BelviVo.UI.Xplorer
         IMapLayer _mapLayer;
         List<WebTile> _tiles;
         /// <summary>
-        /// z2_prev is the max zoom used by the last actual CollectTiles call.
+        /// lastMaxZoom is the max zoom used by the last actual CollectTiles call.
         /// </summary>
-        int z2_prev;
+        int lastMaxZoom;
 
         bool _canDownload;
 
@@ -426,8 +426,8 @@ namespace BelviVo.UI.Xplorer
                 var zmax = Math.Max(stepperMinLevel.Value, stepperMaxLevel.Value);
                 var zmin = Math.Min(stepperMinLevel.Value, stepperMaxLevel.Value);
 
-                int z2 = (int)zmax;
-                int z1 = (int)zmin;
+                int maxZoom = (int)zmax;
+                int minZoom = (int)zmin;
 
                 int region = (int)pickRegion.SelectedItem;
 
@@ -436,16 +436,16 @@ namespace BelviVo.UI.Xplorer
 
                 // Each extra zoom level splits every tile into four, so a raise of the max zoom is
                 // skipped while the current list times four already exceeds MAX (e.g. 3000 tiles ×
-                // 4 = 12000 > 10000). z2_prev keeps the last collected max zoom, so a lower max
+                // 4 = 12000 > 10000). lastMaxZoom keeps the last collected max zoom, so a lower max
                 // zoom collects again.
-                if (z2 > z2_prev && _tiles.Count * 4 > MAX)
+                if (maxZoom > lastMaxZoom && _tiles.Count * 4 > MAX)
                 {
                     hasMore = true;
                 }
                 else
                 {
-                    z2_prev = z2;
-                    _tiles = (_mapLayer as MercatorTileMapSource)?.CollectTiles(z1, z2, radius, region, _progress, out hasMore, MAX) ?? new List<WebTile>();
+                    lastMaxZoom = maxZoom;
+                    _tiles = (_mapLayer as MercatorTileMapSource)?.CollectTiles(minZoom, maxZoom, radius, region, _progress, out hasMore, MAX) ?? new List<WebTile>();
                 }
             }
             catch (Exception) { }

@@ -23,146 +23,146 @@ namespace BelviVo.UI.Xplorer
 				return DurationText(d, true);
 			}
 
-			internal string FormatMemorySize(long c)
+			internal string FormatMemorySize(long bytes)
 			{
-				return FormatSizeWithUnit(c, default(Units.eSizeUnit), true);
+				return FormatSizeWithUnit(bytes, default(Units.eSizeUnit), true);
 			}
 
-			internal string FormatSize(long c)
+			internal string FormatSize(long bytes)
 			{
-				return Units.FormatSizeMem(c, default(Units.eSizeUnit), true);
+				return Units.FormatSizeMem(bytes, default(Units.eSizeUnit), true);
 			}
 
-			internal string FormatRating(int c)
+			internal string FormatRating(int rating)
 			{
-				return RatingText(c);
+				return RatingText(rating);
 			}
 
-			internal string FormatCoordinate(Coordinate c)
+			internal string FormatCoordinate(Coordinate coordinate)
 			{
-				return CoordinateText(c);
+				return CoordinateText(coordinate);
 			}
 
-			internal string FormatMarkDate(IMark c)
+			internal string FormatMarkDate(IMark mark)
 			{
-				return ShortDateText(GetMarkDateTime(c));
+				return ShortDateText(GetMarkDateTime(mark));
 			}
 
-			internal string FormatMarkTime(IMark c)
+			internal string FormatMarkTime(IMark mark)
 			{
-				return GetMarkDateTime(c).ToLongTimeString();
+				return GetMarkDateTime(mark).ToLongTimeString();
 			}
 
-			internal string FormatCalibration(CalibrationInfo c)
+			internal string FormatCalibration(CalibrationInfo calibration)
 			{
 				// No calibration gives a null cell, not empty text.
-				if (c == null)
+				if (calibration == null)
 				{
 					return null;
 				}
 				// Long calibration text is cut to 30 characters.
-				return EllipsizeText(c.ToString(), 30, false, true);
+				return EllipsizeText(calibration.ToString(), 30, false, true);
 			}
 
-			internal string FormatProjectItem(ProjectItem c)
+			internal string FormatProjectItem(ProjectItem item)
 			{
 				// MapwindowIndex is shifted by one, so index 0 shows as 1.
-				return FormatString(Imaging.StringResources.aJl2(29928), GetMapwindowIndex(c) + 1, GetPosition(c));
+				return FormatString(Imaging.StringResources.aJl2(29928), GetMapwindowIndex(item) + 1, GetPosition(item));
 			}
 
-			internal string FormatShortDate(DateTime c)
+			internal string FormatShortDate(DateTime date)
 			{
 				// Dates before 1990 show as an empty cell rather than a date.
-				if (c.Year < 1990)
+				if (date.Year < 1990)
 				{
 					return string.Empty;
 				}
-				return c.ToShortDateString();
+				return date.ToShortDateString();
 			}
 
-			internal static string FormatAlt(double a, bool b, bool c)
+			internal static string FormatAlt(double meters, bool nounit, bool sign)
 			{
-				return Units.ToStringAlt(a, b, c);
+				return Units.ToStringAlt(meters, nounit, sign);
 			}
 
-			internal static string FormatDistanceDetailed(double a, bool b, bool c, bool d, bool e)
+			internal static string FormatDistanceDetailed(double meters, bool nounit, bool exact, bool bigunit, bool nodecimals)
 			{
-				return Units.ToStringDist(a, b, c, d, e);
+				return Units.ToStringDist(meters, nounit, exact, bigunit, nodecimals);
 			}
 
-			internal static string DurationText(double a, bool b)
+			internal static string DurationText(double seconds, bool shortform)
 			{
-				return Units.ToStringDuration(a, b);
+				return Units.ToStringDuration(seconds, shortform);
 			}
 
-			internal static string FormatSpeed(double a, bool b, bool c)
+			internal static string FormatSpeed(double kmh, bool nounit, bool exact)
 			{
-				return Units.ToStringSpeed(a, b, c);
+				return Units.ToStringSpeed(kmh, nounit, exact);
 			}
 
-			internal static double ParseSpeed(string a)
+			internal static double ParseSpeed(string s)
 			{
-				return Units.ParseSpeed(a);
+				return Units.ParseSpeed(s);
 			}
 
-			internal static string FormatPace(double a)
+			internal static string FormatPace(double kmh)
 			{
-				return Units.ToStringPace(a);
+				return Units.ToStringPace(kmh);
 			}
 
-			internal static string FormatArea(double a, bool b)
+			internal static string FormatArea(double squaremeters, bool nounit)
 			{
-				return Units.ToStringArea(a, b);
+				return Units.ToStringArea(squaremeters, nounit);
 			}
 
-			internal static string FormatCourse(double a)
+			internal static string FormatCourse(double course)
 			{
-				return Units.ToStringCourse(a);
+				return Units.ToStringCourse(course);
 			}
 
-			internal static string FormatSizeWithUnit(long a, Units.eSizeUnit b, bool c)
+			internal static string FormatSizeWithUnit(long bytes, Units.eSizeUnit unit, bool shortform)
 			{
-				return Units.FormatSizeMem(a, b, c);
+				return Units.FormatSizeMem(bytes, unit, shortform);
 			}
 
-			internal static string RatingText(int a)
+			internal static string RatingText(int rating)
 			{
-				return Ratings.RatingToString(a);
+				return Ratings.RatingToString(rating);
 			}
 
-			internal static string CoordinateText(Coordinate a)
+			internal static string CoordinateText(Coordinate coordinate)
 			{
-				return Units.ToStringCoo(a);
+				return Units.ToStringCoo(coordinate);
 			}
 
-			internal static DateTime GetMarkDateTime(IMark a)
+			internal static DateTime GetMarkDateTime(IMark mark)
 			{
-				return a.DatetimeLocal;
+				return mark.DatetimeLocal;
 			}
 
-			internal static string ShortDateText(DateTime a)
+			internal static string ShortDateText(DateTime date)
 			{
-				return Units.ToStringDateShort(a);
+				return Units.ToStringDateShort(date);
 			}
 
-			internal static string EllipsizeText(string a, int b, bool c, bool d)
+			internal static string EllipsizeText(string text, int length, bool oneline, bool dots)
 			{
-				return Extensions.Ellipse(a, b, c, d);
+				return Extensions.Ellipse(text, length, oneline, dots);
 			}
 
-			internal static int GetMapwindowIndex(ProjectItem a)
+			internal static int GetMapwindowIndex(ProjectItem item)
 			{
-				return a.MapwindowIndex;
+				return item.MapwindowIndex;
 			}
 
-			internal static int GetPosition(ProjectItem a)
+			internal static int GetPosition(ProjectItem item)
 			{
-				return a.Pos;
+				return item.Pos;
 			}
 
-			internal static string FormatString(string a, object b, object c)
+			internal static string FormatString(string format, object arg0, object arg1)
 			{
-				return string.Format(a, b, c);
+				return string.Format(format, arg0, arg1);
 			}
 		}
 
