@@ -15,7 +15,7 @@ namespace BelviVo
         /// <summary>
         /// Writes the error of a background task that faulted to the trace, with the place it ran.
         /// </summary>
-        public static void PeI(Task task, string where)
+        public static void TraceIfFaulted(Task task, string where)
         {
             if (task.IsFaulted)
                 Trace.WriteLine(where + " " + HelperX.CreateExeptionMessage(task.Exception, true, null));

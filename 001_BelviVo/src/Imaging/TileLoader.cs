@@ -102,7 +102,7 @@ namespace Imaging
                    , f_).ContinueWith(task =>
                    {
                        // Runs however the loop ends, including when it faults.
-                       HelperSystem.PeI(task, StringTable.Lookup(228994));
+                       HelperSystem.TraceIfFaulted(task, StringTable.Lookup(228994));
                    });
 
         }

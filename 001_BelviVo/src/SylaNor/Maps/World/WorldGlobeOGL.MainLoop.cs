@@ -197,7 +197,7 @@ namespace SylaNor.Maps.World
                     // Cleanup runs whether the worker ended normally or with an exception, and the
                     // task's result or error is then reported.
                     _worldControl.CleanUp();
-                    HelperSystem.PeI(task, StringResources.aJl2(226324));
+                    HelperSystem.TraceIfFaulted(task, StringResources.aJl2(226324));
                 });
                 Stop();
                 await Task.Run(() =>
