@@ -162,7 +162,7 @@ namespace CALRIRO
             {
                 DeleteDb(current.Key);
             }
-            BelviVo.Native.Recycle.jUd(dbName);
+            BelviVo.Native.Recycle.MoveToRecycleBin(dbName);
         }
 
         private ViewModel FindAndOpenDb(string localPath)

@@ -18,7 +18,7 @@ namespace Imaging {
         }
 
         internal static void SendToRecycleBin(object path) {
-            Recycle.KOn(path);
+            Recycle.MoveToRecycleBin(path);
         }
     }
 }

@@ -174,7 +174,7 @@ namespace id
 			{
 				DeleteDb(item.Key);
 			}
-			Recycle.wHo(folder);
+			Recycle.MoveToRecycleBin(folder);
 		}
 
 		private ViewModel OpenTempDb(string path)

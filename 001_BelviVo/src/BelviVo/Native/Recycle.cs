@@ -9,7 +9,7 @@ namespace BelviVo.Native
     /// </summary>
     public static class Recycle
     {
-        public static void wHo(object path)
+        public static void MoveToRecycleBin(object path)
         {
             string p = (string)path;
             if (!File.Exists(p) && !Directory.Exists(p)) return;
@@ -37,9 +37,5 @@ namespace BelviVo.Native
             else
                 Directory.Move(p, Path.Combine(files, target));
         }
-
-        public static void KOn(object path) => wHo(path);
-
-        public static void jUd(object path) => wHo(path);
     }
 }

@@ -8,8 +8,8 @@ namespace QvxWin.Files
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override void DeleteToTrashbin(string path)
         {
-            // Hands the path to Recycle.wHo.
-            BelviVo.Native.Recycle.wHo(path);
+            // Hands the path to Recycle.MoveToRecycleBin.
+            BelviVo.Native.Recycle.MoveToRecycleBin(path);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -14,7 +14,7 @@ namespace QvxWin.Files
 
         internal static void MoveToRecycleBin(object path)
         {
-            BelviVo.Native.Recycle.jUd(path);
+            BelviVo.Native.Recycle.MoveToRecycleBin(path);
         }
     }
 }
