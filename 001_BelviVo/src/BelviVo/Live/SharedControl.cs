@@ -75,7 +75,7 @@ namespace BelviVo.Live
 
             gb.btnQuery.Click += async (a, b) =>
             {
-                await gb.owner.RPr(gb.txtId.Text, gb.opickServer.SelectedItem, gb.progress.ReportProgress);
+                await gb.owner.ImportSharedLocationsAsync(gb.txtId.Text, gb.opickServer.SelectedItem, gb.progress.ReportProgress);
             };
 
             Rows.Add(gb.opickServer);
@@ -113,7 +113,7 @@ namespace BelviVo.Live
         /// with the default style and queues it for adding. Without a database factory, each stop
         /// only produces an error report.
         /// </summary>
-        async Task RPr(string key, eLiveLocationServer servertype, ReportProgressDelegate reportprogress)
+        async Task ImportSharedLocationsAsync(string key, eLiveLocationServer servertype, ReportProgressDelegate reportprogress)
         {
             var lst = await LiveLocation.GetWaypoints(servertype, key, reportprogress);
 
