@@ -16,7 +16,7 @@ namespace BelviVo.Packages
 {
     public class Dialogs
     {
-        public static async Task GEN()
+        public static async Task InstallPackageFilesAsync()
         {
             Eto.Forms.TableLayout layout;
 

@@ -555,7 +555,7 @@ namespace BelviVo.UI
 
         private async void ToolsClickPackageImport(object s, EventArgs a)
         {
-            await Packages.Dialogs.GEN();
+            await Packages.Dialogs.InstallPackageFilesAsync();
         }
 
         private async void ToolsClickMigrate(object s, EventArgs a)
