@@ -321,48 +321,48 @@ namespace BelviVo.Packages
       // match the current install state.
       await _qmpManager.CheckPackageStatus(qmpfile);
 
-      var m2 = new ButtonMenuItem()
+      var deleteItem = new ButtonMenuItem()
       {
         Text = AppResources.AppBarDeleteButtonText
       };
-      m2.Image = (Eto.Drawing.Image)IconFactory.GetToolbarBitmap(AppResourcesLight.trash_white.AsString, 0, 2);
-      m2.Enabled = false;
-      m2.Click += async (sender, e) =>
+      deleteItem.Image = (Eto.Drawing.Image)IconFactory.GetToolbarBitmap(AppResourcesLight.trash_white.AsString, 0, 2);
+      deleteItem.Enabled = false;
+      deleteItem.Click += async (sender, e) =>
       {
         await DeleteClickEvent(qmpfile);
       };
 
-      var m4 = new ButtonMenuItem();
-      m4.Text = AppResources.OpenWebpage;
-      m4.Enabled = false;
-      m4.Click += (sender, e) => WikiClickEvent(qmpfile);
+      var webpageItem = new ButtonMenuItem();
+      webpageItem.Text = AppResources.OpenWebpage;
+      webpageItem.Enabled = false;
+      webpageItem.Click += (sender, e) => WikiClickEvent(qmpfile);
 
-      var m5 = new ButtonMenuItem();
-      m5.Text = AppResources.DownloadAndInstall;
-      m5.Enabled = false;
-      m5.Click += async (sender, e) =>
+      var downloadItem = new ButtonMenuItem();
+      downloadItem.Text = AppResources.DownloadAndInstall;
+      downloadItem.Enabled = false;
+      downloadItem.Click += async (sender, e) =>
       {
         await Download(qmpfile);
       };
 
-      var m3 = new ButtonMenuItem() { Text = AppResources.CopyDownloadAddress };
-      m3.Enabled = false;
-      m3.Click += (sender, e) => copyDownload(qmpfile);
+      var copyAddressItem = new ButtonMenuItem() { Text = AppResources.CopyDownloadAddress };
+      copyAddressItem.Enabled = false;
+      copyAddressItem.Click += (sender, e) => copyDownload(qmpfile);
 
-      var m6 = new ButtonMenuItem();
-      m6.Text = AppResources.TextShowInMap;
-      m6.Enabled = false;
-      m6.Click += async (sender, e) =>
+      var showInMapItem = new ButtonMenuItem();
+      showInMapItem.Text = AppResources.TextShowInMap;
+      showInMapItem.Enabled = false;
+      showInMapItem.Click += async (sender, e) =>
       {
         await ShowInMapClickEvent(qmpfile);
       };
 
-      ButtonMenuItem m7 = new ButtonMenuItem()
+      ButtonMenuItem showInDbItem = new ButtonMenuItem()
       {
         Text = AppResources.TextShowInDb
       };
-      m7.Enabled = false;
-      m7.Click += async (sender, e) =>
+      showInDbItem.Enabled = false;
+      showInDbItem.Click += async (sender, e) =>
       {
         await ShowInDbClickEvent(qmpfile);
       };
@@ -375,41 +375,41 @@ namespace BelviVo.Packages
       {
         case PackageManager.eNewPackageStatus.NEW:
           {
-            m5.Enabled = true;
-            m3.Enabled = true;
+            downloadItem.Enabled = true;
+            copyAddressItem.Enabled = true;
             break;
           }
         case PackageManager.eNewPackageStatus.INSTALLED:
           {
-            m2.Enabled = true;
-            m6.Enabled = true;
-            m7.Enabled = true;
+            deleteItem.Enabled = true;
+            showInMapItem.Enabled = true;
+            showInDbItem.Enabled = true;
             break;
           }
         case PackageManager.eNewPackageStatus.UPDATE:
           {
-            m2.Enabled = true;
-            m5.Enabled = true;
-            m3.Enabled = true;
+            deleteItem.Enabled = true;
+            downloadItem.Enabled = true;
+            copyAddressItem.Enabled = true;
             break;
           }
         case PackageManager.eNewPackageStatus.Link:
           {
-            m4.Enabled = true;
+            webpageItem.Enabled = true;
             break;
           }
         default:
           break;
       }
 
-      menuitems.Add(m4);
-      menuitems.Add(m5);
-      menuitems.Add(m3);
+      menuitems.Add(webpageItem);
+      menuitems.Add(downloadItem);
+      menuitems.Add(copyAddressItem);
       menuitems.Add(new SeparatorMenuItem());
-      menuitems.Add(m6);
-      menuitems.Add(m7);
+      menuitems.Add(showInMapItem);
+      menuitems.Add(showInDbItem);
       menuitems.Add(new SeparatorMenuItem());
-      menuitems.Add(m2);
+      menuitems.Add(deleteItem);
     }
 
     #endregion
