@@ -21,7 +21,7 @@ namespace BelviVo.Native
       [MethodImpl (MethodImplOptions.NoInlining)]
       public static bool CaptureScreenRegion (Eto.Drawing.Rectangle rect, ref string fnWrite)
          {
-         bool bRc = false;
+         bool captured = false;
          try
             {
             // The rect is scaled into capture pixels, and the casts truncate. A factor of 1.5
@@ -46,10 +46,10 @@ namespace BelviVo.Native
                   gfx.CopyFromScreen (x, y, 0, 0, bmp.Size);
 
                   // Two circles centred on the pointer, with radius 6 and then radius 12.
-                  int nDia = 6;
-                  gfx.DrawEllipse (Pens.Black, xMouse - nDia, yMouse - nDia, 2 * nDia, 2 * nDia);
-                  nDia = 12;
-                  gfx.DrawEllipse (Pens.Black, xMouse - nDia, yMouse - nDia, 2 * nDia, 2 * nDia);
+                  int radius = 6;
+                  gfx.DrawEllipse (Pens.Black, xMouse - radius, yMouse - radius, 2 * radius, 2 * radius);
+                  radius = 12;
+                  gfx.DrawEllipse (Pens.Black, xMouse - radius, yMouse - radius, 2 * radius, 2 * radius);
                   }
 
                // A name is generated only when the caller gave none. The ref parameter returns the
@@ -59,16 +59,16 @@ namespace BelviVo.Native
                bmp.Save (fnWrite, ImageFormat.Jpeg);
                }
 
-            bRc = true;
+            captured = true;
             }
          catch (Exception)
             {
             // Any failure, including zero width or height, yields false and a null fnWrite.
             fnWrite = null;
-            bRc = false;
+            captured = false;
             }
 
-         return bRc;
+         return captured;
          } // CaptureScreenRegion
       }
    }
