@@ -15,18 +15,18 @@ namespace BelviVo
 				// This is the entry assembly, so the data describes the executable that started
 				// the process, not this library.
 				System.Reflection.Assembly assembly = (System.Reflection.Assembly)GetEntryAssembly();
-				string arg = (string)ConcatStrings(((string[])SplitString(GetAssemblyFullName(assembly), new char[1] { ',' }))[0], ResolveString(8468), ((string[])SplitString(GetAssemblyFullName(assembly), new char[1] { ',' }))[1]);
+				string nameAndVersion = (string)ConcatStrings(((string[])SplitString(GetAssemblyFullName(assembly), new char[1] { ',' }))[0], ResolveString(8468), ((string[])SplitString(GetAssemblyFullName(assembly), new char[1] { ',' }))[1]);
 				// This is the operating system's architecture, not the process's, so a 32-bit
 				// process on 64-bit Windows still reports X64.
 				Architecture architecture = GetOSArchitecture();
-				string arg2 = architecture.ToString();
-				string arg3 = BelviVo.Native.Hardware.ReadRegistryString();
-				string arg4 = (string)GetCopyright(GetCustomAttribute(assembly, typeof(System.Reflection.AssemblyCopyrightAttribute)) as System.Reflection.AssemblyCopyrightAttribute);
+				string osArchitecture = architecture.ToString();
+				string osName = BelviVo.Native.Hardware.ReadRegistryString();
+				string copyright = (string)GetCopyright(GetCustomAttribute(assembly, typeof(System.Reflection.AssemblyCopyrightAttribute)) as System.Reflection.AssemblyCopyrightAttribute);
 				return (string)JoinStrings(GetNewLine(), new string[3]
 				{
-					arg,
-					(string)ConcatStrings(arg3, ResolveString(8468), arg2),
-					arg4
+					nameAndVersion,
+					(string)ConcatStrings(osName, ResolveString(8468), osArchitecture),
+					copyright
 				});
 			}
 		}
