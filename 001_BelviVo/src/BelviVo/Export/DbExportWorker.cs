@@ -23,10 +23,10 @@ namespace BelviVo.Export
 		/// Both arguments are cast without a check, so any other types throw InvalidCastException.
 		/// Unlisted formats return null, which callers must handle.
 		/// </summary>
-		public static IDbExportDestination CreateExporterFor(object o, object o2, Selection additionalInformation = null)
+		public static IDbExportDestination CreateExporterFor(object parameterObject, object progressObject, Selection additionalInformation = null)
 		{
-			MarksExportParameter param = (MarksExportParameter)o;
-			ReportProgressDelegate progress = (ReportProgressDelegate)o2;
+			MarksExportParameter param = (MarksExportParameter)parameterObject;
+			ReportProgressDelegate progress = (ReportProgressDelegate)progressObject;
 
 			if (param.Format == MarksExportFormat.Gpx_1_0)
 				return new GpxExporter( param, progress );
