@@ -83,12 +83,12 @@ namespace BelviVo.Packages
 
       _filter = new LabelTextbox(AppResources.App_libs_search, "", maxwidth, maxheight, false, true, "");
 
-      ((Eto.Forms.Control)_filter).KeyUp += SearchKeychanged;
+      _filter.KeyUp += SearchKeychanged;
 
       var btnRefesch = new Eto.Forms.Button
       {
         ToolTip = AppResources.TextRefresh,
-        Image = (Eto.Drawing.Image)IconFactory.GetToolbarBitmap("arrow-circle.svg", 0, 2),
+        Image = IconFactory.GetToolbarBitmap("arrow-circle.svg", 0, 2),
         Size = EtoHelper.ButtomImageSize,
         Style = "RightButton"
       };
@@ -96,7 +96,7 @@ namespace BelviVo.Packages
 
       btnItemclick = new Eto.Forms.Button()
       {
-        Image = (Eto.Drawing.Image)IconFactory.GetToolbarBitmap("primitive-x.svg", 0, 2),
+        Image = IconFactory.GetToolbarBitmap("primitive-x.svg", 0, 2),
         Size = EtoHelper.ButtomImageSize,
         Style = "RightButton",
         Enabled = false
@@ -108,14 +108,13 @@ namespace BelviVo.Packages
       _list.FillColumn = 0;
       _list.SetCursorOnDoubleClick = false;
 
-      _list.Columns.Add((Eto.Forms.GridColumn)PresenterExtensions.CreateMultiTextColumn("", "Name", AppResources.Preview, ""));
+      _list.Columns.Add(PresenterExtensions.CreateMultiTextColumn("", "Name", AppResources.Preview, ""));
       _list.Columns.Add(PresenterExtensions.CreateImageColumn("", 150));
 
       this.Padding = new Eto.Drawing.Padding(6);
       this.Spacing = new Eto.Drawing.Size(6, 6);
 
-      var lpi1 = StandardLayouts.CreateHorizontalStack(new object[] { _pickServer, btnRefesch, btnItemclick, null });
-      this.Rows.Add((Eto.Forms.Control)lpi1);
+      this.Rows.Add(StandardLayouts.CreateHorizontalStack(new object[] { _pickServer, btnRefesch, btnItemclick, null }));
       this.Rows.Add(_pickCat);
       this.Rows.Add(_filter);
       this.Rows.Add(_progress);
@@ -325,7 +324,7 @@ namespace BelviVo.Packages
       {
         Text = AppResources.AppBarDeleteButtonText
       };
-      deleteItem.Image = (Eto.Drawing.Image)IconFactory.GetToolbarBitmap(AppResourcesLight.trash_white.AsString, 0, 2);
+      deleteItem.Image = IconFactory.GetToolbarBitmap(AppResourcesLight.trash_white.AsString, 0, 2);
       deleteItem.Enabled = false;
       deleteItem.Click += async (sender, e) =>
       {
