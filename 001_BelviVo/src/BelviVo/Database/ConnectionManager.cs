@@ -37,21 +37,21 @@ namespace BelviVo.Database
 			AddFolderConnectionCommand = new StatusButtonEx(NewFolderConnectionHandler)
 					{
 						Text = AppResources.ConnNewFolder + " ...",
-						Image = (Image)IconFactory.GetToolbarBitmap("connection_new_dialog.png", 0, 2),
+						Image = IconFactory.GetToolbarBitmap("connection_new_dialog.png", 0, 2),
 						Allowed = LicenseFeature.Connections
 					};
 
 			AddCloudConnectionCommand = new StatusButtonEx(NewCloudConnectionHandler)
 					{
 						Text = AppResources.ConnNewCloud + " ...",
-						Image = (Image)IconFactory.GetToolbarBitmap("addCloudFolder.png", 0, 2),
+						Image = IconFactory.GetToolbarBitmap("addCloudFolder.png", 0, 2),
 						Allowed = LicenseFeature.Connections
 					};
 
 			AddFtpConnectionCommand = new StatusButtonEx(NewFtpConnectionHandler)
 					{
 						Text = AppResources.ConnNewQvmFtp + " ...",
-						Image = (Image)IconFactory.GetToolbarBitmap("upload_wifi.png", 0, 2),
+						Image = IconFactory.GetToolbarBitmap("upload_wifi.png", 0, 2),
 						Allowed = LicenseFeature.Connections
 					};
 
@@ -63,7 +63,7 @@ namespace BelviVo.Database
 			FtpServerCommand = new StatusButtonEx(FtpServerHandler)
 					{
 						Text = AppResources.ConnRemove,
-						Image = (Image)IconFactory.GetToolbarBitmap("server_new.png", 0, 2),
+						Image = IconFactory.GetToolbarBitmap("server_new.png", 0, 2),
 						Allowed = LicenseFeature.Connections
 					};
 
@@ -130,7 +130,7 @@ namespace BelviVo.Database
 					// The folder whose name equals the bookmarks label becomes the root. Until it
 					// is created, _rootFolder stays null, and CreateRootAsync and RootAsSelection
 					// pass null to Selection.
-					if ((string)folderItem.Name == AppResources.FolderBookmarks)
+					if (folderItem.Name == AppResources.FolderBookmarks)
 					{
 						_rootFolder = folder.MarkEx;
 					}

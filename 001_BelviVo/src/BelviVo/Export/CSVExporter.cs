@@ -54,7 +54,7 @@ namespace BelviVo.Export
         /// </summary>
         public async Task Export(Selection selection, Object moreparameter)
         {
-            string fn = (string)_parameter.File;
+            string fn = _parameter.File;
 
             if (moreparameter != null)   // printing
             {
@@ -369,7 +369,7 @@ namespace BelviVo.Export
 
                         if (flags.HasFlag(MarkExportFlags.Name))
                         {
-                            sb.AppendLine((string)tr.Mark.Name);
+                            sb.AppendLine(tr.Mark.Name);
                         }
                         if(flags.HasFlag(MarkExportFlags.Summary))
                         {
@@ -377,7 +377,7 @@ namespace BelviVo.Export
                         }
                         if(flags.HasFlag(MarkExportFlags.Info))
                         {
-                            sb.AppendLine((string)tr.Mark.Info);
+                            sb.AppendLine(tr.Mark.Info);
                         }
 
                         Func<Trackpoint, string> format = delegate (Trackpoint trp)

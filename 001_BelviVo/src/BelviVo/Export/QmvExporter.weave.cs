@@ -35,7 +35,7 @@ namespace BelviVo.Export
         [MethodImpl(MethodImplOptions.NoInlining)]
         public async Task Export( Selection selection, object moreparameter )
         {
-            var destination = (string)_parameter.File;
+            var destination = _parameter.File;
             var name = Path.GetFileNameWithoutExtension( destination );
             var item = new MapItem
             {

@@ -20,7 +20,7 @@ namespace BelviVo.Search
 
         protected override Image Icon
         {
-            get { return (Image)GridImages.GetItemImage(MarkEx.Mark); }
+            get { return GridImages.GetItemImage(MarkEx.Mark); }
         }
         public override string NameStatus
         {
@@ -61,7 +61,7 @@ namespace BelviVo.Search
                 if (MarkEx.Mark.Id <= 0)
                     return string.Empty;
                 if (!string.IsNullOrEmpty(MarkEx.Mark.Source))
-                    return (string)MarkEx.Mark.Source;
+                    return MarkEx.Mark.Source;
                 return DbHelper.GetDatabaseName(MarkEx, true);
             }
         }
