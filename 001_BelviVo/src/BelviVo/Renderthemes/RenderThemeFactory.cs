@@ -425,7 +425,7 @@ namespace BelviVo.Renderthemes
 
         private static string GetResourceString(int id)
         {
-            return (string)global::Imaging.StringResources.aJl2(id);
+            return global::Imaging.StringResources.aJl2(id);
         }
     }
 }

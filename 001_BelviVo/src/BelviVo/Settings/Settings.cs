@@ -326,7 +326,7 @@ namespace BelviVo.Settings
 
 		public Settings()
 		{
-			_version = (string)StringResources.aJl2(28414);
+			_version = StringResources.aJl2(28414);
 			_mainWindowLayout = new MainWindowLayout();
 			_dialog = new DialogSettings();
 			_general = new GeneralSettings();

@@ -57,7 +57,7 @@ public partial class EtoStuff
         Eto.Style.Add(null, new Eto.StyleHandler<SplitterHandler>(StyleHandlers.Default.htm));
         Eto.Style.Add(null, new Eto.StyleHandler<GridViewHandler>(StyleHandlers.Default.ConfigureGridView));
         Eto.Style.Add(null, new Eto.StyleHandler<TreeGridViewHandler>(StyleHandlers.Default.ConfigureTreeGridView));
-        Eto.Style.Add((string)Imaging.StringResources.aJl2(23790), new Eto.StyleHandler<ButtonHandler>(StyleHandlers.Default.ConfigureButton));
+        Eto.Style.Add(Imaging.StringResources.aJl2(23790), new Eto.StyleHandler<ButtonHandler>(StyleHandlers.Default.ConfigureButton));
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -298,7 +298,7 @@ public partial class EtoStuff
             uc.BorderBrush = new SolidColorBrush(Colors.Transparent);
             uc.BorderThickness = new Thickness(1, 1, 1, 1);
 
-            if(handler.Text !=null && handler.Text.StartsWith((string)Imaging.StringResources.aJl2(226226)))
+            if(handler.Text !=null && handler.Text.StartsWith(Imaging.StringResources.aJl2(226226)))
                 handler.Text = string.Empty;
             // This replaces any style already set on the button.
             uc.Style = DisabledImageButtonGrayStyle;
