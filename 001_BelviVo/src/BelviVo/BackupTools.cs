@@ -27,7 +27,7 @@ namespace BelviVo
             {
                 try
                 {
-                    ((MainWindow)QvxApp.MainWindow).ShowStatus(QvLoc.Resources.Resources.r216812 + sel.ToString(), eReportStatus.Start, 0);
+                    QvxApp.MainWindow.ShowStatus(QvLoc.Resources.Resources.r216812 + sel.ToString(), eReportStatus.Start, 0);
                     backupFolder = Path.Combine(QvxApp.HomeDir, AppResources.TextBackup);
                     await Task.Run(async () =>
                     {
@@ -69,48 +69,48 @@ namespace BelviVo
             }
             finally
             {
-                ((MainWindow)QvxApp.MainWindow).ShowStatus("", eReportStatus.Finish, 0);
+                QvxApp.MainWindow.ShowStatus("", eReportStatus.Finish, 0);
             }
         }
 
         public static async Task BackupSelectionAsync(object selection)
         {
-            var mark = (Selection)selection;
+            var selected = (Selection)selection;
             try
             {
                 try
                 {
-                    ((MainWindow)QvxApp.MainWindow).ShowStatus(QvLoc.Resources.Resources.r216812 + mark.ToString(), eReportStatus.Start, 0);
+                    QvxApp.MainWindow.ShowStatus(QvLoc.Resources.Resources.r216812 + selected.ToString(), eReportStatus.Start, 0);
                     await Task.Run(async () =>
                     {
-                        string temp1 = Path.Combine(QvxApp.DbRoot, "backup");
+                        string backupFolder = Path.Combine(QvxApp.DbRoot, "backup");
                         var folder = new FolderEx(
-                        new FolderItem() { Source = temp1 }, null
+                        new FolderItem() { Source = backupFolder }, null
                         );
                         var sel = new Selection(folder);
 
-                        if (!Directory.Exists(temp1))
+                        if (!Directory.Exists(backupFolder))
                         {
-                            Helper.TryCreateDirectory(temp1, "");
+                            Helper.TryCreateDirectory(backupFolder, "");
 
                             // The view is refreshed once the folder is first created, and again
                             // after each copy into it.
-                            await ((CommandManager)QvxApp.CommandManager).UpdateAfterNew(sel, false);
+                            await QvxApp.CommandManager.UpdateAfterNew(sel, false);
                         }
 
-                        foreach (IMarkEx m in mark)
+                        foreach (IMarkEx m in selected)
                         {
                             var fi = m.Mark as FileItem;
                             string sourceFile = fi != null ? fi.Source : null;
                             // Entries that aren't files, or have no source path, are skipped.
                             if (String.IsNullOrEmpty(sourceFile))
                                 continue;
-                            var file3 = Path.GetFileName(sourceFile);
-                            file3 = HelperX.AddNowToFilename(file3);
-                            file3 = Path.Combine(temp1, file3);
+                            var destination = Path.GetFileName(sourceFile);
+                            destination = HelperX.AddNowToFilename(destination);
+                            destination = Path.Combine(backupFolder, destination);
 
-                            QvxApp.FileOperations.CopyFile(sourceFile, file3, false, true);
-                            await ((CommandManager)QvxApp.CommandManager).UpdateAfterNew(sel, true);
+                            QvxApp.FileOperations.CopyFile(sourceFile, destination, false, true);
+                            await QvxApp.CommandManager.UpdateAfterNew(sel, true);
                         }
                     });
                 }
@@ -121,7 +121,7 @@ namespace BelviVo
             }
             finally
             {
-                ((MainWindow)QvxApp.MainWindow).ShowStatus("", eReportStatus.Finish, 0);
+                QvxApp.MainWindow.ShowStatus("", eReportStatus.Finish, 0);
             }
         }
 
@@ -256,7 +256,7 @@ namespace BelviVo
                             progress(QvLoc.Resources.Resources.r216732 + file.Name, eReportStatus.Start, count++ * 100 / dbFiles.Count);
                             // Any open database whose path matches the file, ignoring case, is
                             // closed before it is added.
-                            ViewModel viewModel = ((IDbOperations)QvxApp.DatabaseFactory).AllDbs.FirstOrDefault(v => LanraVia.Extensions.EqualCaseInvariant(v.Path, file.LocalPathFile));
+                            ViewModel viewModel = QvxApp.DatabaseFactory.AllDbs.FirstOrDefault(v => LanraVia.Extensions.EqualCaseInvariant(v.Path, file.LocalPathFile));
                             if (viewModel != null)
                                 viewModel.Close();
                             // Database files go into a subfolder of the archive. Settings files
