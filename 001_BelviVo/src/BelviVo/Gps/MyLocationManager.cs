@@ -790,10 +790,10 @@ namespace BelviVo.Gps
             if (tag == GetStringById(25568))
             {
                 ContextMenuEx menu = new ContextMenuEx();
-                menu.Items.Add(((BelviVo.UI.MainWindow)QvxApp.MainWindow).ProjectManagerCheckButton, 0);
-                menu.Items.Add(((BelviVo.UI.MainWindow)QvxApp.MainWindow).SearchCheckButton, 0);
+                menu.Items.Add(QvxApp.MainWindow.ProjectManagerCheckButton, 0);
+                menu.Items.Add(QvxApp.MainWindow.SearchCheckButton, 0);
                 menu.Items.Add(new SeparatorMenuItem());
-                menu.Items.Add(((BelviVo.UI.MainWindow)QvxApp.MainWindow).SettingsCommand, 0);
+                menu.Items.Add(QvxApp.MainWindow.SettingsCommand, 0);
                 menu.Items.Add(Touchscreenmode.TouchscreenmodeCommand, 0);
                 menu.ShowMenu(null);
             }

@@ -37,7 +37,7 @@ namespace BelviVo.Update
 
         public static void StartUpdateTimer()
         {
-            if (((Settings.Settings)QvxApp.Settings).General.UpdateAutoCheck == false)
+            if (QvxApp.Settings.General.UpdateAutoCheck == false)
                 return;
 
             TimerCallback timerDelegate = new TimerCallback(UpdateQvCheck);
@@ -67,7 +67,7 @@ namespace BelviVo.Update
         {
             string readme =
                 QvLoc.Resources.Resources7.r4046 + "\n" +
-            (((Settings.Settings)QvxApp.Settings).General.UpdateCheckDevs ? QvLoc.Resources.Resources7.r0752 : QvLoc.Resources.Resources7.r0751);
+            (QvxApp.Settings.General.UpdateCheckDevs ? QvLoc.Resources.Resources7.r0752 : QvLoc.Resources.Resources7.r0751);
 
             UI.DialogEx dlg = new(Localization.Distance.UpdateQvWindow, readme, _ui, "UpdateQv");
 
@@ -230,7 +230,7 @@ namespace BelviVo.Update
                     throw new Exception(download.ErrorMessage);
                 UpdateInfo info = HelperX.DeserialiseXmlString<UpdateInfo>(download.ResultAsString, out Exception ex);
 
-                _update = ((Settings.Settings)QvxApp.Settings).General.UpdateCheckDevs
+                _update = QvxApp.Settings.General.UpdateCheckDevs
                     ? info.Apps.FirstOrDefault(e => e.Name.Contains("dev") && e.Platform == PlatformDependant.OS_Platform.ToString())
                     : info.Apps.FirstOrDefault(e => e.Name.Contains("Stable") && e.Platform == PlatformDependant.OS_Platform.ToString());
 
