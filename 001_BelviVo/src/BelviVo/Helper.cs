@@ -104,14 +104,14 @@ namespace BelviVo
         {
             try
             {
-                object xxx = (string)url;
+                object target = (string)url;
                 // Only web URLs are escaped. Other targets such as file paths are opened
                 // unchanged.
                 if (((string)url).IsWebUrl())
                 {
-                    xxx = ((string)url).EscapeUriStringEx();
+                    target = ((string)url).EscapeUriStringEx();
                 }
-                url = xxx;
+                url = target;
                 Eto.Forms.Application.Instance.Open((string)url);
             }
             catch (Exception ex)
