@@ -241,9 +241,9 @@ namespace BelviVo.Live
 				// the others.
 				try
 				{
-					var v1 = this._wps[ifrom];
+					var waypoint = this._wps[ifrom];
 
-					await this.UpdateWaypointAsync(v1, mainWindow.ShowStatus);
+					await this.UpdateWaypointAsync(waypoint, mainWindow.ShowStatus);
 
 					// StopPollTimer during the await ends this pass early.
 					if (_pollTimer == null)
