@@ -20,7 +20,7 @@ namespace CALRIRO
         public static unsafe void Rotate(this rC4 source, rC4 target, double angle)
         {
             IntPtr matrix = jm0.FIJ(2, 3, Bmk.Float32);
-            jm0.qIP(new E2I(source.s6L / 2, source.Y6h / 2), angle, 1d, matrix);
+            jm0.qIP(new FloatPoint(source.s6L / 2, source.Y6h / 2), angle, 1d, matrix);
             jm0.fIf(&source, &target, matrix, Fmp.Linear | Fmp.WarpInverseMap, default(um6));
         }
 
@@ -35,8 +35,8 @@ namespace CALRIRO
         public static unsafe void WarpPerspective(this rC4 source, rC4 target, object sourcePoints, object targetPoints)
         {
             IntPtr matrix = jm0.FIJ(3, 3, Bmk.Float32);
-            // The casts throw InvalidCastException unless both arguments are E2I arrays.
-            jm0.LIS((E2I[])sourcePoints, (E2I[])targetPoints, matrix);
+            // The casts throw InvalidCastException unless both arguments are FloatPoint arrays.
+            jm0.LIS((FloatPoint[])sourcePoints, (FloatPoint[])targetPoints, matrix);
             jm0.mIL(&source, &target, matrix, Fmp.Linear, default(um6));
         }
 
@@ -74,7 +74,7 @@ namespace CALRIRO
         /// <param name="thickness">The line width</param>
         /// <param name="closed">Whether each line is closed</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static unsafe void DrawPolylines(this rC4 image, List<l2E[]> lines, wem<byte> color, int thickness, bool closed)
+        public static unsafe void DrawPolylines(this rC4 image, List<IntPoint[]> lines, wem<byte> color, int thickness, bool closed)
         {
             double backgroundWeight = 0d;
             double lineWeight = 0d;
@@ -129,7 +129,7 @@ namespace CALRIRO
         /// <param name="polygons">The point lists of the polygons</param>
         /// <param name="color">The fill color</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static unsafe void FillPolygons(this rC4 image, List<l2E[]> polygons, wem<byte> color)
+        public static unsafe void FillPolygons(this rC4 image, List<IntPoint[]> polygons, wem<byte> color)
         {
             int[] counts = new int[polygons.Count];
             GCHandle[] handles = new GCHandle[polygons.Count];
@@ -159,7 +159,7 @@ namespace CALRIRO
         /// <param name="origin">The text origin</param>
         /// <param name="color">The text color</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static unsafe void DrawText(this rC4 image, object text, zmd font, l2E origin, wem<byte> color)
+        public static unsafe void DrawText(this rC4 image, object text, zmd font, IntPoint origin, wem<byte> color)
         {
             // The cast throws unless the text argument is a string or null.
             jm0.iI2(&image, (string)text, origin, ref font, Mmr.uIg(color));

@@ -19,11 +19,11 @@ namespace CALRIRO
 
         #region Instance Properties
 
-        public l2E Center
+        public IntPoint Center
         {
             get
             {
-                return new l2E(X, Y);
+                return new IntPoint(X, Y);
             }
             set
             {
@@ -61,11 +61,11 @@ namespace CALRIRO
             get { return 2 * Radius; }
         }
 
-        public double DistanceTo(l2E point)
+        public double DistanceTo(IntPoint point)
         {
             // Absolute gap between the radius and vJ1 of centre and point, so inside and outside
             // count alike: radius 5 with 3 or 7 gives 2.
-            return Math.Abs(J2y.vJ1(Center, point) - Radius);
+            return Math.Abs(PointExtensions.vJ1(Center, point) - Radius);
         }
 
         /// <summary>

@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 namespace CALRIRO
 {
     /// <summary>
-    /// Represents a circle or disk for <see cref="CALRIRO.E2I"/>.
+    /// Represents a circle or disk for <see cref="CALRIRO.FloatPoint"/>.
     /// </summary>
     [StructLayout(LayoutKind.Sequential)]
     public struct CircleF
@@ -13,11 +13,11 @@ namespace CALRIRO
         public float Y;
         public float Radius;
 
-        public E2I Center
+        public FloatPoint Center
         {
             get
             {
-                return new E2I(X, Y);
+                return new FloatPoint(X, Y);
             }
             set
             {
@@ -53,7 +53,7 @@ namespace CALRIRO
         /// Needs a.X != b.X, b.X != c.X and differing slopes for AB and BC, or the divisions yield
         /// infinity or NaN.
         /// </summary>
-        public CircleF(E2I a, E2I b, E2I c)
+        public CircleF(FloatPoint a, FloatPoint b, FloatPoint c)
         {
             double mAB = (b.Y - a.Y) / (b.X - a.X);
             double mBC = (c.Y - b.Y) / (c.X - b.X);
@@ -71,7 +71,7 @@ namespace CALRIRO
             Radius = (float)Math.Sqrt((X - a.X) * (X - a.X) + (Y - a.Y) * (Y - a.Y));
         }
 
-        public double DistanceTo(E2I point)
+        public double DistanceTo(FloatPoint point)
         {
             return Math.Abs(s2t.eJx(Center, point) - Radius);
         }

@@ -17,7 +17,7 @@ namespace CALRIRO
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static TTarget[,] LEy<TSource, TTarget>(this object a) where TSource : struct where TTarget : struct
         {
-            V2n b = new V2n(0, 0, VMv.Width<TSource>(a), VMv.TO4<TSource>(a));
+            IntRect b = new IntRect(0, 0, VMv.Width<TSource>(a), VMv.TO4<TSource>(a));
             return nEq<TSource, TTarget>(a, b);
         }
 
@@ -26,7 +26,7 @@ namespace CALRIRO
         /// managed memory, so it stays usable afterwards.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static TTarget[,] nEq<TSource, TTarget>(this object a, V2n b) where TSource : struct where TTarget : struct
+        public static TTarget[,] nEq<TSource, TTarget>(this object a, IntRect b) where TSource : struct where TTarget : struct
         {
             TTarget[,] result = null;
             using (A2j<TSource> image = VMv.UOO<TSource>(a, b))

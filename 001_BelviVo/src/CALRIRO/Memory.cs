@@ -114,7 +114,7 @@ namespace CALRIRO
         /// <returns>The values.</returns>
         /// <remarks>The pixel data is unpacked to an array.</remarks>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static TColor[,] LOF<TColor>(this object source, V2n sourceArea) where TColor: struct {
+        public static TColor[,] LOF<TColor>(this object source, IntRect sourceArea) where TColor: struct {
             // Allocated as [v8w(), Width], which is the [row, column] order used by the other
             // arrays here.
             var r = new TColor[sourceArea.v8w(), sourceArea.Width];
@@ -181,10 +181,10 @@ namespace CALRIRO
         /// <typeparam name="TColor">The data type.</typeparam>
         /// <param name="destination">The destination value.</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static void qOw<TColor>(this object source, object destination, l2E destinationOffset) where TColor : struct {
+        public static void qOw<TColor>(this object source, object destination, IntPoint destinationOffset) where TColor : struct {
             // The destination region starts at the offset and has the source's own size, so the
             // whole source lands there.
-            var dr = new V2n(destinationOffset, VMv.bOQ<TColor>(source));
+            var dr = new IntRect(destinationOffset, VMv.bOQ<TColor>(source));
             using (var ss = VMv.MOE<TColor>(source)) {
                 using (var sr = VMv.UOO<TColor>(destination, dr)) {
                     PCo.lO9(ss.ImageData, sr.ImageData, ss.Stride, sr.Stride, ss.Width * ss.ColorInfo.F4c(), sr.Height);
@@ -201,9 +201,9 @@ namespace CALRIRO
         /// <returns>True when data was copied, otherwise false. False means <paramref name="source"/> was 
         /// not overlpping <paramref name="destination"/> and there some offset ranges were incorrect.</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static bool SOv<TColor>(this object source, object destination, l2E destinationOffset) where TColor : struct {
-            var sourceArea = new V2n(0, 0, VMv.Width<TColor>(source), VMv.TO4<TColor>(source));
-            var dR = new V2n(destinationOffset.X, destinationOffset.Y, VMv.Width<TColor>(destination), VMv.TO4<TColor>(destination));
+        public static bool SOv<TColor>(this object source, object destination, IntPoint destinationOffset) where TColor : struct {
+            var sourceArea = new IntRect(0, 0, VMv.Width<TColor>(source), VMv.TO4<TColor>(source));
+            var dR = new IntRect(destinationOffset.X, destinationOffset.Y, VMv.Width<TColor>(destination), VMv.TO4<TColor>(destination));
             // Returns false without touching either buffer when the j8M test of the two rectangles
             // fails.
             if (!sourceArea.j8M(dR)) {
@@ -291,7 +291,7 @@ namespace CALRIRO
         /// Offset into the destination where the upper left of the source should be placed.
         /// </param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static void IOy<TColor>(this object source, object destination, l2E destinationOffset) where TColor : struct {
+        public static void IOy<TColor>(this object source, object destination, IntPoint destinationOffset) where TColor : struct {
             using (var src = VMv.MOE<TColor>(source)) {
                 using (var dst = VMv.MOE<TColor>(destination)) {
                     int ps = src.ColorInfo.F4c();
@@ -407,7 +407,7 @@ namespace CALRIRO
         /// Values of <c>true</c> will be transfered to <paramref name="destination"/>.
         /// </param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static void tOV<T>(this object source, V2n sourceArea, object destination, l2E destinationOffset, object destinationMask) {
+        public static void tOV<T>(this object source, IntRect sourceArea, object destination, IntPoint destinationOffset, object destinationMask) {
             // The mask is indexed at destination coordinates, while the source is read relative to
             // sourceArea.
             var mask = (bool[,]) destinationMask;
@@ -437,8 +437,8 @@ namespace CALRIRO
             // Copies the full image into r at a zero offset, with the options passed through to
             // GOm.
             var r = VMv.nOf<TColor>(image);
-            var sourceArea = new V2n(0, 0, VMv.Width<TColor>(image), VMv.TO4<TColor>(image));
-            GOm<TColor>(image, sourceArea, r, default(l2E), options);
+            var sourceArea = new IntRect(0, 0, VMv.Width<TColor>(image), VMv.TO4<TColor>(image));
+            GOm<TColor>(image, sourceArea, r, default(IntPoint), options);
             return r;
         }
     }

@@ -6,7 +6,7 @@ namespace CALRIRO
 {
 	public struct N20
 	{
-		public E2I KJ8;
+		public FloatPoint KJ8;
 
 		public jJe BJS;
 
@@ -31,7 +31,7 @@ namespace CALRIRO
 			};
 		}
 
-		public static N20 Fit(double[,] covMatrix, E2I center = default(E2I))
+		public static N20 Fit(double[,] covMatrix, FloatPoint center = default(FloatPoint))
 		{
 			// Only 2×2 is accepted; [1,0] is never read, so the matrix is taken as symmetric.
 			if (covMatrix.GetLength(1) != 2 || covMatrix.GetLength(0) != 2)
@@ -46,7 +46,7 @@ namespace CALRIRO
 		/// 4·√eigenvalue, i.e. ±2 standard deviations. Example: varX=4, covXY=0, varY=1 gives
 		/// root=3, major=4, minor=1, sizes 8 and 4, angle 0°.
 		/// </summary>
-		public static N20 Fit(double varX, double covXY, double varY, E2I center, out bool success)
+		public static N20 Fit(double varX, double covXY, double varY, FloatPoint center, out bool success)
 		{
 			double diff = varX - varY;
 			double root = Sqrt(diff * diff + 4.0 * covXY * covXY);
@@ -67,7 +67,7 @@ namespace CALRIRO
 			};
 		}
 
-		public static N20 Fit(double varX, double covXY, double varY, E2I center = default(E2I))
+		public static N20 Fit(double varX, double covXY, double varY, FloatPoint center = default(FloatPoint))
 		{
 			bool success;
 			return Fit(varX, covXY, varY, center, out success);

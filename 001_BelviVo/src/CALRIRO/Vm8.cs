@@ -114,7 +114,7 @@ namespace CALRIRO {
             cN3(image, new Eto.Drawing.RectangleF(0f, 0f, Width, RNi()));
         }
 
-        public void RNn(Vm8 image, l2E position, bool centered = false)
+        public void RNn(Vm8 image, IntPoint position, bool centered = false)
         {
             bNo(image, position.X, position.Y, centered);
         }
@@ -385,7 +385,7 @@ namespace CALRIRO {
             return result;
         }
 
-        public Vm8 WNE(E2I[] from, E2I[] to)
+        public Vm8 WNE(FloatPoint[] from, FloatPoint[] to)
         {
             Vm8 result = new Vm8(Width, RNi());
             using (A2j<wem<byte>> source = VMv.MOE(pNA()))
@@ -401,7 +401,7 @@ namespace CALRIRO {
 
         public Vm8 zNO(int x, int y, int width, int height)
         {
-            V2n region = new V2n(x, y, width, height);
+            IntRect region = new IntRect(x, y, width, height);
             Vm8 result = new Vm8(region.Width, region.v8w());
             using (A2j<wem<byte>> source = VMv.UOO(pNA(), region))
             {

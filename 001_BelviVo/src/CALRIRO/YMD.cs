@@ -28,18 +28,18 @@ namespace CALRIRO {
             where T : struct
             { return MMl.LEy<@ref<double>, @ref<T>>(source); }
         /// <summary>
-        /// Format conversions come in pairs. XOb takes no options and kOc takes V2n, and both get
+        /// Format conversions come in pairs. XOb takes no options and kOc takes IntRect, and both get
         /// the same per-pixel converter: a static method that fills a ref result from one source
         /// pixel.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static uj4<byte>[,] qED(this object source) { return ECx.XOb(source, new bCA<@ref<byte>, uj4<byte>>(@ref<byte>.bQ1)); }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static uj4<byte>[,] qEl(this object source, V2n options) { return ECx.kOc(source, new bCA<@ref<byte>, uj4<byte>>(@ref<byte>.bQ1), options); }
+        public static uj4<byte>[,] qEl(this object source, IntRect options) { return ECx.kOc(source, new bCA<@ref<byte>, uj4<byte>>(@ref<byte>.bQ1), options); }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static wem<byte>[,] MEY(this object source) { return ECx.XOb(source, new bCA<@ref<byte>, wem<byte>>(@ref<byte>.nQT)); }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static wem<byte>[,] uEs(this object source, V2n options) { return ECx.kOc(source, new bCA<@ref<byte>, wem<byte>>(@ref<byte>.nQT), options); }
+        public static wem<byte>[,] uEs(this object source, IntRect options) { return ECx.kOc(source, new bCA<@ref<byte>, wem<byte>>(@ref<byte>.nQT), options); }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static uj4<T>[,] EEI<T>(this object source)
             where T : struct
@@ -63,15 +63,15 @@ namespace CALRIRO {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static wem<byte>[,] kEO(this object source) { return ECx.XOb(source, new bCA<uj4<byte>, wem<byte>>(uj4<byte>.N4w)); }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static wem<byte>[,] PE6(this object source, V2n options) { return ECx.kOc(source, new bCA<uj4<byte>, wem<byte>>(uj4<byte>.N4w), options); }
+        public static wem<byte>[,] PE6(this object source, IntRect options) { return ECx.kOc(source, new bCA<uj4<byte>, wem<byte>>(uj4<byte>.N4w), options); }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static @ref<byte>[,] oER(this object source) { return ECx.XOb(source, new bCA<uj4<byte>, @ref<byte>>(uj4<byte>.r4u)); }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static @ref<byte>[,] sEP(this object source, V2n options) { return ECx.kOc(source, new bCA<uj4<byte>, @ref<byte>>(uj4<byte>.r4u), options); }
+        public static @ref<byte>[,] sEP(this object source, IntRect options) { return ECx.kOc(source, new bCA<uj4<byte>, @ref<byte>>(uj4<byte>.r4u), options); }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static QeA<byte>[,] DEf(this object source) { return ECx.XOb(source, new bCA<uj4<byte>, QeA<byte>>(uj4<byte>.I4y)); }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static QeA<byte>[,] NEJ(this object source, V2n options) { return ECx.kOc(source, new bCA<uj4<byte>, QeA<byte>>(uj4<byte>.I4y), options); }
+        public static QeA<byte>[,] NEJ(this object source, IntRect options) { return ECx.kOc(source, new bCA<uj4<byte>, QeA<byte>>(uj4<byte>.I4y), options); }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static Oe8<T>[,] zE8<T>(this object source)
             where T : struct
@@ -95,7 +95,7 @@ namespace CALRIRO {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static uj4<byte>[,] PEA(this object source) { return ECx.XOb(source, new bCA<Oe8<byte>, uj4<byte>>(Oe8<byte>.GQm)); }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static uj4<byte>[,] jEM(this object source, V2n options) { return ECx.kOc(source, new bCA<Oe8<byte>, uj4<byte>>(Oe8<byte>.GQm), options); }
+        public static uj4<byte>[,] jEM(this object source, IntRect options) { return ECx.kOc(source, new bCA<Oe8<byte>, uj4<byte>>(Oe8<byte>.GQm), options); }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static wem<T>[,] aEg<T>(this object source)
             where T : struct
@@ -119,11 +119,11 @@ namespace CALRIRO {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static uj4<byte>[,] vEK(this object source) { return ECx.XOb(source, new bCA<wem<byte>, uj4<byte>>(wem<byte>.lQY)); }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static uj4<byte>[,] lEj(this object source, V2n options) { return ECx.kOc(source, new bCA<wem<byte>, uj4<byte>>(wem<byte>.lQY), options); }
+        public static uj4<byte>[,] lEj(this object source, IntRect options) { return ECx.kOc(source, new bCA<wem<byte>, uj4<byte>>(wem<byte>.lQY), options); }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static @ref<byte>[,] mEW(this object source) { return ECx.XOb(source, new bCA<wem<byte>, @ref<byte>>(wem<byte>.kQs)); }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static @ref<byte>[,] lEH(this object source, V2n options) { return ECx.kOc(source, new bCA<wem<byte>, @ref<byte>>(wem<byte>.kQs), options); }
+        public static @ref<byte>[,] lEH(this object source, IntRect options) { return ECx.kOc(source, new bCA<wem<byte>, @ref<byte>>(wem<byte>.kQs), options); }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static QeA<T>[,] vEZ<T>(this object source)
             where T : struct
@@ -150,7 +150,7 @@ namespace CALRIRO {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static uj4<byte>[,] EE9(this object source) { return ECx.XOb(source, new bCA<QeA<byte>, uj4<byte>>(QeA<byte>.eQw)); }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static uj4<byte>[,] DEU(this object source, V2n options) { return ECx.kOc(source, new bCA<QeA<byte>, uj4<byte>>(QeA<byte>.eQw), options); }
+        public static uj4<byte>[,] DEU(this object source, IntRect options) { return ECx.kOc(source, new bCA<QeA<byte>, uj4<byte>>(QeA<byte>.eQw), options); }
         /// <summary>
         /// Unwraps an A2j of one of three byte formats with PCo.DO1 and converts the grid to
         /// uj4&lt;byte&gt; only when its format differs.

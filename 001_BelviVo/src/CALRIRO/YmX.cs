@@ -10,28 +10,28 @@ namespace CALRIRO {
     /// </summary>
     public static class YmX {
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static l2E jNc(this Point point) {
-            return new l2E(point.X, point.Y);
+        public static IntPoint jNc(this Point point) {
+            return new IntPoint(point.X, point.Y);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static E2I wNp(this PointF point) {
-            return new E2I(point.X, point.Y);
+        public static FloatPoint wNp(this PointF point) {
+            return new FloatPoint(point.X, point.Y);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static Point PNG(this l2E point) {
+        public static Point PNG(this IntPoint point) {
             return new Point(point.X, point.Y);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static PointF JN9(this E2I point) {
+        public static PointF JN9(this FloatPoint point) {
             return new PointF(point.X, point.Y);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static V2n aNU(this Rectangle rectangle) {
-            return new V2n(rectangle.X, rectangle.Y, rectangle.Width, rectangle.Height);
+        public static IntRect aNU(this Rectangle rectangle) {
+            return new IntRect(rectangle.X, rectangle.Y, rectangle.Width, rectangle.Height);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -40,7 +40,7 @@ namespace CALRIRO {
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static Rectangle PN1(this V2n rectangle) {
+        public static Rectangle PN1(this IntRect rectangle) {
             // Height is read through v8w() rather than a property. X, Y and Width are copied as
             // they are.
             return new Rectangle(rectangle.X, rectangle.Y, rectangle.Width, rectangle.v8w());

@@ -62,7 +62,7 @@ namespace CALRIRO
         /// </summary>
         public static float[,] N69(this object image, object kernel)
         {
-            var region = new V2n(0, 0, VMv.Width<float>(image), VMv.TO4<float>(image));
+            var region = new IntRect(0, 0, VMv.Width<float>(image), VMv.TO4<float>(image));
             return (float[,])X6G(image, kernel, region);
         }
         /// <summary>

@@ -7,19 +7,19 @@ namespace CALRIRO
 	/// Integer rectangle stored as a location plus a size. Right and bottom are derived as X +
 	/// Width and Y + height.
 	/// </summary>
-	public struct V2n
+	public struct IntRect
 	{
 		private int x;
 		private int y;
 		private int width;
 		private int height;
-		public static readonly V2n Empty = default(V2n);
+		public static readonly IntRect Empty = default(IntRect);
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public V2n(int x, int y, int width, int height)
+		public IntRect(int x, int y, int width, int height)
 		{
 			// This constructor calls WwX.uelS4z directly, and the other one reaches it through
-			// InitializeRuntime. default(V2n) and Empty never pass through here.
+			// InitializeRuntime. default(IntRect) and Empty never pass through here.
 			WwX.uelS4z();
 			this.x = x;
 			this.y = y;
@@ -28,7 +28,7 @@ namespace CALRIRO
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public V2n(l2E location, FJQ size)
+		public IntRect(IntPoint location, FJQ size)
 		{
 			InitializeRuntime();
 			this.x = location.X;
@@ -37,13 +37,13 @@ namespace CALRIRO
 			this.height = size.jLP();
 		}
 
-		public l2E Location
+		public IntPoint Location
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				l2E result = default(l2E);
-				result = new l2E(this.x, this.y);
+				IntPoint result = default(IntPoint);
+				result = new IntPoint(this.x, this.y);
 				return result;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
@@ -155,21 +155,21 @@ namespace CALRIRO
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static V2n FromLTRB(int left, int top, int right, int bottom)
+		public static IntRect FromLTRB(int left, int top, int right, int bottom)
 		{
-			V2n result = default(V2n);
+			IntRect result = default(IntRect);
 			// FromLTRB(10, 20, 50, 80) gives width 40 and height 60. A right smaller than left
 			// gives a negative width.
-			result = new V2n(left, top, right - left, bottom - top);
+			result = new IntRect(left, top, right - left, bottom - top);
 			return result;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static V2n Inflate(V2n rect, int x, int y)
+		public static IntRect Inflate(IntRect rect, int x, int y)
 		{
-			V2n result = default(V2n);
+			IntRect result = default(IntRect);
 			// Works on a copy, so the caller's rectangle is unchanged.
-			result = new V2n(rect.Location, rect.GetSize());
+			result = new IntRect(rect.Location, rect.GetSize());
 			result.Inflate(x, y);
 			return result;
 		}
@@ -192,7 +192,7 @@ namespace CALRIRO
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static V2n Intersect(V2n a, V2n b)
+		public static IntRect Intersect(IntRect a, IntRect b)
 		{
 			// The inclusive test keeps rectangles that only touch. (0, 0, 10, 10) and (10, 0, 5,
 			// 5) give the zero-width (10, 0, 0, 5), while disjoint rectangles give Empty at the
@@ -205,14 +205,14 @@ namespace CALRIRO
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public void Intersect(V2n rect)
+		public void Intersect(IntRect rect)
 		{
 			// The whole value is replaced, so with no overlap this becomes Empty.
 			this = Intersect(this, rect);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public bool IntersectsWith(V2n rect)
+		public bool IntersectsWith(IntRect rect)
 		{
 			// Strict test: rectangles that only share an edge do not intersect here, although
 			// Intersect still returns a zero-width result for them.
@@ -220,22 +220,22 @@ namespace CALRIRO
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private bool IntersectsWithInclusive(V2n rect)
+		private bool IntersectsWithInclusive(IntRect rect)
 		{
 			return this.GetLeft() <= rect.GetRight() && this.GetRight() >= rect.GetLeft() && this.GetTop() <= rect.GetBottom() && this.GetBottom() >= rect.GetTop();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static V2n Union(V2n a, V2n b)
+		public static IntRect Union(IntRect a, IntRect b)
 		{
-			V2n result = default(V2n);
+			IntRect result = default(IntRect);
 			// Empty inputs are not skipped. The union of (5, 5, 2, 2) and Empty is (0, 0, 7, 7).
 			result = CreateFromEdges(Math.Min(a.GetLeft(), b.GetLeft()), Math.Min(a.GetTop(), b.GetTop()), MaxValue(a.GetRight(), b.GetRight()), MaxValue(a.GetBottom(), b.GetBottom()));
 			return result;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static V2n Ceiling(NJF value)
+		public static IntRect Ceiling(NJF value)
 		{
 			// The checked casts throw OverflowException for values outside the int range. Ceiling
 			// of (1.2, -1.2, 3.5, 0.1) gives (2, -1, 4, 1).
@@ -243,39 +243,39 @@ namespace CALRIRO
 			int num2 = checked((int)CeilingValue(value.Y));
 			int num3 = checked((int)Math.Ceiling((double)value.Width));
 			int num4 = checked((int)CeilingValue(value.bSe()));
-			V2n result = default(V2n);
-			result = new V2n(num, num2, num3, num4);
+			IntRect result = default(IntRect);
+			result = new IntRect(num, num2, num3, num4);
 			return result;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static V2n Round(NJF value)
+		public static IntRect Round(NJF value)
 		{
 			// Math.Round sends midpoints to the even neighbour, so 2.5 gives 2 and 3.5 gives 4.
 			int num = checked((int)RoundValue(value.X));
 			int num2 = checked((int)RoundValue(value.Y));
 			int num3 = checked((int)RoundValue(value.Width));
 			int num4 = checked((int)RoundValue(value.bSe()));
-			V2n result = default(V2n);
-			result = new V2n(num, num2, num3, num4);
+			IntRect result = default(IntRect);
+			result = new IntRect(num, num2, num3, num4);
 			return result;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static V2n Truncate(NJF value)
+		public static IntRect Truncate(NJF value)
 		{
 			// The casts truncate toward zero, so -1.7 gives -1 and 1.7 gives 1.
 			int num = checked((int)value.X);
 			int num2 = checked((int)value.Y);
 			int num3 = checked((int)value.Width);
 			int num4 = checked((int)value.bSe());
-			V2n result = default(V2n);
-			result = new V2n(num, num2, num3, num4);
+			IntRect result = default(IntRect);
+			result = new IntRect(num, num2, num3, num4);
 			return result;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static bool operator ==(V2n a, V2n b)
+		public static bool operator ==(IntRect a, IntRect b)
 		{
 			if (!LocationsEqual(a.Location, b.Location))
 			{
@@ -285,7 +285,7 @@ namespace CALRIRO
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static bool operator !=(V2n a, V2n b)
+		public static bool operator !=(IntRect a, IntRect b)
 		{
 			if (LocationsDiffer(a.Location, b.Location))
 			{
@@ -303,13 +303,13 @@ namespace CALRIRO
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public bool Contains(l2E point)
+		public bool Contains(IntPoint point)
 		{
 			return this.Contains(point.X, point.Y);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public bool Contains(V2n rect)
+		public bool Contains(IntRect rect)
 		{
 			// The rectangle counts as contained when the intersection leaves it unchanged. Because
 			// touching edges are kept, (0, 0, 10, 10) contains the zero-size (10, 0, 0, 0), while
@@ -325,7 +325,7 @@ namespace CALRIRO
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public void Offset(l2E point)
+		public void Offset(IntPoint point)
 		{
 			this.x += point.X;
 			this.y += point.Y;
@@ -334,11 +334,11 @@ namespace CALRIRO
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override bool Equals(object obj)
 		{
-			if (!(obj is V2n))
+			if (!(obj is IntRect))
 			{
 				return false;
 			}
-			return this == (V2n)obj;
+			return this == (IntRect)obj;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -378,9 +378,9 @@ namespace CALRIRO
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static V2n CreateFromEdges(int left, int top, int right, int bottom)
+		internal static IntRect CreateFromEdges(int left, int top, int right, int bottom)
 		{
-			V2n result = default(V2n);
+			IntRect result = default(IntRect);
 			result = FromLTRB(left, top, right, bottom);
 			return result;
 		}
@@ -402,7 +402,7 @@ namespace CALRIRO
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static bool LocationsEqual(l2E a, l2E b)
+		internal static bool LocationsEqual(IntPoint a, IntPoint b)
 		{
 			bool result = default(bool);
 			result = (a == b);
@@ -418,7 +418,7 @@ namespace CALRIRO
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static bool LocationsDiffer(l2E a, l2E b)
+		internal static bool LocationsDiffer(IntPoint a, IntPoint b)
 		{
 			bool result = default(bool);
 			result = (a != b);
@@ -440,9 +440,9 @@ namespace CALRIRO
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static V2n IntersectRects(V2n a, V2n b)
+		internal static IntRect IntersectRects(IntRect a, IntRect b)
 		{
-			V2n result = default(V2n);
+			IntRect result = default(IntRect);
 			result = Intersect(a, b);
 			return result;
 		}

@@ -2,70 +2,70 @@ using System;
 
 namespace CALRIRO;
 
-public struct l2E
+public struct IntPoint
 {
 	private int x;
 
 	private int y;
 
-	public static readonly l2E AJG;
+	public static readonly IntPoint AJG;
 
-	public static l2E HJA(E2I size)
+	public static IntPoint HJA(FloatPoint size)
 	{
 		// Rounds up. A checked conversion throws OverflowException for NaN, infinity or values
 		// outside int.
 		int x = checked((int)Math.Ceiling(size.X));
 		int y = checked((int)Math.Ceiling(size.Y));
-		return new l2E(x, y);
+		return new IntPoint(x, y);
 	}
 
-	public static l2E PJM(E2I size)
+	public static IntPoint PJM(FloatPoint size)
 	{
 		// Math.Round defaults to banker's rounding, so 2.5 becomes 2 and 3.5 becomes 4.
 		int x = checked((int)Math.Round(size.X));
 		int y = checked((int)Math.Round(size.Y));
-		return new l2E(x, y);
+		return new IntPoint(x, y);
 	}
 
-	public static l2E DJg(E2I size)
+	public static IntPoint DJg(FloatPoint size)
 	{
 		// Truncates toward zero, so -1.7 becomes -1.
 		int x = checked((int)size.X);
 		int y = checked((int)size.Y);
-		return new l2E(x, y);
+		return new IntPoint(x, y);
 	}
 
-	public static l2E oJd(l2E point, FJQ size)
+	public static IntPoint oJd(IntPoint point, FJQ size)
 	{
-		return new l2E(point.X + size.Width, point.Y + size.jLP());
+		return new IntPoint(point.X + size.Width, point.Y + size.jLP());
 	}
 
-	public static l2E hJi(l2E left, l2E right)
+	public static IntPoint hJi(IntPoint left, IntPoint right)
 	{
-		return new l2E(left.X + right.X, left.Y + right.Y);
+		return new IntPoint(left.X + right.X, left.Y + right.Y);
 	}
 
-	public static l2E MJt(l2E point, FJQ size)
+	public static IntPoint MJt(IntPoint point, FJQ size)
 	{
-		return new l2E(point.X - size.Width, point.Y - size.jLP());
+		return new IntPoint(point.X - size.Width, point.Y - size.jLP());
 	}
 
-	public static l2E operator +(l2E point, FJQ size)
+	public static IntPoint operator +(IntPoint point, FJQ size)
 	{
 		return oJd(point, size);
 	}
 
-	public static l2E operator +(l2E left, l2E right)
+	public static IntPoint operator +(IntPoint left, IntPoint right)
 	{
 		return hJi(left, right);
 	}
 
-	public static l2E operator -(l2E point, FJQ size)
+	public static IntPoint operator -(IntPoint point, FJQ size)
 	{
 		return MJt(point, size);
 	}
 
-	public static bool operator ==(l2E left, l2E right)
+	public static bool operator ==(IntPoint left, IntPoint right)
 	{
 		if (left.X != right.X)
 		{
@@ -74,7 +74,7 @@ public struct l2E
 		return left.Y == right.Y;
 	}
 
-	public static bool operator !=(l2E left, l2E right)
+	public static bool operator !=(IntPoint left, IntPoint right)
 	{
 		if (left.X == right.X)
 		{
@@ -83,33 +83,33 @@ public struct l2E
 		return true;
 	}
 
-	public static explicit operator FJQ(l2E point)
+	public static explicit operator FJQ(IntPoint point)
 	{
 		return new FJQ(point.X, point.Y);
 	}
 
-	public static implicit operator E2I(l2E point)
+	public static implicit operator FloatPoint(IntPoint point)
 	{
-		return new E2I(point.X, point.Y);
+		return new FloatPoint(point.X, point.Y);
 	}
 
 	/// <summary>
 	/// Low 16 bits give X as -32768..32767. The arithmetic shift keeps the sign for Y. Example:
 	/// 0x00030005 gives X=5, Y=3.
 	/// </summary>
-	public l2E(int packed)
+	public IntPoint(int packed)
 	{
 		x = unchecked((short)(packed & 0xFFFF));
 		y = packed >> 16;
 	}
 
-	public l2E(FJQ size)
+	public IntPoint(FJQ size)
 	{
 		x = size.Width;
 		y = size.jLP();
 	}
 
-	public l2E(int x, int y)
+	public IntPoint(int x, int y)
 	{
 		this.x = x;
 		this.y = y;
@@ -150,7 +150,7 @@ public struct l2E
 
 	public override bool Equals(object obj)
 	{
-		if (obj is l2E other)
+		if (obj is IntPoint other)
 		{
 			return this == other;
 		}

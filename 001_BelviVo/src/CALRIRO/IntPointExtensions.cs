@@ -4,12 +4,12 @@ using System.Linq;
 
 namespace CALRIRO;
 
-public static class O2V
+public static class IntPointExtensions
 {
 	/// <summary>
 	/// Returns 0 for fewer than two points.
 	/// </summary>
-	public static double g8o(this IList<l2E> points)
+	public static double g8o(this IList<IntPoint> points)
 	{
 		double length = 0.0;
 		for (int i = 1; i < points.Count; i++)
@@ -24,13 +24,13 @@ public static class O2V
 	/// end, or with fewer than two points, it returns AJG and angle 0. Example: path
 	/// (0,0)-(10,0)-(10,10) at distance 15 gives (10,5) and 90°.
 	/// </summary>
-	public static l2E P83(this IList<l2E> points, double distance, out float angle)
+	public static IntPoint P83(this IList<IntPoint> points, double distance, out float angle)
 	{
 		double travelled = 0.0;
 		for (int i = 1; i < points.Count; i++)
 		{
-			l2E start = points[i - 1];
-			l2E end = points[i];
+			IntPoint start = points[i - 1];
+			IntPoint end = points[i];
 			double segment = start.vJ1(end);
 			if (travelled + segment > distance)
 			{
@@ -39,27 +39,27 @@ public static class O2V
 				double x = (double)start.X + (double)(end.X - start.X) * fraction;
 				double y = (double)start.Y + (double)(end.Y - start.Y) * fraction;
 				angle = (float)(Math.Atan2(end.Y - start.Y, end.X - start.X) * 180.0 / Math.PI);
-				return new l2E((int)x, (int)y);
+				return new IntPoint((int)x, (int)y);
 			}
 			travelled += segment;
 		}
 		angle = 0f;
-		return l2E.AJG;
+		return IntPoint.AJG;
 	}
 
-	public static bool w8C(this IList<l2E> polygon, float x, float y)
+	public static bool w8C(this IList<IntPoint> polygon, float x, float y)
 	{
 		bool inside = false;
 		if (polygon.Count < 3)
 		{
 			return inside;
 		}
-		l2E previous = new l2E(polygon[polygon.Count - 1].X, polygon[polygon.Count - 1].Y);
+		IntPoint previous = new IntPoint(polygon[polygon.Count - 1].X, polygon[polygon.Count - 1].Y);
 		for (int i = 0; i < polygon.Count; i++)
 		{
-			l2E current = new l2E(polygon[i].X, polygon[i].Y);
-			l2E left;
-			l2E right;
+			IntPoint current = new IntPoint(polygon[i].X, polygon[i].Y);
+			IntPoint left;
+			IntPoint right;
 			if (current.X > previous.X)
 			{
 				left = previous;
@@ -84,17 +84,17 @@ public static class O2V
 	/// <summary>
 	/// The input is enumerated twice. A single point gives zero width and height.
 	/// </summary>
-	public static V2n w85(this IEnumerable<l2E> points)
+	public static IntRect w85(this IEnumerable<IntPoint> points)
 	{
 		if (!points.Any())
 		{
-			return V2n.fS5;
+			return IntRect.fS5;
 		}
 		int minX = int.MaxValue;
 		int maxX = int.MinValue;
 		int minY = int.MaxValue;
 		int maxY = int.MinValue;
-		foreach (l2E item in points)
+		foreach (IntPoint item in points)
 		{
 			if (item.X < minX)
 			{
@@ -113,14 +113,14 @@ public static class O2V
 				maxY = item.Y;
 			}
 		}
-		return new V2n(minX, minY, maxX - minX, maxY - minY);
+		return new IntRect(minX, minY, maxX - minX, maxY - minY);
 	}
 
-	public static E2I O8X(this IEnumerable<l2E> points)
+	public static FloatPoint O8X(this IEnumerable<IntPoint> points)
 	{
-		E2I result = default(E2I);
+		FloatPoint result = default(FloatPoint);
 		int count = 0;
-		foreach (l2E item in points)
+		foreach (IntPoint item in points)
 		{
 			result.X += item.X;
 			result.Y += item.Y;
@@ -135,18 +135,18 @@ public static class O2V
 	/// Needs exactly four points. Together they must hit every pairing of the bounds' X and D89()
 	/// columns with the F8F() and R8T() rows.
 	/// </summary>
-	public static bool s8D(this IEnumerable<l2E> points)
+	public static bool s8D(this IEnumerable<IntPoint> points)
 	{
 		if (points.Count() != 4)
 		{
 			return false;
 		}
-		V2n bounds = points.w85();
+		IntRect bounds = points.w85();
 		bool topLeft = false;
 		bool topRight = false;
 		bool bottomLeft = false;
 		bool bottomRight = false;
-		foreach (l2E item in points)
+		foreach (IntPoint item in points)
 		{
 			if (bounds.F8F() == item.Y)
 			{
@@ -178,14 +178,14 @@ public static class O2V
 	/// Greedy: earlier points win, so the result depends on input order. The distance is squared,
 	/// so only its size counts. With 0, duplicates survive.
 	/// </summary>
-	public static List<l2E> o8l(this IEnumerable<l2E> points, float minDistance)
+	public static List<IntPoint> o8l(this IEnumerable<IntPoint> points, float minDistance)
 	{
 		float minDistanceSquared = minDistance * minDistance;
-		List<l2E> list = new List<l2E>();
-		foreach (l2E item in points)
+		List<IntPoint> list = new List<IntPoint>();
+		foreach (IntPoint item in points)
 		{
 			bool keep = true;
-			foreach (l2E kept in list)
+			foreach (IntPoint kept in list)
 			{
 				int dx = item.X - kept.X;
 				int dy = item.Y - kept.Y;

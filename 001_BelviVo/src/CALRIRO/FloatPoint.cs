@@ -8,16 +8,16 @@ namespace CALRIRO
 	/// Floating-point point that can be offset by a jJe or an FJQ size. Comparison is exact on each
 	/// component, with no tolerance.
 	/// </summary>
-	public struct E2I
+	public struct FloatPoint
 	{
 		private float x;
 		private float y;
-		public static readonly E2I Empty = default;
+		public static readonly FloatPoint Empty = default;
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public E2I(float x, float y)
+		public FloatPoint(float x, float y)
 		{
-			// Runs before the fields are set. default(E2I) and Empty never pass through here.
+			// Runs before the fields are set. default(FloatPoint) and Empty never pass through here.
 			InitializeRuntime();
 			this.x = x;
 			this.y = y;
@@ -52,72 +52,72 @@ namespace CALRIRO
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static E2I Add(E2I a, jJe b)
+		public static FloatPoint Add(FloatPoint a, jJe b)
 		{
-			E2I result = default(E2I);
+			FloatPoint result = default(FloatPoint);
 			// The jJe components are converted to float: Width goes to X and CLH() goes to Y.
-			result = new E2I(a.X + (float)b.Width, a.Y + (float)b.CLH());
+			result = new FloatPoint(a.X + (float)b.Width, a.Y + (float)b.CLH());
 			return result;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static E2I Subtract(E2I a, jJe b)
+		public static FloatPoint Subtract(FloatPoint a, jJe b)
 		{
-			E2I result = default(E2I);
-			result = new E2I(a.X - (float)b.Width, a.Y - (float)b.CLH());
+			FloatPoint result = default(FloatPoint);
+			result = new FloatPoint(a.X - (float)b.Width, a.Y - (float)b.CLH());
 			return result;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static E2I Add(E2I a, FJQ b)
+		public static FloatPoint Add(FloatPoint a, FJQ b)
 		{
-			E2I result = default(E2I);
-			result = new E2I(a.X + b.Width, a.Y + b.jLP());
+			FloatPoint result = default(FloatPoint);
+			result = new FloatPoint(a.X + b.Width, a.Y + b.jLP());
 			return result;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static E2I Subtract(E2I a, FJQ b)
+		public static FloatPoint Subtract(FloatPoint a, FJQ b)
 		{
-			E2I result = default(E2I);
-			result = new E2I(a.X - (float)b.Width, a.Y - (float)b.jLP());
+			FloatPoint result = default(FloatPoint);
+			result = new FloatPoint(a.X - (float)b.Width, a.Y - (float)b.jLP());
 			return result;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static E2I operator +(E2I a, jJe b)
+		public static FloatPoint operator +(FloatPoint a, jJe b)
 		{
-			E2I result = default(E2I);
+			FloatPoint result = default(FloatPoint);
 			result = InvokeAdd(a, b);
 			return result;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static E2I operator -(E2I a, jJe b)
+		public static FloatPoint operator -(FloatPoint a, jJe b)
 		{
-			E2I result = default(E2I);
+			FloatPoint result = default(FloatPoint);
 			result = InvokeSubtract(a, b);
 			return result;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static E2I operator +(E2I a, FJQ b)
+		public static FloatPoint operator +(FloatPoint a, FJQ b)
 		{
-			E2I result = default(E2I);
+			FloatPoint result = default(FloatPoint);
 			result = InvokeAdd(a, b);
 			return result;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static E2I operator -(E2I a, FJQ b)
+		public static FloatPoint operator -(FloatPoint a, FJQ b)
 		{
-			E2I result = default(E2I);
+			FloatPoint result = default(FloatPoint);
 			result = Subtract(a, b);
 			return result;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static bool operator ==(E2I a, E2I b)
+		public static bool operator ==(FloatPoint a, FloatPoint b)
 		{
 			// Exact float comparison. A NaN component makes a point unequal even to itself, and
 			// -0f equals 0f.
@@ -129,7 +129,7 @@ namespace CALRIRO
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static bool operator !=(E2I a, E2I b)
+		public static bool operator !=(FloatPoint a, FloatPoint b)
 		{
 			if (a.X != b.X)
 			{
@@ -152,12 +152,12 @@ namespace CALRIRO
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override bool Equals(object a)
 		{
-			// Only a boxed E2I can match. Null or any other type gives false.
-			if (!(a is E2I))
+			// Only a boxed FloatPoint can match. Null or any other type gives false.
+			if (!(a is FloatPoint))
 			{
 				return false;
 			}
-			return this == (E2I)a;
+			return this == (FloatPoint)a;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -178,25 +178,25 @@ namespace CALRIRO
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static E2I InvokeAdd(E2I a, jJe b)
+		internal static FloatPoint InvokeAdd(FloatPoint a, jJe b)
 		{
-			E2I result = default(E2I);
+			FloatPoint result = default(FloatPoint);
 			result = Add(a, b);
 			return result;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static E2I InvokeSubtract(E2I a, jJe b)
+		internal static FloatPoint InvokeSubtract(FloatPoint a, jJe b)
 		{
-			E2I result = default(E2I);
+			FloatPoint result = default(FloatPoint);
 			result = Subtract(a, b);
 			return result;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static E2I InvokeAdd(E2I a, FJQ b)
+		internal static FloatPoint InvokeAdd(FloatPoint a, FJQ b)
 		{
-			E2I result = default(E2I);
+			FloatPoint result = default(FloatPoint);
 			result = Add(a, b);
 			return result;
 		}
