@@ -463,7 +463,7 @@ namespace CALRIRO {
         }
 
         /// <summary>
-        /// Only pixels with VQ9 255 that match a listed colour by Des.VQF get VQ9 0, and their
+        /// Only pixels with VQ9 255 that match a listed colour by RgbaExtensions.VQF get VQ9 0, and their
         /// colour channels are kept. An empty list changes nothing.
         /// </summary>
         public void NNf(List<wem<byte>> colors)
@@ -471,7 +471,7 @@ namespace CALRIRO {
             NCq.g6u(delegate (CCt t)
             {
                 wem<byte> pixel = pNA()[t.h61, t.u6F];
-                if (pixel.VQ9 == 255 && colors.Any(c => Des.VQF(pixel, c)))
+                if (pixel.VQ9 == 255 && colors.Any(c => RgbaExtensions.VQF(pixel, c)))
                 {
                     pNA()[t.h61, t.u6F].VQ9 = 0;
                 }

@@ -69,33 +69,33 @@ namespace CALRIRO {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static @ref<byte>[,] sEP(this object source, IntRect options) { return ECx.kOc(source, new bCA<uj4<byte>, @ref<byte>>(uj4<byte>.r4u), options); }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static QeA<byte>[,] DEf(this object source) { return ECx.XOb(source, new bCA<uj4<byte>, QeA<byte>>(uj4<byte>.I4y)); }
+        public static HsvPixel<byte>[,] DEf(this object source) { return ECx.XOb(source, new bCA<uj4<byte>, HsvPixel<byte>>(uj4<byte>.I4y)); }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static QeA<byte>[,] NEJ(this object source, IntRect options) { return ECx.kOc(source, new bCA<uj4<byte>, QeA<byte>>(uj4<byte>.I4y), options); }
+        public static HsvPixel<byte>[,] NEJ(this object source, IntRect options) { return ECx.kOc(source, new bCA<uj4<byte>, HsvPixel<byte>>(uj4<byte>.I4y), options); }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static Oe8<T>[,] zE8<T>(this object source)
+        public static RgbPixel<T>[,] zE8<T>(this object source)
             where T : struct
-            { return MMl.LEy<Oe8<byte>, Oe8<T>>(source); }
+            { return MMl.LEy<RgbPixel<byte>, RgbPixel<T>>(source); }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static Oe8<T>[,] YES<T>(this object source)
+        public static RgbPixel<T>[,] YES<T>(this object source)
             where T : struct
-            { return MMl.LEy<Oe8<short>, Oe8<T>>(source); }
+            { return MMl.LEy<RgbPixel<short>, RgbPixel<T>>(source); }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static Oe8<T>[,] PEL<T>(this object source)
+        public static RgbPixel<T>[,] PEL<T>(this object source)
             where T : struct
-            { return MMl.LEy<Oe8<int>, Oe8<T>>(source); }
+            { return MMl.LEy<RgbPixel<int>, RgbPixel<T>>(source); }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static Oe8<T>[,] YEh<T>(this object source)
+        public static RgbPixel<T>[,] YEh<T>(this object source)
             where T : struct
-            { return MMl.LEy<Oe8<float>, Oe8<T>>(source); }
+            { return MMl.LEy<RgbPixel<float>, RgbPixel<T>>(source); }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static Oe8<T>[,] IE2<T>(this object source)
+        public static RgbPixel<T>[,] IE2<T>(this object source)
             where T : struct
-            { return MMl.LEy<Oe8<double>, Oe8<T>>(source); }
+            { return MMl.LEy<RgbPixel<double>, RgbPixel<T>>(source); }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static uj4<byte>[,] PEA(this object source) { return ECx.XOb(source, new bCA<Oe8<byte>, uj4<byte>>(Oe8<byte>.GQm)); }
+        public static uj4<byte>[,] PEA(this object source) { return ECx.XOb(source, new bCA<RgbPixel<byte>, uj4<byte>>(RgbPixel<byte>.GQm)); }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static uj4<byte>[,] jEM(this object source, IntRect options) { return ECx.kOc(source, new bCA<Oe8<byte>, uj4<byte>>(Oe8<byte>.GQm), options); }
+        public static uj4<byte>[,] jEM(this object source, IntRect options) { return ECx.kOc(source, new bCA<RgbPixel<byte>, uj4<byte>>(RgbPixel<byte>.GQm), options); }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static wem<T>[,] aEg<T>(this object source)
             where T : struct
@@ -125,32 +125,32 @@ namespace CALRIRO {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static @ref<byte>[,] lEH(this object source, IntRect options) { return ECx.kOc(source, new bCA<wem<byte>, @ref<byte>>(wem<byte>.kQs), options); }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static QeA<T>[,] vEZ<T>(this object source)
+        public static HsvPixel<T>[,] vEZ<T>(this object source)
             where T : struct
-            { return MMl.LEy<QeA<byte>, QeA<T>>(source); }
+            { return MMl.LEy<HsvPixel<byte>, HsvPixel<T>>(source); }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static QeA<T>[,] jEb<T>(this object source)
+        public static HsvPixel<T>[,] jEb<T>(this object source)
             where T : struct
-            { return MMl.LEy<QeA<short>, QeA<T>>(source); }
+            { return MMl.LEy<HsvPixel<short>, HsvPixel<T>>(source); }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static QeA<T>[,] PEc<T>(this object source)
+        public static HsvPixel<T>[,] PEc<T>(this object source)
             where T : struct
-            { return MMl.LEy<QeA<int>, QeA<T>>(source); }
+            { return MMl.LEy<HsvPixel<int>, HsvPixel<T>>(source); }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static QeA<T>[,] vEp<T>(this object source)
+        public static HsvPixel<T>[,] vEp<T>(this object source)
             where T : struct
-            { return MMl.LEy<QeA<float>, QeA<T>>(source); }
+            { return MMl.LEy<HsvPixel<float>, HsvPixel<T>>(source); }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static QeA<T>[,] KEG<T>(this object source)
+        public static HsvPixel<T>[,] KEG<T>(this object source)
             where T : struct
-            { return MMl.LEy<QeA<double>, QeA<T>>(source); }
+            { return MMl.LEy<HsvPixel<double>, HsvPixel<T>>(source); }
         /// <summary>
-        /// Uses QeA.eQw, so hue bytes above 179 fall into its default sector.
+        /// Uses HsvPixel.eQw, so hue bytes above 179 fall into its default sector.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static uj4<byte>[,] EE9(this object source) { return ECx.XOb(source, new bCA<QeA<byte>, uj4<byte>>(QeA<byte>.eQw)); }
+        public static uj4<byte>[,] EE9(this object source) { return ECx.XOb(source, new bCA<HsvPixel<byte>, uj4<byte>>(HsvPixel<byte>.eQw)); }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static uj4<byte>[,] DEU(this object source, IntRect options) { return ECx.kOc(source, new bCA<QeA<byte>, uj4<byte>>(QeA<byte>.eQw), options); }
+        public static uj4<byte>[,] DEU(this object source, IntRect options) { return ECx.kOc(source, new bCA<HsvPixel<byte>, uj4<byte>>(HsvPixel<byte>.eQw), options); }
         /// <summary>
         /// Unwraps an A2j of one of three byte formats with PCo.DO1 and converts the grid to
         /// uj4&lt;byte&gt; only when its format differs.

@@ -2,14 +2,14 @@ using System;
 using System.Runtime.CompilerServices;
 
 namespace CALRIRO {
-    public struct Oe8<T> : Ue0<T>, ceu, teW, ced<T>
+    public struct RgbPixel<T> : Ue0<T>, ceu, teW, ced<T>
         where T : struct {
         public T QQ0;
         public T CQa;
         public T uQe;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public Oe8(T first, T second, T third) { WwX.uelS4z(); QQ0 = first; CQa = second; uQe = third; }
+        public RgbPixel(T first, T second, T third) { WwX.uelS4z(); QQ0 = first; CQa = second; uQe = third; }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override string ToString() { return String.Format(swa.Ko63(39240), QQ0, CQa, uQe); }
@@ -19,7 +19,7 @@ namespace CALRIRO {
         /// reordering.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.AggressiveInlining)]
-        public static void GQm(Oe8<byte> source, ref uj4<byte> color) {
+        public static void GQm(RgbPixel<byte> source, ref uj4<byte> color) {
             color.WQo = source.QQ0; color.NQn = source.CQa; color.L4z = source.uQe;
         }
     }

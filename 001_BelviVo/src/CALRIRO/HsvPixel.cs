@@ -2,14 +2,14 @@ using System;
 using System.Runtime.CompilerServices;
 
 namespace CALRIRO {
-    public struct QeA<T> : Ue0<T>, ceu, teW, ced<T>
+    public struct HsvPixel<T> : Ue0<T>, ceu, teW, ced<T>
         where T : struct {
         public T OQv;
         public T lQy;
         public T fQq;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public QeA(T hue, T saturation, T value) { WwX.uelS4z(); OQv = hue; lQy = saturation; fQq = value; }
+        public HsvPixel(T hue, T saturation, T value) { WwX.uelS4z(); OQv = hue; lQy = saturation; fQq = value; }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override string ToString() { return String.Format(swa.Ko63(39192), OQv, lQy, fQq); }
@@ -19,7 +19,7 @@ namespace CALRIRO {
         /// 179 gives sector 6–8, which takes the default case.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.AggressiveInlining)]
-        public static void eQw(QeA<byte> hsv, ref uj4<byte> color) {
+        public static void eQw(HsvPixel<byte> hsv, ref uj4<byte> color) {
             // Zero saturation is grey: all three channels take the value.
             if (hsv.lQy == 0) {
                 color.WQo = hsv.fQq; color.NQn = hsv.fQq; color.L4z = hsv.fQq; return;

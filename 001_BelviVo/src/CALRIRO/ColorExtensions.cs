@@ -1,7 +1,7 @@
 using System.Runtime.CompilerServices;
 
 namespace CALRIRO {
-    public static class TeF {
+    public static class ColorExtensions {
         /// <summary>
         /// Expression forms of the uj4&lt;byte&gt; converters r4u and I4y. Each result starts as
         /// default before the converter fills it by ref.
@@ -11,7 +11,7 @@ namespace CALRIRO {
             { @ref<byte> result = default(@ref<byte>); uj4<byte>.r4u(color, ref result); return result; }
 
         [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.AggressiveInlining)]
-        public static QeA<byte> tQC(this uj4<byte> color)
-            { QeA<byte> result = default(QeA<byte>); uj4<byte>.I4y(color, ref result); return result; }
+        public static HsvPixel<byte> tQC(this uj4<byte> color)
+            { HsvPixel<byte> result = default(HsvPixel<byte>); uj4<byte>.I4y(color, ref result); return result; }
     }
 }

@@ -2,7 +2,7 @@ using System;
 using System.Runtime.CompilerServices;
 
 namespace CALRIRO {
-    public static class Des {
+    public static class RgbaExtensions {
         /// <summary>
         /// Packs VQ9, UQG, XQp and XQc into bits 31–24, 23–16, 15–8 and 7–0. For example
         /// FF,12,34,56 gives 0xFF123456, which is negative as an int.

@@ -4,7 +4,7 @@ using static System.Math;
 
 namespace CALRIRO
 {
-	public struct N20
+	public struct Ellipse
 	{
 		public FloatPoint KJ8;
 
@@ -12,16 +12,16 @@ namespace CALRIRO
 
 		public float VJL;
 
-		public static explicit operator N20(f2k source)
+		public static explicit operator Ellipse(f2k source)
 		{
-			N20 result = default(N20);
+			Ellipse result = default(Ellipse);
 			result.KJ8 = source.pfx;
 			result.BJS = source.Cfr;
 			result.VJL = source.Hfm;
 			return result;
 		}
 
-		public static explicit operator f2k(N20 ellipse)
+		public static explicit operator f2k(Ellipse ellipse)
 		{
 			return new f2k
 			{
@@ -31,7 +31,7 @@ namespace CALRIRO
 			};
 		}
 
-		public static N20 Fit(double[,] covMatrix, FloatPoint center = default(FloatPoint))
+		public static Ellipse Fit(double[,] covMatrix, FloatPoint center = default(FloatPoint))
 		{
 			// Only 2×2 is accepted; [1,0] is never read, so the matrix is taken as symmetric.
 			if (covMatrix.GetLength(1) != 2 || covMatrix.GetLength(0) != 2)
@@ -46,7 +46,7 @@ namespace CALRIRO
 		/// 4·√eigenvalue, i.e. ±2 standard deviations. Example: varX=4, covXY=0, varY=1 gives
 		/// root=3, major=4, minor=1, sizes 8 and 4, angle 0°.
 		/// </summary>
-		public static N20 Fit(double varX, double covXY, double varY, FloatPoint center, out bool success)
+		public static Ellipse Fit(double varX, double covXY, double varY, FloatPoint center, out bool success)
 		{
 			double diff = varX - varY;
 			double root = Sqrt(diff * diff + 4.0 * covXY * covXY);
@@ -59,7 +59,7 @@ namespace CALRIRO
 			jJe size = default(jJe);
 			size.Width = (float)Sqrt(major) * 4f;
 			size.fLZ((float)Sqrt(minor) * 4f);
-			return new N20
+			return new Ellipse
 			{
 				KJ8 = center,
 				BJS = size,
@@ -67,7 +67,7 @@ namespace CALRIRO
 			};
 		}
 
-		public static N20 Fit(double varX, double covXY, double varY, FloatPoint center = default(FloatPoint))
+		public static Ellipse Fit(double varX, double covXY, double varY, FloatPoint center = default(FloatPoint))
 		{
 			bool success;
 			return Fit(varX, covXY, varY, center, out success);

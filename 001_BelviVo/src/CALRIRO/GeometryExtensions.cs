@@ -8,7 +8,7 @@ namespace CALRIRO {
     /// app's own types. Each call hands the values straight to the target constructor, with no
     /// scaling.
     /// </summary>
-    public static class YmX {
+    public static class GeometryExtensions {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static IntPoint jNc(this Point point) {
             return new IntPoint(point.X, point.Y);
