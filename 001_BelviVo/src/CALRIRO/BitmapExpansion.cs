@@ -104,7 +104,7 @@ namespace CALRIRO
 
             // The pointer, count and line-count arguments must stay in step. Index i of each array
             // describes line i.
-            jm0.TIO(&image, pointers, counts, lines.Count, closed, Mmr.uIg(color), thickness, smg.Link8, 0);
+            jm0.TIO(&image, pointers, counts, lines.Count, closed, ScalarExtensions.uIg(color), thickness, smg.Link8, 0);
 
             for (int i = 0; i < lines.Count; i++)
             {
@@ -142,7 +142,7 @@ namespace CALRIRO
                 counts[i] = polygons[i].Length;
             }
 
-            jm0.PI6(&image, pointers, counts, polygons.Count, Mmr.uIg(color), smg.Link8, 0);
+            jm0.PI6(&image, pointers, counts, polygons.Count, ScalarExtensions.uIg(color), smg.Link8, 0);
 
             for (int i = 0; i < polygons.Count; i++)
             {
@@ -162,7 +162,7 @@ namespace CALRIRO
         public static unsafe void DrawText(this rC4 image, object text, zmd font, IntPoint origin, wem<byte> color)
         {
             // The cast throws unless the text argument is a string or null.
-            jm0.iI2(&image, (string)text, origin, ref font, Mmr.uIg(color));
+            jm0.iI2(&image, (string)text, origin, ref font, ScalarExtensions.uIg(color));
         }
     }
 }

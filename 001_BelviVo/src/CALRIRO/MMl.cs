@@ -766,13 +766,13 @@ namespace CALRIRO
         }
 
         /// <summary>
-        /// Expects the ColorInfo object returned by GetColorInfo, cast to Xj0. The channel count it
+        /// Expects the ColorInfo object returned by GetColorInfo, cast to TypeLayout. The channel count it
         /// gives sets both the pointer step and the number of passes.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static int GetChannelCount(object a)
         {
-            return ((Xj0)a).m4i();
+            return ((TypeLayout)a).m4i();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -2,7 +2,7 @@ using System;
 
 namespace CALRIRO
 {
-    public static class Nmv
+    public static class ResizeExtensions
     {
         public static T[,] AsM<T>(this object image, int times = 1, int zoomFactor = 2) where T : struct, teW
         {
@@ -13,12 +13,12 @@ namespace CALRIRO
             if (times == 0)
                 return (T[,])image;
 
-            var factor = Nmv.msg(times, zoomFactor);
+            var factor = ResizeExtensions.msg(times, zoomFactor);
             var destSize = default(FJQ);
             destSize.Width = (int)(VMv.Width<T>(image) * factor);
             destSize.YLf((int)(VMv.TO4<T>(image) * factor));
 
-            return RmZ.IsP<T>(image, destSize);
+            return ScalerRegistry.IsP<T>(image, destSize);
         }
 
         /// <summary>

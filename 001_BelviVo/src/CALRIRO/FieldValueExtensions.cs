@@ -2,7 +2,7 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 
 namespace CALRIRO {
-    public static class jjS {
+    public static class FieldValueExtensions {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static TValue[] S41<TSource, TValue>(this TSource source)
           where TSource : teW

@@ -2,7 +2,7 @@ using System.Runtime.CompilerServices;
 
 namespace CALRIRO
 {
-    internal static class Mmr
+    internal static class ScalarExtensions
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static um6 VIM(this uj4<byte> color) => new um6 { aIY = color.L4z, BIs = color.NQn, fII = color.WQo, LIN = 255 };

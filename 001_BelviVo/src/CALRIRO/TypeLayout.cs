@@ -6,24 +6,24 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 
 namespace CALRIRO {
-    public partial class Xj0 : IEquatable<Xj0> {
+    public partial class TypeLayout : IEquatable<TypeLayout> {
         /// <summary>
         /// Describes T as a run of identical primitive fields, for native interop.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static Xj0 u4S<T>() {
+        public static TypeLayout u4S<T>() {
             return d4L(typeof(T));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static Xj0 d4L(Type type) {
+        public static TypeLayout d4L(Type type) {
             // Construction goes through TNB, with Create as the factory and type as its argument.
-            return ((hm4) hm4.PNm).TNB<Type, Xj0>(Create, type);
+            return ((hm4) hm4.PNm).TNB<Type, TypeLayout>(Create, type);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static Xj0 Create(Type type) {
-            var layout = new Xj0();
+        private static TypeLayout Create(Type type) {
+            var layout = new TypeLayout();
 
             AssignType(layout, type);
 
@@ -73,12 +73,12 @@ namespace CALRIRO {
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public bool Equals(Xj0 other) {
+        public bool Equals(TypeLayout other) {
             return V4A(other, ELu.Exact);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public bool V4A(Xj0 other, ELu mode) {
+        public bool V4A(TypeLayout other, ELu mode) {
             switch (mode) {
                 case ELu.Exact:
                     if (J4M() == other.J4M()) {
@@ -106,7 +106,7 @@ namespace CALRIRO {
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public Xj0() {
+        public TypeLayout() {
             InitializeRuntime();
         }
 
@@ -165,7 +165,7 @@ namespace CALRIRO {
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void AssignType(object layout, Type type) {
-            ((Xj0) layout).SetType(type);
+            ((TypeLayout) layout).SetType(type);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -8,7 +8,7 @@ namespace CALRIRO
     /// Nearest-neighbour resizer that picks a copy routine from the channel element type of the
     /// source.
     /// </summary>
-    internal abstract class RmZ
+    internal abstract class ScalerRegistry
     {
         private delegate void ResizeHandler(y2m image, y2m destImage);
 
@@ -45,11 +45,11 @@ namespace CALRIRO
 
             // The check comes before dispatch because every handler copies raw channel values with
             // no conversion, so depth and channel count must agree.
-            if (!((Xj0)image.ColorInfo).V4A((Xj0)destImage.ColorInfo, Xj0.ELu.DepthAndChannels))
+            if (!((TypeLayout)image.ColorInfo).V4A((TypeLayout)destImage.ColorInfo, TypeLayout.ELu.DepthAndChannels))
                 throw new Exception(swa.Ko63(37926));
 
             // An element type with no registered handler throws rather than falling back.
-            var colorType = ((Xj0)image.ColorInfo).r4H();
+            var colorType = ((TypeLayout)image.ColorInfo).r4H();
             if (!Resizers.TryGetValue(colorType, out var resize))
                 throw new Exception(string.Format(swa.Ko63(38130), colorType));
 
@@ -71,8 +71,8 @@ namespace CALRIRO
             var destHeight = destImage.Height;
 
             // Channels are copied one by one, so any channel count works with the same loop.
-            var nrChannels = ((Xj0)image.ColorInfo).m4i();
-            var strideSkip = destImage.Stride - destWidth * ((Xj0)image.ColorInfo).F4c();
+            var nrChannels = ((TypeLayout)image.ColorInfo).m4i();
+            var strideSkip = destImage.Stride - destWidth * ((TypeLayout)image.ColorInfo).F4c();
 
             // Destination rows are reached by advancing this one pointer, never by asking for a
             // row address.
@@ -116,8 +116,8 @@ namespace CALRIRO
             var destWidth = destImage.Width;
             var destHeight = destImage.Height;
 
-            var nrChannels = ((Xj0)image.ColorInfo).m4i();
-            var strideSkip = destImage.Stride - destWidth * ((Xj0)image.ColorInfo).F4c();
+            var nrChannels = ((TypeLayout)image.ColorInfo).m4i();
+            var strideSkip = destImage.Stride - destWidth * ((TypeLayout)image.ColorInfo).F4c();
 
             byte* destData = (byte*)destImage.ImageData;
 
@@ -153,8 +153,8 @@ namespace CALRIRO
             var destWidth = destImage.Width;
             var destHeight = destImage.Height;
 
-            var nrChannels = ((Xj0)image.ColorInfo).m4i();
-            var strideSkip = destImage.Stride - destWidth * ((Xj0)image.ColorInfo).F4c();
+            var nrChannels = ((TypeLayout)image.ColorInfo).m4i();
+            var strideSkip = destImage.Stride - destWidth * ((TypeLayout)image.ColorInfo).F4c();
 
             short* destData = (short*)destImage.ImageData;
 
@@ -190,8 +190,8 @@ namespace CALRIRO
             var destWidth = destImage.Width;
             var destHeight = destImage.Height;
 
-            var nrChannels = ((Xj0)image.ColorInfo).m4i();
-            var strideSkip = destImage.Stride - destWidth * ((Xj0)image.ColorInfo).F4c();
+            var nrChannels = ((TypeLayout)image.ColorInfo).m4i();
+            var strideSkip = destImage.Stride - destWidth * ((TypeLayout)image.ColorInfo).F4c();
 
             int* destData = (int*)destImage.ImageData;
 
@@ -227,8 +227,8 @@ namespace CALRIRO
             var destWidth = destImage.Width;
             var destHeight = destImage.Height;
 
-            var nrChannels = ((Xj0)image.ColorInfo).m4i();
-            var strideBytesSkip = destImage.Stride - destWidth * ((Xj0)image.ColorInfo).F4c();
+            var nrChannels = ((TypeLayout)image.ColorInfo).m4i();
+            var strideBytesSkip = destImage.Stride - destWidth * ((TypeLayout)image.ColorInfo).F4c();
 
             float* destData = (float*)destImage.ImageData;
 
@@ -265,8 +265,8 @@ namespace CALRIRO
             var destWidth = destImage.Width;
             var destHeight = destImage.Height;
 
-            var nrChannels = ((Xj0)image.ColorInfo).m4i();
-            var strideSkip = destImage.Stride - destWidth * ((Xj0)image.ColorInfo).F4c();
+            var nrChannels = ((TypeLayout)image.ColorInfo).m4i();
+            var strideSkip = destImage.Stride - destWidth * ((TypeLayout)image.ColorInfo).F4c();
 
             double* destData = (double*)destImage.ImageData;
 
