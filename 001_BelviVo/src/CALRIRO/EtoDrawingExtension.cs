@@ -28,7 +28,7 @@ namespace CALRIRO
 			{
 				// The source and destination strides are passed separately because they need not
 				// be equal; the row count comes from the image height.
-				PCo.qOU (
+				Memory.qOU (
 					( ( Eto.Drawing.BitmapData )bitmap_data_ ).Data,
 					buf.ImageData,
 					( ( Eto.Drawing.BitmapData )bitmap_data_ ).ScanWidth,
@@ -86,13 +86,13 @@ namespace CALRIRO
 		[MethodImpl (MethodImplOptions.NoInlining)]
 		public static uj4<byte>[,] CreateImageTableU444_8 (this object bitmap_)
 		{
-			return ( uj4<byte>[,] )YMD.fEu ( ToImageTable ( bitmap_ ) );
+			return ( uj4<byte>[,] )ArrayConversions.fEu ( ToImageTable ( bitmap_ ) );
 		}
 
 		[MethodImpl (MethodImplOptions.NoInlining)]
 		public static wem<byte>[,] CreateImageTableWesa_8888 (this object bitmap_)
 		{
-			return _image_table_to_wesa_8888_ ( YMD.rEw ( bitmap_.ToImageTable () ) );
+			return _image_table_to_wesa_8888_ ( ArrayConversions.rEw ( bitmap_.ToImageTable () ) );
 		}
 
 		[MethodImpl (MethodImplOptions.NoInlining)]
@@ -142,11 +142,11 @@ namespace CALRIRO
 						break;
 
 					case 24:
-						bitmap_table_ = ( wem<byte>[,] )YMD.kEO ( CreateImageTable<uj4<byte>> ( bitmap_data ) );
+						bitmap_table_ = ( wem<byte>[,] )ArrayConversions.kEO ( CreateImageTable<uj4<byte>> ( bitmap_data ) );
 						break;
 
 					case 32:
-						bitmap_table_ = ( wem<byte>[,] )YMD.rEw ( CreateImageTable<wem<byte>> ( bitmap_data ) );
+						bitmap_table_ = ( wem<byte>[,] )ArrayConversions.rEw ( CreateImageTable<wem<byte>> ( bitmap_data ) );
 						break;
 
 					default:
@@ -220,7 +220,7 @@ namespace CALRIRO
 			var ret_bitmap_data_ = ret_bitmap_.Lock ();
 			try
 			{
-				PCo.qOU (
+				Memory.qOU (
 					image_buffer_.ImageData,
 					ret_bitmap_data_.Data,
 					image_buffer_.Stride,
@@ -313,7 +313,7 @@ namespace CALRIRO
 			{
 				// Unlike the plain copy in _unsafe_create_bitmap_, this call also receives the
 				// width.
-				PCo.lO9 (
+				Memory.lO9 (
 					image_buffer_.ImageData,
 					ret_bitmap_data_.Data,
 					image_buffer_.Stride,

@@ -8,7 +8,7 @@ namespace CALRIRO
     /// <summary>
     /// Provides methods supporting low level memory operations.
     /// </summary>
-    public static unsafe class PCo
+    public static unsafe class Memory
     {
         #region memcpy
 
@@ -24,7 +24,7 @@ namespace CALRIRO
         static extern IntPtr memcpy(IntPtr dst, IntPtr src, int count);
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static PCo() {
+        static Memory() {
             // Only Win32NT binds to the native memcpy in ntdll.dll; every other platform gets the
             // managed loop in POG.
             if (Environment.OSVersion.Platform == PlatformID.Win32NT) {
@@ -102,7 +102,7 @@ namespace CALRIRO
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void qOU(IntPtr src, IntPtr dst, int srcPitch, int dstPitch, int rows) {
-            PCo.lO9(src, dst, srcPitch, dstPitch, dstPitch, rows);
+            Memory.lO9(src, dst, srcPitch, dstPitch, dstPitch, rows);
         }
 
         #endregion
@@ -122,7 +122,7 @@ namespace CALRIRO
                 using (var dst = VMv.MOE<TColor>(r)) {
                     // The row count comes from the wrapper over the new array, so it matches the
                     // allocated first dimension.
-                    PCo.qOU(sr.ImageData, dst.ImageData, sr.Stride, dst.Stride, dst.Height);
+                    Memory.qOU(sr.ImageData, dst.ImageData, sr.Stride, dst.Stride, dst.Height);
                 }
             }
             return r;
@@ -158,7 +158,7 @@ namespace CALRIRO
                 throw new ArgumentException(nameof(destination));
             }
 
-            PCo.qOU(source.ImageData, destination.ImageData, source.Stride, destination.Stride, destination.Height);
+            Memory.qOU(source.ImageData, destination.ImageData, source.Stride, destination.Stride, destination.Height);
         }
 
         /// <summary>
@@ -187,7 +187,7 @@ namespace CALRIRO
             var dr = new IntRect(destinationOffset, VMv.bOQ<TColor>(source));
             using (var ss = VMv.MOE<TColor>(source)) {
                 using (var sr = VMv.UOO<TColor>(destination, dr)) {
-                    PCo.lO9(ss.ImageData, sr.ImageData, ss.Stride, sr.Stride, ss.Width * ss.ColorInfo.F4c(), sr.Height);
+                    Memory.lO9(ss.ImageData, sr.ImageData, ss.Stride, sr.Stride, ss.Width * ss.ColorInfo.F4c(), sr.Height);
                 }
             }
         }
@@ -389,7 +389,7 @@ namespace CALRIRO
             if (VMv.bOQ<TColor>(src) != VMv.bOQ<@ref<byte>>(byteMask) || VMv.bOQ<TColor>(src) != VMv.bOQ<TColor>(dst))
                 throw new Exception(nameof(source));
 
-            NCq.g6u((t) => {
+            ParallelRunner.g6u((t) => {
                 if ((byte) byteMask[t.h61, t.u6F] == 0)
                     return;
                 dst[t.h61, t.u6F] = src[t.h61, t.u6F];
@@ -418,7 +418,7 @@ namespace CALRIRO
             // IndexOutOfRangeException.
             if (VMv.bOQ<T>(src) != VMv.bOQ<bool>(mask) || VMv.bOQ<T>(src) != VMv.bOQ<T>(dst))
                 throw new Exception(nameof(source));
-            NCq.g6u((t) => {
+            ParallelRunner.g6u((t) => {
                 if (!mask[(destinationOffset.Y + t.h61), (destinationOffset.X + t.u6F)])
                     return;
                 dst[destinationOffset.Y + t.h61, destinationOffset.X + t.u6F] = src[sourceArea.Y + t.h61, sourceArea.X + t.u6F];

@@ -77,7 +77,7 @@ namespace CALRIRO
             using (var sr = A2j<TColor>.h6k(r)) {
                 // Each row copies the packed array's stride from the source. The source stride u6C
                 // must cover at least that many bytes.
-                PCo.qOU(a.l6D, sr.ImageData, a.u6C, sr.Stride, sr.Height);
+                Memory.qOU(a.l6D, sr.ImageData, a.u6C, sr.Stride, sr.Height);
             }
             return r;
         }

@@ -263,7 +263,7 @@ namespace CALRIRO {
         /// </summary>
         public void pNX(Vm8 image)
         {
-            NCq.g6u(delegate (CCt t)
+            ParallelRunner.g6u(delegate (CCt t)
             {
                 wem<byte> top = pNA()[t.h61, t.u6F];
                 wem<byte> bottom = image.pNA()[t.h61, t.u6F];
@@ -407,7 +407,7 @@ namespace CALRIRO {
             {
                 using (A2j<wem<byte>> target = VMv.MOE(result.pNA()))
                 {
-                    PCo.yOT(source, target);
+                    Memory.yOT(source, target);
                 }
             }
             return result;
@@ -453,7 +453,7 @@ namespace CALRIRO {
         public void iNP(byte alpha)
         {
             // limit the "alpha" value
-            NCq.g6u(delegate (CCt t)
+            ParallelRunner.g6u(delegate (CCt t)
             {
                 if (pNA()[t.h61, t.u6F].VQ9 > alpha)
                 {
@@ -468,7 +468,7 @@ namespace CALRIRO {
         /// </summary>
         public void NNf(List<wem<byte>> colors)
         {
-            NCq.g6u(delegate (CCt t)
+            ParallelRunner.g6u(delegate (CCt t)
             {
                 wem<byte> pixel = pNA()[t.h61, t.u6F];
                 if (pixel.VQ9 == 255 && colors.Any(c => RgbaExtensions.VQF(pixel, c)))
@@ -487,7 +487,7 @@ namespace CALRIRO {
         {
             wem<byte> overlay = wem<byte>.fQI(color);
             wem<byte> fill = wem<byte>.fQI(background ?? 0);
-            NCq.g6u(delegate (CCt t)
+            ParallelRunner.g6u(delegate (CCt t)
             {
                 wem<byte> pixel = pNA()[t.h61, t.u6F];
                 if (pixel.VQ9 != 0)
@@ -626,7 +626,7 @@ namespace CALRIRO {
             Vm8 result = new Vm8(width, height);
             float xScale = (float)(Width - 1) / (float)width;
             float yScale = (float)(RNi() - 1) / (float)height;
-            NCq.g6u(delegate (CCt t)
+            ParallelRunner.g6u(delegate (CCt t)
             {
                 result.pNA()[t.h61, t.u6F] = pNA()[(int)(yScale * (float)t.h61), (int)(xScale * (float)t.u6F)];
             }, height, width);

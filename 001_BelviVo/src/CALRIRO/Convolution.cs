@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 
 namespace CALRIRO
 {
-    public static partial class jCE
+    public static partial class Convolution
     {
         /// <summary>
         /// Computes one output element per channel for the kernel window whose top-left corner is
@@ -44,7 +44,7 @@ namespace CALRIRO
         /// </summary>
         public static unsafe void V6p(float* source, int width, int height, int sourceStride, int channels, float* kernel, int kernelWidth, int kernelHeight, float* destination, int destinationStride)
         {
-            var job = new jCE.ConvolutionJob();
+            var job = new Convolution.ConvolutionJob();
             job.Source = source;
             job.SourceStride = sourceStride;
             job.Channels = channels;
@@ -54,7 +54,7 @@ namespace CALRIRO
             job.Destination = destination;
             job.DestinationStride = destinationStride;
 
-            NCq.g6u(job.Run, width - job.KernelWidth + 1, height - job.KernelHeight + 1);
+            ParallelRunner.g6u(job.Run, width - job.KernelWidth + 1, height - job.KernelHeight + 1);
         }
 
         /// <summary>
@@ -91,12 +91,12 @@ namespace CALRIRO
 
 namespace CALRIRO
 {
-    public static class NCq
+    public static class ParallelRunner
     {
         [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.AggressiveInlining)]
         public static void M6T<ICV>(this object source, Action<CCt, ICV[,]> kernel, int columns, int rows)
         {
-            var job = new NCq.KernelJob<ICV>();
+            var job = new ParallelRunner.KernelJob<ICV>();
             job.kernel = kernel;
             // Throws InvalidCastException if source cannot be cast to ICV[,].
             job.array = (ICV[,])source;
@@ -122,7 +122,7 @@ namespace CALRIRO
         [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.AggressiveInlining)]
         public static void g6u(Action<CCt> body, int columns, int rows)
         {
-            var job = new NCq.RowJob();
+            var job = new ParallelRunner.RowJob();
             job.Body = body;
             job.Columns = columns;
             Parallel.For(0, rows, job.RunRow);

@@ -8,7 +8,7 @@ namespace CALRIRO
     /// element type. Every conversion is a plain C# cast, with no scaling between value ranges and
     /// no clamping.
     /// </summary>
-    public static class MMl
+    public static class PixelDepthConversion
     {
         /// <summary>
         /// Converts the whole image by building a region that starts at (0, 0), takes its width

@@ -1,7 +1,7 @@
 using System.Runtime.CompilerServices;
 
 namespace CALRIRO {
-    public static class YMD {
+    public static class ArrayConversions {
         /// <summary>
         /// Within each format, the five LEy methods differ only in the first type argument, which
         /// is the source channel type: byte, short, int, float or double. The result keeps the
@@ -10,23 +10,23 @@ namespace CALRIRO {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static @ref<T>[,] eEo<T>(this object source)
             where T : struct
-            { return MMl.LEy<@ref<byte>, @ref<T>>(source); }
+            { return PixelDepthConversion.LEy<@ref<byte>, @ref<T>>(source); }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static @ref<T>[,] iE3<T>(this object source)
             where T : struct
-            { return MMl.LEy<@ref<short>, @ref<T>>(source); }
+            { return PixelDepthConversion.LEy<@ref<short>, @ref<T>>(source); }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static @ref<T>[,] XEC<T>(this object source)
             where T : struct
-            { return MMl.LEy<@ref<int>, @ref<T>>(source); }
+            { return PixelDepthConversion.LEy<@ref<int>, @ref<T>>(source); }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static @ref<T>[,] iE5<T>(this object source)
             where T : struct
-            { return MMl.LEy<@ref<float>, @ref<T>>(source); }
+            { return PixelDepthConversion.LEy<@ref<float>, @ref<T>>(source); }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static @ref<T>[,] TEX<T>(this object source)
             where T : struct
-            { return MMl.LEy<@ref<double>, @ref<T>>(source); }
+            { return PixelDepthConversion.LEy<@ref<double>, @ref<T>>(source); }
         /// <summary>
         /// Format conversions come in pairs. XOb takes no options and kOc takes IntRect, and both get
         /// the same per-pixel converter: a static method that fills a ref result from one source
@@ -43,23 +43,23 @@ namespace CALRIRO {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static uj4<T>[,] EEI<T>(this object source)
             where T : struct
-            { return MMl.LEy<uj4<byte>, uj4<T>>(source); }
+            { return PixelDepthConversion.LEy<uj4<byte>, uj4<T>>(source); }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static uj4<T>[,] tEN<T>(this object source)
             where T : struct
-            { return MMl.LEy<uj4<short>, uj4<T>>(source); }
+            { return PixelDepthConversion.LEy<uj4<short>, uj4<T>>(source); }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static uj4<T>[,] OE4<T>(this object source)
             where T : struct
-            { return MMl.LEy<uj4<int>, uj4<T>>(source); }
+            { return PixelDepthConversion.LEy<uj4<int>, uj4<T>>(source); }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static uj4<T>[,] jEQ<T>(this object source)
             where T : struct
-            { return MMl.LEy<uj4<float>, uj4<T>>(source); }
+            { return PixelDepthConversion.LEy<uj4<float>, uj4<T>>(source); }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static uj4<T>[,] XEE<T>(this object source)
             where T : struct
-            { return MMl.LEy<uj4<double>, uj4<T>>(source); }
+            { return PixelDepthConversion.LEy<uj4<double>, uj4<T>>(source); }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static wem<byte>[,] kEO(this object source) { return ECx.XOb(source, new bCA<uj4<byte>, wem<byte>>(uj4<byte>.N4w)); }
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -75,23 +75,23 @@ namespace CALRIRO {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static RgbPixel<T>[,] zE8<T>(this object source)
             where T : struct
-            { return MMl.LEy<RgbPixel<byte>, RgbPixel<T>>(source); }
+            { return PixelDepthConversion.LEy<RgbPixel<byte>, RgbPixel<T>>(source); }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static RgbPixel<T>[,] YES<T>(this object source)
             where T : struct
-            { return MMl.LEy<RgbPixel<short>, RgbPixel<T>>(source); }
+            { return PixelDepthConversion.LEy<RgbPixel<short>, RgbPixel<T>>(source); }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static RgbPixel<T>[,] PEL<T>(this object source)
             where T : struct
-            { return MMl.LEy<RgbPixel<int>, RgbPixel<T>>(source); }
+            { return PixelDepthConversion.LEy<RgbPixel<int>, RgbPixel<T>>(source); }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static RgbPixel<T>[,] YEh<T>(this object source)
             where T : struct
-            { return MMl.LEy<RgbPixel<float>, RgbPixel<T>>(source); }
+            { return PixelDepthConversion.LEy<RgbPixel<float>, RgbPixel<T>>(source); }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static RgbPixel<T>[,] IE2<T>(this object source)
             where T : struct
-            { return MMl.LEy<RgbPixel<double>, RgbPixel<T>>(source); }
+            { return PixelDepthConversion.LEy<RgbPixel<double>, RgbPixel<T>>(source); }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static uj4<byte>[,] PEA(this object source) { return ECx.XOb(source, new bCA<RgbPixel<byte>, uj4<byte>>(RgbPixel<byte>.GQm)); }
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -99,23 +99,23 @@ namespace CALRIRO {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static wem<T>[,] aEg<T>(this object source)
             where T : struct
-            { return MMl.LEy<wem<byte>, wem<T>>(source); }
+            { return PixelDepthConversion.LEy<wem<byte>, wem<T>>(source); }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static wem<T>[,] UEd<T>(this object source)
             where T : struct
-            { return MMl.LEy<wem<short>, wem<T>>(source); }
+            { return PixelDepthConversion.LEy<wem<short>, wem<T>>(source); }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static wem<T>[,] VEi<T>(this object source)
             where T : struct
-            { return MMl.LEy<wem<int>, wem<T>>(source); }
+            { return PixelDepthConversion.LEy<wem<int>, wem<T>>(source); }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static wem<T>[,] PEt<T>(this object source)
             where T : struct
-            { return MMl.LEy<wem<float>, wem<T>>(source); }
+            { return PixelDepthConversion.LEy<wem<float>, wem<T>>(source); }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static wem<T>[,] TE7<T>(this object source)
             where T : struct
-            { return MMl.LEy<wem<double>, wem<T>>(source); }
+            { return PixelDepthConversion.LEy<wem<double>, wem<T>>(source); }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static uj4<byte>[,] vEK(this object source) { return ECx.XOb(source, new bCA<wem<byte>, uj4<byte>>(wem<byte>.lQY)); }
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -127,23 +127,23 @@ namespace CALRIRO {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static HsvPixel<T>[,] vEZ<T>(this object source)
             where T : struct
-            { return MMl.LEy<HsvPixel<byte>, HsvPixel<T>>(source); }
+            { return PixelDepthConversion.LEy<HsvPixel<byte>, HsvPixel<T>>(source); }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static HsvPixel<T>[,] jEb<T>(this object source)
             where T : struct
-            { return MMl.LEy<HsvPixel<short>, HsvPixel<T>>(source); }
+            { return PixelDepthConversion.LEy<HsvPixel<short>, HsvPixel<T>>(source); }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static HsvPixel<T>[,] PEc<T>(this object source)
             where T : struct
-            { return MMl.LEy<HsvPixel<int>, HsvPixel<T>>(source); }
+            { return PixelDepthConversion.LEy<HsvPixel<int>, HsvPixel<T>>(source); }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static HsvPixel<T>[,] vEp<T>(this object source)
             where T : struct
-            { return MMl.LEy<HsvPixel<float>, HsvPixel<T>>(source); }
+            { return PixelDepthConversion.LEy<HsvPixel<float>, HsvPixel<T>>(source); }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static HsvPixel<T>[,] KEG<T>(this object source)
             where T : struct
-            { return MMl.LEy<HsvPixel<double>, HsvPixel<T>>(source); }
+            { return PixelDepthConversion.LEy<HsvPixel<double>, HsvPixel<T>>(source); }
         /// <summary>
         /// Uses HsvPixel.eQw, so hue bytes above 179 fall into its default sector.
         /// </summary>
@@ -152,14 +152,14 @@ namespace CALRIRO {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static uj4<byte>[,] DEU(this object source, IntRect options) { return ECx.kOc(source, new bCA<HsvPixel<byte>, uj4<byte>>(HsvPixel<byte>.eQw), options); }
         /// <summary>
-        /// Unwraps an A2j of one of three byte formats with PCo.DO1 and converts the grid to
+        /// Unwraps an A2j of one of three byte formats with Memory.DO1 and converts the grid to
         /// uj4&lt;byte&gt; only when its format differs.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static uj4<byte>[,] eEF(this object source) {
-            if (source is A2j<wem<byte>>) return PCo.DO1<wem<byte>>(source as A2j<wem<byte>>).vEK();
-            if (source is A2j<uj4<byte>>) return PCo.DO1<uj4<byte>>(source as A2j<uj4<byte>>);
-            if (source is A2j<@ref<byte>>) return PCo.DO1<@ref<byte>>(source as A2j<@ref<byte>>).qED();
+            if (source is A2j<wem<byte>>) return Memory.DO1<wem<byte>>(source as A2j<wem<byte>>).vEK();
+            if (source is A2j<uj4<byte>>) return Memory.DO1<uj4<byte>>(source as A2j<uj4<byte>>);
+            if (source is A2j<@ref<byte>>) return Memory.DO1<@ref<byte>>(source as A2j<@ref<byte>>).qED();
             // Any other source gives null, and so does a null source, because an is test on null
             // is false.
             return null;
@@ -169,16 +169,16 @@ namespace CALRIRO {
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static wem<byte>[,] nE1(this object source) {
-            if (source is A2j<wem<byte>>) return PCo.DO1<wem<byte>>(source as A2j<wem<byte>>);
-            if (source is A2j<uj4<byte>>) return (wem<byte>[,]) PCo.DO1<uj4<byte>>(source as A2j<uj4<byte>>).kEO();
-            if (source is A2j<@ref<byte>>) return (wem<byte>[,]) PCo.DO1<@ref<byte>>(source as A2j<@ref<byte>>).MEY();
+            if (source is A2j<wem<byte>>) return Memory.DO1<wem<byte>>(source as A2j<wem<byte>>);
+            if (source is A2j<uj4<byte>>) return (wem<byte>[,]) Memory.DO1<uj4<byte>>(source as A2j<uj4<byte>>).kEO();
+            if (source is A2j<@ref<byte>>) return (wem<byte>[,]) Memory.DO1<@ref<byte>>(source as A2j<@ref<byte>>).MEY();
             return null;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static @ref<byte>[,] CET(this object source) {
-            if (source is A2j<wem<byte>>) return (@ref<byte>[,]) PCo.DO1<wem<byte>>(source as A2j<wem<byte>>).mEW();
-            if (source is A2j<uj4<byte>>) return (@ref<byte>[,]) PCo.DO1<uj4<byte>>(source as A2j<uj4<byte>>).oER();
-            if (source is A2j<@ref<byte>>) return PCo.DO1<@ref<byte>>(source as A2j<@ref<byte>>);
+            if (source is A2j<wem<byte>>) return (@ref<byte>[,]) Memory.DO1<wem<byte>>(source as A2j<wem<byte>>).mEW();
+            if (source is A2j<uj4<byte>>) return (@ref<byte>[,]) Memory.DO1<uj4<byte>>(source as A2j<uj4<byte>>).oER();
+            if (source is A2j<@ref<byte>>) return Memory.DO1<@ref<byte>>(source as A2j<@ref<byte>>);
             return null;
         }
         /// <summary>
