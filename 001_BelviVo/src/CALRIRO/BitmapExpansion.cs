@@ -17,7 +17,7 @@ namespace CALRIRO
         /// <param name="target">The image receiving the result</param>
         /// <param name="angle">The rotation angle</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static unsafe void Rotate(this rC4 source, rC4 target, double angle)
+        public static unsafe void Rotate(this IplImage source, IplImage target, double angle)
         {
             IntPtr matrix = jm0.FIJ(2, 3, Bmk.Float32);
             jm0.qIP(new FloatPoint(source.s6L / 2, source.Y6h / 2), angle, 1d, matrix);
@@ -32,7 +32,7 @@ namespace CALRIRO
         /// <param name="sourcePoints">The corner points in the source image</param>
         /// <param name="targetPoints">The corner points in the target image</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static unsafe void WarpPerspective(this rC4 source, rC4 target, object sourcePoints, object targetPoints)
+        public static unsafe void WarpPerspective(this IplImage source, IplImage target, object sourcePoints, object targetPoints)
         {
             IntPtr matrix = jm0.FIJ(3, 3, Bmk.Float32);
             // The casts throw InvalidCastException unless both arguments are FloatPoint arrays.
@@ -47,7 +47,7 @@ namespace CALRIRO
         /// <param name="target">The image receiving the result</param>
         /// <param name="interpolation">The interpolation to use; when left automatic, area interpolation is used for shrinking and linear interpolation for enlarging.</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static unsafe void Resize(this rC4 source, rC4 target, dmu interpolation = dmu.Auto)
+        public static unsafe void Resize(this IplImage source, IplImage target, dmu interpolation = dmu.Auto)
         {
             if (interpolation == dmu.Auto)
             {
@@ -74,11 +74,11 @@ namespace CALRIRO
         /// <param name="thickness">The line width</param>
         /// <param name="closed">Whether each line is closed</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static unsafe void DrawPolylines(this rC4 image, List<IntPoint[]> lines, wem<byte> color, int thickness, bool closed)
+        public static unsafe void DrawPolylines(this IplImage image, List<IntPoint[]> lines, wem<byte> color, int thickness, bool closed)
         {
             double backgroundWeight = 0d;
             double lineWeight = 0d;
-            rC4* background = null;
+            IplImage* background = null;
             // Only a partly transparent color keeps a copy of the image from before drawing. Alpha
             // 0 or 255 draws straight onto the image with no blending.
             if (color.VQ9 > 0 && color.VQ9 < 255)
@@ -129,7 +129,7 @@ namespace CALRIRO
         /// <param name="polygons">The point lists of the polygons</param>
         /// <param name="color">The fill color</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static unsafe void FillPolygons(this rC4 image, List<IntPoint[]> polygons, wem<byte> color)
+        public static unsafe void FillPolygons(this IplImage image, List<IntPoint[]> polygons, wem<byte> color)
         {
             int[] counts = new int[polygons.Count];
             GCHandle[] handles = new GCHandle[polygons.Count];
@@ -159,7 +159,7 @@ namespace CALRIRO
         /// <param name="origin">The text origin</param>
         /// <param name="color">The text color</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static unsafe void DrawText(this rC4 image, object text, zmd font, IntPoint origin, wem<byte> color)
+        public static unsafe void DrawText(this IplImage image, object text, zmd font, IntPoint origin, wem<byte> color)
         {
             // The cast throws unless the text argument is a string or null.
             jm0.iI2(&image, (string)text, origin, ref font, ScalarExtensions.uIg(color));

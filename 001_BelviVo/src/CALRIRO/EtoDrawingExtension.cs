@@ -96,9 +96,9 @@ namespace CALRIRO
 		}
 
 		[MethodImpl (MethodImplOptions.NoInlining)]
-		public static Vm8 CreateBgraImage (this object bitmap_)
+		public static BitmapHelp CreateBgraImage (this object bitmap_)
 		{
-			return new Vm8 ( bitmap_.CreateImageTableWesa_8888 () );
+			return new BitmapHelp ( bitmap_.CreateImageTableWesa_8888 () );
 		}
 
 		[MethodImpl (MethodImplOptions.NoInlining)]

@@ -40,7 +40,7 @@ namespace CALRIRO
                 // Position is unchanged.
                 if (stream != IntPtr.Zero)
                 {
-                    item = PCi.C6H(rC4.r64(stream), null);
+                    item = IplImageExtensions.C6H(IplImage.r64(stream), null);
                     Position = Position + 1;
                     result = true;
                 }

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 #pragma warning disable 1591
 
 namespace CALRIRO {
-    public class Vm8
+    public class BitmapHelp
     {
         /// <summary>
         /// Indexed [row, column], since the constructors allocate it as [height, width].
@@ -43,7 +43,7 @@ namespace CALRIRO {
             return 4;
         }
 
-        public Vm8(wem<byte>[,] data)
+        public BitmapHelp(wem<byte>[,] data)
         {
             WwX.uelS4z();
 
@@ -54,7 +54,7 @@ namespace CALRIRO {
         /// The cast throws InvalidCastException when l27.aPM returns an object that is not a
         /// wem&lt;byte&gt;[,].
         /// </summary>
-        public Vm8(byte[] data)
+        public BitmapHelp(byte[] data)
         {
             WwX.uelS4z();
 
@@ -89,14 +89,14 @@ namespace CALRIRO {
         }
 
 
-        public Vm8(int width, int height)
+        public BitmapHelp(int width, int height)
         {
             WwX.uelS4z();
 
             CNM(new wem<byte>[height, width]);
         }
 
-        public Vm8(int width, int height, wem<byte> fill)
+        public BitmapHelp(int width, int height, wem<byte> fill)
             : this(width, height)
         {
             WwX.uelS4z();
@@ -104,17 +104,17 @@ namespace CALRIRO {
             VNR(fill);
         }
 
-        public Vm8 bIk()
+        public BitmapHelp bIk()
         {
-            return new Vm8(VMv.yOP(pNA()));
+            return new BitmapHelp(VMv.yOP(pNA()));
         }
 
-        public void XIz(Vm8 image)
+        public void XIz(BitmapHelp image)
         {
             cN3(image, new Eto.Drawing.RectangleF(0f, 0f, Width, RNi()));
         }
 
-        public void RNn(Vm8 image, IntPoint position, bool centered = false)
+        public void RNn(BitmapHelp image, IntPoint position, bool centered = false)
         {
             bNo(image, position.X, position.Y, centered);
         }
@@ -122,7 +122,7 @@ namespace CALRIRO {
         /// <summary>
         /// With centered, (x, y) becomes the centre. Integer halving moves a 5-wide image 2 left.
         /// </summary>
-        public void bNo(Vm8 image, int x, int y, bool centered = false)
+        public void bNo(BitmapHelp image, int x, int y, bool centered = false)
         {
             if (centered)
             {
@@ -136,7 +136,7 @@ namespace CALRIRO {
         /// Resamples image to the truncated bounds size when the sizes differ, then draws it at the
         /// truncated top-left of bounds.
         /// </summary>
-        public void cN3(Vm8 image, Eto.Drawing.RectangleF bounds)
+        public void cN3(BitmapHelp image, Eto.Drawing.RectangleF bounds)
         {
             if (image.Width != bounds.Width || image.RNi() != bounds.Height)
             {
@@ -261,7 +261,7 @@ namespace CALRIRO {
         /// The factor is 1 - top.VQ9/255: VQ9 255 keeps the top colour and 0 takes the bottom
         /// colour. The result keeps the bottom VQ9, and the byte cast truncates fractions.
         /// </summary>
-        public void pNX(Vm8 image)
+        public void pNX(BitmapHelp image)
         {
             ParallelRunner.g6u(delegate (CCt t)
             {
@@ -322,7 +322,7 @@ namespace CALRIRO {
         /// Returns this same instance, not a copy, when the size is unchanged or either dimension
         /// is 0.
         /// </summary>
-        public Vm8 PNs(int width, int height, bool smooth = true)
+        public BitmapHelp PNs(int width, int height, bool smooth = true)
         {
             if (width == Width && height == RNi())
             {
@@ -339,7 +339,7 @@ namespace CALRIRO {
         /// The new size is truncated, so 101 x 0.5 gives 50. A dimension that comes out as 0
         /// returns this image unchanged.
         /// </summary>
-        public Vm8 oNI(double factor, bool smooth = true)
+        public BitmapHelp oNI(double factor, bool smooth = true)
         {
             if (factor == 1.0)
             {
@@ -348,7 +348,7 @@ namespace CALRIRO {
             return PNs((int)((double)Width * factor), (int)((double)RNi() * factor));
         }
 
-        public Vm8 tNN(float factor)
+        public BitmapHelp tNN(float factor)
         {
             if (factor == 1f)
             {
@@ -357,52 +357,52 @@ namespace CALRIRO {
             return PNs((int)((float)Width * factor), (int)((float)RNi() * factor));
         }
 
-        private Vm8 Resample(int width, int height)
+        private BitmapHelp Resample(int width, int height)
         {
-            Vm8 result = new Vm8(width, height);
+            BitmapHelp result = new BitmapHelp(width, height);
             using (A2j<wem<byte>> source = VMv.MOE(pNA()))
             {
-                rC4 sourceView = PCi.G6W(source);
+                IplImage sourceView = IplImageExtensions.G6W(source);
                 using (A2j<wem<byte>> target = VMv.MOE(result.pNA()))
                 {
-                    LmS.GIt(sourceView, PCi.G6W(target), dmu.HighQuality);
+                    LmS.GIt(sourceView, IplImageExtensions.G6W(target), dmu.HighQuality);
                 }
             }
             return result;
         }
 
-        public Vm8 XNQ(double amount)
+        public BitmapHelp XNQ(double amount)
         {
-            Vm8 result = new Vm8(Width, RNi());
+            BitmapHelp result = new BitmapHelp(Width, RNi());
             using (A2j<wem<byte>> source = VMv.MOE(pNA()))
             {
-                rC4 sourceView = PCi.G6W(source);
+                IplImage sourceView = IplImageExtensions.G6W(source);
                 using (A2j<wem<byte>> target = VMv.MOE(result.pNA()))
                 {
-                    LmS.sId(sourceView, PCi.G6W(target), amount);
+                    LmS.sId(sourceView, IplImageExtensions.G6W(target), amount);
                 }
             }
             return result;
         }
 
-        public Vm8 WNE(FloatPoint[] from, FloatPoint[] to)
+        public BitmapHelp WNE(FloatPoint[] from, FloatPoint[] to)
         {
-            Vm8 result = new Vm8(Width, RNi());
+            BitmapHelp result = new BitmapHelp(Width, RNi());
             using (A2j<wem<byte>> source = VMv.MOE(pNA()))
             {
-                rC4 sourceView = PCi.G6W(source);
+                IplImage sourceView = IplImageExtensions.G6W(source);
                 using (A2j<wem<byte>> target = VMv.MOE(result.pNA()))
                 {
-                    LmS.DIi(sourceView, PCi.G6W(target), from, to);
+                    LmS.DIi(sourceView, IplImageExtensions.G6W(target), from, to);
                 }
             }
             return result;
         }
 
-        public Vm8 zNO(int x, int y, int width, int height)
+        public BitmapHelp zNO(int x, int y, int width, int height)
         {
             IntRect region = new IntRect(x, y, width, height);
-            Vm8 result = new Vm8(region.Width, region.v8w());
+            BitmapHelp result = new BitmapHelp(region.Width, region.v8w());
             using (A2j<wem<byte>> source = VMv.UOO(pNA(), region))
             {
                 using (A2j<wem<byte>> target = VMv.MOE(result.pNA()))
@@ -552,19 +552,19 @@ namespace CALRIRO {
         /// Reads a width x height block of the current framebuffer from its lower-left corner, so
         /// an OpenGL context must be current.
         /// </summary>
-        public static Vm8 NNS(int width, int height)
+        public static BitmapHelp NNS(int width, int height)
         {
-            Vm8 result = new Vm8(width, height);
+            BitmapHelp result = new BitmapHelp(width, height);
             using (A2j<wem<byte>> target = VMv.MOE(result.pNA()))
             {
                 OpenTK.Graphics.OpenGL.GL.ReadPixels(0, 0, width, height, SylaNor.Maps.OTK.HelperOGL.xwG(32), OpenTK.Graphics.OpenGL.PixelType.UnsignedByte, target.ImageData);
             }
             // ReadPixels fills rows from the bottom of the framebuffer up, so the grid is flipped
             // to put the top row first.
-            return new Vm8(iC0.aOr(result.pNA(), BCu.R5t));
+            return new BitmapHelp(iC0.aOr(result.pNA(), BCu.R5t));
         }
 
-        public Vm8 bNL(int width, int height, bool smooth = true)
+        public BitmapHelp bNL(int width, int height, bool smooth = true)
         {
             if (width == Width && height == RNi())
             {
@@ -572,7 +572,7 @@ namespace CALRIRO {
             }
             if (!smooth)
             {
-                return new Vm8(VmG.Ass(pNA(), new FJQ(width, height), default(mmP)));
+                return new BitmapHelp(VmG.Ass(pNA(), new FJQ(width, height), default(mmP)));
             }
             return ResizeBilinear(width, height);
         }
@@ -583,13 +583,13 @@ namespace CALRIRO {
         /// and two rows. Example: 11 columns to 4 gives a scale of 2.5, so target column 1 reads
         /// source columns 2 and 3 half and half.
         /// </summary>
-        private Vm8 ResizeBilinear(int width, int height)
+        private BitmapHelp ResizeBilinear(int width, int height)
         {
             if (width == Width && height == RNi())
             {
                 return this;
             }
-            Vm8 result = new Vm8(width, height);
+            BitmapHelp result = new BitmapHelp(width, height);
             float xScale = (float)(Width - 1) / (float)width;
             float yScale = (float)(RNi() - 1) / (float)height;
             for (int i = 0; i < height; i++)
@@ -617,13 +617,13 @@ namespace CALRIRO {
             return result;
         }
 
-        private Vm8 ResizeNearest(int width, int height)
+        private BitmapHelp ResizeNearest(int width, int height)
         {
             if (width == Width && height == RNi())
             {
                 return this;
             }
-            Vm8 result = new Vm8(width, height);
+            BitmapHelp result = new BitmapHelp(width, height);
             float xScale = (float)(Width - 1) / (float)width;
             float yScale = (float)(RNi() - 1) / (float)height;
             ParallelRunner.g6u(delegate (CCt t)

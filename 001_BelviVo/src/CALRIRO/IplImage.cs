@@ -8,7 +8,7 @@ namespace CALRIRO
     /// Image data descriptor that is POD and can be marshalled to native code.
     /// </summary>
     [StructLayout(LayoutKind.Sequential)]
-    public unsafe partial struct rC4 {
+    public unsafe partial struct IplImage {
         /// <summary>
         /// Records this struct's own size in bytes, taken from sizeof.
         /// </summary>
@@ -36,9 +36,9 @@ namespace CALRIRO
         public IntPtr F6j;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal rC4(y2m image, Func<Type, lLS> typeInfo) {
+        internal IplImage(y2m image, Func<Type, lLS> typeInfo) {
             // Every field is assigned, so no stale value is marshalled.
-            this.f6Q = sizeof(rC4);
+            this.f6Q = sizeof(IplImage);
             this.G6E = 0;
             this.O6S = 4;
             this.J66 = 0;
@@ -65,11 +65,11 @@ namespace CALRIRO
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static rC4 r64(IntPtr pointer) {
+        public static IplImage r64(IntPtr pointer) {
             // A zero pointer returns a zeroed struct instead of marshalling from address zero.
             return pointer.Equals(System.IntPtr.Zero) ? 
-                default(rC4) : 
-                (rC4) System.Runtime.InteropServices.Marshal.PtrToStructure(pointer, typeof(rC4));
+                default(IplImage) : 
+                (IplImage) System.Runtime.InteropServices.Marshal.PtrToStructure(pointer, typeof(IplImage));
         }
     }
 }

@@ -5,31 +5,31 @@ using System.Windows.Forms;
 using System.Runtime.CompilerServices;
 namespace CALRIRO
 {
-    public static class PCi
+    public static class IplImageExtensions
     {
-        static Dictionary<Type, PCi.ChannelFormat> channelFormats;
-        static Dictionary<PCi.ChannelFormat, PCi.ImageFactory> factories;
+        static Dictionary<Type, IplImageExtensions.ChannelFormat> channelFormats;
+        static Dictionary<IplImageExtensions.ChannelFormat, IplImageExtensions.ImageFactory> factories;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static rC4 G6W(this object image)
+        public static IplImage G6W(this object image)
         {
-            return new rC4((y2m)image, GetDepth);
+            return new IplImage((y2m)image, GetDepth);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static y2m C6H(this rC4 image, Action<object> destructor = null)
+        public static y2m C6H(this IplImage image, Action<object> destructor = null)
         {
-            // A default rC4 stands for no image, so it returns null without a lookup.
-            if (image.Equals(default(rC4)))
+            // A default IplImage stands for no image, so it returns null without a lookup.
+            if (image.Equals(default(IplImage)))
                 return null;
             // Throws KeyNotFoundException when no factory is registered for this channel count and
             // depth.
-            return factories[new PCi.ChannelFormat(image.M6O, image.p6R)].Factory(image, destructor);
+            return factories[new IplImageExtensions.ChannelFormat(image.M6O, image.p6R)].Factory(image, destructor);
         }
 
-        static rC4.lLS GetDepth(Type channelType)
+        static IplImage.lLS GetDepth(Type channelType)
         {
-            PCi.ChannelFormat format;
+            IplImageExtensions.ChannelFormat format;
             // An unknown channel type throws; there is no fallback depth.
             if (channelFormats.TryGetValue(channelType, out format))
                 return format.Depth;
@@ -40,9 +40,9 @@ namespace CALRIRO
         /// Dictionary's default comparer uses IEquatable&lt;T&gt;.Equals, so formats with equal
         /// channels and depth find the same entry.
         /// </summary>
-        sealed class ChannelFormat : IEquatable<PCi.ChannelFormat>
+        sealed class ChannelFormat : IEquatable<IplImageExtensions.ChannelFormat>
         {
-            public ChannelFormat(int channels, rC4.lLS depth)
+            public ChannelFormat(int channels, IplImage.lLS depth)
             {
                 Channels = channels;
                 Depth = depth;
@@ -50,9 +50,9 @@ namespace CALRIRO
 
             public int Channels { get; private set; }
 
-            public rC4.lLS Depth { get; private set; }
+            public IplImage.lLS Depth { get; private set; }
 
-            public bool Equals(PCi.ChannelFormat other)
+            public bool Equals(IplImageExtensions.ChannelFormat other)
             {
                 if (other.Depth != Depth)
                     return false;
@@ -78,18 +78,18 @@ namespace CALRIRO
             {
             }
 
-            public static PCi.ImageFactory For<TColor>() where TColor : struct, teW
+            public static IplImageExtensions.ImageFactory For<TColor>() where TColor : struct, teW
             {
-                var factory = new PCi.ImageFactory();
+                var factory = new IplImageExtensions.ImageFactory();
                 factory.ChannelType = typeof(TColor);
-                // The wrapper also receives the rC4 itself and the destructor given to C6H.
+                // The wrapper also receives the IplImage itself and the destructor given to C6H.
                 factory.Factory = (image, destructor) => new A2j<TColor>(image.r6i, image.s6L, image.Y6h, image.w6t, image, destructor);
                 return factory;
             }
 
             public Type ChannelType { get; private set; }
 
-            public Func<rC4, Action<object>, y2m> Factory { get; private set; }
+            public Func<IplImage, Action<object>, y2m> Factory { get; private set; }
         }
     }
 }

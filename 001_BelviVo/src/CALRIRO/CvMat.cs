@@ -4,7 +4,7 @@ using System.Runtime.CompilerServices;
 
 namespace CALRIRO
 {
-    public unsafe partial struct RCK
+    public unsafe partial struct CvMat
     {
         private int typeCode;
         public int u6C;       // stride
@@ -15,12 +15,12 @@ namespace CALRIRO
         public int b6Y;       // width
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static unsafe RCK TOa(IntPtr data, int width, int height, int stride, RCK.uLr format, int bitsPerPixel) {
+        public static unsafe CvMat TOa(IntPtr data, int width, int height, int stride, CvMat.uLr format, int bitsPerPixel) {
             // Packs the format into bits 0-2 and bitsPerPixel minus 1 into bits 3-11 under a fixed
             // high pattern. For example, format 2 at 32 bits gives 2 + (31 << 3) = 0xFA, so the
             // code is 0x424240FA. bitsPerPixel must be 1 to 512 to read back intact.
             int code = 0x42424000 | (FormatIndex((int) format) + ((bitsPerPixel - 1) << 3));
-            var r = default(RCK);
+            var r = default(CvMat);
             r.l6D = data;
             r.b6Y = width;
             r.I6l = height;
@@ -33,8 +33,8 @@ namespace CALRIRO
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public RCK.uLr WOk() {
-            return (RCK.uLr) FormatIndex(typeCode);
+        public CvMat.uLr WOk() {
+            return (CvMat.uLr) FormatIndex(typeCode);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -51,16 +51,16 @@ namespace CALRIRO
         }
     }
 
-    public static class VC8
+    public static class CvMatExtensions
     {
-        static Dictionary<Type, RCK.uLr> w6N;
+        static Dictionary<Type, CvMat.uLr> w6N;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static RCK i6s(this object a) {
+        public static CvMat i6s(this object a) {
             var image = (y2m) a;
             // The dictionary indexer throws KeyNotFoundException for a type that has no entry.
-            RCK.uLr p = w6N[image.ColorInfo.r4H()];
-            return RCK.TOa(image.ImageData, image.Width, image.Height, image.Stride, p, image.ColorInfo.m4i());
+            CvMat.uLr p = w6N[image.ColorInfo.r4H()];
+            return CvMat.TOa(image.ImageData, image.Width, image.Height, image.Stride, p, image.ColorInfo.m4i());
         }
 
         /// <summary>
@@ -68,11 +68,11 @@ namespace CALRIRO
         /// </summary>
         /// <typeparam name="TColor">The data type.</typeparam>
         /// <remarks>
-        /// The original values are wrapped by <see cref="RCK"/> and then the pixel data is
+        /// The original values are wrapped by <see cref="CvMat"/> and then the pixel data is
         /// copied to a packed array.  A copy is made to simplify memory management.
         /// </remarks>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static TColor[,] I6I<TColor>(this RCK a) where TColor : struct, teW {
+        public static TColor[,] I6I<TColor>(this CvMat a) where TColor : struct, teW {
             var r = new TColor[a.I6l, a.b6Y];
             using (var sr = A2j<TColor>.h6k(r)) {
                 // Each row copies the packed array's stride from the source. The source stride u6C
