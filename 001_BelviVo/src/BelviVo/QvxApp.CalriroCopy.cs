@@ -238,9 +238,9 @@ namespace BelviVo
             LanraVia.Navi.RouterDbFactory.Init(RoutingRoot, PackageRoot, 9, FileOperations);
 
             LanraVia.PlatformDependant.CreateQmrNavi = QvxItinero.HelperItinero.CreateItineroNavi;
-            LanraVia.PlatformDependant.CreateTelogisNavi = CALRIRO.BLF.AaY;
-            LanraVia.PlatformDependant.CreateHereNavi = CALRIRO.LLD.E00;
-            LanraVia.PlatformDependant.CreateHereGeocoder = CALRIRO.TLm.eaF;
+            LanraVia.PlatformDependant.CreateTelogisNavi = CALRIRO.RouteNavigator2.AaY;
+            LanraVia.PlatformDependant.CreateHereNavi = CALRIRO.RouteNavigator.E00;
+            LanraVia.PlatformDependant.CreateHereGeocoder = CALRIRO.WindowsMapServicePortal.eaF;
 
             SplashScreen.Status(CALRIRO.swa.Ko63(236692));
 

@@ -14,7 +14,7 @@ namespace CALRIRO
   /// <summary>
   /// Windows maps search portal
   /// </summary>
-  public class TLm
+  public class WindowsMapServicePortal
     : IOnlinePortal
     {
     public List<Category> Categories
@@ -34,21 +34,21 @@ namespace CALRIRO
       } // Description
 
 
-    private static TLm instance = null;
-    public static TLm eaF()
+    private static WindowsMapServicePortal instance = null;
+    public static WindowsMapServicePortal eaF()
       {
       MapService.ServiceToken = "your-service-token-goes-here";
 
       if(instance == null)
-        instance = new TLm();
+        instance = new WindowsMapServicePortal();
 
       return instance;
       } // eaF
 
 
-    public TLm()
+    public WindowsMapServicePortal()
       {
-      } // TLm
+      } // WindowsMapServicePortal
 
 
     async Task<SearchResults> IOnlinePortal.Search(SearchJob thissearch)
@@ -155,5 +155,5 @@ namespace CALRIRO
 
       return addr;
       } // MakeAddress
-    } // TLm
+    } // WindowsMapServicePortal
   } // CALRIRO

@@ -6,11 +6,11 @@ using LanraVia.Live.Ftp;
 
 namespace CALRIRO
 {
-	public class DJ8 : IDisposable, IFtpServer
+	public class FtpServer : IDisposable, IFtpServer
 	{
 		private static readonly object _syncRoot;
 
-		private List<iJ0> _clients;
+		private List<FtpServer2> _clients;
 
 		private List<TcpListener> _listeners;
 
@@ -30,13 +30,13 @@ namespace CALRIRO
 
 		public event MessageDelegate OnMessage;
 
-		static DJ8()
+		static FtpServer()
 		{
 			WwX.uelS4z();
 			_syncRoot = new object();
 		}
 
-		public DJ8()
+		public FtpServer()
 		{
 			WwX.uelS4z();
 		}
@@ -51,7 +51,7 @@ namespace CALRIRO
 			{
 				new IPEndPoint(IPAddress.Any, port)
 			};
-			_clients = new List<iJ0>();
+			_clients = new List<FtpServer2>();
 			_listeners = new List<TcpListener>();
 			_rootPath = root;
 			try
@@ -98,7 +98,7 @@ namespace CALRIRO
 			{
 				// Iterate a snapshot because disposing a client raises Disposed, which removes it
 				// from _clients.
-				foreach (iJ0 client in _clients.ToArray())
+				foreach (FtpServer2 client in _clients.ToArray())
 				{
 					((mJr)client).Dispose();
 				}
@@ -128,7 +128,7 @@ namespace CALRIRO
 				RaiseMessage(ex.Message);
 				return;
 			}
-			iJ0 ftpClient = new iJ0(_rootPath);
+			FtpServer2 ftpClient = new FtpServer2(_rootPath);
 			ftpClient.Disposed += Client_Disposed;
 			ftpClient.OnFileAdded += Client_OnFileAdded;
 			ftpClient.OnFileDeleted += Client_OnFileDeleted;
@@ -172,7 +172,7 @@ namespace CALRIRO
 			{
 				return;
 			}
-			iJ0 ftpClient = (iJ0)sender;
+			FtpServer2 ftpClient = (FtpServer2)sender;
 			lock (_syncRoot)
 			{
 				_clients.Remove(ftpClient);
@@ -196,7 +196,7 @@ namespace CALRIRO
 				{
 					if (_clients != null)
 					{
-						foreach (iJ0 item in _clients)
+						foreach (FtpServer2 item in _clients)
 						{
 							if (item != null)
 							{

@@ -14,7 +14,7 @@ using LanraVia.Live;
 
 namespace CALRIRO
 {
-    public class iJ0 : mJr
+    public class FtpServer2 : mJr
     {
         private TcpListener listener;
 
