@@ -2,7 +2,7 @@ using System;
 using Eto.Forms;
 
 namespace CALRIRO {
-public class vmR : Button {
+public class SyncButton : Button {
 	protected override void OnClick(EventArgs a) {
 		string s = Text;
 		if (string.IsNullOrEmpty(s))

@@ -1,6 +1,6 @@
 using System;
 namespace CALRIRO {
-public class Jm9 : System.Runtime.Serialization.SerializationBinder {
+public class TypeNameBinder : System.Runtime.Serialization.SerializationBinder {
 	public override Type BindToType(string assemblyName, string typeName) {
 			string type = string.Format(
 	    	    "{0}, {1}", typeName, assemblyName);

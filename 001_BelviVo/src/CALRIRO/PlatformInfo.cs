@@ -6,15 +6,15 @@ namespace CALRIRO {
     /// Detects the operating system once, when the type is initialized, and uses it to find and
     /// register the native-library folder for this process.
     /// </summary>
-    internal static class Iju {
+    internal static class PlatformInfo {
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static Iju() {
+        static PlatformInfo() {
             InitializeRuntime();
             SetPlatform(DetectPlatform());
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static mLp DetectPlatform() {
+        private static OperatingSystemKind DetectPlatform() {
             var platformId = GetPlatformId(GetOSVersion());
 
             if (platformId == System.PlatformID.Unix) {
@@ -22,34 +22,34 @@ namespace CALRIRO {
                 // macOS only when all four directories exist; otherwise it counts as Linux.
                 if (DirectoryExists(GetString(38348)) & DirectoryExists(GetString(38378)) &
                     DirectoryExists(GetString(38396)) & DirectoryExists(GetString(38412))) {
-                    return mLp.MacOS;
+                    return OperatingSystemKind.MacOS;
                 }
 
-                return mLp.Linux;
+                return OperatingSystemKind.Linux;
             }
 
             if (platformId == System.PlatformID.MacOSX)
-                return mLp.MacOS;
+                return OperatingSystemKind.MacOS;
 
             // Every other PlatformID value, not just Win32NT, ends up here.
-            return mLp.Windows;
+            return OperatingSystemKind.Windows;
         }
 
-        public enum mLp {
+        public enum OperatingSystemKind {
             Windows = 0,
             Linux = 1,
             MacOS = 2
         }
 
-        private static Iju.mLp platform;
+        private static PlatformInfo.OperatingSystemKind platform;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static mLp v46() {
+        public static OperatingSystemKind v46() {
             return platform;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static void SetPlatform(Iju.mLp value) {
+        private static void SetPlatform(PlatformInfo.OperatingSystemKind value) {
             platform = value;
         }
 
@@ -68,13 +68,13 @@ namespace CALRIRO {
             // the detected platform.
             switch (GetCurrentPlatform())
             {
-                case Iju.mLp.MacOS:
+                case PlatformInfo.OperatingSystemKind.MacOS:
                     path = (string) GetString(38444);
                     break;
-                case Iju.mLp.Linux:
+                case PlatformInfo.OperatingSystemKind.Linux:
                     path = (string) GetString(38478);
                     break;
-                case Iju.mLp.Windows:
+                case PlatformInfo.OperatingSystemKind.Windows:
                     path = (string) GetString(38432);
                     break;
                 default:
@@ -99,7 +99,7 @@ namespace CALRIRO {
             // Windows, Linux or MacOS.
             var output = (string) CombinePath(CombinePath(directory, GetString(38520)), GetCurrentPlatform().ToString());
 
-            if (GetCurrentPlatform() == Iju.mLp.Windows)
+            if (GetCurrentPlatform() == PlatformInfo.OperatingSystemKind.Windows)
                 output = (string) CombinePath(output, k4f() ? GetString(38570) : GetString(38560));
             return output;
         }
@@ -115,13 +115,13 @@ namespace CALRIRO {
             string output = null;
 
             switch (GetCurrentPlatform()) {
-                case Iju.mLp.MacOS:
+                case PlatformInfo.OperatingSystemKind.MacOS:
                     output = (string) GetString(38598);
                     break;
-                case Iju.mLp.Linux:
+                case PlatformInfo.OperatingSystemKind.Linux:
                     output = swa.Ko63(38626);
                     break;
-                case Iju.mLp.Windows:
+                case PlatformInfo.OperatingSystemKind.Windows:
 
                     output = (string) GetString(38580);
                     break;
@@ -183,7 +183,7 @@ namespace CALRIRO {
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static Iju.mLp GetCurrentPlatform() {
+        internal static PlatformInfo.OperatingSystemKind GetCurrentPlatform() {
             return v46();
         }
 
