@@ -53,7 +53,7 @@ namespace Galtevio
         /// <param name="source"></param>
         /// <param name="cursorX"></param>
         /// <param name="cursorY"></param>
-        public void DrawFromArea(GFc source, int cursorX, int cursorY)
+        public void DrawFromArea(PixelImage source, int cursorX, int cursorY)
         {
             DrawFromAreaBase(source.AO6(), cursorX, cursorY);
         }

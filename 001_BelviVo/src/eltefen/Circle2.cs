@@ -5,7 +5,7 @@ namespace eltefen
 	/// <summary>
 	/// Whole-number circle with center (n47, t4F) and radius D4d.
 	/// </summary>
-	public struct WO6
+	public struct Circle2
 	{
 		public int n47;
 
@@ -59,11 +59,11 @@ namespace eltefen
 		}
 
 
-		public static implicit operator uOP(
-			WO6 circle
+		public static implicit operator Circle(
+			Circle2 circle
 			)
 		{
-			return new uOP(
+			return new Circle(
 				circle.n47,
 				circle.t4F,
 				circle.D4d

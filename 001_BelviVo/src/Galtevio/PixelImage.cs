@@ -7,7 +7,7 @@ using static System.Math;
 
 namespace Galtevio
 {
-	public partial class GFc
+	public partial class PixelImage
 	{
 		public L40<byte>[,] AO6() { return pixels; }
 		private L40<byte>[,] pixels;
@@ -19,12 +19,12 @@ namespace Galtevio
 
 		public int OOg() { return 4; }
 
-		public GFc(L40<byte>[,] a)
+		public PixelImage(L40<byte>[,] a)
 		{
 			oOG(a);
 		}
 
-		public GFc(byte[] a)
+		public PixelImage(byte[] a)
 		{
 			oOG((L40<byte>[,])ria.O5O(a));
 		}
@@ -45,29 +45,29 @@ namespace Galtevio
 			target.MnN = source.MnN;
 		}
 
-		public GFc(int a, int b, L40<byte> c)
+		public PixelImage(int a, int b, L40<byte> c)
 			: this(a, b)
 		{
 			jOf(c);
 		}
 
-		public GFc EO7()
+		public PixelImage EO7()
 		{
-			return new GFc(CCS.xkT(AO6()));
+			return new PixelImage(CCS.xkT(AO6()));
 		}
 
-		public void oOW(GFc a)
+		public void oOW(PixelImage a)
 		{
 			QOD(a, new RectangleF(0, 0, Width, MO4()));
 		}
 
-		public void kOm(GFc a, viE b, bool c = false)
+		public void kOm(PixelImage a, viE b, bool c = false)
 		{
 			EOs(a, b.X, b.Y, c);
 		}
 
 		// Optionally centers the source on the specified location.
-		public void EOs(GFc a, int b, int c, bool d = false)
+		public void EOs(PixelImage a, int b, int c, bool d = false)
 		{
 			if (d)
 			{
@@ -77,7 +77,7 @@ namespace Galtevio
 			DrawPixels(a.AO6(), b, c);
 		}
 
-		public void QOD(GFc a, RectangleF b)
+		public void QOD(PixelImage a, RectangleF b)
 		{
 			L40<byte>[,] d = default;
 			if (a.Width == b.Width && a.MO4() == b.Height)
@@ -175,7 +175,7 @@ namespace Galtevio
 			return new L40<byte>() { KQz = (byte)((a.KQz * a.MnN * 255 + b.KQz * b.MnN * (255 - a.MnN)) / System.Math.Max(a.MnN * 255 + b.MnN * (255 - a.MnN), 1)), XQZ = (byte)((a.XQZ * a.MnN * 255 + b.XQZ * b.MnN * (255 - a.MnN)) / System.Math.Max(a.MnN * 255 + b.MnN * (255 - a.MnN), 1)), dQx = (byte)((a.dQx * a.MnN * 255 + b.dQx * b.MnN * (255 - a.MnN)) / System.Math.Max(a.MnN * 255 + b.MnN * (255 - a.MnN), 1)), MnN = (byte)(a.MnN + b.MnN * (255 - a.MnN) / 255) };
 		}
 
-		public void eOj(GFc a)
+		public void eOj(PixelImage a)
 		{
 			spR.VJV((thread) =>
 			   {
@@ -244,7 +244,7 @@ namespace Galtevio
 		/// A width or height of 0, or an unchanged size, returns this same instance rather than a
 		/// copy, so callers must not modify the result expecting the original to stay untouched.
 		/// </summary>
-		public GFc FOh(int a, int b, bool c = true)
+		public PixelImage FOh(int a, int b, bool c = true)
 		{
 			if (a == 0 || b == 0)
 				return this;
@@ -257,18 +257,18 @@ namespace Galtevio
 		/// The scaled size is truncated toward zero. If it truncates to 0, FOh returns this
 		/// unscaled image.
 		/// </summary>
-		public GFc NOF(double factor, bool b = true)
+		public PixelImage NOF(double factor, bool b = true)
 		{
 			if (factor == 1.0)
 				return this;
 			return FOh((int)(Width * factor), (int)(MO4() * factor));
 		}
 
-		public GFc oOl(float a) { if (a == 1f) return this; return FOh((int)(Width * a), (int)(MO4() * a)); }
+		public PixelImage oOl(float a) { if (a == 1f) return this; return FOh((int)(Width * a), (int)(MO4() * a)); }
 
-		private GFc Resample(int a, int b)
+		private PixelImage Resample(int a, int b)
 		{
-			var result = new GFc(a, b);
+			var result = new PixelImage(a, b);
 
 			using (var source = CCS.Oku(AO6()))
 			{
@@ -280,9 +280,9 @@ namespace Galtevio
 			return result;
 		}
 
-		public GFc SOX(double amount)
+		public PixelImage SOX(double amount)
 		{
-			var result = new GFc(Width, MO4());
+			var result = new PixelImage(Width, MO4());
 
 			using (var source = CCS.Oku(AO6()))
 			{
@@ -294,9 +294,9 @@ namespace Galtevio
 			return result;
 		}
 
-		public GFc XOu(uiV[] first, uiV[] second)
+		public PixelImage XOu(uiV[] first, uiV[] second)
 		{
-			var result = new GFc(Width, MO4());
+			var result = new PixelImage(Width, MO4());
 
 			using (var source = CCS.Oku(AO6()))
 			{
@@ -311,11 +311,11 @@ namespace Galtevio
 		/// <summary>
 		/// Crops the rectangle built from a, b, c, d into a new image of that rectangle's size.
 		/// </summary>
-		public GFc bOe(int a, int b, int c, int d)
+		public PixelImage bOe(int a, int b, int c, int d)
 		{
 			var k = new Hiu(a, b, c, d);
 
-			var result = new GFc(k.Width, k.f7l());
+			var result = new PixelImage(k.Width, k.f7l());
 
 			using (var source = CCS.Gke(AO6(), k))
 			using (var target = CCS.Oku(result.AO6()))
@@ -496,14 +496,14 @@ namespace Galtevio
 		/// Reads an a-by-b block from the lower-left of the current framebuffer. OpenGL returns
 		/// rows bottom-up, so the result is flipped vertically to top-down order.
 		/// </summary>
-		public static GFc wO1(int a, int b)
+		public static PixelImage wO1(int a, int b)
 		{
-			var image = new GFc(a, b);
+			var image = new PixelImage(a, b);
 			using (var data = CCS.Oku(image.AO6()))
 				OpenTK.Graphics.OpenGL.GL.ReadPixels(0, 0,
 					a, b, SylaNor.Maps.OTK.HelperOGL.hL3(32), OpenTK.Graphics.OpenGL.PixelType.UnsignedByte, data.ImageData);
 
-			return new GFc(upr.rbJ(image.AO6(), opx.FlipVertical));
+			return new PixelImage(upr.rbJ(image.AO6(), opx.FlipVertical));
 		}
 
 		#endregion 
@@ -513,24 +513,24 @@ namespace Galtevio
 		/// <summary>
 		/// Returns this when the size is unchanged. Otherwise c selects the bilinear path.
 		/// </summary>
-		public GFc HOE(int width, int height, bool c = true)
+		public PixelImage HOE(int width, int height, bool c = true)
 		{
 			if (width == Width)
 				if (height == MO4())
 					return this;
 			if (c)
 				return ResizeBilinear(width, height);
-			return new GFc(nFH.uc8(AO6(), new si0(width, height), default(fF1)));
+			return new PixelImage(nFH.uc8(AO6(), new si0(width, height), default(fF1)));
 		}
 
-		private GFc ResizeBilinear(int width, int height)
+		private PixelImage ResizeBilinear(int width, int height)
 		{
 			if (width == Width && height == MO4())
 				return this;
 
-			GFc result;
+			PixelImage result;
 
-			result = new GFc(width, height);
+			result = new PixelImage(width, height);
 			// The ratios use (size - 1) so that sourceColumn + 1 and sourceRow + 1 stay inside the
 			// source. For example, a width of 100 scaled to 50 gives a ratio of 99/50, and column
 			// 49 maps to source column 97, reading 97 and 98.

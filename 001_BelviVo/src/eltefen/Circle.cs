@@ -5,7 +5,7 @@ namespace eltefen
 	/// <summary>
 	/// Decimal circle with center (c4m, b4f) and radius T4J.
 	/// </summary>
-	public struct uOP
+	public struct Circle
 	{
 		public float c4m;
 		public float b4f;
@@ -24,7 +24,7 @@ namespace eltefen
 		}
 
 
-		public uOP(
+		public Circle(
 			float x,
 			float y,
 			float radius

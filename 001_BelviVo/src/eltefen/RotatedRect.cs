@@ -6,11 +6,11 @@ namespace eltefen
 	/// <summary>
 	/// Rectangle given by center, size and rotation angle; the default value iuA stands for empty.
 	/// </summary>
-	public struct QOl
+	public struct RotatedRect
 	{
 
 
-		public static readonly QOl iuA = new QOl();
+		public static readonly RotatedRect iuA = new RotatedRect();
 
 		public MGf nuz;
 
@@ -18,7 +18,7 @@ namespace eltefen
 
 		public float d4D;
 
-		public QOl(
+		public RotatedRect(
 		MGf center,
 		HGE dimension,
 		float angle
@@ -119,14 +119,14 @@ namespace eltefen
 
 
 
-		public static implicit operator QOl(dGN value)
+		public static implicit operator RotatedRect(dGN value)
 		{
-			return new QOl((TGB) value, 0.0f);
+			return new RotatedRect((TGB) value, 0.0f);
 		}
 
-		public static implicit operator QOl(TGB value)
+		public static implicit operator RotatedRect(TGB value)
 		{
-			return new QOl(
+			return new RotatedRect(
 				value,
 				0.0f
 				);
@@ -139,13 +139,13 @@ namespace eltefen
 			object obj
 			)
 		{
-			if (!(obj is QOl))
+			if (!(obj is RotatedRect))
 			{
 				return false;
 			}
 			else
 			{
-				QOl other = (QOl) obj;
+				RotatedRect other = (RotatedRect) obj;
 				if (!other.nuz.Equals(nuz)) { return false; } else { ; }
 				return other.d4D.Equals(d4D) && other.h4E.Equals(h4E);
 			}

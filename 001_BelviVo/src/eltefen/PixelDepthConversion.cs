@@ -7,7 +7,7 @@ namespace eltefen
 	/// <summary>
 	/// ビットマップの変換
 	/// </summary>
-	public static class XBb
+	public static class PixelDepthConversion
 	{
 		/// <summary>
 		///  指定した型に変換
