@@ -127,11 +127,11 @@ namespace SOLNOZO
                             converter);
                     }
                     else if (bitsPerPixel == 24) {
-                        pixels = BgT.Epb(
+                        pixels = ArrayConversions.Epb(
                             CopyPixels<qv1<byte>>(waHe));
                     }
                     else if (bitsPerPixel == 32) {
-                        pixels = BgT.BpE(
+                        pixels = ArrayConversions.BpE(
                             CopyPixels<Hvt<byte>>(waHe));
                     }
                     else {
@@ -410,7 +410,7 @@ namespace SOLNOZO
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal static object ToRgbArray(object a) {
-                return BgT.Wpe(a);
+                return ArrayConversions.Wpe(a);
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
@@ -420,7 +420,7 @@ namespace SOLNOZO
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal static object ToBgraArray(object a) {
-                return BgT.BpE(a);
+                return ArrayConversions.BpE(a);
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]

@@ -59,7 +59,7 @@ namespace SOLNOZO
             // The stride is the pixel size times the width, meaning rows are tightly packed.
             var image = new KGt<Hvt<byte>>(handle.AddrOfPinnedObject(), width, height, xvq.rly<Hvt<byte>>().Vl9() * width, handle,
                 state => ((System.Runtime.InteropServices.GCHandle)state).Free());
-            ICY((Hvt<byte>[,])BgT.vpr(image));
+            ICY((Hvt<byte>[,])ArrayConversions.vpr(image));
             JC1(vbFlip, vbSwapRedBlue);
         }
 

@@ -21,7 +21,7 @@ using Vector = SharpKml.Base.Vector;
 
 namespace SOLNOZO
 {
-	public partial class KxH
+	public partial class KmlExporter
 	{
 		private object /*string*/ lastError;
 		private List<IMarkEx> importedMarks;
@@ -35,7 +35,7 @@ namespace SOLNOZO
 
 		private object /*string*/ sourceFolder;
 
-		public KxH()
+		public KmlExporter()
 		{
 			importedMarks = new List<IMarkEx>();
 		}

@@ -15,7 +15,7 @@ using System.Threading.Tasks;
 
 namespace SOLNOZO
 {
-    public class Dx4 : oxu, IDisposable
+    public class TileCacheManager : oxu, IDisposable
     {
         #region Jobs
         private ConcurrentDictionary<string, Mxb> jobs;
@@ -26,7 +26,7 @@ namespace SOLNOZO
         private ObjectCache<string, spV> tileCache;
         private Timer refreshTimer;
 
-        public Dx4(Sxw host, IMapControlQvx1 mapControl)
+        public TileCacheManager(Sxw host, IMapControlQvx1 mapControl)
         {
             jobs = new ConcurrentDictionary<string, Mxb>();
             this.host = host;

@@ -8,7 +8,7 @@ using System.Threading;
 
 namespace SOLNOZO
 {
-    public abstract class Bxq : ixL, IDisposable
+    public abstract class TcpSessionBase : ixL, IDisposable
     {
         private EventHandler<EventArgs> disposedHandlers;
 
@@ -266,7 +266,7 @@ namespace SOLNOZO
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        protected Bxq()
+        protected TcpSessionBase()
         {
             g3U.X6TCvz();
             buffer = new byte[128];

@@ -11,7 +11,7 @@ namespace SOLNOZO;
 /// Presents a dashboard panel as a map mark. Its mark is a waypoint named after the panel's
 /// element, and marks sort by name.
 /// </summary>
-public class Ex1 : IMarkEx
+public class WaypointPanel : IMarkEx
 {
 	private IDashPanel dashPanel;
 
@@ -56,7 +56,7 @@ public class Ex1 : IMarkEx
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	public Ex1(IDashPanel a)
+	public WaypointPanel(IDashPanel a)
 	{
 		// DashPanel is set before Mark, so the panel is in place when the waypoint is built. The
 		// argument and its Element must be non-null, because the waypoint name is read from
@@ -265,9 +265,9 @@ public class Ex1 : IMarkEx
 	public int CompareTo(object other)
 	{
 		// Sorts by mark name with the culture-sensitive string.CompareTo. The other object must be
-		// an Ex1 or a MapEx whose Mark has a name; any other type becomes null through the as-cast
+		// a WaypointPanel or a MapEx whose Mark has a name; any other type becomes null through the as-cast
 		// and cannot be compared.
-		return ((string)Mark.Name).CompareTo(other is Ex1 ex ? (string)ex.Mark.Name : (string)(other as MapEx).Mark.Name);
+		return ((string)Mark.Name).CompareTo(other is WaypointPanel ex ? (string)ex.Mark.Name : (string)(other as MapEx).Mark.Name);
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]

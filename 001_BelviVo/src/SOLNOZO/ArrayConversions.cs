@@ -1,6 +1,6 @@
 namespace SOLNOZO
 {
-	public static class BgT
+	public static class ArrayConversions
 	{
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public static pgW<TDepth>[,] WpH<TDepth>(this object source) where TDepth : struct => JWA.Bpc<pgW<byte>, pgW<TDepth>>(source);
