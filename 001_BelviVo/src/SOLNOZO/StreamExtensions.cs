@@ -3,7 +3,7 @@ using System.Runtime.CompilerServices;
 
 namespace SOLNOZO
 {
-    public static class TMN
+    public static class StreamExtensions
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void rS4(this object featureSource, object directory, string pattern = "img-{0:000}.png", Action<float> progress = null)

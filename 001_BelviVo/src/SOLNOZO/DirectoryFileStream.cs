@@ -9,7 +9,7 @@ namespace SOLNOZO
     /// Feature stream over the image files of a folder; each read converts the next file through
     /// the reader delegate.
     /// </summary>
-    public class dMJ : FGU
+    public class DirectoryFileStream : FGU
     {
         private long position;
         private object syncLock;
@@ -18,7 +18,7 @@ namespace SOLNOZO
         private Func<string, GGQ> featureReader;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public dMJ(string directoryPath, string[] searchPatterns, bool sortByName = true, bool recursive = false)
+        public DirectoryFileStream(string directoryPath, string[] searchPatterns, bool sortByName = true, bool recursive = false)
         {
             g3U.X6TCvz();
             syncLock = new object();

@@ -4,7 +4,7 @@ namespace SOLNOZO
     /// Video file source opened from a path held in source; seeking maps onto the native frame
     /// position property.
     /// </summary>
-    public class SMi : jMK
+    public class ResourceStream : jMK
     {
         private static readonly object defaultExtensions;
 
@@ -55,7 +55,7 @@ namespace SOLNOZO
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        static SMi()
+        static ResourceStream()
         {
             g3U.X6TCvz();
             // Default extensions are a subset of the supported list, with both entries appearing

@@ -19,7 +19,7 @@ using DbType = LanraVia.Db.DefaultDbs.DbType;
 
 namespace SOLNOZO
 {
-    public class Cx9 : IDbOperations
+    public class DatabaseManager : IDbOperations
     {
         IFileOperations fileOperations;
 
@@ -33,7 +33,7 @@ namespace SOLNOZO
 
         object projectionsDb;
 
-        public Cx9(string projectpath, string pdataPath, string filesPath, IFileOperations fileOps, IDiagnose diag)
+        public DatabaseManager(string projectpath, string pdataPath, string filesPath, IFileOperations fileOps, IDiagnose diag)
         {
             fileOperations = fileOps;
 
