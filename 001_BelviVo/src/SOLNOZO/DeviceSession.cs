@@ -4,7 +4,7 @@ namespace SOLNOZO
     /// Camera source opened by device index; every property accessor reads or writes through the
     /// native handle vSR, so TpMv must have succeeded before any of them is used.
     /// </summary>
-    public class DeviceSession : jMK
+    public class DeviceSession : NativeHandleStream
     {
         private int deviceIndex;
 

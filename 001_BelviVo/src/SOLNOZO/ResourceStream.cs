@@ -4,7 +4,7 @@ namespace SOLNOZO
     /// Video file source opened from a path held in source; seeking maps onto the native frame
     /// position property.
     /// </summary>
-    public class ResourceStream : jMK
+    public class ResourceStream : NativeHandleStream
     {
         private static readonly object defaultExtensions;
 

@@ -130,7 +130,7 @@ namespace SOLNOZO
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static unsafe void DrawText(this QGH surface, object text, XpN filter, qMC location, Hvt<byte> color)
+        public static unsafe void DrawText(this QGH surface, object text, TextFont filter, qMC location, Hvt<byte> color)
         {
             wpq.uHg(&surface, (string)text, location, ref filter, PixelConversions.ToPixel(color));
         }

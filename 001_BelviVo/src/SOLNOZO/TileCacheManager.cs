@@ -23,7 +23,7 @@ namespace SOLNOZO
 
         private Sxw host;
         private IMapControlQvx1 mapControl;
-        private ObjectCache<string, spV> tileCache;
+        private ObjectCache<string, PixelImage> tileCache;
         private Timer refreshTimer;
 
         public TileCacheManager(Sxw host, IMapControlQvx1 mapControl)
@@ -33,7 +33,7 @@ namespace SOLNOZO
             this.mapControl = mapControl;
             // Holds up to 500 finished tiles, keyed by level key, so returning to an area reuses
             // its image without rendering again.
-            tileCache = new ObjectCache<string, spV>(500, "" + host.MarkEx.Mark.Name);
+            tileCache = new ObjectCache<string, PixelImage>(500, "" + host.MarkEx.Mark.Name);
 
             if (host.MarkEx is LanraVia.Db.MapEx && (host.MarkEx.Mark as LanraVia.Db.MapItem).UseServerAuto)
             {
@@ -98,7 +98,7 @@ namespace SOLNOZO
             // A hidden host renders nothing, but a tile already shown still triggers a redraw.
             if (host.Visible)
             {
-                spV cached;
+                PixelImage cached;
                 if (tileCache.TryGetValue(job.SE3().LevelKey, out cached))
                 {
                     job.Image = cached;
@@ -261,7 +261,7 @@ namespace SOLNOZO
         /// <summary>
         /// Returns null both for an unknown key and for a job with no image yet.
         /// </summary>
-        public spV XpA9(string k)
+        public PixelImage XpA9(string k)
         {
             if (jobs.ContainsKey(k))
             {

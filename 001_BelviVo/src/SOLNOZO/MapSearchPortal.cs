@@ -8,9 +8,9 @@ using Windows.Services.Maps;
 
 namespace SOLNOZO
 {
-    public class uxQ : IOnlinePortal
+    public class MapSearchPortal : IOnlinePortal
     {
-        private static uxQ instance;
+        private static MapSearchPortal instance;
 
         public List<Category> Categories
         {
@@ -29,7 +29,7 @@ namespace SOLNOZO
             }
         }
 
-        public static uxQ guO()
+        public static MapSearchPortal guO()
         {
             // The service token is set on every call, before the instance check, so it is in place
             // even when the cached instance is returned.
@@ -38,13 +38,13 @@ namespace SOLNOZO
             // instance.
             if (instance == null)
             {
-                instance = new uxQ();
+                instance = new MapSearchPortal();
             }
 
             return instance;
         }
 
-        public uxQ()
+        public MapSearchPortal()
         {
             g3U.X6TCvz();
         }

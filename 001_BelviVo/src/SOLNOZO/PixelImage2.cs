@@ -8,7 +8,7 @@ using cip4_1_3_0;
 
 namespace SOLNOZO
 {
-public partial class ipJ{
+public partial class PixelImage2{
 		private qv1<byte>[,] pixels;
 		public qv1<byte>[,] qq6()
 		{
@@ -33,12 +33,12 @@ public partial class ipJ{
 			return 3;
 		}
 
-		public ipJ(byte[] data)
+		public PixelImage2(byte[] data)
 		{
 			eqe((qv1<byte>[,])rMZ.eVY(data));
 		}
 
-		public void vqj(spV source, int x, int y)
+		public void vqj(PixelImage source, int x, int y)
 		{
 			CopyBlock((Hvt<byte>[,])source.ICg(), x, y);
 		}
@@ -125,7 +125,7 @@ public partial class ipJ{
 			}
 		}
 
-		public ipJ Qqi(int width, int height)
+		public PixelImage2 Qqi(int width, int height)
 		{
 			// Returns this same instance rather than a copy when the size already matches or
 			// either side is zero. A caller that edits the result also edits the original.
@@ -140,7 +140,7 @@ public partial class ipJ{
 			return this.Resample(width, height);
 		}
 
-		public ipJ Wq9(int size)
+		public PixelImage2 Wq9(int size)
 		{
 			int width;
 			int height;
@@ -160,9 +160,9 @@ public partial class ipJ{
 			return this.Resample(width, height);
 		}
 
-		private ipJ Resample(int width, int height)
+		private PixelImage2 Resample(int width, int height)
 		{
-			ipJ result = new ipJ(width, height);
+			PixelImage2 result = new PixelImage2(width, height);
 			using(KGt<qv1<byte>> source = PixelArray.g3G<qv1<byte>>(this.qq6()))
 			{
 				QGH sourceView = kG1.jv8(source);
@@ -175,9 +175,9 @@ public partial class ipJ{
 			return result;
 		}
 
-		public ipJ gqZ(double angle)
+		public PixelImage2 gqZ(double angle)
 		{
-			ipJ result = new ipJ(this.Width, this.mqc());
+			PixelImage2 result = new PixelImage2(this.Width, this.mqc());
 			using(KGt<qv1<byte>> source = PixelArray.g3G<qv1<byte>>(this.qq6()))
 			{
 				QGH sourceView = kG1.jv8(source);
@@ -190,9 +190,9 @@ public partial class ipJ{
 			return result;
 		}
 
-		public ipJ vqD(double angle)
+		public PixelImage2 vqD(double angle)
 		{
-			ipJ rotated = this.gqZ(angle);
+			PixelImage2 rotated = this.gqZ(angle);
 			PixelRect bounds = this.GetInnerRectangle(angle, rotated.Width, rotated.mqc());
 			// The rotated output keeps the original size, so its corners hold empty fill. The crop
 			// keeps only the inner rectangle, centred on the original size.
@@ -252,10 +252,10 @@ public partial class ipJ{
 			return new PixelRect((width / 2) - (innerWidth / 2), (height / 2) - (innerHeight / 2), innerWidth, innerHeight);
 		}
 
-		public ipJ IqJ(int x, int y, int width, int height)
+		public PixelImage2 IqJ(int x, int y, int width, int height)
 		{
 			PixelRect bounds = new PixelRect(x, y, width, height);
-			ipJ result = new ipJ(bounds.Width, bounds.GetHeight());
+			PixelImage2 result = new PixelImage2(bounds.Width, bounds.GetHeight());
 			using(KGt<qv1<byte>> source = PixelArray.t3b<qv1<byte>>(this.qq6(), bounds))
 			{
 				using(KGt<qv1<byte>> target = PixelArray.g3G<qv1<byte>>(result.qq6()))
@@ -271,7 +271,7 @@ public partial class ipJ{
 		}
 
 	}
-	public struct XpN{
+	public struct TextFont{
 		private nint handle;
 		private IpI info;
 		public FpK nHs;
@@ -284,9 +284,9 @@ public partial class ipJ{
 		public int WHm;
 		private float factor;
 		private rpF state;
-		public static XpN HHv;
-		public static XpN CHT;
-		public static XpN uHV;
+		public static TextFont HHv;
+		public static TextFont CHT;
+		public static TextFont uHV;
 		public UMB vqz(string text, ref int result)
 		{
 			UMB c;

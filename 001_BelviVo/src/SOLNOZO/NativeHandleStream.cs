@@ -7,7 +7,7 @@ namespace SOLNOZO
     /// Feature stream backed by a native handle in vSR; every property reads or writes through fMY
     /// on that handle.
     /// </summary>
-    public abstract class jMK : FGU
+    public abstract class NativeHandleStream : FGU
     {
         protected IntPtr vSR;
 
@@ -70,7 +70,7 @@ namespace SOLNOZO
         public float DSM() => (float)fMY.NTA(vSR, gM8.EpoxyQBoxBorder);
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        protected jMK()
+        protected NativeHandleStream()
         {
             g3U.X6TCvz();
             syncLock = new object();

@@ -12,7 +12,7 @@ namespace SOLNOZO
     /// every bitmap lock or pixel block opened here is disposed in a finally block, so it is
     /// released even when a conversion throws.
     /// </summary>
-    public static class Hpa
+    public static class BitmapConverter
         {
 
             /// Pixel format value used for 8bit indexed bitmaps.
@@ -98,9 +98,9 @@ namespace SOLNOZO
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            /// Copy Image to spV by way of a Hvt<byte>[,] array.
-            public static spV PHB(this object a) {
-                return new spV(
+            /// Copy Image to PixelImage by way of a Hvt<byte>[,] array.
+            public static PixelImage PHB(this object a) {
+                return new PixelImage(
                     (Hvt<byte>[,])CopyToBgraArray(a));
             }
 

@@ -12,7 +12,7 @@ namespace SOLNOZO
     using System.IO.Compression;
     using System.Linq;
 
-    public partial class spV
+    public partial class PixelImage
     {
         private Hvt<byte>[,] pixels;
 
@@ -40,12 +40,12 @@ namespace SOLNOZO
             return 4;
         }
 
-        public spV(Hvt<byte>[,] clone)
+        public PixelImage(Hvt<byte>[,] clone)
         {
             ICY(clone);
         }
 
-        public spV(byte[] data)
+        public PixelImage(byte[] data)
         {
             ICY((Hvt<byte>[,])data.dVg());
         }
@@ -54,7 +54,7 @@ namespace SOLNOZO
         /// Wraps a pinned buffer without copying it. The handle is freed by the callback when the
         /// wrapper is released, so the caller must not free it too.
         /// </summary>
-        public spV(System.Runtime.InteropServices.GCHandle handle, int[] img, int width, int height, bool vbFlip, bool vbSwapRedBlue)
+        public PixelImage(System.Runtime.InteropServices.GCHandle handle, int[] img, int width, int height, bool vbFlip, bool vbSwapRedBlue)
         {
             // The stride is the pixel size times the width, meaning rows are tightly packed.
             var image = new KGt<Hvt<byte>>(handle.AddrOfPinnedObject(), width, height, xvq.rly<Hvt<byte>>().Vl9() * width, handle,
@@ -84,32 +84,32 @@ namespace SOLNOZO
             o.QmD = v.QmD;
         }
 
-        public spV(int width, int height)
+        public PixelImage(int width, int height)
         {
             ICY(new Hvt<byte>[height, width]);
         }
 
-        public spV(int width, int height, Hvt<byte> color) : this(width, height)
+        public PixelImage(int width, int height, Hvt<byte> color) : this(width, height)
         {
             NC5(color);
         }
 
-        public spV xCU()
+        public PixelImage xCU()
         {
-            return new spV(ICg().M3K());
+            return new PixelImage(ICg().M3K());
         }
 
-        public void qC7(spV source)
+        public void qC7(PixelImage source)
         {
             RCC(source, new RectangleF(0f, 0f, Width, qC0()));
         }
 
-        public void RCq(spV source, qMC drawingLocation, bool center = false)
+        public void RCq(PixelImage source, qMC drawingLocation, bool center = false)
         {
             wCH(source, drawingLocation.X, drawingLocation.Y, center);
         }
 
-        public void wCH(spV source, int myLocationX, int myLocationY, bool center = false)
+        public void wCH(PixelImage source, int myLocationX, int myLocationY, bool center = false)
         {
             if (center)
             {
@@ -126,7 +126,7 @@ namespace SOLNOZO
         /// The source is resized first when its size differs from the target rectangle. The
         /// rectangle's fractional parts are truncated.
         /// </summary>
-        public void RCC(spV source, RectangleF dstRect)
+        public void RCC(PixelImage source, RectangleF dstRect)
         {
             Hvt<byte>[,] input;
             if (source.Width != dstRect.Width) { input = source.vCV((int)dstRect.Width, (int)dstRect.Height).ICg(); }
@@ -252,7 +252,7 @@ namespace SOLNOZO
         /// Blends source over this image pixel by pixel. Each index is taken from this image's
         /// size, so source must be at least as large in both dimensions.
         /// </summary>
-        public void KCp(spV source)
+        public void KCp(PixelImage source)
         {
             ParallelRunner.ForEachCell((thread) =>
             {
@@ -306,7 +306,7 @@ namespace SOLNOZO
         /// Returns this same instance, not a copy, when the size is unchanged or either dimension
         /// is zero. Callers must not assume they got a new object.
         /// </summary>
-        public spV vCV(int newWidth, int newHeight, bool resize = true)
+        public PixelImage vCV(int newWidth, int newHeight, bool resize = true)
         {
             if ((newWidth == Width) && (newHeight == qC0())) { return this; }
 
@@ -321,23 +321,23 @@ namespace SOLNOZO
         /// The scaled size is truncated, so 101 * 0.5 gives 50. A factor small enough to yield 0
         /// returns the image unchanged.
         /// </summary>
-        public spV kCS(double scaleFactor, bool resize = true)
+        public PixelImage kCS(double scaleFactor, bool resize = true)
         {
             if (scaleFactor == 1)
                 return this;
             return vCV((int)(Width * scaleFactor), (int)(qC0() * scaleFactor), true);
         }
 
-        public spV OCo(float scale)
+        public PixelImage OCo(float scale)
         {
             if (scale == 1.0f)
                 return this;
             return vCV((int)(Width * scale), (int)(qC0() * scale), true);
         }
 
-        private spV qCw(int newWidth, int newHeight)
+        private PixelImage qCw(int newWidth, int newHeight)
         {
-            var newImage = new spV(newWidth, newHeight);
+            var newImage = new PixelImage(newWidth, newHeight);
             var srcData = ICg().g3G();
 
             try
@@ -359,9 +359,9 @@ namespace SOLNOZO
         /// <summary>
         /// The output keeps the original size, so parts that rotate outside the bounds are lost.
         /// </summary>
-        public spV nCF(double angle)
+        public PixelImage nCF(double angle)
         {
-            var newImage = new spV(Width, qC0());
+            var newImage = new PixelImage(Width, qC0());
             var sourceData = ICg().g3G();
 
             try
@@ -383,9 +383,9 @@ namespace SOLNOZO
         /// Warps the image using the matching src and dst point arrays. The output has the same
         /// size as the input.
         /// </summary>
-        public spV aCG(VMo[] src, VMo[] dst)
+        public PixelImage aCG(VMo[] src, VMo[] dst)
         {
-            var newImage = new spV(Width, qC0());
+            var newImage = new PixelImage(Width, qC0());
 
             var sourceData = ICg().g3G();
             try
@@ -406,10 +406,10 @@ namespace SOLNOZO
         /// <summary>
         /// The crop's width and height set the new image's size.
         /// </summary>
-        public spV WCb(int newX, int newY, int srcWidth, int srcHeight)
+        public PixelImage WCb(int newX, int newY, int srcWidth, int srcHeight)
         {
             PixelRect cropRect = new PixelRect(newX, newY, srcWidth, srcHeight);
-            var newImage = new spV(cropRect.Width, cropRect.GetHeight());
+            var newImage = new PixelImage(cropRect.Width, cropRect.GetHeight());
             var src = ICg().t3b(cropRect);
             try
             {
@@ -588,22 +588,22 @@ namespace SOLNOZO
         /// Reads the current framebuffer. OpenGL rows start at the bottom, so the result is flipped
         /// to put the top row first.
         /// </summary>
-        public static spV oCy(int width, int height)
+        public static PixelImage oCy(int width, int height)
         {
-            var srcImage = new spV(width, height);
+            var srcImage = new PixelImage(width, height);
             using (var pixIn = srcImage.ICg().g3G())
             {
                 GL.ReadPixels(0, 0, width, height, HelperOGL.z9y(32), PixelType.UnsignedByte, pixIn.ImageData);
             }
 
-            return new spV(HGq.V3z(srcImage.ICg(), XGS.Up));
+            return new PixelImage(HGq.V3z(srcImage.ICg(), XGS.Up));
         }
 
         /// <summary>
         /// With inPlace set, the resize goes through tCd. Either path returns this same instance
         /// when the size is unchanged.
         /// </summary>
-        public spV JC4(int newWidth, int newHeight, bool inPlace = true)
+        public PixelImage JC4(int newWidth, int newHeight, bool inPlace = true)
         {
             if (( newWidth == Width ) && ( newHeight == qC0() )) { return this; }
 
@@ -613,7 +613,7 @@ namespace SOLNOZO
             }
             else
             {
-                return new spV(wp7.aqW(ICg(), new UMB(newWidth, newHeight), default(jpG)));
+                return new PixelImage(wp7.aqW(ICg(), new UMB(newWidth, newHeight), default(jpG)));
             }
         }
 
@@ -622,14 +622,14 @@ namespace SOLNOZO
         /// the row and column of the output. Alpha is taken from the top-left neighbour A and is
         /// not interpolated.
         /// </summary>
-        private spV NCO(int newWidth, int newHeight)
+        private PixelImage NCO(int newWidth, int newHeight)
         {
             if (( newWidth == Width ) && ( newHeight == qC0() ))
             {
                 return this;
             }
 
-            spV img2 = new spV(newWidth, newHeight);
+            PixelImage img2 = new PixelImage(newWidth, newHeight);
             // The ratios use size minus one, so left + 1 and top + 1 stay within the source
             // bounds.
             float ratio = (float)( Width - 1 ) / newWidth;
