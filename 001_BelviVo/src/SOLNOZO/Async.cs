@@ -15,9 +15,9 @@ namespace SOLNOZO
     #region Point extension
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    public static qMC EC9(this Point point)
+    public static IntPoint EC9(this Point point)
     {
-      return new qMC(point.X, point.Y);
+      return new IntPoint(point.X, point.Y);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -27,7 +27,7 @@ namespace SOLNOZO
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    public static Point vCZ(this qMC point)
+    public static Point vCZ(this IntPoint point)
     {
       return new Point(point.X, point.Y);
     }

@@ -10,11 +10,11 @@ public struct Circle
 
     public int Radius;
 
-    public qMC Center
+    public IntPoint Center
     {
         get
         {
-            return new qMC(X, Y);
+            return new IntPoint(X, Y);
         }
         set
         {
@@ -49,11 +49,11 @@ public struct Circle
         }
     }
 
-    public double DistanceToEdge(qMC point)
+    public double DistanceToEdge(IntPoint point)
     {
         // The absolute value makes the result never negative, whether the point lies inside or
         // outside the circle.
-        return Math.Abs(VM9.joJ(Center, point) - Radius);
+        return Math.Abs(PointExtensions.joJ(Center, point) - Radius);
     }
 
     public static implicit operator CircleF(Circle circle)

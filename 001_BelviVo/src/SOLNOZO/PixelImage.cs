@@ -104,7 +104,7 @@ namespace SOLNOZO
             RCC(source, new RectangleF(0f, 0f, Width, qC0()));
         }
 
-        public void RCq(PixelImage source, qMC drawingLocation, bool center = false)
+        public void RCq(PixelImage source, IntPoint drawingLocation, bool center = false)
         {
             wCH(source, drawingLocation.X, drawingLocation.Y, center);
         }

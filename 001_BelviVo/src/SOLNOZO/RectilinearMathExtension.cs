@@ -46,7 +46,7 @@ namespace SOLNOZO
             // When bounds passes iGF, the result is left unlimited. Otherwise it goes through fwO
             // with a rectangle anchored at the default point and sized to bounds.
             if (!bounds.iGF())
-                result.fwO(new PixelRect(default(qMC), bounds));
+                result.fwO(new PixelRect(default(IntPoint), bounds));
 
             return result;
         }
@@ -73,7 +73,7 @@ namespace SOLNOZO
             result.bwE((int)(a.GetHeight() + (a.GetHeight() * heightAddAmount)));
 
             if (!bounds.iGF())
-                result.fwO(new PixelRect(default(qMC), bounds));
+                result.fwO(new PixelRect(default(IntPoint), bounds));
 
             return result;
         }
@@ -92,8 +92,8 @@ namespace SOLNOZO
         /// <param name="rect">Source <see cref="SOLNOZO.PixelRect"/>.</param>
         /// <returns>Center of the rectangle.</returns>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static qMC Center(this PixelRect rect)
-            => new qMC(rect.X + (rect.Width / 2), rect.Y + (rect.GetHeight() / 2));
+        public static IntPoint Center(this PixelRect rect)
+            => new IntPoint(rect.X + (rect.Width / 2), rect.Y + (rect.GetHeight() / 2));
 
         /// <summary>
         /// Gets the vertices of a <see cref="SOLNOZO.PixelRect"/>.
@@ -101,13 +101,13 @@ namespace SOLNOZO
         /// <param name="rect">Source <see cref="SOLNOZO.PixelRect"/> from which vertices are obtained.</param>
         /// <returns><see cref="SOLNOZO.PixelRect"/> vertices in (TL, TR, BR, BL) order.</returns>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static qMC[] GetVertices(this PixelRect rect)
-            => new qMC[]
+        public static IntPoint[] GetVertices(this PixelRect rect)
+            => new IntPoint[]
             {
-            new qMC(rect.X, rect.Y), //TL
-			new qMC(rect.iwZ(), rect.Y), //TR
-			new qMC(rect.iwZ(), rect.rwr()), //BR
-			new qMC(rect.X, rect.rwr()), //BL
+            new IntPoint(rect.X, rect.Y), //TL
+			new IntPoint(rect.iwZ(), rect.Y), //TR
+			new IntPoint(rect.iwZ(), rect.rwr()), //BR
+			new IntPoint(rect.X, rect.rwr()), //BL
 			};
 
         /// <summary>

@@ -60,7 +60,7 @@ namespace SOLNOZO
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static unsafe void DrawLineStrips(this QGH surface, List<qMC[]> strips, Hvt<byte> color, int thickness, bool closed)
+        public static unsafe void DrawLineStrips(this QGH surface, List<IntPoint[]> strips, Hvt<byte> color, int thickness, bool closed)
         {
             double originalWeight = 0, overlayWeight = 0;
             QGH* original = null;
@@ -108,7 +108,7 @@ namespace SOLNOZO
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static unsafe void DrawPoints(this QGH surface, List<qMC[]> points, Hvt<byte> color)
+        public static unsafe void DrawPoints(this QGH surface, List<IntPoint[]> points, Hvt<byte> color)
         {
             int[] lengths = new int[points.Count];
             GCHandle[] handles = new GCHandle[points.Count];
@@ -130,7 +130,7 @@ namespace SOLNOZO
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static unsafe void DrawText(this QGH surface, object text, TextFont filter, qMC location, Hvt<byte> color)
+        public static unsafe void DrawText(this QGH surface, object text, TextFont filter, IntPoint location, Hvt<byte> color)
         {
             wpq.uHg(&surface, (string)text, location, ref filter, PixelConversions.ToPixel(color));
         }

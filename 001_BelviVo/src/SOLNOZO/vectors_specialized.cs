@@ -4,7 +4,7 @@ using System.Linq;
 
 namespace SOLNOZO
 {
-    public struct mMS
+    public struct Ellipse
     {
         public VMo HoQ;
 
@@ -13,7 +13,7 @@ namespace SOLNOZO
         public float loy;
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public mMS(VMo center, bMh size, float angle = 0f)
+        public Ellipse(VMo center, bMh size, float angle = 0f)
         {
             g3U.X6TCvz();
             HoQ = center;
@@ -26,7 +26,7 @@ namespace SOLNOZO
         /// round-trip without loss.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static explicit operator mMS(BMF ellipse) => new mMS
+        public static explicit operator Ellipse(BMF ellipse) => new Ellipse
         {
             HoQ = ellipse.qS2,
             doR = ellipse.NSn,
@@ -34,7 +34,7 @@ namespace SOLNOZO
         };
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static explicit operator BMF(mMS ellipse) => new BMF
+        public static explicit operator BMF(Ellipse ellipse) => new BMF
         {
             qS2 = ellipse.HoQ,
             NSn = ellipse.doR,
@@ -46,7 +46,7 @@ namespace SOLNOZO
         /// [0,1]. Any shape other than 2x2 throws.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static mMS Fit(double[,] covMatrix, VMo center = default(VMo))
+        public static Ellipse Fit(double[,] covMatrix, VMo center = default(VMo))
         {
             if (covMatrix.GetLength(0) != 2)
             {
@@ -60,9 +60,9 @@ namespace SOLNOZO
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static mMS Fit(double varianceX, double covariance, double varianceY, VMo center, out bool success)
+        public static Ellipse Fit(double varianceX, double covariance, double varianceY, VMo center, out bool success)
         {
-            mMS result = default(mMS);
+            Ellipse result = default(Ellipse);
             result.HoQ = center;
 
             // Closed-form eigenvalues of the symmetric 2x2 matrix [[varianceX, covariance],
@@ -92,20 +92,20 @@ namespace SOLNOZO
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static mMS Fit(double varianceX, double covariance, double varianceY, VMo center = default(VMo))
+        public static Ellipse Fit(double varianceX, double covariance, double varianceY, VMo center = default(VMo))
         {
             return Fit(varianceX, covariance, varianceY, center, out bool _);
         }
     }
 
-    public struct nMq<GML> where GML : struct
+    public struct Pair<GML> where GML : struct
     {
         public GML yo4;
 
         public GML eod;
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public nMq(GML first, GML second)
+        public Pair(GML first, GML second)
         {
             g3U.X6TCvz();
             yo4 = first;
@@ -113,7 +113,7 @@ namespace SOLNOZO
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public override bool Equals(object obj) => obj is nMq<GML> && yo4.Equals(((nMq<GML>)obj).yo4) && eod.Equals(((nMq<GML>)obj).eod);
+        public override bool Equals(object obj) => obj is Pair<GML> && yo4.Equals(((Pair<GML>)obj).yo4) && eod.Equals(((Pair<GML>)obj).eod);
 
         /// <summary>
         /// XOR of the two hashes. Pairs with swapped components, and pairs whose components are
@@ -126,7 +126,7 @@ namespace SOLNOZO
         public override string ToString() => $"({yo4},{eod})";
     }
 
-    public struct qMC
+    public struct IntPoint
     {
         private int x;
 
@@ -143,7 +143,7 @@ namespace SOLNOZO
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public override bool Equals(object obj) => obj is qMC && this == (qMC)obj;
+        public override bool Equals(object obj) => obj is IntPoint && this == (IntPoint)obj;
 
         /// <summary>
         /// XOR of the coordinates, so (a,b) and (b,a) hash alike, and every point with x equal to y
@@ -153,52 +153,52 @@ namespace SOLNOZO
         public override int GetHashCode() => x ^ y;
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static qMC uoO(VMo point)
+        public static IntPoint uoO(VMo point)
         {
             int c = checked((int)System.Math.Ceiling(point.X));
             int b = checked((int)System.Math.Ceiling(point.Y));
-            return new qMC(c, b);
+            return new IntPoint(c, b);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static qMC Wog(VMo point)
+        public static IntPoint Wog(VMo point)
         {
             int c = checked((int)System.Math.Round(point.X));
             int b = checked((int)System.Math.Round(point.Y));
-            return new qMC(c, b);
+            return new IntPoint(c, b);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static qMC ooY(VMo point)
+        public static IntPoint ooY(VMo point)
         {
             int c = checked((int)point.X);
             int b = checked((int)point.Y);
-            return new qMC(c, b);
+            return new IntPoint(c, b);
         }
 
         /// <summary>
         /// Addition here is unchecked, so a large size can wrap the result around.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static qMC Qoa(qMC point, UMB size) => new qMC(point.X + size.Width, point.Y + size.iG5());
+        public static IntPoint Qoa(IntPoint point, UMB size) => new IntPoint(point.X + size.Width, point.Y + size.iG5());
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static qMC xoN(qMC left, qMC right) => new qMC(left.X + right.X, left.Y + right.Y);
+        public static IntPoint xoN(IntPoint left, IntPoint right) => new IntPoint(left.X + right.X, left.Y + right.Y);
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static qMC Mo0(qMC point, UMB size) => new qMC(point.X - size.Width, point.Y - size.iG5());
+        public static IntPoint Mo0(IntPoint point, UMB size) => new IntPoint(point.X - size.Width, point.Y - size.iG5());
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static qMC operator +(qMC point, UMB size) => Qoa(point, size);
+        public static IntPoint operator +(IntPoint point, UMB size) => Qoa(point, size);
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static qMC operator +(qMC left, qMC right) => xoN(left, right);
+        public static IntPoint operator +(IntPoint left, IntPoint right) => xoN(left, right);
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static qMC operator -(qMC point, UMB size) => Mo0(point, size);
+        public static IntPoint operator -(IntPoint point, UMB size) => Mo0(point, size);
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static bool operator ==(qMC left, qMC right)
+        public static bool operator ==(IntPoint left, IntPoint right)
         {
             if (left.X != right.X)
             {
@@ -208,7 +208,7 @@ namespace SOLNOZO
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static bool operator !=(qMC left, qMC right)
+        public static bool operator !=(IntPoint left, IntPoint right)
         {
             if (left.X != right.X)
             {
@@ -218,13 +218,13 @@ namespace SOLNOZO
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static explicit operator UMB(qMC point) => new UMB(point.X, point.Y);
+        public static explicit operator UMB(IntPoint point) => new UMB(point.X, point.Y);
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static implicit operator VMo(qMC point) => new VMo(point.X, point.Y);
+        public static implicit operator VMo(IntPoint point) => new VMo(point.X, point.Y);
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public qMC(UMB size)
+        public IntPoint(UMB size)
         {
             g3U.X6TCvz();
             x = size.Width;
@@ -232,7 +232,7 @@ namespace SOLNOZO
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public qMC(int x, int y)
+        public IntPoint(int x, int y)
         {
             g3U.X6TCvz();
             this.x = x;
@@ -263,39 +263,39 @@ namespace SOLNOZO
         /// <summary>
         /// Never assigned, so it always holds (0,0).
         /// </summary>
-        public static readonly qMC RoB;
+        public static readonly IntPoint RoB;
     }
 
-    public static class VM9
+    public static class PointExtensions
     {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static qMC DoZ(this qMC point, UMB size)
+        public static IntPoint DoZ(this IntPoint point, UMB size)
         {
-            qMC result = default(qMC);
+            IntPoint result = default(IntPoint);
             result.X = System.Math.Min(System.Math.Max(0, point.X), size.Width);
             result.Y = System.Math.Min(System.Math.Max(0, point.Y), size.iG5());
             return result;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static qMC GoD(this qMC point, PixelRect bounds)
+        public static IntPoint GoD(this IntPoint point, PixelRect bounds)
         {
-            qMC result = default(qMC);
+            IntPoint result = default(IntPoint);
             result.X = System.Math.Min(System.Math.Max(bounds.X, point.X), bounds.iwZ());
             result.Y = System.Math.Min(System.Math.Max(bounds.Y, point.Y), bounds.rwr());
             return result;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static qMC Aox(this qMC point)
+        public static IntPoint Aox(this IntPoint point)
         {
-            qMC result = default(qMC);
+            IntPoint result = default(IntPoint);
             result.X = -point.X;
             result.Y = -point.Y;
             return result;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static double joJ(this qMC point, qMC other) => System.Math.Sqrt((point.X - other.X) * (point.X - other.X) + (point.Y - other.Y) * (point.Y - other.Y));
+        public static double joJ(this IntPoint point, IntPoint other) => System.Math.Sqrt((point.X - other.X) * (point.X - other.X) + (point.Y - other.Y) * (point.Y - other.Y));
     }
 }
