@@ -10,7 +10,7 @@ using System.Runtime.CompilerServices;
 
 namespace SOLNOZO
 {
-  public static class tpH
+  public static class GeometryExtensions
   {
     #region Point extension
 
@@ -107,7 +107,7 @@ namespace SOLNOZO
 namespace SOLNOZO
 {
   // Method result cache
-  internal static class OvA
+  internal static class MemoizeHelpers
   {
     [MethodImpl(MethodImplOptions.NoInlining)]
     public static Func<TResult> xl1<TResult>(Func<TResult> function)
@@ -159,16 +159,16 @@ namespace SOLNOZO
 
 namespace SOLNOZO
 {
-  internal static class YvS
+  internal static class PlatformInfo
   {
-    public enum FxR
+    public enum OperatingSystemKind
     {
       Windows,
       Linux,
       MacOS
     }
 
-    static YvS.FxR DetectPlatform()
+    static PlatformInfo.OperatingSystemKind DetectPlatform()
     {
       PlatformID platform = Environment.OSVersion.Platform;
       if (platform == PlatformID.Unix)
@@ -176,16 +176,16 @@ namespace SOLNOZO
         // Mono on macOS reports PlatformID.Unix, so the directory probe is what tells macOS apart
         // from Linux; all four directories must exist.
         if (Directory.Exists(p31.wPlS(33464)) && Directory.Exists(p31.wPlS(33494)) && Directory.Exists(p31.wPlS(33512)) && Directory.Exists(p31.wPlS(33528)))
-          return YvS.FxR.MacOS;
-        return YvS.FxR.Linux;
+          return PlatformInfo.OperatingSystemKind.MacOS;
+        return PlatformInfo.OperatingSystemKind.Linux;
       }
       if (platform == PlatformID.MacOSX)
-        return YvS.FxR.MacOS;
-      return YvS.FxR.Windows;
+        return PlatformInfo.OperatingSystemKind.MacOS;
+      return PlatformInfo.OperatingSystemKind.Windows;
     }
 
-    private static YvS.FxR currentPlatform;
-    public static YvS.FxR ClW()
+    private static PlatformInfo.OperatingSystemKind currentPlatform;
+    public static PlatformInfo.OperatingSystemKind ClW()
     {
       return currentPlatform;
     }
@@ -193,7 +193,7 @@ namespace SOLNOZO
     /// <summary>
     /// Detection runs once per process, and every later ClW call returns this stored value.
     /// </summary>
-    static YvS()
+    static PlatformInfo()
     {
       currentPlatform = DetectPlatform();
     }
@@ -208,12 +208,12 @@ namespace SOLNOZO
     public static void HlS(object path)
     {
       string variableName = "";
-      YvS.FxR platform = ClW();
-      if (platform == YvS.FxR.Windows) //Windows
+      PlatformInfo.OperatingSystemKind platform = ClW();
+      if (platform == PlatformInfo.OperatingSystemKind.Windows) //Windows
         variableName = p31.wPlS(33548);
-      else if (platform == YvS.FxR.Linux) //Linux
+      else if (platform == PlatformInfo.OperatingSystemKind.Linux) //Linux
         variableName = p31.wPlS(33594);
-      else if (platform == YvS.FxR.MacOS) //MacOS
+      else if (platform == PlatformInfo.OperatingSystemKind.MacOS) //MacOS
         variableName = p31.wPlS(33560);
 
       // Separators are normalised first so a path built with either slash style resolves on the
@@ -230,7 +230,7 @@ namespace SOLNOZO
       // Layout is baseDirectory, then a fixed folder, then the platform enum name; on Windows a
       // further folder is chosen by process bitness.
       string path = Path.Combine(Path.Combine((string)baseDirectory, p31.wPlS(33636)), ClW().ToString());
-      if (ClW() == YvS.FxR.Windows)
+      if (ClW() == PlatformInfo.OperatingSystemKind.Windows)
         path = Path.Combine(path, IlM() ? p31.wPlS(33676) : p31.wPlS(33686));
       return path;
     }
@@ -246,13 +246,13 @@ namespace SOLNOZO
       string platform = null;
       switch (ClW())
       {
-        case YvS.FxR.Windows:
+        case PlatformInfo.OperatingSystemKind.Windows:
           platform = p31.wPlS(33696);
           break;
-        case YvS.FxR.Linux:
+        case PlatformInfo.OperatingSystemKind.Linux:
           platform = p31.wPlS(33742);
           break;
-        case YvS.FxR.MacOS:
+        case PlatformInfo.OperatingSystemKind.MacOS:
           platform = p31.wPlS(33714);
           break;
         default:
@@ -293,7 +293,7 @@ namespace SOLNOZO
 
 namespace SOLNOZO
 {
-  public static class gvP
+  public static class ArrayExtensions
   {
     [MethodImpl(MethodImplOptions.NoInlining)]
     public static TargetStruct[] ilr<TSource, TargetStruct>(this TSource source) where TSource : PgK where TargetStruct : struct
@@ -318,7 +318,7 @@ namespace SOLNOZO
 
   #region Array Helper
 
-  public static class DvB
+  public static class ArrayHelper
   {
     [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.AggressiveInlining)]
     public static pgW<byte> mmC(this qv1<byte> source)
