@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace Wj
 {
-    public static class Tis
+    public static class IntRectExtensions
     {
         #region Extensions
         public static float V74(this Hiu rectangle, Hiu other) 

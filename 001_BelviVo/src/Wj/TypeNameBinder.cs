@@ -8,7 +8,7 @@ namespace Wj
     /// <summary>
     /// Maps stored type names to current types when saved data is loaded.
     /// </summary>
-    public class BFq : SerializationBinder
+    public class TypeNameBinder : SerializationBinder
     {
         /// <summary>
         /// inherited stuff

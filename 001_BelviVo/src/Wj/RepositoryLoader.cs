@@ -15,12 +15,12 @@ namespace Wj
     /// <summary>
     /// All GeoBase (local, indexed maps in .eex files) functionality is in this file.
     /// </summary>
-    public partial class Eg5
+    public partial class RepositoryLoader
     {
         /// <summary>
         /// Info about currently open .eex maps
         /// </summary>
-        private static Dictionary<string, KHG> repositories = new Dictionary<string, KHG>();
+        private static Dictionary<string, CachedRepository> repositories = new Dictionary<string, CachedRepository>();
 
         private static MessagesBundle messagesBundle;
 
@@ -76,15 +76,15 @@ namespace Wj
         /// </summary>
         /// <param name="path"></param>
         /// <returns></returns>
-        private static KHG GetRepository(object path)
+        private static CachedRepository GetRepository(object path)
         {
-            KHG repository = null;
+            CachedRepository repository = null;
             // The cache key is the path string exactly as given, so two spellings of the same file
             // (relative or absolute, different case) each load their own repository.
             if (repositories.ContainsKey((string)path))
                 return repositories[(string)path];
 
-            repository = new KHG((string)path);
+            repository = new CachedRepository((string)path);
             string dir = Path.GetDirectoryName((string)path);
             string[] eexFiles = File.ReadAllLines((string)path);
 
@@ -350,7 +350,7 @@ namespace Wj
         {
             // This goes through the same cache as SetGeobaseRepository, so the index file is read
             // only on the first call for a path.
-            KHG repo = GetRepository(path);
+            CachedRepository repo = GetRepository(path);
 
             var area = repo.LocationArea;
             // The zoom range 1 to 18 and the font factor are fixed and do not depend on the
@@ -378,7 +378,7 @@ namespace Wj
         /// <summary>
         /// Repo data helper class
         /// </summary>
-        public partial class KHG : MultiRepository
+        public partial class CachedRepository : MultiRepository
         {
             public string Label { get; set; }
             public string Comment { get; set; }

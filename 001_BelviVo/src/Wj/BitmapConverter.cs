@@ -4,7 +4,7 @@ using Eto.Drawing;
 using SkiaSharp;
 
 namespace Wj {
-    public static class UFA {
+    public static class BitmapConverter {
         /// <summary>
         /// Sentinel format with no named PixelFormat member; ToBitmap and FromArray compare against
         /// it to decide whether to call Touch after filling the pixels.
