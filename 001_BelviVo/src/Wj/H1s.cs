@@ -48,11 +48,11 @@ namespace Wj
         /// from byte here to TDepth. The short, int, float and double overloads below follow the
         /// same pattern, and TDepth must be a value type.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]public static b14<TDepth>[,] ens<TDepth>(this Object source) where TDepth:struct{return YCJ.SkH<b14<byte>,b14<TDepth>>(source);}
-        [MethodImpl(MethodImplOptions.NoInlining)]public static b14<TDepth>[,] SnD<TDepth>(this Object source) where TDepth:struct{return YCJ.SkH<b14<short>,b14<TDepth>>(source);}
-        [MethodImpl(MethodImplOptions.NoInlining)]public static b14<TDepth>[,] VnU<TDepth>(this Object source) where TDepth:struct{return YCJ.SkH<b14<int>,b14<TDepth>>(source);}
-        [MethodImpl(MethodImplOptions.NoInlining)]public static b14<TDepth>[,] Inp<TDepth>(this Object source) where TDepth:struct{return YCJ.SkH<b14<float>,b14<TDepth>>(source);}
-        [MethodImpl(MethodImplOptions.NoInlining)]public static b14<TDepth>[,] Fnj<TDepth>(this Object source) where TDepth:struct{return YCJ.SkH<b14<double>,b14<TDepth>>(source);}
+        [MethodImpl(MethodImplOptions.NoInlining)]public static b14<TDepth>[,] ens<TDepth>(this Object source) where TDepth:struct{return PixelArrayExtensions.SkH<b14<byte>,b14<TDepth>>(source);}
+        [MethodImpl(MethodImplOptions.NoInlining)]public static b14<TDepth>[,] SnD<TDepth>(this Object source) where TDepth:struct{return PixelArrayExtensions.SkH<b14<short>,b14<TDepth>>(source);}
+        [MethodImpl(MethodImplOptions.NoInlining)]public static b14<TDepth>[,] VnU<TDepth>(this Object source) where TDepth:struct{return PixelArrayExtensions.SkH<b14<int>,b14<TDepth>>(source);}
+        [MethodImpl(MethodImplOptions.NoInlining)]public static b14<TDepth>[,] Inp<TDepth>(this Object source) where TDepth:struct{return PixelArrayExtensions.SkH<b14<float>,b14<TDepth>>(source);}
+        [MethodImpl(MethodImplOptions.NoInlining)]public static b14<TDepth>[,] Fnj<TDepth>(this Object source) where TDepth:struct{return PixelArrayExtensions.SkH<b14<double>,b14<TDepth>>(source);}
         /// <summary>
         /// Format conversions pass a per-pixel converter from the source pixel type to Xp2.Kk2. The
         /// overload taking Hiu sends the same converter through Xp2.Wkx with the caller's options,
@@ -66,11 +66,11 @@ namespace Wj
         /// The same depth-only family for D4b pixels; the format is unchanged and only the channel
         /// type moves from the named source type to TDepth.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]public static D4b<TDepth>[,] anF<TDepth>(this Object source) where TDepth:struct{return YCJ.SkH<D4b<byte>,D4b<TDepth>>(source);}
-        [MethodImpl(MethodImplOptions.NoInlining)]public static D4b<TDepth>[,] Lnl<TDepth>(this Object source) where TDepth:struct{return YCJ.SkH<D4b<short>,D4b<TDepth>>(source);}
-        [MethodImpl(MethodImplOptions.NoInlining)]public static D4b<TDepth>[,] InA<TDepth>(this Object source) where TDepth:struct{return YCJ.SkH<D4b<int>,D4b<TDepth>>(source);}
-        [MethodImpl(MethodImplOptions.NoInlining)]public static D4b<TDepth>[,] dnX<TDepth>(this Object source) where TDepth:struct{return YCJ.SkH<D4b<float>,D4b<TDepth>>(source);}
-        [MethodImpl(MethodImplOptions.NoInlining)]public static D4b<TDepth>[,] Inu<TDepth>(this Object source) where TDepth:struct{return YCJ.SkH<D4b<double>,D4b<TDepth>>(source);}
+        [MethodImpl(MethodImplOptions.NoInlining)]public static D4b<TDepth>[,] anF<TDepth>(this Object source) where TDepth:struct{return PixelArrayExtensions.SkH<D4b<byte>,D4b<TDepth>>(source);}
+        [MethodImpl(MethodImplOptions.NoInlining)]public static D4b<TDepth>[,] Lnl<TDepth>(this Object source) where TDepth:struct{return PixelArrayExtensions.SkH<D4b<short>,D4b<TDepth>>(source);}
+        [MethodImpl(MethodImplOptions.NoInlining)]public static D4b<TDepth>[,] InA<TDepth>(this Object source) where TDepth:struct{return PixelArrayExtensions.SkH<D4b<int>,D4b<TDepth>>(source);}
+        [MethodImpl(MethodImplOptions.NoInlining)]public static D4b<TDepth>[,] dnX<TDepth>(this Object source) where TDepth:struct{return PixelArrayExtensions.SkH<D4b<float>,D4b<TDepth>>(source);}
+        [MethodImpl(MethodImplOptions.NoInlining)]public static D4b<TDepth>[,] Inu<TDepth>(this Object source) where TDepth:struct{return PixelArrayExtensions.SkH<D4b<double>,D4b<TDepth>>(source);}
         /// <summary>
         /// D4b byte pixels can convert to L40, b14 or H1K, each through its own D4b converter, so
         /// D4b is the format with the most outgoing conversions here.
@@ -85,11 +85,11 @@ namespace Wj
         /// Depth-only family for O1c pixels. O1c has a single format conversion, to D4b, just
         /// below.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]public static O1c<TDepth>[,] tnv<TDepth>(this Object source) where TDepth:struct{return YCJ.SkH<O1c<byte>,O1c<TDepth>>(source);}
-        [MethodImpl(MethodImplOptions.NoInlining)]public static O1c<TDepth>[,] tn1<TDepth>(this Object source) where TDepth:struct{return YCJ.SkH<O1c<short>,O1c<TDepth>>(source);}
-        [MethodImpl(MethodImplOptions.NoInlining)]public static O1c<TDepth>[,] NnE<TDepth>(this Object source) where TDepth:struct{return YCJ.SkH<O1c<int>,O1c<TDepth>>(source);}
-        [MethodImpl(MethodImplOptions.NoInlining)]public static O1c<TDepth>[,] rnK<TDepth>(this Object source) where TDepth:struct{return YCJ.SkH<O1c<float>,O1c<TDepth>>(source);}
-        [MethodImpl(MethodImplOptions.NoInlining)]public static O1c<TDepth>[,] nnL<TDepth>(this Object source) where TDepth:struct{return YCJ.SkH<O1c<double>,O1c<TDepth>>(source);}
+        [MethodImpl(MethodImplOptions.NoInlining)]public static O1c<TDepth>[,] tnv<TDepth>(this Object source) where TDepth:struct{return PixelArrayExtensions.SkH<O1c<byte>,O1c<TDepth>>(source);}
+        [MethodImpl(MethodImplOptions.NoInlining)]public static O1c<TDepth>[,] tn1<TDepth>(this Object source) where TDepth:struct{return PixelArrayExtensions.SkH<O1c<short>,O1c<TDepth>>(source);}
+        [MethodImpl(MethodImplOptions.NoInlining)]public static O1c<TDepth>[,] NnE<TDepth>(this Object source) where TDepth:struct{return PixelArrayExtensions.SkH<O1c<int>,O1c<TDepth>>(source);}
+        [MethodImpl(MethodImplOptions.NoInlining)]public static O1c<TDepth>[,] rnK<TDepth>(this Object source) where TDepth:struct{return PixelArrayExtensions.SkH<O1c<float>,O1c<TDepth>>(source);}
+        [MethodImpl(MethodImplOptions.NoInlining)]public static O1c<TDepth>[,] nnL<TDepth>(this Object source) where TDepth:struct{return PixelArrayExtensions.SkH<O1c<double>,O1c<TDepth>>(source);}
         /// <summary>
         /// O1c reaches other formats only by going to D4b first; the D4b extensions then carry it
         /// onward.
@@ -99,11 +99,11 @@ namespace Wj
         /// <summary>
         /// Depth-only family for L40 pixels, followed by L40's conversions to D4b and b14.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]public static L40<TDepth>[,] unw<TDepth>(this Object source) where TDepth:struct{return YCJ.SkH<L40<byte>,L40<TDepth>>(source);}
-        [MethodImpl(MethodImplOptions.NoInlining)]public static L40<TDepth>[,] Xno<TDepth>(this Object source) where TDepth:struct{return YCJ.SkH<L40<short>,L40<TDepth>>(source);}
-        [MethodImpl(MethodImplOptions.NoInlining)]public static L40<TDepth>[,] Fn4<TDepth>(this Object source) where TDepth:struct{return YCJ.SkH<L40<int>,L40<TDepth>>(source);}
-        [MethodImpl(MethodImplOptions.NoInlining)]public static L40<TDepth>[,] tnB<TDepth>(this Object source) where TDepth:struct{return YCJ.SkH<L40<float>,L40<TDepth>>(source);}
-        [MethodImpl(MethodImplOptions.NoInlining)]public static L40<TDepth>[,] Png<TDepth>(this Object source) where TDepth:struct{return YCJ.SkH<L40<double>,L40<TDepth>>(source);}
+        [MethodImpl(MethodImplOptions.NoInlining)]public static L40<TDepth>[,] unw<TDepth>(this Object source) where TDepth:struct{return PixelArrayExtensions.SkH<L40<byte>,L40<TDepth>>(source);}
+        [MethodImpl(MethodImplOptions.NoInlining)]public static L40<TDepth>[,] Xno<TDepth>(this Object source) where TDepth:struct{return PixelArrayExtensions.SkH<L40<short>,L40<TDepth>>(source);}
+        [MethodImpl(MethodImplOptions.NoInlining)]public static L40<TDepth>[,] Fn4<TDepth>(this Object source) where TDepth:struct{return PixelArrayExtensions.SkH<L40<int>,L40<TDepth>>(source);}
+        [MethodImpl(MethodImplOptions.NoInlining)]public static L40<TDepth>[,] tnB<TDepth>(this Object source) where TDepth:struct{return PixelArrayExtensions.SkH<L40<float>,L40<TDepth>>(source);}
+        [MethodImpl(MethodImplOptions.NoInlining)]public static L40<TDepth>[,] Png<TDepth>(this Object source) where TDepth:struct{return PixelArrayExtensions.SkH<L40<double>,L40<TDepth>>(source);}
         [MethodImpl(MethodImplOptions.NoInlining)]public static D4b<byte>[,] In0(this Object source){return Xp2.Kk2<L40<byte>,D4b<byte>>(source,new npK<L40<byte>,D4b<byte>>(L40<byte>.gQ9));}
         [MethodImpl(MethodImplOptions.NoInlining)]public static D4b<byte>[,] EnS(this Object source,Hiu options){return Xp2.Wkx<L40<byte>,D4b<byte>>(source,new npK<L40<byte>,D4b<byte>>(L40<byte>.gQ9),options);}
         [MethodImpl(MethodImplOptions.NoInlining)]public static b14<byte>[,] HnM(this Object source){return Xp2.Kk2<L40<byte>,b14<byte>>(source,new npK<L40<byte>,b14<byte>>(L40<byte>.OQh));}
@@ -111,11 +111,11 @@ namespace Wj
         /// <summary>
         /// Depth-only family for H1K pixels. H1K converts only to D4b, just below.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]public static H1K<TDepth>[,] YnR<TDepth>(this Object source) where TDepth:struct{return YCJ.SkH<H1K<byte>,H1K<TDepth>>(source);}
-        [MethodImpl(MethodImplOptions.NoInlining)]public static H1K<TDepth>[,] ln2<TDepth>(this Object source) where TDepth:struct{return YCJ.SkH<H1K<short>,H1K<TDepth>>(source);}
-        [MethodImpl(MethodImplOptions.NoInlining)]public static H1K<TDepth>[,] Snx<TDepth>(this Object source) where TDepth:struct{return YCJ.SkH<H1K<int>,H1K<TDepth>>(source);}
-        [MethodImpl(MethodImplOptions.NoInlining)]public static H1K<TDepth>[,] enZ<TDepth>(this Object source) where TDepth:struct{return YCJ.SkH<H1K<float>,H1K<TDepth>>(source);}
-        [MethodImpl(MethodImplOptions.NoInlining)]public static H1K<TDepth>[,] Knz<TDepth>(this Object source) where TDepth:struct{return YCJ.SkH<H1K<double>,H1K<TDepth>>(source);}
+        [MethodImpl(MethodImplOptions.NoInlining)]public static H1K<TDepth>[,] YnR<TDepth>(this Object source) where TDepth:struct{return PixelArrayExtensions.SkH<H1K<byte>,H1K<TDepth>>(source);}
+        [MethodImpl(MethodImplOptions.NoInlining)]public static H1K<TDepth>[,] ln2<TDepth>(this Object source) where TDepth:struct{return PixelArrayExtensions.SkH<H1K<short>,H1K<TDepth>>(source);}
+        [MethodImpl(MethodImplOptions.NoInlining)]public static H1K<TDepth>[,] Snx<TDepth>(this Object source) where TDepth:struct{return PixelArrayExtensions.SkH<H1K<int>,H1K<TDepth>>(source);}
+        [MethodImpl(MethodImplOptions.NoInlining)]public static H1K<TDepth>[,] enZ<TDepth>(this Object source) where TDepth:struct{return PixelArrayExtensions.SkH<H1K<float>,H1K<TDepth>>(source);}
+        [MethodImpl(MethodImplOptions.NoInlining)]public static H1K<TDepth>[,] Knz<TDepth>(this Object source) where TDepth:struct{return PixelArrayExtensions.SkH<H1K<double>,H1K<TDepth>>(source);}
         [MethodImpl(MethodImplOptions.NoInlining)]public static D4b<byte>[,] FkN(this Object source){return Xp2.Kk2<H1K<byte>,D4b<byte>>(source,new npK<H1K<byte>,D4b<byte>>(H1K<byte>.ynq));}
         [MethodImpl(MethodImplOptions.NoInlining)]public static D4b<byte>[,] pkI(this Object source,Hiu options){return Xp2.Wkx<H1K<byte>,D4b<byte>>(source,new npK<H1K<byte>,D4b<byte>>(H1K<byte>.ynq),options);}
         /// <summary>

@@ -12,7 +12,7 @@ internal static class RasterResize
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	internal static TColor[,] Resize<TColor>(this object pixels, si0 size, fF1 interpolation) where TColor : struct, Y1h
 		=> interpolation switch {
-			fF1.Nearest		=> WFL.gcL<TColor>(pixels, size),
+			fF1.Nearest		=> ScalerRegistry.gcL<TColor>(pixels, size),
 			fF1.Bilinear	=> BilinearResampler.ResizeArray<TColor>(pixels, size),
 			_   => throw new NotSupportedException(),
 		};

@@ -8,13 +8,13 @@ namespace Wj
     /// Resizes by nearest-neighbour sampling, choosing a per-channel-type routine from a table
     /// built once in the static constructor.
     /// </summary>
-    abstract class WFL
+    abstract class ScalerRegistry
     {
         static Dictionary<Type, ResizeHandler> resizers;
         delegate void ResizeHandler(zpt image, zpt destImage);
  
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static WFL()
+        static ScalerRegistry()
         {
             // The keys are the channel element types; any type missing here makes Wc6 throw
             // instead of resizing.

@@ -2,7 +2,7 @@ using System;
 
 namespace Wj
 {
-    public static class hFj
+    public static class SamplingExtensions
     {
         /// <summary>
         /// get the data back as float pixels

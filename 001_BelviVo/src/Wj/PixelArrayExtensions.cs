@@ -4,7 +4,7 @@ namespace Wj
     /// Extension methods that copy the pixels of an image, or of a rectangle of it, into a new
     /// two-dimensional array of another element type, converting each channel value on the way.
     /// </summary>
-    public static class YCJ
+    public static class PixelArrayExtensions
     {
         /// <summary>
         /// Converts the whole image: the region starts at 0,0 and spans the full width and the

@@ -6,7 +6,7 @@ using System.Text;
 
 namespace Wj
 {
-    public abstract class ogA : cgf, IDisposable
+    public abstract class TcpSessionBase : cgf, IDisposable
     {
         private bool disposed;
 
@@ -213,7 +213,7 @@ namespace Wj
             dPVV();
         }
 
-        protected ogA()
+        protected TcpSessionBase()
         {
             readBuffer = new byte[128];
             lineBuffer = new StringBuilder();

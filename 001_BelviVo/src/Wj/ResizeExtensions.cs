@@ -2,7 +2,7 @@ using System;
 
 namespace Wj
 {
-    public static class nFS
+    public static class ResizeExtensions
     {
         // resamples the image by a simple value.
         public static TPixel[,] ocS<TPixel>(this TPixel[,] image, int down = 1, int smoothness = 2) where TPixel : struct, Y1h
@@ -25,7 +25,7 @@ namespace Wj
             rectangle.Bm3((int)(CCS.skA<TPixel>(image) * smoothingFactor));
             var smoothRectangle = rectangle;
 
-            return WFL.gcL<TPixel>(image, smoothRectangle);
+            return ScalerRegistry.gcL<TPixel>(image, smoothRectangle);
         }
         public static double LcM(int f, float step = 2)
         {
