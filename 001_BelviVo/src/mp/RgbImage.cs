@@ -188,7 +188,7 @@ namespace mp
 				using (bnK<OFH<byte>> targetHandle = gbd.l9R<OFH<byte>>(result.Pixels))
 				{
 					knH targetPointer = OnR.s2Y(targetHandle);
-					CD9.UpE(sourcePointer, targetPointer, qDx.Default);
+					ImageExtensions.UpE(sourcePointer, targetPointer, qDx.Default);
 				}
 			}
 			return result;
@@ -237,7 +237,7 @@ namespace mp
 				using (bnK<OFH<byte>> targetHandle = gbd.l9R<OFH<byte>>(result.Pixels))
 				{
 					knH targetPointer = OnR.s2Y(targetHandle);
-					CD9.lpM(sourcePointer, targetPointer, angle);
+					ImageExtensions.lpM(sourcePointer, targetPointer, angle);
 				}
 			}
 			return result;

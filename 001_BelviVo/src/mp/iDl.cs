@@ -312,7 +312,7 @@ public partial class iDl
         {
             using (bnK<FFS<byte>> target = gbd.l9R<FFS<byte>>(result.Tkt()))
             {
-                CD9.UpE(OnR.s2Y(source), OnR.s2Y(target), (qDx)99);
+                ImageExtensions.UpE(OnR.s2Y(source), OnR.s2Y(target), (qDx)99);
             }
         }
         return result;
@@ -326,7 +326,7 @@ public partial class iDl
         {
             using (bnK<FFS<byte>> target = gbd.l9R<FFS<byte>>(result.Tkt()))
             {
-                CD9.lpM(OnR.s2Y(source), OnR.s2Y(target), amount);
+                ImageExtensions.lpM(OnR.s2Y(source), OnR.s2Y(target), amount);
             }
         }
         return result;
@@ -339,7 +339,7 @@ public partial class iDl
         {
             using (bnK<FFS<byte>> target = gbd.l9R<FFS<byte>>(result.Tkt()))
             {
-                CD9.qpy(OnR.s2Y(source), OnR.s2Y(target), sourcePoints, targetPoints);
+                ImageExtensions.qpy(OnR.s2Y(source), OnR.s2Y(target), sourcePoints, targetPoints);
             }
         }
         return result;

@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 
 namespace mp
 {
-    public static class CD9
+    public static class ImageExtensions
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static unsafe void lpM(this knH source, knH destination, double angle)

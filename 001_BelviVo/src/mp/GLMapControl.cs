@@ -17,7 +17,7 @@ namespace mp
 	/// GLControl required as parent for gl context, UserControl allow embedding in winform and provides events
 	/// INativeMapControl is our interface, through IMapControlQvx1 we can set focus and trigger render and more
 	/// </summary>
-	public class Cft : OpenTK.GLControl, INativeMapControl
+	public class GLMapControl : OpenTK.GLControl, INativeMapControl
 	{
 		#region build-in winform events handler
 		private void OnLoad(object a, EventArgs b)

@@ -2,7 +2,7 @@ namespace mp
 {
     using System;
 
-    public static partial class CnX
+    public static partial class FloatConvolution
     {
         /// <summary>
         /// Computes one output sample per channel for a single kernel placement. Strides are in

@@ -7,7 +7,7 @@ namespace mp
 	/// <summary>
 	/// Some geometry extensions to the integer rectangle structure.
 	/// </summary>
-	public static class BfC
+	public static class IntRectExtensions
 	{
 		/// <summary>
 		/// Determines how much two rectangles overlap.
