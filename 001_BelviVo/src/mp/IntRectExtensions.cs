@@ -213,7 +213,7 @@ namespace mp
 			return hfW.UVX(b, c, d, e);
 		}
 		internal static LfQ ToRectF(hfW a) => (LfQ)a;
-		internal static float OverlapRatio(LfQ a, LfQ b) => Jf2.me4(a, b);
+		internal static float OverlapRatio(LfQ a, LfQ b) => FloatRectExtensions.me4(a, b);
 		internal static double Round(double a) => Math.Round(a);
 	}
 }

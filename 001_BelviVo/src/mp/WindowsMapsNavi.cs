@@ -14,7 +14,7 @@ using Windows.Services.Maps;
 namespace mp
 {
     /// <summary>   WindwosRuntime. </summary>
-    public class P82 : INavi, IDisposable
+    public class WindowsMapsNavi : INavi, IDisposable
     {
         private MapRoute mapRoute;
         private List<RouteWaypoint> rwpsJustStations;
@@ -27,10 +27,10 @@ namespace mp
         public Action<NaviStatus> StatusAction { get; set; }
         public NaviStatus Status { get { return mNaviStatus; } }
 
-        public static P82 TrN(object driving, List<RouteWaypoint> rwps)
+        public static WindowsMapsNavi TrN(object driving, List<RouteWaypoint> rwps)
         {
             MapService.ServiceToken = "YOUR_MAP_SERVICE_TOKEN";
-            return new P82((LanraVia.Db.Route)driving, rwps);
+            return new WindowsMapsNavi((LanraVia.Db.Route)driving, rwps);
         }
 
         public OptionFlags Engine { get { return OptionFlags.NaviEngineChinaPC82; } }
@@ -39,7 +39,7 @@ namespace mp
         {
         }
 
-        public P82(Route driving, List<RouteWaypoint> rwps)
+        public WindowsMapsNavi(Route driving, List<RouteWaypoint> rwps)
         {
             mNaviStatus = new NaviStatus();
             // Rebuilds a stored route without a service call. The track comes from the saved

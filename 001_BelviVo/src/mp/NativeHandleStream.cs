@@ -2,7 +2,7 @@ using System;
 
 namespace mp
 {
-	public abstract class OfP : en3
+	public abstract class NativeHandleStream : en3
 	{
 		public override void Close( )
 		{
@@ -72,7 +72,7 @@ namespace mp
 
 		#endregion
 
-		protected OfP( )
+		protected NativeHandleStream( )
 		{
 			syncRoot = new object();
 		}

@@ -9,7 +9,7 @@ namespace mp
 	/// <summary>
 	/// Some geometry extensions to the floating point rectangle structure.
 	/// </summary>
-	public static class Jf2
+	public static class FloatRectExtensions
 	{
 		/// <summary>
 		/// Moves this rectangle so that it lies within bounds of the given size, located at the origin.

@@ -8,7 +8,7 @@ namespace mp
     /// Contract for refreshing views after an item is deleted, changed or added, or the display
     /// units change; every member returns a Task so callers can await the refresh.
     /// </summary>
-    public interface F8X
+    public interface ISelectionUpdater
     {
         Task UpdateAfterDelete(Selection selection);
         Task UpdateAfterChange(Selection selection, Control parent, WhatsChanging whatsChanging);

@@ -4,7 +4,7 @@ using System.Linq;
 
 namespace mp
 {
-	public class EfO : OfP
+	public class ResourceStream : NativeHandleStream
 	{
 		private static readonly string[] urlExtensions = new string[] { B6X.rmQz( 40954 ), B6X.rmQz( 40966 ) };
 
@@ -15,7 +15,7 @@ namespace mp
 		/// well-formed absolute URIs and local files must pass their extension lists and get
 		/// kcm6(true).
 		/// </summary>
-		public EfO( string path )
+		public ResourceStream( string path )
 		{
 			if ( path.Contains( B6X.rmQz( 40632 ) ) )
 			{
