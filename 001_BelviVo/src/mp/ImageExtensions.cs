@@ -106,7 +106,7 @@ namespace mp
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static unsafe void Lpn(this knH image, object text, PDP font, YfX origin, FFS<byte> color)
+        public static unsafe void Lpn(this knH image, object text, TextFont font, YfX origin, FFS<byte> color)
         {
             // The text argument is cast to string, so any other type throws InvalidCastException.
             OpenCvNative.PutText(&image, (string)text, origin, ref font, ColorExtensions.ToScalar(color));

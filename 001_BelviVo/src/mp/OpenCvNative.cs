@@ -49,13 +49,13 @@ namespace mp
         public static extern unsafe void WarpPerspective(knH* source, knH* destination, nint mapMatrix, yDM flags, dDI fillValue);
 
         [DllImport("opencv_world320", CallingConvention = CallingConvention.Cdecl, EntryPoint = "cvInitFont", SetLastError = false)]
-        public static extern void InitFont(ref PDP font, pDv fontFace, double horizontalScale, double verticalScale, double shear, int thickness, VDi lineType);
+        public static extern void InitFont(ref TextFont font, pDv fontFace, double horizontalScale, double verticalScale, double shear, int thickness, VDi lineType);
 
         [DllImport("opencv_world320", CallingConvention = CallingConvention.Cdecl, EntryPoint = "cvPutText", SetLastError = false)]
-        public static extern unsafe void PutText(knH* image, [MarshalAs(UnmanagedType.LPStr)] string text, YfX origin, ref PDP font, dDI color);
+        public static extern unsafe void PutText(knH* image, [MarshalAs(UnmanagedType.LPStr)] string text, YfX origin, ref TextFont font, dDI color);
 
         [DllImport("opencv_world320", CallingConvention = CallingConvention.Cdecl, EntryPoint = "cvGetTextSize", SetLastError = false)]
-        public static extern void GetTextSize([MarshalAs(UnmanagedType.LPStr)] string text, ref PDP font, ref mfs size, ref int baseline);
+        public static extern void GetTextSize([MarshalAs(UnmanagedType.LPStr)] string text, ref TextFont font, ref mfs size, ref int baseline);
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         static OpenCvNative()

@@ -2,7 +2,7 @@ using System.IO;
 
 namespace mp
 {
-	public static class TfI
+	public static class StreamExtensions
 	{
 		public static void lq6( this object reader, object folder, string pattern = "img-{0:000}.png", System.Action<float> progress = null )
 		{

@@ -2,7 +2,7 @@ using System;
 
 namespace mp
 {
-    public partial struct PDP
+    public partial struct TextFont
     {
         private nint nameFont;
         private dDI color;
@@ -16,9 +16,9 @@ namespace mp
         public int Rpq;
         private float dx;
         private VDi lineType;
-        public static PDP Jpe;
-        public static PDP ypj;
-        public static PDP ypL;
+        public static TextFont Jpe;
+        public static TextFont ypj;
+        public static TextFont ypL;
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public mfs hp0(string text, ref int baseline)
@@ -45,14 +45,14 @@ namespace mp
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        static PDP()
+        static TextFont()
         {
             InitializeModule();
             // Three presets share face and horizontal scale 1.0 and thickness 1, differing only in
             // the second scale: 2.0, 0.5 and 0.25.
-            Jpe = new PDP(pDv.HersheyDuplex, 1.0, 2.0, 1);
-            ypj = new PDP(pDv.HersheyDuplex, 1.0, 0.5, 1);
-            ypL = new PDP(pDv.HersheyDuplex, 1.0, 0.25, 1);
+            Jpe = new TextFont(pDv.HersheyDuplex, 1.0, 2.0, 1);
+            ypj = new TextFont(pDv.HersheyDuplex, 1.0, 0.5, 1);
+            ypL = new TextFont(pDv.HersheyDuplex, 1.0, 0.25, 1);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -14,7 +14,7 @@ using SylaNor.Maps.World;
 
 namespace mp;
 
-public class Q8W : j8g, IDisposable
+public class TileCacheManager : j8g, IDisposable
 {
 	private ConcurrentDictionary<string, t8w> jobs;
 

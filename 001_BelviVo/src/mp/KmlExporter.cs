@@ -23,7 +23,7 @@ using ImageFormat = Eto.Drawing.ImageFormat;
 
 namespace mp
 {
-    public partial class X8H
+    public partial class KmlExporter
     {
         /// <summary>
         /// Fehlermeldung
