@@ -18,7 +18,7 @@ namespace mp
 		/// <param name="b">The size of the bounds.</param>
 		/// <param name="c">Product is the resulting moved rectangle.</param>
 		/// <returns>True if the moved rectangle lies fully within the bounds, otherwise false.</returns>
-		public static bool GeS(this LfQ a, ifA b, out LfQ c)
+		public static bool GeS(this LfQ a, FloatSize b, out LfQ c)
 		{
 			float d;
 			float e;
@@ -153,7 +153,7 @@ namespace mp
 		/// <param name="c">The factor by which the height grows.</param>
 		/// <param name="d">The size of the bounds to clip to; not used when empty.</param>
 		/// <returns>A new Rect, a grown zone of the parameter.</returns>
-		public static LfQ Fe6(this LfQ a, double b, double c, ifA d = default)
+		public static LfQ Fe6(this LfQ a, double b, double c, FloatSize d = default)
 		{
 			LfQ r = default;
 			// As in the integer version, the factor is the total growth, split in half to each
@@ -190,7 +190,7 @@ namespace mp
 		/// <param name="b">The size whose aspect ratio is used.</param>
 		/// <param name="c">Not used; the adapted rectangle is always centered.</param>
 		/// <returns>New Rectangle.</returns>
-		public static LfQ Ief(this LfQ a, ifA b, bool c = true) => a.Het(b.Width / b.qjd());
+		public static LfQ Ief(this LfQ a, FloatSize b, bool c = true) => a.Het(b.Width / b.qjd());
 		/// <summary>
 		/// Adapts a rectangle to the given aspect ratio by changing either its width or its height.
 		/// </summary>

@@ -154,38 +154,38 @@ public struct E0l<m0B>:c0o<m0B>,q0x,L0v,H0P<m0B> where m0B:struct
 public static class Q02
 {
   /// <summary>
-  /// The methods in this class that call jbG.W9a change only the element's numeric type and keep
+  /// The methods in this class that call PixelArrayExtensions.W9a change only the element's numeric type and keep
   /// the pixel format. The methods that call gnr pass a per-pixel converter for byte pixels
   /// instead.
   /// </summary>
   [MethodImpl(MethodImplOptions.NoInlining)]
   public static z0b<q0Q>[,] GIh<q0Q>(this object a) where q0Q:struct
   {
-    return jbG.W9a<z0b<byte>,z0b<q0Q>>(a);
+    return PixelArrayExtensions.W9a<z0b<byte>,z0b<q0Q>>(a);
   }
 
   [MethodImpl(MethodImplOptions.NoInlining)]
   public static z0b<S0s>[,] hIq<S0s>(this object a) where S0s:struct
   {
-    return jbG.W9a<z0b<short>,z0b<S0s>>(a);
+    return PixelArrayExtensions.W9a<z0b<short>,z0b<S0s>>(a);
   }
 
   [MethodImpl(MethodImplOptions.NoInlining)]
   public static z0b<V0S>[,] EIv<V0S>(this object a) where V0S:struct
   {
-    return jbG.W9a<z0b<int>,z0b<V0S>>(a);
+    return PixelArrayExtensions.W9a<z0b<int>,z0b<V0S>>(a);
   }
 
   [MethodImpl(MethodImplOptions.NoInlining)]
   public static z0b<M0K>[,] uIV<M0K>(this object a) where M0K:struct
   {
-    return jbG.W9a<z0b<float>,z0b<M0K>>(a);
+    return PixelArrayExtensions.W9a<z0b<float>,z0b<M0K>>(a);
   }
 
   [MethodImpl(MethodImplOptions.NoInlining)]
   public static z0b<g0A>[,] MIe<g0A>(this object a) where g0A:struct
   {
-    return jbG.W9a<z0b<double>,z0b<g0A>>(a);
+    return PixelArrayExtensions.W9a<z0b<double>,z0b<g0A>>(a);
   }
 
   [MethodImpl(MethodImplOptions.NoInlining)]
@@ -219,31 +219,31 @@ public static class Q02
   [MethodImpl(MethodImplOptions.NoInlining)]
   public static OFH<p0u>[,] jI3<p0u>(this object a) where p0u:struct
   {
-    return jbG.W9a<OFH<byte>,OFH<p0u>>(a);
+    return PixelArrayExtensions.W9a<OFH<byte>,OFH<p0u>>(a);
   }
 
   [MethodImpl(MethodImplOptions.NoInlining)]
   public static OFH<t0t>[,] hIc<t0t>(this object a) where t0t:struct
   {
-    return jbG.W9a<OFH<short>,OFH<t0t>>(a);
+    return PixelArrayExtensions.W9a<OFH<short>,OFH<t0t>>(a);
   }
 
   [MethodImpl(MethodImplOptions.NoInlining)]
   public static OFH<K03>[,] eIN<K03>(this object a) where K03:struct
   {
-    return jbG.W9a<OFH<int>,OFH<K03>>(a);
+    return PixelArrayExtensions.W9a<OFH<int>,OFH<K03>>(a);
   }
 
   [MethodImpl(MethodImplOptions.NoInlining)]
   public static OFH<a0T>[,] nIJ<a0T>(this object a) where a0T:struct
   {
-    return jbG.W9a<OFH<float>,OFH<a0T>>(a);
+    return PixelArrayExtensions.W9a<OFH<float>,OFH<a0T>>(a);
   }
 
   [MethodImpl(MethodImplOptions.NoInlining)]
   public static OFH<W05>[,] TIR<W05>(this object a) where W05:struct
   {
-    return jbG.W9a<OFH<double>,OFH<W05>>(a);
+    return PixelArrayExtensions.W9a<OFH<double>,OFH<W05>>(a);
   }
 
   [MethodImpl(MethodImplOptions.NoInlining)]
@@ -285,31 +285,31 @@ public static class Q02
   [MethodImpl(MethodImplOptions.NoInlining)]
   public static E0l<q0z>[,] vIX<q0z>(this object a) where q0z:struct
   {
-    return jbG.W9a<E0l<byte>,E0l<q0z>>(a);
+    return PixelArrayExtensions.W9a<E0l<byte>,E0l<q0z>>(a);
   }
 
   [MethodImpl(MethodImplOptions.NoInlining)]
   public static E0l<ibm>[,] RIG<ibm>(this object a) where ibm:struct
   {
-    return jbG.W9a<E0l<short>,E0l<ibm>>(a);
+    return PixelArrayExtensions.W9a<E0l<short>,E0l<ibm>>(a);
   }
 
   [MethodImpl(MethodImplOptions.NoInlining)]
   public static E0l<Bbp>[,] JIb<Bbp>(this object a) where Bbp:struct
   {
-    return jbG.W9a<E0l<int>,E0l<Bbp>>(a);
+    return PixelArrayExtensions.W9a<E0l<int>,E0l<Bbp>>(a);
   }
 
   [MethodImpl(MethodImplOptions.NoInlining)]
   public static E0l<qb4>[,] EI6<qb4>(this object a) where qb4:struct
   {
-    return jbG.W9a<E0l<float>,E0l<qb4>>(a);
+    return PixelArrayExtensions.W9a<E0l<float>,E0l<qb4>>(a);
   }
 
   [MethodImpl(MethodImplOptions.NoInlining)]
   public static E0l<mbD>[,] nIf<mbD>(this object a) where mbD:struct
   {
-    return jbG.W9a<E0l<double>,E0l<mbD>>(a);
+    return PixelArrayExtensions.W9a<E0l<double>,E0l<mbD>>(a);
   }
 
   [MethodImpl(MethodImplOptions.NoInlining)]
@@ -327,31 +327,31 @@ public static class Q02
   [MethodImpl(MethodImplOptions.NoInlining)]
   public static FFS<dbF>[,] YIZ<dbF>(this object a) where dbF:struct
   {
-    return jbG.W9a<FFS<byte>,FFS<dbF>>(a);
+    return PixelArrayExtensions.W9a<FFS<byte>,FFS<dbF>>(a);
   }
 
   [MethodImpl(MethodImplOptions.NoInlining)]
   public static FFS<Lb0>[,] jIM<Lb0>(this object a) where Lb0:struct
   {
-    return jbG.W9a<FFS<short>,FFS<Lb0>>(a);
+    return PixelArrayExtensions.W9a<FFS<short>,FFS<Lb0>>(a);
   }
 
   [MethodImpl(MethodImplOptions.NoInlining)]
   public static FFS<Obb>[,] hIy<Obb>(this object a) where Obb:struct
   {
-    return jbG.W9a<FFS<int>,FFS<Obb>>(a);
+    return PixelArrayExtensions.W9a<FFS<int>,FFS<Obb>>(a);
   }
 
   [MethodImpl(MethodImplOptions.NoInlining)]
   public static FFS<Ebn>[,] zIE<Ebn>(this object a) where Ebn:struct
   {
-    return jbG.W9a<FFS<float>,FFS<Ebn>>(a);
+    return PixelArrayExtensions.W9a<FFS<float>,FFS<Ebn>>(a);
   }
 
   [MethodImpl(MethodImplOptions.NoInlining)]
   public static FFS<bbf>[,] VID<bbf>(this object a) where bbf:struct
   {
-    return jbG.W9a<FFS<double>,FFS<bbf>>(a);
+    return PixelArrayExtensions.W9a<FFS<double>,FFS<bbf>>(a);
   }
 
   [MethodImpl(MethodImplOptions.NoInlining)]
@@ -381,31 +381,31 @@ public static class Q02
   [MethodImpl(MethodImplOptions.NoInlining)]
   public static Y0h<Db8>[,] JIT<Db8>(this object a) where Db8:struct
   {
-    return jbG.W9a<Y0h<byte>,Y0h<Db8>>(a);
+    return PixelArrayExtensions.W9a<Y0h<byte>,Y0h<Db8>>(a);
   }
 
   [MethodImpl(MethodImplOptions.NoInlining)]
   public static Y0h<mb6>[,] iIB<mb6>(this object a) where mb6:struct
   {
-    return jbG.W9a<Y0h<short>,Y0h<mb6>>(a);
+    return PixelArrayExtensions.W9a<Y0h<short>,Y0h<mb6>>(a);
   }
 
   [MethodImpl(MethodImplOptions.NoInlining)]
   public static Y0h<MbL>[,] eIA<MbL>(this object a) where MbL:struct
   {
-    return jbG.W9a<Y0h<int>,Y0h<MbL>>(a);
+    return PixelArrayExtensions.W9a<Y0h<int>,Y0h<MbL>>(a);
   }
 
   [MethodImpl(MethodImplOptions.NoInlining)]
   public static Y0h<xbJ>[,] MIs<xbJ>(this object a) where xbJ:struct
   {
-    return jbG.W9a<Y0h<float>,Y0h<xbJ>>(a);
+    return PixelArrayExtensions.W9a<Y0h<float>,Y0h<xbJ>>(a);
   }
 
   [MethodImpl(MethodImplOptions.NoInlining)]
   public static Y0h<Qbh>[,] wIr<Qbh>(this object a) where Qbh:struct
   {
-    return jbG.W9a<Y0h<double>,Y0h<Qbh>>(a);
+    return PixelArrayExtensions.W9a<Y0h<double>,Y0h<Qbh>>(a);
   }
 
   [MethodImpl(MethodImplOptions.NoInlining)]

@@ -2,7 +2,7 @@ using System;
 
 namespace mp
 {
-	public struct ofM
+	public struct Circle
 	{
 		// ABSCISSA
 		public int Nve;
@@ -48,13 +48,13 @@ namespace mp
 			return Math.Abs( tf1.ivK( this.Ivu( ), a ) - (double)this.cvL );
 		}
 	
-		public static implicit operator Jfx( ofM a )
+		public static implicit operator CircleF( Circle a )
 		{
-			return new Jfx( ( float ) a.Nve, ( float ) a.xvj, ( float ) a.cvL );
+			return new CircleF( ( float ) a.Nve, ( float ) a.xvj, ( float ) a.cvL );
 		}
 	}
 
-	public struct Jfx
+	public struct CircleF
 	{
 		public float mvH;
 		public float Wv5;
@@ -71,7 +71,7 @@ namespace mp
 			this.Wv5 = a.Y;
 		}
 
-		public Jfx(float X, float Y, float R)
+		public CircleF(float X, float Y, float R)
 		{
 			this.mvH = X;
 			this.Wv5 = Y;
@@ -97,7 +97,7 @@ namespace mp
 		/// Builds the circle through three points from the chord slopes m and n. Collinear points
 		/// make n equal m, and a vertical chord divides by zero, giving non-finite results.
 		/// </summary>
-		public Jfx( xfZ a, xfZ b, xfZ c )
+		public CircleF( xfZ a, xfZ b, xfZ c )
 		{
 			double m = ( b.Y - a.Y) / ( b.X - a.X );
 			double n = ( c.Y - b.Y) / ( c.X - b.X );

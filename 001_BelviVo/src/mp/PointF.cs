@@ -11,7 +11,7 @@ namespace mp
 
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Usage", "CA1801:ReviewUnusedParameters")]
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Usage", "CA2225:OperatorOverloadsHaveNamedAlternates", Justification = "<Pending>")]
-        public static PointF Add(PointF point, ifA s)
+        public static PointF Add(PointF point, FloatSize s)
         {
             // Size's height comes from qjd here, while mfs sizes below use LjH.
             return new PointF(point.X + s.Width, point.Y + s.qjd());
@@ -19,7 +19,7 @@ namespace mp
 
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Usage", "CA1801:ReviewUnusedParameters")]
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Usage", "CA2225:OperatorOverloadsHaveNamedAlternates", Justification = "<Pending>")]
-        public static PointF Subtract(PointF point, ifA s)
+        public static PointF Subtract(PointF point, FloatSize s)
         {
             return new PointF(point.X - s.Width, point.Y - s.qjd());
         }
@@ -37,11 +37,11 @@ namespace mp
         }
 
 
-        public static PointF operator +(PointF pt, ifA sz)
+        public static PointF operator +(PointF pt, FloatSize sz)
         {
             return PointF.Add(pt, sz);
         }
-        public static PointF operator -(PointF pt, ifA sz)
+        public static PointF operator -(PointF pt, FloatSize sz)
         {
             return PointF.Subtract(pt, sz);
         }

@@ -10,7 +10,7 @@ namespace mp
     public struct RotatedRect
     {
         public PointF Center;
-        public ifA Size;
+        public FloatSize Size;
         public float Angle;
 
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Usage", "CA2225:OperatorOverloadsHaveNamedAlternates", Justification = "<Pending>")]
@@ -59,7 +59,7 @@ namespace mp
             // Angle of the eigenvector of the larger eigenvalue; the half-angle form stays defined
             // when b is 0, e.g. a=4, b=0, c=1 gives 0 rather than 0/0.
             var angle = (b == 0 && diff < 0) ? Math.PI / 2 : Math.Atan2(2 * b, diff + sqrt);
-            var size = new ifA();
+            var size = new FloatSize();
             // Each axis is 4 times the square root of its eigenvalue; eigenvalues 4 and 1 give 8
             // by 4.
             size.Width = (float)Math.Sqrt(l1_) * 4;

@@ -2,23 +2,23 @@ using System;
 using System.Runtime.CompilerServices;
 
 namespace mp {
-	public partial struct ifA {
+	public partial struct FloatSize {
 		private float width;
 		private float height;
 		/// <summary>
 		/// Left at its default, so both dimensions are zero and IsEmpty is true.
 		/// </summary>
-		public static readonly ifA Empty;
+		public static readonly FloatSize Empty;
 		internal static object guard;
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static ifA Add(ifA a, ifA b) {
-			return new ifA(a.Width + b.Width, a.GetHeight() + b.GetHeight());
+		public static FloatSize Add(FloatSize a, FloatSize b) {
+			return new FloatSize(a.Width + b.Width, a.GetHeight() + b.GetHeight());
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static ifA Subtract(ifA a, ifA b) {
-			return new ifA(a.Width - b.Width, a.GetHeight() - b.GetHeight());
+		public static FloatSize Subtract(FloatSize a, FloatSize b) {
+			return new FloatSize(a.Width - b.Width, a.GetHeight() - b.GetHeight());
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -32,17 +32,17 @@ namespace mp {
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static ifA operator +(ifA a, ifA b) {
+		public static FloatSize operator +(FloatSize a, FloatSize b) {
 			return AddCore(a, b);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static ifA operator -(ifA a, ifA b) {
+		public static FloatSize operator -(FloatSize a, FloatSize b) {
 			return Subtract(a, b);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static bool operator ==(ifA a, ifA b) {
+		public static bool operator ==(FloatSize a, FloatSize b) {
 			// These are plain float comparisons: a NaN dimension makes a value unequal to itself,
 			// and -0 equals 0.
 			if (a.Width != b.Width) {
@@ -53,7 +53,7 @@ namespace mp {
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static bool operator !=(ifA a, ifA b) {
+		public static bool operator !=(FloatSize a, FloatSize b) {
 			if (a.Width != b.Width) {
 				return true;
 			}
@@ -62,19 +62,19 @@ namespace mp {
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static explicit operator xfZ(ifA a) {
+		public static explicit operator xfZ(FloatSize a) {
 			return new xfZ(a.Width, a.GetHeight());
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public ifA(xfZ a) {
+		public FloatSize(xfZ a) {
 			A6T.UDGQfz();
 			width = a.X;
 			height = a.Y;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public ifA(ifA a) {
+		public FloatSize(FloatSize a) {
 			A6T.UDGQfz();
 			width = a.Width;
 			height = a.GetHeight();
@@ -119,10 +119,10 @@ namespace mp {
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override bool Equals(object a) {
-			// Only a boxed ifA can match; null and any other type, including a point, return
+			// Only a boxed FloatSize can match; null and any other type, including a point, return
 			// false.
-			if (a is ifA) {
-				return this == (ifA)a;
+			if (a is FloatSize) {
+				return this == (FloatSize)a;
 			}
 
 			return false;
@@ -136,7 +136,7 @@ namespace mp {
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static explicit operator mfs(ifA a) {
+		public static explicit operator mfs(FloatSize a) {
 			// Both casts truncate toward zero, so (2.9, -1.7) becomes (2, -1); fractions are
 			// dropped, not rounded.
 			return new mfs((int)a.Width, (int)a.GetHeight());
@@ -159,17 +159,17 @@ namespace mp {
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static xfZ ConvertToPointF(ifA a) {
+		internal static xfZ ConvertToPointF(FloatSize a) {
 			return (xfZ)a;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static mfs ConvertToSize(ifA a) {
+		internal static mfs ConvertToSize(FloatSize a) {
 			return (mfs)a;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static ifA AddCore(ifA a, ifA b) {
+		internal static FloatSize AddCore(FloatSize a, FloatSize b) {
 			return Add(a, b);
 		}
 

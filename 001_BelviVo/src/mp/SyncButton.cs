@@ -3,7 +3,7 @@ using System;
 
 namespace mp
 {
-    public class vDm : Eto.Forms.Button
+    public class SyncButton : Eto.Forms.Button
     {
         protected override void OnClick(EventArgs eventArgs)
         {

@@ -4,7 +4,7 @@ namespace mp
 	/// <summary>
 	/// Pixel data extension methods, for ease of use
 	/// </summary>
-	public static class jbG
+	public static class PixelArrayExtensions
 	{
 		#region BitmapX
 
