@@ -7,7 +7,7 @@ namespace nP
 	/// <summary>
 	/// Message built from a prefix, a format text or resource key, its arguments and a culture.
 	/// </summary>
-	public class Dbj
+	public class FormattedMessage
 	{
 		string kind;
 		string text;
@@ -16,7 +16,7 @@ namespace nP
 		CultureInfo culture;
 		ResourceManager resources;
 
-		public Dbj() {
+		public FormattedMessage() {
 			wqj.KAwEMz();
 			this.args = new List<object>();
 		}
@@ -75,13 +75,13 @@ namespace nP
 		/// Replaces any earlier arguments rather than appending, and returns this so calls can be
 		/// chained.
 		/// </summary>
-		public Dbj Exc(params object[] data) {
+		public FormattedMessage Exc(params object[] data) {
 			this.XxH().Clear();
 			this.XxH().AddRange(data);
 			return this;
 		}
 
-		public Dbj DxK(CultureInfo value) {
+		public FormattedMessage DxK(CultureInfo value) {
 			this.Culture = value;
 			return this;
 		}

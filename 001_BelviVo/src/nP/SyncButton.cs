@@ -4,7 +4,7 @@ using Eto.Forms;
 
 namespace nP
 {
-	public class Atf : Button
+	public class SyncButton : Button
 	{
 		protected override void OnClick(EventArgs a)
 		{

@@ -1,7 +1,7 @@
 namespace nP;
 using System;
 
-public struct KHg
+public struct IntCircle
 {
 	public int AZB;
 
@@ -22,7 +22,7 @@ public struct KHg
 		pZ1 = a.Y;
 	}
 
-	public KHg(int a, int b, int c)
+	public IntCircle(int a, int b, int c)
 	{
 		Sth();
 		AZB = a;
@@ -60,7 +60,7 @@ public struct KHg
 		return Math.Abs(vH1.fZY(wZp(), a) - (float)mZQ);
 	}
 
-	public static implicit operator Circle(KHg a)
+	public static implicit operator Circle(IntCircle a)
 	{
 		return new Circle((float)a.AZB, (float)a.pZ1, (float)a.mZQ);
 	}
