@@ -59,7 +59,7 @@ public partial struct cHS
 		float angle = RZD;
 		return MOI()
 			.Select((mb0 p) => new mb0(p.X - center.X, p.Y - center.Y))
-			.Select((mb0 p) => mHz.vMD(p, angle))
+			.Select((mb0 p) => PointMath.vMD(p, angle))
 			.Select((mb0 p) => new mb0(p.X + center.X, p.Y + center.Y))
 			.ToArray();
 	}

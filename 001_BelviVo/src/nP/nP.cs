@@ -129,7 +129,7 @@ namespace nP
         {
             // A point inside the circle gets the same positive value as one equally far outside,
             // and the center gives Radius.
-            return Math.Abs(mHz.zZz(Center, point) - Radius);
+            return Math.Abs(PointMath.zZz(Center, point) - Radius);
         }
     }
 

@@ -4,7 +4,7 @@ namespace nP {
     /// Extension helpers for mb0 points: scaling by powers, clamping, negating, adding,
     /// subtracting, distance, rotation and conversion to zH5.
     /// </summary>
-    public static class mHz {
+    public static class PointMath {
         static internal Object vtJ;
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static mb0 OZx(this mb0 point, int exponent = 1, double factor = 2) {

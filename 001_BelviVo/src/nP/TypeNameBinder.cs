@@ -10,7 +10,7 @@ using Qv7.Declares;
 
 namespace nP
 {
-	public class Mtk : SerializationBinder
+	public class TypeNameBinder : SerializationBinder
 	{
 		public override Type BindToType(string a, string b)
 		{

@@ -6,7 +6,7 @@ namespace nP {
     /// <summary>
     /// Polygon, bounds, centre, rectangle and spacing helpers for float mb0 points.
     /// </summary>
-    public static class DbI {
+    public static class PointCollectionExtensions {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static Boolean wMp(this IList<mb0> polygon, Single x, Single y) {
             mb0 left, right;

@@ -6,7 +6,7 @@ namespace nP {
     /// <summary>
     /// The same helpers for integer zH5 points, plus path length and walking along a path.
     /// </summary>
-    public static class lbP {
+    public static class IntPointExtensions {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static Double MMW(this IList<zH5> path) {
             Double length = 0;

@@ -13,7 +13,7 @@ namespace nP
     /// Point-of-interest source backed by an offline map database; the database type is fixed once
     /// in the constructor and drives query building and the reason text.
     /// </summary>
-    public class MbS : IPoiSource
+    public class MapPoiSource : IPoiSource
     {
         MapItem Mapitem;
         string DBType = "";
@@ -24,7 +24,7 @@ namespace nP
         private RenderThemeEx m_rRenderthemeEx;
         private RenderThemeEx renderTheme;
 
-        public MbS( MapItem item, string filename)
+        public MapPoiSource( MapItem item, string filename)
         {
             Mapitem = item;
             Viewmodel = (ViewModel)PoiManager.GetOrCreatePoiDb(filename);
