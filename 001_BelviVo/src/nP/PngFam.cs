@@ -26,7 +26,7 @@ namespace nP
                 if (tile != null)
                 {
                     string fileName = Path.Combine((string)directory, string.Format(fileNameFormat, index));
-                    WHX.TaQ(tile, fileName);
+                    ImageExtensions2.TaQ(tile, fileName);
                 }
 
                 if (progress != null)

@@ -119,7 +119,7 @@ public partial struct cHS
 
 	internal static mb0 Vtd(Wb8 a)
 	{
-		return Vb7.roC(a);
+		return FloatRectExtensions.roC(a);
 	}
 
 	internal static bool ttW()

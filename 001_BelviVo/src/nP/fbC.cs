@@ -174,7 +174,7 @@ namespace nP {
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static float OverlapRatio(Wb8 first, Wb8 second) {
-            return Vb7.moh(first, second);
+            return FloatRectExtensions.moh(first, second);
         }
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -8,7 +8,7 @@ namespace nP
 {
 	// tile renderer and download scheduler
 
-	public class SbL
+	public class TileLoader
 	{
 		SylaNor.Maps.IMapControlQvx1 mapControl;
 
@@ -16,7 +16,7 @@ namespace nP
 
 		CancellationTokenSource cancellation;
 
-		public SbL(SylaNor.Maps.IMapControlQvx1 control)
+		public TileLoader(SylaNor.Maps.IMapControlQvx1 control)
 		{
 			mapControl = control;
 

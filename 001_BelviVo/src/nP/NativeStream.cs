@@ -3,7 +3,7 @@ using System;
 using Eto.Drawing;
 using Eto.Forms;
 
-public class PHM : AHh
+public class NativeStream : AHh
 {
 	private object syncRoot;
 	private IntPtr handle;
@@ -65,7 +65,7 @@ public class PHM : AHh
 		settings = a;
 	}
 
-	public PHM(string a, MbK b, float c, bool d, eHm e)
+	public NativeStream(string a, MbK b, float c, bool d, eHm e)
 	{
 		t17();
 		syncRoot = new object();
@@ -134,9 +134,9 @@ public class PHM : AHh
 		return J12 == null;
 	}
 
-	internal static PHM P1p()
+	internal static NativeStream P1p()
 	{
-		return (PHM)J12;
+		return (NativeStream)J12;
 	}
 
 	internal static void t17()

@@ -5,7 +5,7 @@ namespace nP {
     /// Extension helpers for floating-point rectangles. Every helper returns a new value and never
     /// changes its input.
     /// </summary>
-    public static class Vb7 {
+    public static class FloatRectExtensions {
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static bool UoA(this Wb8 rect, ibc size, out Wb8 clamped) {

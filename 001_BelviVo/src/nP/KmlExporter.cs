@@ -15,14 +15,14 @@ using Style = SharpKml.Dom.Style;
 
 namespace nP
 {
-    public partial class Sbg
+    public partial class KmlExporter
     {
         private string                     _error;
         private List<IMarkEx>              _marks;
         private Dictionary<string, byte[]> _kmzFiles;
         private string                     _sourceDirectory;
 
-        public Sbg()
+        public KmlExporter()
         {
             _marks = new List<IMarkEx>();
         }
