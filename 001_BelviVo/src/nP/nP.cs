@@ -171,7 +171,7 @@ namespace nP
         /// Conversion operator from cov
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static explicit operator EllipseArea(cHS cov)
+        public static explicit operator EllipseArea(RotatedRect cov)
         {
             EllipseArea result = default(EllipseArea);
             result.Center = cov.XOz;
@@ -184,9 +184,9 @@ namespace nP
         /// Conversion operator to cov
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static explicit operator cHS(EllipseArea pos)
+        public static explicit operator RotatedRect(EllipseArea pos)
         {
-            cHS result = default(cHS);
+            RotatedRect result = default(RotatedRect);
             result.XOz = pos.Center;
             result.zZE = pos.Radius;
             result.RZD = pos.Rotation;

@@ -6,7 +6,7 @@ namespace nP
 	/// <summary>
 	/// Plain record of a name, a list of strings and two text values.
 	/// </summary>
-	public class fbB
+	public class NamedValueList
 	{
 		string name;
 		List<string> items;
@@ -57,7 +57,7 @@ namespace nP
 			this.note = value;
 		}
 
-		public fbB() {
+		public NamedValueList() {
 			wqj.KAwEMz();
 		}
 	}

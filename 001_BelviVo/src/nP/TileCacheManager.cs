@@ -17,7 +17,7 @@ using SylaNor.Maps.World;
 
 namespace nP
 {
-    public class ibQ : Hb3, IDisposable
+    public class TileCacheManager : Hb3, IDisposable
     {
         // collection of job objects being processed or waiting to be processed
         private ConcurrentDictionary<string, pbT> jobs;

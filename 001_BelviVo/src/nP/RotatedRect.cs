@@ -2,9 +2,9 @@ namespace nP;
 using System;
 using System.Linq;
 
-public partial struct cHS
+public partial struct RotatedRect
 {
-	public static readonly cHS KO0;
+	public static readonly RotatedRect KO0;
 
 	public mb0 XOz;
 
@@ -14,12 +14,12 @@ public partial struct cHS
 
 	private static object guard;
 
-	static cHS()
+	static RotatedRect()
 	{
 		Jtu();
 	}
 
-	public cHS(mb0 a, ibc b, float c)
+	public RotatedRect(mb0 a, ibc b, float c)
 	{
 		Jtu();
 		XOz = new mb0(a.X, a.Y);
@@ -83,23 +83,23 @@ public partial struct cHS
 	/// <summary>
 	/// Plain rectangles become rotated rectangles with zero angle.
 	/// </summary>
-	public static implicit operator cHS(Tbt a)
+	public static implicit operator RotatedRect(Tbt a)
 	{
-		return new cHS(WtH(a), 0f);
+		return new RotatedRect(WtH(a), 0f);
 	}
 
-	public static implicit operator cHS(Wb8 a)
+	public static implicit operator RotatedRect(Wb8 a)
 	{
-		return new cHS(a, 0f);
+		return new RotatedRect(a, 0f);
 	}
 
 	public override bool Equals(object a)
 	{
-		if (!(a is cHS))
+		if (!(a is RotatedRect))
 		{
 			return false;
 		}
-		cHS other = (cHS)a;
+		RotatedRect other = (RotatedRect)a;
 		if (!other.XOz.Equals(XOz))
 		{
 			return false;

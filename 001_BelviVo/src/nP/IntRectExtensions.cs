@@ -5,7 +5,7 @@ namespace nP {
     /// Extension helpers for integer rectangles. Every helper takes the rectangle by value and
     /// returns a new one, so the caller's rectangle is never changed.
     /// </summary>
-    public static class fbC {
+    public static class IntRectExtensions {
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static float woB(this Tbt rect, Tbt other) {
