@@ -1,6 +1,6 @@
 namespace SOLNOZO
 {
-    public static class aGT
+    public static class ArrayRegionExtensions
     {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static T[,] pT1<T>(this ArrayRegion<T> wrapper) where T : struct
