@@ -58,7 +58,7 @@ namespace cq
             // The callback frees the handle when the wrapped image is released, so the caller must
             // not free it as well. The stride is the pixel size times width.
             var image = new rOG<gUO<byte>>(handle.AddrOfPinnedObject(), width, height, S5Y.nvO<gUO<byte>>().JvN() * width, handle, state => ((GCHandle)state).Free());
-            Pixels = (gUO<byte>[,])RBU.e7C(image);
+            Pixels = (gUO<byte>[,])ArrayConversions.e7C(image);
             ApplyOrientation(flip, swapRedBlue);
         }
         // ReSharper disable once ArrangeModifierOrder

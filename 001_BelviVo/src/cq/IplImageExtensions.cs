@@ -17,13 +17,13 @@ namespace cq
         static IplImageExtensions()
         {
             _keysByColorType = new Dictionary<Type, DepthKey>();
-            _keysByColorType.Add(typeof(TUZ<sbyte>), new DepthKey(1, IplImage.nE8.IplDepth_8S));
-            _keysByColorType.Add(typeof(TUZ<byte>), new DepthKey(1, IplImage.nE8.IplDepth_8U));
-            _keysByColorType.Add(typeof(TUZ<short>), new DepthKey(1, IplImage.nE8.IplDepth16S));
-            _keysByColorType.Add(typeof(TUZ<ushort>), new DepthKey(1, IplImage.nE8.IplDepth16U));
-            _keysByColorType.Add(typeof(TUZ<int>), new DepthKey(1, IplImage.nE8.IplDepth32S));
-            _keysByColorType.Add(typeof(TUZ<float>), new DepthKey(1, IplImage.nE8.IplDepth32F));
-            _keysByColorType.Add(typeof(TUZ<double>), new DepthKey(1, IplImage.nE8.IplDepth64F));
+            _keysByColorType.Add(typeof(GrayPixel<sbyte>), new DepthKey(1, IplImage.nE8.IplDepth_8S));
+            _keysByColorType.Add(typeof(GrayPixel<byte>), new DepthKey(1, IplImage.nE8.IplDepth_8U));
+            _keysByColorType.Add(typeof(GrayPixel<short>), new DepthKey(1, IplImage.nE8.IplDepth16S));
+            _keysByColorType.Add(typeof(GrayPixel<ushort>), new DepthKey(1, IplImage.nE8.IplDepth16U));
+            _keysByColorType.Add(typeof(GrayPixel<int>), new DepthKey(1, IplImage.nE8.IplDepth32S));
+            _keysByColorType.Add(typeof(GrayPixel<float>), new DepthKey(1, IplImage.nE8.IplDepth32F));
+            _keysByColorType.Add(typeof(GrayPixel<double>), new DepthKey(1, IplImage.nE8.IplDepth64F));
             _keysByColorType.Add(typeof(d5J<sbyte>), new DepthKey(3, IplImage.nE8.IplDepth_8S));
             _keysByColorType.Add(typeof(d5J<byte>), new DepthKey(3, IplImage.nE8.IplDepth_8U));
             _keysByColorType.Add(typeof(d5J<short>), new DepthKey(3, IplImage.nE8.IplDepth16S));
@@ -40,13 +40,13 @@ namespace cq
             _keysByColorType.Add(typeof(gUO<double>), new DepthKey(4, IplImage.nE8.IplDepth64F));
 
             _factoriesByKey = new Dictionary<DepthKey, ImageFactory>();
-            _factoriesByKey.Add(new DepthKey(1, IplImage.nE8.IplDepth_8S), ImageFactory.For<TUZ<sbyte>>());
-            _factoriesByKey.Add(new DepthKey(1, IplImage.nE8.IplDepth_8U), ImageFactory.For<TUZ<byte>>());
-            _factoriesByKey.Add(new DepthKey(1, IplImage.nE8.IplDepth16S), ImageFactory.For<TUZ<short>>());
-            _factoriesByKey.Add(new DepthKey(1, IplImage.nE8.IplDepth16U), ImageFactory.For<TUZ<ushort>>());
-            _factoriesByKey.Add(new DepthKey(1, IplImage.nE8.IplDepth32S), ImageFactory.For<TUZ<int>>());
-            _factoriesByKey.Add(new DepthKey(1, IplImage.nE8.IplDepth32F), ImageFactory.For<TUZ<float>>());
-            _factoriesByKey.Add(new DepthKey(1, IplImage.nE8.IplDepth64F), ImageFactory.For<TUZ<double>>());
+            _factoriesByKey.Add(new DepthKey(1, IplImage.nE8.IplDepth_8S), ImageFactory.For<GrayPixel<sbyte>>());
+            _factoriesByKey.Add(new DepthKey(1, IplImage.nE8.IplDepth_8U), ImageFactory.For<GrayPixel<byte>>());
+            _factoriesByKey.Add(new DepthKey(1, IplImage.nE8.IplDepth16S), ImageFactory.For<GrayPixel<short>>());
+            _factoriesByKey.Add(new DepthKey(1, IplImage.nE8.IplDepth16U), ImageFactory.For<GrayPixel<ushort>>());
+            _factoriesByKey.Add(new DepthKey(1, IplImage.nE8.IplDepth32S), ImageFactory.For<GrayPixel<int>>());
+            _factoriesByKey.Add(new DepthKey(1, IplImage.nE8.IplDepth32F), ImageFactory.For<GrayPixel<float>>());
+            _factoriesByKey.Add(new DepthKey(1, IplImage.nE8.IplDepth64F), ImageFactory.For<GrayPixel<double>>());
             _factoriesByKey.Add(new DepthKey(3, IplImage.nE8.IplDepth_8S), ImageFactory.For<d5J<sbyte>>());
             _factoriesByKey.Add(new DepthKey(3, IplImage.nE8.IplDepth_8U), ImageFactory.For<d5J<byte>>());
             _factoriesByKey.Add(new DepthKey(3, IplImage.nE8.IplDepth16S), ImageFactory.For<d5J<short>>());

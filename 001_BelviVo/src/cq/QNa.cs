@@ -11,16 +11,16 @@ namespace cq
     public static class QNa
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static TUZ<float>[,] XGt(this Object image, TGB region)
+        public static GrayPixel<float>[,] XGt(this Object image, TGB region)
         {
             // The result array is indexed row first, so its first dimension comes from Q10 and its
             // second from the region width.
-            TUZ<float>[,] result = new TUZ<float>[(int)region.Q10(), (int)region.Width];
-            using (rOG<TUZ<float>> source = BBD.AF1<TUZ<float>>(image))
+            GrayPixel<float>[,] result = new GrayPixel<float>[(int)region.Q10(), (int)region.Width];
+            using (rOG<GrayPixel<float>> source = BBD.AF1<GrayPixel<float>>(image))
             {
-                using (rOG<TUZ<float>> target = BBD.AF1<TUZ<float>>(result))
+                using (rOG<GrayPixel<float>> target = BBD.AF1<GrayPixel<float>>(result))
                 {
-                    CopyBilinear<TUZ<float>>(source, region.Location, target);
+                    CopyBilinear<GrayPixel<float>>(source, region.Location, target);
                 }
             }
             return result;

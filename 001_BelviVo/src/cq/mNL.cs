@@ -51,7 +51,7 @@ namespace cq
 
                 //Indexed bitmaps
                 if (bits == 8)
-                    result = ToPixelArray<TUZ<byte>>(bitmapData);
+                    result = ToPixelArray<GrayPixel<byte>>(bitmapData);
                 else if (bits == 24)
                     result = ToPixelArray<d5J<byte>>(bitmapData);
                 else if (bits == 32)
@@ -70,7 +70,7 @@ namespace cq
         {
             // The cast succeeds only when the conversion yields RGB8 elements. A bitmap of another
             // depth throws InvalidCastException here.
-            return (d5J<byte>[,])RBU.y7n(bitmap.ToArray());
+            return (d5J<byte>[,])ArrayConversions.y7n(bitmap.ToArray());
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -78,7 +78,7 @@ namespace cq
         {
             // The result is cast to a BGRA grid, so whatever the conversion returns must already
             // be gUO<byte>[,].
-            return RBU.d7B(bitmap.ToArray()).AsBGRA32Array();
+            return ArrayConversions.d7B(bitmap.ToArray()).AsBGRA32Array();
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -109,7 +109,7 @@ namespace cq
                     // Each palette index is expanded to a BGRA pixel with alpha forced to 255. The
                     // palette holds floats in 0..1, so Bb, Gb and Rb are read as the byte
                     // channels. An index past the palette's end throws.
-                    var convertFunc = new pwF<TUZ<byte>, gUO<byte>>((TUZ<byte> value, ref gUO<byte> cvresult) =>
+                    var convertFunc = new pwF<GrayPixel<byte>, gUO<byte>>((GrayPixel<byte> value, ref gUO<byte> cvresult) =>
                         {
                             //Bgra32 FCC "BGRA" 4 Blue, Green, Red, and Alpha data values (Byte)
                             cvresult.qrN = (byte)palette[value.trn].Bb;
@@ -117,17 +117,17 @@ namespace cq
                             cvresult.qrR = (byte)palette[value.trn].Rb;
                             cvresult.Wri = 255;
                         });
-                    result = OwT.uFb<TUZ<byte>, gUO<byte>>(ToPixelArray<TUZ<byte>>(bitmapData), convertFunc);
+                    result = OwT.uFb<GrayPixel<byte>, gUO<byte>>(ToPixelArray<GrayPixel<byte>>(bitmapData), convertFunc);
                 }
                 else if (bits == 24)
                 {
                     // Expands 24-bit pixels to the 32-bit BGRA layout, so all branches return the
                     // same element type.
-                    result = (gUO<byte>[,])RBU.N7Y(ToPixelArray<d5J<byte>>(bitmapData));
+                    result = (gUO<byte>[,])ArrayConversions.N7Y(ToPixelArray<d5J<byte>>(bitmapData));
                 }
                 else if (bits == 32)
                 {
-                    result = (gUO<byte>[,])RBU.d7B(ToPixelArray<gUO<byte>>(bitmapData));
+                    result = (gUO<byte>[,])ArrayConversions.d7B(ToPixelArray<gUO<byte>>(bitmapData));
                 }
                 else
                 {
@@ -214,7 +214,7 @@ namespace cq
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static Eto.Drawing.Bitmap ToBitmapIndexed8(this rOG<TUZ<byte>> imageblock)
+        public static Eto.Drawing.Bitmap ToBitmapIndexed8(this rOG<GrayPixel<byte>> imageblock)
         {
             return CreateBitmap(imageblock, (Eto.Drawing.PixelFormat)999);
         }
@@ -240,7 +240,7 @@ namespace cq
             Eto.Drawing.Bitmap result = null;
             // The block wraps the caller's array. It is disposed once the bitmap holds its own
             // copy of the pixels, and it is disposed even if creating the bitmap throws.
-            rOG<TUZ<byte>> imageBlock = BBD.AF1<TUZ<byte>>(pixels);
+            rOG<GrayPixel<byte>> imageBlock = BBD.AF1<GrayPixel<byte>>(pixels);
             try
             {
                 result = CreateBitmap(imageBlock, (Eto.Drawing.PixelFormat)999);
@@ -331,7 +331,7 @@ namespace cq
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static Eto.Drawing.Bitmap ToBitmapIndexed8RowWise(this rOG<TUZ<byte>> imageblock)
+        public static Eto.Drawing.Bitmap ToBitmapIndexed8RowWise(this rOG<GrayPixel<byte>> imageblock)
         {
             return CreateBitmapRowWise(imageblock, (Eto.Drawing.PixelFormat)999);
         }

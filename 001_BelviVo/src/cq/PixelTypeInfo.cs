@@ -258,7 +258,7 @@ namespace cq
         #endregion
 
         [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.AggressiveInlining)]
-        public static void ConvertToGray(Bgr<byte> source, ref TUZ<byte> target)
+        public static void ConvertToGray(Bgr<byte> source, ref GrayPixel<byte> target)
         {
             // Addition binds tighter than >>, so this is (2R + 5G + B) / 8. The weights sum to 8,
             // so the result stays in 0..255. For example, white gives 2040 >> 3 = 255.
@@ -285,7 +285,7 @@ namespace cq
         }
 
         [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.AggressiveInlining)]
-        public static void ConvertToHsv(Bgr<byte> source, ref UUF<byte> target)
+        public static void ConvertToHsv(Bgr<byte> source, ref HsvPixel<byte> target)
         {
             //  compute hue
             byte min = (source.R < source.G)
@@ -354,17 +354,17 @@ namespace cq
         #region Public and protected methods
 
         [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.AggressiveInlining)]
-        public static TUZ<byte> ToGray(this Bgr<byte> source)
+        public static GrayPixel<byte> ToGray(this Bgr<byte> source)
         {
-            var gray = default(TUZ<byte>);
+            var gray = default(GrayPixel<byte>);
             Bgr<byte>.ConvertToGray(source, ref gray);
             return gray;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.AggressiveInlining)]
-        public static UUF<byte> ToHsv(this Bgr<byte> source)
+        public static HsvPixel<byte> ToHsv(this Bgr<byte> source)
         {
-            var hsv = default(UUF<byte>);
+            var hsv = default(HsvPixel<byte>);
 
             Bgr<byte>.ConvertToHsv(source, ref hsv);
 

@@ -52,7 +52,7 @@ namespace cq
         /// Alpha is discarded and the gray value uses the same 2:5:1 weighting as Bgr.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static void ToGray(Bgra<byte> source, ref TUZ<byte> target)
+        public static void ToGray(Bgra<byte> source, ref GrayPixel<byte> target)
         {
             Bgr<byte> bgr = default;
 

@@ -5,7 +5,7 @@ namespace cq
     /// <summary>
     /// Three-channel pixel with hue, saturation and value fields, in that order.
     /// </summary>
-    public struct UUF<T> :
+    public struct HsvPixel<T> :
         FUY<T>,
         HUP,
         BUe,
@@ -16,7 +16,7 @@ namespace cq
         public T brK;
         public T srW;
 
-        public UUF(T hue, T saturation, T value)
+        public HsvPixel(T hue, T saturation, T value)
             : this()
         {
             vrs = hue;
@@ -33,7 +33,7 @@ namespace cq
         /// Converts a byte hue/saturation/value pixel to three channels. Hue counts in steps of two
         /// degrees.
         /// </summary>
-        public static void CrB(UUF<byte> source, ref d5J<byte> target)
+        public static void CrB(HsvPixel<byte> source, ref d5J<byte> target)
         {
             // With zero saturation there is no hue, so every channel takes the value and the hue
             // is ignored.
@@ -71,15 +71,15 @@ namespace cq
         }
     }
 
-    public static class xUs
+    public static class HsvPixelExtensions
     {
         /// <summary>
         /// Returns a new three-channel pixel and leaves the source unchanged.
         /// </summary>
-        public static d5J<byte> lrP(this UUF<byte> source)
+        public static d5J<byte> lrP(this HsvPixel<byte> source)
         {
             d5J<byte> result = default(d5J<byte>);
-            UUF<byte>.CrB(source, ref result);
+            HsvPixel<byte>.CrB(source, ref result);
             return result;
         }
     }

@@ -5,7 +5,7 @@ namespace cq
     /// <summary>
     /// Three-channel pixel whose fields keep the order they are given in.
     /// </summary>
-    public struct BUo<T> :
+    public struct RgbPixel<T> :
         FUY<T>,
         HUP,
         BUe,
@@ -16,7 +16,7 @@ namespace cq
         public T Y7p;
         public T p70;
 
-        public BUo(T first, T second, T third)
+        public RgbPixel(T first, T second, T third)
             : this()
         {
             p7X = first;
@@ -32,7 +32,7 @@ namespace cq
         /// <summary>
         /// The first field goes to sre and the third goes to zrt, so the channel order is reversed.
         /// </summary>
-        public static void b7D(BUo<byte> source, ref d5J<byte> target)
+        public static void b7D(RgbPixel<byte> source, ref d5J<byte> target)
         {
             target.sre = source.p7X;
             target.hrG = source.Y7p;

@@ -6,27 +6,27 @@ namespace cq
     /// Single-channel pixel that wraps one value of any struct type and converts implicitly to and
     /// from that type.
     /// </summary>
-    public struct TUZ<T> :
+    public struct GrayPixel<T> :
         EU4<T>
         , BUe
         where T : struct
     {
         public T trn;
 
-        public TUZ(T value)
+        public GrayPixel(T value)
         : this()
         {
             trn = value;
         }
 
-        public static implicit operator T(TUZ<T> pixel)
+        public static implicit operator T(GrayPixel<T> pixel)
         {
             return pixel.trn;
         }
 
-        public static implicit operator TUZ<T>(T value)
+        public static implicit operator GrayPixel<T>(T value)
         {
-            return new TUZ<T>(value);
+            return new GrayPixel<T>(value);
         }
 
         public override string ToString()
@@ -38,14 +38,14 @@ namespace cq
         /// Copies the single value into all three channels, so the result is a grey pixel of the
         /// same intensity.
         /// </summary>
-        public static void erC(TUZ<T> source, ref d5J<T> target)
+        public static void erC(GrayPixel<T> source, ref d5J<T> target)
         {
             target.zrt = source.trn;
             target.hrG = source.trn;
             target.sre = source.trn;
         }
 
-        public static void YrI(TUZ<byte> source, ref gUO<byte> target)
+        public static void YrI(GrayPixel<byte> source, ref gUO<byte> target)
         {
             // The one value fills all three colour channels.
             target.qrN =

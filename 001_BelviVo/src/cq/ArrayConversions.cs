@@ -7,50 +7,50 @@ namespace cq
     /// Extension methods that convert whole two-dimensional pixel grids. Each method takes an
     /// untyped object and fixes the element type it expects in the call.
     /// </summary>
-    public static class RBU
+    public static class ArrayConversions
     {
         /// <summary>
         /// Reads the source as a grid of Int32 single-channel pixels and converts each element to
         /// type T.
         /// </summary>
-        public static TUZ<T>[,] r7v<T>(this object source)
+        public static GrayPixel<T>[,] r7v<T>(this object source)
             where T : struct
-            => XBb.p7K<TUZ<Int32>, TUZ<T>>(source);
+            => XBb.p7K<GrayPixel<Int32>, GrayPixel<T>>(source);
 
-        public static TUZ<T>[,] H7x<T>(this object source)
+        public static GrayPixel<T>[,] H7x<T>(this object source)
             where T : struct
-            => XBb.p7K<TUZ<Int16>, TUZ<T>>(source);
+            => XBb.p7K<GrayPixel<Int16>, GrayPixel<T>>(source);
 
-        public static TUZ<T>[,] x7e<T>(this object source)
+        public static GrayPixel<T>[,] x7e<T>(this object source)
             where T : struct
-            => XBb.p7K<TUZ<Byte>, TUZ<T>>(source);
+            => XBb.p7K<GrayPixel<Byte>, GrayPixel<T>>(source);
 
-        public static TUZ<T>[,] l7r<T>(this object source)
+        public static GrayPixel<T>[,] l7r<T>(this object source)
             where T : struct
-            => XBb.p7K<TUZ<Single>, TUZ<T>>(source);
+            => XBb.p7K<GrayPixel<Single>, GrayPixel<T>>(source);
 
-        public static TUZ<T>[,] p77<T>(this object source)
+        public static GrayPixel<T>[,] p77<T>(this object source)
             where T : struct
-            => XBb.p7K<TUZ<Double>, TUZ<T>>(source);
+            => XBb.p7K<GrayPixel<Double>, GrayPixel<T>>(source);
 
         /// <summary>
         /// Converts a byte grey grid to three channels by repeating the value. The overload that
         /// takes options passes them on as they are.
         /// </summary>
         public static d5J<byte>[,] t7F(this object source)
-            => OwT.uFb<TUZ<Byte>, d5J<Byte>>(source, TUZ<byte>.erC);
+            => OwT.uFb<GrayPixel<Byte>, d5J<Byte>>(source, GrayPixel<byte>.erC);
 
         public static d5J<byte>[,] e7d(this object source, dGN options)
-            => OwT.jFN<TUZ<byte>, d5J<byte>>(source, TUZ<byte>.erC, options);
+            => OwT.jFN<GrayPixel<byte>, d5J<byte>>(source, GrayPixel<byte>.erC, options);
 
         /// <summary>
         /// The result's fourth channel is 255 for every pixel.
         /// </summary>
         public static gUO<byte>[,] a79(this object source)
-            => OwT.uFb<TUZ<Byte>, gUO<byte>>(source, TUZ<byte>.YrI);
+            => OwT.uFb<GrayPixel<Byte>, gUO<byte>>(source, GrayPixel<byte>.YrI);
 
         public static gUO<byte>[,] g76(this object source, dGN options)
-            => OwT.jFN<TUZ<byte>, gUO<byte>>(source, TUZ<byte>.YrI, options);
+            => OwT.jFN<GrayPixel<byte>, gUO<byte>>(source, GrayPixel<byte>.YrI, options);
 
         /// <summary>
         /// The source must be a grid of three-channel byte pixels. Only the element's numeric type
@@ -85,49 +85,49 @@ namespace cq
         /// <summary>
         /// Reduces three channels to one single-channel byte pixel using d5J's own conversion.
         /// </summary>
-        public static TUZ<byte>[,] U7q(this object source)
-            => OwT.uFb<d5J<Byte>, TUZ<byte>>(source, d5J<byte>.hvn);
+        public static GrayPixel<byte>[,] U7q(this object source)
+            => OwT.uFb<d5J<Byte>, GrayPixel<byte>>(source, d5J<byte>.hvn);
 
-        public static TUZ<byte>[,] u7m(this object source, dGN options)
-            => OwT.jFN<d5J<byte>, TUZ<byte>>(source, d5J<byte>.hvn, options);
+        public static GrayPixel<byte>[,] u7m(this object source, dGN options)
+            => OwT.jFN<d5J<byte>, GrayPixel<byte>>(source, d5J<byte>.hvn, options);
 
         /// <summary>
         /// Converts three-channel bytes to hue/saturation/value with d5J's conversion.
         /// </summary>
-        public static UUF<byte>[,] y7f(this object source)
-            => OwT.uFb<d5J<Byte>, UUF<byte>>(source, d5J<byte>.DvK);
+        public static HsvPixel<byte>[,] y7f(this object source)
+            => OwT.uFb<d5J<Byte>, HsvPixel<byte>>(source, d5J<byte>.DvK);
 
-        public static UUF<byte>[,] d7J(this object source, dGN options)
-            => OwT.jFN<d5J<byte>, UUF<byte>>(source, d5J<byte>.DvK, options);
+        public static HsvPixel<byte>[,] d7J(this object source, dGN options)
+            => OwT.jFN<d5J<byte>, HsvPixel<byte>>(source, d5J<byte>.DvK, options);
 
-        public static BUo<T>[,] t7j<T>(this object source)
+        public static RgbPixel<T>[,] t7j<T>(this object source)
             where T : struct
-            => XBb.p7K<BUo<Byte>, BUo<T>>(source);
+            => XBb.p7K<RgbPixel<Byte>, RgbPixel<T>>(source);
 
-        public static BUo<T>[,] h7O<T>(this object source)
+        public static RgbPixel<T>[,] h7O<T>(this object source)
             where T : struct
-            => XBb.p7K<BUo<Int16>, BUo<T>>(source);
+            => XBb.p7K<RgbPixel<Int16>, RgbPixel<T>>(source);
 
-        public static BUo<T>[,] t7o<T>(this object source)
+        public static RgbPixel<T>[,] t7o<T>(this object source)
             where T : struct
-            => XBb.p7K<BUo<Int32>, BUo<T>>(source);
+            => XBb.p7K<RgbPixel<Int32>, RgbPixel<T>>(source);
 
-        public static BUo<T>[,] X72<T>(this object source)
+        public static RgbPixel<T>[,] X72<T>(this object source)
             where T : struct
-            => XBb.p7K<BUo<Single>, BUo<T>>(source);
+            => XBb.p7K<RgbPixel<Single>, RgbPixel<T>>(source);
 
-        public static BUo<T>[,] h7Z<T>(this object source)
+        public static RgbPixel<T>[,] h7Z<T>(this object source)
             where T : struct
-            => XBb.p7K<BUo<Double>, BUo<T>>(source);
+            => XBb.p7K<RgbPixel<Double>, RgbPixel<T>>(source);
 
         /// <summary>
-        /// Takes the same reversed channel order as BUo.b7D.
+        /// Takes the same reversed channel order as RgbPixel.b7D.
         /// </summary>
         public static d5J<byte>[,] q7w(this object source)
-            => OwT.uFb<BUo<Byte>, d5J<Byte>>(source, BUo<byte>.b7D);
+            => OwT.uFb<RgbPixel<Byte>, d5J<Byte>>(source, RgbPixel<byte>.b7D);
 
         public static d5J<byte>[,] c7T(this object source, dGN options)
-            => OwT.jFN<BUo<byte>, d5J<byte>>(source, BUo<byte>.b7D, options);
+            => OwT.jFN<RgbPixel<byte>, d5J<byte>>(source, RgbPixel<byte>.b7D, options);
 
         public static gUO<T>[,] K78<T>(this object source)
             where T : struct
@@ -158,40 +158,40 @@ namespace cq
         public static d5J<byte>[,] I7H(this object source, dGN options)
         => OwT.jFN<gUO<byte>, d5J<byte>>(source, gUO<byte>.ur9, options);
 
-        public static TUZ<byte>[,] i7S(this object source)
-            => OwT.uFb<gUO<Byte>, TUZ<byte>>(source, gUO<byte>.or6);
+        public static GrayPixel<byte>[,] i7S(this object source)
+            => OwT.uFb<gUO<Byte>, GrayPixel<byte>>(source, gUO<byte>.or6);
 
-        public static TUZ<byte>[,] q7V(this object source, dGN options)
-            => OwT.jFN<gUO<byte>, TUZ<byte>>(source, gUO<byte>.or6, options);
+        public static GrayPixel<byte>[,] q7V(this object source, dGN options)
+            => OwT.jFN<gUO<byte>, GrayPixel<byte>>(source, gUO<byte>.or6, options);
 
-        public static UUF<T>[,] B7a<T>(this object source)
+        public static HsvPixel<T>[,] B7a<T>(this object source)
             where T : struct
-            => XBb.p7K<UUF<Byte>, UUF<T>>(source);
+            => XBb.p7K<HsvPixel<Byte>, HsvPixel<T>>(source);
 
-        public static UUF<T>[,] w7b<T>(this object source)
+        public static HsvPixel<T>[,] w7b<T>(this object source)
             where T : struct
-            => XBb.p7K<UUF<Int16>, UUF<T>>(source);
+            => XBb.p7K<HsvPixel<Int16>, HsvPixel<T>>(source);
 
-        public static UUF<T>[,] R7N<T>(this object source)
+        public static HsvPixel<T>[,] R7N<T>(this object source)
             where T : struct
-            => XBb.p7K<UUF<Int32>, UUF<T>>(source);
+            => XBb.p7K<HsvPixel<Int32>, HsvPixel<T>>(source);
 
-        public static UUF<T>[,] d7l<T>(this object source)
+        public static HsvPixel<T>[,] d7l<T>(this object source)
             where T : struct
-            => XBb.p7K<UUF<Single>, UUF<T>>(source);
+            => XBb.p7K<HsvPixel<Single>, HsvPixel<T>>(source);
 
-        public static UUF<T>[,] N7R<T>(this object source)
+        public static HsvPixel<T>[,] N7R<T>(this object source)
             where T : struct
-            => XBb.p7K<UUF<Double>, UUF<T>>(source);
+            => XBb.p7K<HsvPixel<Double>, HsvPixel<T>>(source);
 
         /// <summary>
-        /// Applies the two-degree hue steps and the sector rules of UUF.CrB to every pixel.
+        /// Applies the two-degree hue steps and the sector rules of HsvPixel.CrB to every pixel.
         /// </summary>
         public static d5J<byte>[,] W7i(this object source)
-        => OwT.uFb<UUF<Byte>, d5J<Byte>>(source, UUF<byte>.CrB);
+        => OwT.uFb<HsvPixel<Byte>, d5J<Byte>>(source, HsvPixel<byte>.CrB);
 
         public static d5J<byte>[,] E7M(this object source, dGN options)
-        => OwT.jFN<UUF<byte>, d5J<Byte>>(source, UUF<byte>.CrB, options);
+        => OwT.jFN<HsvPixel<byte>, d5J<Byte>>(source, HsvPixel<byte>.CrB, options);
 
         /// <summary>
         /// Accepts a four-channel, single-channel or three-channel byte grid. Any other type,
@@ -203,7 +203,7 @@ namespace cq
             {
                 case gUO<Byte>[,] pixels:
                     return w7U(pixels);
-                case TUZ<byte>[,] pixels:
+                case GrayPixel<byte>[,] pixels:
                     return t7F(pixels);
                 // A grid already in the target format comes back as the same array instance, not
                 // as a copy.
@@ -228,7 +228,7 @@ namespace cq
                 case d5J<byte>[,] pixels:
                     return N7Y(pixels);
 
-                case TUZ<byte>[,] pixels:
+                case GrayPixel<byte>[,] pixels:
                     return a79(pixels);
             }
 
@@ -238,7 +238,7 @@ namespace cq
         /// <summary>
         /// Gives back a single-channel byte grid. An input of a type not listed returns null.
         /// </summary>
-        public static TUZ<byte>[,] L7I(this object source)
+        public static GrayPixel<byte>[,] L7I(this object source)
         {
             switch (source)
             {
@@ -249,7 +249,7 @@ namespace cq
                     return U7q(pixels);
 
                 // Returns the input array itself, not a copy.
-                case TUZ<byte>[,] pixels:
+                case GrayPixel<byte>[,] pixels:
                     return pixels;
             }
 
@@ -266,7 +266,7 @@ namespace cq
                 case gUO<byte>[,] pixels:
                     return w7U(pixels);
 
-                case TUZ<byte>[,] pixels:
+                case GrayPixel<byte>[,] pixels:
                     return t7F(pixels);
 
                 case d5J<byte>[,] pixels:
@@ -287,7 +287,7 @@ namespace cq
                 case d5J<byte>[,] pixels:
                     return N7Y(pixels);
 
-                case TUZ<byte>[,] pixels:
+                case GrayPixel<byte>[,] pixels:
                     return a79(pixels);
 
                 case gUO<byte>[,] pixels:
@@ -301,7 +301,7 @@ namespace cq
         /// Does the same work as L7I. A same-format input comes back unchanged and an unknown type
         /// returns null.
         /// </summary>
-        public static TUZ<byte>[,] o7s(this object source)
+        public static GrayPixel<byte>[,] o7s(this object source)
         {
             switch (source)
             {
@@ -311,7 +311,7 @@ namespace cq
                 case gUO<byte>[,] pixels:
                     return i7S(pixels);
 
-                case TUZ<byte>[,] pixels:
+                case GrayPixel<byte>[,] pixels:
                     return pixels;
             }
 
