@@ -26,7 +26,7 @@ using SylaNor.Maps.Source;
 
 namespace cq
 {
-    public class PGl : IPoiSource
+    public class MapsforgePoiSource : IPoiSource
     {
         object mapItem;//MapItem
         string poiType;
@@ -36,7 +36,7 @@ namespace cq
         RenderThemeEx renderThemeEx;
         ViewModel viewModel;
 
-        public PGl(MapItem mapItem, string poiDbName)
+        public MapsforgePoiSource(MapItem mapItem, string poiDbName)
         {
 
             poiType = "";

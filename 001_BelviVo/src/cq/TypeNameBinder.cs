@@ -8,7 +8,7 @@ namespace cq
     /// Maps type names found in saved data to types the application can load now, so data written
     /// under older or different type names still deserializes.
     /// </summary>
-    public class NNA : SerializationBinder
+    public class TypeNameBinder : SerializationBinder
         {
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public override Type BindToType(string assemblyName, string typeName)
@@ -94,7 +94,7 @@ namespace cq
             }
             
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            public NNA()
+            public TypeNameBinder()
             {
             	vCe.mmEtMz();
             }

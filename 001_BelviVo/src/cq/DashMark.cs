@@ -14,8 +14,8 @@ namespace cq {
 	/// Wraps a dashboard panel as a map mark whose mark is a waypoint named from the panel's
 	/// element. Clone and Startpoint are not supported here.
 	/// </summary>
-	public class UGP : IMarkEx {
-		public UGP(IDashPanel p) {
+	public class DashMark : IMarkEx {
+		public DashMark(IDashPanel p) {
 			Panel = p;
 			// The mark name comes from the element's ToString, and CompareTo orders by this name.
 			Mark = new Waypoint {Name = p.Element.ToString()};

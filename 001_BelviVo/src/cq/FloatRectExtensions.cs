@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace cq
 {
-    public static class JGU
+    public static class FloatRectExtensions
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool kQ5(/* container */ this TGB rect, HGE bounds, out TGB result)

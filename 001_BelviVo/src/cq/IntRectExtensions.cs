@@ -4,7 +4,7 @@ using System.Runtime.CompilerServices;
 
 namespace cq
 {
-    public static class QG5
+    public static class IntRectExtensions
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static float xQ7(this dGN rect, dGN other) =>

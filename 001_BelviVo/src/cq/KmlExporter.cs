@@ -13,7 +13,7 @@ using LanraVia.Geo;
 
 namespace cq
 {
-    public partial class IG6
+    public partial class KmlExporter
     {
         private string error;
         private List<IMarkEx> importedMarks;
@@ -21,7 +21,7 @@ namespace cq
         private Dictionary<string, byte[]> imagesDb;
         private string layoutDirectory;
 
-        public IG6()
+        public KmlExporter()
         {
             importedMarks = new List<IMarkEx>();
         }
