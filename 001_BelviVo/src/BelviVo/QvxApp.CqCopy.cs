@@ -316,7 +316,7 @@ namespace BelviVo
             Helper.JYs(DbRoot, "");
 
             // Needs DbRoot and MapCacheRoot, which are created just above.
-            DatabaseFactory = new cq.mGV(HomeDir, DbRoot, MapCacheRoot, FileOperations, Diagnose);
+            DatabaseFactory = new cq.DatabaseManager(HomeDir, DbRoot, MapCacheRoot, FileOperations, Diagnose);
 
             ExportRoot = Path.Combine(HomeDir, cq.QCu.rDrO(43556));
             Helper.JYs(ExportRoot, "");

@@ -88,7 +88,7 @@ namespace cq
         {
             // The creation of the description is passed to kxP as the Create delegate together
             // with the type.
-            return bNJ.lvD.kxP<Type, PixelTypeInfo>(Create, type);
+            return DelegateMemoizer.lvD.kxP<Type, PixelTypeInfo>(Create, type);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

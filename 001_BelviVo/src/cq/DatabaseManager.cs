@@ -22,7 +22,7 @@ using SQLite;
 
 namespace cq
 {
-    public class mGV : IDbOperations
+    public class DatabaseManager : IDbOperations
     {
         private readonly IFileOperations fileOperations;
         private readonly ObjectCache<string, ViewModel> dbs;
@@ -33,7 +33,7 @@ namespace cq
 
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public mGV(string proj, string dir, string tempfiledir, IFileOperations fileops, IDiagnose d)
+        public DatabaseManager(string proj, string dir, string tempfiledir, IFileOperations fileops, IDiagnose d)
         {
             // Called before LoadStandardDbs so that initialization happens before the first
             // connection is opened.

@@ -5,12 +5,12 @@ using System.Runtime.CompilerServices;
 namespace cq
 {
    /// <summary> Caches the wrapped form of each function so that it is built only once. </summary>
-   class bNJ
+   class DelegateMemoizer
    {
       /// <summary>
       /// One shared instance, so every caller reuses the same cache of wrapped functions.
       /// </summary>
-      public static readonly bNJ lvD = new bNJ();
+      public static readonly DelegateMemoizer lvD = new DelegateMemoizer();
 
       /// <summary>
       /// Keyed by the original delegate, so the same function passed again finds its wrapped form;
@@ -19,7 +19,7 @@ namespace cq
       private readonly ConcurrentDictionary<Delegate , Delegate> mvX;
 
       [MethodImpl(MethodImplOptions.NoInlining)]
-      public bNJ ()
+      public DelegateMemoizer ()
       {
          mvX = new ConcurrentDictionary<Delegate , Delegate>();
       }

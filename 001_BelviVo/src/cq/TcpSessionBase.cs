@@ -6,7 +6,7 @@ using System.Text;
 
 namespace cq
 {
-    public abstract class zGs : tG8, IDisposable
+    public abstract class TcpSessionBase : tG8, IDisposable
     {
         #region Fields
 
@@ -16,7 +16,7 @@ namespace cq
         #endregion
          
         #region "Constructor"
-        protected zGs(){
+        protected TcpSessionBase(){
         }
         #endregion
         

@@ -15,7 +15,7 @@ using System.Threading.Tasks;
 
 namespace cq
 {
-    public class hGm : IG3, IDisposable
+    public class TileCacheManager : IG3, IDisposable
     {
         ConcurrentDictionary<string, TGg> _jobs;
         object _layer;
@@ -24,7 +24,7 @@ namespace cq
         object _refreshTimer;
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public hGm(TGJ layer, IMapControlQvx1 mapControl)
+        public TileCacheManager(TGJ layer, IMapControlQvx1 mapControl)
         {
             _jobs = new ConcurrentDictionary<string, TGg>();
             _layer = layer;

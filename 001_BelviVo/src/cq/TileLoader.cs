@@ -10,10 +10,10 @@ using SylaNor.Maps.World;
 
 namespace cq
 {
-    public class YGo
+    public class TileLoader
     {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public YGo(IMapControlQvx1 m)
+        public TileLoader(IMapControlQvx1 m)
         {
             map = m;
             Start();

@@ -5,16 +5,16 @@ using System.IO;
 
 namespace cq
 {
-   static internal class Y5P  // PlatformHelper
+   static internal class PlatformInfo  // PlatformHelper
    {
-      public enum bEx { Windows = 0 , Linux = 1 , MacOS = 2 }
+      public enum OperatingSystemKind { Windows = 0 , Linux = 1 , MacOS = 2 }
 
       /// <summary> Platform the program runs on. </summary>
-      static private bEx Gvj = Uv6();
+      static private OperatingSystemKind Gvj = Uv6();
 
       /// <summary> Detects the platform from the operating system and well-known folders. </summary>
       [MethodImpl(MethodImplOptions.NoInlining)]
-      static private bEx Uv6 ()
+      static private OperatingSystemKind Uv6 ()
       {
          // Environment.OSVersion.Platform can report Unix on a Mac, so that case is tested further
          // before settling on Linux.
@@ -23,21 +23,21 @@ namespace cq
          {
             // Non-short-circuit & checks all four folders; all must exist for MacOS, otherwise
             // Unix is taken as Linux.
-            if ( Directory.Exists(QCu.rDrO(16212)) & Directory.Exists(QCu.rDrO(16242)) & Directory.Exists(QCu.rDrO(16260)) & Directory.Exists(QCu.rDrO(16276)) ) return bEx.MacOS;
-            return bEx.Linux;
+            if ( Directory.Exists(QCu.rDrO(16212)) & Directory.Exists(QCu.rDrO(16242)) & Directory.Exists(QCu.rDrO(16260)) & Directory.Exists(QCu.rDrO(16276)) ) return OperatingSystemKind.MacOS;
+            return OperatingSystemKind.Linux;
          }
-         if ( platform == PlatformID.MacOSX ) return bEx.MacOS;
+         if ( platform == PlatformID.MacOSX ) return OperatingSystemKind.MacOS;
          // Any other platform value counts as Windows.
-         return bEx.Windows;
+         return OperatingSystemKind.Windows;
       }
 
       /// <summary> Gets the platform. </summary>
       [MethodImpl(MethodImplOptions.NoInlining)]
-      static public bEx Bv5() => Gvj;
+      static public OperatingSystemKind Bv5() => Gvj;
 
       /// <summary> Sets the platform. </summary>
       [MethodImpl(MethodImplOptions.NoInlining)]
-      static private void tvq ( bEx platform ) => Gvj = platform;
+      static private void tvq ( OperatingSystemKind platform ) => Gvj = platform;
 
       /// <summary> True for a 64-bit process. </summary>
       [MethodImpl(MethodImplOptions.NoInlining)]
@@ -55,15 +55,15 @@ namespace cq
          string variableName = "";
          switch ( Bv5() )
          {
-            case bEx.Windows:
+            case OperatingSystemKind.Windows:
                variableName = QCu.rDrO(16296);
                break;
 
-            case bEx.MacOS:
+            case OperatingSystemKind.MacOS:
                variableName = QCu.rDrO(16308);
                break;
 
-            case bEx.Linux:
+            case OperatingSystemKind.Linux:
                variableName = QCu.rDrO(16342);
                break;
          }
@@ -80,7 +80,7 @@ namespace cq
          // Gives base, a fixed subfolder, then the platform name such as Windows, Linux or MacOS.
          path = Path.Combine(Path.Combine((string)directory , QCu.rDrO(16384)) , Bv5().ToString());
          // Only Windows splits its libraries further by process bitness, chosen by Tvf.
-         if ( Bv5() == bEx.Windows ) path = Path.Combine(path , Tvf() ? QCu.rDrO(16434) : QCu.rDrO(16424));
+         if ( Bv5() == OperatingSystemKind.Windows ) path = Path.Combine(path , Tvf() ? QCu.rDrO(16434) : QCu.rDrO(16424));
          return path;
       }
 
@@ -94,15 +94,15 @@ namespace cq
          string s = null;
          switch ( Bv5() )
          {
-            case bEx.Windows:
+            case OperatingSystemKind.Windows:
                s = QCu.rDrO(16444);
                break;
 
-            case bEx.MacOS:
+            case OperatingSystemKind.MacOS:
                s = QCu.rDrO(16462);
                break;
 
-            case bEx.Linux:
+            case OperatingSystemKind.Linux:
                s = QCu.rDrO(16490);
                break;
 

@@ -7,7 +7,7 @@ namespace cq
    /// Each conversion copies the fields one to one, with no rounding or range check, so a value
    /// round-trips unchanged between the drawing types and the program's own types.
    /// </summary>
-   static public class WNm
+   static public class GeometryExtensions
    {
       [MethodImpl(MethodImplOptions.NoInlining)]
       static public qOi WxN ( this System.Drawing.Point point ) => new qOi( point.X , point.Y );
