@@ -7,10 +7,10 @@ namespace id
     public static class DrawingConversions
     {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static Vfu ToPoint(this System.Drawing.Point a)
+        public static IntPoint ToPoint(this System.Drawing.Point a)
         {
             // Both coordinates are ints on each side, so the copy is exact and cannot overflow.
-            return new Vfu(a.X, a.Y);
+            return new IntPoint(a.X, a.Y);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -21,7 +21,7 @@ namespace id
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static System.Drawing.Point ToDrawingPoint(this Vfu a)
+        public static System.Drawing.Point ToDrawingPoint(this IntPoint a)
         {
             return new System.Drawing.Point(a.X, a.Y);
         }
@@ -41,9 +41,9 @@ namespace id
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static XfP ToRectangleF(this System.Drawing.RectangleF a)
+        public static FloatRect ToRectangleF(this System.Drawing.RectangleF a)
         {
-            return new XfP(a.X, a.Y, a.Width, a.Height);
+            return new FloatRect(a.X, a.Y, a.Width, a.Height);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -55,7 +55,7 @@ namespace id
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static System.Drawing.RectangleF ToDrawingRectangleF(this XfP a)
+        public static System.Drawing.RectangleF ToDrawingRectangleF(this FloatRect a)
         {
             // The height is read through BnM(); a round trip returns the same rectangle only if
             // BnM() gives back the height passed to the constructor.

@@ -57,7 +57,7 @@ namespace id
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static unsafe void DrawPolylines(this EkA image, List<Vfu[]> polylines, IKW<byte> color, int thickness, bool isClosed)
+        public static unsafe void DrawPolylines(this EkA image, List<IntPoint[]> polylines, IKW<byte> color, int thickness, bool isClosed)
         {
             double imageWeight = 0.0;
             double overlayWeight = 0.0;
@@ -95,7 +95,7 @@ namespace id
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static unsafe void FillPolygons(this EkA image, List<Vfu[]> polygons, IKW<byte> color)
+        public static unsafe void FillPolygons(this EkA image, List<IntPoint[]> polygons, IKW<byte> color)
         {
             int[] counts = new int[polygons.Count];
             GCHandle[] handles = new GCHandle[polygons.Count];
@@ -112,7 +112,7 @@ namespace id
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static unsafe void DrawText(this EkA image, object text, B2G font, Vfu origin, IKW<byte> color)
+        public static unsafe void DrawText(this EkA image, object text, B2G font, IntPoint origin, IKW<byte> color)
         {
             // The text argument is cast to string, so a non-string throws.
             k2O.bS6(&image, (string)text, origin, ref font, W2V.CS9(color));

@@ -126,7 +126,7 @@ namespace id
         /// native call intact.
         /// </summary>
         [DllImport("opencv_world320", EntryPoint = "cvPutText", CallingConvention = CallingConvention.Cdecl)]
-        public unsafe static extern void bS6(EkA* img, [MarshalAs(UnmanagedType.LPStr)] string text, Vfu org, ref B2G font, u2j color);
+        public unsafe static extern void bS6(EkA* img, [MarshalAs(UnmanagedType.LPStr)] string text, IntPoint org, ref B2G font, u2j color);
         [DllImport("opencv_world320", EntryPoint = "cvGetTextSize", CallingConvention = CallingConvention.Cdecl)]
         public static extern void WSn([MarshalAs(UnmanagedType.LPStr)] string text, ref B2G font, ref EfW size, ref int base_line);
 

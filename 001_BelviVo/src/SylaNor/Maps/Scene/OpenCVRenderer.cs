@@ -16,10 +16,10 @@ namespace SylaNor.Maps.Scene
   {
     class SceneElementOpenCv : SceneElement
     {
-      Vfu _point1;
-      internal Vfu Point1 { get => _point1; set { _point1 = value; } }
-      List<Vfu[]> _points;
-      internal List<Vfu[]> Points { get => _points; set { _points = value; } }
+      IntPoint _point1;
+      internal IntPoint Point1 { get => _point1; set { _point1 = value; } }
+      List<IntPoint[]> _points;
+      internal List<IntPoint[]> Points { get => _points; set { _points = value; } }
       h2t _image;
       internal h2t Image { get => _image; set { _image = value; } }
     }
@@ -88,7 +88,7 @@ namespace SylaNor.Maps.Scene
       var textimage = _labelRenderer.RuC(el.Label, textcolor);
       // The vertical offset scales with the icon factor, not the text factor, so it follows the
       // icon it belongs to.
-      Vfu p = new Vfu(el.Point1.X, el.Point1.Y + (int)(el.Style.Dy * _iconSizeFactor));
+      IntPoint p = new IntPoint(el.Point1.X, el.Point1.Y + (int)(el.Style.Dy * _iconSizeFactor));
       // Text styles flagged IsLabelNoRtreeCheck are drawn even if they overlap.
       if (!el.Style.IsLabelNoRtreeCheck &&
           _rtreeOverlap.P2W(p.X, p.Y, textimage.Width, textimage.alN(), "", RTreeOverlap.eCheckMode.None, true, true))
@@ -105,9 +105,9 @@ namespace SylaNor.Maps.Scene
       var textimage = _labelRenderer.RuC(text, textcolor);
       int textLength = textimage.Width;
 
-      Action<Vfu[]> drawalongline = polyline =>
+      Action<IntPoint[]> drawalongline = polyline =>
       {
-        double lineLength = SfF.kxA(polyline);
+        double lineLength = IntPointExtensions.kxA(polyline);
         // The negated comparison also rejects a NaN length. The line must be over 1.3 text
         // lengths, so a single label always has some slack.
         if (!(lineLength > textLength * 1.3f))
@@ -118,7 +118,7 @@ namespace SylaNor.Maps.Scene
         int count = (int)Math.Ceiling(lineLength / (textLength * 5));
         int textsum = count * textLength;
         double gap = (lineLength - textsum) / (count + 1);
-        SfF.Dxx(polyline, gap, out float angle);
+        IntPointExtensions.Dxx(polyline, gap, out float angle);
         // The orientation is decided once per polyline, from the direction at the first gap. Each
         // character is still rotated by the local angle.
         if (angle < -90f || angle > 90f)
@@ -134,12 +134,12 @@ namespace SylaNor.Maps.Scene
           double charpos = pos;
           foreach (char c in text)
           {
-            Vfu point = SfF.Dxx(polyline, charpos, out float charangle);
-            // When the position equals Vfu.SA0 the character is skipped and its advance is not
+            IntPoint point = IntPointExtensions.Dxx(polyline, charpos, out float charangle);
+            // When the position equals IntPoint.SA0 the character is skipped and its advance is not
             // added, so the following characters shift back.
-            if (point == Vfu.SA0)
+            if (point == IntPoint.SA0)
               continue;
-            h2t charimage = _labelRenderer.Lub(c, textcolor, charangle, out double advance, out Vfu offset);
+            h2t charimage = _labelRenderer.Lub(c, textcolor, charangle, out double advance, out IntPoint offset);
             if (charimage != null)
               graphicrenderer.LSd(charimage, point + offset, false);
             charpos += advance;
@@ -157,7 +157,7 @@ namespace SylaNor.Maps.Scene
     float _textSizeFactor;
     float _iconSizeFactor;
     float _tileScaleFactor;
-    Func<float, float, bool, Vfu> ToTilePoint;
+    Func<float, float, bool, IntPoint> ToTilePoint;
     RTreeOverlap _rtreeOverlap { get; set; }
 
     IKW<byte> _backColor;
@@ -175,12 +175,12 @@ namespace SylaNor.Maps.Scene
       ToTilePoint = (x, y, dont_convert_points) =>
       {
         if (dont_convert_points)
-          return new Vfu((int)x, (int)y);
+          return new IntPoint((int)x, (int)y);
         // Linear map from tile bounds to pixels, truncated toward zero. For tileL 10, tileW 2,
         // sizeW 512 and x 11: (11-10)/2*512 = 256.
         var xx = (int)((x - tileL) / tileW * sizeW);
         var yy = (int)((y - tileT) / tileH * sizeH);
-        return new Vfu(xx, yy);
+        return new IntPoint(xx, yy);
       };
       // 512 px is the reference tile width, so a 256 px tile halves all sizes (factor 0.5).
       _tileScaleFactor = sizeW / 512f;
@@ -195,7 +195,7 @@ namespace SylaNor.Maps.Scene
       _iconSizeFactor = 1;
       _tileScaleFactor = 1;
       _backColor = new IKW<byte>(220, 245, 245, 255);
-      ToTilePoint = (x, y, dont_convert_points) => new Vfu((int)x, (int)y);
+      ToTilePoint = (x, y, dont_convert_points) => new IntPoint((int)x, (int)y);
     }
 
     /// <param name="er"> 0 = no erase, other values = custom color </param>
@@ -219,7 +219,7 @@ namespace SylaNor.Maps.Scene
       var point2 = ToTilePoint(endlon, endlat, false);
       var el = new SceneElementOpenCv();
       el.Draworder = sheetNr;
-      el.Points = new List<Vfu[]>() { new Vfu[] { point1, point2 } };
+      el.Points = new List<IntPoint[]>() { new IntPoint[] { point1, point2 } };
       var style = new LanraVia.Qmv.SingleStyle() { Flagstyle = 20, Image = picdata };
       style.ImageSrc = string.Empty;
       el.Style = style;
@@ -232,7 +232,7 @@ namespace SylaNor.Maps.Scene
       var point2 = ToTilePoint(endlon, endlat, false);
       var el = new SceneElementOpenCv();
       el.Draworder = sheetNr;
-      el.Points = new List<Vfu[]>() { new Vfu[] { point1, point2 } };
+      el.Points = new List<IntPoint[]>() { new IntPoint[] { point1, point2 } };
       el.Image = image;
       _elements.Add(el);
     }
@@ -260,10 +260,10 @@ namespace SylaNor.Maps.Scene
 
       if (style.IsLine || style.IsFilledArea || style.IsOutlinedArea || style.IsLineText)
       {
-        item.Points = new List<Vfu[]>();
+        item.Points = new List<IntPoint[]>();
         if (chars == null)//single polyline
         {
-          var points = new Vfu[lons.Length];
+          var points = new IntPoint[lons.Length];
           for (int i = 0; i < lons.Length; i++)
           {
             points[i] = ToTilePoint(lons[i], lats[i], dont_convert_points);
@@ -277,7 +277,7 @@ namespace SylaNor.Maps.Scene
           // stored.
           for (int ch = 1; ch < chars.Length; ch++)
           {
-            var psin = new List<Vfu>();
+            var psin = new List<IntPoint>();
             for (int i = chars[ch - 1]; i < chars[ch]; i++)
               psin.Add(ToTilePoint(lons[i], lats[i], dont_convert_points));
             if (style.IsFilledArea || style.IsOutlinedArea)

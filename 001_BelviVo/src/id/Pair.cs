@@ -5,14 +5,14 @@ namespace id
 	/// <summary>
 	/// Plain pair of two values.
 	/// </summary>
-	public struct afB<T> where T : struct
+	public struct Pair<T> where T : struct
 	{
 		public T iAC;
 
 		public T vAc;
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public afB(T first, T second)
+		public Pair(T first, T second)
 		{
 			iAC = first;
 			vAc = second;

@@ -6,7 +6,7 @@ namespace id
 	/// <summary>
 	/// Circle with centre (mAa, YAw) and radius oAB.
 	/// </summary>
-	public struct cfO
+	public struct Circle
 	{
 		public float mAa;
 
@@ -30,7 +30,7 @@ namespace id
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public cfO(float a, float b, float c)
+		public Circle(float a, float b, float c)
 		{
 			mAa = a;
 			YAw = b;
@@ -61,7 +61,7 @@ namespace id
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public cfO(vfg a, vfg b, vfg c)
+		public Circle(vfg a, vfg b, vfg c)
 		{
 			// Three-point circle: the centre is where the perpendicular bisectors of a-b and b-c
 			// meet. Two points with equal X or three collinear points give infinite or NaN values;

@@ -5,10 +5,10 @@ using System.Runtime.CompilerServices;
 
 namespace id
 {
-	public static class SfF
+	public static class IntPointExtensions
 	{
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static double kxA(this IList<Vfu> points)
+		public static double kxA(this IList<IntPoint> points)
 		{
 			double length = 0.0;
 			for (int i = 1; i < points.Count; i++)
@@ -20,13 +20,13 @@ namespace id
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static Vfu Dxx(this IList<Vfu> points, double distance, out float angle)
+		public static IntPoint Dxx(this IList<IntPoint> points, double distance, out float angle)
 		{
 			double travelled = 0.0;
 			for (int i = 1; i < points.Count; i++)
 			{
-				Vfu start = points[i - 1];
-				Vfu end = points[i];
+				IntPoint start = points[i - 1];
+				IntPoint end = points[i];
 				double segment;
 				// Finds the segment that passes the given distance along the path. A distance at
 				// or past the total length, or an empty list, returns SA0 with angle 0.
@@ -40,16 +40,16 @@ namespace id
 					// Heading of that segment in degrees, from -180 to 180.
 					angle = (float)(Math.Atan2((double)(end.Y - start.Y), (double)(end.X - start.X)) * 180.0 / Math.PI);
 					// Casting truncates toward zero, not rounds.
-					return new Vfu((int)x, (int)y);
+					return new IntPoint((int)x, (int)y);
 				}
 				travelled += segment;
 			}
 			angle = 0f;
-			return Vfu.SA0;
+			return IntPoint.SA0;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static bool Ux6(this IList<Vfu> points, float x, float y)
+		public static bool Ux6(this IList<IntPoint> points, float x, float y)
 		{
 			bool result = false;
 			// Fewer than three vertices have no area, so always outside.
@@ -57,12 +57,12 @@ namespace id
 			{
 				return result;
 			}
-			Vfu previous = new Vfu(points[points.Count - 1].X, points[points.Count - 1].Y);
+			IntPoint previous = new IntPoint(points[points.Count - 1].X, points[points.Count - 1].Y);
 			for (int i = 0; i < points.Count; i++)
 			{
-				Vfu current = new Vfu(points[i].X, points[i].Y);
-				Vfu left;
-				Vfu right;
+				IntPoint current = new IntPoint(points[i].X, points[i].Y);
+				IntPoint left;
+				IntPoint right;
 				if (current.X > previous.X)
 				{
 					left = previous;
@@ -86,7 +86,7 @@ namespace id
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static efT qxn(this IEnumerable<Vfu> points)
+		public static efT qxn(this IEnumerable<IntPoint> points)
 		{
 			if (!points.Any())
 			{
@@ -97,7 +97,7 @@ namespace id
 			int maxX = int.MinValue;
 			int minY = int.MaxValue;
 			int maxY = int.MinValue;
-			foreach (Vfu item in points)
+			foreach (IntPoint item in points)
 			{
 				if (item.X < minX)
 				{
@@ -121,11 +121,11 @@ namespace id
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static vfg txN(this IEnumerable<Vfu> points)
+		public static vfg txN(this IEnumerable<IntPoint> points)
 		{
 			vfg result = default(vfg);
 			int count = 0;
-			foreach (Vfu item in points)
+			foreach (IntPoint item in points)
 			{
 				result.X += item.X;
 				result.Y += item.Y;
@@ -138,7 +138,7 @@ namespace id
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static bool gx9(this IEnumerable<Vfu> points)
+		public static bool gx9(this IEnumerable<IntPoint> points)
 		{
 			// Exactly four points; any axis-aligned rectangle passes, and a zero-size box can pass
 			// with repeated points.
@@ -151,7 +151,7 @@ namespace id
 			bool topRight = false;
 			bool bottomLeft = false;
 			bool bottomRight = false;
-			foreach (Vfu item in points)
+			foreach (IntPoint item in points)
 			{
 				// Each corner of the bounds must be hit by some point.
 				if (bounds.MxF() == item.Y)
@@ -181,16 +181,16 @@ namespace id
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static List<Vfu> mxR(this IEnumerable<Vfu> points, float minDistance)
+		public static List<IntPoint> mxR(this IEnumerable<IntPoint> points, float minDistance)
 		{
 			// Squared distances skip a square root. Each point is tested against every kept point,
 			// so time grows with the square of the count.
 			float minDistanceSquared = minDistance * minDistance;
-			List<Vfu> list = new List<Vfu>();
-			foreach (Vfu item in points)
+			List<IntPoint> list = new List<IntPoint>();
+			foreach (IntPoint item in points)
 			{
 				bool keep = true;
-				foreach (Vfu kept in list)
+				foreach (IntPoint kept in list)
 				{
 					int dx = item.X - kept.X;
 					int dy = item.Y - kept.Y;

@@ -6,80 +6,80 @@ namespace id
 	/// <summary>
 	/// Integer screen point.
 	/// </summary>
-	public struct Vfu
+	public struct IntPoint
 	{
 		private int x;
 
 		private int y;
 
-		public static readonly Vfu SA0;
+		public static readonly IntPoint SA0;
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static Vfu MAb(vfg point)
+		public static IntPoint MAb(vfg point)
 		{
 			// Rounds up. Conversions throw OverflowException when a coordinate lies outside the
 			// int range.
 			int newX = checked((int)Math.Ceiling(point.X));
 			int newY = checked((int)Math.Ceiling(point.Y));
-			return new Vfu(newX, newY);
+			return new IntPoint(newX, newY);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static Vfu HAu(vfg point)
+		public static IntPoint HAu(vfg point)
 		{
 			// Math.Round rounds halves to even: 2.5 gives 2, 3.5 gives 4.
 			int newX = checked((int)Math.Round(point.X));
 			int newY = checked((int)Math.Round(point.Y));
-			return new Vfu(newX, newY);
+			return new IntPoint(newX, newY);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static Vfu gA2(vfg point)
+		public static IntPoint gA2(vfg point)
 		{
 			// Casting truncates toward zero, so -1.7 becomes -1, not -2.
 			int newX = checked((int)point.X);
 			int newY = checked((int)point.Y);
-			return new Vfu(newX, newY);
+			return new IntPoint(newX, newY);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static Vfu JAf(Vfu point, EfW size)
+		public static IntPoint JAf(IntPoint point, EfW size)
 		{
-			return new Vfu(point.X + size.Width, point.Y + size.AnV());
+			return new IntPoint(point.X + size.Width, point.Y + size.AnV());
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static Vfu mAT(Vfu first, Vfu second)
+		public static IntPoint mAT(IntPoint first, IntPoint second)
 		{
-			return new Vfu(first.X + second.X, first.Y + second.Y);
+			return new IntPoint(first.X + second.X, first.Y + second.Y);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static Vfu fA5(Vfu point, EfW size)
+		public static IntPoint fA5(IntPoint point, EfW size)
 		{
-			return new Vfu(point.X - size.Width, point.Y - size.AnV());
+			return new IntPoint(point.X - size.Width, point.Y - size.AnV());
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static Vfu operator +(Vfu a, EfW b)
+		public static IntPoint operator +(IntPoint a, EfW b)
 		{
 			return JAf(a, b);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static Vfu operator +(Vfu a, Vfu b)
+		public static IntPoint operator +(IntPoint a, IntPoint b)
 		{
 			return mAT(a, b);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static Vfu operator -(Vfu a, EfW b)
+		public static IntPoint operator -(IntPoint a, EfW b)
 		{
 			return fA5(a, b);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static bool operator ==(Vfu a, Vfu b)
+		public static bool operator ==(IntPoint a, IntPoint b)
 		{
 			if (a.X == b.X)
 			{
@@ -89,7 +89,7 @@ namespace id
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static bool operator !=(Vfu a, Vfu b)
+		public static bool operator !=(IntPoint a, IntPoint b)
 		{
 			// Kept as the exact negation of ==.
 			if (a.X == b.X)
@@ -100,19 +100,19 @@ namespace id
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static explicit operator EfW(Vfu a)
+		public static explicit operator EfW(IntPoint a)
 		{
 			return new EfW(a.X, a.Y);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static implicit operator vfg(Vfu a)
+		public static implicit operator vfg(IntPoint a)
 		{
 			return new vfg(a.X, a.Y);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public Vfu(int packed)
+		public IntPoint(int packed)
 		{
 			// Low 16 bits give X with sign (-32768..32767); the arithmetic shift gives Y with sign.
 			// Packed 0x0002FFFF gives (-1, 2).
@@ -121,14 +121,14 @@ namespace id
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public Vfu(EfW size)
+		public IntPoint(EfW size)
 		{
 			x = size.Width;
 			y = size.AnV();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public Vfu(int x, int y)
+		public IntPoint(int x, int y)
 		{
 			this.x = x;
 			this.y = y;
@@ -176,11 +176,11 @@ namespace id
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override bool Equals(object obj)
 		{
-			if (!(obj is Vfu))
+			if (!(obj is IntPoint))
 			{
 				return false;
 			}
-			return this == (Vfu)obj;
+			return this == (IntPoint)obj;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

@@ -6,9 +6,9 @@ namespace id;
 /// <summary>
 /// Rectangle extensions.
 /// </summary>
-public static class AfC {
+public static class IntRectExtensions {
     #region DISTANCE AND AREA
-    public static float o6N(this efT rect, efT other) => zf4.K6B((XfP)rect, (XfP)other);
+    public static float o6N(this efT rect, efT other) => zf4.K6B((FloatRect)rect, (FloatRect)other);
 
     public static efT u69(this efT rect, int dx, int dy, EfW bounds = default) {
         var result = default(efT);
@@ -23,7 +23,7 @@ public static class AfC {
         if (bounds.Mn1()) {
             return result;
         }
-        result.Pxb(new efT(default(Vfu), bounds));
+        result.Pxb(new efT(default(IntPoint), bounds));
         return result;
     }
 
@@ -39,21 +39,21 @@ public static class AfC {
         if (bounds.Mn1()) {
             return result;
         }
-        result.Pxb(new efT(default(Vfu), bounds));
+        result.Pxb(new efT(default(IntPoint), bounds));
         return result;
     }
 
     public static int L6v(this efT rect) => rect.Width * rect.K6p();
 
     // The geometrical center of this rectangle
-    public static Vfu M6y(this efT rect) => new Vfu(rect.X + (rect.Width / 2), rect.Y + (rect.K6p() / 2));
+    public static IntPoint M6y(this efT rect) => new IntPoint(rect.X + (rect.Width / 2), rect.Y + (rect.K6p() / 2));
 
     // The 4 corners of this rectangle
-    public static Vfu[] n63(this efT rect) => new Vfu[4] {
-        new Vfu(rect.X, rect.Y), 
-        new Vfu(rect.rxk(), rect.Y),
-        new Vfu(rect.rxk(), rect.jxz()),
-        new Vfu(rect.X, rect.jxz()),
+    public static IntPoint[] n63(this efT rect) => new IntPoint[4] {
+        new IntPoint(rect.X, rect.Y), 
+        new IntPoint(rect.rxk(), rect.Y),
+        new IntPoint(rect.rxk(), rect.jxz()),
+        new IntPoint(rect.X, rect.jxz()),
     };
 
     public static bool D6X(this efT rect) => rect.Width == 0 || rect.K6p() == 0;

@@ -3,7 +3,7 @@ using System.Runtime.CompilerServices;
 
 namespace id
 {
-	public struct afV
+	public struct Ellipse
 	{
 		public vfg tAg;
 
@@ -12,7 +12,7 @@ namespace id
 		public float PAH;
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public afV(vfg center, PfL size, float angle = 0f)
+		public Ellipse(vfg center, PfL size, float angle = 0f)
 		{
 			tAg = center;
 			tAs = size;
@@ -20,9 +20,9 @@ namespace id
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static explicit operator afV(DfS value)
+		public static explicit operator Ellipse(RotatedRect value)
 		{
-			afV result = new afV
+			Ellipse result = new Ellipse
 			{
 				tAg = value.GAr,
 				tAs = value.pAY,
@@ -32,9 +32,9 @@ namespace id
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static explicit operator DfS(afV value)
+		public static explicit operator RotatedRect(Ellipse value)
 		{
-			DfS result = new DfS
+			RotatedRect result = new RotatedRect
 			{
 				GAr = value.tAg,
 				pAY = value.tAs,
@@ -44,7 +44,7 @@ namespace id
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static afV DAV(double[,] matrix, vfg center = default(vfg))
+		public static Ellipse DAV(double[,] matrix, vfg center = default(vfg))
 		{
 			// Only the upper triangle is read; matrix[1,0] is assumed equal to matrix[0,1].
 			if (matrix.GetLength(0) != 2 || matrix.GetLength(1) != 2)
@@ -55,7 +55,7 @@ namespace id
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static afV mA7(double varianceX, double covariance, double varianceY, vfg center, out bool valid)
+		public static Ellipse mA7(double varianceX, double covariance, double varianceY, vfg center, out bool valid)
 		{
 			double difference = varianceX - varianceY;
 			double sum = varianceX + varianceY;
@@ -67,7 +67,7 @@ namespace id
 			// A degenerate or non-positive-definite covariance gives a zero or negative
 			// eigenvalue; the result is still built, so callers must check valid.
 			valid = major > 0.0 && minor > 0.0;
-			afV result = default(afV);
+			Ellipse result = default(Ellipse);
 			result.tAg = center;
 			PfL size = default(PfL);
 			// Width and height are four times the square roots of the eigenvalues. Variances 4 and
@@ -80,7 +80,7 @@ namespace id
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static afV VAI(double varianceX, double covariance, double varianceY, vfg center = default(vfg))
+		public static Ellipse VAI(double varianceX, double covariance, double varianceY, vfg center = default(vfg))
 		{
 			bool valid;
 			// Drops the validity flag; use mA7 when a degenerate covariance matters.

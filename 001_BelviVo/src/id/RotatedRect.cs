@@ -7,12 +7,12 @@ using System.Runtime;
 
 namespace id
 {
-    public partial struct DfS
+    public partial struct RotatedRect
     {
         /// <summary>
         /// Default value, used as the "empty" marker by yAp.
         /// </summary>
-        public static readonly DfS cAD;
+        public static readonly RotatedRect cAD;
 
         public vfg GAr;
 
@@ -21,7 +21,7 @@ namespace id
         public float nAS;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public DfS(vfg a, PfL b, float c)
+        public RotatedRect(vfg a, PfL b, float c)
         {
             this.GAr = new vfg(a.X, a.Y);
             this.pAY = b;
@@ -32,11 +32,11 @@ namespace id
         public bool yAp()
         {
             // True whenever the centre and angle match the default, whatever the size.
-            return this.Equals(DfS.cAD);
+            return this.Equals(RotatedRect.cAD);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public XfP neJ()
+        public FloatRect neJ()
         {
             // The box spans the rotated corners, so it grows with rotation and never cuts off a
             // corner.
@@ -45,7 +45,7 @@ namespace id
             float right = array.Max(p => p.X);
             float top = array.Min(p => p.Y);
             float bottom = array.Max(p => p.Y);
-            return new XfP(left, top, right - left, bottom - top);
+            return new FloatRect(left, top, right - left, bottom - top);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -78,26 +78,26 @@ namespace id
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static implicit operator DfS(efT a)
+        public static implicit operator RotatedRect(efT a)
         {
             // Conversions from rectangles always give angle 0.
-            XfP xfP = (XfP)a;
-            return new DfS(xfP, 0f);
+            FloatRect xfP = (FloatRect)a;
+            return new RotatedRect(xfP, 0f);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static implicit operator DfS(XfP a)
+        public static implicit operator RotatedRect(FloatRect a)
         {
-            return new DfS(a, 0f);
+            return new RotatedRect(a, 0f);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override bool Equals(object a)
         {
             // Only the centre and the angle take part in the comparison. Size is not compared.
-            if (a is DfS)
+            if (a is RotatedRect)
             {
-                DfS dfS = (DfS)a;
+                RotatedRect dfS = (RotatedRect)a;
                 if (dfS.GAr.Equals(this.GAr))
                 {
                     return dfS.nAS.Equals(this.nAS);

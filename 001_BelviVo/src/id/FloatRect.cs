@@ -1,6 +1,6 @@
 using System;
 namespace id {
-	public struct XfP {
+	public struct FloatRect {
 		private float x;
 		private float y;
 		private float width;
@@ -8,13 +8,13 @@ namespace id {
 		/// <summary>
 		/// Never assigned, so it holds the default value: all four fields are zero.
 		/// </summary>
-		public static readonly XfP lnv;
+		public static readonly FloatRect lnv;
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		public static XfP y62(float left, float top, float right, float bottom) { return new XfP(left, top, right - left, bottom - top); }
+		public static FloatRect y62(float left, float top, float right, float bottom) { return new FloatRect(left, top, right - left, bottom - top); }
 		
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		public static XfP b6f(XfP rect, float dx, float dy) {
-			XfP result = new XfP(rect.X, rect.Y, rect.Width, rect.BnM());
+		public static FloatRect b6f(FloatRect rect, float dx, float dy) {
+			FloatRect result = new FloatRect(rect.X, rect.Y, rect.Width, rect.BnM());
 			result.l6T(dx, dy);
 			return result;
 		}
@@ -29,45 +29,45 @@ namespace id {
 			height += size.Nn8() * 2F;
 		}
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		public static XfP P6q(XfP first, XfP second) {
+		public static FloatRect P6q(FloatRect first, FloatRect second) {
 			// Touching edges pass this inclusive test, so two rectangles that share only a side or
 			// a corner give a zero-width or zero-height result rather than lnv. For example,
 			// (0,0,10,10) and (10,0,5,5) give (10,0,0,5).
 			if (!(first.IntersectsWithInclusive(second))) return lnv;
 			// The overlap's left and top edges are the larger of the two, and its right and bottom
 			// edges the smaller. For example, (0,0,10,10) and (5,5,10,10) give (5,5,5,5).
-			return XfP.FromEdges(XfP.Max(first.b6F(), second.b6F()), XfP.Max(first.Rnp(), second.Rnp()), XfP.Min(first.O6z(), second.O6z()), XfP.Min(first.UnD(), second.UnD()));
+			return FloatRect.FromEdges(FloatRect.Max(first.b6F(), second.b6F()), FloatRect.Max(first.Rnp(), second.Rnp()), FloatRect.Min(first.O6z(), second.O6z()), FloatRect.Min(first.UnD(), second.UnD()));
 		}
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		public void b6h(XfP other) { this = XfP.IntersectOf(this, other); }
+		public void b6h(FloatRect other) { this = FloatRect.IntersectOf(this, other); }
 		/// <summary>
 		/// Strict comparisons mean rectangles that only touch along an edge do not count as
 		/// intersecting here, unlike the inclusive test used for the overlap.
 		/// </summary>
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		public bool P6Q(XfP other) { return (((O6z() > other.b6F()) && (b6F() < other.O6z())) && (Rnp() < other.UnD())) && (UnD() > other.Rnp()); }
+		public bool P6Q(FloatRect other) { return (((O6z() > other.b6F()) && (b6F() < other.O6z())) && (Rnp() < other.UnD())) && (UnD() > other.Rnp()); }
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		private bool IntersectsWithInclusive(XfP other) { return (((O6z() >= other.b6F()) && (b6F() <= other.O6z())) && (Rnp() <= other.UnD())) && (UnD() >= other.Rnp()); }
+		private bool IntersectsWithInclusive(FloatRect other) { return (((O6z() >= other.b6F()) && (b6F() <= other.O6z())) && (Rnp() <= other.UnD())) && (UnD() >= other.Rnp()); }
 		/// <summary>
 		/// Bounding box of both rectangles. An empty operand is still included, so its position can
 		/// widen the result.
 		/// </summary>
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		public static XfP m68(XfP first, XfP second) { return XfP.FromEdges(XfP.Min(first.b6F(), second.b6F()), XfP.Min(first.Rnp(), second.Rnp()), XfP.Max(first.O6z(), second.O6z()), Math.Max(first.UnD(), second.UnD())); }
+		public static FloatRect m68(FloatRect first, FloatRect second) { return FloatRect.FromEdges(FloatRect.Min(first.b6F(), second.b6F()), FloatRect.Min(first.Rnp(), second.Rnp()), FloatRect.Max(first.O6z(), second.O6z()), Math.Max(first.UnD(), second.UnD())); }
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		public static bool operator == (XfP left, XfP right) {
+		public static bool operator == (FloatRect left, FloatRect right) {
 			// Exact float comparison with no tolerance. A NaN field makes the rectangle unequal to
 			// itself.
 			return (((left.X == right.X) && (left.Y == right.Y)) && (left.Width == right.Width)) && (left.BnM() == right.BnM());
 		}
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		public static bool operator != (XfP left, XfP right) {
+		public static bool operator != (FloatRect left, FloatRect right) {
 			return (((left.X != right.X) || (left.Y != right.Y)) || (left.Width != right.Width)) || (left.BnM() != right.BnM());
 		}
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		public static implicit operator XfP(efT rect) { return new XfP((float)(rect.X), (float)(rect.Y), (float)(rect.Width), (float)(rect.K6p())); }
+		public static implicit operator FloatRect(efT rect) { return new FloatRect((float)(rect.X), (float)(rect.Y), (float)(rect.Width), (float)(rect.K6p())); }
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		public XfP(vfg location, PfL size) {
+		public FloatRect(vfg location, PfL size) {
 			Wcb.uYc92z();
 			x = location.X;
 			y = location.Y;
@@ -75,7 +75,7 @@ namespace id {
 			height = size.Nn8();
 		}
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		public XfP(float x, float y, float width, float height) {
+		public FloatRect(float x, float y, float width, float height) {
 			EnsureInitialized();
 			this.x = x;
 			this.y = y;
@@ -135,7 +135,7 @@ namespace id {
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public bool t6o(vfg point) { return x6U(point.X, point.Y); }
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		public bool g6d(XfP rect) { return AreEqual(rect, XfP.IntersectOf(this, rect)); }
+		public bool g6d(FloatRect rect) { return AreEqual(rect, FloatRect.IntersectOf(this, rect)); }
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public void S6G(float dx, float dy) {
 			X += dx;
@@ -144,7 +144,7 @@ namespace id {
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public void S60(vfg offset) { S6G(offset.X, offset.Y); }
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		public override bool Equals(object obj) { return (obj is XfP) && (AreEqual(this, (XfP)obj)); }
+		public override bool Equals(object obj) { return (obj is FloatRect) && (AreEqual(this, (FloatRect)obj)); }
 		/// <summary>
 		/// Sums the fields and truncates. Equal rectangles always hash alike, but many different
 		/// rectangles share a hash, such as (1,2,0,0) and (0,0,2,1).
@@ -158,13 +158,13 @@ namespace id {
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static float Min(float first, float second) { return Math.Min(first, second); }
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static XfP FromEdges(float left, float top, float right, float bottom) { return XfP.y62(left, top, right, bottom); }
+		internal static FloatRect FromEdges(float left, float top, float right, float bottom) { return FloatRect.y62(left, top, right, bottom); }
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void EnsureInitialized() { Wcb.uYc92z(); }
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static XfP IntersectOf(XfP first, XfP second) { return XfP.P6q(first, second); }
+		internal static FloatRect IntersectOf(FloatRect first, FloatRect second) { return FloatRect.P6q(first, second); }
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static bool AreEqual(XfP left, XfP right) { return (left == right); }
+		internal static bool AreEqual(FloatRect left, FloatRect right) { return (left == right); }
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object GetString(int id) { return Kc9.XpSl(id); }
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
