@@ -12,12 +12,12 @@ namespace id
             nint ctx;
             do
             {
-                ctx = k2O.TSt(2, 3, (b2f)5);
+                ctx = CvNative.TSt(2, 3, (b2f)5);
                 // Rotation is about the image centre with scale 1.0, using integer halves of CMM
                 // and hME.
-                k2O.WSM(new vfg(imageEngine1.CMM / 2, imageEngine1.hME / 2), angle, 1.0, ctx);
+                CvNative.WSM(new vfg(imageEngine1.CMM / 2, imageEngine1.hME / 2), angle, 1.0, ctx);
                 u2j scalar = default(u2j);
-                k2O.tSE(&imageEngine1, &imageEngine2, ctx, (n2S)9, scalar);
+                CvNative.tSE(&imageEngine1, &imageEngine2, ctx, (n2S)9, scalar);
             }
             while (d4g() != null);
         }
@@ -28,12 +28,12 @@ namespace id
             nint ctx;
             do
             {
-                ctx = k2O.TSt(3, 3, (b2f)5);
+                ctx = CvNative.TSt(3, 3, (b2f)5);
             }
             while (d4g() != null);
             // Both point sets are cast to vfg arrays, so other argument types throw here.
-            k2O.FSe((vfg[])coords1, (vfg[])coords2, ctx);
-            k2O.KSA(&imageEngine1, &imageEngine2, ctx, (n2S)1, default(u2j));
+            CvNative.FSe((vfg[])coords1, (vfg[])coords2, ctx);
+            CvNative.KSA(&imageEngine1, &imageEngine2, ctx, (n2S)1, default(u2j));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -53,7 +53,7 @@ namespace id
                     interpolation = (K2c)3;
                 }
             }
-            k2O.hSK(&source, &destination, interpolation);
+            CvNative.hSK(&source, &destination, interpolation);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -66,7 +66,7 @@ namespace id
             // copy is made and the early return below skips the blend.
             if (color.YLB > 0 && color.YLB < byte.MaxValue)
             {
-                copy = k2O.bSS(&image);
+                copy = CvNative.bSS(&image);
                 // For example, alpha 51 gives overlayWeight 0.2 and imageWeight 0.8.
                 overlayWeight = (double)color.YLB / (double)byte.MaxValue;
                 imageWeight = 1.0 - overlayWeight;
@@ -82,7 +82,7 @@ namespace id
                 aryPtrs[index] = handles[index].AddrOfPinnedObject();
                 counts[index] = polylines[index].Length;
             }
-            k2O.eSL(&image, aryPtrs, counts, polylines.Count, isClosed, W2V.CS9(color), thickness, (B2k)8, 0);
+            CvNative.eSL(&image, aryPtrs, counts, polylines.Count, isClosed, ColorExtensions.CS9(color), thickness, (B2k)8, 0);
             for (int index = 0; index < polylines.Count; ++index)
                 handles[index].Free();
             // A zero imageWeight means no copy exists, so both the blend and the release are
@@ -90,8 +90,8 @@ namespace id
             if (imageWeight <= 0.0)
                 return;
             // Blends the untouched copy with the drawn image, so lines show at the colour's alpha.
-            k2O.hSi(copy, imageWeight, &image, overlayWeight, 0.0, &image);
-            k2O.QSl(&copy);
+            CvNative.hSi(copy, imageWeight, &image, overlayWeight, 0.0, &image);
+            CvNative.QSl(&copy);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -106,16 +106,16 @@ namespace id
                 aryPtrs[index] = handles[index].AddrOfPinnedObject();
                 counts[index] = polygons[index].Length;
             }
-            k2O.oSP(&image, aryPtrs, counts, polygons.Count, W2V.CS9(color), (B2k)8, 0);
+            CvNative.oSP(&image, aryPtrs, counts, polygons.Count, ColorExtensions.CS9(color), (B2k)8, 0);
             for (int index = 0; index < polygons.Count; ++index)
                 handles[index].Free();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static unsafe void DrawText(this EkA image, object text, B2G font, IntPoint origin, IKW<byte> color)
+        public static unsafe void DrawText(this EkA image, object text, CvFont font, IntPoint origin, IKW<byte> color)
         {
             // The text argument is cast to string, so a non-string throws.
-            k2O.bS6(&image, (string)text, origin, ref font, W2V.CS9(color));
+            CvNative.bS6(&image, (string)text, origin, ref font, ColorExtensions.CS9(color));
         }
     }
 }

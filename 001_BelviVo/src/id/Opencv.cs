@@ -7,39 +7,39 @@ namespace id
     /// Mirrors the native font struct filled in by cvInitFont. The field order and types must match
     /// the native layout, because instances are passed by ref to native code.
     /// </summary>
-    public struct B2G
+    public struct CvFont
     {
-        public static B2G UYz;
-        public static B2G USm;
-        public static B2G wSp;
+        public static CvFont UYz;
+        public static CvFont USm;
+        public static CvFont wSp;
         private static object X44;
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        static B2G()
+        static CvFont()
         {
             q4D();
             // These three preset fonts share face and width and differ only in vertical scale:
             // 2.0, 0.5 and 0.25.
-            UYz = new B2G(I2K.YiF, 1.0, 2.0, 1);
-            USm = new B2G(I2K.YiF, 1.0, 0.5, 1);
-            wSp = new B2G(I2K.YiF, 1.0, 0.25, 1);
+            UYz = new CvFont(I2K.YiF, 1.0, 2.0, 1);
+            USm = new CvFont(I2K.YiF, 1.0, 0.5, 1);
+            wSp = new CvFont(I2K.YiF, 1.0, 0.25, 1);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public B2G(I2K fontFace, double hscale, double vscale, int thickness = 1)
+        public CvFont(I2K fontFace, double hscale, double vscale, int thickness = 1)
         {
             Wcb.uYc92z();
             // Zeroing the whole struct first lets cvInitFont fill every field, including the
             // private pointers. The shear is fixed at 0.
-            this = default(B2G);
-            k2O.dSx(ref this, fontFace, hscale, vscale, 0d, thickness, B2k.CfF);
+            this = default(CvFont);
+            CvNative.dSx(ref this, fontFace, hscale, vscale, 0d, thickness, B2k.CfF);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public EfW zYq(string text, ref int baseLine)
         {
             EfW size = default(EfW);
-            k2O.WSn(text, ref this, ref size, ref baseLine);
+            CvNative.WSn(text, ref this, ref size, ref baseLine);
             return size;
         }
 
@@ -50,7 +50,7 @@ namespace id
             // baseLine is zeroed here so an out parameter can be passed to the ref-based native
             // call.
             baseLine = 0;
-            k2O.WSn(text, ref this, ref size, ref baseLine);
+            CvNative.WSn(text, ref this, ref size, ref baseLine);
             width = size.Width;
             height = size.AnV();
         }
@@ -95,7 +95,7 @@ namespace id
     /// P/Invoke bindings to the OpenCV C API with the cdecl convention. The image pointers must
     /// point to live native images for the whole call.
     /// </summary>
-    internal static class k2O
+    internal static class CvNative
     {
         [DllImport("opencv_world320", EntryPoint = "cvCloneImage", CallingConvention = CallingConvention.Cdecl)]
         public unsafe static extern EkA* bSS(EkA* p0);
@@ -120,18 +120,18 @@ namespace id
         [DllImport("opencv_world320", EntryPoint = "cvWarpPerspective", CallingConvention = CallingConvention.Cdecl)]
         public unsafe static extern void KSA(EkA* src, EkA* dst, IntPtr map_matrix, n2S flags, u2j fillval);
         [DllImport("opencv_world320", EntryPoint = "cvInitFont", CallingConvention = CallingConvention.Cdecl)]
-        public static extern void dSx(ref B2G font, I2K fontFace, double hscale, double vscale, double shear, int thickness, B2k line_type);
+        public static extern void dSx(ref CvFont font, I2K fontFace, double hscale, double vscale, double shear, int thickness, B2k line_type);
         /// <summary>
         /// Text is marshalled as ANSI, so characters outside the current code page do not reach the
         /// native call intact.
         /// </summary>
         [DllImport("opencv_world320", EntryPoint = "cvPutText", CallingConvention = CallingConvention.Cdecl)]
-        public unsafe static extern void bS6(EkA* img, [MarshalAs(UnmanagedType.LPStr)] string text, IntPoint org, ref B2G font, u2j color);
+        public unsafe static extern void bS6(EkA* img, [MarshalAs(UnmanagedType.LPStr)] string text, IntPoint org, ref CvFont font, u2j color);
         [DllImport("opencv_world320", EntryPoint = "cvGetTextSize", CallingConvention = CallingConvention.Cdecl)]
-        public static extern void WSn([MarshalAs(UnmanagedType.LPStr)] string text, ref B2G font, ref EfW size, ref int base_line);
+        public static extern void WSn([MarshalAs(UnmanagedType.LPStr)] string text, ref CvFont font, ref EfW size, ref int base_line);
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        static k2O()
+        static CvNative()
         {
             Q4y();
         }
@@ -143,7 +143,7 @@ namespace id
         }
     }
 
-    internal static class W2V
+    internal static class ColorExtensions
     {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static u2j BSN(this cKo<byte> a)

@@ -116,7 +116,7 @@ namespace id
                 }
                 else if (bitsPerPixel == 24)
                 {
-                    pixels = cGC.BPY(ReadPixels<cKo<byte>>(data));
+                    pixels = ArrayConversions.BPY(ReadPixels<cKo<byte>>(data));
                 }
                 else if (bitsPerPixel == 32)
                 {
@@ -399,13 +399,13 @@ namespace id
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static object ConvertToBgr(object pixels)
         {
-            return cGC.sPs(pixels);
+            return ArrayConversions.sPs(pixels);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static object ConvertToBgra(object pixels)
         {
-            return cGC.OPH(pixels);
+            return ArrayConversions.OPH(pixels);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

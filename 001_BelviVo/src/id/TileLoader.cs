@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 
 namespace id
 {
-    public class eS4
+    public class TileLoader
     {
         AutoResetEvent _wakeEvent;
         CancellationTokenSource _cancelSource;

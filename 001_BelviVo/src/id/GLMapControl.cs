@@ -10,7 +10,7 @@ using SylaNor.Maps.World;
 
 namespace id
 {
-	public class efN : GLControl, INativeMapControl
+	public class GLMapControl : GLControl, INativeMapControl
 	{
 		#region Fields
 
@@ -24,7 +24,7 @@ namespace id
 
 		#region Constructor
 
-		public efN()
+		public GLMapControl()
 		{
 			Load += Control_Load;
 		}

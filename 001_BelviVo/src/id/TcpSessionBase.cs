@@ -10,7 +10,7 @@ namespace id
 	/// <summary>
 	/// Represents a client connection.
 	/// </summary>
-	public abstract class xSt : FSA, IDisposable
+	public abstract class TcpSessionBase : FSA, IDisposable
 	{
 		private bool IsDisposed;
 		private byte[] ReadBuffer;
@@ -18,7 +18,7 @@ namespace id
 		private Encoding mEncoding;
 		private string mEnding;
 
-		protected xSt ()
+		protected TcpSessionBase ()
 		{
 			ReadBuffer = new byte[128];
 			MessageBuilder = new StringBuilder ();

@@ -10,15 +10,15 @@ using System.Net.Http;
 
 namespace id
 {
-    public class JSe : IOnlinePortal
+    public class WindowsMapServicePortal : IOnlinePortal
     {
-        static JSe _singleton;
-        public static JSe Instance()
+        static WindowsMapServicePortal _singleton;
+        public static WindowsMapServicePortal Instance()
         {
             // The token is assigned on every call, before the singleton check, so each caller
             // re-applies it to the process-wide MapService setting.
             MapService.ServiceToken = "YOUR_MAPS_SERVICE_TOKEN";
-            if (_singleton == null) { _singleton = new JSe(); }
+            if (_singleton == null) { _singleton = new WindowsMapServicePortal(); }
             return _singleton;
         }
 

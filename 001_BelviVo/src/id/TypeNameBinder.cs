@@ -4,7 +4,7 @@ using System.Runtime.Serialization;
 
 namespace id
 {
-    public class LwH : SerializationBinder
+    public class TypeNameBinder : SerializationBinder
     {
         public override Type BindToType(string assemblyName, string typeName)
         {

@@ -8,7 +8,7 @@ namespace id
     /// Resizes images by bilinear interpolation and forwards per-member access through small static
     /// helpers. Converters is keyed by the color type of the source image.
     /// </summary>
-    abstract class Nwn
+    abstract class ImageResizer
     {
         private delegate void ConvertImage(PkP image, PkP destImage);
         internal static object sKQ = null;
@@ -24,7 +24,7 @@ namespace id
             // The pixel array is sized rows by columns, so the height from AnV comes first and the
             // width second.
             nkW<ww8> destination = vjd.EKr<ww8>(new ww8[dstsize.AnV(), dstsize.Width]);
-            Nwn.lYn(src, destination);
+            ImageResizer.lYn(src, destination);
             return destination;
         }
 
@@ -34,7 +34,7 @@ namespace id
             TwD[,] pixels = new TwD[dstsize.AnV(), dstsize.Width];
             using (nkW<TwD> source = vjd.EKr<TwD>(src))
             using (nkW<TwD> destination = vjd.EKr<TwD>(pixels))
-                Nwn.lYn(source, destination);
+                ImageResizer.lYn(source, destination);
             return pixels;
         }
 
@@ -43,9 +43,9 @@ namespace id
         {
             // Source and destination must have matching color info under mode oin; otherwise
             // nothing is converted and an exception is thrown.
-            if (!Nwn.LKn(Nwn.TKy(source), Nwn.TKy(destination), RKO.zSh.oin))
+            if (!ImageResizer.LKn(ImageResizer.TKy(source), ImageResizer.TKy(destination), RKO.zSh.oin))
             {
-                throw new System.Exception((string)Nwn.xKp(31148));
+                throw new System.Exception((string)ImageResizer.xKp(31148));
             }
             Type colorType = ((PkP)source).ColorInfo.liX();
             ConvertImage converter = null;
@@ -55,28 +55,28 @@ namespace id
             {
                 throw new System.Exception(string.Format(Kc9.XpSl(31352), colorType));
             }
-            Nwn.uKC(converter, source, destination);
+            ImageResizer.uKC(converter, source, destination);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private static void ResizeParallel(object source, object destination)
         {
-            Nwn.BilinearResampler resampler = new Nwn.BilinearResampler();
-            int width = Nwn.bKE(destination);
-            int height = Nwn.KKt(destination);
+            ImageResizer.BilinearResampler resampler = new ImageResizer.BilinearResampler();
+            int width = ImageResizer.bKE(destination);
+            int height = ImageResizer.KKt(destination);
             resampler.ChannelCount = ((PkP)source).ColorInfo.miN();
             // Dividing width minus one by the destination width keeps srcX + 1 inside the source.
             // Example: 100 to 50 gives 99 / 50 = 1.98, and x = 49 gives 97.02, so it reads columns
             // 97 and 98.
-            resampler.ScaleX = (float)(Nwn.bKE(source) - 1) / (float)width;
-            resampler.ScaleY = (float)(Nwn.KKt(source) - 1) / (float)height;
-            resampler.DestinationData = Nwn.qKg(destination);
-            resampler.DestinationStride = Nwn.xK5(destination);
-            resampler.SourceData = Nwn.qKg(source);
-            resampler.SourceStride = Nwn.xK5(source);
+            resampler.ScaleX = (float)(ImageResizer.bKE(source) - 1) / (float)width;
+            resampler.ScaleY = (float)(ImageResizer.KKt(source) - 1) / (float)height;
+            resampler.DestinationData = ImageResizer.qKg(destination);
+            resampler.DestinationStride = ImageResizer.xK5(destination);
+            resampler.SourceData = ImageResizer.qKg(source);
+            resampler.SourceStride = ImageResizer.xK5(source);
             // One byte count per pixel is used for both source reads and destination writes, so
             // both images are assumed to have the same layout.
-            resampler.BytesPerPixel = Nwn.NK8(Nwn.TKy(source));
+            resampler.BytesPerPixel = ImageResizer.NK8(ImageResizer.TKy(source));
             resampler.ReadPixel = new System.Func<int, int, IKW<byte>>(resampler.ReadSourcePixel);
             pk9.tMg(new System.Action<xku>(resampler.ProcessPixel), height, width);
         }
@@ -84,23 +84,23 @@ namespace id
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private static unsafe void ResizeSequential(object source, object destination)
         {
-            Nwn.PixelReader reader = new Nwn.PixelReader();
+            ImageResizer.PixelReader reader = new ImageResizer.PixelReader();
             int width = ((PkP)destination).Width;
-            int height = Nwn.KKt(destination);
-            int channels = Nwn.zKS(Nwn.TKy(source));
-            float scaleX = (float)(Nwn.bKE(source) - 1) / (float)width;
-            float scaleY = (float)(Nwn.KKt(source) - 1) / (float)height;
-            byte* target = (byte*)Nwn.qKg(destination).ToPointer();
-            reader.Data = Nwn.qKg(source);
-            reader.Stride = Nwn.xK5(source);
+            int height = ImageResizer.KKt(destination);
+            int channels = ImageResizer.zKS(ImageResizer.TKy(source));
+            float scaleX = (float)(ImageResizer.bKE(source) - 1) / (float)width;
+            float scaleY = (float)(ImageResizer.KKt(source) - 1) / (float)height;
+            byte* target = (byte*)ImageResizer.qKg(destination).ToPointer();
+            reader.Data = ImageResizer.qKg(source);
+            reader.Stride = ImageResizer.xK5(source);
             // Reads and writes step by each image's pixel size (Qi1), which can differ from the
             // channel count (miN) if the format has padding bytes.
-            reader.BytesPerPixel = ((RKO)Nwn.TKy(source)).Qi1();
+            reader.BytesPerPixel = ((RKO)ImageResizer.TKy(source)).Qi1();
             Func<int, int, IKW<byte>> readPixel = new System.Func<int, int, IKW<byte>>(reader.ReadPixel);
 
             for (int y = 0; y < height; y++)
             {
-                target = (byte*)Nwn.qKg(destination).ToPointer() + y * Nwn.xK5(destination);
+                target = (byte*)ImageResizer.qKg(destination).ToPointer() + y * ImageResizer.xK5(destination);
                 for (int x = 0; x < width; x++)
                 {
                     // Truncation is a floor here because scale and x are never negative. The
@@ -133,7 +133,7 @@ namespace id
                     // destination pixel size.
                     if (channels == 4)
                         target[3] = pixel.YLB;
-                    target += Nwn.NK8(Nwn.TKy(destination));
+                    target += ImageResizer.NK8(ImageResizer.TKy(destination));
                 }
             }
         }
@@ -163,9 +163,9 @@ namespace id
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        internal static Nwn VK0()
+        internal static ImageResizer VK0()
         {
-            return (Nwn)sKQ;
+            return (ImageResizer)sKQ;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -189,7 +189,7 @@ namespace id
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static void uKC(object converter, object source, object destination)
         {
-            ((Nwn.ConvertImage)converter).Invoke((PkP)source, (PkP)destination);
+            ((ImageResizer.ConvertImage)converter).Invoke((PkP)source, (PkP)destination);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -15,7 +15,7 @@ using System.Text.RegularExpressions;
 
 namespace id
 {
-	public class KSJ : INavi, IDisposable
+	public class RouteNavigator2 : INavi, IDisposable
 	{
 		private Telogis.GeoBase.Routing.Route navRoute;
 		private Telogis.GeoBase.Routing.Directions directions;
@@ -45,18 +45,18 @@ namespace id
 		}
 
 
-		public static KSJ Joe(object route, List<RouteWaypoint> rwp)
+		public static RouteNavigator2 Joe(object route, List<RouteWaypoint> rwp)
 		{
 			var rt = (LanraVia.Db.Route)route;
 
-			return new KSJ(rt, rwp);
+			return new RouteNavigator2(rt, rwp);
 		}
 
 		public void Dispose()
 		{
 		}
 
-		public KSJ(LanraVia.Db.Route route, List<RouteWaypoint> rwp)
+		public RouteNavigator2(LanraVia.Db.Route route, List<RouteWaypoint> rwp)
 		{
 			status = new NaviStatus();
 			// A stored route is restored only when it has a track. Otherwise status stays not ok
@@ -473,7 +473,7 @@ namespace id
 		}
 
 		static List<string[]> replacePatternsLanguage;
-		static KSJ()
+		static RouteNavigator2()
 		{
 			replacePatterns = new List<string[]>();
 			replacePatterns.Add(new string[] { "Prepare to take the slip road ", "" });

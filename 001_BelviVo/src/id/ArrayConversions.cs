@@ -5,7 +5,7 @@ namespace id
     /// leave input validation to iGv and vj6, while the dispatchers at the end return null for
     /// unrecognised input.
     /// </summary>
-    public static class cGC
+    public static class ArrayConversions
     {
         /// <summary>
         /// NoInlining stops the JIT from folding this wrapper into its callers, so each conversion
