@@ -5,7 +5,7 @@ namespace cq
     /// <summary>
     /// Frame reader over a native decoder handle; each successful read advances Position by one.
     /// </summary>
-    public abstract class DO4 : EOn
+    public abstract class FrameReader : EOn
     {
         protected IntPtr quO;
         private object syncRoot;
@@ -85,7 +85,7 @@ namespace cq
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        protected DO4()
+        protected FrameReader()
         {
             // Runtime setup runs before the lock object exists, so nothing here may touch
             // syncRoot.

@@ -8,7 +8,7 @@ namespace id
     /// Encodes frames into a video file through a native handle. A zero handle means the file is
     /// not open.
     /// </summary>
-    public class Sff : xkh
+    public class VideoWriter : xkh
     {
         private object syncRoot;
 
@@ -87,7 +87,7 @@ namespace id
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public Sff(string path, EfW size, float rate, bool alpha, Nkv videoCodec)
+        public VideoWriter(string path, EfW size, float rate, bool alpha, Nkv videoCodec)
         {
             syncRoot = new object();
             handle = IntPtr.Zero;
