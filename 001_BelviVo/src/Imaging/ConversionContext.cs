@@ -8,7 +8,7 @@ namespace Imaging;
 /// </summary>
 public struct ConversionContext
 {
-	public static readonly ConversionContext nUF;
+	public static readonly ConversionContext Empty;
 
 	private int x;
 	private int y;
@@ -45,7 +45,7 @@ public struct ConversionContext
 	public int GetHeight() => height;
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	public int OlN() => height;
+	public int Height() => height;
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public void SetHeight(int a) => height = a;
@@ -61,11 +61,11 @@ public struct ConversionContext
 
 	public int Bottom() => y + height;
 
-	public int Dlt() => Top();
+	public int TopEdge() => Top();
 
-	public int Olc() => Right();
+	public int RightEdge() => Right();
 
-	public int Vl8() => Bottom();
+	public int BottomEdge() => Bottom();
 
 	/// <summary>
 	/// Becomes the overlap of this and rect; no overlap leaves the empty rectangle.
@@ -75,6 +75,6 @@ public struct ConversionContext
 	{
 		int left = Math.Max(Left(), rect.Left()), top = Math.Max(Top(), rect.Top());
 		int right = Math.Min(Right(), rect.Right()), bottom = Math.Min(Bottom(), rect.Bottom());
-		this = right >= left && bottom >= top ? FromLTRB(left, top, right, bottom) : nUF;
+		this = right >= left && bottom >= top ? FromLTRB(left, top, right, bottom) : Empty;
 	}
 }

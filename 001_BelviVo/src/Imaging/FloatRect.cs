@@ -108,7 +108,7 @@ public struct FloatRect
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public static implicit operator FloatRect(ConversionContext a)
 	{
-		return new FloatRect((float)a.X, (float)a.Y, (float)a.Width, (float)a.OlN());
+		return new FloatRect((float)a.X, (float)a.Y, (float)a.Width, (float)a.Height());
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]

@@ -53,9 +53,9 @@ namespace Imaging
                        System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static System.Drawing.Rectangle ToDrawingRectangle(this ConversionContext a)
         {
-            // Height is read through OlN() rather than a Height property, so the drawing rectangle
+            // Height is read through the Height() method rather than a property, so the drawing rectangle
             // takes whatever that method returns.
-            return new System.Drawing.Rectangle(a.X, a.Y, a.Width, a.OlN());
+            return new System.Drawing.Rectangle(a.X, a.Y, a.Width, a.Height());
         }
         [System.Runtime.CompilerServices.MethodImpl(
                        System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -107,11 +107,11 @@ namespace Imaging
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static ConversionContext GetIntBounds(this IEnumerable<IntPoint> points)
         {
-            // An empty sequence returns ConversionContext.nUF instead of a rect built from the int
+            // An empty sequence returns ConversionContext.Empty instead of a rect built from the int
             // extremes.
             if (!points.Any())
             {
-                return ConversionContext.nUF;
+                return ConversionContext.Empty;
             }
 
             int minX = int.MaxValue;
@@ -167,7 +167,7 @@ namespace Imaging
 
         /// <summary>
         /// True only for four points lying on the corners of their integer bounds; exact int
-        /// comparison, with Dlt, Olc and Vl8 used as the edge values.
+        /// comparison, with TopEdge, RightEdge and BottomEdge used as the edge values.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static bool IsIntRectangle(this IEnumerable<IntPoint> points)
@@ -184,27 +184,27 @@ namespace Imaging
             bool hasBottomRight = false;
             foreach (IntPoint item in points)
             {
-                if (bounds.Dlt() == item.Y)
+                if (bounds.TopEdge() == item.Y)
                 {
                     if (bounds.X == item.X)
                     {
                         hasTopLeft = true;
                     }
 
-                    if (bounds.Olc() == item.X)
+                    if (bounds.RightEdge() == item.X)
                     {
                         hasTopRight = true;
                     }
                 }
 
-                if (bounds.Vl8() == item.Y)
+                if (bounds.BottomEdge() == item.Y)
                 {
                     if (bounds.X == item.X)
                     {
                         hasBottomLeft = true;
                     }
 
-                    if (bounds.Olc() == item.X)
+                    if (bounds.RightEdge() == item.X)
                     {
                         hasBottomRight = true;
                     }

@@ -450,7 +450,7 @@ namespace Imaging
         public PixelImage Crop(int targetX, int targetY, int targetWidth, int targetHeight)
         {
             ConversionContext extractionPlan = new ConversionContext(targetX, targetY, targetWidth, targetHeight);
-            PixelImage targetRaster = new PixelImage(extractionPlan.Width, extractionPlan.OlN());
+            PixelImage targetRaster = new PixelImage(extractionPlan.Width, extractionPlan.Height());
 
             using (ArrayBox<RgbaColor<byte>> sourceBitmap = ImageFactory.kwx<RgbaColor<byte>>(this.GetPixels(), extractionPlan))
             using (ArrayBox<RgbaColor<byte>> targetBitmap = ImageFactory.mwh<RgbaColor<byte>>(GetPixelsOf(targetRaster)))

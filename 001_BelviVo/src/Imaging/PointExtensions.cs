@@ -27,10 +27,10 @@ namespace Imaging
 		public static IntPoint Clamp (this IntPoint point, ConversionContext bounds)
         {
             IntPoint result = default(IntPoint);
-            // Math.Min is applied last, so the upper bounds from Olc and Vl8 win when they are
+            // Math.Min is applied last, so the upper bounds from RightEdge and BottomEdge win when they are
             // below the lower bounds.
-            result.X = Math.Min(Math.Max(bounds.X, point.X), bounds.Olc());
-            result.Y = Math.Min(Math.Max(bounds.Y, point.Y), bounds.Vl8());
+            result.X = Math.Min(Math.Max(bounds.X, point.X), bounds.RightEdge());
+            result.Y = Math.Min(Math.Max(bounds.Y, point.Y), bounds.BottomEdge());
             return result;
         }
 		public static IntPoint Negate (this IntPoint point)

@@ -348,7 +348,7 @@ namespace SylaNor.Maps.Dashboard
 
 			// This returns with _needTextureUpdate still set, so the rebuild is retried on a later
 			// frame once the viewport has a size.
-			if (ViewportSize.Width == 0 || ViewportSize.OlN() == 0)
+			if (ViewportSize.Width == 0 || ViewportSize.Height() == 0)
 				return;
 
 			// The fallback is stored in _text1, so it stays after this call.
@@ -386,7 +386,7 @@ namespace SylaNor.Maps.Dashboard
 			// Anchoring uses the final Width and Height, so it has to follow the dynamic sizing
 			// above.
 			if (Allign.HasFlag(PanelAllign.Top))
-				Y = ViewportSize.OlN() - Height - TopOffset;
+				Y = ViewportSize.Height() - Height - TopOffset;
 
 			if (Allign.HasFlag(PanelAllign.Right))
 				X = ViewportSize.Width - Width;
@@ -470,7 +470,7 @@ namespace SylaNor.Maps.Dashboard
 			// After a move, the Right and Top flags follow whether the panel sits flush with that
 			// edge, so a later texture rebuild re-anchors it there.
 			Allign = ((System.Enum)Allign).SetOrClearFlag(PanelAllign.Right, X == ViewportSize.Width - Width);
-			Allign = ((System.Enum)Allign).SetOrClearFlag(PanelAllign.Top, Y == ViewportSize.OlN() - Height);
+			Allign = ((System.Enum)Allign).SetOrClearFlag(PanelAllign.Top, Y == ViewportSize.Height() - Height);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -487,8 +487,8 @@ namespace SylaNor.Maps.Dashboard
 
 			// This check runs after the top clamp, so it decides Y when the panel is taller than
 			// the viewport.
-			if (Y + Height >= ViewportSize.OlN())
-				Y = ViewportSize.OlN() - Height;
+			if (Y + Height >= ViewportSize.Height())
+				Y = ViewportSize.Height() - Height;
 		}
 
 

@@ -1018,13 +1018,13 @@ namespace SylaNor.Maps.World
 				var scale = 2f;
 				if (!lastSize.Equals(textureForRender.SizePixel))
 				{
-					_shader.SetUniform("u_size", new Vector2((textureForRender.SizePixel.Width / _vpRect.Width) * scale, (textureForRender.SizePixel.rQs() / _vpRect.OlN()) * scale));
+					_shader.SetUniform("u_size", new Vector2((textureForRender.SizePixel.Width / _vpRect.Width) * scale, (textureForRender.SizePixel.rQs() / _vpRect.Height()) * scale));
 					lastSize = textureForRender.SizePixel;
 				}
 
 				if (!lastOffset.Equals(textureForRender.OffsetPixel))
 				{
-					_shader.SetUniform("u_align", new Vector2((textureForRender.OffsetPixel.Width / _vpRect.Width) * scale, (textureForRender.OffsetPixel.rQs() / _vpRect.OlN()) * scale));
+					_shader.SetUniform("u_align", new Vector2((textureForRender.OffsetPixel.Width / _vpRect.Width) * scale, (textureForRender.OffsetPixel.rQs() / _vpRect.Height()) * scale));
 					lastOffset = textureForRender.OffsetPixel;
 				}
 

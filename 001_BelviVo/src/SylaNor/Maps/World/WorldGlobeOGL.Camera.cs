@@ -218,7 +218,7 @@ namespace SylaNor.Maps.World
 			// Until a camera position and viewport exist, the previous matrices stay in use.
 			if (AreVectorsEqual(CamPosition, OpenTK.Vector3.Zero))
 				return;
-			if (_vpRect.Equals(ConversionContext.nUF))
+			if (_vpRect.Equals(ConversionContext.Empty))
 				return;
 
 			try

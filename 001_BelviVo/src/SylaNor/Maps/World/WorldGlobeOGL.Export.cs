@@ -47,7 +47,7 @@ namespace SylaNor.Maps.World
 								new Preparation.Page
 								{
 									out_pixel_w = globe._vpRect.Width,
-									out_pixel_h = globe._vpRect.OlN()
+									out_pixel_h = globe._vpRect.Height()
 								}
 							};
 							// When only preparing, the page size is filled in but no frame is

@@ -153,7 +153,7 @@ namespace SylaNor.Maps.World
                                 _renderObjectsScreen.Remove(_gpsDashboard);
                                 _gpsDashboard = _mapIndex == 0 ?
                                     QvxApp.MyLocationManager.Dashboard : MapWindowDashboard.Empty;
-                                _gpsDashboard.Size = new OpenTK.Vector3(_vpRect.Width, _vpRect.OlN(), 0);
+                                _gpsDashboard.Size = new OpenTK.Vector3(_vpRect.Width, _vpRect.Height(), 0);
                                 _gpsDashboard.Parent = this;
                                 _renderObjectsScreen.Add(_gpsDashboard);
                             }

@@ -25,7 +25,7 @@ namespace SylaNor.Maps.World
 	{
 		public int Level => _tileLevel;
 
-		public Vector2 ViewportSize => new Vector2(_vpRect.Width, _vpRect.OlN());
+		public Vector2 ViewportSize => new Vector2(_vpRect.Width, _vpRect.Height());
 
 		/// <summary>
 		/// The object is disposed by the render loop, which holds the OpenGL context.
@@ -209,7 +209,7 @@ namespace SylaNor.Maps.World
 		/// </summary>
 		void oSK()
 		{
-			_exportBuffer = PixelImage.Capture(_vpRect.Width, _vpRect.OlN());
+			_exportBuffer = PixelImage.Capture(_vpRect.Width, _vpRect.Height());
 			_exportWaiter.Set();
 		}
 

@@ -25,8 +25,8 @@ namespace SylaNor.Maps.World
                     if (_needResolutionCalc)
                         return 10000.0;
 
-                    // Meters per pixel, e.g. a 500000 m high area over an OlN() of 1000 gives 500.
-                    return CurrentMapDetail.HeightInMeter / _vpRect.OlN();
+                    // Meters per pixel, e.g. a 500000 m high area over a Height() of 1000 gives 500.
+                    return CurrentMapDetail.HeightInMeter / _vpRect.Height();
                 }
                 catch (Exception)
                 {
@@ -46,7 +46,7 @@ namespace SylaNor.Maps.World
                         return 0.1;
 
                     var area = CurrentMapDetail;
-                    return Math.Round(area.Height / _vpRect.OlN(), 5);
+                    return Math.Round(area.Height / _vpRect.Height(), 5);
                 }
                 catch (Exception)
                 {
@@ -80,8 +80,8 @@ namespace SylaNor.Maps.World
             _realScale = 0;
 
             // Samples the bottom edge 3 px in from each corner; a zero vector counts as no hit.
-            var q0 = ScreenToWorld(margin, _vpRect.OlN() - margin);
-            var q1 = ScreenToWorld(_vpRect.Width - margin, _vpRect.OlN() - margin);
+            var q0 = ScreenToWorld(margin, _vpRect.Height() - margin);
+            var q1 = ScreenToWorld(_vpRect.Width - margin, _vpRect.Height() - margin);
             if (q0 == Vector3.Zero || AreVectorsEqual(q1, Vector3.Zero))
                 return;
 
@@ -117,7 +117,7 @@ namespace SylaNor.Maps.World
         {
             const int margin = 2;
             int right = _vpRect.Width - margin;
-            int bottom = _vpRect.OlN() - margin;
+            int bottom = _vpRect.Height() - margin;
 
             var corners = new List<Vector3>();
             corners.Add(ScreenToWorld(margin, margin));

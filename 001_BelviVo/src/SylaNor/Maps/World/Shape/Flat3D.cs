@@ -73,8 +73,8 @@ namespace SylaNor.Maps.World.Shape
         {
             // The cached aspect ratio is also used by the ShowArea query, so that query reflects
             // the last projection built.
-            _ar = (float)sz.Width / (float)sz.OlN();
-            _fovy = _defaults.Fovy(sz.OlN());
+            _ar = (float)sz.Width / (float)sz.Height();
+            _fovy = _defaults.Fovy(sz.Height());
             return OpenTK.Matrix4.CreatePerspectiveFieldOfView(_fovy * (float)Math.PI / 180.0f, _ar, _defaults.ZNear, _defaults.ZFar);
         }
  
@@ -131,7 +131,7 @@ namespace SylaNor.Maps.World.Shape
             switch (art)
             {
                 case CameraProperty.Zoom:
-                    return camera.Position.Z / (Math.Max(camera.ViewportSize.Width, camera.ViewportSize.OlN()) * _factor);
+                    return camera.Position.Z / (Math.Max(camera.ViewportSize.Width, camera.ViewportSize.Height()) * _factor);
                 case CameraProperty.Sichtweite:
                     return 180f; // max
                 case CameraProperty.TileLevel:
