@@ -66,7 +66,7 @@ namespace Imaging
             // Each axis is four times the square root of its eigenvalue, that is two standard
             // deviations either side of the center.
             size.Width = (float)Math.Sqrt(major) * 4f;
-            size.IQg((float)Math.Sqrt(minor) * 4f);
+            size.SetHeight((float)Math.Sqrt(minor) * 4f);
             result.Size = size;
             // Returns the major-axis direction in degrees, in the range −180 to 180.
             double angle = (b == 0.0 && difference < 0.0) ? Math.PI / 2.0 : Math.Atan2(2.0 * b, difference + root);

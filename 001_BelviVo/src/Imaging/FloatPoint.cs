@@ -59,13 +59,13 @@ namespace Imaging
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static FloatPoint AddSize(FloatPoint point, FloatSize size)
         {
-            return new FloatPoint(point.X + size.Width, point.Y + size.rQs());
+            return new FloatPoint(point.X + size.Width, point.Y + size.Height());
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static FloatPoint SubtractSize(FloatPoint point, FloatSize size)
         {
-            return new FloatPoint(point.X - size.Width, point.Y - size.rQs());
+            return new FloatPoint(point.X - size.Width, point.Y - size.Height());
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -41,11 +41,11 @@ public struct FloatRect
 		// Negative amounts shrink the rectangle and can make width or height negative; no clamping
 		// is done.
 		x -= size.Width;
-		y -= size.rQs();
+		y -= size.Height();
 		// Both sides move out by the inflation amount, so the extent grows by twice it: width 10
 		// inflated by 3 becomes 16 with x moved left by 3.
 		width += size.Width * 2f;
-		height += size.rQs() * 2f;
+		height += size.Height() * 2f;
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
@@ -121,7 +121,7 @@ public struct FloatRect
 		X = a.X;
 		Y = a.Y;
 		Width = b.Width;
-		SetHeight(b.rQs());
+		SetHeight(b.Height());
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
@@ -192,7 +192,7 @@ public struct FloatRect
 	public void SetSize(FloatSize a)
 	{
 		width = a.Width;
-		height = a.rQs();
+		height = a.Height();
 	}
 
 	public float Width

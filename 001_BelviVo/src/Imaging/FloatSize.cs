@@ -7,7 +7,7 @@ namespace Imaging;
 /// </summary>
 public struct FloatSize
 {
-	public static readonly FloatSize PQj;
+	public static readonly FloatSize Empty;
 
 	private float width;
 
@@ -27,7 +27,7 @@ public struct FloatSize
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	public float rQs()
+	public float Height()
 	{
 		return height;
 	}
@@ -48,7 +48,7 @@ public struct FloatSize
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	public void IQg(float a)
+	public void SetHeight(float a)
 	{
 		height = a;
 	}

@@ -88,9 +88,9 @@ namespace Imaging
                        System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static System.Drawing.SizeF ToDrawingSizeF(this FloatSize a)
         {
-            // Height is taken from rQs(); a size built with ToLocalSizeF round-trips only if rQs()
+            // Height is taken from Height(); a size built with ToLocalSizeF round-trips only if Height()
             // returns the height passed in.
-            return new System.Drawing.SizeF(a.Width, a.rQs());
+            return new System.Drawing.SizeF(a.Width, a.Height());
         }
     }
 }

@@ -43,7 +43,7 @@ public struct IntSize
 		// of wrapping.
 		int width = checked((int)Ceiling(a.Width));
 		// Ceiling rounds toward positive infinity: 2.1 becomes 3 and -2.9 becomes -2.
-		int height = checked((int)System.Math.Ceiling((double)a.rQs()));
+		int height = checked((int)System.Math.Ceiling((double)a.Height()));
 		return new IntSize(width, height);
 	}
 
@@ -52,7 +52,7 @@ public struct IntSize
 	{
 		// Math.Round on a double rounds halves to even, so 2.5 becomes 2 and 3.5 becomes 4.
 		int width = checked((int)RoundValue(a.Width));
-		int height = checked((int)RoundValue(a.rQs()));
+		int height = checked((int)RoundValue(a.Height()));
 		return new IntSize(width, height);
 	}
 
@@ -61,7 +61,7 @@ public struct IntSize
 	{
 		// Casting truncates toward zero: 2.9 becomes 2 and -2.9 becomes -2.
 		int width = checked((int)a.Width);
-		int height = checked((int)a.rQs());
+		int height = checked((int)a.Height());
 		return new IntSize(width, height);
 	}
 

@@ -91,7 +91,7 @@ namespace Imaging
             Single halfWidth;
             halfWidth = size.Width / 2f;
             Single halfHeight;
-            halfHeight = size.rQs() / 2f;
+            halfHeight = size.Height() / 2f;
             return new FloatPoint[] { new FloatPoint(center.X - halfWidth, center.Y - halfHeight), new FloatPoint(center.X + halfWidth, center.Y - halfHeight), new FloatPoint(center.X + halfWidth, center.Y + halfHeight), new FloatPoint(center.X - halfWidth, center.Y + halfHeight) };
         }
 

@@ -54,7 +54,7 @@ namespace Imaging
             // Max is applied before Min, so if the size is negative the result is the negative
             // size rather than 0.
             result.X = MinOf(MaxOf(0f, point.X), size.Width);
-            result.Y = MinOf(MaxOf(0f, point.Y), size.rQs());
+            result.Y = MinOf(MaxOf(0f, point.Y), size.Height());
             return result;
         }
 

@@ -222,7 +222,7 @@ namespace SylaNor.Maps.OTK
 
 			var rotation = new Matrix2(cos, sin, -sin, cos);
 
-			float aspect = size.Width / size.rQs();
+			float aspect = size.Width / size.Height();
 
 			if (aspect == 1f)
 				return rotation;

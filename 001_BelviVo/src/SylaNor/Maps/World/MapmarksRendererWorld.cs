@@ -188,7 +188,7 @@ namespace SylaNor.Maps.World
 			}
 
 			float xpos = tex.mm.ScreenPixel.X + tex.OffsetPixel.Width;
-			float ypos = tex.mm.ScreenPixel.Y + tex.OffsetPixel.rQs();
+			float ypos = tex.mm.ScreenPixel.Y + tex.OffsetPixel.Height();
 
 			FloatSize sp = tex.SizePixel;
 			// A texture with no width still gets a SYMBOL100 square, so it claims space in the
@@ -198,7 +198,7 @@ namespace SylaNor.Maps.World
 				sp = new FloatSize(StyleExtensions.SYMBOL100, StyleExtensions.SYMBOL100);
 			}
 
-			return !_rtree.IsOverlapping((double)xpos, (double)ypos, (double)sp.Width, (double)sp.rQs(), "", RTreeOverlap.eCheckMode.None, true, true);
+			return !_rtree.IsOverlapping((double)xpos, (double)ypos, (double)sp.Width, (double)sp.Height(), "", RTreeOverlap.eCheckMode.None, true, true);
 		}
 
 		private void AddMmTexturesForRender(Mapmark mm)
@@ -331,7 +331,7 @@ namespace SylaNor.Maps.World
 					// Shifts the label off the icon by half the icon height plus the font size.
 					// For example, icon height 32, offset 0, size 12 and factors 1 give -(16 + 12)
 					// = -28.
-					flipMargin = -(followerSize.rQs() / 2f - follower.OffsetPixel.rQs() / 2f * QvxApp.Settings.Maps.RenderScaleFactor + size) * mm.VmsPoifactor;
+					flipMargin = -(followerSize.Height() / 2f - follower.OffsetPixel.Height() / 2f * QvxApp.Settings.Maps.RenderScaleFactor + size) * mm.VmsPoifactor;
 				}
 
 				var tex = new Texture(){ Flag = TextureType.Label };
@@ -389,7 +389,7 @@ namespace SylaNor.Maps.World
 		{
 			if (!symbol.StartsWith(StringResources.aJl2(48786)))
 			{
-				return FloatSize.PQj;
+				return FloatSize.Empty;
 			}
 
 			// The offset scales against a 128 px base. For example, size 64 gives (10, 25).
@@ -828,7 +828,7 @@ namespace SylaNor.Maps.World
 						var labelStyle = (SingleStyle)StyleExtensions.ToLabelStyleExtra(mark, 11999, 1f);
 						labelStyle.Dx = (int)(mapmarkTexture.OffsetPixel.Width * ratio);
 						// The sign is flipped between the screen offset and the scene's Dy.
-						labelStyle.Dy = -(int)(mapmarkTexture.OffsetPixel.rQs() * ratio);
+						labelStyle.Dy = -(int)(mapmarkTexture.OffsetPixel.Height() * ratio);
 						scene.AddEntity(labelStyle.Draworder, posw, posh, labelStyle, mark.Name, null, false);
 					}
 				}
@@ -971,8 +971,8 @@ namespace SylaNor.Maps.World
 			RunUpdateLoop();
 
 			var lastTextureID = 0;
-			FloatSize lastSize = FloatSize.PQj;
-			FloatSize lastOffset = FloatSize.PQj;
+			FloatSize lastSize = FloatSize.Empty;
+			FloatSize lastOffset = FloatSize.Empty;
 			foreach (Texture textureForRender in _texturesForRender.SaveList())
 			{
                 if (textureForRender.IsMmHidden)
@@ -1018,13 +1018,13 @@ namespace SylaNor.Maps.World
 				var scale = 2f;
 				if (!lastSize.Equals(textureForRender.SizePixel))
 				{
-					_shader.SetUniform("u_size", new Vector2((textureForRender.SizePixel.Width / _vpRect.Width) * scale, (textureForRender.SizePixel.rQs() / _vpRect.Height()) * scale));
+					_shader.SetUniform("u_size", new Vector2((textureForRender.SizePixel.Width / _vpRect.Width) * scale, (textureForRender.SizePixel.Height() / _vpRect.Height()) * scale));
 					lastSize = textureForRender.SizePixel;
 				}
 
 				if (!lastOffset.Equals(textureForRender.OffsetPixel))
 				{
-					_shader.SetUniform("u_align", new Vector2((textureForRender.OffsetPixel.Width / _vpRect.Width) * scale, (textureForRender.OffsetPixel.rQs() / _vpRect.Height()) * scale));
+					_shader.SetUniform("u_align", new Vector2((textureForRender.OffsetPixel.Width / _vpRect.Width) * scale, (textureForRender.OffsetPixel.Height() / _vpRect.Height()) * scale));
 					lastOffset = textureForRender.OffsetPixel;
 				}
 
@@ -1194,10 +1194,10 @@ namespace SylaNor.Maps.World
 				get
 				{
 					float width = SizePixel.Width;
-					float height = SizePixel.rQs();
+					float height = SizePixel.Height();
 					// The rectangle is centred on the mark's screen pixel and then shifted by the
 					// texture offset.
-					return new FloatRect(mm.ScreenPixel.X - width / 2f + OffsetPixel.Width, mm.ScreenPixel.Y - height / 2f + OffsetPixel.rQs(), width, height);
+					return new FloatRect(mm.ScreenPixel.X - width / 2f + OffsetPixel.Width, mm.ScreenPixel.Y - height / 2f + OffsetPixel.Height(), width, height);
 				}
 			}
 
@@ -1259,7 +1259,7 @@ namespace SylaNor.Maps.World
 				if (follower != null)
 				{
 					var followerSize = follower.SizePixel;
-					flipMargin = -(followerSize.rQs() / 2f - follower.OffsetPixel.rQs() / 2f * QvxApp.Settings.Maps.RenderScaleFactor + height / 2f) * mm.VmsPoifactor;
+					flipMargin = -(followerSize.Height() / 2f - follower.OffsetPixel.Height() / 2f * QvxApp.Settings.Maps.RenderScaleFactor + height / 2f) * mm.VmsPoifactor;
 				}
 
 				OffsetPixel = new FloatSize(0f, flipMargin);
