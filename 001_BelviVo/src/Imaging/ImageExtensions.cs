@@ -11,9 +11,9 @@ namespace Imaging
         public static unsafe void RotateImage(this PinnedBuffer source, PinnedBuffer destination, double angle)
         {
             var matrix = OpenCvNative.CreateMat(2, 3, MatType.CV_32FC1);
-            // Rotates about the image centre at unit scale; with DLy 640 and ILf 480 the centre is
+            // Rotates about the image centre at unit scale; with Width 640 and Height 480 the centre is
             // (320, 240).
-            OpenCvNative.Cv2DRotationMatrix(new FloatPoint(source.DLy / 2, source.ILf / 2), angle, 1, matrix);
+            OpenCvNative.Cv2DRotationMatrix(new FloatPoint(source.Width / 2, source.Height / 2), angle, 1, matrix);
             // Pixels mapped from outside the source are filled with the zero scalar.
             OpenCvNative.WarpAffine(&source, &destination, matrix, WarpFlags.CV_INTER_LINEAR | WarpFlags.CV_WARP_FILL_OUTLIERS, default(DoubleRect));
             OpenCvNative.ReleaseMat(ref matrix);
@@ -34,7 +34,7 @@ namespace Imaging
             // Shrinking or keeping the pixel count picks area sampling; enlarging picks cubic. For
             // example 800x600 to 400x300 uses area.
             if (interpolation == Interpolation.CV_INTER_UNDEFINED)
-                interpolation = (source.DLy * source.ILf >= destination.DLy * destination.ILf) ? Interpolation.CV_INTER_AREA : Interpolation.CV_INTER_CUBIC;
+                interpolation = (source.Width * source.Height >= destination.Width * destination.Height) ? Interpolation.CV_INTER_AREA : Interpolation.CV_INTER_CUBIC;
 
             OpenCvNative.Resize(&source, &destination, interpolation);
         }

@@ -110,7 +110,7 @@ namespace Imaging
         }
 
         internal static PinnedBuffer ResolveNative(IntPtr x) {
-            return PinnedBuffer.kLd(x);
+            return PinnedBuffer.FromPointer(x);
         }
 
         internal static long GetBasePosition(object x) {

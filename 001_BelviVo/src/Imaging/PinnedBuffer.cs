@@ -5,7 +5,7 @@ namespace Imaging
 {
     /// <summary>
     /// The native image header (IplImage) over pixel memory that the native imaging library reads
-    /// and writes; DLy is the width and ILf the height in pixels.
+    /// and writes; Width and Height count pixels.
     /// </summary>
     [StructLayout(LayoutKind.Sequential)]
     public unsafe struct PinnedBuffer
@@ -20,8 +20,8 @@ namespace Imaging
         public int DataOrder;
         public int Origin;
         public int Align;
-        public int DLy;
-        public int ILf;
+        public int Width;
+        public int Height;
         public IntPtr Roi;
         public IntPtr MaskRoi;
         public IntPtr ImageId;
@@ -43,8 +43,8 @@ namespace Imaging
             Align = image.Stride % 8 == 0 ? 8 : image.Stride % 4 == 0 ? 4 : 0;
             Depth = depth;
             NChannels = image.ColorInfo.FieldCount();
-            DLy = image.Width;
-            ILf = image.Height;
+            Width = image.Width;
+            Height = image.Height;
             WidthStep = image.Stride;
             ImageSize = image.Stride * image.Height;
             ImageData = image.ImageData;
@@ -53,7 +53,7 @@ namespace Imaging
         /// <summary>
         /// Reads the header at the pointer; a null pointer gives the default header.
         /// </summary>
-        public static PinnedBuffer kLd(IntPtr pointer)
+        public static PinnedBuffer FromPointer(IntPtr pointer)
         {
             if (pointer == IntPtr.Zero)
                 return default(PinnedBuffer);

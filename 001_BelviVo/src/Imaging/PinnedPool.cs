@@ -34,7 +34,7 @@ namespace Imaging
         private static void Add<TPixel>(int channels, PinnedBuffer.PixelDepth depth) where TPixel : struct
         {
             formats.Add(typeof(TPixel), (channels, depth));
-            factories.Add((channels, depth), (header, destructor) => new ArrayBox<TPixel>(header.ImageData, header.DLy, header.ILf, header.WidthStep, header, destructor));
+            factories.Add((channels, depth), (header, destructor) => new ArrayBox<TPixel>(header.ImageData, header.Width, header.Height, header.WidthStep, header, destructor));
         }
 
         /// <summary>
@@ -57,7 +57,7 @@ namespace Imaging
         /// </summary>
         public static IRasterImage LLs(PinnedBuffer header, Action<object> destructor)
         {
-            if (header.ImageData == IntPtr.Zero && header.DLy == 0 && header.ILf == 0)
+            if (header.ImageData == IntPtr.Zero && header.Width == 0 && header.Height == 0)
                 return null;
             return factories[(header.NChannels, header.Depth)](header, destructor);
         }
