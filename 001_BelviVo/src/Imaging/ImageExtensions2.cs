@@ -20,7 +20,7 @@ public static partial class ImageExtensions2
 		}
 		// The returned image keeps the native buffer alive; the callback releases it, so it must
 		// run once the image is done with, not here.
-		return PinnedPool.LLs(*pointer, delegate
+		return PinnedPool.CreateImage(*pointer, delegate
 		{
 			// A null pointer from the native load has nothing to release, so the release call is
 			// skipped.
@@ -65,7 +65,7 @@ public static partial class ImageExtensions2
 		// native write is not caught here.
 		try
 		{
-			buffer = PinnedPool.jL5(image);
+			buffer = PinnedPool.CreateHeader(image);
 		}
 		catch
 		{
@@ -80,7 +80,7 @@ public static partial class ImageExtensions2
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	private unsafe static void Save<TColor>(this ArrayBox<TColor> image, object fileName) where TColor : struct, IPixelValue
 	{
-		PinnedBuffer buffer = PinnedPool.jL5(image);
+		PinnedBuffer buffer = PinnedPool.CreateHeader(image);
 		NativeMethods.wTv((string)fileName, &buffer, IntPtr.Zero);
 	}
 
@@ -92,7 +92,7 @@ public static partial class ImageExtensions2
 		ArrayBox<TColor> converted = ImageFactory.mwh<TColor>(image);
 		try
 		{
-			PinnedBuffer buffer = PinnedPool.jL5(converted);
+			PinnedBuffer buffer = PinnedPool.CreateHeader(converted);
 			NativeMethods.wTv((string)fileName, &buffer, IntPtr.Zero);
 		}
 		finally
@@ -382,7 +382,7 @@ public static partial class ImageExtensions2
 	private unsafe static byte[] hTX<TColor>(object image, object extension, int[] parameters) where TColor : struct, IPixelValue
 	{
 		using ArrayBox<TColor> box = ImageFactory.mwh<TColor>(image);
-		PinnedBuffer buffer = PinnedPool.jL5(box);
+		PinnedBuffer buffer = PinnedPool.CreateHeader(box);
 		NativeMethods.EncodedMatrix* matrix;
 		fixed (int* options = parameters)
 		{
@@ -427,7 +427,7 @@ public static partial class ImageExtensions2
 		{
 			return null;
 		}
-		return PinnedPool.LLs(*pointer, delegate
+		return PinnedPool.CreateImage(*pointer, delegate
 		{
 			NativeMethods.tF6(ref pointer);
 		});

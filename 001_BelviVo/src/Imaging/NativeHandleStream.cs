@@ -47,7 +47,7 @@ namespace Imaging
 
 				if (IsNotEqual(bitmap, IntPtr.Zero))
 				{
-					image = PinnedPool.LLs(ResolveNative(bitmap), null);
+					image = PinnedPool.CreateImage(ResolveNative(bitmap), null);
 
 					// The position moves forward by one only after an image has been built from
 					// the bitmap.

@@ -166,7 +166,7 @@ namespace Imaging
                 // (false result) is still counted.
                 Position = GetPosition() + 1;
                 PinnedBuffer buffer;
-                buffer = PinnedPool.jL5(image);
+                buffer = PinnedPool.CreateHeader(image);
                 // The pointer refers to a local on this stack frame and is valid only for the
                 // duration of the GTM call.
                 PinnedBuffer *f = &buffer;

@@ -41,7 +41,7 @@ namespace Imaging
         /// The header of an image (an IRasterImage); a pixel type the native side has no depth
         /// for throws.
         /// </summary>
-        public static PinnedBuffer jL5(object image)
+        public static PinnedBuffer CreateHeader(object image)
         {
             IRasterImage raster = (IRasterImage)image;
             if (!formats.TryGetValue(raster.ColorInfo.DeclaredType, out var format))
@@ -49,13 +49,13 @@ namespace Imaging
             return new PinnedBuffer(raster, format.Depth);
         }
 
-        public static PinnedBuffer Pin(object image) => jL5(image);
+        public static PinnedBuffer Pin(object image) => CreateHeader(image);
 
         /// <summary>
         /// The image over a header's memory; the default header gives null. The destructor runs
         /// when the image is disposed.
         /// </summary>
-        public static IRasterImage LLs(PinnedBuffer header, Action<object> destructor)
+        public static IRasterImage CreateImage(PinnedBuffer header, Action<object> destructor)
         {
             if (header.ImageData == IntPtr.Zero && header.Width == 0 && header.Height == 0)
                 return null;

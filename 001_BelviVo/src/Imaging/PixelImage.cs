@@ -810,7 +810,7 @@ namespace Imaging
 
         internal static PinnedBuffer PinObject(object d)
         {
-            return PinnedPool.jL5(d);
+            return PinnedPool.CreateHeader(d);
         }
 
         internal static void ScaleInto(PinnedBuffer d, PinnedBuffer d2, double val)
