@@ -13,7 +13,7 @@ public static partial class ImageExtensions2
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	private unsafe static IRasterImage Decode(object image, ImageLoadOptions mode)
 	{
-		PinnedBuffer* pointer = NativeMethods.HT4((string)image, mode);
+		PinnedBuffer* pointer = NativeMethods.LoadImage((string)image, mode);
 		if (pointer == null)
 		{
 			return null;
@@ -26,7 +26,7 @@ public static partial class ImageExtensions2
 			// skipped.
 			if (pointer != null)
 			{
-				NativeMethods.tF6(ref pointer);
+				NativeMethods.ReleaseImage(ref pointer);
 			}
 		});
 	}
@@ -73,7 +73,7 @@ public static partial class ImageExtensions2
 		}
 		// The buffer lives on this stack frame, so its address is only valid for the length of
 		// this call.
-		NativeMethods.wTv((string)fileName, &buffer, IntPtr.Zero);
+		NativeMethods.SaveImage((string)fileName, &buffer, IntPtr.Zero);
 		return true;
 	}
 
@@ -81,7 +81,7 @@ public static partial class ImageExtensions2
 	private unsafe static void Save<TColor>(this ArrayBox<TColor> image, object fileName) where TColor : struct, IPixelValue
 	{
 		PinnedBuffer buffer = PinnedPool.CreateHeader(image);
-		NativeMethods.wTv((string)fileName, &buffer, IntPtr.Zero);
+		NativeMethods.SaveImage((string)fileName, &buffer, IntPtr.Zero);
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
@@ -93,7 +93,7 @@ public static partial class ImageExtensions2
 		try
 		{
 			PinnedBuffer buffer = PinnedPool.CreateHeader(converted);
-			NativeMethods.wTv((string)fileName, &buffer, IntPtr.Zero);
+			NativeMethods.SaveImage((string)fileName, &buffer, IntPtr.Zero);
 		}
 		finally
 		{
@@ -429,7 +429,7 @@ public static partial class ImageExtensions2
 		}
 		return PinnedPool.CreateImage(*pointer, delegate
 		{
-			NativeMethods.tF6(ref pointer);
+			NativeMethods.ReleaseImage(ref pointer);
 		});
 	}
 

@@ -9,13 +9,13 @@ namespace Imaging
     internal static unsafe class NativeMethods
     {
         [DllImport("opencv_world320", EntryPoint = "cvLoadImage", CallingConvention = CallingConvention.Cdecl)]
-        public static extern PinnedBuffer* HT4([MarshalAs(UnmanagedType.LPStr)] string fileName, ImageLoadOptions mode);
+        public static extern PinnedBuffer* LoadImage([MarshalAs(UnmanagedType.LPStr)] string fileName, ImageLoadOptions mode);
 
         [DllImport("opencv_world320", EntryPoint = "cvReleaseImage", CallingConvention = CallingConvention.Cdecl)]
-        public static extern void tF6(ref PinnedBuffer* image);
+        public static extern void ReleaseImage(ref PinnedBuffer* image);
 
         [DllImport("opencv_world320", EntryPoint = "cvSaveImage", CallingConvention = CallingConvention.Cdecl)]
-        public static extern int wTv([MarshalAs(UnmanagedType.LPStr)] string fileName, PinnedBuffer* image, IntPtr parameters);
+        public static extern int SaveImage([MarshalAs(UnmanagedType.LPStr)] string fileName, PinnedBuffer* image, IntPtr parameters);
 
         [DllImport("opencv_world320", EntryPoint = "cvEncodeImage", CallingConvention = CallingConvention.Cdecl)]
         public static extern EncodedMatrix* EncodeImage([MarshalAs(UnmanagedType.LPStr)] string extension, PinnedBuffer* image, int* parameters);
