@@ -9,7 +9,7 @@ namespace Imaging
     public static class ArrayUnwrapper
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static unsafe T[,] iwn<T>(ArrayBox<T> image) where T : struct
+        public static unsafe T[,] ToArray<T>(ArrayBox<T> image) where T : struct
         {
             T[,] result = new T[image.Height, image.Width];
             using (ArrayBox<T> target = ImageFactory.Wrap<T>(result))
@@ -37,7 +37,7 @@ namespace Imaging
         /// many bytes as the shorter row holds.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static unsafe void Ew0(System.IntPtr source, System.IntPtr target, int sourceStride, int targetStride, int rows)
+        public static unsafe void CopyRows(System.IntPtr source, System.IntPtr target, int sourceStride, int targetStride, int rows)
         {
             int rowBytes = System.Math.Min(sourceStride, targetStride);
             for (int row = 0; row < rows; row++)
@@ -45,11 +45,11 @@ namespace Imaging
         }
 
         /// <summary>
-        /// As Ew0, but each row copies only the pixels of the given width (the source row's pixel
+        /// As CopyRows, but each row copies only the pixels of the given width (the source row's pixel
         /// size times width), not any padding at its end.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static unsafe void Swc(System.IntPtr source, System.IntPtr target, int sourceStride, int targetStride, int width, int rows)
+        public static unsafe void CopyRowPixels(System.IntPtr source, System.IntPtr target, int sourceStride, int targetStride, int width, int rows)
         {
             int rowBytes = System.Math.Min(sourceStride / width * width, targetStride);
             for (int row = 0; row < rows; row++)

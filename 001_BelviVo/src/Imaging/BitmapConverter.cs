@@ -26,7 +26,7 @@ namespace Imaging
             {
                 // Rows are copied one at a time because the source ScanWidth and the array Stride
                 // may differ. Height rows are copied in each case.
-                ArrayUnwrapper.Ew0(dat.Data, box.ImageData, dat.ScanWidth, box.Stride, dat.Image.Height);
+                ArrayUnwrapper.CopyRows(dat.Data, box.ImageData, dat.ScanWidth, box.Stride, dat.Image.Height);
             }
             return ary;
         }
@@ -501,7 +501,7 @@ namespace Imaging
         internal static void CopyPixels(IntPtr src, IntPtr dst,
             int srcscanwid, int dstscanwid, int height)
         {
-            ArrayUnwrapper.Ew0(src, dst, srcscanwid, dstscanwid, height);
+            ArrayUnwrapper.CopyRows(src, dst, srcscanwid, dstscanwid, height);
         }
 
         // forwarder of CreateBitmapFromBuffer
@@ -531,7 +531,7 @@ namespace Imaging
         internal static void CopyPixelsWithStride(IntPtr src, IntPtr dst,
             int srcscanwid, int dstscanwid, int width, int height)
         {
-            ArrayUnwrapper.Swc(src, dst, srcscanwid, dstscanwid, width, height);
+            ArrayUnwrapper.CopyRowPixels(src, dst, srcscanwid, dstscanwid, width, height);
         }
 
         // forwarder of Touch

@@ -441,6 +441,6 @@ public static partial class ImageExtensions2
 	private static TColor[,] NTi<TColor>(object image, ImageLoadOptions mode) where TColor : struct
 	{
 		using IRasterImage decoded = image is byte[] bytes ? DecodeBytes(bytes, mode) : Decode(image, mode);
-		return decoded is ArrayBox<TColor> box ? ArrayUnwrapper.iwn<TColor>(box) : null;
+		return decoded is ArrayBox<TColor> box ? ArrayUnwrapper.ToArray<TColor>(box) : null;
 	}
 }

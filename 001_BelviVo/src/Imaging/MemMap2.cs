@@ -431,19 +431,19 @@ namespace Imaging
 		{
 			if(source is ArrayBox<GrayPixel<byte>>)
 			{
-				return (RgbTriple<byte>[ , ])GrayToRgbArray(ArrayUnwrapper.iwn<GrayPixel<byte>>(source as ArrayBox<GrayPixel<byte>>));
+				return (RgbTriple<byte>[ , ])GrayToRgbArray(ArrayUnwrapper.ToArray<GrayPixel<byte>>(source as ArrayBox<GrayPixel<byte>>));
 			}
 
 			else
 				if(source is ArrayBox<RgbaColor<byte>>)
 				{
-					return (RgbTriple<byte>[ , ])RgbaToRgbArray(ArrayUnwrapper.iwn<RgbaColor<byte>>(source as ArrayBox<RgbaColor<byte>>));
+					return (RgbTriple<byte>[ , ])RgbaToRgbArray(ArrayUnwrapper.ToArray<RgbaColor<byte>>(source as ArrayBox<RgbaColor<byte>>));
 				}
 
 				else
 					if(source is ArrayBox<RgbTriple<byte>>)
 					{
-						return ArrayUnwrapper.iwn<RgbTriple<byte>>(source as ArrayBox<RgbTriple<byte>>);
+						return ArrayUnwrapper.ToArray<RgbTriple<byte>>(source as ArrayBox<RgbTriple<byte>>);
 					}
 					else
 						return null;
@@ -454,18 +454,18 @@ namespace Imaging
 		{
 			if(source is ArrayBox<RgbaColor<byte>>)
 			{
-				return ArrayUnwrapper.iwn<RgbaColor<byte>>(source as ArrayBox<RgbaColor<byte>>);
+				return ArrayUnwrapper.ToArray<RgbaColor<byte>>(source as ArrayBox<RgbaColor<byte>>);
 			}
 			else
 				if(source is ArrayBox<RgbTriple<byte>>)
 				{
-					return (RgbaColor<byte>[ , ])RgbToRgbaArray(ArrayUnwrapper.iwn<RgbTriple<byte>>(source as ArrayBox<RgbTriple<byte>>));
+					return (RgbaColor<byte>[ , ])RgbToRgbaArray(ArrayUnwrapper.ToArray<RgbTriple<byte>>(source as ArrayBox<RgbTriple<byte>>));
 				}
 
 				else
 					if(source is ArrayBox<GrayPixel<byte>>)
 					{
-						return GrayToRgbaArray(ArrayUnwrapper.iwn<GrayPixel<byte>>(source as ArrayBox<GrayPixel<byte>>));
+						return GrayToRgbaArray(ArrayUnwrapper.ToArray<GrayPixel<byte>>(source as ArrayBox<GrayPixel<byte>>));
 					}
 
 					else
@@ -477,17 +477,17 @@ namespace Imaging
 		{
 			if(source is ArrayBox<RgbTriple<byte>>)
 			{
-				return RgbToGrayArray(ArrayUnwrapper.iwn<RgbTriple<byte>>(source as ArrayBox<RgbTriple<byte>>));
+				return RgbToGrayArray(ArrayUnwrapper.ToArray<RgbTriple<byte>>(source as ArrayBox<RgbTriple<byte>>));
 			}
 			else
 				if(source is ArrayBox<RgbaColor<byte>>)
 				{
-					return (GrayPixel<byte>[ , ])RgbaToGrayArray(ArrayUnwrapper.iwn<RgbaColor<byte>>(source as ArrayBox<RgbaColor<byte>>));
+					return (GrayPixel<byte>[ , ])RgbaToGrayArray(ArrayUnwrapper.ToArray<RgbaColor<byte>>(source as ArrayBox<RgbaColor<byte>>));
 				}
 				else
 					if(source is ArrayBox<GrayPixel<byte>>)
 					{
-						return ArrayUnwrapper.iwn<GrayPixel<byte>>(source as ArrayBox<GrayPixel<byte>>);
+						return ArrayUnwrapper.ToArray<GrayPixel<byte>>(source as ArrayBox<GrayPixel<byte>>);
 					}
 					else
 						return null;
