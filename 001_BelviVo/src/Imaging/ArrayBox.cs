@@ -20,7 +20,7 @@ namespace Imaging
         /// Wraps a byte array of packed rows of the given column count; a partial last row throws.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static ArrayBox<TPixel> DFv(byte[] bytes, int columns)
+        public static ArrayBox<TPixel> FromBytes(byte[] bytes, int columns)
         {
             int rowBytes = columns * TypeLayout.Of<TPixel>().ComputeTotalSize();
             if (bytes.Length % rowBytes != 0)

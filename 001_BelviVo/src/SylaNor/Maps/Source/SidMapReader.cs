@@ -65,7 +65,7 @@ namespace SylaNor.Maps.Source
             // Region coordinates are multiplied by the chosen level because the read works in that
             // level's pixel space.
             var returnbmp = _sidInterop.GetPixels(_sourceRect.Left*scale, _sourceRect.Top*scale, _sourceRect.Width*scale, _sourceRect.Height*scale, scale);
-            var bmp = new PixelImage((RgbaColor<byte>[,])ArrayConversions.CoerceToRgbaArray(ArrayBox<RgbTriple<byte>>.DFv(returnbmp, (int)_sidInterop.SceneWidth)));
+            var bmp = new PixelImage((RgbaColor<byte>[,])ArrayConversions.CoerceToRgbaArray(ArrayBox<RgbTriple<byte>>.FromBytes(returnbmp, (int)_sidInterop.SceneWidth)));
             
             if(_needReproject)
                 DrawTileWithTransparency(tile, graphics, _sourceRect, bmp);
