@@ -57,7 +57,7 @@ namespace Imaging
 
     private void TimerProc(object arg) => Start();
 
-    private void CoX()
+    private void WakeTilePreparer()
     {
       ((WorldGlobeOGL)mapControl).TilePreparerLoop.Wake();
     }
@@ -147,7 +147,7 @@ namespace Imaging
       job.SetLoaded(true);
       job.Busy = false;
       // Waking the preparer loop lets it pick up the next queued tile.
-      CoX();
+      WakeTilePreparer();
     }
 
     /* updates map of assets with LocationArea */
@@ -183,7 +183,7 @@ namespace Imaging
         if (GetActiveCount() == 0)
           ((IMapLayer)qvMarkEx).Reset();
 
-        CoX();                      // force tile rendering loop
+        WakeTilePreparer();                      // force tile rendering loop
       }
     }
 
@@ -198,7 +198,7 @@ namespace Imaging
 
       SetPaused(false);
       ((IMapLayer)qvMarkEx).Reset();
-      CoX();
+      WakeTilePreparer();
     }
 
     public void Stop()
