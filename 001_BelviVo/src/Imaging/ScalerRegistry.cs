@@ -100,32 +100,32 @@ namespace Imaging
                 int destWidth = dest.Width;
                 byte* destData = (byte*)dest.ImageData;
                 // The number of fields in one pixel. Pointer steps below count fields, not bytes.
-                int a_wid = source.ColorInfo.FieldCount();
+                int fieldCount = source.ColorInfo.FieldCount();
                 // The padding bytes at the end of each destination row. Example: 3 pixels of 3
                 // one-byte fields take 9 bytes, so a stride of 12 leaves 3.
-                int dest_rpad = dest.Stride - destWidth * source.ColorInfo.ComputeTotalSize();// 扫描线，每行stride
+                int rowPadding = dest.Stride - destWidth * source.ColorInfo.ComputeTotalSize();// 扫描线，每行stride
 
                 // Source rows come from GetData, so source padding never has to be skipped by
                 // hand.
-                for (int j2 = 0; j2 < destHeight; j2++)
+                for (int destRow = 0; destRow < destHeight; destRow++)
                 {
                     //原始相对位置的Y坐标 向下取整
-                    byte* row = (byte*)(source.GetData((int)(j2 * colZoom)));
+                    byte* row = (byte*)(source.GetData((int)(destRow * colZoom)));
 
                     //原始相对位置的X坐标 向下取整
-                    for (int j1 = 0; j1 < destWidth; j1++)
+                    for (int destColumn = 0; destColumn < destWidth; destColumn++)
                     {
                         // The truncating cast picks the source column to the left of the exact
                         // position.
-                        byte* a_ptr = row + a_wid * (int)(j1 * rowZoom);
-                        for (int j0 = 0; j0 < a_wid; j0++)
+                        byte* pixel = row + fieldCount * (int)(destColumn * rowZoom);
+                        for (int field = 0; field < fieldCount; field++)
                         {
-                            destData[j0] = a_ptr[j0];
+                            destData[field] = pixel[field];
                         }
-                        destData += a_wid;
+                        destData += fieldCount;
                     }
                     // Skip the row padding so the next row starts on its stride boundary.
-                    destData = (byte*)((byte*)destData + dest_rpad);
+                    destData = (byte*)((byte*)destData + rowPadding);
                 }
             }
         }
@@ -135,8 +135,8 @@ namespace Imaging
             unsafe
             {
                 //nearest neighbor interpolation
-                int lineAdd;
-                int lineZoom;
+                int rowPadding;
+                int fieldCount;
                 float rowZoom = (float)source.Width / (float)dest.Width;    //the scale between old and new image  
                 float colZoom = (float)source.Height / (float)dest.Height;
                 int newHeight = dest.Height;
@@ -145,27 +145,27 @@ namespace Imaging
                 short* newData = (short*)dest.ImageData;
 
                 //dest offset of per line per row.
-                lineAdd = dest.Stride - newWidth * source.ColorInfo.ComputeTotalSize();
+                rowPadding = dest.Stride - newWidth * source.ColorInfo.ComputeTotalSize();
 
                 // Fields per pixel; short* arithmetic moves 2 bytes per field.
-                lineZoom = source.ColorInfo.FieldCount();
+                fieldCount = source.ColorInfo.FieldCount();
 
                 for (int j = 0; j < newHeight; j++)
                 {
-                    short* arBuff2 = (short*)(source.GetData((int)(j * colZoom)));
+                    short* row = (short*)(source.GetData((int)(j * colZoom)));
                     for (int i = 0; i < newWidth; i++)
                     {
                         // Move from the row start in whole pixels to the chosen source column.
-                        short* LinePointer = arBuff2 + lineZoom * (int)(i * rowZoom);
-                        for (int j2 = 0; j2 < lineZoom; j2++)
+                        short* pixel = row + fieldCount * (int)(i * rowZoom);
+                        for (int field = 0; field < fieldCount; field++)
                         {
-                            newData[j2] = LinePointer[j2];
+                            newData[field] = pixel[field];
                         }
-                        newData += lineZoom;
+                        newData += fieldCount;
                     }
-                    // lineAdd is in bytes, so the pointer is moved as byte* before being cast
+                    // rowPadding is in bytes, so the pointer is moved as byte* before being cast
                     // back.
-                    newData = (short*)((byte*)newData + lineAdd);//切换下一行
+                    newData = (short*)((byte*)newData + rowPadding);//切换下一行
                 }
             }
         }
@@ -175,8 +175,8 @@ namespace Imaging
             unsafe
             {
                 //nearest neighbor interpolation
-                int lineAdd;
-                int lineZoom;
+                int rowPadding;
+                int fieldCount;
 
                 float rowZoom = (float)source.Width / (float)dest.Width;    //the scale between old and new image  
                 float colZoom = (float)source.Height / (float)dest.Height;
@@ -186,25 +186,25 @@ namespace Imaging
                 int* newData = (int*)dest.ImageData;
 
                 //dest offset of per line per row.
-                lineAdd = dest.Stride - newWidth * source.ColorInfo.ComputeTotalSize();
+                rowPadding = dest.Stride - newWidth * source.ColorInfo.ComputeTotalSize();
 
                 // Fields per pixel; int* arithmetic moves 4 bytes per field.
-                lineZoom = source.ColorInfo.FieldCount();
+                fieldCount = source.ColorInfo.FieldCount();
 
                 for (int j = 0; j < newHeight; j++)
                 {
-                    int* arBuff2 = (int*)(source.GetData((int)(j * colZoom)));
+                    int* row = (int*)(source.GetData((int)(j * colZoom)));
                     for (int i = 0; i < newWidth; i++)
                     {
-                        int* LinePointer = arBuff2 + lineZoom * (int)(i * rowZoom);
-                        for (int j2 = 0; j2 < lineZoom; j2++)
+                        int* pixel = row + fieldCount * (int)(i * rowZoom);
+                        for (int field = 0; field < fieldCount; field++)
                         {
-                            newData[j2] = LinePointer[j2];
+                            newData[field] = pixel[field];
                         }
-                        newData += lineZoom;
+                        newData += fieldCount;
                     }
-                    // lineAdd is in bytes, so it is added through a byte* view of the pointer.
-                    newData = (int*)((byte*)newData + lineAdd);//切换下一行
+                    // rowPadding is in bytes, so it is added through a byte* view of the pointer.
+                    newData = (int*)((byte*)newData + rowPadding);//切换下一行
                 }
             }
         }
@@ -214,8 +214,8 @@ namespace Imaging
             unsafe
             {
                 //nearest neighbor interpolation
-                int lineAdd;
-                int lineZoom;
+                int rowPadding;
+                int fieldCount;
                 float rowZoom = (float)source.Width / (float)dest.Width;    //the scale between old and new image  
                 float colZoom = (float)source.Height / (float)dest.Height;
                 int newHeight = dest.Height;
@@ -224,25 +224,25 @@ namespace Imaging
                 float* newData = (float*)dest.ImageData;
 
                 //dest offset of per line per row.
-                lineAdd = dest.Stride - newWidth * source.ColorInfo.ComputeTotalSize();
+                rowPadding = dest.Stride - newWidth * source.ColorInfo.ComputeTotalSize();
 
                 // Fields per pixel; float* arithmetic moves 4 bytes per field.
-                lineZoom = source.ColorInfo.FieldCount();
+                fieldCount = source.ColorInfo.FieldCount();
 
                 for (int j = 0; j < newHeight; j++)
                 {
-                    float* arBuff2 = (float*)(source.GetData((int)(j * colZoom)));
+                    float* row = (float*)(source.GetData((int)(j * colZoom)));
                     for (int i = 0; i < newWidth; i++)
                     {
-                        float* LinePointer = arBuff2 + lineZoom * (int)(i * rowZoom);
-                        for (int j2 = 0; j2 < lineZoom; j2++)
+                        float* pixel = row + fieldCount * (int)(i * rowZoom);
+                        for (int field = 0; field < fieldCount; field++)
                         {
-                            newData[j2] = LinePointer[j2];
+                            newData[field] = pixel[field];
                         }
-                        newData += lineZoom;
+                        newData += fieldCount;
                     }
-                    // lineAdd is in bytes, so it is added through a byte* view of the pointer.
-                    newData = (float*)((byte*)newData + lineAdd);//切换下一行
+                    // rowPadding is in bytes, so it is added through a byte* view of the pointer.
+                    newData = (float*)((byte*)newData + rowPadding);//切换下一行
                 }
             }
         }
@@ -252,8 +252,8 @@ namespace Imaging
             unsafe
             {
                 //nearest neighbor interpolation
-                int lineAdd;
-                int lineZoom;
+                int rowPadding;
+                int fieldCount;
 
                 float rowZoom = (float)source.Width / (float)dest.Width;    //the scale between old and new image  
                 float colZoom = (float)source.Height / (float)dest.Height;
@@ -263,25 +263,25 @@ namespace Imaging
                 double* newData = (double*)dest.ImageData;
 
                 //dest offset of per line per row.
-                lineAdd = dest.Stride - newWidth * source.ColorInfo.ComputeTotalSize();
+                rowPadding = dest.Stride - newWidth * source.ColorInfo.ComputeTotalSize();
 
                 // Fields per pixel; double* arithmetic moves 8 bytes per field.
-                lineZoom = source.ColorInfo.FieldCount();
+                fieldCount = source.ColorInfo.FieldCount();
 
                 for (int j = 0; j < newHeight; j++)
                 {
                     double* row = (double*)(source.GetData((int)(j * colZoom)));
                     for (int i = 0; i < newWidth; i++)
                     {
-                        double* LinePointer = row + lineZoom * (int)(i * rowZoom);
-                        for (int j2 = 0; j2 < lineZoom; j2++)
+                        double* pixel = row + fieldCount * (int)(i * rowZoom);
+                        for (int field = 0; field < fieldCount; field++)
                         {
-                            newData[j2] = LinePointer[j2];
+                            newData[field] = pixel[field];
                         }
-                        newData += lineZoom;
+                        newData += fieldCount;
                     }
-                    // lineAdd is in bytes, so it is added through a byte* view of the pointer.
-                    newData = (double*)((byte*)newData + lineAdd);//切换下一行
+                    // rowPadding is in bytes, so it is added through a byte* view of the pointer.
+                    newData = (double*)((byte*)newData + rowPadding);//切换下一行
                 }
             }
         }
