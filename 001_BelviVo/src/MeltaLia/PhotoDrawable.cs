@@ -284,16 +284,16 @@ namespace MeltaLia
 				case Keys.D2:
 				case Keys.Add: // +
 				{
-					float f3 = _zoom * _zoomStepFactor;
-					Zoom(f3, this.Width / 2f, this.Height / 2f);
+					float zoomIn = _zoom * _zoomStepFactor;
+					Zoom(zoomIn, this.Width / 2f, this.Height / 2f);
 					return;
 				}
 
 				case Keys.D3:
 				case Keys.Subtract: // -
 				{
-					float f2 = _zoom / _zoomStepFactor;
-					Zoom(f2, this.Width / 2f, this.Height / 2f);
+					float zoomOut = _zoom / _zoomStepFactor;
+					Zoom(zoomOut, this.Width / 2f, this.Height / 2f);
 					return;
 				}
 
@@ -342,7 +342,7 @@ namespace MeltaLia
 		protected override void OnMouseMove(MouseEventArgs e)
 		{
 			_mousePos = e.Location;
-			UpdadeStatus();
+			UpdateStatus();
 
 			if (e.Buttons == MouseButtons.Primary)
 			{
@@ -373,7 +373,7 @@ namespace MeltaLia
 			{
 				e.Graphics.DrawImage(_image, _sourceRect, _destRect);
 				// The status line is refreshed on each repaint so the zoom value stays current.
-				UpdadeStatus();
+				UpdateStatus();
 			}
 			else _progress.ReportProgress(Imaging.StringResources.aJl2(1064), eReportStatus.Neutral);
 		}
@@ -409,11 +409,11 @@ namespace MeltaLia
 			Invalidate();
 		}
 		
-		private void UpdadeStatus()//обновление статусной строки
+		private void UpdateStatus()//обновление статусной строки
 		{
-			string s = FindPhotoInfo(_mousePos);
-			string s2 = string.Format(Imaging.StringResources.aJl2(1084), s, _zoom);
-			_progress.ReportProgress(s2, eReportStatus.Neutral);
+			string photoInfo = FindPhotoInfo(_mousePos);
+			string status = string.Format(Imaging.StringResources.aJl2(1084), photoInfo, _zoom);
+			_progress.ReportProgress(status, eReportStatus.Neutral);
 			return;
 		}
 	}
