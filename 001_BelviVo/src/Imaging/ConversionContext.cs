@@ -48,7 +48,7 @@ public struct ConversionContext
 	public int Height() => height;
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	public void SetHeight(int a) => height = a;
+	public void SetHeight(int value) => height = value;
 
 	/// <summary>True for a pixel inside the rectangle (the right and bottom edges are outside).</summary>
 	public bool Contains(int px, int py) => px >= x && px < x + width && py >= y && py < y + height;

@@ -106,33 +106,33 @@ public struct FloatRect
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	public static implicit operator FloatRect(ConversionContext a)
+	public static implicit operator FloatRect(ConversionContext rect)
 	{
-		return new FloatRect((float)a.X, (float)a.Y, (float)a.Width, (float)a.Height());
+		return new FloatRect((float)rect.X, (float)rect.Y, (float)rect.Width, (float)rect.Height());
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	public FloatRect(FloatPoint a, FloatSize b)
+	public FloatRect(FloatPoint location, FloatSize size)
 	{
 		// The shared bootstrap runs before any field is written; the struct is then zeroed so
 		// every field is assigned before the setters run.
 		Bootstrap.Initialize();
 		this = default;
-		X = a.X;
-		Y = a.Y;
-		Width = b.Width;
-		SetHeight(b.Height());
+		X = location.X;
+		Y = location.Y;
+		Width = size.Width;
+		SetHeight(size.Height());
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	public FloatRect(float a, float b, float c, float d)
+	public FloatRect(float x, float y, float width, float height)
 	{
 		Bootstrap.Initialize();
 		this = default;
-		X = a;
-		Y = b;
-		Width = c;
-		SetHeight(d);
+		X = x;
+		Y = y;
+		Width = width;
+		SetHeight(height);
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
@@ -189,10 +189,10 @@ public struct FloatRect
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	public void SetSize(FloatSize a)
+	public void SetSize(FloatSize size)
 	{
-		width = a.Width;
-		height = a.Height();
+		width = size.Width;
+		height = size.Height();
 	}
 
 	public float Width
@@ -216,9 +216,9 @@ public struct FloatRect
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	public void SetHeight(float a)
+	public void SetHeight(float value)
 	{
-		height = a;
+		height = value;
 	}
 
 	public float X
@@ -258,17 +258,17 @@ public struct FloatRect
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	public bool ContainsPoint(FloatPoint a)
+	public bool ContainsPoint(FloatPoint point)
 	{
-		return Contains(a.X, a.Y);
+		return Contains(point.X, point.Y);
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	public bool ContainsRectangle(FloatRect a)
+	public bool ContainsRectangle(FloatRect rect)
 	{
 		// Containment holds when intersecting with this rectangle leaves the argument unchanged; a
 		// rectangle touching only the outer edge still passes because Intersect is inclusive.
-		return a == IntersectRects(this, a);
+		return rect == IntersectRects(this, rect);
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
@@ -279,17 +279,17 @@ public struct FloatRect
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	public void OffsetByPoint(FloatPoint a)
+	public void OffsetByPoint(FloatPoint offset)
 	{
-		Offset(a.X, a.Y);
+		Offset(offset.X, offset.Y);
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	public override bool Equals(object a)
+	public override bool Equals(object obj)
 	{
-		if (a is FloatRect)
+		if (obj is FloatRect)
 		{
-			return this == (FloatRect)a;
+			return this == (FloatRect)obj;
 		}
 		return false;
 	}
@@ -329,9 +329,9 @@ public struct FloatRect
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	internal static FloatRect Create(float a, float b, float c, float d)
+	internal static FloatRect Create(float left, float top, float right, float bottom)
 	{
-		return FromLTRB(a, b, c, d);
+		return FromLTRB(left, top, right, bottom);
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
@@ -341,9 +341,9 @@ public struct FloatRect
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	internal static object GetResource(int a)
+	internal static object GetResource(int id)
 	{
-		return StringResources.Lookup(a);
+		return StringResources.Lookup(id);
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
