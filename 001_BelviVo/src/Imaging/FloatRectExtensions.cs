@@ -13,35 +13,35 @@ namespace Imaging
         /// <summary>
         /// Shifts a rectangle so that it lies within the viewport size
         /// </summary>
-        /// <param name="b">The rectangle to shift</param>
-        /// <param name="a">The viewport size constraints</param>
-        /// <param name="c">The rectangle after shifting</param>
+        /// <param name="rect">The rectangle to shift</param>
+        /// <param name="viewport">The viewport size constraints</param>
+        /// <param name="shifted">The rectangle after shifting</param>
         /// <returns>True if the shifted rectangle fits within the viewport</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static bool TryClipFloat(this FloatRect b, FloatSize a, out FloatRect c)
+        public static bool TryClipFloat(this FloatRect rect, FloatSize viewport, out FloatRect shifted)
         {
             // Same two-step shift as the integer version: near edge first, then far edge, so the
             // far edge wins when the rectangle is larger than the viewport.
-            float adjustX = b.X >= 0f ? 0f : -b.X;
-            float adjustY = b.Y < 0f ? -b.Y : 0f;
-            b.X += adjustX;
-            b.Y += adjustY;
-            float xAdjustment = b.Right() > a.Width ? a.Width - b.Right() : 0f;
-            float yAdjustment = b.Bottom() <= a.GetHeight() ? 0f : a.GetHeight() - b.Bottom();
-            b.X += xAdjustment;
-            b.Y += yAdjustment;
-            c = b;
-            if (b.X < 0f || b.Y < 0f)
+            float adjustX = rect.X >= 0f ? 0f : -rect.X;
+            float adjustY = rect.Y < 0f ? -rect.Y : 0f;
+            rect.X += adjustX;
+            rect.Y += adjustY;
+            float xAdjustment = rect.Right() > viewport.Width ? viewport.Width - rect.Right() : 0f;
+            float yAdjustment = rect.Bottom() <= viewport.GetHeight() ? 0f : viewport.GetHeight() - rect.Bottom();
+            rect.X += xAdjustment;
+            rect.Y += yAdjustment;
+            shifted = rect;
+            if (rect.X < 0f || rect.Y < 0f)
             {
                 return false;
             }
 
-            if (!(b.Right() <= a.Width))
+            if (!(rect.Right() <= viewport.Width))
             {
                 return false;
             }
 
-            return !(b.Bottom() > a.GetHeight());
+            return !(rect.Bottom() > viewport.GetHeight());
         }
 
         /// <summary>
@@ -60,76 +60,76 @@ namespace Imaging
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static float FloatArea(this FloatRect a)
+        public static float FloatArea(this FloatRect rect)
         {
-            return a.Width * a.GetHeight();
+            return rect.Width * rect.GetHeight();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static FloatPoint FloatCenter(this FloatRect a)
+        public static FloatPoint FloatCenter(this FloatRect rect)
         {
-            return new FloatPoint(a.X + a.Width / 2f, a.Y + a.GetHeight() / 2f);
+            return new FloatPoint(rect.X + rect.Width / 2f, rect.Y + rect.GetHeight() / 2f);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static FloatPoint[] FloatCorners(this FloatRect a)
+        public static FloatPoint[] FloatCorners(this FloatRect rect)
         {
             return new FloatPoint[]
             {
-                new FloatPoint(a.X, a.Y),
-                new FloatPoint(a.Right(), a.Y),
-                new FloatPoint(a.Right(), a.Bottom()),
-                new FloatPoint(a.X, a.Bottom())
+                new FloatPoint(rect.X, rect.Y),
+                new FloatPoint(rect.Right(), rect.Y),
+                new FloatPoint(rect.Right(), rect.Bottom()),
+                new FloatPoint(rect.X, rect.Bottom())
             };
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static bool FloatIsEmpty(this FloatRect a)
+        public static bool FloatIsEmpty(this FloatRect rect)
         {
-            if (a.Width == 0f)
+            if (rect.Width == 0f)
             {
                 return true;
             }
 
-            return a.GetHeight() == 0f;
+            return rect.GetHeight() == 0f;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static FloatRect ScaleByPower(this FloatRect a, int exponent = 1, float factor = 2f)
+        public static FloatRect ScaleByPower(this FloatRect rect, int exponent = 1, float factor = 2f)
         {
             float scale = (float)PowerOf(factor, exponent);
             FloatRect result = default(FloatRect);
-            result.X = a.X * scale;
-            result.Y = a.Y * scale;
-            result.Width = a.Width * scale;
-            result.SetHeight(a.GetHeight() * scale);
+            result.X = rect.X * scale;
+            result.Y = rect.Y * scale;
+            result.Width = rect.Width * scale;
+            result.SetHeight(rect.GetHeight() * scale);
             return result;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static FloatRect ShrinkByPower(this FloatRect a, int exponent = 1, float factor = 2f)
+        public static FloatRect ShrinkByPower(this FloatRect rect, int exponent = 1, float factor = 2f)
         {
             // Reverses ScaleByPower for the same arguments, e.g. exponent 2 with factor 2 divides
             // every value by 4.
             float scale = 1f / (float)Math.Pow((double)factor, (double)exponent);
             FloatRect result = default(FloatRect);
-            result.X = a.X * scale;
-            result.Y = a.Y * scale;
-            result.Width = a.Width * scale;
-            result.SetHeight(a.GetHeight() * scale);
+            result.X = rect.X * scale;
+            result.Y = rect.Y * scale;
+            result.Width = rect.Width * scale;
+            result.SetHeight(rect.GetHeight() * scale);
             return result;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static FloatRect GrowFromCenter(this FloatRect a, double boundaryX, double boundaryY, FloatSize safetyZone = default(FloatSize))
+        public static FloatRect GrowFromCenter(this FloatRect rect, double boundaryX, double boundaryY, FloatSize safetyZone = default(FloatSize))
         {
             FloatRect result = default(FloatRect);
             // Half the growth goes on each side, so the centre stays put; e.g. width 10 and
             // boundaryX 0.4 gives X 2 left of the original and width 14.
-            result.X = (float)(a.X - a.Width * boundaryX / 2d);
-            result.Y = (float)(a.Y - a.GetHeight() * boundaryY / 2d);
-            result.Width = (float)(a.Width + a.Width * boundaryX);
-            result.SetHeight((float)(a.GetHeight() + a.GetHeight() * boundaryY));
+            result.X = (float)(rect.X - rect.Width * boundaryX / 2d);
+            result.Y = (float)(rect.Y - rect.GetHeight() * boundaryY / 2d);
+            result.Width = (float)(rect.Width + rect.Width * boundaryX);
+            result.SetHeight((float)(rect.GetHeight() + rect.GetHeight() * boundaryY));
             if (!safetyZone.IsZeroSize())
             {
                 result.IntersectWith(new FloatRect(default(FloatPoint), safetyZone));
@@ -150,54 +150,54 @@ namespace Imaging
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static FloatRect FitToSizeF(this FloatRect a, FloatSize size, bool center = true)
+        public static FloatRect FitToSizeF(this FloatRect rect, FloatSize size, bool center = true)
         {
             // A zero height in the size gives an infinite or NaN ratio.
-            return FitAspect(a, size.Width / size.GetHeight(), center);
+            return FitAspect(rect, size.Width / size.GetHeight(), center);
         }
 
         /// <summary>
         /// Resizes the rectangle to the given aspect ratio, changing whichever side needs the smaller relative change
         /// </summary>
-        /// <param name="a">The rectangle to resize</param>
-        /// <param name="b">The aspect ratio (width / height) to reach</param>
-        /// <param name="c">Whether to center the resized rectangle on the original one</param>
+        /// <param name="rect">The rectangle to resize</param>
+        /// <param name="ratio">The aspect ratio (width / height) to reach</param>
+        /// <param name="center">Whether to center the resized rectangle on the original one</param>
         /// <returns>The resized rectangle</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static FloatRect FitAspect(this FloatRect a, float b, bool c = true)
+        public static FloatRect FitAspect(this FloatRect rect, float ratio, bool center = true)
         {
-            float aspectRatio = b;
+            float aspectRatio = ratio;
             // Two candidates: keep the height and change the width, or keep the width and change
             // the height.
-            float newWidth = a.GetHeight() * aspectRatio;
-            float newHeight = a.Width * (1f / aspectRatio);
+            float newWidth = rect.GetHeight() * aspectRatio;
+            float newHeight = rect.Width * (1f / aspectRatio);
             // Each change is the area ratio minus one; e.g. 100 by 50 to ratio 1: the width
             // candidate is 50 with change 1, the height candidate 100 with change -0.5, so the
             // height changes.
-            float widthChange = AreaOf(a) / (newWidth * a.GetHeight()) - 1f;
-            float heightChange = AreaOf(a) / (newHeight * a.Width);
+            float widthChange = AreaOf(rect) / (newWidth * rect.GetHeight()) - 1f;
+            float heightChange = AreaOf(rect) / (newHeight * rect.Width);
             heightChange--;
             // Ties go to the height branch.
             if (!(AbsoluteValue(widthChange) >= Math.Abs(heightChange)))
             {
                 float xAdjustment = 0f;
-                if (c)
+                if (center)
                 {
                     // Moves the rectangle by half the width change so the new one shares the old
                     // centre.
-                    xAdjustment = -(newWidth - a.Width) / 2f;
+                    xAdjustment = -(newWidth - rect.Width) / 2f;
                 }
 
-                return new FloatRect(a.X + xAdjustment, a.Y, newWidth, a.GetHeight());
+                return new FloatRect(rect.X + xAdjustment, rect.Y, newWidth, rect.GetHeight());
             }
 
             float yAdjustment = 0f;
-            if (c)
+            if (center)
             {
-                yAdjustment = -(newHeight - a.GetHeight()) / 2f;
+                yAdjustment = -(newHeight - rect.GetHeight()) / 2f;
             }
 
-            return new FloatRect(a.X, a.Y + yAdjustment, a.Width, newHeight);
+            return new FloatRect(rect.X, rect.Y + yAdjustment, rect.Width, newHeight);
         }
 
         /// <summary>
@@ -206,7 +206,7 @@ namespace Imaging
         /// <param name="a">The collection of rectangles to merge</param>
         /// <returns>A single rectangle containing all input rectangles</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static ConversionContext FloatBoundingBox(this IEnumerable<ConversionContext> a)
+        public static ConversionContext FloatBoundingBox(this IEnumerable<ConversionContext> rects)
         {
             // Same as BoundingBox: it works on integer ranges, and an empty sequence gives a range
             // with a negative size.
@@ -214,7 +214,7 @@ namespace Imaging
             int minY = 32767;
             int maxX = -32768;
             int maxY = -32768;
-            foreach (ConversionContext r in a)
+            foreach (ConversionContext r in rects)
             {
                 if (r.Left() < minX)
                 {
@@ -247,21 +247,21 @@ namespace Imaging
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static double PowerOf(double a, double b)
+        internal static double PowerOf(double value, double exponent)
         {
-            return System.Math.Pow(a, b);
+            return System.Math.Pow(value, exponent);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static float AreaOf(FloatRect a)
+        internal static float AreaOf(FloatRect rect)
         {
-            return FloatArea(a);
+            return FloatArea(rect);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static float AbsoluteValue(float a)
+        internal static float AbsoluteValue(float value)
         {
-            return System.Math.Abs(a);
+            return System.Math.Abs(value);
         }
     }
 }
