@@ -57,11 +57,11 @@ namespace Imaging
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal unsafe void ProcessRows(PixelPoint thread)
+            internal unsafe void ProcessPixel(PixelPoint pixel)
             {
                 // The point's X is used as the output row and Y as the output column.
-                int row = thread.X;
-                int col = thread.Y;
+                int row = pixel.X;
+                int col = pixel.Y;
                 // Output coordinates are mapped to source coordinates by scaling and truncating;
                 // the fraction left over becomes the weight.
                 int srcCol = (int)(ScaleX * col);
@@ -107,19 +107,19 @@ namespace Imaging
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static ArrayBox<TPixel> ResampleIntoNew<TPixel>(ArrayBox<TPixel> a, IntSize b) where TPixel : struct, IPixelValue
+        internal static ArrayBox<TPixel> ResampleIntoNew<TPixel>(ArrayBox<TPixel> source, IntSize size) where TPixel : struct, IPixelValue
         {
             // The returned wrapper belongs to the caller, who must dispose it.
-            ArrayBox<TPixel> destDataBuffer = ImageFactory.Wrap<TPixel>(new TPixel[b.GetHeight(), b.Width]);
-            DispatchConvert(a, destDataBuffer);
+            ArrayBox<TPixel> destDataBuffer = ImageFactory.Wrap<TPixel>(new TPixel[size.GetHeight(), size.Width]);
+            DispatchConvert(source, destDataBuffer);
             return destDataBuffer;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static TPixel[,] ResampleFromSource<TPixel>(object a, IntSize b) where TPixel : struct, IPixelValue
+        internal static TPixel[,] ResampleFromSource<TPixel>(object source, IntSize size) where TPixel : struct, IPixelValue
         {
-            TPixel[,] array = new TPixel[b.GetHeight(), b.Width];
-            using (ArrayBox<TPixel> imageBase = ImageFactory.Wrap<TPixel>(a))
+            TPixel[,] array = new TPixel[size.GetHeight(), size.Width];
+            using (ArrayBox<TPixel> imageBase = ImageFactory.Wrap<TPixel>(source))
             {
                 using (ArrayBox<TPixel> destDataBuffer = ImageFactory.Wrap<TPixel>(array))
                 {
@@ -130,44 +130,44 @@ namespace Imaging
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void DispatchConvert(object a, object b)
+        internal static void DispatchConvert(object source, object destination)
         {
             // Source and destination need exactly the same colour layout, since the copy routine
             // reads both with one pixel size.
-            if (!MatchesColorInfo(GetColorInfo(a), GetColorInfo(b), TypeLayout.LayoutMatchMode.All))
+            if (!MatchesColorInfo(GetColorInfo(source), GetColorInfo(destination), TypeLayout.LayoutMatchMode.All))
             {
                 throw new Exception(StringResources.Lookup(5696));
             }
-            Type type = GetColorInfoType(GetColorInfo(a));
+            Type type = GetColorInfoType(GetColorInfo(source));
             // A channel type with no registered routine gives a formatted error naming that type.
             if (!converters.TryGetValue(type, out PixelCopyAction value))
             {
                 throw new Exception((string)FormatMessage(StringResources.Lookup(5900), type));
             }
-            value((IRasterImage)a, (IRasterImage)b);
+            value((IRasterImage)source, (IRasterImage)destination);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static void CopyBilinearBytes(object a, object b)
+        private static void CopyBilinearBytes(object source, object destination)
         {
             SampleWorker worker = new SampleWorker();
-            int width = GetWidth(b);
-            int height = GetHeight(b);
-            worker.ChannelCount = GetChannelCount(GetColorInfo(a));
+            int width = GetWidth(destination);
+            int height = GetHeight(destination);
+            worker.ChannelCount = GetChannelCount(GetColorInfo(source));
             // With size - 1 in the numerator, e.g. 101 source columns to 50 output give a scale of
             // 2.0, so the last output column maps to source 98 and its right neighbour 99 is still
             // inside the source.
-            worker.ScaleX = (float)(GetWidth(a) - 1) / (float)width;
-            worker.ScaleY = (float)(((IRasterImage)a).Height - 1) / (float)height;
-            worker.DestPointer = GetImageData(b);
-            worker.DestStride = GetStride(b);
-            worker.DataPointer = GetImageData(a);
-            worker.RowStride = GetStride(a);
-            worker.ColStride = GetChannelSize(GetColorInfo(a));
+            worker.ScaleX = (float)(GetWidth(source) - 1) / (float)width;
+            worker.ScaleY = (float)(((IRasterImage)source).Height - 1) / (float)height;
+            worker.DestPointer = GetImageData(destination);
+            worker.DestStride = GetStride(destination);
+            worker.DataPointer = GetImageData(source);
+            worker.RowStride = GetStride(source);
+            worker.ColStride = GetPixelSize(GetColorInfo(source));
             worker.Sampler = worker.SamplePixel;
             // Runs one call per output pixel; each call writes only its own pixel, so the calls
             // share no written state.
-            ParallelRunner.ForEachPixel(worker.ProcessRows, height, width);
+            ParallelRunner.ForEachPixel(worker.ProcessPixel, height, width);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -189,63 +189,63 @@ namespace Imaging
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetColorInfo(object a)
+        internal static object GetColorInfo(object image)
         {
-            return ((IRasterImage)a).ColorInfo;
+            return ((IRasterImage)image).ColorInfo;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static bool MatchesColorInfo(object a, object b, TypeLayout.LayoutMatchMode c)
+        internal static bool MatchesColorInfo(object layout, object other, TypeLayout.LayoutMatchMode mode)
         {
-            return ((TypeLayout)a).IsLayoutMatch((TypeLayout)b, c);
+            return ((TypeLayout)layout).IsLayoutMatch((TypeLayout)other, mode);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static Type GetColorInfoType(object a)
+        internal static Type GetColorInfoType(object layout)
         {
-            return ((TypeLayout)a).PrimitiveType();
+            return ((TypeLayout)layout).PrimitiveType();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object FormatMessage(object a, object b)
+        internal static object FormatMessage(object format, object arg)
         {
-            return string.Format((string)a, b);
+            return string.Format((string)format, arg);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static int GetWidth(object a)
+        internal static int GetWidth(object image)
         {
-            return ((IRasterImage)a).Width;
+            return ((IRasterImage)image).Width;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static int GetHeight(object a)
+        internal static int GetHeight(object image)
         {
-            return ((IRasterImage)a).Height;
+            return ((IRasterImage)image).Height;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static int GetChannelCount(object a)
+        internal static int GetChannelCount(object layout)
         {
-            return ((TypeLayout)a).FieldCount();
+            return ((TypeLayout)layout).FieldCount();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static nint GetImageData(object a)
+        internal static nint GetImageData(object image)
         {
-            return ((IRasterImage)a).ImageData;
+            return ((IRasterImage)image).ImageData;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static int GetStride(object a)
+        internal static int GetStride(object image)
         {
-            return ((IRasterImage)a).Stride;
+            return ((IRasterImage)image).Stride;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static int GetChannelSize(object a)
+        internal static int GetPixelSize(object layout)
         {
-            return ((TypeLayout)a).ComputeTotalSize();
+            return ((TypeLayout)layout).ComputeTotalSize();
         }
     }
 }
