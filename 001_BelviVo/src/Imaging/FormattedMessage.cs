@@ -17,7 +17,7 @@ namespace Imaging
 
     public string GetMessage() => this.message;
 
-    public void SetMessage(string a) => this.message = a;
+    public void SetMessage(string value) => this.message = value;
 
     public string Text
     {
@@ -27,11 +27,11 @@ namespace Imaging
 
     public bool IsLocked() => this.locked;
 
-    public void SetLocked(bool a) => this.locked = a;
+    public void SetLocked(bool value) => this.locked = value;
 
     public List<object> GetArguments() => this.arguments;
 
-    public void SetArguments(List<object> a) => this.arguments = a;
+    public void SetArguments(List<object> value) => this.arguments = value;
 
     public CultureInfo Culture
     {
@@ -41,7 +41,7 @@ namespace Imaging
 
     public ResourceManager GetResourceManager() => this.resourceManager;
 
-    public void SetResourceManager(ResourceManager a) => this.resourceManager = a;
+    public void SetResourceManager(ResourceManager value) => this.resourceManager = value;
 
     /// <summary>
     /// Replaces rather than appends the arguments, so repeated calls don't accumulate.
@@ -53,9 +53,9 @@ namespace Imaging
       return this;
     }
 
-    public FormattedMessage WithCulture(CultureInfo a)
+    public FormattedMessage WithCulture(CultureInfo culture)
     {
-      this.Culture = a;
+      this.Culture = culture;
       return this;
     }
 
