@@ -8,16 +8,16 @@ namespace Imaging
     public static class ByteSamplingExtensions
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static GrayPixel<byte>[,] ResampleBytes(this object a, IntSize b, ResampleMethod c)
+        public static GrayPixel<byte>[,] ResampleBytes(this object image, IntSize size, ResampleMethod method)
         {
             // Nearest goes to the registered scaler; bilinear goes to the conversion registry.
-            return a.ResampleByMode<GrayPixel<byte>>(b, c);
+            return image.ResampleByMode<GrayPixel<byte>>(size, method);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static GrayPixel<byte>[,] ResampleBytesByScale(this object a, float b, ResampleMethod c)
+        public static GrayPixel<byte>[,] ResampleBytesByScale(this object image, float scale, ResampleMethod method)
         {
-            return a.ResampleByScale<GrayPixel<byte>>(b, c);
+            return image.ResampleByScale<GrayPixel<byte>>(scale, method);
         }
     }
 }

@@ -9,30 +9,30 @@ namespace Imaging
     public static class MatrixSamplingExtensions
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static TPixel[,] ResampleByteTyped<TPixel>(this object a, IntSize b, ResampleMethod c) where TPixel : struct, IColorModel<byte>
+        public static TPixel[,] ResampleByteTyped<TPixel>(this object image, IntSize size, ResampleMethod method) where TPixel : struct, IColorModel<byte>
         {
-            return a.ResampleByMode<TPixel>(b, c);
+            return image.ResampleByMode<TPixel>(size, method);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static TPixel[,] ResampleByteTypedScaled<TPixel>(this object a, float b, ResampleMethod c) where TPixel : struct, IColorModel<byte>
+        public static TPixel[,] ResampleByteTypedScaled<TPixel>(this object image, float scale, ResampleMethod method) where TPixel : struct, IColorModel<byte>
         {
-            return a.ResampleByScale<TPixel>(b, c);
+            return image.ResampleByScale<TPixel>(scale, method);
         }
 
         /// <summary>
         /// Same as the size overload above, for four-component byte pixels.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static TPixel[,] ResampleKuWTyped<TPixel>(this object a, IntSize b, ResampleMethod c) where TPixel : struct, IColorQuad<byte>
+        public static TPixel[,] ResampleQuadTyped<TPixel>(this object image, IntSize size, ResampleMethod method) where TPixel : struct, IColorQuad<byte>
         {
-            return a.ResampleByMode<TPixel>(b, c);
+            return image.ResampleByMode<TPixel>(size, method);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static TPixel[,] ResampleKuWTypedScaled<TPixel>(this object a, float b, ResampleMethod c) where TPixel : struct, IColorQuad<byte>
+        public static TPixel[,] ResampleQuadTypedScaled<TPixel>(this object image, float scale, ResampleMethod method) where TPixel : struct, IColorQuad<byte>
         {
-            return a.ResampleByScale<TPixel>(b, c);
+            return image.ResampleByScale<TPixel>(scale, method);
         }
     }
 }

@@ -659,7 +659,7 @@ namespace Imaging
                 return ResizeBilinear(desiredWidth, desiredHeight);
             }
 
-            return new PixelImage(MatrixSamplingExtensions.ResampleKuWTyped<RgbaColor<byte>>(GetPixels(), new IntSize(desiredWidth, desiredHeight), default(ResampleMethod)));
+            return new PixelImage(MatrixSamplingExtensions.ResampleQuadTyped<RgbaColor<byte>>(GetPixels(), new IntSize(desiredWidth, desiredHeight), default(ResampleMethod)));
         }
 
         private PixelImage ResizeBilinear(int desiredWidth, int desiredHeight)

@@ -10,12 +10,12 @@ namespace Imaging
     public static class SamplingExtensions
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static GrayPixel<float>[,] ToResampledFloat(this object a, FloatRect b)
+        public static GrayPixel<float>[,] ToResampledFloat(this object image, FloatRect region)
         {
             // Height and width are truncated to whole pixels, so a region of 3.7 by 2.9 yields a 2
             // by 3 array.
-            GrayPixel<float>[,] result = new GrayPixel<float>[(int)b.GetHeight(), (int)b.Width];
-            ArrayBox<GrayPixel<float>> imageBase = ImageFactory.Wrap<GrayPixel<float>>(a);
+            GrayPixel<float>[,] result = new GrayPixel<float>[(int)region.GetHeight(), (int)region.Width];
+            ArrayBox<GrayPixel<float>> imageBase = ImageFactory.Wrap<GrayPixel<float>>(image);
             // Nested try/finally releases the destination wrapper before the source wrapper, even
             // when sampling throws.
             try
@@ -25,7 +25,7 @@ namespace Imaging
                 {
                     // The array wrapped on the line above is filled through this call, so the
                     // return below hands back the sampled data.
-                    SampleBilinear(imageBase, b.Location, destDataBuffer);
+                    SampleBilinear(imageBase, region.Location, destDataBuffer);
                 }
                 finally
                 {
@@ -46,44 +46,44 @@ namespace Imaging
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static TPixel[,] ResampleGeneric<TPixel>(this object a, FloatRect b) where TPixel : struct, IPixel<float>
+        public static TPixel[,] ResampleGeneric<TPixel>(this object image, FloatRect region) where TPixel : struct, IPixel<float>
         {
             // Same sizing as the gray variant: each dimension is truncated to an int before
             // allocation.
-            TPixel[,] dest = new TPixel[(int)b.GetHeight(), (int)b.Width];
-            using (ArrayBox<TPixel> imageBase = ImageFactory.Wrap<TPixel>(a))
+            TPixel[,] dest = new TPixel[(int)region.GetHeight(), (int)region.Width];
+            using (ArrayBox<TPixel> imageBase = ImageFactory.Wrap<TPixel>(image))
             {
                 using (ArrayBox<TPixel> destDataBuffer = ImageFactory.Wrap<TPixel>(dest))
                 {
-                    SampleBilinear(imageBase, b.Location, destDataBuffer);
+                    SampleBilinear(imageBase, region.Location, destDataBuffer);
                 }
             }
             return dest;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static TPixel[,] ResampleSource<TPixel>(this ArrayBox<TPixel> a, FloatRect b) where TPixel : struct, IPixel<float>
+        public static TPixel[,] ResampleSource<TPixel>(this ArrayBox<TPixel> image, FloatRect region) where TPixel : struct, IPixel<float>
         {
             // The source wrapper belongs to the caller and is not disposed here; only the
             // destination wrapper made here is.
-            TPixel[,] dest = new TPixel[(int)b.GetHeight(), (int)b.Width];
+            TPixel[,] dest = new TPixel[(int)region.GetHeight(), (int)region.Width];
             using (ArrayBox<TPixel> destDataBuffer = ImageFactory.Wrap<TPixel>(dest))
             {
-                SampleBilinear(a, b.Location, destDataBuffer);
+                SampleBilinear(image, region.Location, destDataBuffer);
             }
             return dest;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static unsafe void SampleBilinear<TPixel>(ArrayBox<TPixel> a, FloatPoint b, ArrayBox<TPixel> c) where TPixel : struct
+        private static unsafe void SampleBilinear<TPixel>(ArrayBox<TPixel> source, FloatPoint origin, ArrayBox<TPixel> destination) where TPixel : struct
         {
             // Integer part picks the top-left source pixel; the fraction sets the weights, e.g. X
             // = 2.25 gives left 2, fracX 0.25, so the right neighbour gets 0.25 of the horizontal
             // weight.
-            int left = (int)b.X;
-            int top = (int)b.Y;
-            float fracX = b.X - (float)left;
-            float fracY = b.Y - (float)top;
+            int left = (int)origin.X;
+            int top = (int)origin.Y;
+            float fracX = origin.X - (float)left;
+            float fracY = origin.Y - (float)top;
             float invX = 1f - fracX;
             float invY = 1f - fracY;
             // The four weights always sum to 1, so a uniform source area gives back the same
@@ -92,38 +92,38 @@ namespace Imaging
             float weightTopRight = fracX * invY;
             float weightBottomRight = fracX * fracY;
             float weightBottomLeft = invX * fracY;
-            int width = c.Width;
-            int height = c.Height;
+            int width = destination.Width;
+            int height = destination.Height;
             // Rejects a region that runs past the source; a region that ends exactly on the source
             // edge passes.
-            if (left + width > a.Width || top + height > a.Height)
+            if (left + width > source.Width || top + height > source.Height)
             {
                 throw new Exception(StringResources.Lookup(5624));
             }
             // Each output pixel reads one pixel to the right and one below, so on the last column
             // or row those reads would fall outside the source; that column or row is dropped and
             // left at its default value.
-            if (left + width == a.Width)
+            if (left + width == source.Width)
             {
                 width--;
             }
-            if (top + height == a.Height)
+            if (top + height == source.Height)
             {
                 height--;
             }
             // Channels are handled one at a time, each pass stepping over whole pixels of
             // texelsPerPixel floats.
-            int texelsPerPixel = a.ColorInfo.FieldCount();
-            int stride = a.Stride;
+            int texelsPerPixel = source.ColorInfo.FieldCount();
+            int stride = source.Stride;
             // Bytes left over at the end of each row after the pixels visited, used to jump to the
             // next row's start.
-            int sourceSkip = a.Stride - width * a.ColorInfo.ComputeTotalSize();
-            int destSkip = c.Stride - width * c.ColorInfo.ComputeTotalSize();
+            int sourceSkip = source.Stride - width * source.ColorInfo.ComputeTotalSize();
+            int destSkip = destination.Stride - width * destination.ColorInfo.ComputeTotalSize();
             for (int channel = 0; channel < texelsPerPixel; channel++)
             {
                 // Each channel is offset by one 4-byte slot, which assumes 4-byte float channels.
-                float* src = (float*)((int*)(void*)a.GetData(top, left) + channel);
-                float* dst = (float*)((int*)(void*)c.ImageData + channel);
+                float* src = (float*)((int*)(void*)source.GetData(top, left) + channel);
+                float* dst = (float*)((int*)(void*)destination.ImageData + channel);
                 for (int row = 0; row < height; row++)
                 {
                     for (int col = 0; col < width; col++)
@@ -145,9 +145,9 @@ namespace Imaging
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void DisposeObject(object a)
+        internal static void DisposeObject(object obj)
         {
-            ((IDisposable)a).Dispose();
+            ((IDisposable)obj).Dispose();
         }
     }
 }
