@@ -22,7 +22,7 @@ namespace Imaging
             T[,] ary = new T[dat.Image.Height, dat.Image.Width];
             // The box only wraps the array for the copy, and disposing it leaves the filled array
             // intact for the return.
-            using (ArrayBox<T> box = ImageFactory.mwh<T>(ary))
+            using (ArrayBox<T> box = ImageFactory.WrapArray<T>(ary))
             {
                 // Rows are copied one at a time because the source ScanWidth and the array Stride
                 // may differ. Height rows are copied in each case.
@@ -256,7 +256,7 @@ namespace Imaging
         {
             Eto.Drawing.Bitmap ret = null;
 
-            var pdat = ImageFactory.mwh<GrayPixel<byte>>(pyr);
+            var pdat = ImageFactory.WrapArray<GrayPixel<byte>>(pyr);
             try
             {
                 // The pixels are copied into the new bitmap before the box is disposed, so the
@@ -275,7 +275,7 @@ namespace Imaging
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static Eto.Drawing.Bitmap CreateGrayBitmap(this object pyr)
         {
-            ArrayBox<RgbTriple<byte>> pdat = ImageFactory.mwh<RgbTriple<byte>>(pyr);
+            ArrayBox<RgbTriple<byte>> pdat = ImageFactory.WrapArray<RgbTriple<byte>>(pyr);
             try
             {
                 // The return value is computed before finally runs, so the box is disposed only
@@ -301,7 +301,7 @@ namespace Imaging
             {
                 // A src that is not RgbaColor<byte>[,] fails the cast here. dat then stays null
                 // and the finally skips Dispose.
-                dat = ImageFactory.mwh<RgbaColor<byte>>(AsBgraObject(src));
+                dat = ImageFactory.WrapArray<RgbaColor<byte>>(AsBgraObject(src));
                 ret = (Eto.Drawing.Bitmap)CreateBitmapObject(dat,
                     Eto.Drawing.PixelFormat.Format32bppRgba);
             }

@@ -89,7 +89,7 @@ public static partial class ImageExtensions2
 	{
 		// The converted copy is disposed in the finally block, so it is released even when the
 		// native write throws.
-		ArrayBox<TColor> converted = ImageFactory.mwh<TColor>(image);
+		ArrayBox<TColor> converted = ImageFactory.WrapArray<TColor>(image);
 		try
 		{
 			PinnedBuffer buffer = PinnedPool.CreateHeader(converted);
@@ -381,7 +381,7 @@ public static partial class ImageExtensions2
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	private unsafe static byte[] hTX<TColor>(object image, object extension, int[] parameters) where TColor : struct, IPixelValue
 	{
-		using ArrayBox<TColor> box = ImageFactory.mwh<TColor>(image);
+		using ArrayBox<TColor> box = ImageFactory.WrapArray<TColor>(image);
 		PinnedBuffer buffer = PinnedPool.CreateHeader(box);
 		NativeMethods.EncodedMatrix* matrix;
 		fixed (int* options = parameters)

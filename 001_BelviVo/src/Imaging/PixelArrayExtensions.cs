@@ -20,7 +20,7 @@ namespace Imaging
             where TTarget : struct
         {
             // The rectangle covers the whole image, from the origin to its full width and height.
-            ConversionContext bounds = new ConversionContext(0, 0, ImageFactory.Width<TSource>(image), ImageFactory.hwd<TSource>(image));
+            ConversionContext bounds = new ConversionContext(0, 0, ImageFactory.Width<TSource>(image), ImageFactory.RowCount<TSource>(image));
 
             return ToPixelArrayInRect<TSource, TTarget>(image, bounds);
         }
@@ -36,7 +36,7 @@ namespace Imaging
 
             // The source wrapper covers only the requested rectangle and is disposed after
             // conversion, so the returned array must not depend on it.
-            using (ArrayBox<TSource> source = ImageFactory.kwx<TSource>(image, bounds))
+            using (ArrayBox<TSource> source = ImageFactory.WrapRect<TSource>(image, bounds))
             {
                 result = ConvertPixels<TSource, TTarget>(source);
             }
@@ -58,7 +58,7 @@ namespace Imaging
 
             // The wrapper is disposed once copying ends, so conversion must finish inside this
             // block; only the managed array is returned.
-            using (ArrayBox<TTarget> target = ImageFactory.mwh<TTarget>(result))
+            using (ArrayBox<TTarget> target = ImageFactory.WrapArray<TTarget>(result))
             {
                 CopyPixels<TSource, TTarget>(source, target);
             }

@@ -27,7 +27,7 @@ namespace Imaging
 
         public int GetHeight()
         {
-            return ImageFactory.hwd<RgbaColor<byte>>(GetPixels());
+            return ImageFactory.RowCount<RgbaColor<byte>>(GetPixels());
         }
 
         public int GetBytesPerPixel()
@@ -127,7 +127,7 @@ namespace Imaging
         /// <returns></returns>
         public PixelImage Clone()
         {
-            return new PixelImage(ImageFactory.jwe<RgbaColor<byte>>(this.GetPixels()));
+            return new PixelImage(ImageFactory.CopyArray<RgbaColor<byte>>(this.GetPixels()));
         }
 
         /// <summary>
@@ -188,7 +188,7 @@ namespace Imaging
             int targetHeight = GetHeight();
             int targetWidth = Width;
             int sourceIndex = 0;
-            int sourceHeight = ImageFactory.hwd<RgbaColor<byte>>(raster);
+            int sourceHeight = ImageFactory.RowCount<RgbaColor<byte>>(raster);
             int sourceWidth = ImageFactory.Width<RgbaColor<byte>>(raster);
             int columns = sourceWidth;
             int rows = sourceHeight;
@@ -296,7 +296,7 @@ namespace Imaging
             ParallelCopyState state = new ParallelCopyState();
             state.Owner = this;
             state.Source = mask;
-            ParallelRunner.ForEachPixel(new Action<PixelPoint>(state.CopyPixel), ImageFactory.Width<RgbaColor<byte>>(GetPixels()), ImageFactory.hwd<RgbaColor<byte>>(GetPixels()));
+            ParallelRunner.ForEachPixel(new Action<PixelPoint>(state.CopyPixel), ImageFactory.Width<RgbaColor<byte>>(GetPixels()), ImageFactory.RowCount<RgbaColor<byte>>(GetPixels()));
         }
 
         /// <summary>
@@ -397,10 +397,10 @@ namespace Imaging
         {
             PixelImage rasterc = new PixelImage(wNew, hNew);
 
-            using (ArrayBox<RgbaColor<byte>> src = ImageFactory.mwh<RgbaColor<byte>>(this.GetPixels()))
+            using (ArrayBox<RgbaColor<byte>> src = ImageFactory.WrapArray<RgbaColor<byte>>(this.GetPixels()))
             {
                 PinnedBuffer srcp = PinObject(src);
-                using (ArrayBox<RgbaColor<byte>> target = ImageFactory.mwh<RgbaColor<byte>>(GetPixelsOf(rasterc)))
+                using (ArrayBox<RgbaColor<byte>> target = ImageFactory.WrapArray<RgbaColor<byte>>(GetPixelsOf(rasterc)))
                 {
                     PinnedBuffer cp = PinObject(target);
                     ImageExtensions.ResizeImage(srcp, cp, Interpolation.CatmullRom);
@@ -416,10 +416,10 @@ namespace Imaging
         {
             PixelImage raster2 = new PixelImage(this.Width, this.GetHeight());
 
-            using (ArrayBox<RgbaColor<byte>> src = ImageFactory.mwh<RgbaColor<byte>>(this.GetPixels()))
+            using (ArrayBox<RgbaColor<byte>> src = ImageFactory.WrapArray<RgbaColor<byte>>(this.GetPixels()))
             {
                 PinnedBuffer srcp = PinObject(src);
-                using (ArrayBox<RgbaColor<byte>> cp2 = ImageFactory.mwh<RgbaColor<byte>>(GetPixelsOf(raster2)))
+                using (ArrayBox<RgbaColor<byte>> cp2 = ImageFactory.WrapArray<RgbaColor<byte>>(GetPixelsOf(raster2)))
                 {
                     PinnedBuffer cp = PinObject(cp2);
                     ScaleInto(srcp, cp, value);
@@ -435,10 +435,10 @@ namespace Imaging
         {
             PixelImage raster = new PixelImage(Width, GetHeight());
 
-            using (ArrayBox<RgbaColor<byte>> rasterBitmap = ImageFactory.mwh<RgbaColor<byte>>(this.GetPixels()))
+            using (ArrayBox<RgbaColor<byte>> rasterBitmap = ImageFactory.WrapArray<RgbaColor<byte>>(this.GetPixels()))
             {
                 PinnedBuffer rasterNetBitmap = PinObject(rasterBitmap);
-                using (ArrayBox<RgbaColor<byte>> resultBitmap = ImageFactory.mwh<RgbaColor<byte>>(GetPixelsOf(raster)))
+                using (ArrayBox<RgbaColor<byte>> resultBitmap = ImageFactory.WrapArray<RgbaColor<byte>>(GetPixelsOf(raster)))
                 {
                     PinnedBuffer resultNetBitmap = PinObject(resultBitmap);
                     ApplyTransformTable(rasterNetBitmap, resultNetBitmap, xScales, yScales);
@@ -452,8 +452,8 @@ namespace Imaging
             ConversionContext extractionPlan = new ConversionContext(targetX, targetY, targetWidth, targetHeight);
             PixelImage targetRaster = new PixelImage(extractionPlan.Width, extractionPlan.Height());
 
-            using (ArrayBox<RgbaColor<byte>> sourceBitmap = ImageFactory.kwx<RgbaColor<byte>>(this.GetPixels(), extractionPlan))
-            using (ArrayBox<RgbaColor<byte>> targetBitmap = ImageFactory.mwh<RgbaColor<byte>>(GetPixelsOf(targetRaster)))
+            using (ArrayBox<RgbaColor<byte>> sourceBitmap = ImageFactory.WrapRect<RgbaColor<byte>>(this.GetPixels(), extractionPlan))
+            using (ArrayBox<RgbaColor<byte>> targetBitmap = ImageFactory.WrapArray<RgbaColor<byte>>(GetPixelsOf(targetRaster)))
             {
                 ArrayUnwrapper.Copy<RgbaColor<byte>>(sourceBitmap, targetBitmap);
             }
@@ -462,7 +462,7 @@ namespace Imaging
 
         public void Fill(Eto.Drawing.Color color)
         {
-            ImageFactory.ywf<RgbaColor<byte>>(GetPixels(),
+            ImageFactory.FillArray<RgbaColor<byte>>(GetPixels(),
                 new RgbaColor<byte>((byte)color.Bb, (byte)color.Gb, (byte)color.Rb, (byte)color.Ab));
         }
 
@@ -518,7 +518,7 @@ namespace Imaging
 
         public void FillWith(RgbaColor<byte> source)
         {
-            ImageFactory.ywf<RgbaColor<byte>>(GetPixels(), source);
+            ImageFactory.FillArray<RgbaColor<byte>>(GetPixels(), source);
         }
 
         /// <summary>
@@ -536,7 +536,7 @@ namespace Imaging
                 {
                     GetPixels()[point.Y, point.X].Alpha = source;
                 }
-            }), ImageFactory.Width<RgbaColor<byte>>(GetPixels()), ImageFactory.hwd<RgbaColor<byte>>(GetPixels()));
+            }), ImageFactory.Width<RgbaColor<byte>>(GetPixels()), ImageFactory.RowCount<RgbaColor<byte>>(GetPixels()));
         }
 
         /// <summary>
@@ -552,13 +552,13 @@ namespace Imaging
                 {
                     GetPixels()[point.Y, point.X].Alpha = 0;
                 }
-            }), ImageFactory.Width<RgbaColor<byte>>(GetPixels()), ImageFactory.hwd<RgbaColor<byte>>(GetPixels()));
+            }), ImageFactory.Width<RgbaColor<byte>>(GetPixels()), ImageFactory.RowCount<RgbaColor<byte>>(GetPixels()));
         }
 
         public void Binarize()
         {
             ParallelRunner.ForEachPixel(new Action<PixelPoint>(ClearMarkerPixel),
-                ImageFactory.Width<RgbaColor<byte>>(GetPixels()), ImageFactory.hwd<RgbaColor<byte>>(GetPixels()));
+                ImageFactory.Width<RgbaColor<byte>>(GetPixels()), ImageFactory.RowCount<RgbaColor<byte>>(GetPixels()));
         }
 
         /// <summary>
@@ -589,7 +589,7 @@ namespace Imaging
                     pixel.Alpha = value.Alpha;
                 }
                 GetPixels()[point.Y, point.X] = pixel;
-            }), ImageFactory.Width<RgbaColor<byte>>(GetPixels()), ImageFactory.hwd<RgbaColor<byte>>(GetPixels()));
+            }), ImageFactory.Width<RgbaColor<byte>>(GetPixels()), ImageFactory.RowCount<RgbaColor<byte>>(GetPixels()));
         }
 
         /// <summary>
@@ -620,7 +620,7 @@ namespace Imaging
             SetTextureParameterInt(TextureTarget.Texture2D, TextureParameterName.TextureWrapS, (int)TextureWrapMode.ClampToEdge);
             SetTextureParameterInt(TextureTarget.Texture2D, TextureParameterName.TextureWrapT, (int)TextureWrapMode.ClampToEdge);
 
-            using (ArrayBox<RgbaColor<byte>> buffer = ImageFactory.mwh<RgbaColor<byte>>(GetPixels()))
+            using (ArrayBox<RgbaColor<byte>> buffer = ImageFactory.WrapArray<RgbaColor<byte>>(GetPixels()))
             {
                 GL.TexImage2D(TextureTarget.Texture2D, 0, ToInternalFormat(32), Width, GetHeight(), 0, ToPixelFormat(32), PixelType.UnsignedByte, buffer.ImageData);
             }
@@ -636,7 +636,7 @@ namespace Imaging
         {
             PixelImage target = new PixelImage(width, height);
 
-            using (ArrayBox<RgbaColor<byte>> buffer = ImageFactory.mwh<RgbaColor<byte>>(GetPixelsOf(target)))
+            using (ArrayBox<RgbaColor<byte>> buffer = ImageFactory.WrapArray<RgbaColor<byte>>(GetPixelsOf(target)))
             {
                 ReadPixelsRaw(0, 0, width, height, ToPixelFormat(32), PixelType.UnsignedByte, buffer.ImageData);
             }

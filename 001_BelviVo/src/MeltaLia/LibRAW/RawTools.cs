@@ -67,7 +67,7 @@ namespace MeltaLia.LibRAW
 
                 PixelImage2 image = new PixelImage2((int)processed.width, (int)processed.height);
 
-                using (ArrayBox<RgbTriple<byte>> pixels = ImageFactory.mwh<RgbTriple<byte>>(image.GetPixels()))
+                using (ArrayBox<RgbTriple<byte>> pixels = ImageFactory.WrapArray<RgbTriple<byte>>(image.GetPixels()))
                 {
                     Marshal.Copy(bitmap_data.ToArray(), 0, pixels.ImageData, (int)processed.data_size);
                 }

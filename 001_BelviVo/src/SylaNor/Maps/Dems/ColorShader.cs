@@ -479,7 +479,7 @@ namespace SylaNor.Maps.Dems
             // tall.
             int Heigth = _colorValueTable.Count() * j;
             var legend = new PixelImage(Width, Heigth);
-            ArrayBox<RgbaColor<byte>> ImageData = ImageFactory.mwh<RgbaColor<byte>>(legend.GetPixels());
+            ArrayBox<RgbaColor<byte>> ImageData = ImageFactory.WrapArray<RgbaColor<byte>>(legend.GetPixels());
             try
             {
                 SKColorType colorFormat;

@@ -235,7 +235,7 @@ namespace SylaNor.Maps.Source
 				// clipped area exactly as it would the whole one.
 				NCSFunctions.ThrowIfError(NCSFunctions.NCSSetFileView(_fileViewPointer, _fileInfo.nBands, _bands, (uint)bitmapArea.Left, (uint)bitmapArea.Top, (uint)(bitmapArea.Right - 1), (uint)(bitmapArea.Bottom - 1), (uint)windowsXValue, (uint)windowsYValue), StringResources.aJl2(228766));
 
-				var ecwpixel = ImageFactory.mwh<RgbaColor<byte>>(pic.GetPixels());
+				var ecwpixel = ImageFactory.WrapArray<RgbaColor<byte>>(pic.GetPixels());
 				try
 				{
 					int iRowBytes = ecwpixel.Width * pic.GetBytesPerPixel();

@@ -156,7 +156,7 @@ namespace SylaNor.Maps.Source
                 HelperOGL.DoNothing();
 
                 _job.Bmp2 = new PixelImage(_bmpWidth, _bmpHeight);
-                using (var bits = ImageFactory.mwh<RgbaColor<byte>>(_job.Bmp2.GetPixels()))
+                using (var bits = ImageFactory.WrapArray<RgbaColor<byte>>(_job.Bmp2.GetPixels()))
                     GL.ReadPixels(0, 0, _bmpWidth, _bmpHeight, HelperOGL.SelectPixelFormat(32), PixelType.UnsignedByte, bits.ImageData);
                 HelperOGL.DoNothing();
 
