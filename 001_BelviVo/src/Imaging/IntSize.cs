@@ -37,31 +37,31 @@ public struct IntSize
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	public static IntSize FromSizeFCeiling(FloatSize a)
+	public static IntSize FromSizeFCeiling(FloatSize size)
 	{
 		// Checked casts throw OverflowException when the value is outside the int range, instead
 		// of wrapping.
-		int width = checked((int)Ceiling(a.Width));
+		int width = checked((int)Ceiling(size.Width));
 		// Ceiling rounds toward positive infinity: 2.1 becomes 3 and -2.9 becomes -2.
-		int height = checked((int)System.Math.Ceiling((double)a.Height()));
+		int height = checked((int)System.Math.Ceiling((double)size.Height()));
 		return new IntSize(width, height);
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	public static IntSize FromSizeFRound(FloatSize a)
+	public static IntSize FromSizeFRound(FloatSize size)
 	{
 		// Math.Round on a double rounds halves to even, so 2.5 becomes 2 and 3.5 becomes 4.
-		int width = checked((int)RoundValue(a.Width));
-		int height = checked((int)RoundValue(a.Height()));
+		int width = checked((int)RoundValue(size.Width));
+		int height = checked((int)RoundValue(size.Height()));
 		return new IntSize(width, height);
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	public static IntSize FromSizeFTruncate(FloatSize a)
+	public static IntSize FromSizeFTruncate(FloatSize size)
 	{
 		// Casting truncates toward zero: 2.9 becomes 2 and -2.9 becomes -2.
-		int width = checked((int)a.Width);
-		int height = checked((int)a.Height());
+		int width = checked((int)size.Width);
+		int height = checked((int)size.Height());
 		return new IntSize(width, height);
 	}
 
@@ -86,16 +86,16 @@ public struct IntSize
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	public static explicit operator IntPoint(IntSize a)
+	public static explicit operator IntPoint(IntSize size)
 	{
-		return new IntPoint(a.Width, a.GetHeight());
+		return new IntPoint(size.Width, size.GetHeight());
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	public static implicit operator FloatSize(IntSize a)
+	public static implicit operator FloatSize(IntSize size)
 	{
 		// Each int converts to float exactly only up to 2^24; larger values may be rounded.
-		return new FloatSize((float)a.Width, (float)a.GetHeight());
+		return new FloatSize((float)size.Width, (float)size.GetHeight());
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
@@ -135,17 +135,17 @@ public struct IntSize
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	public void SetHeight(int a)
+	public void SetHeight(int value)
 	{
-		height = a;
+		height = value;
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	public override bool Equals(object a)
+	public override bool Equals(object obj)
 	{
-		if (a is IntSize)
+		if (obj is IntSize)
 		{
-			return AreEqual(this, (IntSize)a);
+			return AreEqual(this, (IntSize)obj);
 		}
 		return false;
 	}
@@ -176,15 +176,15 @@ public struct IntSize
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	internal static double Ceiling(double a)
+	internal static double Ceiling(double value)
 	{
-		return System.Math.Ceiling(a);
+		return System.Math.Ceiling(value);
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	internal static double RoundValue(double a)
+	internal static double RoundValue(double value)
 	{
-		return System.Math.Round(a);
+		return System.Math.Round(value);
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
@@ -200,14 +200,14 @@ public struct IntSize
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	internal static object GetResource(int a)
+	internal static object GetResource(int id)
 	{
-		return StringResources.Lookup(a);
+		return StringResources.Lookup(id);
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	internal static object FormatString(object a, object b, object c)
+	internal static object FormatString(object format, object arg0, object arg1)
 	{
-		return string.Format((string)a, b, c);
+		return string.Format((string)format, arg0, arg1);
 	}
 }
