@@ -14,28 +14,28 @@ namespace Imaging
         /// one gives 1.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static float OverlapRatio(this ConversionContext a, ConversionContext b)
+        public static float OverlapRatio(this ConversionContext rect, ConversionContext other)
         {
-            return FloatRectExtensions.OverlapRatioF((FloatRect)a, ToFloatRect(b));
+            return FloatRectExtensions.OverlapRatioF((FloatRect)rect, ToFloatRect(other));
         }
 
         /// <summary>
         /// Creates an expanded copy of this range, clipped to the safety zone when one is given
         /// </summary>
-        /// <param name="a">The range to expand</param>
+        /// <param name="rect">The range to expand</param>
         /// <param name="boundaryX">Horizontal expansion amount in pixels</param>
         /// <param name="boundaryY">Vertical expansion amount in pixels</param>
         /// <returns>A new expanded range</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static ConversionContext Inflate(this ConversionContext a, int boundaryX, int boundaryY, IntSize safetyZone = default(IntSize))
+        public static ConversionContext Inflate(this ConversionContext rect, int boundaryX, int boundaryY, IntSize safetyZone = default(IntSize))
         {
             ConversionContext result = default(ConversionContext);
-            result.X = a.X - boundaryX;
-            result.Y = a.Y - boundaryY;
+            result.X = rect.X - boundaryX;
+            result.Y = rect.Y - boundaryY;
             // Width grows by the margin on both sides, e.g. X 10 Width 20 with boundaryX 5 gives X
             // 5 Width 30.
-            result.Width = a.Width + (2 * boundaryX);
-            result.SetHeight(a.GetHeight() + (2 * boundaryY));
+            result.Width = rect.Width + (2 * boundaryX);
+            result.SetHeight(rect.GetHeight() + (2 * boundaryY));
             // A zero-size safety zone means no clipping; otherwise the result is cut to the zone
             // whose top-left sits at the origin.
             if (!safetyZone.IsZeroSize())
@@ -51,15 +51,15 @@ namespace Imaging
         /// to the safety zone when one is given.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static ConversionContext ScaleFromCenter(this ConversionContext a, double boundaryX, double boundaryY, IntSize safetyZone = default(IntSize))
+        public static ConversionContext ScaleFromCenter(this ConversionContext rect, double boundaryX, double boundaryY, IntSize safetyZone = default(IntSize))
         {
             ConversionContext result = default(ConversionContext);
             // The cast truncates toward zero, so the edges can shift by up to a pixel; e.g. X 10
             // Width 15 with factor 0.5 gives X 6 and Width 22.
-            result.X = (int) (a.X - ((a.Width * boundaryX) / 2d));
-            result.Y = (int) (a.Y - ((a.GetHeight() * boundaryY) / 2d));
-            result.Width = (int) (a.Width + (a.Width * boundaryX));
-            result.SetHeight((int) (a.GetHeight() + (a.GetHeight() * boundaryY)));
+            result.X = (int) (rect.X - ((rect.Width * boundaryX) / 2d));
+            result.Y = (int) (rect.Y - ((rect.GetHeight() * boundaryY) / 2d));
+            result.Width = (int) (rect.Width + (rect.Width * boundaryX));
+            result.SetHeight((int) (rect.GetHeight() + (rect.GetHeight() * boundaryY)));
             if (!safetyZone.IsZeroSize())
             {
                 result.IntersectWith(new ConversionContext(default(IntPoint), safetyZone));
@@ -73,10 +73,10 @@ namespace Imaging
         /// </summary>
         /// <returns>Area in square pixels</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static int Area(this ConversionContext a)
+        public static int Area(this ConversionContext rect)
         {
             // The int product can overflow for very large ranges.
-            return a.Width * a.GetHeight();
+            return rect.Width * rect.GetHeight();
         }
 
         /// <summary>
@@ -84,10 +84,10 @@ namespace Imaging
         /// </summary>
         /// <returns>Point at the center of the range</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static IntPoint Center(this ConversionContext a)
+        public static IntPoint Center(this ConversionContext rect)
         {
             // Integer division rounds the centre toward zero, so for width 5 the centre is X + 2.
-            return new IntPoint(a.X + a.Width / 2, a.Y + (a.GetHeight() / 2));
+            return new IntPoint(rect.X + rect.Width / 2, rect.Y + (rect.GetHeight() / 2));
         }
 
         /// <summary>
@@ -95,14 +95,14 @@ namespace Imaging
         /// </summary>
         /// <returns>Array of four corner points</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static IntPoint[] Corners(this ConversionContext a)
+        public static IntPoint[] Corners(this ConversionContext rect)
         {
             return new IntPoint[]
             {
-                new IntPoint(a.X, a.Y),                  // Top-left
-                new IntPoint(a.Right(), a.Y),            // Top-right
-                new IntPoint(a.Right(), a.Bottom()),     // Bottom-right
-                new IntPoint(a.X, a.Bottom())            // Bottom-left
+                new IntPoint(rect.X, rect.Y),                  // Top-left
+                new IntPoint(rect.Right(), rect.Y),            // Top-right
+                new IntPoint(rect.Right(), rect.Bottom()),     // Bottom-right
+                new IntPoint(rect.X, rect.Bottom())            // Bottom-left
             };
         }
 
@@ -111,24 +111,24 @@ namespace Imaging
         /// </summary>
         /// <returns>True if the range has zero width or height</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static bool IsEmpty(this ConversionContext a)
+        public static bool IsEmpty(this ConversionContext rect)
         {
-            if (a.Width == 0)
+            if (rect.Width == 0)
             {
                 return true;
             }
 
-            return a.GetHeight() == 0;
+            return rect.GetHeight() == 0;
         }
 
         /// <summary>
         /// Intersects a range with another one and, if requested, trims it back to the original aspect ratio
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static ConversionContext FitWithin(this ConversionContext a, ConversionContext b, bool keepAspect = false)
+        public static ConversionContext FitWithin(this ConversionContext rect, ConversionContext bounds, bool keepAspect = false)
         {
-            ConversionContext current = a;
-            current.IntersectWith(b);
+            ConversionContext current = rect;
+            current.IntersectWith(bounds);
             if (!keepAspect)
             {
                 return current;
@@ -136,7 +136,7 @@ namespace Imaging
 
             // The ratio comes from the range before intersection, so the trimmed result keeps the
             // caller's shape; a zero height makes the ratio infinite or NaN.
-            float aspectRatio = (float) a.Width / (float) a.GetHeight();
+            float aspectRatio = (float) rect.Width / (float) rect.GetHeight();
             ConversionContext adjusted = current;
             float widthDifference = current.Width - (current.GetHeight() * aspectRatio);
             // Only one side is trimmed: width when the range is too wide for the ratio, otherwise
@@ -157,47 +157,47 @@ namespace Imaging
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static ConversionContext FitToSize(this ConversionContext a, IntSize size, bool keepAspect = false)
+        public static ConversionContext FitToSize(this ConversionContext rect, IntSize size, bool keepAspect = false)
         {
-            return FitWithin(a, new ConversionContext(0, 0, size.Width, size.GetHeight()), keepAspect);
+            return FitWithin(rect, new ConversionContext(0, 0, size.Width, size.GetHeight()), keepAspect);
         }
 
         /// <summary>
         /// Shifts a range so that it lies within the viewport size
         /// </summary>
-        /// <param name="b">The range to shift</param>
-        /// <param name="a">The viewport size constraints</param>
-        /// <param name="c">The range after shifting</param>
+        /// <param name="rect">The range to shift</param>
+        /// <param name="viewport">The viewport size constraints</param>
+        /// <param name="shifted">The range after shifting</param>
         /// <returns>True if the shifted range fits within the viewport</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static bool TryClipTo(this ConversionContext b, IntSize a, out ConversionContext c)
+        public static bool TryClipTo(this ConversionContext rect, IntSize viewport, out ConversionContext shifted)
         {
             // First moves the range right or down off negative coordinates, then moves it back
             // left or up past the far edge; a range larger than the viewport ends at a negative
             // position and returns false.
-            int adjustX = b.X < 0 ? -b.X : 0;
-            int adjustY = b.Y < 0 ? -b.Y : 0;
-            b.X += adjustX;
-            b.Y += adjustY;
+            int adjustX = rect.X < 0 ? -rect.X : 0;
+            int adjustY = rect.Y < 0 ? -rect.Y : 0;
+            rect.X += adjustX;
+            rect.Y += adjustY;
             // Applied after the first shift, so the far edge takes precedence and the near edge
             // may end below zero.
-            int xAdjustment = b.Right() <= a.Width ? 0 : a.Width - b.Right();
-            int yAdjustment = b.Bottom() <= a.GetHeight() ? 0 : a.GetHeight() - b.Bottom();
-            b.X += xAdjustment;
-            b.Y += yAdjustment;
+            int xAdjustment = rect.Right() <= viewport.Width ? 0 : viewport.Width - rect.Right();
+            int yAdjustment = rect.Bottom() <= viewport.GetHeight() ? 0 : viewport.GetHeight() - rect.Bottom();
+            rect.X += xAdjustment;
+            rect.Y += yAdjustment;
             // The output holds the shifted range even when false is returned.
-            c = b;
-            if (b.X < 0 || b.Y < 0)
+            shifted = rect;
+            if (rect.X < 0 || rect.Y < 0)
             {
                 return false;
             }
 
-            if (b.Right() > a.Width)
+            if (rect.Right() > viewport.Width)
             {
                 return false;
             }
 
-            return b.Bottom() <= a.GetHeight();
+            return rect.Bottom() <= viewport.GetHeight();
         }
 
         /// <summary>
