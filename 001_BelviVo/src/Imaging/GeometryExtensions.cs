@@ -15,82 +15,82 @@ namespace Imaging
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(
                        System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static IntPoint ToLocalPoint(this System.Drawing.Point a)
+        public static IntPoint ToLocalPoint(this System.Drawing.Point point)
         {
-            return new IntPoint(a.X, a.Y);
+            return new IntPoint(point.X, point.Y);
         }
         [System.Runtime.CompilerServices.MethodImpl(
                        System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static FloatPoint ToLocalPointF(this System.Drawing.PointF a)
+        public static FloatPoint ToLocalPointF(this System.Drawing.PointF point)
         {
-            return new FloatPoint(a.X, a.Y);
+            return new FloatPoint(point.X, point.Y);
         }
         [System.Runtime.CompilerServices.MethodImpl(
                        System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static System.Drawing.Point ToDrawingPoint(this IntPoint a)
+        public static System.Drawing.Point ToDrawingPoint(this IntPoint point)
         {
-            return new System.Drawing.Point(a.X, a.Y);
+            return new System.Drawing.Point(point.X, point.Y);
         }
         [System.Runtime.CompilerServices.MethodImpl(
                        System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static System.Drawing.PointF ToDrawingPointF(this FloatPoint a)
+        public static System.Drawing.PointF ToDrawingPointF(this FloatPoint point)
         {
-            return new System.Drawing.PointF(a.X, a.Y);
+            return new System.Drawing.PointF(point.X, point.Y);
         }
         [System.Runtime.CompilerServices.MethodImpl(
                        System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static ConversionContext ToLocalRectangle(this System.Drawing.Rectangle a)
+        public static ConversionContext ToLocalRectangle(this System.Drawing.Rectangle rect)
         {
-            return new ConversionContext(a.X, a.Y, a.Width, a.Height);
+            return new ConversionContext(rect.X, rect.Y, rect.Width, rect.Height);
         }
         [System.Runtime.CompilerServices.MethodImpl(
                        System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static FloatRect ToLocalRectangleF(this System.Drawing.RectangleF a)
+        public static FloatRect ToLocalRectangleF(this System.Drawing.RectangleF rect)
         {
-            return new FloatRect(a.X, a.Y, a.Width, a.Height);
+            return new FloatRect(rect.X, rect.Y, rect.Width, rect.Height);
         }
         [System.Runtime.CompilerServices.MethodImpl(
                        System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static System.Drawing.Rectangle ToDrawingRectangle(this ConversionContext a)
+        public static System.Drawing.Rectangle ToDrawingRectangle(this ConversionContext rect)
         {
             // Height is read through the Height() method rather than a property, so the drawing rectangle
             // takes whatever that method returns.
-            return new System.Drawing.Rectangle(a.X, a.Y, a.Width, a.Height());
+            return new System.Drawing.Rectangle(rect.X, rect.Y, rect.Width, rect.Height());
         }
         [System.Runtime.CompilerServices.MethodImpl(
                        System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static System.Drawing.RectangleF ToDrawingRectangleF(this FloatRect a)
+        public static System.Drawing.RectangleF ToDrawingRectangleF(this FloatRect rect)
         {
             // Height comes from GetHeight(); the other three fields are copied directly.
-            return new System.Drawing.RectangleF(a.X, a.Y, a.Width, a.GetHeight());
+            return new System.Drawing.RectangleF(rect.X, rect.Y, rect.Width, rect.GetHeight());
         }
         [System.Runtime.CompilerServices.MethodImpl(
                        System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static IntSize ToLocalSize(this System.Drawing.Size a)
+        public static IntSize ToLocalSize(this System.Drawing.Size size)
         {
-            return new IntSize(a.Width, a.Height);
+            return new IntSize(size.Width, size.Height);
         }
         [System.Runtime.CompilerServices.MethodImpl(
                        System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static FloatSize ToLocalSizeF(this System.Drawing.SizeF a)
+        public static FloatSize ToLocalSizeF(this System.Drawing.SizeF size)
         {
-            return new FloatSize(a.Width, a.Height);
+            return new FloatSize(size.Width, size.Height);
         }
         [System.Runtime.CompilerServices.MethodImpl(
                        System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static System.Drawing.Size ToDrawingSize(this IntSize a)
+        public static System.Drawing.Size ToDrawingSize(this IntSize size)
         {
             // Width is read as a field but height through GetHeight(), so both sides must agree on
             // which member holds it.
-            return new System.Drawing.Size(a.Width, a.GetHeight());
+            return new System.Drawing.Size(size.Width, size.GetHeight());
         }
         [System.Runtime.CompilerServices.MethodImpl(
                        System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static System.Drawing.SizeF ToDrawingSizeF(this FloatSize a)
+        public static System.Drawing.SizeF ToDrawingSizeF(this FloatSize size)
         {
             // Height is taken from Height(); a size built with ToLocalSizeF round-trips only if Height()
             // returns the height passed in.
-            return new System.Drawing.SizeF(a.Width, a.Height());
+            return new System.Drawing.SizeF(size.Width, size.Height());
         }
     }
 }
