@@ -11,33 +11,33 @@ namespace Imaging
         /// Results are gathered per pattern in pattern order, so a file matching two patterns
         /// appears twice. An empty pattern array yields an empty list.
         /// </summary>
-        static public IEnumerable<FileInfo> FindFiles(this object dit, object itNd, SearchOption sap = SearchOption.TopDirectoryOnly)
+        static public IEnumerable<FileInfo> FindFiles(this object directory, object patterns, SearchOption searchOption = SearchOption.TopDirectoryOnly)
             {
-            List<FileInfo> lifi = new List<FileInfo>();
+            List<FileInfo> files = new List<FileInfo>();
             // The loop is eager: a missing directory throws here, not when the caller enumerates.
-            foreach (string pati in (string[])itNd)
+            foreach (string pattern in (string[])patterns)
                 {
-                IEnumerable<FileInfo> fief = ((DirectoryInfo)dit).EnumerateFiles(pati, sap);
-                lifi.AddRange(fief);
+                IEnumerable<FileInfo> found = ((DirectoryInfo)directory).EnumerateFiles(pattern, searchOption);
+                files.AddRange(found);
                 }
-            return lifi;
+            return files;
             }
 
 
         /// <summary>
-        /// This returns true when diri equals parenti or lies anywhere below it, checking each
+        /// This returns true when path equals parentPath or lies anywhere below it, checking each
         /// ancestor up to the root.
         /// </summary>
-        static public bool IsWithinDirectory(this object diri, object parenti)
+        static public bool IsWithinDirectory(this object path, object parentPath)
             {
             // the paths should not be relative for the walk up to work
-            var uparent = new Uri((string)parenti);
-            var di = new DirectoryInfo((string)diri);
+            var parentUri = new Uri((string)parentPath);
+            var di = new DirectoryInfo((string)path);
             while (di != null)
                 {
                 // Uri equality on file paths ignores case, but a trailing separator on either side
                 // can still make equal folders compare unequal.
-                if (UriEquals(new Uri((string)GetFullName(di)), uparent))
+                if (UriEquals(new Uri((string)GetFullName(di)), parentUri))
                     return true;
 
                 // move up one level
@@ -47,17 +47,17 @@ namespace Imaging
             }
 
 
-        static public string GetRelativeFilePath(this object diri, object cdirio)
+        static public string GetRelativeFilePath(this object filePath, object baseDirectory)
             {
             var stack = new Stack<string>();
 
             // Only the directory chain is walked; the file name is added back after the loop.
-            var di = new FileInfo((string)diri).Directory; // we only care about the path to the file
+            var di = new FileInfo((string)filePath).Directory; // we only care about the path to the file
             while (di != null)
                 {
                 // Separators are trimmed on both sides so that "C:\a\" matches "C:\a". The
                 // comparison is ordinal and case-sensitive.
-                if (StringEquals(TrimChars(GetFullName(di), new char[] { System.IO.Path.DirectorySeparatorChar }), TrimChars(GetFullName(cdirio), new char[] { System.IO.Path.DirectorySeparatorChar })))
+                if (StringEquals(TrimChars(GetFullName(di), new char[] { System.IO.Path.DirectorySeparatorChar }), TrimChars(GetFullName(baseDirectory), new char[] { System.IO.Path.DirectorySeparatorChar })))
                     break;
 
                 // Folder names are pushed from innermost to outermost, so popping them in ToArray
@@ -66,14 +66,14 @@ namespace Imaging
                 di = di.Parent;
                 }
 
-            // If cdirio is never reached, the stack holds every folder up to the root and the
+            // If baseDirectory is never reached, the stack holds every folder up to the root and the
             // result is effectively the file's full path without its root.
-            var mat = (string)CombinePaths(Path.Combine((string[])StackToArray(stack)), new FileInfo((string)diri).Name);
+            var relativePath = (string)CombinePaths(Path.Combine((string[])StackToArray(stack)), new FileInfo((string)filePath).Name);
 
-            var dlc = System.IO.Path.DirectorySeparatorChar;
-            // A leading separator is prepended, so a file directly in cdirio gives for example
+            var separator = System.IO.Path.DirectorySeparatorChar;
+            // A leading separator is prepended, so a file directly in baseDirectory gives for example
             // "\file.txt".
-            return (string)TrimPathSeparator(ConcatStrings(dlc.ToString(), mat));
+            return (string)TrimPathSeparator(ConcatStrings(separator.ToString(), relativePath));
             }
 
 
@@ -82,11 +82,11 @@ namespace Imaging
         /// The result is true for a directory, false for a file, and null when the attributes
         /// cannot be read, for example because the path is missing or access is denied.
         /// </summary>
-        static private bool? IsDirectory(this object sdf)
+        static private bool? IsDirectory(this object path)
             {
             try
                 {
-                FileAttributes attr = File.GetAttributes((string)sdf);
+                FileAttributes attr = File.GetAttributes((string)path);
                 bool? retval = false;
                 if ((attr & FileAttributes.Directory) != 0)
                     {
@@ -101,9 +101,9 @@ namespace Imaging
                 }
             }
 
-        static internal object GetFullName(object a)
+        static internal object GetFullName(object info)
             {
-            return ((System.IO.FileSystemInfo)a).FullName;
+            return ((System.IO.FileSystemInfo)info).FullName;
             }
 
         static internal bool UriEquals(object a, object b)
@@ -111,19 +111,19 @@ namespace Imaging
             return (System.Uri)a == (System.Uri)b;
             }
 
-        static internal object GetParentDirectory(object a)
+        static internal object GetParentDirectory(object directory)
             {
-            return ((System.IO.DirectoryInfo)a).Parent;
+            return ((System.IO.DirectoryInfo)directory).Parent;
             }
 
-        static internal object StackToArray(object a)
+        static internal object StackToArray(object stack)
             {
-            return ((System.Collections.Generic.Stack<string>)a).ToArray();
+            return ((System.Collections.Generic.Stack<string>)stack).ToArray();
             }
 
-        static internal object TrimChars(object a, object b)
+        static internal object TrimChars(object text, object chars)
             {
-            return ((string)a).Trim((char[])b);
+            return ((string)text).Trim((char[])chars);
             }
 
         static internal bool StringEquals(object a, object b)
@@ -131,14 +131,14 @@ namespace Imaging
             return string.Equals((string)a, (string)b);
             }
 
-        static internal object CombinePaths(object a, object b)
+        static internal object CombinePaths(object path1, object path2)
             {
-            return System.IO.Path.Combine((string)a, (string)b);
+            return System.IO.Path.Combine((string)path1, (string)path2);
             }
 
-        static internal object TrimPathSeparator(object a)
+        static internal object TrimPathSeparator(object path)
             {
-            return PlatformInfo.TrimTrailingSeparator(a);
+            return PlatformInfo.TrimTrailingSeparator(path);
             }
 
         static internal object ConcatStrings(object a, object b)
@@ -158,19 +158,19 @@ namespace Imaging
         /// When true the order is ascending; when false every result is negated for descending
         /// order.
         /// </summary>
-        bool cf;
+        bool sortAscending;
         /// <summary>
         /// Split results are cached per distinct string and never evicted, so the cache grows with
         /// every string the instance compares.
         /// </summary>
         Dictionary<string, string[]> cache;
 
-        public NaturalStringComparer(bool gte = true)
+        public NaturalStringComparer(bool ascending = true)
             {
             Bootstrapper.Initialize();
 
             cache = new Dictionary<string, string[]>();
-            cf = gte;
+            sortAscending = ascending;
             }
 
         int IComparer<string>.Compare(string x, string y)
@@ -207,7 +207,7 @@ namespace Imaging
                 if (StringsDiffer(xa[i], ya[i]))
                     {
                     compareResult = SmartCompareValues(xa[i], ya[i]);
-                    return cf ? compareResult : -compareResult;
+                    return sortAscending ? compareResult : -compareResult;
                     }
 
                 i++;
@@ -221,22 +221,22 @@ namespace Imaging
             else
                 compareResult = 0;
 
-            return cf ? compareResult : -compareResult;
+            return sortAscending ? compareResult : -compareResult;
             }
 
-        private static int SmartCompareValues(object xaf, object yaf)
+        private static int SmartCompareValues(object x, object y)
             {
-            int xaf0;
-            int yaf0;
+            int xNumber;
+            int yNumber;
 
             // if we have ints, compare them as such
             // (ie, `2 < 10` rather than `"2" < "10"`)
-            if (int.TryParse((string)xaf, out xaf0) && int.TryParse((string)yaf, out yaf0))
-                return xaf0.CompareTo(yaf0);
+            if (int.TryParse((string)x, out xNumber) && int.TryParse((string)y, out yNumber))
+                return xNumber.CompareTo(yNumber);
 
-            // This uses culture-sensitive CompareTo despite the method name, so the order of
+            // This uses culture-sensitive CompareTo, so the order of
             // non-numeric fields follows the current culture.
-            return CompareOrdinalStrings(xaf, yaf);
+            return CompareStrings(x, y);
             }
 
         internal static bool StringsEqual(object a, object b)
@@ -244,19 +244,19 @@ namespace Imaging
             return (string)a == (string)b;
             }
 
-        internal static object LoadString(int a)
+        internal static object LoadString(int id)
             {
-            return StringTable.Lookup(a);
+            return StringTable.Lookup(id);
             }
 
-        internal static object ReplaceText(object a, object b, object c)
+        internal static object ReplaceText(object text, object oldValue, object newValue)
             {
-            return ((string)a).Replace((string)b, (string)c);
+            return ((string)text).Replace((string)oldValue, (string)newValue);
             }
 
-        internal static object RegexSplit(object a, object b)
+        internal static object RegexSplit(object input, object pattern)
             {
-            return Regex.Split((string)a, (string)b);
+            return Regex.Split((string)input, (string)pattern);
             }
 
         internal static bool StringsDiffer(object a, object b)
@@ -264,7 +264,7 @@ namespace Imaging
             return (string)a != (string)b;
             }
 
-        internal static int CompareOrdinalStrings(object a, object b)
+        internal static int CompareStrings(object a, object b)
             {
             return ((string)a).CompareTo((string)b);
             }
