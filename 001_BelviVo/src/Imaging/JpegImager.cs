@@ -35,10 +35,10 @@ public void ApplyTransform( bool mirror, bool swapRedBlue )
 /// <summary>
 /// Blue and red trade places and green is kept.
 /// </summary>
-private void SwapRedBlue( RgbTriple<byte> a, ref RgbTriple<byte> b )
-{ b.Blue = a.Red;
-  b.Green = a.Green;
-  b.Red = a.Blue;
+private void SwapRedBlue( RgbTriple<byte> source, ref RgbTriple<byte> target )
+{ target.Blue = source.Red;
+  target.Green = source.Green;
+  target.Red = source.Blue;
 }
 
 public void PasteFrom( PixelImage source, int x, int y )
@@ -99,34 +99,34 @@ private void Paste( RgbaColor<byte>[,] source, int x, int y )
   }
 }
 
-public PixelImage2 Resize( int a, int b )
-{ if ( a == Width && b == Height() ) return this;
-  if ( a == 0 ) return this;
-  if ( b == 0 ) return this;
-  return ResizeTo( a, b );
+public PixelImage2 Resize( int width, int height )
+{ if ( width == Width && height == Height() ) return this;
+  if ( width == 0 ) return this;
+  if ( height == 0 ) return this;
+  return ResizeTo( width, height );
 }
 
-public PixelImage2 ScaleToFit( int a )
-{ float i;
-  int tmp, b;
-  if ( a <= 0 ) return this;
+public PixelImage2 ScaleToFit( int size )
+{ float aspectRatio;
+  int width, height;
+  if ( size <= 0 ) return this;
   // A target larger than the longer side returns this picture rather than enlarging it.
-  if ( a > Math.Max( Width, Height() ) ) return this;
+  if ( size > Math.Max( Width, Height() ) ) return this;
   // The aspect ratio keeps proportions. For example, 400x200 fitted to 100 gives 100x50.
-  i = (float)Width / (float)Height();
+  aspectRatio = (float)Width / (float)Height();
   if (Width > Height())
-  { tmp = a;
-    b = (int)(a/i);
+  { width = size;
+    height = (int)(size/aspectRatio);
   }
   else
-  { b = a;
-    tmp = (int)(a*i);
+  { height = size;
+    width = (int)(size*aspectRatio);
   }
-  return ResizeTo( tmp, b );
+  return ResizeTo( width, height );
 }
 
-  private PixelImage2 ResizeTo( int a, int b )
-  { PixelImage2 imager = new PixelImage2( a, b );
+  private PixelImage2 ResizeTo( int width, int height )
+  { PixelImage2 imager = new PixelImage2( width, height );
     using (ArrayBox<RgbTriple<byte>> data = ImageFactory.Wrap<RgbTriple<byte>>( GetPixels() ))
     { PinnedBuffer srcPtr = PinnedPool.Pin( data );
       using (ArrayBox<RgbTriple<byte>> dest = ImageFactory.Wrap<RgbTriple<byte>>( imager.GetPixels() ))
@@ -137,30 +137,30 @@ public PixelImage2 ScaleToFit( int a )
     return imager;
   }
 
-  public PixelImage2 RotateQuarterTurns( double a )
-  { RgbTriple<byte>[,] M;
-    if (a == 270 || a == -90)
+  public PixelImage2 RotateQuarterTurns( double degrees )
+  { RgbTriple<byte>[,] rotated;
+    if (degrees == 270 || degrees == -90)
     { if ( Width < Height() ) return this;
-      M = ArrayTransforms.Flip<RgbTriple<byte>>( ArrayTransforms.Transpose<RgbTriple<byte>>( GetPixels() ), FlipMode.Vertical );
+      rotated = ArrayTransforms.Flip<RgbTriple<byte>>( ArrayTransforms.Transpose<RgbTriple<byte>>( GetPixels() ), FlipMode.Vertical );
     }
-    else if (a == 180)
-    { M = ArrayTransforms.Flip<RgbTriple<byte>>( GetPixels(), FlipMode.Both ); }
-    else if (a == 90)
+    else if (degrees == 180)
+    { rotated = ArrayTransforms.Flip<RgbTriple<byte>>( GetPixels(), FlipMode.Both ); }
+    else if (degrees == 90)
     { if ( Width < Height() ) return this;
-      M = ArrayTransforms.Flip<RgbTriple<byte>>( ArrayTransforms.Transpose<RgbTriple<byte>>( GetPixels() ), FlipMode.Horizontal );
+      rotated = ArrayTransforms.Flip<RgbTriple<byte>>( ArrayTransforms.Transpose<RgbTriple<byte>>( GetPixels() ), FlipMode.Horizontal );
     }
     else
     { return this; }
-    return new PixelImage2( M );
+    return new PixelImage2( rotated );
   }
 
-   public PixelImage2 RotateArbitrary( double a )
+   public PixelImage2 RotateArbitrary( double angle )
    { PixelImage2 imager = new PixelImage2( Width, Height() );
      using (ArrayBox<RgbTriple<byte>> source = ImageFactory.Wrap<RgbTriple<byte>>( GetPixels() ))
      { PinnedBuffer sourcePtr = PinnedPool.Pin( source );
        using (ArrayBox<RgbTriple<byte>> target = ImageFactory.Wrap<RgbTriple<byte>>( imager.GetPixels() ))
        { PinnedBuffer targetPtr = PinnedPool.Pin( target );
-         ImageExtensions.RotateImage( sourcePtr, targetPtr, a );
+         ImageExtensions.RotateImage( sourcePtr, targetPtr, angle );
        }
      }
      return imager;
@@ -208,20 +208,20 @@ public PixelImage2 ScaleToFit( int a )
      return new ConversionContext( width/2-new_x/2, height/2-new_y/2, new_x, new_y );
    }
 
- public PixelImage2 CropTo( int a, int b, int c, int d )
- { ConversionContext bounds = new ConversionContext( a, b, c, d );
-   PixelImage2 e = new PixelImage2( bounds.Width, bounds.GetHeight() );
+ public PixelImage2 CropTo( int x, int y, int width, int height )
+ { ConversionContext bounds = new ConversionContext( x, y, width, height );
+   PixelImage2 cropped = new PixelImage2( bounds.Width, bounds.GetHeight() );
    using (ArrayBox<RgbTriple<byte>> region = ImageFactory.WrapRegion<RgbTriple<byte>>( GetPixels(), bounds ))
-   using (ArrayBox<RgbTriple<byte>> target = ImageFactory.Wrap<RgbTriple<byte>>( e.GetPixels() ))
+   using (ArrayBox<RgbTriple<byte>> target = ImageFactory.Wrap<RgbTriple<byte>>( cropped.GetPixels() ))
    { ArrayUnwrapper.Copy<RgbTriple<byte>>( region, target );
    }
-   return e;
+   return cropped;
  }
 
-public void Save( string a = "" )
+public void Save( string path = "" )
 { }
 
-public void Load( string a )
+public void Load( string path )
 { }
 
 #region Nested Types
