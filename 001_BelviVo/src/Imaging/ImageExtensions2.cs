@@ -404,7 +404,7 @@ public static partial class ImageExtensions2
 	/// Decodes a picture file's bytes (as stored) into a new array of RGBA pixels.
 	/// </summary>
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	public static RgbaColor<byte>[,] KTB(object data)
+	public static RgbaColor<byte>[,] DecodeRgba(object data)
 	{
 		using IRasterImage image = DecodeBytes((byte[])data, ImageLoadOptions.Unchanged);
 		return ArrayConversions.CoerceToRgbaArray(image);

@@ -48,7 +48,7 @@ namespace Imaging
         public PixelImage(byte[] data, System.Drawing.Rectangle limiter)
         {
             PixelImage orgRaster;
-            this.SetPixels((RgbaColor<byte>[,])ConvertArray(data));
+            this.SetPixels((RgbaColor<byte>[,])DecodeRgba(data));
             // With a non-empty limiter the area is cut out and scaled up by the ratio of full
             // width to area width, e.g. 1000 / 300 gives about 3.33, so the result has the full
             // width again.
@@ -412,7 +412,7 @@ namespace Imaging
         /// <summary>
         /// Despite the name, this rotates the image by value into a new raster of the same size.
         /// </summary>
-        public PixelImage ApplyFilter(double value)
+        public PixelImage Rotate(double angle)
         {
             PixelImage raster2 = new PixelImage(this.Width, this.GetHeight());
 
@@ -422,7 +422,7 @@ namespace Imaging
                 using (ArrayBox<RgbaColor<byte>> cp2 = ImageFactory.WrapArray<RgbaColor<byte>>(GetPixelsOf(raster2)))
                 {
                     PinnedBuffer cp = PinObject(cp2);
-                    ScaleInto(srcp, cp, value);
+                    RotateInto(srcp, cp, angle);
                 }
             }
             return raster2;
@@ -431,7 +431,7 @@ namespace Imaging
         /// <summary>
         /// Warps through the given point tables into a new raster of the same size.
         /// </summary>
-        public PixelImage ApplyLookup(FloatPoint[] xScales, FloatPoint[] yScales)
+        public PixelImage Warp(FloatPoint[] sourcePoints, FloatPoint[] destinationPoints)
         {
             PixelImage raster = new PixelImage(Width, GetHeight());
 
@@ -441,7 +441,7 @@ namespace Imaging
                 using (ArrayBox<RgbaColor<byte>> resultBitmap = ImageFactory.WrapArray<RgbaColor<byte>>(GetPixelsOf(raster)))
                 {
                     PinnedBuffer resultNetBitmap = PinObject(resultBitmap);
-                    ApplyTransformTable(rasterNetBitmap, resultNetBitmap, xScales, yScales);
+                    WarpInto(rasterNetBitmap, resultNetBitmap, sourcePoints, destinationPoints);
                 }
             }
             return raster;
@@ -722,9 +722,9 @@ namespace Imaging
         /// Pixels with red, green and blue all exactly 1 are cleared to fully transparent black;
         /// alpha plays no part in the test.
         /// </summary>
-        private void ClearMarkerPixel(PixelPoint d)
+        private void ClearMarkerPixel(PixelPoint point)
         {
-            RgbaColor<byte> color = GetPixels()[d.Y, d.X];
+            RgbaColor<byte> color = GetPixels()[point.Y, point.X];
             // A match needs all three channels at 1; any other value leaves the pixel as it is.
             if (color.Blue != 1 || color.Green != 1 || color.Red != 1)
             {
@@ -735,42 +735,42 @@ namespace Imaging
             color.Green = 0;
             color.Red = 0;
             color.Alpha = 0;
-            GetPixels()[d.Y, d.X] = color;
+            GetPixels()[point.Y, point.X] = color;
         }
 
-        internal static object ConvertArray(object d)
+        internal static object DecodeRgba(object bytes)
         {
-            return ImageExtensions2.KTB(d);
+            return ImageExtensions2.DecodeRgba(bytes);
         }
 
-        internal static object ScaleObject(object d, float wantedSize)
+        internal static object ScaleObject(object image, float wantedSize)
         {
-            return ((PixelImage)d).ScaleBy(wantedSize);
+            return ((PixelImage)image).ScaleBy(wantedSize);
         }
 
-        internal static object GetLockedPixels(object d)
+        internal static object GetLockedPixels(object image)
         {
-            return ArrayConversions.CoerceToRgbaArray(d);
+            return ArrayConversions.CoerceToRgbaArray(image);
         }
 
-        internal static int GetWidthOf(object d)
+        internal static int GetWidthOf(object image)
         {
-            return ((PixelImage)d).Width;
+            return ((PixelImage)image).Width;
         }
 
-        internal static int GetHeightOf(object d)
+        internal static int GetHeightOf(object image)
         {
-            return ((PixelImage)d).GetHeight();
+            return ((PixelImage)image).GetHeight();
         }
 
-        internal static object GetPixelsOf(object d)
+        internal static object GetPixelsOf(object image)
         {
-            return ((PixelImage)d).GetPixels();
+            return ((PixelImage)image).GetPixels();
         }
 
-        internal static int AbsoluteValue(int d)
+        internal static int AbsoluteValue(int value)
         {
-            return System.Math.Abs(d);
+            return System.Math.Abs(value);
         }
 
         internal static object GetTempDirectory()
@@ -778,59 +778,59 @@ namespace Imaging
             return BelviVo.QvxApp.TempDir;
         }
 
-        internal static object GetString(int d)
+        internal static object GetString(int id)
         {
-            return StringResources.Lookup(d);
+            return StringResources.Lookup(id);
         }
 
-        internal static object ToLowerCase(object d)
+        internal static object ToLowerCase(object text)
         {
-            return ((string)d).ToLower();
+            return ((string)text).ToLower();
         }
 
-        internal static object CombinePath(object d, object val)
+        internal static object CombinePath(object path1, object path2)
         {
-            return System.IO.Path.Combine((string)d, (string)val);
+            return System.IO.Path.Combine((string)path1, (string)path2);
         }
 
-        internal static void WriteFile(object d, object val)
+        internal static void WriteFile(object pixels, object fileName)
         {
-            ImageExtensions2.SaveBytePackedPixels(d, val);
+            ImageExtensions2.SaveBytePackedPixels(pixels, fileName);
         }
 
-        internal static object ReadFileBytes(object d)
+        internal static object ReadFileBytes(object path)
         {
-            return System.IO.File.ReadAllBytes((string)d);
+            return System.IO.File.ReadAllBytes((string)path);
         }
 
-        internal static void DeleteFile(object d)
+        internal static void DeleteFile(object path)
         {
-            System.IO.File.Delete((string)d);
+            System.IO.File.Delete((string)path);
         }
 
-        internal static PinnedBuffer PinObject(object d)
+        internal static PinnedBuffer PinObject(object image)
         {
-            return PinnedPool.CreateHeader(d);
+            return PinnedPool.CreateHeader(image);
         }
 
-        internal static void ScaleInto(PinnedBuffer d, PinnedBuffer d2, double val)
+        internal static void RotateInto(PinnedBuffer source, PinnedBuffer target, double angle)
         {
-            ImageExtensions.RotateImage(d, d2, val);
+            ImageExtensions.RotateImage(source, target, angle);
         }
 
-        internal static void ApplyTransformTable(PinnedBuffer d, PinnedBuffer d2, object d3, object d4)
+        internal static void WarpInto(PinnedBuffer source, PinnedBuffer target, object sourcePoints, object destinationPoints)
         {
-            ImageExtensions.PerspectiveWarp(d, d2, d3, d4);
+            ImageExtensions.PerspectiveWarp(source, target, sourcePoints, destinationPoints);
         }
 
-        internal static int GetUpperBound2(object d, int val)
+        internal static int GetUpperBound2(object array, int dimension)
         {
-            return ((Array)d).GetUpperBound(val);
+            return ((Array)array).GetUpperBound(dimension);
         }
 
-        internal static int GetLowerBound2(object d, int val)
+        internal static int GetLowerBound2(object array, int dimension)
         {
-            return ((Array)d).GetLowerBound(val);
+            return ((Array)array).GetLowerBound(dimension);
         }
 
         internal static int GenerateTexture()
@@ -838,29 +838,29 @@ namespace Imaging
             return GL.GenTexture();
         }
 
-        internal static void SetTextureParameterFloat(TextureTarget d, TextureParameterName val, float val2)
+        internal static void SetTextureParameterFloat(TextureTarget target, TextureParameterName name, float value)
         {
-            GL.TexParameter(d, val, val2);
+            GL.TexParameter(target, name, value);
         }
 
-        internal static void SetTextureParameterInt(TextureTarget d, TextureParameterName val, int val2)
+        internal static void SetTextureParameterInt(TextureTarget target, TextureParameterName name, int value)
         {
-            GL.TexParameter(d, val, val2);
+            GL.TexParameter(target, name, value);
         }
 
-        internal static PixelInternalFormat ToInternalFormat(int d)
+        internal static PixelInternalFormat ToInternalFormat(int bitsPerPixel)
         {
-            return SylaNor.Maps.OTK.HelperOGL.GetPixelInternalFormat(d);
+            return SylaNor.Maps.OTK.HelperOGL.GetPixelInternalFormat(bitsPerPixel);
         }
 
-        internal static PixelFormat ToPixelFormat(int d)
+        internal static PixelFormat ToPixelFormat(int bitsPerPixel)
         {
-            return SylaNor.Maps.OTK.HelperOGL.GetPixelFormat(d);
+            return SylaNor.Maps.OTK.HelperOGL.GetPixelFormat(bitsPerPixel);
         }
 
-        internal static void ReadPixelsRaw(int x, int y, int desiredWidth, int desiredHeight, PixelFormat d, PixelType d2, IntPtr d3)
+        internal static void ReadPixelsRaw(int x, int y, int desiredWidth, int desiredHeight, PixelFormat format, PixelType type, IntPtr pixels)
         {
-            GL.ReadPixels(x, y, desiredWidth, desiredHeight, d, d2, d3);
+            GL.ReadPixels(x, y, desiredWidth, desiredHeight, format, type, pixels);
         }
 
         private sealed partial class ParallelCopyState
@@ -868,9 +868,9 @@ namespace Imaging
             public PixelImage Owner;
             public PixelImage Source;
 
-            internal static object GetPixels(object d)
+            internal static object GetPixels(object image)
             {
-                return ((PixelImage)d).GetPixels();
+                return ((PixelImage)image).GetPixels();
             }
 
             /// <summary>

@@ -71,7 +71,7 @@ public class CompassPanel : DashTextPanel
 			{
 				return symbolImage;
 			}
-			return symbolImage.ApplyFilter(rotation);
+			return symbolImage.Rotate(rotation);
 		};
 		PixelImage image = func(new MarkStyle(ManeuverSymbols.GetSymbol(maneuver)), 0.0);
 		if (maneuver == eManeuver.GoAgainLeft || maneuver == eManeuver.Arrow || maneuver == eManeuver.GoAgainRight || maneuver == eManeuver.GoAgainForward)
@@ -81,11 +81,11 @@ public class CompassPanel : DashTextPanel
 			{
 				// The wanted bearing takes priority over the travel course. For example, a bearing
 				// of 90 with a map rotation of 30 gives 360 - 90 + 30 = 300.
-				image = image.ApplyFilter(360 - shouldgo.Value + mapviewrotation);
+				image = image.Rotate(360 - shouldgo.Value + mapviewrotation);
 			}
 			else
 			{
-				image = image.ApplyFilter(360 - course + mapviewrotation);
+				image = image.Rotate(360 - course + mapviewrotation);
 			}
 			shouldGoImage.CopyTo(image);
 			// The extra line is drawn only off the plain arrow, and only when bearing and course
