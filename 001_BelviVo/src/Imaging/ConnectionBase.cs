@@ -17,19 +17,19 @@ namespace Imaging
 
     protected TcpClient GetClient() => this.client;
 
-    protected void SetClient(TcpClient a) => this.client = a;
+    protected void SetClient(TcpClient value) => this.client = value;
 
     protected NetworkStream GetStream2() => this.stream;
 
-    protected void SetStream(NetworkStream a) => this.stream = a;
+    protected void SetStream(NetworkStream value) => this.stream = value;
 
     protected IPEndPoint GetEndPoint() => this.endPoint;
 
-    protected void SetEndPoint(IPEndPoint a) => this.endPoint = a;
+    protected void SetEndPoint(IPEndPoint value) => this.endPoint = value;
 
     protected string GetLastLine() => this.lastLine;
 
-    protected void SetLastLine(string a) => this.lastLine = a;
+    protected void SetLastLine(string value) => this.lastLine = value;
 
     protected abstract FormattedMessage HandleCommand(ParsedCommand command);
 

@@ -15,18 +15,18 @@ namespace Imaging
 
     public string GetVerb() => this.verb;
 
-    public void SetVerb(string a) => this.verb = a;
+    public void SetVerb(string value) => this.verb = value;
 
     public List<string> GetArguments() => this.arguments;
 
-    public void SetArguments(List<string> a) => this.arguments = a;
+    public void SetArguments(List<string> value) => this.arguments = value;
 
     public string GetLine() => this.line;
 
-    public void SetLine(string a) => this.line = a;
+    public void SetLine(string value) => this.line = value;
 
     public string GetPayload() => this.payload;
 
-    public void SetPayload(string a) => this.payload = a;
+    public void SetPayload(string value) => this.payload = value;
   }
 }

@@ -39,7 +39,7 @@ namespace Imaging
         /// <summary>
         /// Only stores the flag, which CheckRunning reads back; Start, Stop and DoJob ignore it.
         /// </summary>
-        public void SetPaused(bool a) { paused = a; }
+        public void SetPaused(bool value) { paused = value; }
 
         /// <summary>
         /// Disposes the instance.
@@ -52,16 +52,16 @@ namespace Imaging
         /// Has no awaits, so the returned task is already completed when the call returns, and the
         /// tile is left unchanged.
         /// </summary>
-        public async Task DoJob(Tile2 a)
+        public async Task DoJob(Tile2 job)
         {
         }
 
         /// <summary>
         /// Gets the job with the specified ID.
         /// </summary>
-        /// <param name="a">Job ID.</param>
+        /// <param name="id">Job ID.</param>
         /// <returns>Always null.</returns>
-        public PixelImage GetJob(string a) { return null; }
+        public PixelImage GetJob(string id) { return null; }
 
         /// <summary>
         /// Starts the queue (no-op).
@@ -76,8 +76,8 @@ namespace Imaging
         /// <summary>
         /// Loads location areas (no-op).
         /// </summary>
-        /// <param name="a">Dictionary of IDs and their location areas.</param>
-        public void LoadAreas(Dictionary<string, LocationArea> a) { }
+        /// <param name="areas">Dictionary of IDs and their location areas.</param>
+        public void LoadAreas(Dictionary<string, LocationArea> areas) { }
 
         /// <summary>
         /// These readonly fields are never assigned here, so the count getters always return 0.
@@ -102,7 +102,7 @@ namespace Imaging
         /// <summary>
         /// Accepts null and stores it unchanged.
         /// </summary>
-        public void SetArea(LocationArea a) { area = a; }
+        public void SetArea(LocationArea value) { area = value; }
 
         /// <summary>
         /// Gets or sets the image of the tile.
@@ -122,7 +122,7 @@ namespace Imaging
         /// <summary>
         /// Stores the flag as given; nothing here ties it to Image being set.
         /// </summary>
-        public void SetLoaded(bool a) { loaded = a; }
+        public void SetLoaded(bool value) { loaded = value; }
 
         /// <summary>
         /// Gets a value indicating whether the tile is busy.
@@ -143,7 +143,7 @@ namespace Imaging
         /// Replaces the stored reference without cancelling or disposing the previous source, so
         /// whoever set that one still owns it.
         /// </summary>
-        public void SetCancellation(CancellationTokenSource a) { cancellation = a; }
+        public void SetCancellation(CancellationTokenSource value) { cancellation = value; }
 
         private LocationArea area;
         private PixelImage image;
