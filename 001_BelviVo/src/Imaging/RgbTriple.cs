@@ -24,11 +24,11 @@ namespace Imaging
             return $"R:{Blue} G:{Green} B:{Red}";
         }
 
-        public static RgbTriple<byte> FromPackedInt(int a)
+        public static RgbTriple<byte> FromPackedInt(int packed)
         {
             // BitConverter follows the machine byte order. On little-endian hardware, byte 0 is
             // the lowest byte of the int and the top byte is dropped.
-            var output = BitConverter.GetBytes(a);
+            var output = BitConverter.GetBytes(packed);
             return new RgbTriple<byte>(output[0], output[1], output[2]);
         }
 
@@ -98,64 +98,64 @@ namespace Imaging
         }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        public static void ToGrayscale(RgbTriple<byte> a, ref GrayPixel<byte> b)
+        public static void ToGrayscale(RgbTriple<byte> source, ref GrayPixel<byte> target)
         {
             // This uses integer weights 2/8 R, 5/8 G and 1/8 B, with shifts in place of
             // multiplies. The maximum is (510+1275+255)>>3 = 255, so the cast never overflows.
             // Pure red 255 gives 510>>3 = 63.
-            int output = ((a.Red << 1) + (a.Green << 2) + a.Green + a.Blue) >> 3;
-            b.Value = (byte)output;
+            int output = ((source.Red << 1) + (source.Green << 2) + source.Green + source.Blue) >> 3;
+            target.Value = (byte)output;
         }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        public static void ToRgbaOpaque(RgbTriple<byte> a, ref RgbaColor<byte> b)
+        public static void ToRgbaOpaque(RgbTriple<byte> source, ref RgbaColor<byte> target)
         {
-            b.Red = a.Blue;
-            b.Green = a.Green;
-            b.Blue = a.Red;
+            target.Red = source.Blue;
+            target.Green = source.Green;
+            target.Blue = source.Red;
             // The source has no alpha, so the result is always fully opaque.
-            b.Alpha = 255;
+            target.Alpha = 255;
         }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        public static void ToRgba(RgbTriple<byte> a, ref RgbaColor<byte> b, byte c = 255)
+        public static void ToRgba(RgbTriple<byte> source, ref RgbaColor<byte> target, byte alpha = 255)
         {
-            b.Red = a.Blue;
-            b.Green = a.Green;
-            b.Blue = a.Red;
+            target.Red = source.Blue;
+            target.Green = source.Green;
+            target.Blue = source.Red;
             // The default alpha of 255 makes this behave like ToRgbaOpaque.
-            b.Alpha = c;
+            target.Alpha = alpha;
         }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        public static void ToHsv(RgbTriple<byte> a, ref HsvPixel<byte> d)
+        public static void ToHsv(RgbTriple<byte> source, ref HsvPixel<byte> target)
         {
-            var min = a.Red < a.Green ? (a.Red < a.Blue ? a.Red : a.Blue) : (a.Green < a.Blue ? a.Green : a.Blue);
-            var max = a.Red > a.Green ? (a.Red > a.Blue ? a.Red : a.Blue) : (a.Green > a.Blue ? a.Green : a.Blue);
-            d.Brightness = max;
+            var min = source.Red < source.Green ? (source.Red < source.Blue ? source.Red : source.Blue) : (source.Green < source.Blue ? source.Green : source.Blue);
+            var max = source.Red > source.Green ? (source.Red > source.Blue ? source.Red : source.Blue) : (source.Green > source.Blue ? source.Green : source.Blue);
+            target.Brightness = max;
             // Black has no defined hue or saturation, and returning early here avoids dividing by
             // max = 0.
-            if (d.Brightness == 0)
+            if (target.Brightness == 0)
             {
-                d.Hue = 0;
-                d.Saturation = 0;
+                target.Hue = 0;
+                target.Saturation = 0;
                 return;
             }
 
             // Integer division truncates. For max 200 and min 100, this gives 255*100/200 = 127.
-            d.Saturation = (byte)(255 * (max - min) / max);
+            target.Saturation = (byte)(255 * (max - min) / max);
             // A saturation of 0 also covers max == min, which would otherwise divide by zero
             // below.
-            if (d.Saturation == 0)
+            if (target.Saturation == 0)
             {
-                d.Hue = 0;
+                target.Hue = 0;
                 return;
             }
 
             int hue = 0;
-            if (max == a.Red)
+            if (max == source.Red)
             {
-                hue = 60 * (a.Green - a.Blue) / (max - min);
+                hue = 60 * (source.Green - source.Blue) / (max - min);
                 if (hue < 0)
                 {
                     // Keeps hue in 0..359. For example, R=255, G=0, B=51 gives -12, which becomes
@@ -163,18 +163,18 @@ namespace Imaging
                     hue += 360;
                 }
             }
-            else if (max == a.Green)
+            else if (max == source.Green)
             {
-                hue = 120 + 60 * (a.Blue - a.Red) / (max - min);
+                hue = 120 + 60 * (source.Blue - source.Red) / (max - min);
             }
             else
             {
-                hue = 240 + 60 * (a.Red - a.Green) / (max - min);
+                hue = 240 + 60 * (source.Red - source.Green) / (max - min);
             }
 
             // Degrees are halved so the 0..359 range fits in a byte as 0..179. For example, 348 is
             // stored as 174.
-            d.Hue = (byte)(hue / 2);
+            target.Hue = (byte)(hue / 2);
         }
     }
 }

@@ -27,34 +27,34 @@ namespace Imaging
             return $"R:{Red} G:{Green} B:{Blue} A:{Alpha}";
         }
 
-        public bool IsEqualTo(RgbaColor<T> a)
+        public bool IsEqualTo(RgbaColor<T> other)
         {
             // Compares all four channels, including alpha, unlike IsWithinTolerance.
-            return Alpha.Equals(a.Alpha) && Blue.Equals(a.Blue) && Green.Equals(a.Green) && Red.Equals(a.Red);
+            return Alpha.Equals(other.Alpha) && Blue.Equals(other.Blue) && Green.Equals(other.Green) && Red.Equals(other.Red);
         }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        public static void CopyToRgb(RgbaColor<byte> a, ref RgbTriple<byte> b)
+        public static void CopyToRgb(RgbaColor<byte> source, ref RgbTriple<byte> target)
         {
-            b.Blue = a.Red;
-            b.Green = a.Green;
-            b.Red = a.Blue;
+            target.Blue = source.Red;
+            target.Green = source.Green;
+            target.Red = source.Blue;
         }
 
-        public static void ToGrayscale(RgbaColor<byte> a, ref GrayPixel<byte> b)
+        public static void ToGrayscale(RgbaColor<byte> source, ref GrayPixel<byte> target)
         {
             var rgb = default(RgbTriple<byte>);
             // Conversion goes through RgbTriple so that both pixel kinds share one grayscale
             // formula. Alpha is ignored.
-            CopyToRgb(a, ref rgb);
-            RgbTriple<byte>.ToGrayscale(rgb, ref b);
+            CopyToRgb(source, ref rgb);
+            RgbTriple<byte>.ToGrayscale(rgb, ref target);
         }
 
-        public static RgbaColor<byte> FromPackedInt(int a)
+        public static RgbaColor<byte> FromPackedInt(int packed)
         {
             // With little-endian byte order this reads Red from the low byte and Alpha from the
             // high byte, which is the inverse of RgbaExtensions.ToPackedInt.
-            var output = BitConverter.GetBytes(a);
+            var output = BitConverter.GetBytes(packed);
             return new RgbaColor<byte>(output[0], output[1], output[2], output[3]);
         }
 

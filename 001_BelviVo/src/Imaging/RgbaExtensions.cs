@@ -4,11 +4,11 @@ namespace Imaging
 {
     public static class RgbaExtensions
     {
-        public static int ToPackedInt(this RgbaColor<byte> a)
+        public static int ToPackedInt(this RgbaColor<byte> color)
         {
             // The layout is alpha in bits 24..31 and red in bits 0..7. For example, opaque red
             // 255,0,0,255 packs to 0xFF0000FF, which is negative as an int.
-            return 0x00000000 | (a.Alpha & 0xFF) << 24 | (a.Blue & 0xFF) << 16 | (a.Green & 0xFF) << 8 | (a.Red & 0xFF);
+            return 0x00000000 | (color.Alpha & 0xFF) << 24 | (color.Blue & 0xFF) << 16 | (color.Green & 0xFF) << 8 | (color.Red & 0xFF);
         }
 
         public static bool IsWithinTolerance(this RgbaColor<byte> a, RgbaColor<byte> b)
