@@ -73,7 +73,7 @@ namespace Imaging
             var separator = System.IO.Path.DirectorySeparatorChar;
             // A leading separator is prepended, so a file directly in baseDirectory gives for example
             // "\file.txt".
-            return (string)TrimPathSeparator(ConcatStrings(separator.ToString(), relativePath));
+            return (string)ToNativeSeparators(ConcatStrings(separator.ToString(), relativePath));
             }
 
 
@@ -136,9 +136,9 @@ namespace Imaging
             return System.IO.Path.Combine((string)path1, (string)path2);
             }
 
-        static internal object TrimPathSeparator(object path)
+        static internal object ToNativeSeparators(object path)
             {
-            return PlatformInfo.TrimTrailingSeparator(path);
+            return PlatformInfo.ToNativeSeparators(path);
             }
 
         static internal object ConcatStrings(object a, object b)

@@ -24,10 +24,10 @@ namespace Imaging
         //evaluate platform
         static private OperatingSystemKind DetectPlatform()
             {
-            PlatformID p = GetPlatformId(GetOSVersion());
+            PlatformID platformId = GetPlatformId(GetOSVersion());
 
             // a Unix platform with these folders present is treated as macOS
-            if (p == PlatformID.Unix)
+            if (platformId == PlatformID.Unix)
                 {
                 // The non-short-circuit & makes all four directory checks run even after one
                 // fails; macOS is reported only when every folder exists.
@@ -38,7 +38,7 @@ namespace Imaging
 
             // On .NET Framework a Mac is usually reported as Unix, so this branch only covers
             // runtimes that report MacOSX directly.
-            if (p == PlatformID.MacOSX)
+            if (platformId == PlatformID.MacOSX)
                 return OperatingSystemKind.MacOS;
 
             // Any platform id other than Unix or MacOSX, including Xbox and the Win32 variants,
@@ -51,9 +51,9 @@ namespace Imaging
             return currentPlatform;
             }
 
-        static private void SetCurrentPlatform(OperatingSystemKind evz)
+        static private void SetCurrentPlatform(OperatingSystemKind platform)
             {
-            currentPlatform = evz;
+            currentPlatform = platform;
             }
 
         /// <summary>
@@ -67,12 +67,12 @@ namespace Imaging
             }
 
         //append a directory to the platform's library search variable
-        static public void AddToPath(object vari)
+        static public void AddToPath(object directory)
             {
             string envName;
 
             // now replace path separators
-            vari = ReplaceSeparatorChars(vari, Path.DirectorySeparatorChar.ToString());
+            directory = ReplaceSeparatorChars(directory, Path.DirectorySeparatorChar.ToString());
             // If the platform matches no case, the variable name stays empty and the write below
             // fails.
             envName = "";
@@ -93,7 +93,7 @@ namespace Imaging
             // The new directory is appended, so folders already on the path win a name clash. When
             // the variable is unset the result starts with a bare separator, for example
             // ";C:\app\native".
-            WriteEnvironmentVariable(envName, JoinThreeStrings(ReadEnvironmentVariable(envName), Path.PathSeparator.ToString(), vari));
+            WriteEnvironmentVariable(envName, JoinThreeStrings(ReadEnvironmentVariable(envName), Path.PathSeparator.ToString(), directory));
             }
 
         /// <summary>
@@ -101,11 +101,11 @@ namespace Imaging
         /// folder on Windows only. The enum names are therefore part of the folder layout, and
         /// renaming a member breaks library lookup.
         /// </summary>
-        static public string BuildNativeDirectory(object exp)
+        static public string BuildNativeDirectory(object baseDirectory)
             {
             string retval;
 
-            retval = (string)CombinePathParts(CombinePathParts(exp, LoadStringResource(6290)), CurrentPlatform().ToString());
+            retval = (string)CombinePathParts(CombinePathParts(baseDirectory, LoadStringResource(6290)), CurrentPlatform().ToString());
 
             // only Windows distinguishes the bitness folder
             if (GetCurrentPlatform() == OperatingSystemKind.Windows)
@@ -164,12 +164,12 @@ namespace Imaging
             }
 
         /// <summary>
-        /// Despite its name, this method only rewrites separator characters to the native one; it
+        /// This only rewrites separator characters to the native one; it
         /// trims nothing.
         /// </summary>
-        static public string TrimTrailingSeparator(this object vai)
+        static public string ToNativeSeparators(this object path)
             {
-            return (string)ReplaceSeparatorChars(vai, System.IO.Path.DirectorySeparatorChar.ToString());
+            return (string)ReplaceSeparatorChars(path, System.IO.Path.DirectorySeparatorChar.ToString());
             }
 
         static public string NormalizePathSeparators(this object path, object separator)
@@ -198,24 +198,24 @@ namespace Imaging
             return System.Environment.OSVersion;
             }
 
-        static internal PlatformID GetPlatformId(object illa)
+        static internal PlatformID GetPlatformId(object osVersion)
             {
-            return ((System.OperatingSystem)illa).Platform;
+            return ((System.OperatingSystem)osVersion).Platform;
             }
 
-        static internal object LoadStringResource(int clpa)
+        static internal object LoadStringResource(int id)
             {
-            return StringTable.Lookup(clpa);
+            return StringTable.Lookup(id);
             }
 
-        static internal bool DirectoryExists(object prA)
+        static internal bool DirectoryExists(object path)
             {
-            return System.IO.Directory.Exists((string)prA);
+            return System.IO.Directory.Exists((string)path);
             }
 
-        static internal object ReplaceSeparatorChars(object aor, object bri)
+        static internal object ReplaceSeparatorChars(object path, object separator)
             {
-            return NormalizePathSeparators(aor, bri);
+            return NormalizePathSeparators(path, separator);
             }
 
         static internal OperatingSystemKind GetCurrentPlatform()
@@ -223,24 +223,24 @@ namespace Imaging
             return CurrentPlatform();
             }
 
-        static internal object ReadEnvironmentVariable(object apr)
+        static internal object ReadEnvironmentVariable(object name)
             {
-            return System.Environment.GetEnvironmentVariable((string)apr);
+            return System.Environment.GetEnvironmentVariable((string)name);
             }
 
-        static internal object JoinThreeStrings(object a, object b, object c)
+        static internal object JoinThreeStrings(object first, object second, object third)
             {
-            return string.Concat((string)a, (string)b, (string)c);
+            return string.Concat((string)first, (string)second, (string)third);
             }
 
-        static internal void WriteEnvironmentVariable(object apr, object brx)
+        static internal void WriteEnvironmentVariable(object name, object value)
             {
-            System.Environment.SetEnvironmentVariable((string)apr, (string)brx);
+            System.Environment.SetEnvironmentVariable((string)name, (string)value);
             }
 
-        static internal object CombinePathParts(object hfr, object ksr)
+        static internal object CombinePathParts(object path1, object path2)
             {
-            return System.IO.Path.Combine((string)hfr, (string)ksr);
+            return System.IO.Path.Combine((string)path1, (string)path2);
             }
 
         static internal object GetAppDomain()
@@ -248,24 +248,24 @@ namespace Imaging
             return System.AppDomain.CurrentDomain;
             }
 
-        static internal object GetBaseDirectory(object cnz)
+        static internal object GetBaseDirectory(object domain)
             {
-            return ((System.AppDomain)cnz).BaseDirectory;
+            return ((System.AppDomain)domain).BaseDirectory;
             }
 
-        static internal object ResolveNativeDirectory(object a)
+        static internal object ResolveNativeDirectory(object baseDirectory)
             {
-            return BuildNativeDirectory(a);
+            return BuildNativeDirectory(baseDirectory);
             }
 
-        static internal void AddNativeDirectoryToPath(object a)
+        static internal void AddNativeDirectoryToPath(object directory)
             {
-            AddToPath(a);
+            AddToPath(directory);
             }
 
-        static internal object ReplaceAllText(object a, object b, object c)
+        static internal object ReplaceAllText(object text, object oldValue, object newValue)
             {
-            return ((string)a).Replace((string)b, (string)c);
+            return ((string)text).Replace((string)oldValue, (string)newValue);
             }
         }
     }
