@@ -6,14 +6,14 @@ namespace Imaging
 {
 	internal class GeoConverter
 	{
-		public static Coordinate ToCoordinate(object a)
+		public static Coordinate ToCoordinate(object position)
 		{
-			return ConvertGeocoordinate(((Geoposition)a).Coordinate);
+			return ConvertGeocoordinate(((Geoposition)position).Coordinate);
 		}
 
-		public static Coordinate ConvertGeocoordinate(object a)
+		public static Coordinate ConvertGeocoordinate(object source)
 		{
-			Geocoordinate geocoordinate = (Geocoordinate)a;
+			Geocoordinate geocoordinate = (Geocoordinate)source;
 			BasicGeoposition position = geocoordinate.Point.Position;
 			double latitude = position.Latitude;
 			double longitude = position.Longitude;
@@ -43,15 +43,15 @@ namespace Imaging
 			return coordinate;
 		}
 
-		public static Geopoint ToGeopoint(object a)
+		public static Geopoint ToGeopoint(object coordinate)
 		{
-			return new Geopoint(ToBasicGeoposition(a));
+			return new Geopoint(ToBasicGeoposition(coordinate));
 		}
 
-		public static BasicGeoposition ToBasicGeoposition(object a)
+		public static BasicGeoposition ToBasicGeoposition(object source)
 		{
 			// Throws InvalidCastException unless the argument is a Coordinate.
-			Coordinate coordinate = (Coordinate)a;
+			Coordinate coordinate = (Coordinate)source;
 			BasicGeoposition result = default(BasicGeoposition);
 			result.Altitude = coordinate.Altitude;
 			result.Latitude = coordinate.Latitude;
@@ -59,9 +59,9 @@ namespace Imaging
 			return result;
 		}
 
-		public static Coordinate FromGeopoint(object a)
+		public static Coordinate FromGeopoint(object source)
 		{
-			Geopoint geopoint = (Geopoint)a;
+			Geopoint geopoint = (Geopoint)source;
 			double latitude = geopoint.Position.Latitude;
 			double longitude = geopoint.Position.Longitude;
 			// With an unspecified reference system the altitude has no defined meaning, so 0.0 is
