@@ -88,15 +88,15 @@ namespace Imaging
         }
 
         [MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        internal static object FormatString(object a, object b, object c)
+        internal static object FormatString(object format, object arg0, object arg1)
         {
-            return string.Format((string)a, b, c);
+            return string.Format((string)format, arg0, arg1);
         }
 
         [MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        internal static Type GetTypeByName(object a)
+        internal static Type GetTypeByName(object name)
         {
-            return Type.GetType((string)a);
+            return Type.GetType((string)name);
         }
 
         [MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -106,15 +106,15 @@ namespace Imaging
         }
 
         [MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        internal static object ResolveString(int a)
+        internal static object ResolveString(int id)
         {
-            return StringResources.Lookup(a);
+            return StringResources.Lookup(id);
         }
 
         [MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        internal static bool StringContains(object a, object b)
+        internal static bool StringContains(object text, object value)
         {
-            return ((string)a).Contains((string)b);
+            return ((string)text).Contains((string)value);
         }
 
         [MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -124,9 +124,9 @@ namespace Imaging
         }
 
         [MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        internal static Type ResolveType(RuntimeTypeHandle a)
+        internal static Type ResolveType(RuntimeTypeHandle handle)
         {
-            return Type.GetTypeFromHandle(a);
+            return Type.GetTypeFromHandle(handle);
         }
     }
 }
