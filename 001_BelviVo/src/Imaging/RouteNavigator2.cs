@@ -73,7 +73,7 @@ namespace Imaging
 			return new List<Profile> { new Profile(Engine|OptionFlags.VehicleCar|OptionFlags.VehicleFastest), new Profile(Engine|OptionFlags.VehicleCar|OptionFlags.VehicleShortest), new Profile(Engine|OptionFlags.VehicleWalking) };
 		}
 
-		public NaviStatus ProcessNewLocation(Coordinate c)
+		public NaviStatus ProcessNewLocation(Coordinate location)
 		{
 			// The tracker is created on the first position after a successful result and reused
 			// until the next calculation clears it.
@@ -81,20 +81,20 @@ namespace Imaging
 			{
 				if (tracker == null)
 					tracker = new DirectionsOnroad(ResultTrack, ResultDirectons, _status);
-				tracker.NewLocation(c);
+				tracker.NewLocation(location);
 			}
 			return _status;
 		}
 
-		public void NewLocation(Coordinate c, Action<NaviStatus> cb)
+		public void NewLocation(Coordinate location, Action<NaviStatus> callback)
 		{
 			if (_status.ResultOk)
 			{
 				if (tracker == null)
 					tracker = new DirectionsOnroad(ResultTrack, ResultDirectons, _status);
-				tracker.NewLocation(c);
+				tracker.NewLocation(location);
 			}
-			cb(_status);
+			callback(_status);
 		}
 
 		/// <summary>

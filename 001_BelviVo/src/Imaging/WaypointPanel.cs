@@ -115,7 +115,7 @@ public class WaypointPanel : LanraVia.Db.IMarkEx
     /// <summary>
     /// The coordinate is ignored, so Startpoint stays at its default.
     /// </summary>
-    public void SetVectorStart(LanraVia.Geo.Coordinate a)
+    public void SetVectorStart(LanraVia.Geo.Coordinate coordinate)
     {
     }
     /// <summary>
