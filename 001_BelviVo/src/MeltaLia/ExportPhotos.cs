@@ -99,9 +99,9 @@ namespace MeltaLia
                         // The counter is taken before the increment, so the percentage is measured
                         // against the photos already finished, e.g. the third of 10 photos reports
                         // 20%.
-                        int n = count;
-                        count = n + 1;
-                        int percentage = (int)((float)n / (float)selection.Count * 100f);
+                        int finished = count;
+                        count = finished + 1;
+                        int percentage = (int)((float)finished / (float)selection.Count * 100f);
 
                         // When ReportProgress returns false the loop stops, and photos already
                         // written stay in the folder.

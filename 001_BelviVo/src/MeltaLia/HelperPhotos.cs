@@ -56,8 +56,8 @@ namespace MeltaLia
 			var files = Directory.GetFiles(folder, "*.jpg", SearchOption.AllDirectories);
 			foreach (var file in files)
 			{
-				var p = Create(file);
-				list.Add(p);
+				var photo = Create(file);
+				list.Add(photo);
 			}
 
 			return list;
@@ -262,7 +262,7 @@ namespace MeltaLia
 		public static async Task<Selection> SelectionFromWps(Selection selection, ReportProgressDelegate reportprogress)
 		{
 			var photos = new Selection();
-			int p = 0;
+			int shown = 0;
 			int count = selection.Count;
 			await Task.Run(async () =>
 			{
@@ -273,7 +273,7 @@ namespace MeltaLia
 					{
 						// The counter shown before the total starts at zero and counts only
 						// waypoints that have links.
-						reportprogress.Invoke(string.Format(AppResources.TextPhoto + " {0} {1}, {2}", p++, count, waypoint.Name), eReportStatus.Title);
+						reportprogress.Invoke(string.Format(AppResources.TextPhoto + " {0} {1}, {2}", shown++, count, waypoint.Name), eReportStatus.Title);
 						int number = 0;
 						foreach (var link in waypoint.Links)
 						{
