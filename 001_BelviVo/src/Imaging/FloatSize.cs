@@ -48,8 +48,8 @@ public struct FloatSize
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	public void SetHeight(float a)
+	public void SetHeight(float value)
 	{
-		height = a;
+		height = value;
 	}
 }

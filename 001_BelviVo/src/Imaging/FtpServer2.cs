@@ -227,7 +227,7 @@ namespace Imaging {
 			OnMessage.Invoke(userName + StringTable.Lookup(160562));
 			return Localize(ResponseMessages.PasswordResult);
 		}
-		FormattedMessage RejectCommand(string a) {
+		FormattedMessage RejectCommand(string argument) {
 			return Localize(ResponseMessages.GenericErrorResult);
 		}
 		FormattedMessage ChangeDirectory(string path) {
@@ -341,16 +341,16 @@ namespace Imaging {
 			typeKind = TypeKind.NonPrint;
 			return Localize(ResponseMessages.OkResult);
 		}
-		FormattedMessage Structure(string a) {
-			if (a == StringTable.Lookup(160604)) {
+		FormattedMessage Structure(string structure) {
+			if (structure == StringTable.Lookup(160604)) {
 				sourceKind = SourceKind.File;
 				return Localize(ResponseMessages.OkResult);
 			}
-			if (a == StringTable.Lookup(20910))
+			if (structure == StringTable.Lookup(20910))
 				return Localize(ResponseMessages.SyntaxErrorResult);
-			if (a == StringTable.Lookup(19818))
+			if (structure == StringTable.Lookup(19818))
 				return Localize(ResponseMessages.SyntaxErrorResult);
-			return Localize(ResponseMessages.FeatureResult.WithArguments(new object[] { a }));
+			return Localize(ResponseMessages.FeatureResult.WithArguments(new object[] { structure }));
 		}
 		FormattedMessage Mode(string mode) {
 			return mode.ToUpperInvariant() == StringTable.Lookup(1468) ? Localize(ResponseMessages.OkResult) : Localize(ResponseMessages.SyntaxErrorResult);
@@ -430,8 +430,8 @@ namespace Imaging {
 
 			return Localize(ResponseMessages.FormattedResult.WithArguments(new object[] { listenState, StringTable.Lookup(160288) }));
 		}
-		FormattedMessage Authenticate(string a) {
-			if (a == StringTable.Lookup(160634))
+		FormattedMessage Authenticate(string mechanism) {
+			if (mechanism == StringTable.Lookup(160634))
 				return Localize(ResponseMessages.AccessDeniedResult);
 
 			return Localize(ResponseMessages.SyntaxErrorResult);
@@ -475,7 +475,7 @@ namespace Imaging {
 			reply.Text = size.ToString(CultureInfo.InvariantCulture);
 			return reply;
 		}
-		FormattedMessage StaticReply(string a) {
+		FormattedMessage StaticReply(string argument) {
 			FormattedMessage reply = new FormattedMessage();
 			reply.SetMessage(StringTable.Lookup(160714));
 			reply.Text = StringTable.Lookup(160724);
@@ -604,12 +604,12 @@ namespace Imaging {
 			static readonly object syncRoot = new object();
 			static Dictionary<AutoResetEvent, TcpListener> listeners = new Dictionary<AutoResetEvent, TcpListener>();
 
-			public static TcpListener GetOrCreateListener(object a) {
-				var address = (IPAddress)a;
+			public static TcpListener GetOrCreateListener(object ipAddress) {
+				var address = (IPAddress)ipAddress;
 				TcpListener listener = null;
 				lock (syncRoot) {
-					var h = listeners.FirstOrDefault(p => p.Key.WaitOne(TimeSpan.FromMilliseconds(10d)) && ((IPEndPoint)p.Value.LocalEndpoint).Address.Equals(address));
-					listener = h.Value;
+					var entry = listeners.FirstOrDefault(p => p.Key.WaitOne(TimeSpan.FromMilliseconds(10d)) && ((IPEndPoint)p.Value.LocalEndpoint).Address.Equals(address));
+					listener = entry.Value;
 					if (listener == null) {
 						var signal = new AutoResetEvent(false);
 						listener = new TcpListener(address, 0);
@@ -618,15 +618,15 @@ namespace Imaging {
 				}
 				return listener;
 			}
-			public static void RemoveListener(object a) {
-				var listener = (TcpListener)a;
-				var h = listeners.SingleOrDefault(p => p.Value == listener);
-				h.Key.Set();
+			public static void RemoveListener(object item) {
+				var listener = (TcpListener)item;
+				var entry = listeners.SingleOrDefault(p => p.Value == listener);
+				entry.Key.Set();
 			}
 			public static void StopAllListeners() {
 				lock (syncRoot) {
-					foreach (var zi in listeners.Values)
-						zi.Stop();
+					foreach (var listener in listeners.Values)
+						listener.Stop();
 					listeners.Clear();
 				}
 			}
@@ -810,14 +810,14 @@ namespace Imaging {
 			public Func<NetworkStream, string, FormattedMessage> GetHandler() {
 				return handler;
 			}
-			public void SetHandler(Func<NetworkStream, string, FormattedMessage> a) {
-				handler = a;
+			public void SetHandler(Func<NetworkStream, string, FormattedMessage> value) {
+				handler = value;
 			}
 			public string GetPath() {
 				return path;
 			}
-			public void SetPath(string a) {
-				path = a;
+			public void SetPath(string value) {
+				path = value;
 			}
 		}
 	}
