@@ -7,7 +7,7 @@ namespace LanraVia.Db
 {
     public partial class ConnectionEx : IMarkEx, IComparable
     {
-        private IExternalDataProvider edp;
+        private IExternalDataProvider externalDataProvider;
         private IMark connection;
         private ViewModel viewmodel;
         private Segments track;
@@ -39,7 +39,7 @@ namespace LanraVia.Db
         }
 
         public EnumsConsts.eDatatypes Datatype => EnumsConsts.eDatatypes.Connection;
-        public IExternalDataProvider ExternalDataProvider { get => edp; set => edp = value; }
+        public IExternalDataProvider ExternalDataProvider { get => externalDataProvider; set => externalDataProvider = value; }
 
         public async Task Save(bool full_save)
         {

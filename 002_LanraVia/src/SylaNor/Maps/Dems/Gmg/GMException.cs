@@ -11,15 +11,15 @@ namespace SylaNor.Maps.Dems.Gmg
       /// </summary>
       public GMException(string description, params object[] LegacyParamArray )
       {
-         str = description;
+         _description = description;
       }
 
       public string description()
       {
-          return str;
+          return _description;
       }
 
-  private string str;
+  private string _description;
 }
 
 }
