@@ -139,7 +139,6 @@ namespace LanraVia.Qmv
 
             if (_map.Name.ToLower().Contains("(t4a)"))
             { // t4a world map
-                bool b = item.Label.ContainsCaseInvariant("t4adb");
                 if (item.GetType() == typeof(Poi))
                     url = "t4a://poi" + item.Id.ToString();
             }
@@ -540,7 +539,7 @@ namespace LanraVia.Qmv
                 object[] args = new object[] { east, west, north, south, level }; // x is the longitude, y the latitude
                 var query = "SELECT * FROM [Tiles] WHERE minx<? AND maxx>? AND miny<? AND maxy>? AND minz<=? LIMIT 1;";
 
-                var iii = _connection.QueryVec<Tile>(query, args).ToList();
+                var tiles = _connection.QueryVec<Tile>(query, args).ToList();
 
                 args[4] = level - 1;
                 return Tile.CreateOverzoomTiles(_connection.QueryVec<Tile>(query, args).ToList(), north, south, east, west, level - 1, level, 256);
@@ -1126,7 +1125,7 @@ namespace LanraVia.Qmv
                 b.Y1 = (float)_connection.ExecuteScalar<double>("SELECT max(maxY) FROM LinesIndex;");
 
                 b.Z0 = 1;
-                b.Z1 = (float)32;                                       // use full so its always there
+                b.Z1 = 32;                                               // use full so its always there
             }
             else if (tilecount > 0)
             {
