@@ -12,15 +12,15 @@ namespace LanraVia.Navi
 		List<RouteWaypoint> _maneuvers;
 		NaviStatus _status;
 		DistCalcDelegate _distCalcProc;
-		float Q__Settings__assi_gpsonline__arrivalrwp;
-		bool Q__Settings__assi_gpsonline__mustreachrwp;
-		double d_meter_last;
+		float _arrivalRadiusMeter;
+		bool _mustReachRwp;
+		double _lastDistMeter;
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public DirectionsOffroad(List<RouteWaypoint> maneuvers, bool followtrack, double totaldistmeter, NaviStatus status) 
 		{
-            Q__Settings__assi_gpsonline__arrivalrwp = 50;
-            d_meter_last = double.MaxValue;
+            _arrivalRadiusMeter = 50;
+            _lastDistMeter = double.MaxValue;
             _maneuvers = maneuvers;
             _status = status;
             _status.OffroadNavi = true;
@@ -101,13 +101,13 @@ namespace LanraVia.Navi
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-        void NextCalc(Coordinate mposcoo)
+        void NextCalc(Coordinate position)
 		{
 			int lastnextidx = _status.NextManeuverIndex;
-            _distCalcProc(mposcoo, ref _status.NextManeuverIndex);
+            _distCalcProc(position, ref _status.NextManeuverIndex);
 
-			_status.NextDistMeter = Calculations.CalcDistanceMeter(mposcoo, _maneuvers[_status.NextManeuverIndex].Coordinate);
-			_status.NextBearingDegree = Calculations.CalcCourse(mposcoo, _maneuvers[_status.NextManeuverIndex].Coordinate);
+			_status.NextDistMeter = Calculations.CalcDistanceMeter(position, _maneuvers[_status.NextManeuverIndex].Coordinate);
+			_status.NextBearingDegree = Calculations.CalcCourse(position, _maneuvers[_status.NextManeuverIndex].Coordinate);
 
 			// Remaining distance is the total, minus the cumulative meters at the next point, plus
 			// the straight gap to it.
@@ -116,10 +116,10 @@ namespace LanraVia.Navi
 									+ _status.NextDistMeter;
 			// Times are estimated from current speed only. Below 1 km/h both are set to 0, which
 			// hides the arrival text.
-			if (mposcoo.Speed > 1)
+			if (position.Speed > 1)
 			{
-				_status.NextSeconds = (int)(_status.NextDistMeter / (mposcoo.Speed / 3.6));
-				_status.DestSeconds = (int)(_status.DestDistMeter / (mposcoo.Speed / 3.6));
+				_status.NextSeconds = (int)(_status.NextDistMeter / (position.Speed / 3.6));
+				_status.DestSeconds = (int)(_status.DestDistMeter / (position.Speed / 3.6));
 			}
 			else
 			{
@@ -142,14 +142,14 @@ namespace LanraVia.Navi
 			{
 				// At the last waypoint this uses NextDistMeter from the previous update, because
 				// NextCalc recomputes it only after this call.
-				_status.Arrived = _status.NextDistMeter < Q__Settings__assi_gpsonline__arrivalrwp;
+				_status.Arrived = _status.NextDistMeter < _arrivalRadiusMeter;
 				return;
 			}
 
-			int pidx = next_point - 3;
-			HelperX.Clip(ref pidx, 0, lastpoint);
-			int p2idx = pidx + 10;
-			HelperX.Clip(ref p2idx, 0, lastpoint);
+			int fromidx = next_point - 3;
+			HelperX.Clip(ref fromidx, 0, lastpoint);
+			int toidx = fromidx + 10;
+			HelperX.Clip(ref toidx, 0, lastpoint);
 			int gpsidx;
 			while (true)
 			{
@@ -157,7 +157,7 @@ namespace LanraVia.Navi
 				bool closebyfound = false;
 				double mindistance = double.MaxValue;
 				double d = 0;
-				for (int idx = pidx; idx <= p2idx; idx++)
+				for (int idx = fromidx; idx <= toidx; idx++)
 				{
 					d = Calculations.CalcDistanceMeter(_maneuvers[idx].Coordinate, curpos);
 					if (d < mindistance)
@@ -171,9 +171,9 @@ namespace LanraVia.Navi
 				}
 				if (!closebyfound)
 				{
-					if (p2idx >= lastpoint) { break; }
-					pidx = 0;
-					p2idx = lastpoint;
+					if (toidx >= lastpoint) { break; }
+					fromidx = 0;
+					toidx = lastpoint;
 				}
 				else
 				{
@@ -191,13 +191,13 @@ namespace LanraVia.Navi
         {
             // Distance from current position to next point to reach
             double distmeter = Calculations.CalcDistanceMeter(_maneuvers[next_point].Coordinate, curpos);
-            bool bClose = distmeter < Q__Settings__assi_gpsonline__arrivalrwp;
+            bool bClose = distmeter < _arrivalRadiusMeter;
             bool bLast = next_point == (_maneuvers.Count - 1);
 
             // Entfernung wird grad kleiner
-            if (distmeter <= d_meter_last)
+            if (distmeter <= _lastDistMeter)
             {
-                d_meter_last = distmeter;
+                _lastDistMeter = distmeter;
                 if (bClose && bLast)
                 {
                     // am Ziel, Navi ist zu Ende
@@ -209,7 +209,7 @@ namespace LanraVia.Navi
 					next_point += 1;
 					// Resetting the last distance makes the next comparison start fresh for the
 					// new target.
-					d_meter_last = double.MaxValue;
+					_lastDistMeter = double.MaxValue;
                 }
                 return;
             }
@@ -222,13 +222,13 @@ namespace LanraVia.Navi
                 {
 					// So nah und weiter weg --> Zum nächsten Punkt wechseln
 					next_point += 1;
-					d_meter_last = double.MaxValue;
+					_lastDistMeter = double.MaxValue;
 				}
                 return;
             }
             // If the position projects onto the leg to the following point and is closer to that
             // leg than half the distance to the current target, the current target is skipped.
-            if (!bLast && !Q__Settings__assi_gpsonline__mustreachrwp) 
+            if (!bLast && !_mustReachRwp) 
 			{
 				// eine Linie beschreiben.      
 				int bBeyond1 = 0;
@@ -241,7 +241,7 @@ namespace LanraVia.Navi
                 {
 					//Der Punkt ist auf der Linie --> Pattern gefunden
                     next_point += 1;
-                    d_meter_last = double.MaxValue;
+                    _lastDistMeter = double.MaxValue;
                     return;
                 }
             }
@@ -260,7 +260,7 @@ namespace LanraVia.Navi
 					next_point = idx;
 				}
 			}
-            d_meter_last = double.MaxValue;
+            _lastDistMeter = double.MaxValue;
         }
 
         // Delegates

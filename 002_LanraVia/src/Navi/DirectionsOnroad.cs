@@ -17,13 +17,13 @@ namespace LanraVia.Navi
 		bool _hasTime;
         int _minLevel;
 		RouteWaypoint _currentManeuver;
-		float Q__Settings__assi_gpsonline__offroutemeter;
+		float _offRouteMeter;
 		int autozoommanoeverindex;
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public DirectionsOnroad(Segment track, List<RouteWaypoint> maneuvers, NaviStatus status)
 		{
-            Q__Settings__assi_gpsonline__offroutemeter = 30;
+            _offRouteMeter = 30;
             _maneuvers = maneuvers;
             _track = track;
             _track.RecalcDistanceCourse();
@@ -152,7 +152,7 @@ namespace LanraVia.Navi
 				// Nur nach 6 Sekunden prüfen
 				if (secsdelta < 6) { return; }
 				// nicht weit, es tippt gerade hin und her.
-				if (distdelta < Q__Settings__assi_gpsonline__offroutemeter) { return; }
+				if (distdelta < _offRouteMeter) { return; }
 				_status.NeedImmidiateRecalc = true;
 				_lastRecalcTime = DateTime.Now;
 				_lastRecalcPoint = pos;
@@ -274,10 +274,10 @@ namespace LanraVia.Navi
                 int maxidx = _track.Count - 1;
                 // The local search window starts one point behind the last match and spans up to
                 // 10 points ahead, clipped to the track.
-                int pidx = _status.NextTrpIndex - 1;
-                HelperX.Clip(ref pidx, 0, maxidx);
-                int p2idx = pidx + 10;
-                HelperX.Clip(ref p2idx, 0, maxidx);
+                int fromidx = _status.NextTrpIndex - 1;
+                HelperX.Clip(ref fromidx, 0, maxidx);
+                int toidx = fromidx + 10;
+                HelperX.Clip(ref toidx, 0, maxidx);
 
                 int gpsidx;
                 double mindistance;
@@ -290,7 +290,7 @@ namespace LanraVia.Navi
                     double d = 0;
 
                     // find closest point within from/to
-                    for (int idx = pidx; idx <= p2idx; idx++)
+                    for (int idx = fromidx; idx <= toidx; idx++)
                     {
 						d = Calculations.CalcDistanceMeter(new Coordinate(_track[idx].Lat, _track[idx].Lon), curpos);
 						if (d < mindistance)
@@ -298,7 +298,7 @@ namespace LanraVia.Navi
                             mindistance = d;
                             gpsidx = idx;
                         }
-                        if (d < Q__Settings__assi_gpsonline__offroutemeter) { closebyfound = true; }
+                        if (d < _offRouteMeter) { closebyfound = true; }
                         // Once something within the off-route radius is seen, the scan stops at
                         // the first point more than 2 km away. That point lies far ahead and
                         // cannot become closer.
@@ -309,9 +309,9 @@ namespace LanraVia.Navi
                         // If nothing close is found in the local window, the whole track is
                         // scanned once. If the window already reached the end, the search gives up
                         // with the nearest point found.
-                        if (p2idx >= maxidx) { break; }
-                        pidx = 0;
-                        p2idx = maxidx;
+                        if (toidx >= maxidx) { break; }
+                        fromidx = 0;
+                        toidx = maxidx;
                         continue;
                     }
                     break;
@@ -371,7 +371,7 @@ namespace LanraVia.Navi
 					}
 				}
 
-				if (bestpointidx == -1 || mindistance > Q__Settings__assi_gpsonline__offroutemeter)
+				if (bestpointidx == -1 || mindistance > _offRouteMeter)
                 {
                     // foot still holds the last segment's foot point, not necessarily the nearest
                     // one. It gives the course and distance back toward the route.
@@ -400,7 +400,7 @@ namespace LanraVia.Navi
         [MethodImpl(MethodImplOptions.NoInlining)]
         void SetAnweisungSpeech(float speed_kmh)
 		{
-			string bla = "";
+			string speech = "";
 			bool saysomething = false;
 			double factor = 1;
 			double secs = _status.NextSeconds * factor;
@@ -409,12 +409,12 @@ namespace LanraVia.Navi
 			{
 				if (_currentManeuver.ManeuverType == eManeuver.Start)
 				{
-					bla = _currentManeuver.Info;
+					speech = _currentManeuver.Info;
 					saysomething = true;
 				}
 				else if (_status.Arrived)
 				{
-					bla = _currentManeuver.Info;
+					speech = _currentManeuver.Info;
 					saysomething = true;
 				}
                 else if (_status.LostRoute)
@@ -427,20 +427,20 @@ namespace LanraVia.Navi
                 }
                 else if (_status.navi_wrongdirection)
                 {
-					bla = AppResources.NaviMessWrongDirection;
+					speech = AppResources.NaviMessWrongDirection;
                     saysomething = !_status.bs_wrongdirection || _status.SayitNow;
                     _status.bs_wrongdirection = true;
                 }
                 else if (secs < 4 || _status.NextDistMeter < 25)
 				{
-					bla = AppResources.VoiceNow + " " + _currentManeuver.Info;
+					speech = AppResources.VoiceNow + " " + _currentManeuver.Info;
 					saysomething = !_status.bs_jetzt || _status.SayitNow;
 					_status.bs_jetzt = true;
 					if (!_status.bs_closetodest && _status.NextManeuverIndex == _maneuvers.Count - 1) { _status.bs_closetodest = true; }
 				}
                 else if (secs < 15)
 				{
-					bla = AppResources.VoiceIn + " " + Units.ToStringDistSpeech(_status.NextDistMeter,false) + " " + _currentManeuver.Info;
+					speech = AppResources.VoiceIn + " " + Units.ToStringDistSpeech(_status.NextDistMeter,false) + " " + _currentManeuver.Info;
 					saysomething = !_status.bs_100 || _status.SayitNow;
 					_status.bs_100 = true;
 					if (!_status.bs_closetodest && _status.NextManeuverIndex == _maneuvers.Count - 1) { _status.bs_closetodest = true; }
@@ -448,33 +448,33 @@ namespace LanraVia.Navi
 
                 else if (secs < 60 && speed_kmh > 100)
 				{
-					bla = AppResources.VoiceIn + " " + Units.ToStringDistSpeech(_status.NextDistMeter, false) + " " + _currentManeuver.Info;
+					speech = AppResources.VoiceIn + " " + Units.ToStringDistSpeech(_status.NextDistMeter, false) + " " + _currentManeuver.Info;
 					saysomething = !_status.bs_2000 || _status.SayitNow;
 					_status.bs_2000 = true;
 				}
 				else if (_status.SayitNow)
 				{
-					bla = AppResources.VoiceIn + " " + Units.ToStringDistSpeech(_status.NextDistMeter, false) + " " + _currentManeuver.Info;
+					speech = AppResources.VoiceIn + " " + Units.ToStringDistSpeech(_status.NextDistMeter, false) + " " + _currentManeuver.Info;
 					saysomething = true;
 				}
 			}
 
-            if (saysomething && !string.IsNullOrEmpty(bla))
+            if (saysomething && !string.IsNullOrEmpty(speech))
             {
-                string f = null;
+                string ending = null;
 				// Compound street endings are split off before Translate so the abbreviation
 				// patterns can match them.
-				f = "ßtraße";
-                if (bla.Contains(f)) bla = bla.Replace(f, " ");
-                f = "ßweg";
-                if (bla.Contains(f)) bla = bla.Replace(f, " ");
-                _status.Blabla = Translate(bla);
+				ending = "ßtraße";
+                if (speech.Contains(ending)) speech = speech.Replace(ending, " ");
+                ending = "ßweg";
+                if (speech.Contains(ending)) speech = speech.Replace(ending, " ");
+                _status.SpeechText = Translate(speech);
             }
         }
 
 		string[] _translate;
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		string Translate(string bla)
+		string Translate(string speech)
 		{
 			if (_translate == null)
 			{
@@ -483,27 +483,27 @@ namespace LanraVia.Navi
 
 			// The trailing space lets the end-anchored patterns and the word lookarounds also
 			// match at the very end of the text.
-			bla = bla + " ";
+			speech = speech + " ";
 
             // Straßen (inkl. Wörter im Text) aussprechen
             string pattern = @"(?<!\w)Str ?|(?<!\w)Str\.|(?<=[a-zßäöü]|^)str|ßtr\.|Str$";
             // Each pattern replaces a fixed index of the '|'-separated TextRoads resource, so that
             // resource must have at least four entries.
-            bla = Regex.Replace(bla, pattern, " " + _translate[0] + " ", RegexOptions.IgnoreCase);
+            speech = Regex.Replace(speech, pattern, " " + _translate[0] + " ", RegexOptions.IgnoreCase);
             pattern = @"(?<!\w)Strass|(?<=[a-zßäöü]|^)strass|straße|Str\."; //sollte nur aufruf wenn vorher der obere schon gemacht wurde
-            bla = Regex.Replace(bla, pattern, " " + _translate[1] + " ", RegexOptions.IgnoreCase);
+            speech = Regex.Replace(speech, pattern, " " + _translate[1] + " ", RegexOptions.IgnoreCase);
             pattern = @"(?<!\w)ASt(\.|$)|(?<!\w)ASt(?!\w)";
-            bla = Regex.Replace(bla, pattern, " " + _translate[2] + " ", RegexOptions.IgnoreCase);
+            speech = Regex.Replace(speech, pattern, " " + _translate[2] + " ", RegexOptions.IgnoreCase);
             pattern = @"(?<!\w)Pl(\.|$)|(?<!\w)Pl(?!\w)";
-            bla = Regex.Replace(bla, pattern, " " + _translate[3] + " ", RegexOptions.IgnoreCase);
+            speech = Regex.Replace(speech, pattern, " " + _translate[3] + " ", RegexOptions.IgnoreCase);
 
             // Straßen1 oder Straßen-1
-            if (Regex.IsMatch(bla, @"B\s*[-0-9]"))
+            if (Regex.IsMatch(speech, @"B\s*[-0-9]"))
             {
-                bla = bla.Replace(" ", " ") + AppResources.VoiceStreet;
+                speech = speech.Replace(" ", " ") + AppResources.VoiceStreet;
             }
 
-            return bla;
+            return speech;
 		}
 	}
 }

@@ -66,7 +66,7 @@ namespace LanraVia.Navi
         public int NextManeuverIndex;
         public int LastRwpPosPassed;
         public string NextDistanceText { [MethodImpl(MethodImplOptions.NoInlining)] get => _nextDistanceText; [MethodImpl(MethodImplOptions.NoInlining)] set => _nextDistanceText = value; }
-        public string Blabla;
+        public string SpeechText;
         public bool SayitNow;
         public bool DontTalk;
         public double NextDistMeter;

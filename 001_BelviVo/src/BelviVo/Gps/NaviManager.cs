@@ -484,7 +484,7 @@ namespace BelviVo.Gps
                 else
                     status.NextDirectionText = AppResources.NaviMessRouteNeedRecalc;
 
-                status.Blabla = status.NextDirectionText;
+                status.SpeechText = status.NextDirectionText;
             }
 
             // The click and the button update happen once per change between lost and on-route,

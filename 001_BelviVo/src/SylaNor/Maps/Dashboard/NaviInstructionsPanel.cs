@@ -49,7 +49,7 @@ namespace SylaNor.Maps.Dashboard
                 {
                     if (QvxApp.Settings.Navi.SpeechInstructions)
                     {
-                        BelviVo.Native.Speech.Speak(status.Blabla, status.SayitNow);
+                        BelviVo.Native.Speech.Speak(status.SpeechText, status.SayitNow);
                     }
                     // Cleared even when speech is turned off in settings, so an earlier immediate
                     // request is not spoken at a later update.
