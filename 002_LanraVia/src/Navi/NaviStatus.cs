@@ -205,18 +205,18 @@ namespace LanraVia.Navi
 
                 // Only delayed sections that start past the route origin are listed here. Delayed
                 // sections starting at 0 appear in neither list.
-                var l1 = Sections.Where(s => s.DelaySeconds > 0 && s.BeginInRouteMeter > 0 ).ToList();
-                var s1 = l1.Count > 1 ? string.Format(AppResources.Messages + Environment.NewLine, l1.Count) : "";
-                foreach (var si in l1) { HelperX.AddLine(ref s1, si.TrafficInfo + Environment.NewLine); }
+                var delayed = Sections.Where(s => s.DelaySeconds > 0 && s.BeginInRouteMeter > 0 ).ToList();
+                var details = delayed.Count > 1 ? string.Format(AppResources.Messages + Environment.NewLine, delayed.Count) : "";
+                foreach (var si in delayed) { HelperX.AddLine(ref details, si.TrafficInfo + Environment.NewLine); }
 
                 // Sections with no delay and starting at 0 are grouped under the detour heading.
                 // Texts already present in the block are skipped, so repeated infos show once.
-                var l2 = Sections.Where(s => s.DelaySeconds == 0 && s.BeginInRouteMeter == 0).ToList();
-                var s2 = l2.Count > 0 ? AppResources.TrafficDetour + ": " + Environment.NewLine : "";
-                foreach (var si in l2) { if (!s2.Contains(si.TrafficInfo)) { HelperX.AddLine(ref s2, si.TrafficInfo + Environment.NewLine); } }
+                var detours = Sections.Where(s => s.DelaySeconds == 0 && s.BeginInRouteMeter == 0).ToList();
+                var detourtext = detours.Count > 0 ? AppResources.TrafficDetour + ": " + Environment.NewLine : "";
+                foreach (var si in detours) { if (!detourtext.Contains(si.TrafficInfo)) { HelperX.AddLine(ref detourtext, si.TrafficInfo + Environment.NewLine); } }
 
-                HelperX.AddLine(ref s1, s2);
-                return s1;
+                HelperX.AddLine(ref details, detourtext);
+                return details;
             }
         }
 
