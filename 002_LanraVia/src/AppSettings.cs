@@ -565,20 +565,20 @@ namespace LanraVia
         {
             get
             {
-                var pass64 = GetValueOrDefault(nameof(TruckDefaults), string.Empty);
-                if (!string.IsNullOrEmpty(pass64))
+                var json = GetValueOrDefault(nameof(TruckDefaults), string.Empty);
+                if (!string.IsNullOrEmpty(json))
                 {
                     // A missing entry, or JSON that deserialises to null, gives a fresh Truck, so
                     // this getter never returns null.
-                    var s = HelperX.DeserialiseJsonString<Truck>(pass64);
-                    if (s != null) return s;
+                    var truck = HelperX.DeserialiseJsonString<Truck>(json);
+                    if (truck != null) return truck;
                 }
                 return new Truck();
             }
             set
             {
-                var pass64 = HelperX.SerialiseJsonString(value);
-                AddOrUpdateValue(nameof(TruckDefaults), pass64);
+                var json = HelperX.SerialiseJsonString(value);
+                AddOrUpdateValue(nameof(TruckDefaults), json);
             }
         }
 
@@ -726,18 +726,17 @@ namespace LanraVia
             {
                 // Unlike TruckDefaults, an empty entry returns null, and the deserialised
                 // dictionary is returned as is, which may also be null.
-                var str1 = GetValueOrDefault(nameof(UserStyles), string.Empty);
-                if (!string.IsNullOrEmpty(str1))
+                var json = GetValueOrDefault(nameof(UserStyles), string.Empty);
+                if (!string.IsNullOrEmpty(json))
                 {
-                    var s = HelperX.DeserialiseJsonString<Dictionary<DefaultStyles.StyleTypes, IMarkStyle>>(str1);
-                    return s;
+                    return HelperX.DeserialiseJsonString<Dictionary<DefaultStyles.StyleTypes, IMarkStyle>>(json);
                 }
                 return null;
             }
             set
             {
-                var str1 = HelperX.SerialiseJsonString(value);
-                AddOrUpdateValue(nameof(UserStyles), str1);
+                var json = HelperX.SerialiseJsonString(value);
+                AddOrUpdateValue(nameof(UserStyles), json);
             }
         }
 
