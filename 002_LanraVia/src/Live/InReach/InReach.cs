@@ -42,11 +42,11 @@ namespace LanraVia.Live.InReach
         public async Task DownloadTrack(WaypointEx wpex, TrackEx desttrack, DateTime fromdate, ReportProgressDelegate reportprogress)
         {
             var wp = wpex.Mark as Waypoint;
-            var conn = GetInReachSource(wp.Source);
+            var source = GetInReachSource(wp.Source);
 
             Segment seg = new Segment();
 
-            var records = await ReadDatas(fromdate, conn, reportprogress);
+            var records = await ReadDatas(fromdate, source, reportprogress);
 
             if (records != null)
             {
@@ -73,10 +73,10 @@ namespace LanraVia.Live.InReach
             {
                 reportprogress?.Invoke("Track " + wpex.Mark.Name, eReportStatus.Busy);
                 var wp = wpex.Mark as Waypoint;
-                var conn = GetInReachSource(wp.Source);
+                var source = GetInReachSource(wp.Source);
 
                 // read new points
-                var records = await ReadData(new DateTime(), conn, reportprogress);
+                var records = await ReadData(new DateTime(), source, reportprogress);
 
                 // update waypoint
                 return UpdateWpFromRecord(wp, records);
@@ -94,14 +94,14 @@ namespace LanraVia.Live.InReach
 
             // A new source is built here instead of the cached one, so checking a shared key never
             // touches the throttle of a waypoint that is already being tracked.
-            var conn = new InReachSource(key);
-            if (!conn.Valid)
+            var source = new InReachSource(key);
+            if (!source.Valid)
             {
                 reportprogress?.Invoke("Incorrect value.", eReportStatus.Error);
                 return ret;
             }
 
-            var data = await ReadData(new DateTime(), conn, reportprogress);
+            var data = await ReadData(new DateTime(), source, reportprogress);
             var wp = RecordToWp(data, key, 0);
             if (wp != null)
             {
@@ -113,12 +113,12 @@ namespace LanraVia.Live.InReach
 
         public string GetLabel(Db.Waypoint wp)
         {
-            string td = wp.Name + "\r\n" + Units.ToStringAge(wp.Datetime);
-            var dd = wp.Tag as kmlDocumentFolderPlacemarkData[];
+            string label = wp.Name + "\r\n" + Units.ToStringAge(wp.Datetime);
+            var record = wp.Tag as kmlDocumentFolderPlacemarkData[];
             // A waypoint whose stored record marks SOS gets a third label line.
-            if (dd != null && dd.First(e => e.name == "Event Time UTC")?.value == "SOS")
-                td += "\r\nSOS";
-            return td;
+            if (record != null && record.First(e => e.name == "Event Time UTC")?.value == "SOS")
+                label += "\r\nSOS";
+            return label;
         }
 
 
@@ -134,7 +134,7 @@ namespace LanraVia.Live.InReach
         /// Reads every placemark with extended data from fromdate onwards for a track; unlike
         /// ReadData it has no two-minute throttle and does not touch LastCheck.
         /// </summary>
-        private async Task<List<kmlDocumentFolderPlacemarkData[]>> ReadDatas(DateTime fromdate, InReachSource conn, ReportProgressDelegate reportprogress)
+        private async Task<List<kmlDocumentFolderPlacemarkData[]>> ReadDatas(DateTime fromdate, InReachSource source, ReportProgressDelegate reportprogress)
         {
             try
             {
@@ -143,20 +143,20 @@ namespace LanraVia.Live.InReach
 
                 const string HOST = "https://share.garmin.com/Feed/Share/{0}?d1=";
 
-                string url = Uri.EscapeUriString(string.Format(HOST + day, conn.MapshareId));
+                string url = Uri.EscapeUriString(string.Format(HOST + day, source.MapshareId));
                 // The password field is sent unchanged after "Basic ", so it must already hold the
                 // encoded credentials.
-                string authorization = "Basic " + conn.Password;
-                var rslt = await HelperWeb.DownloadAsyncResult(url, HelperWeb.eWhat.text, authorization);
+                string authorization = "Basic " + source.Password;
+                var result = await HelperWeb.DownloadAsyncResult(url, HelperWeb.eWhat.text, authorization);
 
-                if (rslt.IsOk)
+                if (result.IsOk)
                 {
                     Exception ex;
-                    var g = HelperX.DeserialiseXmlString<kml>(rslt.ResultAsString, out ex);
-                    if (g == null)
+                    var doc = HelperX.DeserialiseXmlString<kml>(result.ResultAsString, out ex);
+                    if (doc == null)
                         throw new Exception("Failed to deserialize");
 
-                    var records = g.Document.Folder?.Placemark?
+                    var records = doc.Document.Folder?.Placemark?
                         .Where(pm => pm.ExtendedData != null)
                         .Select(pm => pm.ExtendedData).ToList();
 
@@ -165,7 +165,7 @@ namespace LanraVia.Live.InReach
                 }
                 else
                 {
-                    reportprogress?.Invoke(rslt.ErrorMessage, eReportStatus.Error);
+                    reportprogress?.Invoke(result.ErrorMessage, eReportStatus.Error);
                     return null;
                 }
             }
@@ -181,14 +181,14 @@ namespace LanraVia.Live.InReach
         /// throttled, on an HTTP error, or when parsing fails, and reports the reason through
         /// reportprogress.
         /// </summary>
-        private async Task<kmlDocumentFolderPlacemarkData[]> ReadData(DateTime fromdate, InReachSource conn, ReportProgressDelegate reportprogress)
+        private async Task<kmlDocumentFolderPlacemarkData[]> ReadData(DateTime fromdate, InReachSource source, ReportProgressDelegate reportprogress)
         {
             try
             {
                 const int MAX_PER_HOUR = 120;
 
                 // last check less than two minutes ago => wait
-                double passed = (DateTime.UtcNow - conn.LastCheck).TotalSeconds;
+                double passed = (DateTime.UtcNow - source.LastCheck).TotalSeconds;
                 // The limit is in seconds: a feed check less than 120 seconds after the previous
                 // one returns null without any request. A new source's LastCheck is
                 // DateTime.MinValue, so its first check always goes through.
@@ -199,7 +199,7 @@ namespace LanraVia.Live.InReach
                 }
                 // The timestamp is stored before the download, so a failed or empty request still
                 // blocks the next check for two minutes.
-                conn.LastCheck = DateTime.UtcNow;
+                source.LastCheck = DateTime.UtcNow;
 
 
 
@@ -214,37 +214,37 @@ namespace LanraVia.Live.InReach
                     day = "?d1=" + day;
                 }
 
-                string HOST = $"https://share.garmin.com/Feed/Share/{conn.MapshareId}" + day;
+                string HOST = $"https://share.garmin.com/Feed/Share/{source.MapshareId}" + day;
 
                 string url = Uri.EscapeUriString(HOST);
-                string authorization = "Basic " + conn.Password;
-                var rslt = await HelperWeb.DownloadAsyncResult(url, HelperWeb.eWhat.text, authorization);
+                string authorization = "Basic " + source.Password;
+                var result = await HelperWeb.DownloadAsyncResult(url, HelperWeb.eWhat.text, authorization);
 
-                if (rslt.IsOk)
+                if (result.IsOk)
                 {
                     Exception ex;
-                    var g = HelperX.DeserialiseXmlString<kml>(rslt.ResultAsString, out ex);
-                    if (g == null)
+                    var doc = HelperX.DeserialiseXmlString<kml>(result.ResultAsString, out ex);
+                    if (doc == null)
                         throw new Exception("Failed to deserialize");
 
-                    var placemarks = g.Document.Folder?.Placemark?.Where(pm => pm.ExtendedData != null);
+                    var placemarks = doc.Document.Folder?.Placemark?.Where(pm => pm.ExtendedData != null);
                     if (placemarks != null)
                     {
                         // Only the last placemark with extended data is used for the waypoint.
-                        var data2 = placemarks.Last().ExtendedData;
+                        var lastdata = placemarks.Last().ExtendedData;
                         reportprogress?.Invoke("", eReportStatus.Done);
-                        return data2;
+                        return lastdata;
                     }
                     else
                     {
-                        var data = g.Document.Folder?.Placemark?.LastOrDefault()?.ExtendedData;
+                        var data = doc.Document.Folder?.Placemark?.LastOrDefault()?.ExtendedData;
                         reportprogress?.Invoke("", eReportStatus.Done);
                         return data;
                     }
                 }
                 else
                 {
-                    reportprogress?.Invoke(rslt.ErrorMessage + " " + rslt.ResultAsString, eReportStatus.Error);
+                    reportprogress?.Invoke(result.ErrorMessage + " " + result.ResultAsString, eReportStatus.Error);
                     return null;
                 }
             }
@@ -343,23 +343,23 @@ namespace LanraVia.Live.InReach
 
                     // "01/20/2019 10:54:47 AM UTC",
                     string[] splitted = timestring.Split(new char[] { ' ' });
-                    string tag = splitted[0];
-                    string zeit = splitted[1];
-                    int hoff = splitted[2].ContainsCaseInvariant("PM") ? 12 : 0;
-                    string[] zdat = tag.Split(new char[] { '/' });
-                    string[] zzei = zeit.Split(new char[] { ':' });
+                    string datepart = splitted[0];
+                    string timepart = splitted[1];
+                    int houroffset = splitted[2].ContainsCaseInvariant("PM") ? 12 : 0;
+                    string[] dateparts = datepart.Split(new char[] { '/' });
+                    string[] timeparts = timepart.Split(new char[] { ':' });
                     // Converts to 24-hour time: 10 PM gives 22, 12 AM gives 0, and 12 PM gives 24,
                     // which becomes 12.
-                    int h = Convert.ToInt32(zzei[0]) + hoff;
-                    if (h == 12 && hoff == 0)
+                    int h = Convert.ToInt32(timeparts[0]) + houroffset;
+                    if (h == 12 && houroffset == 0)
                         h = 0;
-                    if (h == 24 && hoff == 12)
+                    if (h == 24 && houroffset == 12)
                         h = 12;
                     if (h >= 24)
                         h -= 24;
 
                     // The date is month/day/year, so "01/20/2019" is January 20, 2019.
-                    ret = new DateTime(Convert.ToInt32(zdat[2]), Convert.ToInt32(zdat[0]), Convert.ToInt32(zdat[1]), h, Convert.ToInt32(zzei[1]), Convert.ToInt32(zzei[2]));
+                    ret = new DateTime(Convert.ToInt32(dateparts[2]), Convert.ToInt32(dateparts[0]), Convert.ToInt32(dateparts[1]), h, Convert.ToInt32(timeparts[1]), Convert.ToInt32(timeparts[2]));
 
                     var custom = new System.Globalization.CultureInfo("en-US");
                     DateTime ts;
