@@ -87,14 +87,14 @@ namespace LanraVia.Qmv
 					// A "key=value" line adds the value and a line without '=' is added whole.
 					// Lines with more than one '=' are skipped. Example: "name=Foo\nBar" gives Foo
 					// and Bar joined by tags_seperator.
-					var ss = tag.Split('=');
-					if (ss.Length==2)
+					var keyvalue = tag.Split('=');
+					if (keyvalue.Length==2)
 					{
-							HelperX.AddToString(ref name, MagicStrings.tags_seperator, ss[1]);
+							HelperX.AddToString(ref name, MagicStrings.tags_seperator, keyvalue[1]);
 					}
-					else if (ss.Length == 1)
+					else if (keyvalue.Length == 1)
 					{
-						HelperX.AddToString(ref name, MagicStrings.tags_seperator, ss[0]);
+						HelperX.AddToString(ref name, MagicStrings.tags_seperator, keyvalue[0]);
 					}
 				}
 			}
@@ -142,12 +142,12 @@ namespace LanraVia.Qmv
 			poi.Info = poi.Info.Replace(MagicStrings.ExtTag_ToReplace, "\n"); 
 		}
 
-		public static string GetLabelK(this IVectorMapItem item, string k, bool nounicode = false)
+		public static string GetLabelK(this IVectorMapItem item, string key, bool nounicode = false)
 		{
-			return GetLabelK(nounicode ? HelperX.FilterOnlyASCII(item.Label) : item.Label, k);
+			return GetLabelK(nounicode ? HelperX.FilterOnlyASCII(item.Label) : item.Label, key);
 		}
 
-		public static string GetLabelK(this string itemlabel, string k)
+		public static string GetLabelK(this string itemlabel, string key)
 		{
 			// Returns null on an empty label, and the whole label when it has no ':' or no key is
 			// given.
@@ -159,7 +159,7 @@ namespace LanraVia.Qmv
 			{
 				return itemlabel;
 			}
-			if (string.IsNullOrEmpty(k))
+			if (string.IsNullOrEmpty(key))
 			{
 				return itemlabel;
 			}
@@ -168,11 +168,11 @@ namespace LanraVia.Qmv
 			string result = "";
 			foreach (var line in lines)
 			{
-				// This is a prefix match, so k "name" also matches "name_en:...". The value is
+				// This is a prefix match, so key "name" also matches "name_en:...". The value is
 				// everything after the first ':'. A value already contained in the result is
 				// skipped, so "name:Park\nname:Park" gives "Park". The result is "" when no line
 				// matches.
-				if (line.StartsWith(k))
+				if (line.StartsWith(key))
 				{
 					int start = line.IndexOf(":") + 1;
 					string value = line.Substring(start);
