@@ -23,7 +23,7 @@ namespace LanraVia.Xy
 		public XAxisMode ModeX { get; }
 		public YAxisMode ModeY { get; }
 
-		private Curve(IMark mark, IEnumerable<IMarkPoint> points, XAxisMode modex, YAxisMode modey, bool y0, bool visible)
+		private Curve(IMark mark, IEnumerable<IMarkPoint> points, XAxisMode modex, YAxisMode modey, bool ystart0, bool visible)
 		{
 			Mark = mark;
 			ModeX = modex;
@@ -48,14 +48,14 @@ namespace LanraVia.Xy
 			}
 			_minX = _x.Length > 0 ? _x.Min() : 0;
 			_maxX = _x.Length > 0 ? _x.Max() : 0;
-			_minY = y0 ? Math.Min(0, _y.Length > 0 ? _y.Min() : 0) : (_y.Length > 0 ? _y.Min() : 0);
+			_minY = ystart0 ? Math.Min(0, _y.Length > 0 ? _y.Min() : 0) : (_y.Length > 0 ? _y.Min() : 0);
 			_maxY = _y.Length > 0 ? _y.Max() : 0;
 		}
 
 		/// <summary>
 		/// One curve for each track and route of the selection.
 		/// </summary>
-		public static List<Curve> CreateCurves(Selection selection, XAxisMode modex, YAxisMode modey, bool y0)
+		public static List<Curve> CreateCurves(Selection selection, XAxisMode modex, YAxisMode modey, bool ystart0)
 		{
 			var curves = new List<Curve>();
 			foreach (var markex in selection)
@@ -65,7 +65,7 @@ namespace LanraVia.Xy
 				var points = markex.Datatype == EnumsConsts.eDatatypes.Route
 					? (markex as RouteEx).RWPs.Cast<IMarkPoint>()
 					: markex.Track.SelectMany(s => s);
-				curves.Add(new Curve(markex.Mark, points, modex, modey, y0, true));
+				curves.Add(new Curve(markex.Mark, points, modex, modey, ystart0, true));
 			}
 			return curves;
 		}
@@ -80,7 +80,7 @@ namespace LanraVia.Xy
 			foreach (var data in markex.MoreData?.XYData ?? new List<CurveData>())
 			{
 				var mark = new Track { Name = data.Name, Color1 = data.Color, Size1 = data.Size };
-				curves.Add(new Curve(mark, data.Data ?? new Segment(), settings.XAxisMode, settings.YAxisMode, settings.Y0, data.Visible));
+				curves.Add(new Curve(mark, data.Data ?? new Segment(), settings.XAxisMode, settings.YAxisMode, settings.YStart0, data.Visible));
 			}
 			return curves;
 		}
@@ -258,7 +258,7 @@ namespace LanraVia.Xy
 				LabelY = LabelY(_y[index], false),
 				Name = Mark?.Name,
 				Ok = true,
-				Pos1 = index,
+				PointIndex = index,
 				Coordinate = _points[index].Coordinate
 			};
 		}
@@ -269,7 +269,7 @@ namespace LanraVia.Xy
 		public void UpdateCursor(ref CurvePointInfo cursor, DiagramPart part)
 		{
 			if (cursor.Ok)
-				cursor = GetCurvePointInfoIndex(cursor.Pos1, part);
+				cursor = GetCurvePointInfoIndex(cursor.PointIndex, part);
 		}
 	}
 }

@@ -4,7 +4,7 @@ namespace LanraVia.Xy
 	{
 		public XAxisMode XAxisMode { get; set; }
 		public YAxisMode YAxisMode { get; set; }
-		public bool Y0 { get; set; }
+		public bool YStart0 { get; set; }
 		public bool Showmenu { get; set; }
 	}
 
@@ -47,7 +47,7 @@ namespace LanraVia.Xy
 		public string LabelY;
 		public string Name;
 		public bool Ok;
-		public int Pos1;
+		public int PointIndex;
 		public Geo.Coordinate Coordinate;
 		public override string ToString()
 		{

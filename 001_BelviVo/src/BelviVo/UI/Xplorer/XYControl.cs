@@ -379,7 +379,7 @@ namespace BelviVo.UI.Xplorer
 				_cursor.UiX /= _zoom;
 
 				if ( _linkListPointCursor )
-					_details?.SelectXplorerItem( _cursor.Pos1 );
+					_details?.SelectXplorerItem( _cursor.PointIndex );
 				//cursor changes event notify
 				if ( _linkMapCursor )
 				{
@@ -406,7 +406,7 @@ namespace BelviVo.UI.Xplorer
 				return;
 			_cursor = _diagram.GetCurvePointInfo( _curves, a.X - _widthY - _offsetX, a.Y );
 			_cursor.UiX /= _zoom;
-			_details?.SelectXplorerItem( _cursor.Pos1 );
+			_details?.SelectXplorerItem( _cursor.PointIndex );
 		}
 		void NotifyMapCursor( bool a )
 		{
@@ -647,7 +647,7 @@ namespace BelviVo.UI.Xplorer
 					var diagranSettings = (DiagranSettings)( (MoreData)markWithPointsEx.MoreData ).XYSettings;
 					_yMode = diagranSettings.YAxisMode;
 					_xMode = diagranSettings.XAxisMode;
-					_yStart0 = diagranSettings.Y0;
+					_yStart0 = diagranSettings.YStart0;
 					_noOptions = !diagranSettings.Showmenu;
 					_curves.AddRange( Curve.CreateCurves( markWithPointsEx ) );
 				}
