@@ -119,7 +119,7 @@ namespace LanraVia.Db
             try
             {
                 var mark = markex.Mark;
-                var viewm = markex.Viewmodel;
+                var viewmodel = markex.Viewmodel;
                 UID id = new UID();
 
                 id.IdTmp = markex.ID;
@@ -144,7 +144,7 @@ namespace LanraVia.Db
                 }
                 else if (id.Datatype == EnumsConsts.eDatatypes.Categorie)
                 {
-                    id.Path = viewm?.Path;
+                    id.Path = viewmodel?.Path;
                     id.IdCat = mark.Id;
                     id.Id = mark.Id;
                 }
@@ -161,28 +161,28 @@ namespace LanraVia.Db
                 }
                 else if (id.Datatype == EnumsConsts.eDatatypes.Trackpoint)
                 {
-                    id.Path = viewm?.Path;
+                    id.Path = viewmodel?.Path;
                     id.Id = mark.Id;
                     id.IdParent = (mark as IMarkPoint).IdParent;
-                    // viewm is used without a null check here, so a null view model throws and
+                    // viewmodel is used without a null check here, so a null view model throws and
                     // Create returns Empty.
-                    Track track = viewm.GetTrack(id.IdParent);
+                    Track track = viewmodel.GetTrack(id.IdParent);
                     if (track != null) id.IdCat = track.IdCat;
                 }
                 else if (id.Datatype == EnumsConsts.eDatatypes.RouteWP)
                 {
-                    id.Path = viewm?.Path;
+                    id.Path = viewmodel?.Path;
                     id.Id = mark.Id;
                     id.IdParent = (mark as IMarkPoint).IdParent;
-                    Route route = viewm.GetRoute(id.IdParent);
+                    Route route = viewmodel.GetRoute(id.IdParent);
                     if (route != null) id.IdCat = route.IdCat;
                 }
                 else
                 {
-                    if (viewm == null)
+                    if (viewmodel == null)
                         id.Path = markex.Mark.Source ?? markex.Mark.Name;
                     else
-                        id.Path = viewm.Path;
+                        id.Path = viewmodel.Path;
                     id.IdCat = mark.IdCat;
                     id.Id = mark.Id;
                 }
@@ -201,7 +201,7 @@ namespace LanraVia.Db
             if (string.IsNullOrEmpty(uidstring))
                 return null;
             var uid = Create(uidstring);
-            var db = alldbs.FirstOrDefault(ho => ho.Path == uid.Path);
+            var db = alldbs.FirstOrDefault(vm => vm.Path == uid.Path);
             if (db != null)
             {
                 var found = db.GetRoute(uid.Id);
@@ -279,15 +279,15 @@ namespace LanraVia.Db
             UID uid = new UID();
             try
             {
-                string[] s = uidstring.Split('|');
+                string[] fields = uidstring.Split('|');
                 // The path is stored relative and mapped back to a real path here.
-                uid.Path = Rootfolder.ToRealPath(s[0]);
+                uid.Path = Rootfolder.ToRealPath(fields[0]);
                 // Unlike the ids, the datatype uses int.Parse, so a bad value leaves Datatype as
                 // Nothing and the ids unparsed.
-                uid.Datatype = (EnumsConsts.eDatatypes)int.Parse(s[1]);
-                int.TryParse(s[2], out uid.IdCat);
-                int.TryParse(s[3], out uid.Id);
-                int.TryParse(s[4], out uid.IdParent);
+                uid.Datatype = (EnumsConsts.eDatatypes)int.Parse(fields[1]);
+                int.TryParse(fields[2], out uid.IdCat);
+                int.TryParse(fields[3], out uid.Id);
+                int.TryParse(fields[4], out uid.IdParent);
             }
             catch (Exception) { }
             return uid;
