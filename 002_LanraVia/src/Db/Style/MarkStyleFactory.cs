@@ -343,10 +343,10 @@ namespace LanraVia.Db.Style
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private bool TryLoadFromSymbolSets(string markstyle_symbol, int size, out TBitmap icon)
         {
-            SymbolSet ss;
+            SymbolSet symbolset;
             Symbol symbol;
             // try load from symbolsets
-            if (TryFindSymbolSet(markstyle_symbol, out ss, out symbol))
+            if (TryFindSymbolSet(markstyle_symbol, out symbolset, out symbol))
             {
                 // from resources
                 return TryLoadBitmapResource(symbol.Resource, size, out icon);
@@ -531,12 +531,12 @@ namespace LanraVia.Db.Style
                 return "";
             }
 
-            SymbolSet ss;
+            SymbolSet symbolset;
             Symbol symbol;
-            if (TryFindSymbolSet(markstyle_symbol, out ss, out symbol))
+            if (TryFindSymbolSet(markstyle_symbol, out symbolset, out symbol))
             {
                 // A match gives display text such as "Garmin: Flag".
-                return ss.Name + ": " + symbol.Name;
+                return symbolset.Name + ": " + symbol.Name;
             }
             else if (_fileOperations.FileExists(markstyle_symbol))
             {
