@@ -935,17 +935,17 @@ namespace LanraVia.Qmv
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool ToNumeric(string values, string v, out double v1, out double v2)
+        private bool ToNumeric(string text1, string text2, out double v1, out double v2)
         {
             v1 = 0;
             v2 = 0;
-            if (string.IsNullOrEmpty(values) || string.IsNullOrEmpty(v))
+            if (string.IsNullOrEmpty(text1) || string.IsNullOrEmpty(text2))
             {
                 return false;
             }
             else
             {
-                return (double.TryParse(HelperX.Filter_digit(values), out v1) && double.TryParse(HelperX.Filter_digit(v), out v2));
+                return (double.TryParse(HelperX.Filter_digit(text1), out v1) && double.TryParse(HelperX.Filter_digit(text2), out v2));
             }
         }
 
