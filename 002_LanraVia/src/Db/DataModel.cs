@@ -219,8 +219,7 @@ namespace LanraVia.Db
         {
             var t = typeof(T);
             var sql = string.Format(@"SELECT * FROM {0} WHERE idcat = {1}", t.Name, layer);
-            var l1 = _conn.Query<T>(sql, false);
-            return l1;
+            return _conn.Query<T>(sql, false);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
