@@ -224,8 +224,8 @@ namespace QvxItinero
                     _routerPoints = new RouterPoint[rwps.Count];
                     for (int i = 0; i < rwps.Count; i++)
                     {
-                        var ll = rwps[i].Coordinate.ToString5ll() + itineroprofile.FullName + _routerDbEx.Name;
-                        if (!_routerpointsCache.ContainsKey(ll))
+                        var cachekey = rwps[i].Coordinate.ToString5ll() + itineroprofile.FullName + _routerDbEx.Name;
+                        if (!_routerpointsCache.ContainsKey(cachekey))
                         {
                             Itinero.Result<RouterPoint> resolved = null;
                             for (int j = 0; j < searchdistances.Length; j++)
@@ -233,14 +233,14 @@ namespace QvxItinero
                                 resolved = router.TryResolve(itineroprofile, (float)rwps[i].Lat, (float)rwps[i].Lon, searchdistances[j]);
                                 if (!resolved.IsError)
                                 {
-                                    _routerpointsCache.AddItem(ll, resolved.Value);
+                                    _routerpointsCache.AddItem(cachekey, resolved.Value);
                                     break;
                                 }
                             }
                             if (resolved.IsError)
                                 throw new Exception(resolved.ErrorMessage + "\n" + rwps[i].Pos.ToString() + " - " + rwps[i].Name);
                         }
-                        _routerPoints[i] = _routerpointsCache[ll];
+                        _routerPoints[i] = _routerpointsCache[cachekey];
                     }
                     // Reached when only one station is passed in; the track is just that point.
                     if (_routerPoints.Length == 1)

@@ -26,10 +26,10 @@ namespace QvxItinero
             {
                 // Percent of the stream read so far; 100 % is not reported, and errors such as
                 // unsupported Length are ignored.
-                int pc = (int)(100f * _stream.Position / _stream.Length);
-                if (pc < 100)
+                int percent = (int)(100f * _stream.Position / _stream.Length);
+                if (percent < 100)
                 {
-                    string s = _job + string.Format(" - {0}%", pc);
+                    string s = _job + string.Format(" - {0}%", percent);
                     _progress(s, eReportStatus.Progressbar, 0);
                 }
             }
