@@ -476,7 +476,7 @@ namespace LanraVia.Qmv
                 // A zoommax of 0 means no upper bound, so it is widened to 32.
                 if (maxzoom == 0)
                 {
-                    maxzoom = (float)32.0;
+                    maxzoom = 32;
                 }
 
                 var ri1 = ri.Item1;
@@ -1006,8 +1006,8 @@ namespace LanraVia.Qmv
         {
             // Theme widths are scaled by 2.8 and never drop below 0.1. For example, 0.5 becomes
             // 1.4 and 0 becomes 0.1.
-            var sizef = (float)size * (float)2.8;
-            if (sizef < (float)0.1) sizef = (float)0.1;
+            var sizef = (float)size * 2.8f;
+            if (sizef < 0.1f) sizef = 0.1f;
             return sizef;
         }
 
