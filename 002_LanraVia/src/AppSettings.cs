@@ -816,10 +816,9 @@ namespace LanraVia
                 {
                     // Any failure while unpacking, such as bad base64 or a broken archive, reads
                     // as an empty string, the same as an unset value.
-                    var fs = GetValueOrDefault(nameof(PersonalData), "");
-                    if (string.IsNullOrEmpty(fs)) return "";
-                    var dr = CompressTools.UnzipFromBase64(fs);
-                    return dr;
+                    var zipped = GetValueOrDefault(nameof(PersonalData), "");
+                    if (string.IsNullOrEmpty(zipped)) return "";
+                    return CompressTools.UnzipFromBase64(zipped);
                 }
                 catch (Exception)
                 {
@@ -830,8 +829,8 @@ namespace LanraVia
             {
                 // The value is stored compressed and base64-encoded. It must round-trip through
                 // UnzipFromBase64 in the getter.
-                var fs = CompressTools.ZipAsBase64(value);
-                AddOrUpdateValue(nameof(PersonalData), fs);
+                var zipped = CompressTools.ZipAsBase64(value);
+                AddOrUpdateValue(nameof(PersonalData), zipped);
             }
         }
 
