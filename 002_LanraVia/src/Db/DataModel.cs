@@ -374,8 +374,7 @@ namespace LanraVia.Db
                 // counts real changes.
                 var sql = string.Format(@"UPDATE {0} SET visible=? WHERE visible=?", t.Name);
                 var args = new object[] { visible, !visible };
-                var ret = _conn.Execute(sql, args);
-                return ret;
+                return _conn.Execute(sql, args);
             }
             catch (Exception e1)
             {
@@ -494,8 +493,7 @@ namespace LanraVia.Db
                 string.Format(@"UPDATE {0} SET visible=0, deleted=1 WHERE {1} = {2}", tablename, idfield, id)
                 :
             string.Format(@"DELETE FROM {0} WHERE {1} = {2}", tablename, idfield, id);
-            var ret = _conn.Execute(sql);
-            return ret;
+            return _conn.Execute(sql);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -513,8 +511,7 @@ namespace LanraVia.Db
             // Restore only clears the delete flag; visible stays 0, so the item remains hidden
             // until made visible again.
             var sql = string.Format(@"UPDATE {0} SET deleted=0 WHERE id = {1}", tablename, id);
-            var ret = _conn.Execute(sql);
-            return ret;
+            return _conn.Execute(sql);
 
         }
     }
