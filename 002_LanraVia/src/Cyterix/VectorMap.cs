@@ -681,8 +681,7 @@ namespace LanraVia.Qmv
                                 "SELECT Count(*) FROM Pois WHERE [_id] IN ( SELECT  [_id] FROM [PoisIndex] WHERE [minx] <= ? AND [maxx] >= ? AND [miny] <= ? AND  [maxy] >= ? AND [minz] <= ? ) ";
 
                 query += PoiQuery(poifilter, extra_where);
-                int ret = (int)_connection.ExecuteScalar<Int64>(query, args);
-                return ret;
+                return (int)_connection.ExecuteScalar<Int64>(query, args);
             }
 
             object[] args2 = new object[] { level, south, north, west, east };

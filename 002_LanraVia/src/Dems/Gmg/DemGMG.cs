@@ -190,8 +190,7 @@ namespace LanraVia.Dems.Gmg
                 {
                 try
                     {
-                    float alt = this.GetAltLatLon(lat, lon);
-                    return alt;
+                    return this.GetAltLatLon(lat, lon);
                     }
                 finally
                     {
