@@ -77,7 +77,7 @@ namespace LanraVia.Pois
 			{
 				if (map.Vecmapsettings.VisiblePoiCategories?.Count == 0 && map.Vecmapsettings.PoiGroupsVisible == 1)
 				{
-					var catkeys = poisource.PoiCategories.Where(c => c.DefaultVsisible).Select(c => c.Key).ToList();
+					var catkeys = poisource.PoiCategories.Where(c => c.DefaultVisible).Select(c => c.Key).ToList();
 					if (catkeys.Count() == 0)
 					{
 						catkeys = new List<string> {poisource.PoiCategories.FirstOrDefault()?.Key};

@@ -13,17 +13,17 @@ namespace LanraVia.Portal
         public string Hint { get; set; }
         public string Label { get; set; }
         public string Icon { get; set; }
-        public bool DefaultVsisible { get; set; }
+        public bool DefaultVisible { get; set; }
 
         public Category()
         {
         }
-        public Category(string key, string label, string icon, bool defaultsilible = false)
+        public Category(string key, string label, string icon, bool defaultvisible = false)
         {
             Key = key;
             Label = label;
             Icon = icon;
-            DefaultVsisible = defaultsilible;
+            DefaultVisible = defaultvisible;
             IsPlace = Key == PoiGroup.Places.ToString();
             IsQVWP = Key == PoiGroup.QVWP.ToString();
             IsSurface = Key == PoiGroup.Road_Surface.ToString();
@@ -34,12 +34,12 @@ namespace LanraVia.Portal
         public bool IsPlace { get; private set; }        = false;
         public bool IsQVWP { get; private set; }         = false;
         public bool IsSurface { get; private set; }      = false;
-        public Category(PoiGroup poigroup, string icon, bool defaultsilible = false)
+        public Category(PoiGroup poigroup, string icon, bool defaultvisible = false)
         {
             Key = poigroup.ToString();
             Label = poigroup.LocalizeEnum();
             Icon = icon;
-            DefaultVsisible = defaultsilible;
+            DefaultVisible = defaultvisible;
             IsPlace = Key == PoiGroup.Places.ToString();
             IsQVWP = Key == PoiGroup.QVWP.ToString();
             IsSurface = Key == PoiGroup.Road_Surface.ToString();

@@ -75,7 +75,7 @@ namespace BelviVo.PointsOfInterest {
                 // Defaults are filled only when nothing was ever set. An empty list already stored
                 // is kept as is.
                 if (vecmapSettings.VisiblePoiCategories == null) {
-                    List<string> poiCategories = poiSource.PoiCategories.Where(c => c.DefaultVsisible).Select(c => c.Key).ToList();
+                    List<string> poiCategories = poiSource.PoiCategories.Where(c => c.DefaultVisible).Select(c => c.Key).ToList();
                     // With no default-visible category, only the first category's key is shown. If
                     // the source has no categories at all, the list holds a single null entry.
                     if (poiCategories.Count == 0) {
