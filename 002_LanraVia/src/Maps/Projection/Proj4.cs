@@ -25,9 +25,9 @@ namespace LanraVia.Maps.Projection
         private IProjection _datumConvert;
         private IProjection _wgs84;
         /// <summary>
-        /// Non-zero means y is mirrored as _flipY - y; zero means no mirroring.
+        /// Non-zero means y is mirrored as _flipHeight - y; zero means no mirroring.
         /// </summary>
-        private double _flipY;
+        private double _flipHeight;
 
         // IMapProjection
         public eUnits Unit { get => _unit; set => _unit = value; }
@@ -41,9 +41,9 @@ namespace LanraVia.Maps.Projection
 
             ValidGeoArea = LocationArea.World;
             _wgs84 = GeoDatum.CreateProj(GeoDatum.WGS84.ParameterForProj4);
-            _flipY = flipy;
-            // Unit is the flipped kind when _flipY is non-zero, otherwise the unflipped kind.
-            Unit = (_flipY != 0) ? eUnits.CoordinateProj4flippedWgs84 : eUnits.CoordinateProj4Wgs84;
+            _flipHeight = flipy;
+            // Unit is the flipped kind when _flipHeight is non-zero, otherwise the unflipped kind.
+            Unit = (_flipHeight != 0) ? eUnits.CoordinateProj4flippedWgs84 : eUnits.CoordinateProj4Wgs84;
 
             try
             {
@@ -137,19 +137,19 @@ namespace LanraVia.Maps.Projection
 
             x = ys[0];
             y = xs[0];
-            if (_flipY != 0)
+            if (_flipHeight != 0)
             {
-                // Example: with _flipY = 1000 a projected y of 200 becomes 800.
-                y = _flipY - y;
+                // Example: with _flipHeight = 1000 a projected y of 200 becomes 800.
+                y = _flipHeight - y;
             }
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public Coordinate XY2LatLon(double x, double y)
         {
             // The flip is undone first, so XY2LatLon reverses LatLon2XY.
-            if (_flipY != 0)
+            if (_flipHeight != 0)
             {
-                y = _flipY - y;
+                y = _flipHeight - y;
             }
             var xs = new double[] { y };
             var ys = new double[] { x };
