@@ -49,14 +49,14 @@ namespace LanraVia.Db
 
 			// The Timestamps insert goes in front of the command, so its placeholder is the first
 			// "?" in the text.
-			string q = command.Replace("INSERT INTO ", "INSERT INTO [Timestamps] (Modified) VALUES(?);\r\nINSERT INTO ");
+			string stamped = command.Replace("INSERT INTO ", "INSERT INTO [Timestamps] (Modified) VALUES(?);\r\nINSERT INTO ");
 
-			List<object> l = args.ToList();
+			List<object> arglist = args.ToList();
 			// The timestamp must be at index 0 to line up with the prepended placeholder.
-			l.Insert(0, DateTime.Now);
-			args = l.ToArray();
+			arglist.Insert(0, DateTime.Now);
+			args = arglist.ToArray();
 
-			return q;
+			return stamped;
 		}
 		/// <summary>
 		/// Null and empty conditions are dropped; if all are dropped, the result is an empty
@@ -77,29 +77,29 @@ namespace LanraVia.Db
 		{
 			if (query.ContainsCaseInvariant(@"%") && query.ContainsCaseInvariant("?"))
 			{
-				string r = @"\[([^\[\]]*?)\](?=\s+like.+?\?+)";
+				string pattern = @"\[([^\[\]]*?)\](?=\s+like.+?\?+)";
 				string repl = @"$1";
-				string q = Regex.Replace(query, r, repl, RegexOptions.IgnoreCase);
+				string unbracketed = Regex.Replace(query, pattern, repl, RegexOptions.IgnoreCase);
 
 				// need to get the actual LIKE details (could be more than 1)
 				string[] splitter = { " LIKE ?", " like ?" };
 				string[] got = query.Split(splitter, StringSplitOptions.None);
 
-				List<object> l = args.ToList();
+				List<object> arglist = args.ToList();
 
 				foreach (string s in got)
 				{
 					string one = splitter[0] + s + splitter[1];
 					if (query.Contains(one))
 					{
-						l.Add("%" + s + "%");
+						arglist.Add("%" + s + "%");
 					}
 				}
-				args = l.ToArray();
+				args = arglist.ToArray();
 
 
 
-				return q;
+				return unbracketed;
 			}
 			return query;
 		}
