@@ -821,11 +821,11 @@ namespace LanraVia.Db
 		{
 			// Zero or negative counts show the "none" text. N0 groups digits by the current
 			// culture, so 1234 becomes "1,234" in en-US.
-			string c = count > 0 ? count.ToString("N0") : AppResources.TextNone;
+			string counttext = count > 0 ? count.ToString("N0") : AppResources.TextNone;
 			// The plural is chosen by count == 1, so 0 takes the plural form, as in "none
 			// waypoints".
-			string d = DatatypeToString(datatype, count);
-			return c + " " + d;
+			string typetext = DatatypeToString(datatype, count);
+			return counttext + " " + typetext;
 		}
 
 		/// <summary>
