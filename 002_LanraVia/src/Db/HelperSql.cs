@@ -22,19 +22,19 @@ namespace LanraVia.Db
 			}
 
 			string condition = deleted ? "Deleted IS NOT NULL" : "Deleted IS NULL";
-			string q;
+			string filtered;
 
 			int from_here = query.IndexOfCaseInvariant(" WHERE ");
 			if (from_here < 0)
 			{
-				q = query + " WHERE " + condition;
+				filtered = query + " WHERE " + condition;
 			}
 			else
 			{
-				q = query.Insert(from_here + 7, condition + " AND ");
+				filtered = query.Insert(from_here + 7, condition + " AND ");
 			}
 
-			return q;
+			return filtered;
 		}
 
 		/// <summary>
