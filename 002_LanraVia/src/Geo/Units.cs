@@ -317,16 +317,16 @@ namespace LanraVia.Geo
         #region areas
         public static string ToStringArea(double squaremeters, bool nounit = false)
         {
-            double v;
-            string u;
+            double value;
+            string unit;
             switch (_area)
             {
-                case eUnits.SquareMeter: v = squaremeters; u = "m²"; break;
-                case eUnits.Hectare: v = squaremeters / 10000.0; u = "ha"; break;
-                case eUnits.Acre: v = squaremeters / SquareMeterPerAcre; u = "ac"; break;
-                default: v = squaremeters / 1000000.0; u = "km²"; break;
+                case eUnits.SquareMeter: value = squaremeters; unit = "m²"; break;
+                case eUnits.Hectare: value = squaremeters / 10000.0; unit = "ha"; break;
+                case eUnits.Acre: value = squaremeters / SquareMeterPerAcre; unit = "ac"; break;
+                default: value = squaremeters / 1000000.0; unit = "km²"; break;
             }
-            return v.ToString(v < 10 ? "0.###" : "0.#") + (nounit ? "" : " " + u);
+            return value.ToString(value < 10 ? "0.###" : "0.#") + (nounit ? "" : " " + unit);
         }
         #endregion
 
