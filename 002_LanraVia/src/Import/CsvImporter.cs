@@ -34,7 +34,7 @@ namespace LanraVia.Import
         /// </summary>
         public async Task<List<T>> ImportCsv<T>(string file, List<Tuple<string, string>> csvtoclassmappings)
         {
-            List<T> rv = new List<T>();
+            List<T> records = new List<T>();
             Dictionary<string, int> mapping = null;
                         
             try
@@ -44,9 +44,7 @@ namespace LanraVia.Import
 
                 foreach (string line in lines)
                 {
-                    line.Contains("1,545.27");
-
-                    List<string> s;
+                    List<string> fields;
 
                     // Quote characters are removed, and the quote state flips on each one, so a
                     // doubled quote inside a field flips it twice and leaves it unquoted.
@@ -73,12 +71,12 @@ namespace LanraVia.Import
                                 workline += c;
                             }
                         }
-                        s = workline.Split(_settings.FieldSep).ToList();
-                        for (int i = 0; i < s.Count; i++)
-                            s[i] = s[i].Replace(sub, _settings.FieldSep.ToString());
+                        fields = workline.Split(_settings.FieldSep).ToList();
+                        for (int i = 0; i < fields.Count; i++)
+                            fields[i] = fields[i].Replace(sub, _settings.FieldSep.ToString());
                     }
                     else {
-                        s = line.Split(_settings.FieldSep).ToList();
+                        fields = line.Split(_settings.FieldSep).ToList();
                     }
 
                     // Only the first line builds the header map; when a header repeats, IndexOf
@@ -88,7 +86,7 @@ namespace LanraVia.Import
                         mapping = new Dictionary<string, int>();
                         foreach (var kv in csvtoclassmappings)
                         {
-                            int index = s.IndexOf(kv.Item1);
+                            int index = fields.IndexOf(kv.Item1);
                             if (index >= 0)
                                 mapping.Add(kv.Item2, index);
                         }
@@ -115,21 +113,21 @@ namespace LanraVia.Import
 
                             if (prop?.PropertyType == typeof(DateTime))
                             {
-                                if (DateTime.TryParse(s[kv.Value], out dt))
+                                if (DateTime.TryParse(fields[kv.Value], out dt))
                                     prop.SetValue(rec, dt);
                             }
                             else if (prop?.PropertyType == typeof(int))
                             {
-                                if (int.TryParse(s[kv.Value], out inum))
+                                if (int.TryParse(fields[kv.Value], out inum))
                                     prop.SetValue(rec, inum);
                             }
                             else if (prop?.PropertyType == typeof(string))
                             {
-                                prop.SetValue(rec, s[kv.Value]);
+                                prop.SetValue(rec, fields[kv.Value]);
                             }
                             else if (prop?.PropertyType == typeof(double))
                             {
-                                double num = Units.StringToDouble(s[kv.Value]);
+                                double num = Units.StringToDouble(fields[kv.Value]);
                                 prop.SetValue(rec, num);
                             }
                         }
@@ -139,7 +137,7 @@ namespace LanraVia.Import
                             double d = (rec as Waypoint).Lat;
                         }
 
-                        rv.Add((T)rec);
+                        records.Add((T)rec);
                     }
                 }
             }
@@ -148,7 +146,7 @@ namespace LanraVia.Import
                 throw;
             }
 
-            return rv;
+            return records;
         }
     }
 }
