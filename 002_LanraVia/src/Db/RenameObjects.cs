@@ -110,7 +110,7 @@ namespace LanraVia.Db
 			if ( parameter.LeadingZeros )
 				formatLeadingZeros = Units.FormatLeadingZeros( marks.Count() );
 
-			int num = parameter.Start;
+			int number = parameter.Start;
 			foreach ( var mark in marks )
             {
 				// The number advances only for marks that are renamed, so skipped route waypoints
@@ -118,9 +118,9 @@ namespace LanraVia.Db
 				// 2, 3 in order.
 				if ( DoRename( mark ) )
 				{
-					var s = num.ToString( formatLeadingZeros );
-					mark.Name = parameter.Prefix + s + parameter.Suffix;
-					num += parameter.Increment;
+					var numbertext = number.ToString( formatLeadingZeros );
+					mark.Name = parameter.Prefix + numbertext + parameter.Suffix;
+					number += parameter.Increment;
 				}
 			}
 		}
