@@ -1855,8 +1855,8 @@ namespace LanraVia.Qmv
                 if (_rt == null)
                 {
                     _rt = GetRenderThemeEx();
-                    var r = GetAllRenderThemes().FirstOrDefault();
-                    _rt.SetRenderTheme(r, null);
+                    var firsttheme = GetAllRenderThemes().FirstOrDefault();
+                    _rt.SetRenderTheme(firsttheme, null);
                 }
                 return _rt;
             }
