@@ -31,12 +31,12 @@ namespace LanraVia.Db
                 vm.CreateTable<MapItem>();
             }
             #region Version check
-            int val;
-            // A missing, empty or non-numeric stored version leaves val at 0 from TryParse, so
+            int version;
+            // A missing, empty or non-numeric stored version leaves version at 0 from TryParse, so
             // every step below runs as if on a fresh catalogue.
-            int.TryParse(Meta.GetValue(vm, MetaKeys.MapsContentVersion), out val);
+            int.TryParse(Meta.GetValue(vm, MetaKeys.MapsContentVersion), out version);
 
-            bool valHasChanged = false;
+            bool versionHasChanged = false;
             var addedItems = new List<string>();
             // Stays null unless an upgrade adds at least one named item; callers have to handle
             // null.
@@ -48,7 +48,7 @@ namespace LanraVia.Db
             int step = 1;
             // Each GetOrCreateCategorieId call below sets cat for the SaveMap calls that follow
             // it, so every row belongs to the category looked up most recently before it.
-            if (val < step)
+            if (version < step)
             {
                 int cat;
 
@@ -110,18 +110,18 @@ namespace LanraVia.Db
                 vm.SaveMap(new MapItem { IdCat = cat, Name = "MapTrail Esri", Info = "Quellen-Angabe:Tiles © Esri — Source: Esri " + HelperX.HtmlLink("http://services.arcgisonline.com/ArcGIS/rest/services/World_Street_Map/MapServer", null, false) + "", Url = "http://server.arcgisonline.com/ArcGIS/rest/services/World_Topo_Map/MapServer/tile/{zoom}/{tiley}/{tilex}.png", MinZoomLevel = 6, MaxZoomLevel = 18, AreaNorth = 50, AreaWest = 9, AreaSouth = 46, AreaEast = 18 });
 
                 #endregion
-                // Raising val right after a block is what lets the next block decide whether it
-                // still has to run in this same call; from 0 all blocks run in sequence and val
+                // Raising version right after a block is what lets the next block decide whether it
+                // still has to run in this same call; from 0 all blocks run in sequence and version
                 // ends at the highest step reached.
-                val = step;
-                valHasChanged = true;
+                version = step;
+                versionHasChanged = true;
             }
             step = 2;
             // Each step compares against the version reached so far, so a catalogue stored at 1
             // skips the first block and runs only this one and the later ones. Steps must stay in
             // ascending order and an existing number must never be reused, or rows that were
             // already added get saved a second time.
-            if (val < step)
+            if (version < step)
             {
                 // This step's named entries are the only ones reported from step 2; the strings
                 // passed to addedItems.Add are display labels and are not read back anywhere in
@@ -132,8 +132,8 @@ namespace LanraVia.Db
                 vm.SaveMap(new MapItem { IdCat = cat, Layer = 1000, Name = "Touren-/Motorrad-Zentrum Alt", Info = "http://www.motorradzentrum.de" + Environment.NewLine + "Nur Orginal-Referenzpunkte, keine Kalendereinträge, Änderungen nicht zulässig", Flags = Mapitemflags.Predefined | Mapitemflags.Cache_true | Mapitemflags.Poi_online, Source = eSearchWhere.OsmOverpass.ToString(), Url = "http://www.motorradzentrum.de", Vecmapsettings = new VecmapSettings { VisiblePoiCategories = OsmPoisOverpass.DefaultCategories } });
                 addedItems.Add("OsmPoisOverpass");
 
-                val = step;
-                valHasChanged = true;
+                version = step;
+                versionHasChanged = true;
             }
             // Steps 3 to 6 run only when PlatformDependant.IsQvX is true. On other platforms the
             // stored version stays at 2, so these steps would still run later if that flag became
@@ -143,7 +143,7 @@ namespace LanraVia.Db
                 // Steps in this branch continue the same single numbering as steps 1 and 2, so any
                 // step added outside the branch has to take a number after 6.
                 int qvxStep = 3;
-                if (val < qvxStep)
+                if (version < qvxStep)
                 {
                     // GetOrCreateCategorieId returns the category created in step 1 when it
                     // exists, so this row joins that group instead of creating a duplicate
@@ -152,11 +152,11 @@ namespace LanraVia.Db
                     vm.SaveMap(new MapItem { IdCat = cat2, Name = "😊 #24 Yandex Дорожная ситуация и пробки (testing only)", Url = "http://jgo.maps.yandex.net/1.1/tiles?l=trf&x={tilex}&y={tiley}&z={zoom}&lang=ru_RU&tm=1490182668&scale=1&projection=web_mercator&callback=jQuery111306789796321839688_1490182667712&_=1490182667713", Info = "Google" + Environment.NewLine + "Yandex" + Environment.NewLine + "Demo per Yandex", Params = "yandex.jsonp=true", MinZoomLevel = 0, MaxZoomLevel = 18 });
                     addedItems.Add("Yandex");
 
-                    val = qvxStep;
-                    valHasChanged = true;
+                    version = qvxStep;
+                    versionHasChanged = true;
                 }
                 qvxStep = 4;
-                if (val < qvxStep)
+                if (version < qvxStep)
                 {
                     // These rows are added to the HereMap category from step 1, beside its earlier
                     // Traffic entry, and do not replace it; two rows named "Traffic" then exist in
@@ -165,39 +165,39 @@ namespace LanraVia.Db
                     vm.SaveMap(new MapItem { IdCat = cat, Name = "Traffic", Url = "https://maps.ls.hereapi.com/maptile/2.1/traffictile/newest/normal.day/{zoom}/{tilex}/{tiley}/256/png8?apikey=YOUR_HERE_API_KEY", Info = "here.com (jan. 2016)", Params = "mxn.service=multideck", Flags = Mapitemflags.Cache_false, Layer = 20 });
                     vm.SaveMap(new MapItem { IdCat = cat, Name = "Traffic_old", Url = "https://1.traffic.maps.api.here.com/maptile/2.1/traffictile/newest/normal.day/{zoom}/{tilex}/{tiley}/200/png8?app_id=YOUR_HERE_APP_ID&app_code=YOUR_HERE_APP_CODE", Info = "here.com (jan. 2016)", Params = "mxn.service=multideck", Layer = 20 });
 
-                    val = qvxStep;
-                    valHasChanged = true;
+                    version = qvxStep;
+                    versionHasChanged = true;
                 }
                 qvxStep = 5;
-                if (val < qvxStep)
+                if (version < qvxStep)
                 {
                     int cat = vm.GetOrCreateCategorieId(MetaKeys.Mapillary, EnumsConsts.eDatatypes.Map);
                     vm.SaveMap(new MapItem { IdCat = cat, Name = "Mapillary Bilder", Url = "https://d1cuyjsrcm0gby.cloudfront.net/YOUR_MAPILLARY_KEY/{zoom}/{tilex}/{tiley}.jpg", Info = "Mapillary.com", Layer = 20 });
                     addedItems.Add("Mapillary");
 
-                    val = qvxStep;
-                    valHasChanged = true;
+                    version = qvxStep;
+                    versionHasChanged = true;
                 }
                 qvxStep = 6;
-                if (val < qvxStep)
+                if (version < qvxStep)
                 {
                     // The new map goes into the existing Openstreetmap category from step 1.
                     int cat = vm.GetOrCreateCategorieId(MetaKeys.Openstreetmap, EnumsConsts.eDatatypes.Map);
                     vm.SaveMap(new MapItem { IdCat = cat, Name = "HikeBikeMap", Url = "http://[abc].tiles.wmflabs.org/hikebike/{zoom}/{tilex}/{tiley}.png", Info = "provided by osm.org and precision", Layer = 20 });
                     addedItems.Add("OsmMap");
 
-                    val = qvxStep;
-                    valHasChanged = true;
+                    version = qvxStep;
+                    versionHasChanged = true;
                 }
             }
             // The version is written only after every applicable block has run. If SaveMap throws
             // partway through, the old version stays stored and the next call runs the unfinished
             // block again, saving its rows once more.
-            if (valHasChanged)
+            if (versionHasChanged)
             {
                 // Stored as a decimal string so that the int.TryParse above can read it back on
                 // the next call.
-                Meta.SetValue(vm, MetaKeys.MapsContentVersion, val.ToString());
+                Meta.SetValue(vm, MetaKeys.MapsContentVersion, version.ToString());
             }
             // On a newly created database the list is not reported, since everything is new there.
             // After an upgrade the names come only from blocks that call addedItems.Add, so blocks
