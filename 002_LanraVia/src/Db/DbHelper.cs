@@ -165,12 +165,12 @@ namespace LanraVia.Db
 			{
 				// The map name is passed through HelperX.StringAZ_09 before it is used as a file
 				// name.
-				var n = HelperX.StringAZ_09(map_name, false);
-				var file = Path.Combine(Path.Combine(PlatformDependant.AppDataRootFolder, LanraVia.Declares.Constants.TILECACHE), n + ext);
+				var filename = HelperX.StringAZ_09(map_name, false);
+				var file = Path.Combine(Path.Combine(PlatformDependant.AppDataRootFolder, LanraVia.Declares.Constants.TILECACHE), filename + ext);
 				if (File.Exists(file))
 				{
-					FileInfo fif = new FileInfo(file);
-					size = fif.Length;
+					FileInfo fileinfo = new FileInfo(file);
+					size = fileinfo.Length;
 				}
 				return file;
 			}
