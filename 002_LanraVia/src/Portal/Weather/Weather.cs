@@ -133,39 +133,39 @@ namespace LanraVia.Portal.Weather
         public static string GetWindIcon(float gust_ms, float speed_ms)
         {
             // Speeds arrive in m/s and are compared in km/h; factor 3.6, so 4 m/s is 14.4 km/h.
-            var gust = (double) gust_ms * 3.6d;
-            var speed = (double) speed_ms * 3.6d;
+            var gust = gust_ms * 3.6d;
+            var speed = speed_ms * 3.6d;
             // A zero gust means no gust reading, so the mean speed decides the band alone.
             if (gust == 0)
                 gust = speed;
 
-            var l1 = 14.4d;
-            var l2 = 28.8d;
-            var l3 = 43.2d;
-            var l4 = 61.2d;
+            var limit1 = 14.4d;
+            var limit2 = 28.8d;
+            var limit3 = 43.2d;
+            var limit4 = 61.2d;
 
 
             // Gust picks the band (limits 14.4, 28.8, 43.2, 61.2 km/h, each inclusive); within a
             // band a mean speed at or below the previous limit selects the combined icon, e.g.
             // gust 20 and speed 10 gives icon 21.
-            if (gust <= l1) return _windIcon1.ArrayToBase64String();
-            if (gust <= l2)
+            if (gust <= limit1) return _windIcon1.ArrayToBase64String();
+            if (gust <= limit2)
             {
-                if (speed <= l1) return _windIcon21.ArrayToBase64String();
+                if (speed <= limit1) return _windIcon21.ArrayToBase64String();
                 return _windIcon2.ArrayToBase64String();
             }
-            if (gust <= l3)
+            if (gust <= limit3)
             {
-                if (speed <= l2) return _windIcon32.ArrayToBase64String();
+                if (speed <= limit2) return _windIcon32.ArrayToBase64String();
                 return _windIcon3.ArrayToBase64String();
             }
-            if (gust <= l4)
+            if (gust <= limit4)
             {
-                if (speed <= l3) return _windIcon43.ArrayToBase64String();
+                if (speed <= limit3) return _windIcon43.ArrayToBase64String();
                 return _windIcon4.ArrayToBase64String();
             }
 
-            if (speed <= l4) return _windIcon54.ArrayToBase64String();
+            if (speed <= limit4) return _windIcon54.ArrayToBase64String();
             return _windIcon5.ArrayToBase64String();
         }
     }
