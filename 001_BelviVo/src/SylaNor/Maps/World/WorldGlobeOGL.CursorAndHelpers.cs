@@ -322,12 +322,12 @@ namespace SylaNor.Maps.World
     #endregion
 
     /// <summary>The instance the two checks below read; nothing sets it.</summary>
-    static WorldGlobeOGL Ktip;
+    static WorldGlobeOGL _instance;
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     internal static bool IsInstanceNull()
     {
-      return Ktip == null;
+      return _instance == null;
     }
 
     /// <summary>
@@ -336,7 +336,7 @@ namespace SylaNor.Maps.World
     [MethodImpl(MethodImplOptions.NoInlining)]
     internal static WorldGlobeOGL GetInstance()
     {
-      return Ktip;
+      return _instance;
     }
 
     /// <summary>

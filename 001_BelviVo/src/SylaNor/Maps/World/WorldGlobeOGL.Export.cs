@@ -105,7 +105,7 @@ namespace SylaNor.Maps.World
 								// with state 0 when the export task completes.
 								State = state = 0;
 								awaiter = taskAwaiter;
-								ids.AwaitUnsafeOnCompleted(ref taskAwaiter, ref this);
+								builder.AwaitUnsafeOnCompleted(ref taskAwaiter, ref this);
 								return;
 							}
 							taskAwaiter.GetResult();
@@ -123,16 +123,16 @@ namespace SylaNor.Maps.World
 				{
 					// State -2 marks the machine finished, on both failure and success.
 					State = -2;
-					ids.SetException(exception);
+					builder.SetException(exception);
 					return;
 				}
 				State = -2;
-				ids.SetResult();
+				builder.SetResult();
 			}
 
 			void IAsyncStateMachine.SetStateMachine(IAsyncStateMachine stateMachine)
 			{
-				ids.SetStateMachine(stateMachine);
+				builder.SetStateMachine(stateMachine);
 			}
 		}
 

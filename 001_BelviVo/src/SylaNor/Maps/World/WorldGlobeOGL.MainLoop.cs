@@ -29,87 +29,87 @@ namespace SylaNor.Maps.World
                     {
                         // Mouse events take precedence, so a pending key event is handled only on
                         // an iteration without a mouse event.
-                        if (YSX(eRenderLoopFlags.MouseEvent))
+                        if (TakeRequest(eRenderLoopFlags.MouseEvent))
                         {
                             LeftMouse_MouseDown();
                         }
-                        else if (YSX(eRenderLoopFlags.KeyEvent))
+                        else if (TakeRequest(eRenderLoopFlags.KeyEvent))
                         {
                             MapScreen_Idle_KeyboardLoop(null, System.EventArgs.Empty);
                         }
 
                         // Globe creation and mesh handling run before resize and camera updates,
                         // so those steps work on the current globe.
-                        if (YSX(eRenderLoopFlags.CreateGlobe))
+                        if (TakeRequest(eRenderLoopFlags.CreateGlobe))
                         {
                             UpdateRenderObjects();
                         }
 
-                        if (YSX(eRenderLoopFlags.TileMeshCreated))
+                        if (TakeRequest(eRenderLoopFlags.TileMeshCreated))
                         {
-                            fS6();
+                            UpdateResolution();
                         }
 
-                        if (YSX(eRenderLoopFlags.Resize))
+                        if (TakeRequest(eRenderLoopFlags.Resize))
                         {
                             // After a resize the viewport is set up before the camera is
                             // recalculated, and a resize lifts any render suspension.
                             UpdateScreenMatrices();
                             UpdateViewMatrices();
                             if (QvxApp.Settings.Maps.TestDebug.AutoCreateTiles)
-                                jSi();
+                                UpdateVisibleTiles();
                             _needResolutionCalc = true;
                             _renderSuspendedTillNextResize = false;
                         }
 
-                        if (YSX(eRenderLoopFlags.UpdateVisibleTiles))
+                        if (TakeRequest(eRenderLoopFlags.UpdateVisibleTiles))
                         {
-                            jSi();
+                            UpdateVisibleTiles();
                         }
 
                         //------------Special cases---------------------------
-                        if (YSX(eRenderLoopFlags.CamChanged))
+                        if (TakeRequest(eRenderLoopFlags.CamChanged))
                         {
                             UpdateViewMatrices();
                             if (QvxApp.Settings.Maps.TestDebug.AutoCreateTiles)
-                                jSi();
+                                UpdateVisibleTiles();
                             _needResolutionCalc = true;
                         }
-                        else if (YSX(eRenderLoopFlags.ResolutionChanged))
+                        else if (TakeRequest(eRenderLoopFlags.ResolutionChanged))
                         {
-                            fS6();
+                            UpdateResolution();
                         }
-                        else if (YSX(eRenderLoopFlags.LayerDirty))
+                        else if (TakeRequest(eRenderLoopFlags.LayerDirty))
                         {
                             _globe.RequestTextureUpdates();
                         }
-                        else if (YSX(eRenderLoopFlags.RedrawAllTiles))
+                        else if (TakeRequest(eRenderLoopFlags.RedrawAllTiles))
                         {
                             RedrawLayerObjects();
                         }
-                        else if (YSX(eRenderLoopFlags.QRefresh))
+                        else if (TakeRequest(eRenderLoopFlags.QRefresh))
                         {
                             // The globe is disposed before the redraw, and the visible tiles are
                             // then queued for reloading on a later iteration.
                             _globe.Dispose();
                             RedrawLayerObjects();
-                            nxyR(eRenderLoopFlags.UpdateVisibleTiles);
+                            RequestRender(eRenderLoopFlags.UpdateVisibleTiles);
                         }
-                        else if (YSX(eRenderLoopFlags.CaliOrShapeChanged))
+                        else if (TakeRequest(eRenderLoopFlags.CaliOrShapeChanged))
                         {
                             ClearLayerRenderObjects();
                             RedrawLayerObjects();
                         }
-                        else if (YSX(eRenderLoopFlags.MeshDirty))
+                        else if (TakeRequest(eRenderLoopFlags.MeshDirty))
                         {
                             RedrawLayerObjects();
                         }
-                        else if (YSX(eRenderLoopFlags.ScaleFactorChanged))
+                        else if (TakeRequest(eRenderLoopFlags.ScaleFactorChanged))
                         {
                             ProcessLayers();
                             _globe.RequestTextureUpdates();
                         }
-                        else if (YSX(eRenderLoopFlags.UnitsChanged))
+                        else if (TakeRequest(eRenderLoopFlags.UnitsChanged))
                         {
                             _mapDashboard.ReplayAllElements();
                             _gpsDashboard.ReplayAllElements();
@@ -121,24 +121,24 @@ namespace SylaNor.Maps.World
                                 directions.OnDataChanged(directions.MarkEx, WhatsChanging.All);
                         }
                         //Layer redraws
-                        else if (YSX(eRenderLoopFlags.QmvRefresh))
+                        else if (TakeRequest(eRenderLoopFlags.QmvRefresh))
                         {
                             foreach (var la in Layer.Where(x => x.MarkEx is LanraVia.Qmv.Tile))
                             {
                                 la.OnDataChanged(la.MarkEx, WhatsChanging.LineColor | WhatsChanging.Invalidated);
                             }
                         }
-                        else if (YSX(eRenderLoopFlags.DashSettingsChanged))
+                        else if (TakeRequest(eRenderLoopFlags.DashSettingsChanged))
                         {
                             _mapDashboard.CopySettingsFrom(QvxApp.Settings.Maps.MapDashbord);
                             _gpsDashboard.CopySettingsFrom(QvxApp.Settings.Maps.NaviDashbord);
                             _crossHair.Hidden = !QvxApp.Settings.Maps.MouseCrosshair;
                         }
-                        else if (YSX(eRenderLoopFlags.SaveRenderbuffer))
+                        else if (TakeRequest(eRenderLoopFlags.SaveRenderbuffer))
                         {
-                            oSK();
+                            CaptureExportBuffer();
                         }
-                        else if (YSX(eRenderLoopFlags.MapWindowCountChanged))
+                        else if (TakeRequest(eRenderLoopFlags.MapWindowCountChanged))
                         {
                             _mapIndex = QvxApp.MapsManager.FindIndexByUid(UniqueId);
 
@@ -161,11 +161,11 @@ namespace SylaNor.Maps.World
 
                         // A suspend request wins over a render request in the same iteration, and
                         // rendering stays off until the next resize.
-                        if (YSX(eRenderLoopFlags.RenderSuspendTillNextResize))
+                        if (TakeRequest(eRenderLoopFlags.RenderSuspendTillNextResize))
                         {
                             _renderSuspendedTillNextResize = true;
                         }
-                        else if (YSX(eRenderLoopFlags.Render) && !_renderSuspendedTillNextResize)
+                        else if (TakeRequest(eRenderLoopFlags.Render) && !_renderSuspendedTillNextResize)
                         {
                             _fpsCounter.Start();
                             Render();

@@ -64,12 +64,12 @@ namespace SylaNor.Maps.World
 			Render(restarter);
 		}
 
-		void nxyR(eRenderLoopFlags restarter) => Render(restarter);
+		void RequestRender(eRenderLoopFlags restarter) => Render(restarter);
 
 		/// <summary>
 		/// Takes the request out of the pending ones; true when it was pending.
 		/// </summary>
-		bool YSX(eRenderLoopFlags flag)
+		bool TakeRequest(eRenderLoopFlags flag)
 		{
 			lock (_m1lock)
 			{
@@ -84,7 +84,7 @@ namespace SylaNor.Maps.World
 		/// Starts the render loop with a fresh cancellation source and an empty bin for the OpenGL
 		/// objects to dispose.
 		/// </summary>
-		void jSy()
+		void StartRenderLoop()
 		{
 			_oglTrash = new ConcurrentBag<IDisposable>();
 			_cancelTokenSource = new CancellationTokenSource();
@@ -94,7 +94,7 @@ namespace SylaNor.Maps.World
 		/// <summary>
 		/// Creates the stopped event timer that hands the delayed requests on to the render loop.
 		/// </summary>
-		void oSB()
+		void CreateLoopEventTimer()
 		{
 			_loopeventTimer = new Timer(state =>
 			{
@@ -162,7 +162,7 @@ namespace SylaNor.Maps.World
 		/// Takes the scale and the map detail from the frame drawn last and the tile level from the
 		/// camera. A new tile level updates the shape's factors and the visible tiles.
 		/// </summary>
-		void fS6()
+		void UpdateResolution()
 		{
 			UpdateScale();
 			RebuildMapDetail();
@@ -172,7 +172,7 @@ namespace SylaNor.Maps.World
 			{
 				_level = _tileLevel;
 				ApplyCameraDelta(CameraProperty.UpdateFactors);
-				jSi();
+				UpdateVisibleTiles();
 			}
 			Render(eRenderLoopFlags.Render);
 		}
@@ -181,7 +181,7 @@ namespace SylaNor.Maps.World
 		/// Hands the tiles of the main layer that lie in the view, split down to the tile level, to
 		/// the globe and to the tile jobs of every layer, and wakes the tile loader.
 		/// </summary>
-		void jSi()
+		void UpdateVisibleTiles()
 		{
 			if (_globe == null || _mainLayer == null)
 				return;
@@ -207,7 +207,7 @@ namespace SylaNor.Maps.World
 		/// <summary>
 		/// Copies the frame into the export buffer and wakes the export that waits for it.
 		/// </summary>
-		void oSK()
+		void CaptureExportBuffer()
 		{
 			_exportBuffer = PixelImage.Capture(_vpRect.Width, _vpRect.Height());
 			_exportWaiter.Set();
@@ -237,11 +237,11 @@ namespace SylaNor.Maps.World
 				Globe = this,
 				parameter = parameter,
 				prepare = prepare,
-				ids = AsyncTaskMethodBuilder.Create(),
+				builder = AsyncTaskMethodBuilder.Create(),
 				State = -1,
 			};
-			machine.ids.Start(ref machine);
-			return machine.ids.Task;
+			machine.builder.Start(ref machine);
+			return machine.builder.Task;
 		}
 
 		private partial struct ExportWorldStateMachine
@@ -250,7 +250,7 @@ namespace SylaNor.Maps.World
 			internal WorldGlobeOGL Globe;
 			internal MapExportParameter parameter;
 			internal bool prepare;
-			internal AsyncTaskMethodBuilder ids;
+			internal AsyncTaskMethodBuilder builder;
 			internal TaskAwaiter awaiter;
 		}
 	}

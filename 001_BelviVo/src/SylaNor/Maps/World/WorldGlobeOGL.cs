@@ -250,8 +250,8 @@ namespace SylaNor.Maps.World {
 			// Needs _worldControl, which is assigned above.
 			SetCursorName (StringResources.aJl2(49182));
 
-			jSy ();
-			oSB ();
+			StartRenderLoop ();
+			CreateLoopEventTimer ();
 		}
 
 		void OnObjectsUnderMouseFound(System.Collections.Generic.List<LanraVia.Db.IMarkEx>  a) {
