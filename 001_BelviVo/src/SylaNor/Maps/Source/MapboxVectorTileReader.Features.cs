@@ -13,7 +13,7 @@ namespace SylaNor.Maps.Source
         /// Puts the features of one layer of the tile x, y at the level into the scene: water and
         /// land areas filled, lines drawn, points as their name.
         /// </summary>
-        private void B80(VectorTileLayer layer, int x, int y, int level)
+        private void AddLayerFeatures(VectorTileLayer layer, int x, int y, int level)
         {
             foreach (Feature feature in layer.ToGeoJSON(x, y, level).Features)
             {

@@ -112,7 +112,7 @@ namespace SylaNor.Maps.Source
                     foreach (VectorTileLayer layer in VectorTileParser.Parse(fs))
                     {
                         // Every layer of one tile gets the same tile X, Y and level.
-                        B80(layer, tile.X, tile.Y, _tile.Level);
+                        AddLayerFeatures(layer, tile.X, tile.Y, _tile.Level);
                     }
                 }
             }
@@ -122,15 +122,15 @@ namespace SylaNor.Maps.Source
         /// Index z of xr and yr holds coordinate z of the line, so both arrays match the coordinate
         /// count; an empty line gives empty arrays.
         /// </summary>
-        private void ProjectLineString(LineString i, out float[] xr, out float[] yr)
+        private void ProjectLineString(LineString line, out float[] xr, out float[] yr)
         {
-            int elements = i.Coordinates.Count;
+            int elements = line.Coordinates.Count;
             xr = new float[elements];
             yr = new float[elements];
             for (int z = 0; z < elements; z++)
             {
-                IPosition kvp = i.Coordinates[z];
-                ToPixel( new Coordinate(kvp.Latitude, kvp.Longitude), out xr[z], out yr[z] );
+                IPosition position = line.Coordinates[z];
+                ToPixel( new Coordinate(position.Latitude, position.Longitude), out xr[z], out yr[z] );
             }
         }
     }
