@@ -498,10 +498,10 @@ namespace SylaNor.Maps.Dashboard
 			ClampToViewport();
 			// The corner indices must match the order used when the buffer was built, because each
 			// index keeps its texture coordinate.
-			_vertexBuffer.Q06(0, new Vector3(X, Y, 0f));
-			_vertexBuffer.Q06(1, new Vector3((float)(X + Width), (float)Y, 0f));
-			_vertexBuffer.Q06(2, new Vector3((float)(X + Width), (float)(Y + Height), 0f));
-			_vertexBuffer.Q06(3, new Vector3((float)X, (float)(Y + Height), 0f));
+			_vertexBuffer.MoveVertex(0, new Vector3(X, Y, 0f));
+			_vertexBuffer.MoveVertex(1, new Vector3((float)(X + Width), (float)Y, 0f));
+			_vertexBuffer.MoveVertex(2, new Vector3((float)(X + Width), (float)(Y + Height), 0f));
+			_vertexBuffer.MoveVertex(3, new Vector3((float)X, (float)(Y + Height), 0f));
 			_vertexArray.Bind(_shader);
 			_needVertexbufferupdate = false;
 		}
@@ -522,10 +522,10 @@ namespace SylaNor.Maps.Dashboard
 				// The texture coordinates start at offset 12, right after three 4-byte floats.
 				_vertexBuffer = new VertexBuffer<TextureVertex>(20, 4, 2);
 
-				_vertexBuffer.Q0t(new TextureVertex(new Vector3(X, Y, 0f), new Vector2(0f, 1f)));  //top-left
-				_vertexBuffer.Q0t(new TextureVertex(new Vector3(X + Width, Y, 0f), new Vector2(1f, 1f))); //top-right
-				_vertexBuffer.Q0t(new TextureVertex(new Vector3(X + Width, Y + Height, 0f), new Vector2(1f, 0f))); //bottom-right
-				_vertexBuffer.Q0t(new TextureVertex(new Vector3(X, Y + Height, 0f), new Vector2(0f, 0f))); //bottom-left
+				_vertexBuffer.AddVertex(new TextureVertex(new Vector3(X, Y, 0f), new Vector2(0f, 1f)));  //top-left
+				_vertexBuffer.AddVertex(new TextureVertex(new Vector3(X + Width, Y, 0f), new Vector2(1f, 1f))); //top-right
+				_vertexBuffer.AddVertex(new TextureVertex(new Vector3(X + Width, Y + Height, 0f), new Vector2(1f, 0f))); //bottom-right
+				_vertexBuffer.AddVertex(new TextureVertex(new Vector3(X, Y + Height, 0f), new Vector2(0f, 0f))); //bottom-left
 
 				// The initial corners already use the current position and size.
 				_needVertexbufferupdate = false;
@@ -533,7 +533,7 @@ namespace SylaNor.Maps.Dashboard
 				// As a triangle strip this gives top-left, bottom-left, top-right and then
 				// bottom-left, top-right, bottom-right, which covers the quad.
 				ushort[] b = new ushort[] { 0, 3, 1, 2 };
-				_vertexBuffer.A0D(b, BeginMode.TriangleStrip);
+				_vertexBuffer.AssignIndices(b, BeginMode.TriangleStrip);
 
 				//sizeof(TextureVertex) = 20
 				_vertexArray = new VertexArray<TextureVertex>

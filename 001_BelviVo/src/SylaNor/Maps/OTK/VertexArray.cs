@@ -108,7 +108,7 @@ namespace SylaNor.Maps.OTK
 			// before the pointer setup and unbinding after it.
 			CreateBuffers();
 
-			_vertexBuffer.a0I();
+			_vertexBuffer.BindBuffers();
 
 			// set the vertex attribute pointers for each shader parameter
 			for (int i = 0; i < _attributes.Length; i++)
@@ -166,7 +166,7 @@ namespace SylaNor.Maps.OTK
 				_handle = 0;
 			}
 
-			_vertexBuffer.n01();
+			_vertexBuffer.DeleteBuffers();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

@@ -54,7 +54,7 @@ namespace SylaNor.Maps.OTK
 
         public void SetValue(TVertex vertex) => Add(vertex);
 
-        internal void Q0t(TVertex vertex) => Add(vertex);
+        internal void AddVertex(TVertex vertex) => Add(vertex);
 
         /// <summary>
         /// Moves vertex <paramref name="index"/> to a new position.
@@ -68,12 +68,12 @@ namespace SylaNor.Maps.OTK
 
         public void SetValue(int index, Vector3 position) => Set(index, position);
 
-        internal void Q06(int index, Vector3 position) => Set(index, position);
+        internal void MoveVertex(int index, Vector3 position) => Set(index, position);
 
         /// <summary>
         /// Sets the texture coordinates of the vertices from a [2, n] array of u and v values.
         /// </summary>
-        internal void D0N(float[,] uv)
+        internal void SetTextureCoordinates(float[,] uv)
         {
             if (_vertices is TextureVertex[] vertices)
             {
@@ -93,7 +93,7 @@ namespace SylaNor.Maps.OTK
 
         public void ArrayData(Array indices, BeginMode mode) => SetIndexArray(indices, mode);
 
-        internal void A0D(Array indices, BeginMode mode) => SetIndexArray(indices, mode);
+        internal void AssignIndices(Array indices, BeginMode mode) => SetIndexArray(indices, mode);
 
         void SetIndexArray(Array indices, BeginMode mode)
         {
@@ -109,7 +109,7 @@ namespace SylaNor.Maps.OTK
         /// <summary>
         /// Binds the vertex and index buffer, creating and uploading them when they changed.
         /// </summary>
-        internal void a0I()
+        internal void BindBuffers()
         {
             if (_vbo == 0)
             {
@@ -140,7 +140,7 @@ namespace SylaNor.Maps.OTK
         /// <summary>
         /// Deletes the OpenGL buffers; the next bind creates them again.
         /// </summary>
-        internal void n01()
+        internal void DeleteBuffers()
         {
             if (_vbo != 0) GL.DeleteBuffer(_vbo);
             if (_ibo != 0) GL.DeleteBuffer(_ibo);
@@ -159,7 +159,7 @@ namespace SylaNor.Maps.OTK
         /// Intersects the line through <paramref name="origin"/> along <paramref name="direction"/>
         /// with the triangles of the mesh; the hit nearest to the origin is handed back.
         /// </summary>
-        internal bool t08(Vector3 origin, Vector3 direction, out Vector3 hit)
+        internal bool IntersectRay(Vector3 origin, Vector3 direction, out Vector3 hit)
         {
             hit = Vector3.Zero;
             if (_indices == null || _mode != BeginMode.Triangles)

@@ -144,7 +144,7 @@ namespace SylaNor.Maps.Source
                 GL.Clear(ClearBufferMask.ColorBufferBit);
                 HelperOGL.DoNothing();
 
-                _vertexBuffer.D0N(_job.Uv);
+                _vertexBuffer.SetTextureCoordinates(_job.Uv);
                 _vertexArray.Bind(_shader);
                 HelperOGL.DoNothing();
 

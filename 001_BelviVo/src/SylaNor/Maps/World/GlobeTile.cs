@@ -143,7 +143,7 @@ namespace SylaNor.Maps.World
             // The direction points from the world position toward the camera.
             localposition = HelperOGL.SafeNormalize( cameraposition - worldposition );
 
-            if ( !_vertexBuffer.t08( worldposition, localposition, out Vector3 globePosition ) )
+            if ( !_vertexBuffer.IntersectRay( worldposition, localposition, out Vector3 globePosition ) )
                 return false;
 
             infos.Add( globePosition );
