@@ -32,7 +32,7 @@ namespace SylaNor.Maps.Dems
         public double ColumnWidth => _active.ColumnWidth;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-		public bool SCi(Layers layers)
+		public bool RefreshDems(Layers layers)
         {
             int count = _dems.Count;
             _dems.Clear();
@@ -43,7 +43,7 @@ namespace SylaNor.Maps.Dems
                     _dems.Add(layer as IDemReader);
                 }
             }
-            // Null when no layer is a reader; HasDems is then false, and ColumnWidth and ACL
+            // Null when no layer is a reader; HasDems is then false, and ColumnWidth and GetAltitude
             // throw.
             _active = Enumerable.FirstOrDefault(_dems);
             // Compares counts only, so replacing one reader with another still returns false.
@@ -51,9 +51,9 @@ namespace SylaNor.Maps.Dems
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-		public float ACL(double value, double level)
+		public float GetAltitude(double latitude, double longitude)
         {
-            float altitude = _active.GetAlt(value, level);
+            float altitude = _active.GetAlt(latitude, longitude);
             // Heights below 0 or above 90000 are treated as invalid and become 0, so -5 gives 0
             // and 120000 gives 0.
             if (altitude < 0f)
