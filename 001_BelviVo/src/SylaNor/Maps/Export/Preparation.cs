@@ -42,7 +42,7 @@ public class Preparation
 		}
 	}
 
-	private Limits					_qci;
+	private Limits					_limits;
 	private Action<Rx,int,int,int,WebTile> _action;
 	private int						_tsizex, _tsizey;			// Usually 256 x 256 ..
 	private double					_out_realmapscale;			// Useful real mapscale for output
@@ -55,7 +55,7 @@ public class Preparation
 	private LocationArea			_mapsizemm;					// in millemeters
 	private List<Page>				_pages;				// Map pagenumer to rectangle
 
-	public Limits Limits { get => _qci; set { _qci = value; } }
+	public Limits Limits { get => _limits; set { _limits = value; } }
 	public Action<Rx, int, int, int, WebTile> ProcessTileAction { get => _action; set { _action = value; } }
 	public int TileWidth { get => _tsizex; set { _tsizex = value; } }
 	public int TileHeight { get => _tsizey; set { _tsizey = value; } }

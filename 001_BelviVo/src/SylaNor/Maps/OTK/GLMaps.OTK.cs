@@ -26,9 +26,9 @@ namespace SylaNor.Maps.OTK
 
 		/// <summary>
 		/// Uses OpenTK's row-vector order (point times matrix), then maps NDC -1..1 onto the
-		/// viewport. Example: NDC x 0 with fIX 0 and dIW 800 gives 400. A W of 0 yields infinities.
+		/// viewport. Example: NDC x 0 with viewportX 0 and viewportWidth 800 gives 400. A W of 0 yields infinities.
 		/// </summary>
-		[MethodImpl(MethodImplOptions.NoInlining)] public static Vector2 ProjectToWindow(Vector3 vPoint, Single fIX, Single fIY, Single dIW, Single dIH, Matrix4 matProj)
+		[MethodImpl(MethodImplOptions.NoInlining)] public static Vector2 ProjectToWindow(Vector3 vPoint, Single viewportX, Single viewportY, Single viewportWidth, Single viewportHeight, Matrix4 matProj)
 		{
 			var vOut = new Vector4();
 			vOut.X = vPoint.X * matProj.M11 + vPoint.Y * matProj.M21 + vPoint.Z * matProj.M31 + matProj.M41;
@@ -36,22 +36,22 @@ namespace SylaNor.Maps.OTK
 			vOut.Z = vPoint.X * matProj.M13 + vPoint.Y * matProj.M23 + vPoint.Z * matProj.M33 + matProj.M43;
 			vOut.W = vPoint.X * matProj.M14 + vPoint.Y * matProj.M24 + vPoint.Z * matProj.M34 + matProj.M44;
 			vOut = vOut / vOut.W;
-			vOut.X = fIX + dIW * ((vOut.X + 1f) / 2f);
-			vOut.Y = fIY + dIH * ((vOut.Y + 1f) / 2f);
+			vOut.X = viewportX + viewportWidth * ((vOut.X + 1f) / 2f);
+			vOut.Y = viewportY + viewportHeight * ((vOut.Y + 1f) / 2f);
 
 			return new Vector2(vOut.X, vOut.Y);
 		}
 
 		/// <summary>
-		/// Inverse of ProjectToWindow. Example: vWin.X 400 with fIX 0 and dIW 800 gives NDC 0. With
+		/// Inverse of ProjectToWindow. Example: vWin.X 400 with viewportX 0 and viewportWidth 800 gives NDC 0. With
 		/// depth range 0..1, a depth of 0.5 maps to NDC 0.
 		/// </summary>
-		[MethodImpl(MethodImplOptions.NoInlining)] public static Vector3 UnprojectFromWindow(Vector3 vWin, float fIX, float fIY, float dIW, float dIH, float mindepth, float maxdepth, Matrix4 matReverse)
+		[MethodImpl(MethodImplOptions.NoInlining)] public static Vector3 UnprojectFromWindow(Vector3 vWin, float viewportX, float viewportY, float viewportWidth, float viewportHeight, float mindepth, float maxdepth, Matrix4 matReverse)
 		{
 			var vec = new Vector4();
 
-			vec.X = (vWin.X - fIX) / dIW * 2f - 1f;
-			vec.Y = (vWin.Y - fIY) / (Single)dIH * 2f - 1f;
+			vec.X = (vWin.X - viewportX) / viewportWidth * 2f - 1f;
+			vec.Y = (vWin.Y - viewportY) / (Single)viewportHeight * 2f - 1f;
 			vec.Z = vWin.Z / (maxdepth - mindepth) * 2f - 1f;
 
 			var objOut = new Vector4();

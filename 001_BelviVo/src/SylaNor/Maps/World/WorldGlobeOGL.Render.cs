@@ -45,12 +45,12 @@ namespace SylaNor.Maps.World
 			// A delayed request waits in the event timer until the requests stop for 100 ms.
 			if (restarter.HasFlag(eRenderLoopFlags.Delayed))
 			{
-				lock (_m1lock)
+				lock (_renderFlagsLock)
 					_loopeventTimerFlags |= restarter & ~eRenderLoopFlags.Delayed;
 				_loopeventTimer?.Change(100, Timeout.Infinite);
 				return;
 			}
-			lock (_m1lock)
+			lock (_renderFlagsLock)
 				_renderLoopFlag |= restarter;
 			_signalLoop?.Set();
 		}
@@ -71,7 +71,7 @@ namespace SylaNor.Maps.World
 		/// </summary>
 		bool TakeRequest(eRenderLoopFlags flag)
 		{
-			lock (_m1lock)
+			lock (_renderFlagsLock)
 			{
 				if (!_renderLoopFlag.HasFlag(flag))
 					return false;
@@ -99,7 +99,7 @@ namespace SylaNor.Maps.World
 			_loopeventTimer = new Timer(state =>
 			{
 				eRenderLoopFlags flags;
-				lock (_m1lock)
+				lock (_renderFlagsLock)
 				{
 					flags = _loopeventTimerFlags;
 					_loopeventTimerFlags = eRenderLoopFlags.None;

@@ -303,7 +303,7 @@ namespace SylaNor.Maps.World {
 		bool _renderSuspendedTillNextResize;
 		bool _rendered;
 		int renderCounter;
-		object _m1lock = new object ();
+		object _renderFlagsLock = new object ();
 		int _tilesBusy;
 		bool _needResolutionCalc;
 		ConcurrentBag<IDisposable> _oglTrash;

@@ -70,7 +70,7 @@ namespace LanraVia.Geo.RTree
         /// <summary>
         /// Records unconditionally, with x, y as the corner.
         /// </summary>
-        public void rEv(double x, double y, double w, double h, string obj = "")
+        public void AddBox(double x, double y, double w, double h, string obj = "")
         {
             BoxF2D boxF2D = new BoxF2D(x, y, x + w, y + h);
             Add(boxF2D, obj);
