@@ -6,9 +6,9 @@ namespace SylaNor.Maps.World.Draw {
     /// share one ControlState instance.
     /// </summary>
     public class EnterCoordinateControl : Eto.Forms.Panel {
-        public EnterCoordinateControl(DrawManager a) {
+        public EnterCoordinateControl(DrawManager manager) {
             EnterCoordinateControl.ControlState b = new EnterCoordinateControl.ControlState();
-            b.mananger = a;
+            b.manager = manager;
             // Both values go straight to the coordinate box constructor, whose meaning for them is
             // not shown here.
             int c = 80;
@@ -23,12 +23,12 @@ namespace SylaNor.Maps.World.Draw {
             Eto.Forms.Button l = new Eto.Forms.Button();
             SetTextControlText(l, GetResourceString(50220));
             SetControlEnabled(l, false);
-            k.button1 = l;
+            k.sendButton = l;
 
             // Clicking the send button reads the box's current coordinate and passes it to the
             // drawing manager; the button is disabled at creation, so this runs only after the box
             // has reported a valid value.
-            b.button1.Click +=
+            b.sendButton.Click +=
                 new System.EventHandler<System.EventArgs>(b.OnButtonClick);
             // The coordinate box calls this callback with its validity, so the send button's
             // enabled state always follows what is typed.
@@ -37,7 +37,7 @@ namespace SylaNor.Maps.World.Draw {
                 GetCoordinateText(), (LanraVia.Geo.Coordinate)GetEmptyCoordinate(), f, c, d);
             ((Eto.Forms.Panel)e).Content = (Eto.Forms.Control)
                 BelviVo.UI.StandardLayouts.CreateVerticalStack(new object[] {
-                    b.coobox, b.button1
+                    b.coobox, b.sendButton
                 });
 
             // This group box and button are never added to any layout, so neither is shown and
@@ -56,32 +56,32 @@ namespace SylaNor.Maps.World.Draw {
 
         internal static object GetCoordinateText() { return LanraVia.Localization.AppResources.TextCoordinate; }
 
-        internal static void SetGroupBoxText(object a, object b) {
-            ((Eto.Forms.GroupBox)a).Text = (string)b;
+        internal static void SetGroupBoxText(object groupBox, object text) {
+            ((Eto.Forms.GroupBox)groupBox).Text = (string)text;
         }
 
-        internal static object GetResourceString(int a) { return Imaging.StringResources.aJl2(a); }
+        internal static object GetResourceString(int id) { return Imaging.StringResources.aJl2(id); }
 
-        internal static void SetTextControlText(object a, object b) {
-            ((Eto.Forms.TextControl)a).Text = (string)b;
+        internal static void SetTextControlText(object control, object text) {
+            ((Eto.Forms.TextControl)control).Text = (string)text;
         }
 
-        internal static void SetControlEnabled(object a, bool b) {
-            ((Eto.Forms.Control)a).Enabled = b;
+        internal static void SetControlEnabled(object control, bool enabled) {
+            ((Eto.Forms.Control)control).Enabled = enabled;
         }
 
         internal static object GetEmptyCoordinate() { return LanraVia.Geo.Coordinate.Empty; }
 
         internal static object GetGroupTitle() { return QvLoc.Resources.Resources7.r0776; }
 
-        internal static Eto.Drawing.Padding ToPadding(int a) { return (Eto.Drawing.Padding)a; }
+        internal static Eto.Drawing.Padding ToPadding(int padding) { return (Eto.Drawing.Padding)padding; }
 
-        internal static void SetPadding(object a, Eto.Drawing.Padding b) {
-            ((Eto.Forms.Panel)a).Padding = b;
+        internal static void SetPadding(object panel, Eto.Drawing.Padding padding) {
+            ((Eto.Forms.Panel)panel).Padding = padding;
         }
 
-        internal static void SetPanelContent(object a, object b) {
-            ((Eto.Forms.Panel)a).Content = (Eto.Forms.Control)b;
+        internal static void SetPanelContent(object panel, object content) {
+            ((Eto.Forms.Panel)panel).Content = (Eto.Forms.Control)content;
         }
 
         /// <summary>
@@ -89,36 +89,36 @@ namespace SylaNor.Maps.World.Draw {
         /// the constructor returns.
         /// </summary>
         private sealed class ControlState {
-            public DrawManager mananger;
+            public DrawManager manager;
             public BelviVo.UI.CoordinateBox coobox;
-            public Eto.Forms.Button button1;
+            public Eto.Forms.Button sendButton;
 
             internal void OnButtonClick(object s, System.EventArgs e) {
                 LanraVia.Geo.Coordinate b =
                     (LanraVia.Geo.Coordinate)GetCoordinate(coobox);
-                SendCoordinate(mananger, b);
+                SendCoordinate(manager, b);
             }
 
             internal void SetButtonEnabled(bool ok) {
-                SetControlEnabled(button1, ok);
+                SetControlEnabled(sendButton, ok);
             }
 
             internal void OnCoordinateSelected(object s, System.EventArgs e) {
                 LanraVia.Geo.Coordinate b = coobox.Coordinate;
-                SendCoordinate(mananger, b);
+                SendCoordinate(manager, b);
             }
 
             internal static
-                object GetCoordinate(object a) {
-                return ((BelviVo.UI.CoordinateBox)a).Coordinate;
+                object GetCoordinate(object coordinateBox) {
+                return ((BelviVo.UI.CoordinateBox)coordinateBox).Coordinate;
             }
 
-            internal static void SendCoordinate(object a, object b) {
-                ((DrawManager)a).ProcessClickAt((LanraVia.Geo.Coordinate)b);
+            internal static void SendCoordinate(object manager, object coordinate) {
+                ((DrawManager)manager).ProcessClickAt((LanraVia.Geo.Coordinate)coordinate);
             }
 
-            internal static void SetControlEnabled(object a, bool b) {
-                ((Eto.Forms.Control)a).Enabled = b;
+            internal static void SetControlEnabled(object control, bool enabled) {
+                ((Eto.Forms.Control)control).Enabled = enabled;
             }
         }
     }
@@ -132,9 +132,9 @@ namespace SylaNor.Maps.World.Draw {
         /// </summary>
         private EnterCoordinateControl _control { get; set; }
 
-        public EnterCoordinate(BelviVo.UI.CheckButtonEx a, DrawManager b) {
-            SetControl(new EnterCoordinateControl(b));
-            _command = a;
+        public EnterCoordinate(BelviVo.UI.CheckButtonEx command, DrawManager manager) {
+            SetControl(new EnterCoordinateControl(manager));
+            _command = command;
         }
 
         /// <summary>
@@ -180,31 +180,31 @@ namespace SylaNor.Maps.World.Draw {
         /// a new one, and the toggle is unchecked to match.
         /// </summary>
         private void OnFormClosing(
-            object a, System.ComponentModel.CancelEventArgs b) {
+            object sender, System.ComponentModel.CancelEventArgs e) {
             _form = null;
             SetCommandChecked(_command, false);
         }
 
-        internal void SetControl(object a) {
-            _control = (EnterCoordinateControl)a;
+        internal void SetControl(object control) {
+            _control = (EnterCoordinateControl)control;
         }
 
-        internal static bool IsFormVisible(object a) { return ((Eto.Forms.Control)a).Visible; }
+        internal static bool IsFormVisible(object form) { return ((Eto.Forms.Control)form).Visible; }
 
         internal static object GetFormTitle() { return QvLoc.Resources.Resources7.r0776; }
 
         internal object GetControl() { return _control; }
 
-        internal static void ShowForm(object a) {
-            ((Eto.Forms.Form)a).Show();
+        internal static void ShowForm(object form) {
+            ((Eto.Forms.Form)form).Show();
         }
 
-        internal static void CloseForm(object a) {
-            ((Eto.Forms.Window)a).Close();
+        internal static void CloseForm(object form) {
+            ((Eto.Forms.Window)form).Close();
         }
 
-        internal static void SetCommandChecked(object a, bool b) {
-            ((BelviVo.UI.CheckButtonEx)a).SetChecked(b);
+        internal static void SetCommandChecked(object command, bool isChecked) {
+            ((BelviVo.UI.CheckButtonEx)command).SetChecked(isChecked);
         }
     }
 }
