@@ -359,34 +359,34 @@ namespace SylaNor.Maps.World.Shape {
 
     #region Funktions-Hilfsmethoden
     [MethodImpl(MethodImplOptions.NoInlining)]
-    internal static int GetMinLevel(object a)
+    internal static int GetMinLevel(object layer)
     {
-      return ((IMapLayer)a).MinLevel;
+      return ((IMapLayer)layer).MinLevel;
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
-    internal static int GetMaxLevel(object a)
+    internal static int GetMaxLevel(object layer)
     {
-      return ((IMapLayer)a).MaxLevel;
+      return ((IMapLayer)layer).MaxLevel;
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
-    internal static double SichtweiteToDegree(double a, double b)
+    internal static double SichtweiteToDegree(double radius, double height)
     {
-      return Calculations.SichtweiteDegree(a, b);
+      return Calculations.SichtweiteDegree(radius, height);
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
-    internal static int ToTileLevel(double a)
+    internal static int ToTileLevel(double tileWidthDegree)
     {
-      return TileLevel.GetTileLevel(a);
+      return TileLevel.GetTileLevel(tileWidthDegree);
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
-    internal static void ExpandArea(object a, double b)
+    internal static void ExpandArea(object area, double degrees)
     {
-      ((LocationArea)a).ExpandDegree(b);
+      ((LocationArea)area).ExpandDegree(degrees);
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
-    internal static bool IsAreaDefined(object a)
+    internal static bool IsAreaDefined(object area)
     {
-      return ((LocationArea)a).IsDef;
+      return ((LocationArea)area).IsDef;
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
     internal static object GetWorldArea()
@@ -394,29 +394,29 @@ namespace SylaNor.Maps.World.Shape {
       return LocationArea.World;
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
-    internal static bool IsSinglePointArea(object a)
+    internal static bool IsSinglePointArea(object area)
     {
-      return ((LocationArea)a).IsSinglePoint;
+      return ((LocationArea)area).IsSinglePoint;
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
-    internal static object GetAreaCenter(object a)
+    internal static object GetAreaCenter(object area)
     {
-      return ((LocationArea)a).Center;
+      return ((LocationArea)area).Center;
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
-    internal static void SetAltitude(object a, double b)
+    internal static void SetAltitude(object coordinate, double altitude)
     {
-      ((Coordinate)a).Altitude = b;
+      ((Coordinate)coordinate).Altitude = altitude;
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
-    internal static double GetLatitude(object a)
+    internal static double GetLatitude(object coordinate)
     {
-      return ((Coordinate)a).Latitude;
+      return ((Coordinate)coordinate).Latitude;
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
-    internal static double GetLongitude(object a)
+    internal static double GetLongitude(object coordinate)
     {
-      return ((Coordinate)a).Longitude;
+      return ((Coordinate)coordinate).Longitude;
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
     internal static OpenTK.Vector3 SubtractVectors(OpenTK.Vector3 a, OpenTK.Vector3 b)
@@ -442,13 +442,13 @@ namespace SylaNor.Maps.World.Shape {
     /// <returns></returns>
     internal static bool IsWithinRange(double pos, double limit1, double limit2) { return LanraVia.HelperX.IsBetween(pos, limit1, limit2); }
 
-    internal static OpenTK.Matrix4 CreatePerspective(float a, float b, float c, float d) { return OpenTK.Matrix4.CreatePerspectiveFieldOfView(a, b, c, d); }
+    internal static OpenTK.Matrix4 CreatePerspective(float fovy, float aspect, float zNear, float zFar) { return OpenTK.Matrix4.CreatePerspectiveFieldOfView(fovy, aspect, zNear, zFar); }
     internal static double SquareRoot(double a) { return Math.Sqrt(a); }
-    internal static void SetLatitude(object win, double v) { ((Coordinate)win).Latitude = v; }
+    internal static void SetLatitude(object coordinate, double v) { ((Coordinate)coordinate).Latitude = v; }
     internal static double ArcCos(double x) { return Math.Acos(x); }
-    internal static void SetLongitude(object win, double v) { ((Coordinate)win).Longitude = v; }
+    internal static void SetLongitude(object coordinate, double v) { ((Coordinate)coordinate).Longitude = v; }
     internal static bool IsNaNValue(double v) { return double.IsNaN(v); }
-    internal static void NormalizeCoordinate(object win) { ((Coordinate)win).Normalize(); }
+    internal static void NormalizeCoordinate(object coordinate) { ((Coordinate)coordinate).Normalize(); }
     internal static double Cosine(double v) { return Math.Cos(v); }
     internal static double Sine(double v) { return Math.Sin(v); }
     internal static OpenTK.Vector3 ToVector3(OpenTK.Vector3d v) { return (OpenTK.Vector3)v; }
@@ -456,19 +456,19 @@ namespace SylaNor.Maps.World.Shape {
     internal static OpenTK.Vector3 GetUnitVector(OpenTK.Vector3 a) { return HelperOGL.SafeNormalize(a); }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    internal static OpenTK.Vector3 RotateVector(OpenTK.Vector3 a, OpenTK.Vector3 b, OpenTK.Vector3 c, float d)
+    internal static OpenTK.Vector3 RotateVector(OpenTK.Vector3 v, OpenTK.Vector3 center, OpenTK.Vector3 axis, float angle)
     {
-      return HelperOGL.RotateAroundAxis(a, b, c, d);
+      return HelperOGL.RotateAroundAxis(v, center, axis, angle);
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
-    internal static double Tangent(double a)
+    internal static double Tangent(double angle)
     {
-      return Math.Tan(a);
+      return Math.Tan(angle);
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
-    internal static double ComputeSeeAltitude(object a, double b, float c)
+    internal static double ComputeSeeAltitude(object area, double fovY, float radius)
     {
-      return Calculations.AltToSeeArea((LocationArea)a, b, c);
+      return Calculations.AltToSeeArea((LocationArea)area, fovY, radius);
     }
     #endregion
   }
