@@ -23,8 +23,8 @@ namespace SylaNor.Maps.Source.Covid19
 		/// The argument is cast without a check; anything that is not an IMark throws
 		/// InvalidCastException.
 		/// </summary>
-		public static bool MatchesMarkName(object a) {
-			return ((IMark)a).Name == "COVID 19";
+		public static bool MatchesMarkName(object mark) {
+			return ((IMark)mark).Name == "COVID 19";
 		}
 		private List<Tuple<string, string>> JH_CsvToMarkMapping = new List<Tuple<string, string>>() {
 			new Tuple<string, string>("Combined_Key", "Key"),
@@ -335,25 +335,25 @@ namespace SylaNor.Maps.Source.Covid19
 			else
 				return HelperX.Argb2Color(alpha, 113, 1, 145);
 		}
-		internal static int GetModeCount(object a) {
-			if (Mode == eMode.Cases) return ((CovidData)a).Confirmed;
-			if (Mode == eMode.Recovered) return ((CovidData)a).Recovered;
+		internal static int GetModeCount(object data) {
+			if (Mode == eMode.Cases) return ((CovidData)data).Confirmed;
+			if (Mode == eMode.Recovered) return ((CovidData)data).Recovered;
 			if (Mode != eMode.Deaths) return 0;
-			return ((CovidData)a).Deaths;
+			return ((CovidData)data).Deaths;
 		}
-		internal static double GetModeValue(Tuple<DateTime, int, int, int, double, double, double> a) {
-			if (Mode == eMode.Cases) return a.Item3;
+		internal static double GetModeValue(Tuple<DateTime, int, int, int, double, double, double> counts) {
+			if (Mode == eMode.Cases) return counts.Item3;
 			if (Mode != eMode.Recovered) {
 				if (Mode != eMode.Deaths) return 0;
-				return a.Item5;
+				return counts.Item5;
 			}
-			return a.Item4;
+			return counts.Item4;
 		}
-		internal static double GetModePercent(object a) {
-			if (Mode == eMode.Cases) return ((CovidData)a).CasesPrevDayPercent;
-			if (Mode == eMode.Recovered) return ((CovidData)a).RecoveredPrevDayPercent;
+		internal static double GetModePercent(object data) {
+			if (Mode == eMode.Cases) return ((CovidData)data).CasesPrevDayPercent;
+			if (Mode == eMode.Recovered) return ((CovidData)data).RecoveredPrevDayPercent;
 			if (Mode != eMode.Deaths) return 0;
-			return ((CovidData)a).DeathPrevDayPercent;
+			return ((CovidData)data).DeathPrevDayPercent;
 		}
 	}
 }

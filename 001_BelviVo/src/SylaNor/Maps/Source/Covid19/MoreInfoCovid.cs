@@ -12,8 +12,8 @@ namespace SylaNor.Maps.Source.Covid19
 
 	public class MoreInfoCovid : MoreInfoNone
 	{
-		public MoreInfoCovid(object a) {
-			var da = (DetailsControl)a;
+		public MoreInfoCovid(object details) {
+			var da = (DetailsControl)details;
 			var t19 = new Label { Text = Localiztion.Text("[Covid19Title]") };
 			// Labels pair with values by index, so keep both lists in the same order.
 			var picker = new OptionPicker<eMode>(Localiztion.Text("[Mode]"),0,0,0)
