@@ -163,7 +163,7 @@ namespace SylaNor.Maps.Source
         /// The first float is the zoom used for style matching; the other two are passed through to
         /// the renderer.
         /// </summary>
-        public static bool RenderPoi(object poi, float a, float b, float c, ObjectCache<int, bool> rendercache, object renderTheme, object imapControlWpf, object areaMarksRendererWorld, object zoomDirectory)
+        public static bool RenderPoi(object poi, float zoom, float poiFactor, float fontFactor, ObjectCache<int, bool> rendercache, object renderTheme, object mapControl, object areaMarksRendererWorld, object info)
         {
             var key = 0;
             if (rendercache != null)
@@ -176,12 +176,12 @@ namespace SylaNor.Maps.Source
                 }
             }
             var pointOfInterest = (PointOfInterest)poi;
-            GetStyleForTags(pointOfInterest.Tags, renderTheme, out var style, out var style2_description, out var label, a);
+            GetStyleForTags(pointOfInterest.Tags, renderTheme, out var style, out var style2_description, out var label, zoom);
             if (style != null || style2_description != null)
             {
                 var latlng = new Coordinate(pointOfInterest.Position.Latitude, pointOfInterest.Position.Longitude);
-                var location = ((IMapControlQvx1)imapControlWpf).WorldShape.Project4326(latlng);
-                ((MapmarksRendererWorld)areaMarksRendererWorld).AddSingleStylePoi(style, style2_description, label, latlng, location, b, c, (string)zoomDirectory, "", true, 0L);
+                var location = ((IMapControlQvx1)mapControl).WorldShape.Project4326(latlng);
+                ((MapmarksRendererWorld)areaMarksRendererWorld).AddSingleStylePoi(style, style2_description, label, latlng, location, poiFactor, fontFactor, (string)info, "", true, 0L);
                 // Only styled POIs are recorded, so unstyled ones are looked up again on every
                 // call and return false.
                 rendercache?.AddItem(key, true);

@@ -100,8 +100,8 @@ namespace SylaNor.Maps.Source
         #region Statistic
         ////////////////////////////////////////////////////////////////////////
         
-        private int l1, l2;
-        private int p2, p3;
+        private int _waysSeen, _waysDrawn;
+        private int _lowZoomPoints, _waysSkipped;
 
         /// <summary>
         /// Clears the render statistic.
@@ -119,7 +119,7 @@ namespace SylaNor.Maps.Source
             // Placeholder order: {2} is the count of ways drawn, {0} is the POI cache count and
             // {1} is the tile cache count.
             RenderStatistic = string.Format("Rendering: {2}/{0} ways, {1}",
-                Units.FormatInt1000(_poiCache.Count), Units.FormatInt1000(_tileCache.Count), Units.FormatInt1000(l2));
+                Units.FormatInt1000(_poiCache.Count), Units.FormatInt1000(_tileCache.Count), Units.FormatInt1000(_waysDrawn));
         }
         
         ////////////////////////////////////////////////////////////////////////
@@ -295,21 +295,21 @@ namespace SylaNor.Maps.Source
         /// </summary>
         private void RenderWay(Way way, float zoom, IRenderScene scene)
         {
-            l1++;
+            _waysSeen++;
             var ll = ToListLatLon(way.LatLongs);
             if (zoom < 12f)
             {
-                p2 += ll.Count;
+                _lowZoomPoints += ll.Count;
                 // Below zoom 12, ways smaller than 0.8 pixel are dropped. For example, with 0.001
                 // degrees per pixel, a box of size 0.0007 gives 0.35 and is skipped.
                 if (ll.Boundingbox.Size / (_degPerPixel + _degPerPixel) < 0.4)
                 {
-                    p3++;
+                    _waysSkipped++;
                     return;
                 }
             }
 
-            l2++;
+            _waysDrawn++;
             // Only tags whose key the theme knows go into the lookup string, so unrelated tags do
             // not change which style set is found.
             var styleSet = _renderThemeEx.MapsforgeGetStyle(
