@@ -17,7 +17,7 @@ namespace SylaNor.Maps.Dashboard
 
         private string _text;
         private IMapControlQvx1 _mapcontrol;
-        private bool _busy1;
+        private bool _taskWaiting;
         private string _lasttext;
 
         public override async Task ExecutePopupFunc(params object[] parameter)
@@ -34,10 +34,10 @@ namespace SylaNor.Maps.Dashboard
 
             // While a Task_Waiting animation runs, only Transform_Apply reports get through.
             // Everything else is ignored until the close timer clears the flag.
-            if (_busy1 && status != LanraVia.eReportStatus.Transform_Apply)
+            if (_taskWaiting && status != LanraVia.eReportStatus.Transform_Apply)
                 return;
 
-            _busy1 = status == LanraVia.eReportStatus.Task_Waiting;
+            _taskWaiting = status == LanraVia.eReportStatus.Task_Waiting;
 
             if (status == LanraVia.eReportStatus.Task_Done)
             {
@@ -126,7 +126,7 @@ namespace SylaNor.Maps.Dashboard
             SetText("");
             Hidden = true;
             // Lets later reports through again.
-            _busy1 = false;
+            _taskWaiting = false;
 
             _mapcontrol.Render(eRenderLoopFlags.Render);
         }

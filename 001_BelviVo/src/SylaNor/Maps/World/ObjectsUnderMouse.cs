@@ -86,8 +86,8 @@ namespace SylaNor.Maps.World
         /// <summary>
         /// Wenn Verzögerung vorbei ist, Suche asynchron starten
         /// </summary>
-        /// <param name="a"></param>
-        async void TimerProc(object a)
+        /// <param name="state"></param>
+        async void TimerProc(object state)
         {
             // Disarm the timer so it stays idle until the next UpdateSearchArea.
             _timer.Change(Timeout.Infinite, Timeout.Infinite);
