@@ -97,9 +97,9 @@ namespace SylaNor.Maps.World
                 if (lay is IQmvReader qmvr)
                 {
                     qmvr.AddMark(map);
-                    if (!lay.Boundingbox.IsDef) RemoveLayers2(new IMapLayer[] { lay });
+                    if (!lay.Boundingbox.IsDef) RemoveLayersWithoutRender(new IMapLayer[] { lay });
                 }
-                else RemoveLayers2(new IMapLayer[] { lay });
+                else RemoveLayersWithoutRender(new IMapLayer[] { lay });
             }
 
             // Without a basemap, HasDatatype64 layers are removed and an empty world source is
@@ -107,7 +107,7 @@ namespace SylaNor.Maps.World
             if (Layer.Basemap == null)
             {
                 foreach (IMapLayer l in Layer.Where(DelegateCache.Instance.HasDatatype64))
-                    RemoveLayers2(new IMapLayer[] { l });
+                    RemoveLayersWithoutRender(new IMapLayer[] { l });
                 RemoveLayer(MapSourceFactory.CreateMapLayer((MapEx)GetEmptyWorld(), this));
             }
 
@@ -191,11 +191,11 @@ namespace SylaNor.Maps.World
                 // DrawOrder 1 with 3 layers becomes 4.
                 if (Worldmode == LanraVia.Maps.Worldmodes.Usual && IsMapSourceValid(_mainLayer)) newLayer.DrawOrder = 0;
 
-                if (Worldmode == LanraVia.Maps.Worldmodes.Usual && newLayer.DrawOrder == 0) RemoveLayers2(new IMapLayer[] { _mainLayer });
+                if (Worldmode == LanraVia.Maps.Worldmodes.Usual && newLayer.DrawOrder == 0) RemoveLayersWithoutRender(new IMapLayer[] { _mainLayer });
                 else newLayer.DrawOrder += Layer.Count;
             }
 
-            AddLayers2(new IMapLayer[] { newLayer });
+            AddLayersWithoutRender(new IMapLayer[] { newLayer });
 
             // A non-zero draw order only needs visible tiles updated. Order 0 rebuilds the world
             // shape and resets the view.

@@ -254,7 +254,7 @@ namespace SylaNor.Maps.World
                 handler.Invoke();
         }
 
-        private void AddLayers2(params IMapLayer[] newlayers)
+        private void AddLayersWithoutRender(params IMapLayer[] newlayers)
         {
             // A null array is ignored; null entries and QmvReaderChild layers are skipped below.
             if (newlayers == null)
@@ -285,11 +285,11 @@ namespace SylaNor.Maps.World
 
         public void AddLayers(params IMapLayer[] newlayers)
         {
-            AddLayers2(newlayers);
+            AddLayersWithoutRender(newlayers);
             Render(eRenderLoopFlags.UpdateVisibleTiles);
         }
 
-        private void RemoveLayers2(params IMapLayer[] oldlayers)
+        private void RemoveLayersWithoutRender(params IMapLayer[] oldlayers)
         {
             foreach (var layer in oldlayers)
             {
@@ -310,7 +310,7 @@ namespace SylaNor.Maps.World
 
         public void RemoveLayers(params IMapLayer[] oldlayers)
         {
-            RemoveLayers2(oldlayers);
+            RemoveLayersWithoutRender(oldlayers);
 
             var globe = _globe;
             if (globe != null)
