@@ -70,29 +70,29 @@ namespace SylaNor.Maps
       /// Several tests here use masks that differ from the Flags the marker getters above set, so
       /// check each mask against those values before changing either side.
       /// </summary>
-      public static bool IsLocationMarkInMap(IMark a) { return HelperX.IsFlagSet(a.Flags, unchecked((int) 0x81000000)); } //BIT31|BIT24
-      public static bool IsHighlightMarkInMap(IMark a) { return HelperX.IsFlagSet(a.Flags, unchecked((int) 0x80000000)); } //BIT31
-      public static bool IsPinnedMarkInMap(IMark a) { return !HelperX.IsFlagSet(a.Flags, unchecked((int) 0x82000000)); }// not BIT31|BIT25
-      public static bool IsCursorMarkInMap(IMark a) { return HelperX.IsFlagSet(a.Flags, unchecked((int) 0x88000000)); }//BIT31|BIT27
-      public static bool IsDestinationMarkInMap(IMark a) { return HelperX.IsFlagSet(a.Flags, unchecked((int) 0x84000000)); }//BIT31|BIT26
-      public static bool IsSourceMarkInMap(IMark a) { return HelperX.IsFlagSet(a.Flags, unchecked((int) 0x90000000)); }//BIT31|BIT28
-      public static bool IsTextMarkInMap(IMark a) { return HelperX.IsFlagSet(a.Flags, unchecked((int) 0xC0000000)); }//BIT30|BIT31
+      public static bool IsLocationMarkInMap(IMark mark) { return HelperX.IsFlagSet(mark.Flags, unchecked((int) 0x81000000)); } //BIT31|BIT24
+      public static bool IsHighlightMarkInMap(IMark mark) { return HelperX.IsFlagSet(mark.Flags, unchecked((int) 0x80000000)); } //BIT31
+      public static bool IsPinnedMarkInMap(IMark mark) { return !HelperX.IsFlagSet(mark.Flags, unchecked((int) 0x82000000)); }// not BIT31|BIT25
+      public static bool IsCursorMarkInMap(IMark mark) { return HelperX.IsFlagSet(mark.Flags, unchecked((int) 0x88000000)); }//BIT31|BIT27
+      public static bool IsDestinationMarkInMap(IMark mark) { return HelperX.IsFlagSet(mark.Flags, unchecked((int) 0x84000000)); }//BIT31|BIT26
+      public static bool IsSourceMarkInMap(IMark mark) { return HelperX.IsFlagSet(mark.Flags, unchecked((int) 0x90000000)); }//BIT31|BIT28
+      public static bool IsTextMarkInMap(IMark mark) { return HelperX.IsFlagSet(mark.Flags, unchecked((int) 0xC0000000)); }//BIT30|BIT31
       /// <summary>
       /// The InternalLayer value is used directly as the mask. DebugTileInfo and EmptyWorld store
       /// the same values in Flags, so this test matches those items.
       /// </summary>
-      public static bool IsInternalLayer(IMark a, InternalLayer layer) { return HelperX.IsFlagSet(a.Flags, (int) layer); }
+      public static bool IsInternalLayer(IMark mark, InternalLayer layer) { return HelperX.IsFlagSet(mark.Flags, (int) layer); }
       /// <summary>
       /// The program's own layers and marks (BIT31 set); the user neither edits nor lists them.
       /// </summary>
-      public static bool IsInternal(IMark a) { return HelperX.IsFlagSet(a.Flags, unchecked((int) 0x80000000)); }
-      public static bool IsEmptyWorld(IMark a) { return IsInternalLayer(a, InternalLayer.BaseMapLayer); }
-      public static bool IsDebugInfo(IMark a) { return IsInternalLayer(a, InternalLayer.DebugTileDataLayer); }
+      public static bool IsInternal(IMark mark) { return HelperX.IsFlagSet(mark.Flags, unchecked((int) 0x80000000)); }
+      public static bool IsEmptyWorld(IMark mark) { return IsInternalLayer(mark, InternalLayer.BaseMapLayer); }
+      public static bool IsDebugInfo(IMark mark) { return IsInternalLayer(mark, InternalLayer.DebugTileDataLayer); }
       /// <summary>
       /// Of the internal marks, the internal layers (their bit among BIT16..BIT23) are listed in the
       /// project manager; the markers are not.
       /// </summary>
-      public static bool InternalIncludePm(IMark a) { return IsInternal(a) && (a.Flags & 0x00FF0000) != 0; }
+      public static bool InternalIncludePm(IMark mark) { return IsInternal(mark) && (mark.Flags & 0x00FF0000) != 0; }
       #endregion
 
       /// <summary>
