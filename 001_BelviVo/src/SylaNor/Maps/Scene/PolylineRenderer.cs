@@ -38,27 +38,27 @@ namespace SylaNor.Maps.Scene
       }
     
     [MethodImpl(MethodImplOptions.NoInlining)]
-    public void OnSourceChanged(Object a, WhatsChanging b)
+    public void OnSourceChanged(Object source, WhatsChanging whatsChanging)
       {
-      var stylableMark = (IMarkEx)a;
+      var stylableMark = (IMarkEx)source;
       IMark mark = stylableMark != null ? stylableMark.Mark : null;
       _style = mark as IMarkStyle;
 
       Segments segments;
       // Only tracks and routes are handled. Other marks leave all state unchanged.
       if (mark is Track)
-        segments = ((TrackEx)a).Track;
+        segments = ((TrackEx)source).Track;
       else if (mark is Route)
-        segments = (Segments)((RouteEx)a).Track;
+        segments = (Segments)((RouteEx)source).Track;
       else
         return;
 
-      if (b == WhatsChanging.MarkColors && mark is Route)
+      if (whatsChanging == WhatsChanging.MarkColors && mark is Route)
         {
         // On a colour change the route is cut to the part still ahead. Index minus one keeps the
         // leg being travelled now, so NextTrpIndex 5 clips from index 4. The zoom passed in is the
         // view diagonal in metres.
-        var naviStatus = (NaviStatus)((RouteEx)a).Navi.Status;
+        var naviStatus = (NaviStatus)((RouteEx)source).Navi.Status;
         var zoom = _mapControl.CurrentMapDetail.DiagonalInMeter;
         segments = segments.ClipSegment(naviStatus.NextTrpIndex - 1, zoom);
         }
@@ -68,7 +68,7 @@ namespace SylaNor.Maps.Scene
         {
         if (_arrowsRenderer == null)
           _arrowsRenderer = new ArrowsRenderer(_mapControl);
-        _arrowsRenderer.OnSourceChanged(new List<object> { segments, _style }, b);
+        _arrowsRenderer.OnSourceChanged(new List<object> { segments, _style }, whatsChanging);
         }
       else
         {
@@ -82,7 +82,7 @@ namespace SylaNor.Maps.Scene
         {
         if (_breaksRenderer == null)
           _breaksRenderer = new BreaksRenderer(_mapControl);
-        _breaksRenderer.OnSourceChanged(new List<object> { segments, _style }, b);
+        _breaksRenderer.OnSourceChanged(new List<object> { segments, _style }, whatsChanging);
         }
       else
         {
@@ -94,7 +94,7 @@ namespace SylaNor.Maps.Scene
         {
         if (_dotsRenderer == null)
           _dotsRenderer = new DotsRenderer(_mapControl);
-        _dotsRenderer.OnSourceChanged(new List<object> { segments, _style }, b);
+        _dotsRenderer.OnSourceChanged(new List<object> { segments, _style }, whatsChanging);
         }
       else
         {
@@ -136,18 +136,18 @@ namespace SylaNor.Maps.Scene
 
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    public void AddChild(IRenderObject a, ConversionContext b, Boolean c)
+    public void AddChild(IRenderObject child, ConversionContext context, Boolean option)
       {
-      _viewportRect = b;
+      _viewportRect = context;
       // Nothing built yet, so the view check and overlays are skipped.
       if (_newVA == null && _vertexArray == null) return;
       // A pending array is checked in preference, because it replaces the current one at the next
       // draw.
       IVertexArray vertexesArray = _newVA == null ? _vertexArray : _newVA;
-      _isOutside = !vertexesArray.BoundingBox.IntersectsView(_mapControl, b);
-      _arrowsRenderer?.AddChild(a, b, c);
-      _dotsRenderer?.AddChild(a, b, c);
-      _breaksRenderer?.AddChild(a, b, c);
+      _isOutside = !vertexesArray.BoundingBox.IntersectsView(_mapControl, context);
+      _arrowsRenderer?.AddChild(child, context, option);
+      _dotsRenderer?.AddChild(child, context, option);
+      _breaksRenderer?.AddChild(child, context, option);
       }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
