@@ -322,20 +322,20 @@ namespace SylaNor.Maps.Dashboard
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		protected void SetText(string c)
+		protected void SetText(string text)
 		{
-			if (c != _text1)
+			if (text != _text1)
 			{
-				_text1 = c;
+				_text1 = text;
 				_needTextureUpdate = true;
 			}
 		}
 
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		protected void SetIcon(Imaging.PixelImage c)
+		protected void SetIcon(Imaging.PixelImage icon)
 		{
-			_icon = c;
+			_icon = icon;
 			_needTextureUpdate = true;
 		}
 

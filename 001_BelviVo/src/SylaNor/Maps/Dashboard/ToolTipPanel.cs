@@ -90,16 +90,16 @@ namespace SylaNor.Maps.Dashboard
 			_timerHide.Change(-1, -1);
 		}
 
-		private string Description(IMarkEx a)
+		private string Description(IMarkEx mark)
 		{
-			if (a.Mark == null)
+			if (mark.Mark == null)
 				return string.Empty;
 
-			if (a is TrackpointEx)
+			if (mark is TrackpointEx)
 			{
-				var rr = SegmentColors.GetTooltipValue(a);
+				var rr = SegmentColors.GetTooltipValue(mark);
 				// Distance is measured against the mark last passed with the mouse status.
-				var s = (string) ((TrackpointEx) a).PointDistInfo(_markAtCursor);
+				var s = (string) ((TrackpointEx) mark).PointDistInfo(_markAtCursor);
 				string r = string.Empty;
 				LanraVia.HelperX.AddLine(ref r, rr);
 				LanraVia.HelperX.AddLine(ref r, s);
@@ -107,10 +107,10 @@ namespace SylaNor.Maps.Dashboard
 			}
 
 			// Routes without a hit point index, and other marks, show only their name.
-			if (!(a is RouteEx) || a.MouseHit == null || !a.MouseHit.PointIdx.HasValue)
-				return a.Mark.Name;
+			if (!(mark is RouteEx) || mark.MouseHit == null || !mark.MouseHit.PointIdx.HasValue)
+				return mark.Mark.Name;
 
-			return a.Mark.Name + Environment.NewLine + ((RouteEx) a).PointInfo(a.MouseHit.PointIdx.Value);
+			return mark.Mark.Name + Environment.NewLine + ((RouteEx) mark).PointInfo(mark.MouseHit.PointIdx.Value);
 		}
 	}
 }
