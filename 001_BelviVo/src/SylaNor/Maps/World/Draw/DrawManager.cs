@@ -171,9 +171,9 @@ namespace SylaNor.Maps.World.Draw
             Activate(selectArea, true);
         }
 
-        public bool BuildContextMenu(MenuItemCollection cm, IMark a, bool insertFirst, bool addSeparator)
+        public bool BuildContextMenu(MenuItemCollection cm, IMark mark, bool insertFirst, bool addSeparator)
         {
-            if (a is IMarkPoint point)
+            if (mark is IMarkPoint point)
             {
                 if (!_active.IsActive) return false;
                 // A tool is active but cannot take a point. No entry is added, yet true still
@@ -191,8 +191,8 @@ namespace SylaNor.Maps.World.Draw
                         // The point is sent twice: first as a plain press with no rubber band,
                         // then as a fly-to that completes it, both carrying the mark as the found
                         // item.
-                        await _active.ProcessPointAsync(new CurrentMouseKeysStatus { state = eMouseStatus.None }, point.Coordinate, new List<IMarkEx> { DbHelper.NewMarkEx(a, null, null, null) }, null, _magnet);
-                        await _active.ProcessPointAsync(new CurrentMouseKeysStatus { state = eMouseStatus.LMDown }, point.Coordinate, new List<IMarkEx> { DbHelper.NewMarkEx(a, null, null, null) }, _rubberBand, _magnet);
+                        await _active.ProcessPointAsync(new CurrentMouseKeysStatus { state = eMouseStatus.None }, point.Coordinate, new List<IMarkEx> { DbHelper.NewMarkEx(mark, null, null, null) }, null, _magnet);
+                        await _active.ProcessPointAsync(new CurrentMouseKeysStatus { state = eMouseStatus.LMDown }, point.Coordinate, new List<IMarkEx> { DbHelper.NewMarkEx(mark, null, null, null) }, _rubberBand, _magnet);
                     }
                     catch (System.Exception)
                     {
@@ -204,7 +204,7 @@ namespace SylaNor.Maps.World.Draw
                     _mapControl.Render(eRenderLoopFlags.Render);
                 })
                 {
-                    MenuText = _active.UsePointCommandLabel + StringResources.aJl2(17054) + a.Name,
+                    MenuText = _active.UsePointCommandLabel + StringResources.aJl2(17054) + mark.Name,
                     AllowedInitially = LicenseFeature.EditInMap
                 };
 

@@ -33,14 +33,14 @@ namespace SylaNor.Maps.World.Draw
 
         public char KeyForActivation { get { return 'S'; } }
 
-        public SelectInMap(StatusButton a) { _button = a; }
+        public SelectInMap(StatusButton button) { _button = button; }
 
         Action<LocationArea> _afterselectAction = null;
         /// <summary>
         /// A tool made with a callback starts active, and it switches itself off after reporting an
         /// area or a cancel.
         /// </summary>
-        public SelectInMap(Action<LocationArea> a) { _afterselectAction = a; IsActive = true; }
+        public SelectInMap(Action<LocationArea> afterSelectAction) { _afterselectAction = afterSelectAction; IsActive = true; }
 
         bool _isActive;
         public bool IsActive
@@ -196,7 +196,7 @@ namespace SylaNor.Maps.World.Draw
             return retval;
         }
 
-        public bool CanDrawWith(List<IMarkEx> a)
+        public bool CanDrawWith(List<IMarkEx> marks)
         {
             return false;
         }
