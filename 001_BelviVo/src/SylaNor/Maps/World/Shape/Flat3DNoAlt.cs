@@ -7,8 +7,8 @@ namespace SylaNor.Maps.World.Shape
 {
     public class Flat3DNoAlt : Flat3D
     {
-        public Flat3DNoAlt(IMapLayer a)
-            : base(a)
+        public Flat3DNoAlt(IMapLayer layer)
+            : base(layer)
         {
         }
 

@@ -9,8 +9,8 @@ namespace SylaNor.Maps.World.Shape
     /// </summary>
     public class FlatOrtho : Flat3DNoAlt
     {
-        public FlatOrtho(IMapLayer a)
-            : base(a)
+        public FlatOrtho(IMapLayer layer)
+            : base(layer)
         {
         }
     }
