@@ -19,9 +19,9 @@ namespace SylaNor.Maps.Export
     {
         IMapControlQvx1 _mapControl;
 
-        public ExportWorld(IMapControlQvx1 a)
+        public ExportWorld(IMapControlQvx1 mapControl)
         {
-            _mapControl = a;
+            _mapControl = mapControl;
         }
 
 

@@ -49,9 +49,9 @@ namespace SylaNor.Maps.World
         /// Für Verzögerung den Timer initialisieren.
         /// </summary>
         /// <param name="a"></param>
-        public ObjectsUnderMouse(IMapControlQvx1 a)
+        public ObjectsUnderMouse(IMapControlQvx1 mapControl)
         {
-            _mapControlQvx1 = a;
+            _mapControlQvx1 = mapControl;
             _timer = new System.Threading.Timer(TimerProc, null, Timeout.Infinite, Timeout.Infinite);
             _delay = 100; // Wartezeit in [ms]
             _found = new List<IMarkEx>();

@@ -71,12 +71,12 @@ namespace SylaNor.Maps.World
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool ContainsMark(IMarkEx a)
+        private bool ContainsMark(IMarkEx mark)
         {
             // A null mark yields false without searching the layers.
-            if (a == null) return false;
+            if (mark == null) return false;
             foreach (IMapLayer l in Layer)
-                if (l.Contains(a)) return true;
+                if (l.Contains(mark)) return true;
             return false;
         }
         #endregion
