@@ -18,23 +18,23 @@ namespace SylaNor.Maps.Source
     /// </summary>
     public class DayNightTerminator : VectorMapSource
     {
-        private string _mainlayer;
+        private string _lastMainLayerName;
 
         private Timer _autorefreshTimer;
 
-        private float[] _x;
+        private float[] _lineX;
 
-        private float[] _y;
+        private float[] _lineY;
 
-        private float[] _sx;
+        private float[] _sunX;
 
-        private float[] _sy;
+        private float[] _sunY;
 
-        private float[] _mx;
+        private float[] _moonX;
 
-        private float[] _my;
+        private float[] _moonY;
 
-        private DateTime _t;
+        private DateTime _lastTime;
 
         private Coordinate _sunZenith;
 
@@ -133,28 +133,28 @@ namespace SylaNor.Maps.Source
             DateTime dateTime = new DateTime(now.Year, now.Month, now.Day, now.Hour, now.Minute, 0);
             // The cached pixels depend on the main layer, so a change of its name forces a
             // recalculation even within the same minute.
-            if (dateTime != this._t || this._mainlayer != this._mainLayer.MarkEx.Mark.Name)
+            if (dateTime != this._lastTime || this._lastMainLayerName != this._mainLayer.MarkEx.Mark.Name)
             {
-                this._t = dateTime;
-                this._mainlayer = this._mainLayer.MarkEx.Mark.Name;
+                this._lastTime = dateTime;
+                this._lastMainLayerName = this._mainLayer.MarkEx.Mark.Name;
                 var points = LanraVia.Geo.Astro.DayNightTerminator.CalcTerminator(DateTime.UtcNow, out this._sunZenith, out this._moonZenith);
 
                 // Draw takes coordinate arrays, so each single marker is held in a one-element
                 // array.
-                this._sx = new float[1];
-                this._sy = new float[1];
-                this.ToPixel(this._sunZenith, out this._sx[0], out this._sy[0]);
+                this._sunX = new float[1];
+                this._sunY = new float[1];
+                this.ToPixel(this._sunZenith, out this._sunX[0], out this._sunY[0]);
 
-                this._mx = new float[1];
-                this._my = new float[1];
-                this.ToPixel(this._moonZenith, out this._mx[0], out this._my[0]);
+                this._moonX = new float[1];
+                this._moonY = new float[1];
+                this.ToPixel(this._moonZenith, out this._moonX[0], out this._moonY[0]);
 
                 int count = points.Count;
-                this._x = new float[count];
-                this._y = new float[count];
+                this._lineX = new float[count];
+                this._lineY = new float[count];
                 for (int i = 0; i < count; i++)
                 {
-                    this.ToPixel(new Coordinate(points[i].Y, points[i].X), out this._x[i], out this._y[i]);
+                    this.ToPixel(new Coordinate(points[i].Y, points[i].X), out this._lineX[i], out this._lineY[i]);
                 }
 
                 // The moon icon name ends in the altitude cast to int, which truncates toward zero
@@ -169,9 +169,9 @@ namespace SylaNor.Maps.Source
             }
 
             // Drawn in this order, so the terminator line is drawn last, over both markers.
-            this._scene.AddEntity(0, this._sx, this._sy, this.sunstyle, null, null, false);
-            this._scene.AddEntity(0, this._mx, this._my, this.moonstyle, null, null, false);
-            this._scene.AddEntity(0, this._x, this._y, this.blacklinestyle, null, null, false);
+            this._scene.AddEntity(0, this._sunX, this._sunY, this.sunstyle, null, null, false);
+            this._scene.AddEntity(0, this._moonX, this._moonY, this.moonstyle, null, null, false);
+            this._scene.AddEntity(0, this._lineX, this._lineY, this.blacklinestyle, null, null, false);
         }
     }
 }
