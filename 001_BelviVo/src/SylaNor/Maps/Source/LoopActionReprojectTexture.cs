@@ -15,7 +15,7 @@ namespace SylaNor.Maps.Source
     {
         class Job
         {
-            public PixelImage Bmp1 = null, Bmp2 = null;
+            public PixelImage SourceBitmap = null, ResultBitmap = null;
             public float[,] Uv = null;
         }
 
@@ -51,16 +51,16 @@ namespace SylaNor.Maps.Source
             var b = parameter[1] as PixelImage;
             _job = new Job()
             {
-                Bmp1 = b,
-                Bmp2 = null,
+                SourceBitmap = b,
+                ResultBitmap = null,
                 Uv = uv
             };
 
-            // Bmp2 is read right after this call, so if RenderJob has not filled it by then, null
+            // ResultBitmap is read right after this call, so if RenderJob has not filled it by then, null
             // is returned.
             ReportNewJob();
 
-            var ret = _job.Bmp2;
+            var ret = _job.ResultBitmap;
             _job = null;
 
             return ret;
@@ -148,15 +148,15 @@ namespace SylaNor.Maps.Source
                 _vertexArray.Bind(_shader);
                 HelperOGL.DoNothing();
 
-                var texId = _job.Bmp1.UploadTexture(true, false);
+                var texId = _job.SourceBitmap.UploadTexture(true, false);
                 GL.BindTexture(TextureTarget.Texture2D, texId);
                 HelperOGL.DoNothing();
 
                 _vertexArray.Render();
                 HelperOGL.DoNothing();
 
-                _job.Bmp2 = new PixelImage(_bmpWidth, _bmpHeight);
-                using (var bits = ImageFactory.WrapArray<RgbaColor<byte>>(_job.Bmp2.GetPixels()))
+                _job.ResultBitmap = new PixelImage(_bmpWidth, _bmpHeight);
+                using (var bits = ImageFactory.WrapArray<RgbaColor<byte>>(_job.ResultBitmap.GetPixels()))
                     GL.ReadPixels(0, 0, _bmpWidth, _bmpHeight, HelperOGL.SelectPixelFormat(32), PixelType.UnsignedByte, bits.ImageData);
                 HelperOGL.DoNothing();
 
