@@ -445,7 +445,7 @@ namespace SylaNor.Maps.World
 		}
 
 		#region Marks
-		public bool CollectVisibleMarks(object m, List<IMarkEx> res)
+		public bool CollectVisibleMarks(object scope, List<IMarkEx> res)
 		{
 		    if (this.Hidden || Suspended || Count == 0)
 			{
@@ -455,9 +455,9 @@ namespace SylaNor.Maps.World
 			int count = 0;
 			int maxcount = 5;
 
-			if (m is LocationArea)
+			if (scope is LocationArea)
 			{
-				LocationArea area = m as LocationArea;
+				LocationArea area = scope as LocationArea;
     			// Hit-testing uses the textures that survived the last overlap pass, so marks
     			// dropped for overlapping cannot be picked.
     			foreach (Texture t in _texturesForRender.SaveList())
@@ -477,11 +477,11 @@ namespace SylaNor.Maps.World
 					}
 				}
 			}
-			else if (m is CatEx || m is FileEx)
+			else if (scope is CatEx || scope is FileEx)
 			{
 				foreach (Mapmark mm in _mapmarks)
 				{
-					if (mm.Markex.IsChildOf(m as IMarkEx))
+					if (mm.Markex.IsChildOf(scope as IMarkEx))
 						res.Add(mm.Markex);
 				}
 			}
@@ -491,14 +491,14 @@ namespace SylaNor.Maps.World
 		#endregion
 
 		#region WHERE
-		public bool CollectMarksInArea(object m, List<IMarkEx> res)
+		public bool CollectMarksInArea(object scope, List<IMarkEx> res)
 		{
 			int count = 0;
 			int maxcount = 5;
 
-			if (m is LocationArea)
+			if (scope is LocationArea)
 			{
-				LocationArea area = m as LocationArea;
+				LocationArea area = scope as LocationArea;
 
    			    foreach (Mapmark mm in _mapmarks.SaveList())
 				{
@@ -510,11 +510,11 @@ namespace SylaNor.Maps.World
 					}
 				}
 			}
-			else if (m is CatEx || m is FileEx)
+			else if (scope is CatEx || scope is FileEx)
 			{
 				foreach (Mapmark mm in _mapmarks)
 				{
-					if (mm.Markex.IsChildOf(m as IMarkEx))
+					if (mm.Markex.IsChildOf(scope as IMarkEx))
 						res.Add(mm.Markex);
 				}
 			}
