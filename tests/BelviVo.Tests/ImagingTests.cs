@@ -69,7 +69,7 @@ namespace BelviVo.Tests
             Assert.NotSame(gray, same);
             Assert.Same(gray, gray.Scale<GrayPixel<byte>>(0));
             // A rectangle is converted on its own.
-            GrayPixel<short>[,] corner = gray.ToPixelArrayInRect<GrayPixel<byte>, GrayPixel<short>>(new ConversionContext(3, 1, 2, 2));
+            GrayPixel<short>[,] corner = gray.ToPixelArrayInRect<GrayPixel<byte>, GrayPixel<short>>(new IntRect(3, 1, 2, 2));
             Assert.Equal(2, corner.GetLength(0));
             Assert.Equal((short)200, corner[1, 1].Value);
             // A different channel count is refused.

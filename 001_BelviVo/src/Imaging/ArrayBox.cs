@@ -80,14 +80,14 @@ namespace Imaging
         /// frees nothing itself.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public ArrayBox<TPixel> GetSubRect(ConversionContext rect)
+        public ArrayBox<TPixel> GetSubRect(IntRect rect)
         {
             if (rect.Right() > Width || rect.Bottom() > Height)
                 throw new ArgumentOutOfRangeException();
             return new ArrayBox<TPixel>(GetData(rect.Y, rect.X), rect.Width, rect.GetHeight(), Stride, owner ?? this);
         }
 
-        IRasterImage IRasterImage.GetSubRect(ConversionContext rect) => GetSubRect(rect);
+        IRasterImage IRasterImage.GetSubRect(IntRect rect) => GetSubRect(rect);
 
         public bool Equals(IRasterImage other)
         {

@@ -12,13 +12,13 @@ namespace Imaging
         public static TTarget[,] ewO<TSource, TTarget>(object source, StructTransformHandler<TSource, TTarget> transform) where TSource : struct where TTarget : struct
         {
             TSource[,] array = (TSource[,])source;
-            return YwW<TSource, TTarget>(source, transform, new ConversionContext(0, 0, array.GetLength(1), array.GetLength(0)));
+            return YwW<TSource, TTarget>(source, transform, new IntRect(0, 0, array.GetLength(1), array.GetLength(0)));
         }
 
         public static TTarget[,] Convert<TSource, TTarget>(object source, StructTransformHandler<TSource, TTarget> transform) where TSource : struct where TTarget : struct => ewO<TSource, TTarget>(source, transform);
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static TTarget[,] YwW<TSource, TTarget>(object source, StructTransformHandler<TSource, TTarget> transform, ConversionContext context) where TSource : struct where TTarget : struct
+        public static TTarget[,] YwW<TSource, TTarget>(object source, StructTransformHandler<TSource, TTarget> transform, IntRect context) where TSource : struct where TTarget : struct
         {
             TSource[,] array = (TSource[,])source;
             TTarget[,] result = new TTarget[context.GetHeight(), context.Width];

@@ -106,7 +106,7 @@ public struct FloatRect
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	public static implicit operator FloatRect(ConversionContext rect)
+	public static implicit operator FloatRect(IntRect rect)
 	{
 		return new FloatRect((float)rect.X, (float)rect.Y, (float)rect.Width, (float)rect.Height());
 	}

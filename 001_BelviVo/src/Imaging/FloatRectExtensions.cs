@@ -206,7 +206,7 @@ namespace Imaging
         /// <param name="a">The collection of rectangles to merge</param>
         /// <returns>A single rectangle containing all input rectangles</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static ConversionContext FloatBoundingBox(this IEnumerable<ConversionContext> rects)
+        public static IntRect FloatBoundingBox(this IEnumerable<IntRect> rects)
         {
             // Same as BoundingBox: it works on integer ranges, and an empty sequence gives a range
             // with a negative size.
@@ -214,7 +214,7 @@ namespace Imaging
             int minY = 32767;
             int maxX = -32768;
             int maxY = -32768;
-            foreach (ConversionContext r in rects)
+            foreach (IntRect r in rects)
             {
                 if (r.Left() < minX)
                 {
@@ -237,7 +237,7 @@ namespace Imaging
                 }
             }
 
-            return ConversionContext.FromLTRB(minX, minY, maxX, maxY);
+            return IntRect.FromLTRB(minX, minY, maxX, maxY);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

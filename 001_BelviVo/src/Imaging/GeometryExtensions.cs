@@ -39,9 +39,9 @@ namespace Imaging
         }
         [System.Runtime.CompilerServices.MethodImpl(
                        System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static ConversionContext ToLocalRectangle(this System.Drawing.Rectangle rect)
+        public static IntRect ToLocalRectangle(this System.Drawing.Rectangle rect)
         {
-            return new ConversionContext(rect.X, rect.Y, rect.Width, rect.Height);
+            return new IntRect(rect.X, rect.Y, rect.Width, rect.Height);
         }
         [System.Runtime.CompilerServices.MethodImpl(
                        System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -51,7 +51,7 @@ namespace Imaging
         }
         [System.Runtime.CompilerServices.MethodImpl(
                        System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static System.Drawing.Rectangle ToDrawingRectangle(this ConversionContext rect)
+        public static System.Drawing.Rectangle ToDrawingRectangle(this IntRect rect)
         {
             // Height is read through the Height() method rather than a property, so the drawing rectangle
             // takes whatever that method returns.

@@ -17,5 +17,5 @@ public interface IRasterImage : IDisposable, IEquatable<IRasterImage>
     public nint GetData(int x, int y);
     public nint GetData(int offset);
 
-    public IRasterImage GetSubRect(ConversionContext rect);
+    public IRasterImage GetSubRect(IntRect rect);
 }

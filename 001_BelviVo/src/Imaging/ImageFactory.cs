@@ -34,14 +34,14 @@ namespace Imaging
         /// A view of one rectangle of the array; disposing it frees the pin.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static ArrayBox<T> WrapRect<T>(object array, ConversionContext rect) where T : struct
+        public static ArrayBox<T> WrapRect<T>(object array, IntRect rect) where T : struct
         {
             ArrayBox<T> whole = Wrap<T>(array);
             ArrayBox<T> part = whole.GetSubRect(rect);
             return new ArrayBox<T>(part.ImageData, part.Width, part.Height, part.Stride, whole, x => ((ArrayBox<T>)x).Dispose());
         }
 
-        public static ArrayBox<T> WrapRegion<T>(object array, ConversionContext rect) where T : struct => WrapRect<T>(array, rect);
+        public static ArrayBox<T> WrapRegion<T>(object array, IntRect rect) where T : struct => WrapRect<T>(array, rect);
 
         public static int Width<T>(object array) => ((T[,])array).GetLength(1);
 

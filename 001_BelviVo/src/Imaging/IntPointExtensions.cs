@@ -105,13 +105,13 @@ namespace Imaging
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static ConversionContext GetIntBounds(this IEnumerable<IntPoint> points)
+        public static IntRect GetIntBounds(this IEnumerable<IntPoint> points)
         {
-            // An empty sequence returns ConversionContext.Empty instead of a rect built from the int
+            // An empty sequence returns IntRect.Empty instead of a rect built from the int
             // extremes.
             if (!points.Any())
             {
-                return ConversionContext.Empty;
+                return IntRect.Empty;
             }
 
             int minX = int.MaxValue;
@@ -143,7 +143,7 @@ namespace Imaging
 
             // If the points are spread across almost the whole int range, maxX - minX can overflow
             // and wrap to a negative value.
-            return new ConversionContext(minX, minY, maxX - minX, maxY - minY);
+            return new IntRect(minX, minY, maxX - minX, maxY - minY);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -177,7 +177,7 @@ namespace Imaging
                 return false;
             }
 
-            ConversionContext bounds = points.GetIntBounds();
+            IntRect bounds = points.GetIntBounds();
             bool hasTopLeft = false;
             bool hasTopRight = false;
             bool hasBottomLeft = false;

@@ -14,7 +14,7 @@ namespace Imaging
         /// one gives 1.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static float OverlapRatio(this ConversionContext rect, ConversionContext other)
+        public static float OverlapRatio(this IntRect rect, IntRect other)
         {
             return FloatRectExtensions.OverlapRatioF((FloatRect)rect, ToFloatRect(other));
         }
@@ -27,9 +27,9 @@ namespace Imaging
         /// <param name="boundaryY">Vertical expansion amount in pixels</param>
         /// <returns>A new expanded range</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static ConversionContext Inflate(this ConversionContext rect, int boundaryX, int boundaryY, IntSize safetyZone = default(IntSize))
+        public static IntRect Inflate(this IntRect rect, int boundaryX, int boundaryY, IntSize safetyZone = default(IntSize))
         {
-            ConversionContext result = default(ConversionContext);
+            IntRect result = default(IntRect);
             result.X = rect.X - boundaryX;
             result.Y = rect.Y - boundaryY;
             // Width grows by the margin on both sides, e.g. X 10 Width 20 with boundaryX 5 gives X
@@ -40,7 +40,7 @@ namespace Imaging
             // whose top-left sits at the origin.
             if (!safetyZone.IsZeroSize())
             {
-                result.IntersectWith(new ConversionContext(default(IntPoint), safetyZone));
+                result.IntersectWith(new IntRect(default(IntPoint), safetyZone));
             }
 
             return result;
@@ -51,9 +51,9 @@ namespace Imaging
         /// to the safety zone when one is given.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static ConversionContext ScaleFromCenter(this ConversionContext rect, double boundaryX, double boundaryY, IntSize safetyZone = default(IntSize))
+        public static IntRect ScaleFromCenter(this IntRect rect, double boundaryX, double boundaryY, IntSize safetyZone = default(IntSize))
         {
-            ConversionContext result = default(ConversionContext);
+            IntRect result = default(IntRect);
             // The cast truncates toward zero, so the edges can shift by up to a pixel; e.g. X 10
             // Width 15 with factor 0.5 gives X 6 and Width 22.
             result.X = (int) (rect.X - ((rect.Width * boundaryX) / 2d));
@@ -62,7 +62,7 @@ namespace Imaging
             result.SetHeight((int) (rect.GetHeight() + (rect.GetHeight() * boundaryY)));
             if (!safetyZone.IsZeroSize())
             {
-                result.IntersectWith(new ConversionContext(default(IntPoint), safetyZone));
+                result.IntersectWith(new IntRect(default(IntPoint), safetyZone));
             }
 
             return result;
@@ -73,7 +73,7 @@ namespace Imaging
         /// </summary>
         /// <returns>Area in square pixels</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static int Area(this ConversionContext rect)
+        public static int Area(this IntRect rect)
         {
             // The int product can overflow for very large ranges.
             return rect.Width * rect.GetHeight();
@@ -84,7 +84,7 @@ namespace Imaging
         /// </summary>
         /// <returns>Point at the center of the range</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static IntPoint Center(this ConversionContext rect)
+        public static IntPoint Center(this IntRect rect)
         {
             // Integer division rounds the centre toward zero, so for width 5 the centre is X + 2.
             return new IntPoint(rect.X + rect.Width / 2, rect.Y + (rect.GetHeight() / 2));
@@ -95,7 +95,7 @@ namespace Imaging
         /// </summary>
         /// <returns>Array of four corner points</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static IntPoint[] Corners(this ConversionContext rect)
+        public static IntPoint[] Corners(this IntRect rect)
         {
             return new IntPoint[]
             {
@@ -111,7 +111,7 @@ namespace Imaging
         /// </summary>
         /// <returns>True if the range has zero width or height</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static bool IsEmpty(this ConversionContext rect)
+        public static bool IsEmpty(this IntRect rect)
         {
             if (rect.Width == 0)
             {
@@ -125,9 +125,9 @@ namespace Imaging
         /// Intersects a range with another one and, if requested, trims it back to the original aspect ratio
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static ConversionContext FitWithin(this ConversionContext rect, ConversionContext bounds, bool keepAspect = false)
+        public static IntRect FitWithin(this IntRect rect, IntRect bounds, bool keepAspect = false)
         {
-            ConversionContext current = rect;
+            IntRect current = rect;
             current.IntersectWith(bounds);
             if (!keepAspect)
             {
@@ -137,7 +137,7 @@ namespace Imaging
             // The ratio comes from the range before intersection, so the trimmed result keeps the
             // caller's shape; a zero height makes the ratio infinite or NaN.
             float aspectRatio = (float) rect.Width / (float) rect.GetHeight();
-            ConversionContext adjusted = current;
+            IntRect adjusted = current;
             float widthDifference = current.Width - (current.GetHeight() * aspectRatio);
             // Only one side is trimmed: width when the range is too wide for the ratio, otherwise
             // height.
@@ -157,9 +157,9 @@ namespace Imaging
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static ConversionContext FitToSize(this ConversionContext rect, IntSize size, bool keepAspect = false)
+        public static IntRect FitToSize(this IntRect rect, IntSize size, bool keepAspect = false)
         {
-            return FitWithin(rect, new ConversionContext(0, 0, size.Width, size.GetHeight()), keepAspect);
+            return FitWithin(rect, new IntRect(0, 0, size.Width, size.GetHeight()), keepAspect);
         }
 
         /// <summary>
@@ -170,7 +170,7 @@ namespace Imaging
         /// <param name="shifted">The range after shifting</param>
         /// <returns>True if the shifted range fits within the viewport</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static bool TryClipTo(this ConversionContext rect, IntSize viewport, out ConversionContext shifted)
+        public static bool TryClipTo(this IntRect rect, IntSize viewport, out IntRect shifted)
         {
             // First moves the range right or down off negative coordinates, then moves it back
             // left or up past the far edge; a range larger than the viewport ends at a negative
@@ -206,7 +206,7 @@ namespace Imaging
         /// <param name="ranges">The collection of ranges to merge</param>
         /// <returns>A single range that encompasses all input ranges</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static ConversionContext BoundingBox(this IEnumerable<ConversionContext> ranges)
+        public static IntRect BoundingBox(this IEnumerable<IntRect> ranges)
         {
             // The starting values bound the int16 range; an empty sequence leaves min above max,
             // so the result has a negative size.
@@ -214,7 +214,7 @@ namespace Imaging
             int minY = 32767;
             int maxX = -32768;
             int maxY = -32768;
-            foreach (ConversionContext r in ranges)
+            foreach (IntRect r in ranges)
             {
                 if (r.Left() < minX)
                 {
@@ -237,11 +237,11 @@ namespace Imaging
                 }
             }
 
-            return ConversionContext.FromLTRB(minX, minY, maxX, maxY);
+            return IntRect.FromLTRB(minX, minY, maxX, maxY);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static FloatRect ToFloatRect(ConversionContext r)
+        internal static FloatRect ToFloatRect(IntRect r)
         {
             return (FloatRect)r;
         }

@@ -168,11 +168,11 @@ public PixelImage2 ScaleToFit( int size )
 
    public PixelImage2 RotateToFit( double angle )
    { var rotated = RotateArbitrary( angle );
-     ConversionContext bounds = ComputeBounds( angle, rotated.Width, rotated.Height() );
+     IntRect bounds = ComputeBounds( angle, rotated.Width, rotated.Height() );
      return rotated.CropTo( bounds.X, bounds.Y, bounds.Width, bounds.GetHeight() );
    }
 
-   private ConversionContext ComputeBounds( double angle, int width, int height )
+   private IntRect ComputeBounds( double angle, int width, int height )
    { // angle in degrees
      double radians = angle * (Math.PI / 180);
      double reduced;
@@ -205,11 +205,11 @@ public PixelImage2 ScaleToFit( int size )
      // original picture's midpoint.
      int new_x = (int)( outer_x - 2d * cut_x );
      int new_y = (int)( outer_y - 2d * cut_y );
-     return new ConversionContext( width/2-new_x/2, height/2-new_y/2, new_x, new_y );
+     return new IntRect( width/2-new_x/2, height/2-new_y/2, new_x, new_y );
    }
 
  public PixelImage2 CropTo( int x, int y, int width, int height )
- { ConversionContext bounds = new ConversionContext( x, y, width, height );
+ { IntRect bounds = new IntRect( x, y, width, height );
    PixelImage2 cropped = new PixelImage2( bounds.Width, bounds.GetHeight() );
    using (ArrayBox<RgbTriple<byte>> region = ImageFactory.WrapRegion<RgbTriple<byte>>( GetPixels(), bounds ))
    using (ArrayBox<RgbTriple<byte>> target = ImageFactory.Wrap<RgbTriple<byte>>( cropped.GetPixels() ))

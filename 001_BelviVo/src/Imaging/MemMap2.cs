@@ -164,7 +164,7 @@ namespace Imaging
 	/// Each As...Array&lt;T&gt; reads a source whose channel type is named by the method suffix: no
 	/// suffix means byte, then short, int, float or double. It converts that source to channel type
 	/// T. Each ...Array pairs with a ...WithContext variant that runs the same per-pixel transform
-	/// but also passes a ConversionContext.
+	/// but also passes a IntRect.
 	/// </summary>
 	public static class ArrayConversions
 	{
@@ -205,7 +205,7 @@ namespace Imaging
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static RgbTriple<byte>[ , ] GrayToRgbArrayWithContext(this object source, ConversionContext context)
+		public static RgbTriple<byte>[ , ] GrayToRgbArrayWithContext(this object source, IntRect context)
 		{
 			return ArrayConverter.YwW<GrayPixel<byte>, RgbTriple<byte>>(source, new StructTransformHandler<GrayPixel<byte>, RgbTriple<byte>>(GrayPixel<byte>.CopyToRgb), context);
 		}
@@ -217,7 +217,7 @@ namespace Imaging
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static RgbaColor<byte>[ , ] GrayToRgbaArrayWithContext(this object source, ConversionContext context)
+		public static RgbaColor<byte>[ , ] GrayToRgbaArrayWithContext(this object source, IntRect context)
 		{
 			return ArrayConverter.YwW<GrayPixel<byte>, RgbaColor<byte>>(source, new StructTransformHandler<GrayPixel<byte>, RgbaColor<byte>>(GrayPixel<byte>.CopyToRgba), context);
 		}
@@ -259,7 +259,7 @@ namespace Imaging
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static RgbaColor<byte>[ , ] RgbToRgbaArrayWithContext(this object source, ConversionContext context)
+		public static RgbaColor<byte>[ , ] RgbToRgbaArrayWithContext(this object source, IntRect context)
 		{
 			return ArrayConverter.YwW<RgbTriple<byte>, RgbaColor<byte>>(source, new StructTransformHandler<RgbTriple<byte>, RgbaColor<byte>>(RgbTriple<byte>.ToRgbaOpaque), context);
 		}
@@ -271,7 +271,7 @@ namespace Imaging
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static GrayPixel<byte>[ , ] RgbToGrayArrayWithContext(this object source, ConversionContext context)
+		public static GrayPixel<byte>[ , ] RgbToGrayArrayWithContext(this object source, IntRect context)
 		{
 			return ArrayConverter.YwW<RgbTriple<byte>, GrayPixel<byte>>(source, new StructTransformHandler<RgbTriple<byte>, GrayPixel<byte>>(RgbTriple<byte>.ToGrayscale), context);
 		}
@@ -283,7 +283,7 @@ namespace Imaging
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static HsvPixel<byte>[ , ] RgbToHsvArrayWithContext(this object source, ConversionContext context)
+		public static HsvPixel<byte>[ , ] RgbToHsvArrayWithContext(this object source, IntRect context)
 		{
 			return ArrayConverter.YwW<RgbTriple<byte>, HsvPixel<byte>>(source, new StructTransformHandler<RgbTriple<byte>, HsvPixel<byte>>(RgbTriple<byte>.ToHsv), context);
 		}
@@ -325,7 +325,7 @@ namespace Imaging
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static RgbTriple<byte>[ , ] RgbPixelToRgbArrayWithContext(this object source, ConversionContext context)
+		public static RgbTriple<byte>[ , ] RgbPixelToRgbArrayWithContext(this object source, IntRect context)
 		{
 			return ArrayConverter.YwW<RgbPixel<byte>, RgbTriple<byte>>(source, new StructTransformHandler<RgbPixel<byte>, RgbTriple<byte>>(RgbPixel<byte>.FromRgb), context);
 		}
@@ -367,7 +367,7 @@ namespace Imaging
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static RgbTriple<byte>[ , ] RgbaToRgbArrayWithContext(this object source, ConversionContext context)
+		public static RgbTriple<byte>[ , ] RgbaToRgbArrayWithContext(this object source, IntRect context)
 		{
 			return ArrayConverter.YwW<RgbaColor<byte>, RgbTriple<byte>>(source, new StructTransformHandler<RgbaColor<byte>, RgbTriple<byte>>(RgbaColor<byte>.CopyToRgb), context);
 		}
@@ -379,7 +379,7 @@ namespace Imaging
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static GrayPixel<byte>[ , ] RgbaToGrayArrayWithContext(this object source, ConversionContext context)
+		public static GrayPixel<byte>[ , ] RgbaToGrayArrayWithContext(this object source, IntRect context)
 		{
 			return ArrayConverter.YwW<RgbaColor<byte>, GrayPixel<byte>>(source, new StructTransformHandler<RgbaColor<byte>, GrayPixel<byte>>(RgbaColor<byte>.ToGrayscale), context);
 		}
@@ -421,7 +421,7 @@ namespace Imaging
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static RgbTriple<byte>[ , ] HsvToRgbArrayWithContext(this object source, ConversionContext context)
+		public static RgbTriple<byte>[ , ] HsvToRgbArrayWithContext(this object source, IntRect context)
 		{
 			return ArrayConverter.YwW<HsvPixel<byte>, RgbTriple<byte>>(source, new StructTransformHandler<HsvPixel<byte>, RgbTriple<byte>>(HsvPixel<byte>.ToRgb), context);
 		}

@@ -20,7 +20,7 @@ namespace Imaging
             where TTarget : struct
         {
             // The rectangle covers the whole image, from the origin to its full width and height.
-            ConversionContext bounds = new ConversionContext(0, 0, ImageFactory.Width<TSource>(image), ImageFactory.RowCount<TSource>(image));
+            IntRect bounds = new IntRect(0, 0, ImageFactory.Width<TSource>(image), ImageFactory.RowCount<TSource>(image));
 
             return ToPixelArrayInRect<TSource, TTarget>(image, bounds);
         }
@@ -30,7 +30,7 @@ namespace Imaging
         /// result is a copy when the source and target types match.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static TTarget[,] ToPixelArrayInRect<TSource, TTarget>(this System.Object image, ConversionContext bounds) where TSource : struct where TTarget : struct
+        public static TTarget[,] ToPixelArrayInRect<TSource, TTarget>(this System.Object image, IntRect bounds) where TSource : struct where TTarget : struct
         {
             TTarget[,] result = null;
 

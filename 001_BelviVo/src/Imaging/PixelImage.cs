@@ -449,7 +449,7 @@ namespace Imaging
 
         public PixelImage Crop(int targetX, int targetY, int targetWidth, int targetHeight)
         {
-            ConversionContext extractionPlan = new ConversionContext(targetX, targetY, targetWidth, targetHeight);
+            IntRect extractionPlan = new IntRect(targetX, targetY, targetWidth, targetHeight);
             PixelImage targetRaster = new PixelImage(extractionPlan.Width, extractionPlan.Height());
 
             using (ArrayBox<RgbaColor<byte>> sourceBitmap = ImageFactory.WrapRect<RgbaColor<byte>>(this.GetPixels(), extractionPlan))

@@ -24,7 +24,7 @@ namespace Imaging
 		/// Clamp the point to the specified bounds, making sure the point is inside them.
 		/// </summary>
 		/// <param name="bounds">Bounds.</param>
-		public static IntPoint Clamp (this IntPoint point, ConversionContext bounds)
+		public static IntPoint Clamp (this IntPoint point, IntRect bounds)
         {
             IntPoint result = default(IntPoint);
             // Math.Min is applied last, so the upper bounds from RightEdge and BottomEdge win when they are

@@ -99,7 +99,7 @@ namespace Imaging
         /// Both conversions produce an unrotated rectangle with angle 0.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static implicit operator RotatedRect(ConversionContext rect)
+        public static implicit operator RotatedRect(IntRect rect)
         {
             return new RotatedRect((FloatRect)rect, 0f);
         }

@@ -20,7 +20,7 @@ namespace LanraVia.Interfaces
 		/// </summary>
 		IntPtr GetData(int x, int y);
 		IntPtr GetData(int row);
-		IImageArray GetSubRect(Imaging.ConversionContext rect);
+		IImageArray GetSubRect(Imaging.IntRect rect);
 	}
 
 }

@@ -165,7 +165,7 @@ namespace SylaNor.World
 			set;
 		}
 
-		public void AddChild(IRenderObject form, ConversionContext context, bool retain_visibility)
+		public void AddChild(IRenderObject form, IntRect context, bool retain_visibility)
 		{
 
 		}

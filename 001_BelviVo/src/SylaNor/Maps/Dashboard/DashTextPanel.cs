@@ -200,9 +200,9 @@ namespace SylaNor.Maps.Dashboard
             return a;
         }
 
-        Imaging.ConversionContext _r;
+        Imaging.IntRect _r;
         [Newtonsoft.Json.JsonIgnore]
-        public virtual Imaging.ConversionContext ViewportSize
+        public virtual Imaging.IntRect ViewportSize
         {
             get { return _r; }
             set

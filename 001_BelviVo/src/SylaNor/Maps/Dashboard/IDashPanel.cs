@@ -28,7 +28,7 @@ public interface IDashPanel
     /// <summary>
     /// Is called from the map control when the viewport is changed
     /// </summary>
-    ConversionContext ViewportSize { set; get; }
+    IntRect ViewportSize { set; get; }
     void Dispose();
 
     void SetPosition(int xOffscreenMax, int yOffscreenMax);

@@ -28,7 +28,7 @@ namespace SylaNor.Maps.Dashboard
         private bool hidden;
         private bool renderLast;
         private IMapControlQvx1 parent;
-        private ConversionContext _vp;
+        private IntRect _vp;
         private Dictionary<DashElement, object[]> _lastParameter;
         #region settings controls
         /// <summary>
@@ -474,7 +474,7 @@ namespace SylaNor.Maps.Dashboard
             // no viewport until Size is set again.
             set
             {
-                _vp = new ConversionContext(0, 0, (int)value.X, (int)value.Y);
+                _vp = new IntRect(0, 0, (int)value.X, (int)value.Y);
                 Panels.ForEach(ApplyViewport);
             }
         }
@@ -567,7 +567,7 @@ namespace SylaNor.Maps.Dashboard
             foreach (var panel in Panels) { panel.Dispose(); }
         }
 
-        public void AddChild(IRenderObject child, ConversionContext context, bool flag) { }
+        public void AddChild(IRenderObject child, IntRect context, bool flag) { }
 
         public void ApplyRenderFlags(eRenderLoopFlags flags) { }
 

@@ -334,7 +334,7 @@ namespace SylaNor.Maps.OTK
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public bool IntersectsView(IMapControlQvx1 mapControl, ConversionContext tileBounds)
+		public bool IntersectsView(IMapControlQvx1 mapControl, IntRect tileBounds)
 		{
 			Vector3 offset = mapControl.WorldShape.Offset;
 

@@ -44,7 +44,7 @@ namespace SylaNor.Maps.Scene
             UdpdateDegreeResolution();
         }
 
-        public void AddChild(IRenderObject ncso, ConversionContext context, bool clicked)
+        public void AddChild(IRenderObject ncso, IntRect context, bool clicked)
         {
             // Rebuild only when the map resolution has changed since the last build.
             if (_resolutionDP == _mapControl.ResolutionDegreePerPixel)

@@ -39,7 +39,7 @@ namespace SylaNor.Maps.Scene
             _newVA = gaps.Count == 0 ? null : OTK.VboGeometries.Polylines.BuildSegmentPairLines(gaps, _mapControl.WorldShape);
         }
 
-        public void AddChild(IRenderObject ncso, ConversionContext context, bool clicked)
+        public void AddChild(IRenderObject ncso, IntRect context, bool clicked)
         {
         }
 

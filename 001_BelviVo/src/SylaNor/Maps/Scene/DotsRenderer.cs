@@ -42,7 +42,7 @@ namespace SylaNor.Maps.Scene
 				GenerateDotsVA ();
 			}
 
-			public void AddChild(IRenderObject renderObject, ConversionContext sz, bool dirty)
+			public void AddChild(IRenderObject renderObject, IntRect sz, bool dirty)
 			{
 
 				// The dots stay valid at the same resolution, so there is no rebuild.

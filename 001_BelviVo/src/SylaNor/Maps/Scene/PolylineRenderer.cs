@@ -26,7 +26,7 @@ namespace SylaNor.Maps.Scene
  private bool _isOutside = false;
     private bool _segmentedColors;
     private bool _isDashed;
-    private ConversionContext _viewportRect;
+    private IntRect _viewportRect;
     private ArrowsRenderer _arrowsRenderer;
     private DotsRenderer _dotsRenderer;
     private BreaksRenderer _breaksRenderer;
@@ -136,7 +136,7 @@ namespace SylaNor.Maps.Scene
 
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    public void AddChild(IRenderObject child, ConversionContext context, Boolean option)
+    public void AddChild(IRenderObject child, IntRect context, Boolean option)
       {
       _viewportRect = context;
       // Nothing built yet, so the view check and overlays are skipped.

@@ -23,7 +23,7 @@ namespace SylaNor.Maps.Source
 
         public Tuple<double, double> ToLatLon(Vector3 world) => Tuple.Create((double)world.Y, (double)world.X);
 
-        public Matrix4 GetProjectionMatrix(ConversionContext transform) => Matrix4.CreateOrthographic(1f, 1f, 0f, 2f);
+        public Matrix4 GetProjectionMatrix(IntRect transform) => Matrix4.CreateOrthographic(1f, 1f, 0f, 2f);
 
         public float Radius => 1f;
 

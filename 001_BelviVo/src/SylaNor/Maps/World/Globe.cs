@@ -331,7 +331,7 @@ namespace SylaNor.Maps.World
 			set { _name = value; }
 		}
 
-		public void AddChild(IRenderObject obj, ConversionContext arrow_buttons, bool down)
+		public void AddChild(IRenderObject obj, IntRect arrow_buttons, bool down)
 		{
 		}
 

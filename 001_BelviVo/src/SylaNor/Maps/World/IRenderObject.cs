@@ -19,7 +19,7 @@ public interface IRenderObject
     /// <summary>
     /// The option parameter defaults to false, so callers that omit it get that behaviour.
     /// </summary>
-    void AddChild(IRenderObject child, Imaging.ConversionContext context, bool option = false);
+    void AddChild(IRenderObject child, Imaging.IntRect context, bool option = false);
     bool Hidden { get; set; }
     /// <summary>
     /// The render loop defines render in order of 1. static objects, 2. dynamic objects like mouse pointers and last render objects with this property = true

@@ -43,7 +43,7 @@ namespace SylaNor.Maps.World
 		private ShaderProgram               _shader;
 		protected IMapControlQvx1 _mapControl;
 		private Dictionary<long, bool> _poiIndex;
-		private ConversionContext _vpRect;
+		private IntRect _vpRect;
 		private CancellationTokenSource _updateCancelTokenSource;
 		private Task _renderWorkTask;
 
@@ -866,7 +866,7 @@ namespace SylaNor.Maps.World
 			_needVisibleCheck = true;
 		}
 
-		public void AddChild(IRenderObject renderObject, ConversionContext viewportRect, bool force)
+		public void AddChild(IRenderObject renderObject, IntRect viewportRect, bool force)
 		{
 			_vpRect = viewportRect;
 			_needVisibleCheck = true;

@@ -107,7 +107,7 @@ namespace SylaNor.Maps.World
         /// <param name="c"></param>
         /// <param name="change_entity"></param>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static void ApplyBinding(List<IRenderObject> list, object o, Imaging.ConversionContext c, bool change_entity = true)
+        public static void ApplyBinding(List<IRenderObject> list, object o, Imaging.IntRect c, bool change_entity = true)
         {
           if(list == null || list.Count == 0) return;
 

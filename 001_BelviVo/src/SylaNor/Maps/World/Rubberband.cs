@@ -290,7 +290,7 @@ namespace SylaNor.Maps.World
                 _vertexArray.Dispose();
         }
 
-        public void AddChild(IRenderObject renderObject, ConversionContext conversionContext, bool isSelecting)
+        public void AddChild(IRenderObject renderObject, IntRect conversionContext, bool isSelecting)
         {
         }
 

@@ -23,7 +23,7 @@ namespace SylaNor.Maps.World {
 		ShaderProgram _shaderDashed;
 
 		IMapControlQvx1 _mapControl;
-		ConversionContext _viewportRect;
+		IntRect _viewportRect;
 
 		long _isHighlight;
 
@@ -227,7 +227,7 @@ namespace SylaNor.Maps.World {
 			}
 		}
 
-		public void AddChild(IRenderObject child, ConversionContext viewportRect, bool force) {
+		public void AddChild(IRenderObject child, IntRect viewportRect, bool force) {
 			// The viewport is kept so that ways added later are tested against it.
 			_viewportRect = viewportRect;
 			var e = _ways.GetEnumerator();

@@ -26,7 +26,7 @@ namespace SylaNor.Maps.World
 
 			OpenTK.Graphics.OpenGL.GL.Viewport(0, 0, width, height);
 			// _vpRect must be set before GetShapeMatrix, which reads it for the world projection.
-			_vpRect = new ConversionContext(0, 0, width, height);
+			_vpRect = new IntRect(0, 0, width, height);
 			foreach (IRenderObject renderObject in _renderObjectsScreen)
 				renderObject.Size = new Vector3(width, height, 0);
 
@@ -218,7 +218,7 @@ namespace SylaNor.Maps.World
 			// Until a camera position and viewport exist, the previous matrices stay in use.
 			if (AreVectorsEqual(CamPosition, OpenTK.Vector3.Zero))
 				return;
-			if (_vpRect.Equals(ConversionContext.Empty))
+			if (_vpRect.Equals(IntRect.Empty))
 				return;
 
 			try

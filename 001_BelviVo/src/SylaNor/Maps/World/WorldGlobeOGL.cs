@@ -331,7 +331,7 @@ namespace SylaNor.Maps.World {
 		Matrix4 _viewWorld;
 		Matrix4 _projScreen;
 		Matrix4 _viewScreen;
-		ConversionContext _vpRect;
+		IntRect _vpRect;
 		bool Q_Settings_cam_mousewheelzoomreverse;
 		int _camHash;
 		float _prevAngle = float.MaxValue;

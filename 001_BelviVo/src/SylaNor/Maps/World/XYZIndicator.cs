@@ -103,7 +103,7 @@ namespace SylaNor.Maps.World
         /// Children are ignored, so ApplyBinding has no effect on this object.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public void AddChild(IRenderObject o, Imaging.ConversionContext c, bool change_entity)
+        public void AddChild(IRenderObject o, Imaging.IntRect c, bool change_entity)
         {}
 
         /// <summary>

@@ -461,7 +461,7 @@ namespace SylaNor.Maps.World.Draw
 
         //----------
 
-        public void AddChild(IRenderObject parent, ConversionContext context, bool map3d)
+        public void AddChild(IRenderObject parent, IntRect context, bool map3d)
         {
         }
 

@@ -14,7 +14,7 @@ namespace SylaNor.Maps.World.Shape
         public Vector3 Position;
         public Vector3 Lookat;
         public Vector3 Up;
-        public ConversionContext ViewportSize;
+        public IntRect ViewportSize;
         public int Level;
         public Coordinate GeoPosition;
         public float AltWorld;

@@ -69,7 +69,7 @@ namespace SylaNor.Maps.World.Shape
 
         }
 
-        public OpenTK.Matrix4 GetProjectionMatrix(ConversionContext sz)
+        public OpenTK.Matrix4 GetProjectionMatrix(IntRect sz)
         {
             // The cached aspect ratio is also used by the ShowArea query, so that query reflects
             // the last projection built.

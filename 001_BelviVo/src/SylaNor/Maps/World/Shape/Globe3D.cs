@@ -206,7 +206,7 @@ namespace SylaNor.Maps.World.Shape {
 
     #region Weltkoordinaten und Positionsumrechnungen
     [MethodImpl(MethodImplOptions.NoInlining)]
-    public OpenTK.Matrix4 GetProjectionMatrix(ConversionContext block)
+    public OpenTK.Matrix4 GetProjectionMatrix(IntRect block)
     {
       // _defaults.Fovy returns degrees, which are converted to radians for OpenTK.
       var fovy = _defaults.Fovy(block.GetHeight());

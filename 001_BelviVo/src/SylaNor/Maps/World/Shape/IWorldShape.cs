@@ -36,7 +36,7 @@ public interface IWorldShape
     /// </summary>
     /// <param name="transform"></param>
     /// <returns>transform matrix</returns>
-    Matrix4 GetProjectionMatrix(Imaging.ConversionContext transform);
+    Matrix4 GetProjectionMatrix(Imaging.IntRect transform);
     /// <summary>
     /// Gets the Radius of the world
     /// </summary>

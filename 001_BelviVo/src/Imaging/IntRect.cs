@@ -6,9 +6,9 @@ namespace Imaging;
 /// <summary>
 /// A rectangle of whole pixels: its top-left corner and its size.
 /// </summary>
-public struct ConversionContext
+public struct IntRect
 {
-	public static readonly ConversionContext Empty;
+	public static readonly IntRect Empty;
 
 	private int x;
 	private int y;
@@ -16,7 +16,7 @@ public struct ConversionContext
 	private int height;
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	public ConversionContext(int x, int y, int width, int height)
+	public IntRect(int x, int y, int width, int height)
 	{
 		this.x = x;
 		this.y = y;
@@ -25,14 +25,14 @@ public struct ConversionContext
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	public ConversionContext(IntPoint location, IntSize size) : this(location.X, location.Y, size.Width, size.GetHeight())
+	public IntRect(IntPoint location, IntSize size) : this(location.X, location.Y, size.Width, size.GetHeight())
 	{
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	public static ConversionContext FromLTRB(int left, int top, int right, int bottom)
+	public static IntRect FromLTRB(int left, int top, int right, int bottom)
 	{
-		return new ConversionContext(left, top, right - left, bottom - top);
+		return new IntRect(left, top, right - left, bottom - top);
 	}
 
 	public int X { get { return x; } set { x = value; } }
@@ -71,7 +71,7 @@ public struct ConversionContext
 	/// Becomes the overlap of this and rect; no overlap leaves the empty rectangle.
 	/// </summary>
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	public void IntersectWith(ConversionContext rect)
+	public void IntersectWith(IntRect rect)
 	{
 		int left = Math.Max(Left(), rect.Left()), top = Math.Max(Top(), rect.Top());
 		int right = Math.Min(Right(), rect.Right()), bottom = Math.Min(Bottom(), rect.Bottom());
