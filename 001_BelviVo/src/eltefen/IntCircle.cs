@@ -5,7 +5,7 @@ namespace eltefen
 	/// <summary>
 	/// Whole-number circle with center (n47, t4F) and radius D4d.
 	/// </summary>
-	public struct Circle2
+	public struct IntCircle
 	{
 		public int n47;
 
@@ -60,7 +60,7 @@ namespace eltefen
 
 
 		public static implicit operator Circle(
-			Circle2 circle
+			IntCircle circle
 			)
 		{
 			return new Circle(

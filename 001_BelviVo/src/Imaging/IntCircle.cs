@@ -2,7 +2,7 @@ using System;
 
 namespace Imaging
 {
-    public struct Circle2
+    public struct IntCircle
     {
         public Int32 X;
         public Int32 Y;
@@ -26,7 +26,7 @@ namespace Imaging
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public Circle2(Int32 x, Int32 y, Int32 radius)
+        public IntCircle(Int32 x, Int32 y, Int32 radius)
         {
             this.X = x;
             this.Y = y;
@@ -69,7 +69,7 @@ namespace Imaging
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static implicit operator Circle(Circle2 circle)
+        public static implicit operator Circle(IntCircle circle)
         {
             return new Circle(circle.X, circle.Y, circle.Radius);
         }
