@@ -10,7 +10,7 @@ namespace CALRIRO
 	{
 		private static readonly object _syncRoot;
 
-		private List<FtpServer2> _clients;
+		private List<FtpSession> _clients;
 
 		private List<TcpListener> _listeners;
 
@@ -51,7 +51,7 @@ namespace CALRIRO
 			{
 				new IPEndPoint(IPAddress.Any, port)
 			};
-			_clients = new List<FtpServer2>();
+			_clients = new List<FtpSession>();
 			_listeners = new List<TcpListener>();
 			_rootPath = root;
 			try
@@ -98,7 +98,7 @@ namespace CALRIRO
 			{
 				// Iterate a snapshot because disposing a client raises Disposed, which removes it
 				// from _clients.
-				foreach (FtpServer2 client in _clients.ToArray())
+				foreach (FtpSession client in _clients.ToArray())
 				{
 					((mJr)client).Dispose();
 				}
@@ -128,7 +128,7 @@ namespace CALRIRO
 				RaiseMessage(ex.Message);
 				return;
 			}
-			FtpServer2 ftpClient = new FtpServer2(_rootPath);
+			FtpSession ftpClient = new FtpSession(_rootPath);
 			ftpClient.Disposed += Client_Disposed;
 			ftpClient.OnFileAdded += Client_OnFileAdded;
 			ftpClient.OnFileDeleted += Client_OnFileDeleted;
@@ -172,7 +172,7 @@ namespace CALRIRO
 			{
 				return;
 			}
-			FtpServer2 ftpClient = (FtpServer2)sender;
+			FtpSession ftpClient = (FtpSession)sender;
 			lock (_syncRoot)
 			{
 				_clients.Remove(ftpClient);
@@ -196,7 +196,7 @@ namespace CALRIRO
 				{
 					if (_clients != null)
 					{
-						foreach (FtpServer2 item in _clients)
+						foreach (FtpSession item in _clients)
 						{
 							if (item != null)
 							{

@@ -18,7 +18,7 @@ namespace Imaging
         /// <summary>
         /// Client connections.
         /// </summary>
-        private List<FtpServer2> clients;
+        private List<FtpSession> clients;
 
         private List<TcpListener> listeners;
 
@@ -60,7 +60,7 @@ namespace Imaging
             // Only one end point, on every local address, is used; the list form lets the start
             // loop serve several.
             endPoints = new List<IPEndPoint> { new IPEndPoint(IPAddress.Any, port) };
-            clients = new List<FtpServer2>();
+            clients = new List<FtpSession>();
             listeners = new List<TcpListener>();
             // Each new session gets this folder as its root.
             rootFolder = root;
@@ -143,7 +143,7 @@ namespace Imaging
                 LogMessage(exception.Message);
                 return;
             }
-            FtpServer2 client = new FtpServer2((string)rootFolder);
+            FtpSession client = new FtpSession((string)rootFolder);
             // The handlers are subscribed before ReceiveData starts the session, so a session that
             // ends, or takes an upload, at once is still seen.
             client.Disposed += new EventHandler<EventArgs>(ClientDisposed);
@@ -190,7 +190,7 @@ namespace Imaging
             // While this server is disposing, Dispose(bool) walks and then drops the whole list,
             // so a client is not removed from it here.
             if (isDisposing) return;
-            FtpServer2 client = (FtpServer2)sender;
+            FtpSession client = (FtpSession)sender;
             bool lockTaken = false;
             object lockObject = FtpServer.syncRoot;
             try
@@ -240,7 +240,7 @@ namespace Imaging
                     try
                     {
                         Monitor.Enter(lockObject, ref lockTaken);
-                        foreach (FtpServer2 client in clients)
+                        foreach (FtpSession client in clients)
                         {
                             if (client == null)
                             {

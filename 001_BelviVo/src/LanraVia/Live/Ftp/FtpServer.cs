@@ -7,7 +7,7 @@ using LanraVia.Live.Ftp;
 namespace LanraVia.Live.Ftp
 {
   /// <summary>
-  /// Accepts TCP clients on one port and wraps each in an FtpServer2 session; every client's file-added,
+  /// Accepts TCP clients on one port and wraps each in an FtpSession; every client's file-added,
   /// file-deleted and message events are re-raised on this server's own events.
   /// </summary>
   public class FtpServer : IDisposable, IFtpServer
@@ -16,7 +16,7 @@ namespace LanraVia.Live.Ftp
 
 
         private static readonly object LOCK_OBJECT = new object();
-        private List<Imaging.FtpServer2> ftpClients;
+        private List<Imaging.FtpSession> ftpClients;
         private List<System.Net.Sockets.TcpListener> TcpListeners;
         List<IPEndPoint> _endpoints;
         private bool _serverActive = false;
@@ -44,7 +44,7 @@ namespace LanraVia.Live.Ftp
 
             _root = root;
 
-            ftpClients = new List<Imaging.FtpServer2>();
+            ftpClients = new List<Imaging.FtpSession>();
 
             try
             {
@@ -132,7 +132,7 @@ namespace LanraVia.Live.Ftp
             }
 
 
-            var fc = new Imaging.FtpServer2(_root);
+            var fc = new Imaging.FtpSession(_root);
             // Subscribed before the connection is handed over: the session answers at once, so a client
             // that is disposed, or uploads, before the handlers are in would be missed.
             fc.Disposed += fc_disposed;
@@ -183,7 +183,7 @@ namespace LanraVia.Live.Ftp
             if (_disposing)
                 return;
 
-            var fc = (Imaging.FtpServer2)sender;
+            var fc = (Imaging.FtpSession)sender;
             lock (LOCK_OBJECT)
             {
                 ftpClients.Remove(fc);
@@ -214,7 +214,7 @@ namespace LanraVia.Live.Ftp
 
                     lock (LOCK_OBJECT)
                     {
-                        foreach (Imaging.FtpServer2 fc in ftpClients)
+                        foreach (Imaging.FtpSession fc in ftpClients)
                         {
                             if (fc != null)
                                 fc.Dispose();

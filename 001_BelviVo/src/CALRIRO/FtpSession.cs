@@ -14,7 +14,7 @@ using LanraVia.Live;
 
 namespace CALRIRO
 {
-    public class FtpServer2 : mJr
+    public class FtpSession : mJr
     {
         private TcpListener listener;
 

@@ -14,7 +14,7 @@ using System.Threading;
 using LanraVia.Live.Ftp;
 
 namespace Imaging {
-	public class FtpServer2 : TcpSessionBase {
+	public class FtpSession : TcpSessionBase {
 		// fields
 		TcpListener passiveListener;
 		TcpClient dataClient;
@@ -588,13 +588,13 @@ namespace Imaging {
 		/// <summary>
 		/// A session that serves the files below root, starting in root itself.
 		/// </summary>
-		public FtpServer2(string root) {
+		public FtpSession(string root) {
 			rootPath = root;
 			currentPath = root;
 			culture = CultureInfo.CurrentCulture;
 			textEncoding = Encoding.ASCII;
 		}
-		static FtpServer2() {
+		static FtpSession() {
 			invalidPathPattern = new Regex(string.Join(StringTable.Lookup(160992), Path.GetInvalidPathChars()
 				.Select(c => string.Format(CultureInfo.InvariantCulture, StringTable.Lookup(230720), (int)c))), RegexOptions.Compiled);
 		}
