@@ -20,7 +20,7 @@ namespace Imaging
 
 		FileInfo[] files;
 
-		Func<string, IRasterImage> loader = ImageExtensions2.ToImage;
+		Func<string, IRasterImage> loader = ImageFileExtensions.ToImage;
 
 		/// <summary>
 		/// Instantiates a new <see cref="DirectoryFileStream"/> based on files in a <paramref name="directory"/>

@@ -23,7 +23,7 @@ public PixelImage2( int width, int height )
 { SetPixels( new RgbTriple<byte>[height, width] ); }
 
 public PixelImage2( byte[] data )
-{ SetPixels( (RgbTriple<byte>[,])ImageExtensions2.ToGrayPixelGrid( data ) ); }
+{ SetPixels( (RgbTriple<byte>[,])ImageFileExtensions.ToGrayPixelGrid( data ) ); }
 
 public void ApplyTransform( bool mirror, bool swapRedBlue )
 { if ( mirror )

@@ -740,7 +740,7 @@ namespace Imaging
 
         internal static object DecodeRgba(object bytes)
         {
-            return ImageExtensions2.DecodeRgba(bytes);
+            return ImageFileExtensions.DecodeRgba(bytes);
         }
 
         internal static object ScaleObject(object image, float wantedSize)
@@ -795,7 +795,7 @@ namespace Imaging
 
         internal static void WriteFile(object pixels, object fileName)
         {
-            ImageExtensions2.SaveBytePackedPixels(pixels, fileName);
+            ImageFileExtensions.SaveBytePackedPixels(pixels, fileName);
         }
 
         internal static object ReadFileBytes(object path)

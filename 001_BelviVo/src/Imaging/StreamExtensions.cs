@@ -33,7 +33,7 @@ namespace Imaging
                     // The index counts every frame, including null ones, so file numbers match
                     // frame positions and numbers can be skipped.
                     var fileName = Path.Combine(outputDirectory as string, string.Format(pattern, i));
-                    ImageExtensions2.TryValidate(image, fileName);
+                    ImageFileExtensions.TryValidate(image, fileName);
                 }
 
                 if (progress != null)

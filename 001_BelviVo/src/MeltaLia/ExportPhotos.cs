@@ -135,7 +135,7 @@ namespace MeltaLia
                             // The extension is replaced after the path is built, so the prefix and
                             // numbering are kept and only the file type changes.
                             exportPath = Path.ChangeExtension(exportPath, StringResources.aJl2(414));
-                            ImageExtensions2.SaveByteGrayPixels(scaled.GetPixels(), exportPath);
+                            ImageFileExtensions.SaveByteGrayPixels(scaled.GetPixels(), exportPath);
                         }
                     }
 

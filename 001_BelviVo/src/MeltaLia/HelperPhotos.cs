@@ -150,14 +150,14 @@ namespace MeltaLia
 					image = image.ScaleToFit(max);
 					image = image.RotateQuarterTurns(photo.PhotoDataEx.Rotation);
 
-					photo.Thumb512 = ImageExtensions2.ToJpegGrayBytes(image.GetPixels(), 95);
+					photo.Thumb512 = ImageFileExtensions.ToJpegGrayBytes(image.GetPixels(), 95);
 					// The 128 and 32 thumbnails and the Symbol are made only once, from the
 					// already scaled and rotated preview, so a refresh keeps the existing small
 					// thumbnails and replaces only Thumb512.
 					if (photo.Thumb128 == null)
 					{
-						photo.Thumb128 = ImageExtensions2.ToJpegGrayBytes(image.ScaleToFit(128).GetPixels(), 95);
-						photo.Thumb32 = ImageExtensions2.ToJpegGrayBytes(image.ScaleToFit(32).GetPixels(), 95);
+						photo.Thumb128 = ImageFileExtensions.ToJpegGrayBytes(image.ScaleToFit(128).GetPixels(), 95);
+						photo.Thumb32 = ImageFileExtensions.ToJpegGrayBytes(image.ScaleToFit(32).GetPixels(), 95);
 						photo.Symbol = photo.Thumb128.ArrayToBase64String();
 					}
 				}

@@ -26,7 +26,7 @@ namespace nP
                 if (tile != null)
                 {
                     string fileName = Path.Combine((string)directory, string.Format(fileNameFormat, index));
-                    ImageExtensions2.TaQ(tile, fileName);
+                    ImageFileExtensions.TaQ(tile, fileName);
                 }
 
                 if (progress != null)

@@ -56,12 +56,12 @@ namespace nP
 
         public RgbaImage(byte[] data)
         {
-            Pixels = (S7H<byte>[,])ImageExtensions2.Nab(data);
+            Pixels = (S7H<byte>[,])ImageFileExtensions.Nab(data);
         }
 
         public RgbaImage(byte[] data, System.Drawing.Rectangle crop)
         {
-            Pixels = (S7H<byte>[,])ImageExtensions2.Nab(data);
+            Pixels = (S7H<byte>[,])ImageFileExtensions.Nab(data);
             if (crop.IsEmpty)
             {
                 return;
@@ -306,7 +306,7 @@ namespace nP
                 // On any failure this returns null instead of throwing.
                 string path = Path.Combine(BelviVo.QvxApp.TempDir,
                     string.Concat((string)GqN.tDvw(16204), GetHashCode().ToString(), (string)GqN.tDvw(120), format.ToLower()));
-                ImageExtensions2.jsc(Pixels, path);
+                ImageFileExtensions.jsc(Pixels, path);
                 byte[] data = File.ReadAllBytes(path);
                 File.Delete(path);
                 return data;

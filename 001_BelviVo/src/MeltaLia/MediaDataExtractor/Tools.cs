@@ -107,9 +107,9 @@ namespace MeltaLia.MediaDataExtractor
 							photo.PhotoDataEx.Rotation = orientation2 == 8 ? 90 : orientation2 == 3 ? 180 : orientation2 == 6 ? 270 : 0;
 							thumb = thumb.RotateQuarterTurns(photo.PhotoDataEx.Rotation);
 						}
-						photo.Thumb512 = ImageExtensions2.ToJpegGrayBytes(thumb.GetPixels(), 95);
-						photo.Thumb128 = ImageExtensions2.ToJpegGrayBytes(thumb.ScaleToFit(128).GetPixels(), 95);
-						photo.Thumb32 = ImageExtensions2.ToJpegGrayBytes(thumb.ScaleToFit(32).GetPixels(), 95);
+						photo.Thumb512 = ImageFileExtensions.ToJpegGrayBytes(thumb.GetPixels(), 95);
+						photo.Thumb128 = ImageFileExtensions.ToJpegGrayBytes(thumb.ScaleToFit(128).GetPixels(), 95);
+						photo.Thumb32 = ImageFileExtensions.ToJpegGrayBytes(thumb.ScaleToFit(32).GetPixels(), 95);
 						photo.Symbol = photo.Thumb128.ArrayToBase64String();
 					}
 				}

@@ -77,7 +77,7 @@ namespace SylaNor.Maps.Export
           _parameter.ReportProgress(StringResources.GetString(232544), eReportStatus.Progress, 0);
           string path;
           if (_filePicker.TryConfirmFilename(filename, out path))
-            ImageExtensions2.SaveBytePackedPixels(dest.GetPixels(), path);
+            ImageFileExtensions.SaveBytePackedPixels(dest.GetPixels(), path);
         }
       });
 

@@ -25,9 +25,9 @@ namespace SylaNor.Maps.Source
                 // Any nonzero dropPages below 24, negatives included, loads the file as 8-bit
                 // gray; zero or 24 and above keeps its own pixel format.
                 if (dropPages != 0 && dropPages < 24)
-                    gbm = ImageExtensions2.AsByteGrayImage(filename);
+                    gbm = ImageFileExtensions.AsByteGrayImage(filename);
                 else
-                    gbm = (IRasterImage)ImageExtensions2.ToImage(filename);
+                    gbm = (IRasterImage)ImageFileExtensions.ToImage(filename);
 
                 BitmapSize = new Size(gbm.Width, gbm.Height);
 

@@ -32,7 +32,7 @@ namespace SylaNor.Maps.Source
             // uncalibrated maps.
             if (m.Calibration.IsCalibrated) return;
 
-            IRasterImage bmp = ImageExtensions2.ToImage(_sourceBitmapPath);
+            IRasterImage bmp = ImageFileExtensions.ToImage(_sourceBitmapPath);
 
             m.Calibration.PixelWidth = bmp.Width;
             m.Calibration.PixelHeight = bmp.Height;

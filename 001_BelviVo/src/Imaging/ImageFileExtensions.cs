@@ -3,7 +3,7 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 namespace Imaging;
 
-public static partial class ImageExtensions2
+public static partial class ImageFileExtensions
 {
 
 	/// <summary>

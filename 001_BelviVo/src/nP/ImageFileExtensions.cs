@@ -2,7 +2,7 @@ using System;
 
 namespace nP {
 
-	public static partial class ImageExtensions2
+	public static partial class ImageFileExtensions
 	{
 		/// <summary>
 		/// Only ever compared with null here, by IsMarkerUnset.
