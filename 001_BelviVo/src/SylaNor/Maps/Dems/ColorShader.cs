@@ -438,7 +438,7 @@ namespace SylaNor.Maps.Dems
             }
 
             PixelImage res = new PixelImage(pixels);
-            res.SetPixels(ImageExtensions3.iwA<RgbaColor<byte>>(res.GetPixels(), ResampleMode.FlipVertical));
+            res.SetPixels(SameSizeResample.iwA<RgbaColor<byte>>(res.GetPixels(), ResampleMode.FlipVertical));
             return res;
         }
 

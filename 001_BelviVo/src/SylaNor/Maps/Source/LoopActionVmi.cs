@@ -189,7 +189,7 @@ public class LoopActionVmi : SameThreadLoopJobs<PixelImage>, IMapProjection
             VmiNative.VmiEndThread(refToAction);
             // Recovers the padded row length, because the buffer holds exactly h rows.
             var stride = (int) (dataByteCount / h);
-            var f = new PixelImage(ImageExtensions3.iwA<RgbaColor<byte>>(
+            var f = new PixelImage(SameSizeResample.iwA<RgbaColor<byte>>(
                 ArrayConversions.CoerceToRgbaArray(new ArrayBox<RgbTriple<byte>>(hPinnedData, w, h, stride, (object) pinnedData,
                     discardedObj => { ((GCHandle) discardedObj).Free(); })),
                 ResampleMode.Bilinear));

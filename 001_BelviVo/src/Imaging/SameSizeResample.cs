@@ -13,7 +13,7 @@ public enum ResampleMode
 /// <summary>
 /// Pixel array steps that keep the size of the picture.
 /// </summary>
-public static class ImageExtensions3
+public static class SameSizeResample
 {
     public static T[,] iwA<T>(object pixels, ResampleMode mode)
     {
