@@ -89,11 +89,11 @@ namespace Imaging
             return new PixelImage((RgbaColor<byte>[,])ToBgraArrayObject(bitmap));
         }
 
-        // convert Bitmap to PixelImage2
+        // convert Bitmap to RgbImage
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static PixelImage2 ToGrayscaleWrapper(this object bitmap)
+        public static RgbImage ToGrayscaleWrapper(this object bitmap)
         {
-            return new PixelImage2((bitmap.ToGrayscaleArray()));
+            return new RgbImage((bitmap.ToGrayscaleArray()));
         }
 
         // convert Bitmap to 2D array of RgbaColor<byte>[,]

@@ -130,7 +130,7 @@ namespace MeltaLia
                         else
                         {
                             var loaded = await HelperPhotos.LoadImage(mark, true, null);
-                            var image = (PixelImage2)BitmapConverter.ToGrayscaleWrapper(loaded.Item1);
+                            var image = (RgbImage)BitmapConverter.ToGrayscaleWrapper(loaded.Item1);
                             var scaled = image.ScaleToFit(QvxApp.Settings.PhotoSettings.ExportSize);
                             // The extension is replaced after the path is built, so the prefix and
                             // numbering are kept and only the file type changes.

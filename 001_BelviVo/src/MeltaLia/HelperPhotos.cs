@@ -110,9 +110,9 @@ namespace MeltaLia
 		}
 
 
-		static PixelImage2 LoadFromFile(string file)
+		static RgbImage LoadFromFile(string file)
 		{
-			PixelImage2 image = null;
+			RgbImage image = null;
 
 			// Returns null for a missing file; ProcessPhoto skips previews in that case.
 			if (File.Exists(file))
@@ -120,12 +120,12 @@ namespace MeltaLia
 				if (IsRaw(file))
 				{
 					if (QvxApp.Settings.PhotoSettings.UseLibRaw)
-						image = (PixelImage2)LibRAW.RawTools.RawToImage(file);
+						image = (RgbImage)LibRAW.RawTools.RawToImage(file);
 					else
-						image = (PixelImage2)BitmapConverter.ToGrayscaleWrapper(new Bitmap(file));
+						image = (RgbImage)BitmapConverter.ToGrayscaleWrapper(new Bitmap(file));
 				}
 				else
-					image = new PixelImage2(File.ReadAllBytes(file));
+					image = new RgbImage(File.ReadAllBytes(file));
 			}
 
 			return image;

@@ -13,7 +13,7 @@ namespace MeltaLia.LibRAW
     internal class RawTools
     {
         //=====================================================================================
-        public static PixelImage2 RawToImage(string file)
+        public static RgbImage RawToImage(string file)
         {
             IntPtr Raw = IntPtr.Zero;
             IntPtr Img = IntPtr.Zero;
@@ -65,7 +65,7 @@ namespace MeltaLia.LibRAW
                     || (long)processed.data_size > pixelBytes || (long)processed.data_size > bitmap_data.Count)
                     throw new Exception("Can't convert RAW file: unexpected image size");
 
-                PixelImage2 image = new PixelImage2((int)processed.width, (int)processed.height);
+                RgbImage image = new RgbImage((int)processed.width, (int)processed.height);
 
                 using (ArrayBox<RgbTriple<byte>> pixels = ImageFactory.WrapArray<RgbTriple<byte>>(image.GetPixels()))
                 {

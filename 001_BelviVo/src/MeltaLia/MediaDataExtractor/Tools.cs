@@ -100,7 +100,7 @@ namespace MeltaLia.MediaDataExtractor
 							f.Read(thumbData, 0, thumbLength);
 						}
 					}
-					var thumb = thumbData == null ? null : new PixelImage2(thumbData);
+					var thumb = thumbData == null ? null : new RgbImage(thumbData);
 					if (thumb != null && thumb.GetPixels() != null) {
 						int orientation2;
 						if (directory2.TryGetInt32(ExifDirectoryBase.TagOrientation, out orientation2)) {

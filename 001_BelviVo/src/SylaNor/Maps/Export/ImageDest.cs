@@ -41,7 +41,7 @@ namespace SylaNor.Maps.Export
         var pp = ((Preparation)_parameter.Prepare).Pages[0];
         // The image is built only to be thrown away, so a page too large to allocate returns false
         // with the exception text as the reason.
-        new PixelImage2((int)pp.out_pixel_w, (int)pp.out_pixel_h);
+        new RgbImage((int)pp.out_pixel_w, (int)pp.out_pixel_h);
         return true;
       }
       catch(Exception e)

@@ -92,7 +92,7 @@ namespace SylaNor.Maps.Export
                 var page = _parameter.Prepare.Pages[0];
                 // Allocating one full page image tests whether the page size can be held in
                 // memory. Any exception becomes the error message.
-                new PixelImage2((int)page.out_pixel_w, (int)page.out_pixel_h);
+                new RgbImage((int)page.out_pixel_w, (int)page.out_pixel_h);
                 return true;
             }
             catch (Exception e)

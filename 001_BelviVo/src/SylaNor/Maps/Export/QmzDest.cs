@@ -50,7 +50,7 @@ namespace SylaNor.Maps.Export
 			try
 			{
 				var page = _parameter.Prepare.Pages[0];
-				var maxPageSize = new Imaging.PixelImage2((int)page.out_pixel_w, (int)page.out_pixel_h);
+				var maxPageSize = new Imaging.RgbImage((int)page.out_pixel_w, (int)page.out_pixel_h);
 
 				return true;
 			}

@@ -2,7 +2,7 @@ using System;
 
 namespace Imaging
 {
-public partial class PixelImage2
+public partial class RgbImage
 { private RgbTriple<byte>[,] m_jpeg;
 
 public RgbTriple<byte>[,] GetPixels()
@@ -16,13 +16,13 @@ public int Height()
 public int ChannelCount()
 { return 3; }
 
-public PixelImage2( RgbTriple<byte>[,] pixels )
+public RgbImage( RgbTriple<byte>[,] pixels )
 { SetPixels( pixels ); }
 
-public PixelImage2( int width, int height )
+public RgbImage( int width, int height )
 { SetPixels( new RgbTriple<byte>[height, width] ); }
 
-public PixelImage2( byte[] data )
+public RgbImage( byte[] data )
 { SetPixels( (RgbTriple<byte>[,])ImageFileExtensions.ToGrayPixelGrid( data ) ); }
 
 public void ApplyTransform( bool mirror, bool swapRedBlue )
@@ -99,14 +99,14 @@ private void Paste( RgbaColor<byte>[,] source, int x, int y )
   }
 }
 
-public PixelImage2 Resize( int width, int height )
+public RgbImage Resize( int width, int height )
 { if ( width == Width && height == Height() ) return this;
   if ( width == 0 ) return this;
   if ( height == 0 ) return this;
   return ResizeTo( width, height );
 }
 
-public PixelImage2 ScaleToFit( int size )
+public RgbImage ScaleToFit( int size )
 { float aspectRatio;
   int width, height;
   if ( size <= 0 ) return this;
@@ -125,8 +125,8 @@ public PixelImage2 ScaleToFit( int size )
   return ResizeTo( width, height );
 }
 
-  private PixelImage2 ResizeTo( int width, int height )
-  { PixelImage2 imager = new PixelImage2( width, height );
+  private RgbImage ResizeTo( int width, int height )
+  { RgbImage imager = new RgbImage( width, height );
     using (ArrayBox<RgbTriple<byte>> data = ImageFactory.Wrap<RgbTriple<byte>>( GetPixels() ))
     { PinnedBuffer srcPtr = PinnedPool.Pin( data );
       using (ArrayBox<RgbTriple<byte>> dest = ImageFactory.Wrap<RgbTriple<byte>>( imager.GetPixels() ))
@@ -137,7 +137,7 @@ public PixelImage2 ScaleToFit( int size )
     return imager;
   }
 
-  public PixelImage2 RotateQuarterTurns( double degrees )
+  public RgbImage RotateQuarterTurns( double degrees )
   { RgbTriple<byte>[,] rotated;
     if (degrees == 270 || degrees == -90)
     { if ( Width < Height() ) return this;
@@ -151,11 +151,11 @@ public PixelImage2 ScaleToFit( int size )
     }
     else
     { return this; }
-    return new PixelImage2( rotated );
+    return new RgbImage( rotated );
   }
 
-   public PixelImage2 RotateArbitrary( double angle )
-   { PixelImage2 imager = new PixelImage2( Width, Height() );
+   public RgbImage RotateArbitrary( double angle )
+   { RgbImage imager = new RgbImage( Width, Height() );
      using (ArrayBox<RgbTriple<byte>> source = ImageFactory.Wrap<RgbTriple<byte>>( GetPixels() ))
      { PinnedBuffer sourcePtr = PinnedPool.Pin( source );
        using (ArrayBox<RgbTriple<byte>> target = ImageFactory.Wrap<RgbTriple<byte>>( imager.GetPixels() ))
@@ -166,7 +166,7 @@ public PixelImage2 ScaleToFit( int size )
      return imager;
    }
 
-   public PixelImage2 RotateToFit( double angle )
+   public RgbImage RotateToFit( double angle )
    { var rotated = RotateArbitrary( angle );
      IntRect bounds = ComputeBounds( angle, rotated.Width, rotated.Height() );
      return rotated.CropTo( bounds.X, bounds.Y, bounds.Width, bounds.GetHeight() );
@@ -208,9 +208,9 @@ public PixelImage2 ScaleToFit( int size )
      return new IntRect( width/2-new_x/2, height/2-new_y/2, new_x, new_y );
    }
 
- public PixelImage2 CropTo( int x, int y, int width, int height )
+ public RgbImage CropTo( int x, int y, int width, int height )
  { IntRect bounds = new IntRect( x, y, width, height );
-   PixelImage2 cropped = new PixelImage2( bounds.Width, bounds.GetHeight() );
+   RgbImage cropped = new RgbImage( bounds.Width, bounds.GetHeight() );
    using (ArrayBox<RgbTriple<byte>> region = ImageFactory.WrapRegion<RgbTriple<byte>>( GetPixels(), bounds ))
    using (ArrayBox<RgbTriple<byte>> target = ImageFactory.Wrap<RgbTriple<byte>>( cropped.GetPixels() ))
    { ArrayUnwrapper.Copy<RgbTriple<byte>>( region, target );
@@ -230,7 +230,7 @@ private sealed class CopyContext
 { public int TargetWidth;
   public int SourceWidth;
   public RgbaColor<byte>[,] Source;
-  public PixelImage2 Target;
+  public RgbImage Target;
 
   internal void CopyRow( int destPtr, int srcPtr, int count )
   { int destRow = destPtr / TargetWidth;

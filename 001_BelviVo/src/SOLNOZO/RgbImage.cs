@@ -8,7 +8,7 @@ using cip4_1_3_0;
 
 namespace SOLNOZO
 {
-public partial class PixelImage2{
+public partial class RgbImage{
 		private qv1<byte>[,] pixels;
 		public qv1<byte>[,] qq6()
 		{
@@ -33,7 +33,7 @@ public partial class PixelImage2{
 			return 3;
 		}
 
-		public PixelImage2(byte[] data)
+		public RgbImage(byte[] data)
 		{
 			eqe((qv1<byte>[,])rMZ.eVY(data));
 		}
@@ -125,7 +125,7 @@ public partial class PixelImage2{
 			}
 		}
 
-		public PixelImage2 Qqi(int width, int height)
+		public RgbImage Qqi(int width, int height)
 		{
 			// Returns this same instance rather than a copy when the size already matches or
 			// either side is zero. A caller that edits the result also edits the original.
@@ -140,7 +140,7 @@ public partial class PixelImage2{
 			return this.Resample(width, height);
 		}
 
-		public PixelImage2 Wq9(int size)
+		public RgbImage Wq9(int size)
 		{
 			int width;
 			int height;
@@ -160,9 +160,9 @@ public partial class PixelImage2{
 			return this.Resample(width, height);
 		}
 
-		private PixelImage2 Resample(int width, int height)
+		private RgbImage Resample(int width, int height)
 		{
-			PixelImage2 result = new PixelImage2(width, height);
+			RgbImage result = new RgbImage(width, height);
 			using(KGt<qv1<byte>> source = PixelArray.g3G<qv1<byte>>(this.qq6()))
 			{
 				QGH sourceView = kG1.jv8(source);
@@ -175,9 +175,9 @@ public partial class PixelImage2{
 			return result;
 		}
 
-		public PixelImage2 gqZ(double angle)
+		public RgbImage gqZ(double angle)
 		{
-			PixelImage2 result = new PixelImage2(this.Width, this.mqc());
+			RgbImage result = new RgbImage(this.Width, this.mqc());
 			using(KGt<qv1<byte>> source = PixelArray.g3G<qv1<byte>>(this.qq6()))
 			{
 				QGH sourceView = kG1.jv8(source);
@@ -190,9 +190,9 @@ public partial class PixelImage2{
 			return result;
 		}
 
-		public PixelImage2 vqD(double angle)
+		public RgbImage vqD(double angle)
 		{
-			PixelImage2 rotated = this.gqZ(angle);
+			RgbImage rotated = this.gqZ(angle);
 			PixelRect bounds = this.GetInnerRectangle(angle, rotated.Width, rotated.mqc());
 			// The rotated output keeps the original size, so its corners hold empty fill. The crop
 			// keeps only the inner rectangle, centred on the original size.
@@ -252,10 +252,10 @@ public partial class PixelImage2{
 			return new PixelRect((width / 2) - (innerWidth / 2), (height / 2) - (innerHeight / 2), innerWidth, innerHeight);
 		}
 
-		public PixelImage2 IqJ(int x, int y, int width, int height)
+		public RgbImage IqJ(int x, int y, int width, int height)
 		{
 			PixelRect bounds = new PixelRect(x, y, width, height);
-			PixelImage2 result = new PixelImage2(bounds.Width, bounds.GetHeight());
+			RgbImage result = new RgbImage(bounds.Width, bounds.GetHeight());
 			using(KGt<qv1<byte>> source = PixelArray.t3b<qv1<byte>>(this.qq6(), bounds))
 			{
 				using(KGt<qv1<byte>> target = PixelArray.g3G<qv1<byte>>(result.qq6()))
