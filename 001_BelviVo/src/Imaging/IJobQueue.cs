@@ -25,9 +25,9 @@ public interface IJobQueue : IDisposable
 
     void LoadAreas(Dictionary<string, LocationArea> keyValues);
 
-    Task DoJob(Tile2 active);
+    Task DoJob(TileJob active);
 
-    ICollection<Tile2> GetJobs();
+    ICollection<TileJob> GetJobs();
 
     bool CheckRunning();
 

@@ -30,7 +30,7 @@ namespace Imaging
         /// <summary>
         /// Gets the jobs.
         /// </summary>
-        public ICollection<Tile2> GetJobs() { return jobs; }
+        public ICollection<TileJob> GetJobs() { return jobs; }
 
         /// <summary>
         /// Gets the flag set by <see cref="SetPaused"/>.
@@ -52,7 +52,7 @@ namespace Imaging
         /// Has no awaits, so the returned task is already completed when the call returns, and the
         /// tile is left unchanged.
         /// </summary>
-        public async Task DoJob(Tile2 job)
+        public async Task DoJob(TileJob job)
         {
         }
 
@@ -89,14 +89,14 @@ namespace Imaging
         /// Never assigned, so GetJobs always returns null; callers must not enumerate it without a
         /// null check.
         /// </summary>
-        private readonly ICollection<Tile2> jobs;
+        private readonly ICollection<TileJob> jobs;
         private bool paused;
     }
 
     /// <summary>
     /// Tile with its area, image, state flags and cancellation source.
     /// </summary>
-    public class Tile2
+    public class TileJob
     {
         public LocationArea GetArea() => area;
         /// <summary>

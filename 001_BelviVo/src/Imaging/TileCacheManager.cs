@@ -20,7 +20,7 @@ namespace Imaging
   // manage collection of visible map tiles
   public class TileCacheManager : IJobQueue, IDisposable
   {
-    private ConcurrentDictionary<string, Tile2> levels;
+    private ConcurrentDictionary<string, TileJob> levels;
     private IMapLayer qvMarkEx;
     private IMapControlQvx1 mapControl;
     private LanraVia.ObjectCache<string, PixelImage> cache;
@@ -29,7 +29,7 @@ namespace Imaging
 
     public TileCacheManager(IMapLayer l, IMapControlQvx1 ctrl)
     {
-      levels = new ConcurrentDictionary<string, Tile2>();
+      levels = new ConcurrentDictionary<string, TileJob>();
       qvMarkEx = l;
       mapControl = ctrl;
       cache = new LanraVia.ObjectCache<string, PixelImage>(500, "map://" + (qvMarkEx.MarkEx.Mark.Name));
@@ -46,9 +46,9 @@ namespace Imaging
     public void Dispose()
     {
       timer?.Dispose();
-      foreach (KeyValuePair<string, Tile2> assetPair in levels)
+      foreach (KeyValuePair<string, TileJob> assetPair in levels)
       {
-        if (assetPair.Value is Tile2 asset)
+        if (assetPair.Value is TileJob asset)
           asset.GetCancellation()?.Cancel();
       }
 
@@ -66,9 +66,9 @@ namespace Imaging
 
     public void SetPaused(bool value) => visible = value;
 
-    public ICollection<Tile2> GetJobs() => levels.Values;
+    public ICollection<TileJob> GetJobs() => levels.Values;
 
-    public async Task DoJob(Tile2 job)
+    public async Task DoJob(TileJob job)
     {
       // A job skips work when its tile was cancelled, no basemap is set, it is already loaded, or
       // another pass is still rendering it.
@@ -154,12 +154,12 @@ namespace Imaging
     public void LoadAreas(Dictionary<string, LocationArea> infos)
     {
       int nr = 0;
-      foreach (KeyValuePair<string, Tile2> assetPair in levels)
+      foreach (KeyValuePair<string, TileJob> assetPair in levels)
       {
         // Tiles that left the visible set are removed and their pending renders cancelled.
         if (!infos.ContainsKey(assetPair.Key))
         {
-          levels.TryRemove(assetPair.Key, out Tile2 asset);
+          levels.TryRemove(assetPair.Key, out TileJob asset);
           asset.GetCancellation().Cancel();
         }
       }
@@ -168,7 +168,7 @@ namespace Imaging
       {
         if (!levels.ContainsKey(pair.Key))
         {
-          Tile2 asset = new Tile2();
+          TileJob asset = new TileJob();
           asset.SetArea(pair.Value);
           asset.SetCancellation(new CancellationTokenSource());
           levels.TryAdd(pair.Key, asset);
@@ -193,7 +193,7 @@ namespace Imaging
       // re-render.
       Stop();
 
-      foreach (Tile2 item in levels.Values)   // updates tiles
+      foreach (TileJob item in levels.Values)   // updates tiles
         item.SetLoaded(false);
 
       SetPaused(false);
