@@ -75,7 +75,7 @@ namespace LanraVia.Xy
 		/// </summary>
 		public static List<Curve> CreateCurves(IMarkWithPointsEx markex)
 		{
-			var settings = (markex.MoreData?.XYSettings as DiagranSettings) ?? new DiagranSettings();
+			var settings = (markex.MoreData?.XYSettings as DiagramSettings) ?? new DiagramSettings();
 			var curves = new List<Curve>();
 			foreach (var data in markex.MoreData?.XYData ?? new List<CurveData>())
 			{

@@ -644,11 +644,11 @@ namespace BelviVo.UI.Xplorer
 				// hide the options menu.
 				if ( markWithPointsEx?.MoreData != null && ( (MoreData)markWithPointsEx.MoreData ).XYData != null )
 				{
-					var diagranSettings = (DiagranSettings)( (MoreData)markWithPointsEx.MoreData ).XYSettings;
-					_yMode = diagranSettings.YAxisMode;
-					_xMode = diagranSettings.XAxisMode;
-					_yStart0 = diagranSettings.YStart0;
-					_noOptions = !diagranSettings.Showmenu;
+					var diagramSettings = (DiagramSettings)( (MoreData)markWithPointsEx.MoreData ).XYSettings;
+					_yMode = diagramSettings.YAxisMode;
+					_xMode = diagramSettings.XAxisMode;
+					_yStart0 = diagramSettings.YStart0;
+					_noOptions = !diagramSettings.Showmenu;
 					_curves.AddRange( Curve.CreateCurves( markWithPointsEx ) );
 				}
 				else if ( selection.IsTracks || selection.IsRoutes )

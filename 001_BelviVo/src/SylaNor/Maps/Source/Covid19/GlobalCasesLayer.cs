@@ -155,7 +155,7 @@ namespace SylaNor.Maps.Source.Covid19
 				MoreData moreData = new MoreData() {
 								XYData = ConvertXyChartData(latestdata)
 				};
-				moreData.XYSettings = new DiagranSettings() {
+				moreData.XYSettings = new DiagramSettings() {
 					Showmenu = false
 					, XAxisMode = XAxisMode.Date
 					, YAxisMode = YAxisMode.OnlyOne

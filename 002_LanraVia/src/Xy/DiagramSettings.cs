@@ -1,6 +1,6 @@
 namespace LanraVia.Xy
 {
-	public class DiagranSettings
+	public class DiagramSettings
 	{
 		public XAxisMode XAxisMode { get; set; }
 		public YAxisMode YAxisMode { get; set; }
