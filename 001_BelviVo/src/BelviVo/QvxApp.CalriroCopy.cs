@@ -238,7 +238,7 @@ namespace BelviVo
             LanraVia.Navi.RouterDbFactory.Init(RoutingRoot, PackageRoot, 9, FileOperations);
 
             LanraVia.PlatformDependant.CreateQmrNavi = QvxItinero.HelperItinero.CreateItineroNavi;
-            LanraVia.PlatformDependant.CreateTelogisNavi = CALRIRO.RouteNavigator2.AaY;
+            LanraVia.PlatformDependant.CreateTelogisNavi = CALRIRO.GeoBaseNavi.AaY;
             LanraVia.PlatformDependant.CreateHereNavi = CALRIRO.RouteNavigator.E00;
             LanraVia.PlatformDependant.CreateHereGeocoder = CALRIRO.WindowsMapServicePortal.eaF;
 

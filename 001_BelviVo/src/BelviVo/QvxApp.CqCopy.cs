@@ -339,7 +339,7 @@ namespace BelviVo
             LanraVia.Navi.RouterDbFactory.Init(RoutingRoot, PackageRoot, 9, FileOperations);
 
             PlatformDependant.CreateQmrNavi = QvxItinero.HelperItinero.CreateItineroNavi;
-            PlatformDependant.CreateTelogisNavi = cq.RouteNavigator2.RsU;
+            PlatformDependant.CreateTelogisNavi = cq.GeoBaseNavi.RsU;
             PlatformDependant.CreateHereNavi = cq.HGQ.tsf;
             PlatformDependant.CreateHereGeocoder = cq.wGz.xK9;
 

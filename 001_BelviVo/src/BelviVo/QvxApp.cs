@@ -275,7 +275,7 @@ namespace BelviVo
 
             RouterDbFactory.Init(RoutingRoot, PackageRoot, 9, FileOperations);
             PlatformDependant.CreateQmrNavi = HelperItinero.CreateItineroNavi;
-            PlatformDependant.CreateTelogisNavi = RouteNavigator2.Create;
+            PlatformDependant.CreateTelogisNavi = GeoBaseNavi.Create;
             PlatformDependant.CreateHereNavi = RouteNavigator.CreateFromRoute;
             PlatformDependant.CreateHereGeocoder = MapSearchPortal.GetInstance;
 

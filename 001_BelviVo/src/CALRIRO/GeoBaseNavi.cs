@@ -16,7 +16,7 @@ namespace CALRIRO
     /// <summary>
     /// QV built-in Local, on-device routing provider.
     /// </summary>
-    public class RouteNavigator2 : LanraVia.Navi.INavi, IDisposable
+    public class GeoBaseNavi : LanraVia.Navi.INavi, IDisposable
     {
         private Telogis.GeoBase.Routing.Route route;
 
@@ -58,9 +58,9 @@ namespace CALRIRO
 
         public OptionFlags Engine => (OptionFlags)4;
 
-        public static RouteNavigator2 AaY(object a, List<RouteWaypoint> b)
+        public static GeoBaseNavi AaY(object a, List<RouteWaypoint> b)
         {
-            return new RouteNavigator2((LanraVia.Db.Route)a, b);
+            return new GeoBaseNavi((LanraVia.Db.Route)a, b);
         }
 
         public void Dispose()
@@ -72,7 +72,7 @@ namespace CALRIRO
         /// Navitrack; no directions exist, so the track and directions given here are used as they
         /// are.
         /// </summary>
-        public RouteNavigator2(LanraVia.Db.Route a, List<RouteWaypoint> b)
+        public GeoBaseNavi(LanraVia.Db.Route a, List<RouteWaypoint> b)
         {
             WwX.uelS4z();
             status = new NaviStatus();
@@ -486,7 +486,7 @@ namespace CALRIRO
             }
         }
 
-        static RouteNavigator2()
+        static GeoBaseNavi()
         {
             WwX.uelS4z();
             // Rule order matters because CleanInstruction stops at the first rule that changes the

@@ -20,7 +20,7 @@ namespace Imaging
 	/// <summary>
 	///  Route calculation and guidance based on the GeoBase routing engine.
 	/// </summary>
-	public class RouteNavigator2 : INavi, IDisposable
+	public class GeoBaseNavi : INavi, IDisposable
 	{
 		Telogis.GeoBase.Routing.Route route;
 		Directions directions;
@@ -35,9 +35,9 @@ namespace Imaging
 		public NaviStatus Status { get { return _status; } }
 		public OptionFlags Engine { get { return OptionFlags.EngineOnroadTelogis; } }
 
-		public static RouteNavigator2 Create(object route, List<RouteWaypoint> rwps)
+		public static GeoBaseNavi Create(object route, List<RouteWaypoint> rwps)
 		{
-			return new RouteNavigator2((LanraVia.Db.Route)route, rwps);
+			return new GeoBaseNavi((LanraVia.Db.Route)route, rwps);
 		}
 
 		public void Dispose()
@@ -50,7 +50,7 @@ namespace Imaging
 		/// navitrack without recalculating. The status stays not OK when route or its Navitrack is
 		/// null.
 		/// </summary>
-		public RouteNavigator2(LanraVia.Db.Route route, List<RouteWaypoint> rwps)
+		public GeoBaseNavi(LanraVia.Db.Route route, List<RouteWaypoint> rwps)
 		{
 			if (route != null && route.Navitrack != null)
 			{

@@ -15,7 +15,7 @@ using System.Text.RegularExpressions;
 
 namespace id
 {
-	public class RouteNavigator2 : INavi, IDisposable
+	public class GeoBaseNavi : INavi, IDisposable
 	{
 		private Telogis.GeoBase.Routing.Route navRoute;
 		private Telogis.GeoBase.Routing.Directions directions;
@@ -45,18 +45,18 @@ namespace id
 		}
 
 
-		public static RouteNavigator2 Joe(object route, List<RouteWaypoint> rwp)
+		public static GeoBaseNavi Joe(object route, List<RouteWaypoint> rwp)
 		{
 			var rt = (LanraVia.Db.Route)route;
 
-			return new RouteNavigator2(rt, rwp);
+			return new GeoBaseNavi(rt, rwp);
 		}
 
 		public void Dispose()
 		{
 		}
 
-		public RouteNavigator2(LanraVia.Db.Route route, List<RouteWaypoint> rwp)
+		public GeoBaseNavi(LanraVia.Db.Route route, List<RouteWaypoint> rwp)
 		{
 			status = new NaviStatus();
 			// A stored route is restored only when it has a track. Otherwise status stays not ok
@@ -473,7 +473,7 @@ namespace id
 		}
 
 		static List<string[]> replacePatternsLanguage;
-		static RouteNavigator2()
+		static GeoBaseNavi()
 		{
 			replacePatterns = new List<string[]>();
 			replacePatterns.Add(new string[] { "Prepare to take the slip road ", "" });

@@ -26,7 +26,7 @@ using Route = LanraVia.Db.Route;
 
 namespace mp
 {
-    public class RouteNavigator2 : INavi, IDisposable
+    public class GeoBaseNavi : INavi, IDisposable
     {
         //----------------------------------------------------------------------
         #region Init
@@ -36,16 +36,16 @@ namespace mp
 
         public OptionFlags Engine => OptionFlags.GeoBase;
 
-        public static RouteNavigator2 Create(object route, List<RouteWaypoint> rwps)
+        public static GeoBaseNavi Create(object route, List<RouteWaypoint> rwps)
         {
-            return new RouteNavigator2((Route)route, rwps);
+            return new GeoBaseNavi((Route)route, rwps);
         }
 
         /// <summary>
         /// Restores a previously saved route. The status counts as a result only when the saved
         /// route has a track; the given waypoints are used as the directions unchanged.
         /// </summary>
-        public RouteNavigator2(Route rt, List<RouteWaypoint> rwps)     // implicit with saved result route
+        public GeoBaseNavi(Route rt, List<RouteWaypoint> rwps)     // implicit with saved result route
         {
             rws = new NaviStatus();
             if (rt != null && rt.Navitrack != null)

@@ -18,7 +18,7 @@ namespace cq
     /// Adapter that runs route calculation on the GeoBase engine and turns its directions into
     /// waypoints, a track and guidance status for the app.
     /// </summary>
-    public class RouteNavigator2 : INavi, IDisposable
+    public class GeoBaseNavi : INavi, IDisposable
         {
         private const Telogis.GeoBase.Routing.MovementType LeftFlag = (Telogis.GeoBase.Routing.MovementType)32;
         private const Telogis.GeoBase.Routing.MovementType RoundaboutFlag = (Telogis.GeoBase.Routing.MovementType)8192;
@@ -51,13 +51,13 @@ namespace cq
         public NaviStatus Status => rInfo;
         public Profiles.OptionFlags Engine => Profiles.OptionFlags.ENGINE_TELOGIS;
 
-        public static RouteNavigator2 RsU(object r, List<RouteWaypoint> w) => new RouteNavigator2((LanraVia.Db.Route)r, w);
+        public static GeoBaseNavi RsU(object r, List<RouteWaypoint> w) => new GeoBaseNavi((LanraVia.Db.Route)r, w);
 
         public void Dispose()
             {
             }
 
-        public RouteNavigator2(LanraVia.Db.Route r, List<RouteWaypoint> rwps)
+        public GeoBaseNavi(LanraVia.Db.Route r, List<RouteWaypoint> rwps)
             {
             rInfo = new NaviStatus();
 

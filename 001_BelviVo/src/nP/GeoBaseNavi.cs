@@ -16,7 +16,7 @@ using Telogis.GeoBase.Routing;
 
 namespace nP
 {
-public class RouteNavigator2 : LanraVia.Navi.INavi, IDisposable
+public class GeoBaseNavi : LanraVia.Navi.INavi, IDisposable
 {
     object route;
     object directions;
@@ -41,15 +41,15 @@ public class RouteNavigator2 : LanraVia.Navi.INavi, IDisposable
     public NaviStatus Status => (NaviStatus)status;
     public OptionFlags Engine => OptionFlags.ENGINE_EMBEDDED;
 
-    public static RouteNavigator2 vnL(Object route, List<RouteWaypoint> directions)
-    { return new RouteNavigator2((LanraVia.Db.Route)route, directions); }
+    public static GeoBaseNavi vnL(Object route, List<RouteWaypoint> directions)
+    { return new GeoBaseNavi((LanraVia.Db.Route)route, directions); }
 
     public void Dispose()
     {
 
     }
 
-    public RouteNavigator2(LanraVia.Db.Route t, List<RouteWaypoint> rwps_directions)
+    public GeoBaseNavi(LanraVia.Db.Route t, List<RouteWaypoint> rwps_directions)
     {
         status = new NaviStatus();
 
