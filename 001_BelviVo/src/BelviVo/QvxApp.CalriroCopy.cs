@@ -239,7 +239,7 @@ namespace BelviVo
 
             LanraVia.PlatformDependant.CreateQmrNavi = QvxItinero.HelperItinero.CreateItineroNavi;
             LanraVia.PlatformDependant.CreateTelogisNavi = CALRIRO.GeoBaseNavi.AaY;
-            LanraVia.PlatformDependant.CreateHereNavi = CALRIRO.RouteNavigator.E00;
+            LanraVia.PlatformDependant.CreateHereNavi = CALRIRO.WindowsMapsNavi.E00;
             LanraVia.PlatformDependant.CreateHereGeocoder = CALRIRO.WindowsMapServicePortal.eaF;
 
             SplashScreen.Status(CALRIRO.swa.Ko63(236692));

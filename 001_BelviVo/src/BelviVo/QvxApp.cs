@@ -276,7 +276,7 @@ namespace BelviVo
             RouterDbFactory.Init(RoutingRoot, PackageRoot, 9, FileOperations);
             PlatformDependant.CreateQmrNavi = HelperItinero.CreateItineroNavi;
             PlatformDependant.CreateTelogisNavi = GeoBaseNavi.Create;
-            PlatformDependant.CreateHereNavi = RouteNavigator.CreateFromRoute;
+            PlatformDependant.CreateHereNavi = WindowsMapsNavi.CreateFromRoute;
             PlatformDependant.CreateHereGeocoder = MapSearchPortal.GetInstance;
 
             SplashScreen.Status(StringResources.Get(216880));

@@ -15,7 +15,7 @@ using LanraVia.Navi.Profiles;
 
 namespace nP
 {
-    public class RouteNavigator : INavi, IDisposable
+    public class WindowsMapsNavi : INavi, IDisposable
     {
         MapRoute mapRoute;
         List<RouteWaypoint> stations;
@@ -31,11 +31,11 @@ namespace nP
 
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static RouteNavigator Create(object engine, List<RouteWaypoint> directions)
+        public static WindowsMapsNavi Create(object engine, List<RouteWaypoint> directions)
         {
             // The service token must be set before any MapRouteFinder call made by this instance.
             MapService.ServiceToken = GqN.tDvw(165428);
-            return new RouteNavigator((Route)engine, directions);
+            return new WindowsMapsNavi((Route)engine, directions);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Dispose()
@@ -44,7 +44,7 @@ namespace nP
 
         /// <summary> Constructor </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public RouteNavigator(Route route, List<RouteWaypoint> directions)
+        public WindowsMapsNavi(Route route, List<RouteWaypoint> directions)
         {
             // Wraps a precomputed route instead of calculating one. Without a route or track,
             // ResultOk stays false and location updates are ignored.

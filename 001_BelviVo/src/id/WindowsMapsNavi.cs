@@ -14,7 +14,7 @@ using Windows.Services.Maps;
 
 namespace id
 {
- public class RouteNavigator: INavi,  IDisposable
+ public class WindowsMapsNavi: INavi,  IDisposable
  {
   /// <summary>
   /// This holds a Windows MapRoute and is cast back on every use. Null means there is no online
@@ -37,13 +37,13 @@ namespace id
 
   //**************************************************
 
-  public static RouteNavigator Do4(Object robject, List<RouteWaypoint> oldrwps)
+  public static WindowsMapsNavi Do4(Object robject, List<RouteWaypoint> oldrwps)
    {
     // The service token has to be set before any MapRouteFinder call, so it is assigned here,
     // before the instance exists.
     Windows.Services.Maps.MapService.ServiceToken = Kc9.XpSl(171776);
 
-    return new RouteNavigator((Route)robject, oldrwps);
+    return new WindowsMapsNavi((Route)robject, oldrwps);
 
    }
   //**************************************************
@@ -53,7 +53,7 @@ namespace id
    }
   //**************************************************
 
-  public RouteNavigator(Route route, List<RouteWaypoint> rwps)
+  public WindowsMapsNavi(Route route, List<RouteWaypoint> rwps)
    {
     Status_ = new NaviStatus();
     // A route restored from a track reuses its stored summary and directions. mapRoute stays null,

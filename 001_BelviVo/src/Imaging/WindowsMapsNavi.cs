@@ -13,7 +13,7 @@ using Windows.Services.Maps;
 
 namespace Imaging
 {
-	public class RouteNavigator: INavi, IDisposable
+	public class WindowsMapsNavi: INavi, IDisposable
 	{
 		const string RoundaboutExit1a = "EXIT1_A";
 		const string RoundaboutExit1b = "EXIT1_B";
@@ -28,11 +28,11 @@ namespace Imaging
 
 		public OptionFlags Engine => OptionFlags.EngineOnroadMicrosoft;
 
-		public static RouteNavigator CreateFromRoute(Object route, List<RouteWaypoint> rwps)
+		public static WindowsMapsNavi CreateFromRoute(Object route, List<RouteWaypoint> rwps)
 		{
 			Windows.Services.Maps.MapService.ServiceToken="YOUR_MAPS_SERVICE_TOKEN";
 
-			return new RouteNavigator((Route)route, rwps);
+			return new WindowsMapsNavi((Route)route, rwps);
 		}
 
 		public void Dispose()
@@ -47,7 +47,7 @@ namespace Imaging
 		List<RouteWaypoint>? stations;
 		List<RouteWaypoint>? directions;
 
-		public RouteNavigator(Route? route, List<RouteWaypoint> rwps)
+		public WindowsMapsNavi(Route? route, List<RouteWaypoint> rwps)
 		{
 			// A stored route is accepted only when it has a track. Otherwise the status keeps its
 			// default values.

@@ -16,7 +16,7 @@ namespace CALRIRO
     /// <summary>
     /// Directions by the Windows map service
     /// </summary>
-    public class RouteNavigator : INavi, IDisposable
+    public class WindowsMapsNavi : INavi, IDisposable
     {
         MapRoute Route;
         List<RouteWaypoint> JustStationDirs;
@@ -37,9 +37,9 @@ namespace CALRIRO
         const string CircleText5 = "CIRCLE_TEXT_5";
         const string CircleText6 = "CIRCLE_TEXT_6";
 
-        public static RouteNavigator Create(object obj, List<RouteWaypoint> directions) {
+        public static WindowsMapsNavi Create(object obj, List<RouteWaypoint> directions) {
             MapService.ServiceToken = "YOUR_MAPS_SERVICE_TOKEN";
-            return new RouteNavigator((Route)obj, directions);
+            return new WindowsMapsNavi((Route)obj, directions);
         }
 
         public void Dispose()
@@ -50,7 +50,7 @@ namespace CALRIRO
         /// Restores a stored route. Directions and track are taken as given, and Route stays null,
         /// so the lazy getters return these values until they are replaced.
         /// </summary>
-        public RouteNavigator(Route result, List<RouteWaypoint> directions)
+        public WindowsMapsNavi(Route result, List<RouteWaypoint> directions)
         {
             LastStatus = new NaviStatus();
             if (result != null && result.Navitrack != null)
