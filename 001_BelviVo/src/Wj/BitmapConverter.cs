@@ -50,8 +50,8 @@ namespace Wj {
             return AsBGRAArray(H1s.Vkq(that.ToArray()));
         }
 
-        public static GFc ToBGRAImage(this object that){ // Bitmap
-            return new GFc(that.ToBGRA());
+        public static PixelImage ToBGRAImage(this object that){ // Bitmap
+            return new PixelImage(that.ToBGRA());
         }
 
         #region Bitmap ⇒ BGRA

@@ -15,23 +15,23 @@ namespace cq
         /// </summary>
         public static GrayPixel<T>[,] r7v<T>(this object source)
             where T : struct
-            => XBb.p7K<GrayPixel<Int32>, GrayPixel<T>>(source);
+            => PixelDepthConversion.p7K<GrayPixel<Int32>, GrayPixel<T>>(source);
 
         public static GrayPixel<T>[,] H7x<T>(this object source)
             where T : struct
-            => XBb.p7K<GrayPixel<Int16>, GrayPixel<T>>(source);
+            => PixelDepthConversion.p7K<GrayPixel<Int16>, GrayPixel<T>>(source);
 
         public static GrayPixel<T>[,] x7e<T>(this object source)
             where T : struct
-            => XBb.p7K<GrayPixel<Byte>, GrayPixel<T>>(source);
+            => PixelDepthConversion.p7K<GrayPixel<Byte>, GrayPixel<T>>(source);
 
         public static GrayPixel<T>[,] l7r<T>(this object source)
             where T : struct
-            => XBb.p7K<GrayPixel<Single>, GrayPixel<T>>(source);
+            => PixelDepthConversion.p7K<GrayPixel<Single>, GrayPixel<T>>(source);
 
         public static GrayPixel<T>[,] p77<T>(this object source)
             where T : struct
-            => XBb.p7K<GrayPixel<Double>, GrayPixel<T>>(source);
+            => PixelDepthConversion.p7K<GrayPixel<Double>, GrayPixel<T>>(source);
 
         /// <summary>
         /// Converts a byte grey grid to three channels by repeating the value. The overload that
@@ -58,23 +58,23 @@ namespace cq
         /// </summary>
         public static d5J<T>[,] W7u<T>(this object source)
             where T : struct
-            => XBb.p7K<d5J<Byte>, d5J<T>>(source);
+            => PixelDepthConversion.p7K<d5J<Byte>, d5J<T>>(source);
 
         public static d5J<T>[,] r74<T>(this object source)
             where T : struct
-            => XBb.p7K<d5J<Int16>, d5J<T>>(source);
+            => PixelDepthConversion.p7K<d5J<Int16>, d5J<T>>(source);
 
         public static d5J<T>[,] t73<T>(this object source)
             where T : struct
-            => XBb.p7K<d5J<Int32>, d5J<T>>(source);
+            => PixelDepthConversion.p7K<d5J<Int32>, d5J<T>>(source);
 
         public static d5J<T>[,] E7Q<T>(this object source)
             where T : struct
-            => XBb.p7K<d5J<Single>, d5J<T>>(source);
+            => PixelDepthConversion.p7K<d5J<Single>, d5J<T>>(source);
 
         public static d5J<T>[,] q71<T>(this object source)
             where T : struct
-            => XBb.p7K<d5J<Double>, d5J<T>>(source);
+            => PixelDepthConversion.p7K<d5J<Double>, d5J<T>>(source);
 
         public static gUO<byte>[,] N7Y(this object source)
             => OwT.uFb<d5J<Byte>, gUO<byte>>(source, d5J<byte>.TvB);
@@ -102,23 +102,23 @@ namespace cq
 
         public static RgbPixel<T>[,] t7j<T>(this object source)
             where T : struct
-            => XBb.p7K<RgbPixel<Byte>, RgbPixel<T>>(source);
+            => PixelDepthConversion.p7K<RgbPixel<Byte>, RgbPixel<T>>(source);
 
         public static RgbPixel<T>[,] h7O<T>(this object source)
             where T : struct
-            => XBb.p7K<RgbPixel<Int16>, RgbPixel<T>>(source);
+            => PixelDepthConversion.p7K<RgbPixel<Int16>, RgbPixel<T>>(source);
 
         public static RgbPixel<T>[,] t7o<T>(this object source)
             where T : struct
-            => XBb.p7K<RgbPixel<Int32>, RgbPixel<T>>(source);
+            => PixelDepthConversion.p7K<RgbPixel<Int32>, RgbPixel<T>>(source);
 
         public static RgbPixel<T>[,] X72<T>(this object source)
             where T : struct
-            => XBb.p7K<RgbPixel<Single>, RgbPixel<T>>(source);
+            => PixelDepthConversion.p7K<RgbPixel<Single>, RgbPixel<T>>(source);
 
         public static RgbPixel<T>[,] h7Z<T>(this object source)
             where T : struct
-            => XBb.p7K<RgbPixel<Double>, RgbPixel<T>>(source);
+            => PixelDepthConversion.p7K<RgbPixel<Double>, RgbPixel<T>>(source);
 
         /// <summary>
         /// Takes the same reversed channel order as RgbPixel.b7D.
@@ -131,23 +131,23 @@ namespace cq
 
         public static gUO<T>[,] K78<T>(this object source)
             where T : struct
-            => XBb.p7K<gUO<Byte>, gUO<T>>(source);
+            => PixelDepthConversion.p7K<gUO<Byte>, gUO<T>>(source);
 
         public static gUO<T>[,] y7L<T>(this object source)
             where T : struct
-            => XBb.p7K<gUO<Int16>, gUO<T>>(source);
+            => PixelDepthConversion.p7K<gUO<Int16>, gUO<T>>(source);
 
         public static gUO<T>[,] G7y<T>(this object source)
             where T : struct
-            => XBb.p7K<gUO<Int32>, gUO<T>>(source);
+            => PixelDepthConversion.p7K<gUO<Int32>, gUO<T>>(source);
 
         public static gUO<T>[,] R7k<T>(this object source)
             where T : struct
-            => XBb.p7K<gUO<Single>, gUO<T>>(source);
+            => PixelDepthConversion.p7K<gUO<Single>, gUO<T>>(source);
 
         public static gUO<T>[,] p7c<T>(this object source)
             where T : struct
-            => XBb.p7K<gUO<Double>, gUO<T>>(source);
+            => PixelDepthConversion.p7K<gUO<Double>, gUO<T>>(source);
 
         /// <summary>
         /// Drops the four-channel grid to three channels with gUO's own conversion.
@@ -166,23 +166,23 @@ namespace cq
 
         public static HsvPixel<T>[,] B7a<T>(this object source)
             where T : struct
-            => XBb.p7K<HsvPixel<Byte>, HsvPixel<T>>(source);
+            => PixelDepthConversion.p7K<HsvPixel<Byte>, HsvPixel<T>>(source);
 
         public static HsvPixel<T>[,] w7b<T>(this object source)
             where T : struct
-            => XBb.p7K<HsvPixel<Int16>, HsvPixel<T>>(source);
+            => PixelDepthConversion.p7K<HsvPixel<Int16>, HsvPixel<T>>(source);
 
         public static HsvPixel<T>[,] R7N<T>(this object source)
             where T : struct
-            => XBb.p7K<HsvPixel<Int32>, HsvPixel<T>>(source);
+            => PixelDepthConversion.p7K<HsvPixel<Int32>, HsvPixel<T>>(source);
 
         public static HsvPixel<T>[,] d7l<T>(this object source)
             where T : struct
-            => XBb.p7K<HsvPixel<Single>, HsvPixel<T>>(source);
+            => PixelDepthConversion.p7K<HsvPixel<Single>, HsvPixel<T>>(source);
 
         public static HsvPixel<T>[,] N7R<T>(this object source)
             where T : struct
-            => XBb.p7K<HsvPixel<Double>, HsvPixel<T>>(source);
+            => PixelDepthConversion.p7K<HsvPixel<Double>, HsvPixel<T>>(source);
 
         /// <summary>
         /// Applies the two-degree hue steps and the sector rules of HsvPixel.CrB to every pixel.

@@ -28,9 +28,9 @@ namespace cq
             Angle = angle;
         }
 
-        /// <summary>Converter from <see cref="QOl"/></summary>
+        /// <summary>Converter from <see cref="RotatedRect"/></summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static explicit operator Ellipse2D(QOl other)
+        public static explicit operator Ellipse2D(RotatedRect other)
         {
             Ellipse2D result = default(Ellipse2D);
             result.Center = other.nuz;
@@ -39,11 +39,11 @@ namespace cq
             return result;
         }
 
-        /// <summary>Converter to <see cref="QOl"/></summary>
+        /// <summary>Converter to <see cref="RotatedRect"/></summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static explicit operator QOl(Ellipse2D other)
+        public static explicit operator RotatedRect(Ellipse2D other)
         {
-            QOl result = default(QOl);
+            RotatedRect result = default(RotatedRect);
             result.nuz = other.Center;
             result.h4E = other.Size;
             result.d4D = other.Angle;
