@@ -14,9 +14,9 @@ namespace nP
 	{
 		public override Type BindToType(string a, string b)
 		{
-			// Wraps type and assembly in one string, e.g. b "X", a "Y" gives {"$type":"X, Y"}; all
-			// matching below runs on it.
-			string c = string.Format(@"{{""$type"":""{0}, {1}""}}", b, a);
+			// Joins type and assembly into one name, e.g. b "X", a "Y" gives "X, Y"; all matching
+			// below runs on it.
+			string c = string.Format(@"{0}, {1}", b, a);
 
 			var _ = Type.GetType(c);
 
