@@ -136,6 +136,13 @@ namespace BelviVo.Tests
         }
 
         [Fact]
+        public void ThePrintFormatHasTheListExporterThatPrints()
+        {
+            // the print dialog builds its options from the exporter made for the Print format
+            Assert.IsType<CSVExporter>(DbExportWorker.CreateExporterFor(Parameter(MarksExportFormat.Print, "marks.txt"), null));
+        }
+
+        [Fact]
         public void AFileNameWithoutFolderIsOfferedInTheExportFolder()
         {
             // the export dialog opens on the name the caller gives, put in the export folder

@@ -40,7 +40,7 @@ namespace BelviVo.Export
 				return new QmvExporter( param, progress );
 			else if (param.Format == MarksExportFormat.Kmz || param.Format == MarksExportFormat.Kml)
 				return new KMLExporter( param, progress );
-			else if (param.Format == MarksExportFormat.Csv)
+			else if (param.Format == MarksExportFormat.Csv || param.Format == MarksExportFormat.Print)
 				return new CSVExporter( param, progress, additionalInformation );
 			else if (param.Format == MarksExportFormat.ItnRoute)
 				return new TomTomItnExporter( param, progress );
