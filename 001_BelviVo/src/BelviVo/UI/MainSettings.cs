@@ -24,7 +24,7 @@ namespace BelviVo.UI
 		internal static async Task ShowSettingsAsync(InitTab inittab = InitTab.Default)
 		{
 			// Starts on the page shown last time. Only InitTab.Search overrides this, and its
-			// numeric value 3 is then used as the id.
+			// numeric value 400, the search page's id, is then used as the id.
 			int tab = QvxApp.Settings.SettingsControlTab;
 			if (inittab == InitTab.Search)
 			{
@@ -761,7 +761,7 @@ namespace BelviVo.UI
 			/// ShowSettingsAsync uses this numeric value directly as the starting tab id. Default
 			/// keeps the last page shown.
 			/// </summary>
-			Search = 3,
+			Search = 400,
 		}
 	}
 }
