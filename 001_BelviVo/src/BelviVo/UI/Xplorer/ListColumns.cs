@@ -220,8 +220,8 @@ namespace BelviVo.UI.Xplorer
                 new Column(Type.LinksCount, false),
                 new Column(Type.CommentColumn, false),
             });
-            // This is the source set that the switch item copies into TrackPoint. It has no Rating
-            // column, which TrackPoint has.
+            // This is the source set that the switch item copies into TrackPoint. It holds the same
+            // 20 column types as TrackPoint, so the count check below keeps a switched set.
             _defaults.Add(LanraVia.Db.EnumsConsts.eDatatypes.Trkpt, new List<Column>
             {
                 new Column(Type.MarkValueColumnPos, true),
@@ -242,6 +242,7 @@ namespace BelviVo.UI.Xplorer
                 new Column(Type.DepthColumn, false),
                 new Column(Type.OsmSurface, false),
                 
+                new Column(Type.Rating, false),
                 new Column(Type.LinksCount, false),
                 new Column(Type.CommentColumn, false),
             });
