@@ -98,6 +98,7 @@ namespace SylaNor.Maps.World {
 			i.col = HelperOGL.ToVector4(HelperOGL.ColorFromArgb(mst.Color1));
 			i.width = mst.Size1.StyleSizeToLinePixel() * widthFactor;
 			i.draworder = draworder;
+			_needsort = true;
 			return;
 		}
 
