@@ -124,6 +124,22 @@ namespace BelviVo.Tests
         }
 
         [Fact]
+        public void TheBusyPanelStopsWaitingWhenTheTaskIsDone()
+        {
+            var panel = new BusyPanel();
+            var text = typeof(DashTextPanel).GetField("_text1", BindingFlags.NonPublic | BindingFlags.Instance);
+            var control = DispatchProxy.Create<SylaNor.Maps.IMapControlQvx1, NoLayer>();
+
+            panel.ExecutePopupFunc(control, "waiting", eReportStatus.Task_Waiting).Wait();
+            System.Threading.Thread.Sleep(700);
+            panel.ExecutePopupFunc(control, "done", eReportStatus.Task_Done).Wait();
+            System.Threading.Thread.Sleep(1200);
+
+            // the done text stays, no busy animation writes over it
+            Assert.Equal("done", (string)text.GetValue(panel));
+        }
+
+        [Fact]
         public void ASceneIsDrawnIntoAnImage()
         {
             // a tile 100 units wide drawn into 64 pixels, with a line across its middle

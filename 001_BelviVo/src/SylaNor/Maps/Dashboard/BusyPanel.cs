@@ -32,9 +32,10 @@ namespace SylaNor.Maps.Dashboard
             if (_closeTimer != null && string.IsNullOrEmpty(_text))
                 return;
 
-            // While a Task_Waiting animation runs, only Transform_Apply reports get through.
-            // Everything else is ignored until the close timer clears the flag.
-            if (_taskWaiting && status != LanraVia.eReportStatus.Transform_Apply)
+            // While a Task_Waiting animation runs, only Transform_Apply and Task_Done reports get
+            // through. Everything else is ignored until one of them or the close timer clears the
+            // flag.
+            if (_taskWaiting && status != LanraVia.eReportStatus.Transform_Apply && status != LanraVia.eReportStatus.Task_Done)
                 return;
 
             _taskWaiting = status == LanraVia.eReportStatus.Task_Waiting;
