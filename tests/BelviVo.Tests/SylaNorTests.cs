@@ -228,5 +228,15 @@ namespace BelviVo.Tests
             Assert.Equal(new[] { eReportStatus.Start, eReportStatus.Succeeded }, reports);
             Directory.Delete(dir, true);
         }
+
+        [Fact]
+        public void CovidValueOfADayIsTheCountOfTheShownMode()
+        {
+            // a day of 200 cases, 50 healed and 10 deaths, 25 % more cases than the day before
+            var day = new Tuple<DateTime, int, int, int, double, double, double>(new DateTime(2020, 4, 1), 200, 50, 10, 25, 0, 0);
+
+            // the layer starts in the cases mode
+            Assert.Equal(200, SylaNor.Maps.Source.Covid19.GlobalCasesLayer.GetModeValue(day));
+        }
     }
 }

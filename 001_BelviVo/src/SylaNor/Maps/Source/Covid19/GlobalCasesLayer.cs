@@ -342,12 +342,12 @@ namespace SylaNor.Maps.Source.Covid19
 			return ((CovidData)data).Deaths;
 		}
 		internal static double GetModeValue(Tuple<DateTime, int, int, int, double, double, double> counts) {
-			if (Mode == eMode.Cases) return counts.Item3;
+			if (Mode == eMode.Cases) return counts.Item2;
 			if (Mode != eMode.Recovered) {
 				if (Mode != eMode.Deaths) return 0;
-				return counts.Item5;
+				return counts.Item4;
 			}
-			return counts.Item4;
+			return counts.Item3;
 		}
 		internal static double GetModePercent(object data) {
 			if (Mode == eMode.Cases) return ((CovidData)data).CasesPrevDayPercent;
