@@ -54,5 +54,22 @@ namespace BelviVo.Tests
             // a database of no known map kind is no map
             Assert.Null(SqliteMapManager.LoadMapItem(other, progress));
         }
+
+        [Fact]
+        public void OruxMapsFileWithoutItsCalibrationIsNoMap()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), System.Guid.NewGuid().ToString());
+            Directory.CreateDirectory(dir);
+            var path = Path.Combine(dir, "OruxMapsImages.db");
+            using (var db = new SQLiteConnection(path))
+            {
+                db.Execute("create table tiles (x int, y int, z int, image blob)");
+                db.Execute("create table android_metadata (locale text)");
+                db.Execute("insert into tiles values (0, 0, 12, x'01')");
+            }
+
+            // the folder holds no .otrk2.xml beside the database
+            Assert.Null(SqliteMapManager.LoadMapItem(path, (text, status, percent) => true));
+        }
     }
 }

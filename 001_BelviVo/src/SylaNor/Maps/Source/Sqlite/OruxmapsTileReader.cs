@@ -77,6 +77,9 @@ namespace SylaNor.Maps.Source.Sqlite
 
       }
 
+      // Without a calibration there is no map: MapInfo stays null.
+      if (mitem == null)
+        return;
 
       var selectStatement = $"select distinct Z,X,Y from tiles order by Z";
 
