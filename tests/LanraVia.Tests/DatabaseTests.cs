@@ -203,5 +203,13 @@ namespace LanraVia.Tests
             Assert.Equal(Path.Combine(_dir, "track_2.gpx"), Files.HelperFiles.RenumberFileIfExist(file, out var message));
             Assert.NotEqual("", message);
         }
+
+        [Fact]
+        public void TheRedSixPixelCircleHasItsOwnImage()
+        {
+            var styles = new Db.Style.MarkStyleFactory<object>(null, null, null, null, null, new Files.BasicFileOperations(), null);
+            Assert.True(styles.TryFindSymbolSet("symbol_circle_06_red", out _, out var symbol));
+            Assert.Equal("Circle 6, Red", symbol.Name);
+        }
     }
 }

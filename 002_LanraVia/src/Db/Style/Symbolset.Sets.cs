@@ -164,16 +164,15 @@ namespace LanraVia.Db.Style
             // A flags value: this set is offered for both waypoints and route points.
             _suitableForDatatypes = eDatatypes.Waypoint | eDatatypes.RouteWP;
 
-            // All Ids are 0, so a symbol is found by its resource or name, never by Id. Two
-            // entries here share the resource "symbol_circle_06_blue", so matching by resource
-            // succeeds for both. The leading space in " Flag 12, Red" is removed because the
-            // Symbol constructor trims names.
+            // All Ids are 0, so a symbol is found by its resource or name, never by Id. The
+            // leading space in " Flag 12, Red" is removed because the Symbol constructor trims
+            // names.
             _symbols = new List<Symbol>
             {
                 new Symbol(    0, "Square 8", "symbol_square_08", "", ""),
                 new Symbol(    0, "Ball 13, White, Circle", "symbol_ball_13_white", "", ""),
                 new Symbol(    0, "Circle 6, Blue", "symbol_circle_06_blue", "", ""),
-                new Symbol(    0, "Circle 6, Red", "symbol_circle_06_blue", "", ""),
+                new Symbol(    0, "Circle 6, Red", "symbol_circle_06_red", "", ""),
                 new Symbol(    0, "Circle 7, Black", "symbol_circle_07_black", "", ""),
                 new Symbol(    0, "Circle 7, Blue", "symbol_circle_07_blue", "", ""),
                 new Symbol(    0, "Circle 7, Green", "symbol_circle_07_green", "", ""),
