@@ -155,6 +155,21 @@ namespace LanraVia.Tests
         }
 
         [Fact]
+        public async Task OverpassPrintsTheWaysNodesAndRelationsOfAnArea()
+        {
+            using (var web = new LoopbackWeb("<osm/>"))
+            {
+                await ((IOnlinePortal)new OsmPoisOverpass()).Search(new SearchJob { Key = "Petrol", PointsInArea = new LocationArea(47.6, 11.2, 47.5, 11.3) });
+                var request = web.Requests.Single();
+                var script = XElement.Parse(Uri.UnescapeDataString(request.Substring(request.IndexOf("data=") + 5)));
+
+                // the three blocks are joined before the one print, which gives ways and relations their center
+                Assert.Equal(new[] { "way", "node", "relation" }, script.Element("union").Elements("query").Select(q => (string)q.Attribute("type")));
+                Assert.Equal("center", (string)script.Element("print").Attribute("geometry"));
+            }
+        }
+
+        [Fact]
         public async Task What3WordsAddressToPlace()
         {
             const string json = @"{""country"":""GB"",""nearestPlace"":""Bayswater, London"",""coordinates"":{""lng"":-0.195543,""lat"":51.520833},""words"":""filled.count.soap"",""language"":""en""}";

@@ -197,7 +197,9 @@ namespace LanraVia.Portal
                 }
             }
 
-            var q2 = "<osm-script output=\"xml\">{0}<print mode=\"meta\" order=\"quadtile\"{1}/></osm-script>";
+            // The union joins the results of all query blocks, and geometry="center" gives ways and
+            // relations the center element that Parse reads as their position.
+            var q2 = "<osm-script output=\"xml\"><union>{0}</union><print mode=\"meta\" geometry=\"center\" order=\"quadtile\"{1}/></osm-script>";
             string queryStream = string.Format(q2, queryStreamS, thissearch.MaxResults > 0 ? (" limit=\"" + thissearch.MaxResults.ToString() + "\"") : "");
 
             // The whole XML script is appended to the URL after "data=" as a GET query string.
