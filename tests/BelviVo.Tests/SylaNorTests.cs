@@ -230,6 +230,14 @@ namespace BelviVo.Tests
         }
 
         [Fact]
+        public void TheLocationMarkIsKnownByItsFlags()
+        {
+            Assert.True(SylaNor.Maps.StandardMaps.IsLocationMarkInMap(SylaNor.Maps.StandardMaps.LocationMarkInMap.Mark));
+            // a map's calibration point is no location mark
+            Assert.False(SylaNor.Maps.StandardMaps.IsLocationMarkInMap(CalibrationInfo.CalibrationPoint.Create(47, 11, 0, 0).CreateCalWaypoint(0)));
+        }
+
+        [Fact]
         public void CovidValueOfADayIsTheCountOfTheShownMode()
         {
             // a day of 200 cases, 50 healed and 10 deaths, 25 % more cases than the day before

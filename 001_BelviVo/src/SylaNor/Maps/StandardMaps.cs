@@ -70,7 +70,7 @@ namespace SylaNor.Maps
       /// Several tests here use masks that differ from the Flags the marker getters above set, so
       /// check each mask against those values before changing either side.
       /// </summary>
-      public static bool IsLocationMarkInMap(IMark mark) { return HelperX.IsFlagSet(mark.Flags, unchecked((int) 0x81000000)); } //BIT31|BIT24
+      public static bool IsLocationMarkInMap(IMark mark) { return HelperX.IsFlagSet(mark.Flags, unchecked((int) 0x84000000)); } //BIT31|BIT26
       public static bool IsHighlightMarkInMap(IMark mark) { return HelperX.IsFlagSet(mark.Flags, unchecked((int) 0x80000000)); } //BIT31
       public static bool IsPinnedMarkInMap(IMark mark) { return !HelperX.IsFlagSet(mark.Flags, unchecked((int) 0x82000000)); }// not BIT31|BIT25
       public static bool IsCursorMarkInMap(IMark mark) { return HelperX.IsFlagSet(mark.Flags, unchecked((int) 0x88000000)); }//BIT31|BIT27
