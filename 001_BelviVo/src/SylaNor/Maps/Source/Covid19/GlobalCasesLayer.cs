@@ -133,7 +133,7 @@ namespace SylaNor.Maps.Source.Covid19
 				CovidData latestdata = regiondata.OrderBy((d) => d.Datetime).LastOrDefault();
 				latestdata.Lat = country.BoundingBox.Center.Latitude;
 				latestdata.Lon = country.BoundingBox.Center.Longitude;
-				if (Extensions.ContainsCaseInvariant(latestdata.CountryRegions, "US"))
+				if (Extensions.EqualCaseInvariant(latestdata.CountryRegions, "US"))
 					latestdata.Lon = -Math.Abs(latestdata.Lon);
 				latestdata.Symbol = "local_hospital";
 				// History starts at the first row with confirmed cases. Items 5 to 7 start at 0
