@@ -18,6 +18,7 @@ namespace id
                 CvNative.WSM(new vfg(imageEngine1.CMM / 2, imageEngine1.hME / 2), angle, 1.0, ctx);
                 u2j scalar = default(u2j);
                 CvNative.tSE(&imageEngine1, &imageEngine2, ctx, (n2S)9, scalar);
+                CvNative.ReleaseMat(ref ctx);
             }
             while (d4g() != null);
         }
@@ -34,6 +35,7 @@ namespace id
             // Both point sets are cast to vfg arrays, so other argument types throw here.
             CvNative.FSe((vfg[])coords1, (vfg[])coords2, ctx);
             CvNative.KSA(&imageEngine1, &imageEngine2, ctx, (n2S)1, default(u2j));
+            CvNative.ReleaseMat(ref ctx);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -115,6 +115,8 @@ namespace id
         public unsafe static extern void tSE(EkA* src, EkA* dst, IntPtr map_matrix, n2S flags, u2j fillval);
         [DllImport("opencv_world320", EntryPoint = "cvCreateMat", CallingConvention = CallingConvention.Cdecl)]
         public static extern IntPtr TSt(int rows, int cols, b2f type);
+        [DllImport("opencv_world320", EntryPoint = "cvReleaseMat", CallingConvention = CallingConvention.Cdecl)]
+        public static extern void ReleaseMat(ref IntPtr mat);
         [DllImport("opencv_world320", EntryPoint = "cvGetPerspectiveTransform", CallingConvention = CallingConvention.Cdecl)]
         public static extern void FSe(vfg[] src, vfg[] dst, IntPtr map_matrix);
         [DllImport("opencv_world320", EntryPoint = "cvWarpPerspective", CallingConvention = CallingConvention.Cdecl)]
