@@ -25,6 +25,7 @@ namespace SOLNOZO
             wpq.HHQ(new VMo(source.kvy / 2, source.av4 / 2), angle, 1, gpu_task);
 
             wpq.gHR(&source, &target, gpu_task, Lpj.GL_BLEND, default(IpI));
+            wpq.ReleaseMat(ref gpu_task);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -37,6 +38,7 @@ namespace SOLNOZO
             wpq.IH4((VMo[])sourcePoints, (VMo[])targetPoints, gpu_task);
 
             wpq.BHd(&source, &target, gpu_task, Lpj.GL_REPLACE, default(IpI));
+            wpq.ReleaseMat(ref gpu_task);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
