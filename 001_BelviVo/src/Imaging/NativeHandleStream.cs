@@ -71,7 +71,7 @@ namespace Imaging
 		/// <returns></returns>
         public override long GetLength()
 		{
-			return (long) NativeMethods.LF1(nativeHandle, NativeProperty.SizeX);
+			return (long) NativeMethods.LF1(nativeHandle, NativeProperty.FrameCount);
 		}
 
 		/// <summary>
