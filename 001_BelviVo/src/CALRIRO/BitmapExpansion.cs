@@ -21,7 +21,7 @@ namespace CALRIRO
         {
             IntPtr matrix = jm0.FIJ(2, 3, Bmk.Float32);
             jm0.qIP(new FloatPoint(source.s6L / 2, source.Y6h / 2), angle, 1d, matrix);
-            jm0.fIf(&source, &target, matrix, Fmp.Linear | Fmp.WarpInverseMap, default(um6));
+            jm0.fIf(&source, &target, matrix, Fmp.Linear | Fmp.FillOutliers, default(um6));
             jm0.ReleaseMat(ref matrix);
         }
 
