@@ -75,5 +75,21 @@ namespace BelviVo.Tests
             Assert.Equal("P237", NameAt(cursor, 237));
             Assert.Equal("P005", NameAt(cursor, 5));
         }
+
+        [Fact]
+        public void APagedRowKeepsItsPositionWhenRefreshed()
+        {
+            var vm = Open();
+            var table = vm.GetOrCreateCategorie(eDatatypes.Waypoint);
+            for (int i = 0; i < 150; i++)
+                vm.SaveWaypoint(new Waypoint { Name = "P" + i.ToString("000"), IdCat = table.Id, Lat = 47, Lon = 11 });
+            var cursor = new QueryCursor(null, CancellationToken.None);
+            cursor.SetQuery<Waypoint>(vm.GetConenction(), "Waypoint", table.Id, null, null);
+            var mark = ((ListPresenterGridItem)cursor[120]).Mark;
+
+            Assert.Equal(120, cursor.IndexOfMarkId(mark.Id));
+            Assert.Equal(new[] { 120 }, cursor.RefreshMarks(new Selection(new WaypointEx((Waypoint)mark))));
+            Assert.Equal("P120", NameAt(cursor, 120));
+        }
     }
 }

@@ -159,8 +159,8 @@ namespace BelviVo.UI.Xplorer
                             {
                                 T item = (T)enumerator.Current;
                                 // Each fetched row is keyed by its absolute position, counting up
-                                // from the page start.
-                                _cache.Add(page_index++, new ListPresenterGridItem(item));
+                                // from the page start, and knows that position.
+                                _cache.Add(page_index, new ListPresenterGridItem(item) { IndexOf = page_index++ });
                                 if (Cancelled) return null;
                             }
                         }
