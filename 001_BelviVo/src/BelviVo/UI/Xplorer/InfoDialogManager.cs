@@ -137,11 +137,12 @@ namespace BelviVo.UI.Xplorer
                 // The control that made the change is skipped.
                 if (ec == control)
                     continue;
-                // Overlapping controls take the new selection but keep their own dirty flag.
+                // Overlapping controls take a copy of the new selection but keep their own dirty flag.
                 if (ec._selection.Intersects(selection)) 
                 {
-                    selection.Dirty = ec._selection.Dirty;
-                    ec._selection = selection;
+                    bool dirty = ec._selection.Dirty;
+                    ec._selection = selection.Clone;
+                    ec._selection.Dirty = dirty;
                     ec.InvokeRefreshDetails();
                 }
                 else
