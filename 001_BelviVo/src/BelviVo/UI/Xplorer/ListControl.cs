@@ -212,7 +212,7 @@ public partial class ListControl : Panel, IDragDrop
 
         var selection = new LanraVia.Db.Selection(GetTreeItemSelectedMark(_treeItem, GetGridItemMark(row)));
         // Leave the bound value unchanged when the selection is not writable.
-        if (!IsSelectionWritable(_selection))
+        if (!IsSelectionWritable(selection))
             return;
 
         var value = cell.Binding.GetValue(row);
