@@ -120,6 +120,8 @@ namespace BelviVo.Export
 			{
 				formats = new List<MarksExportFormat>();
 			}
+			// Only formats the factory has an exporter for are offered; for the others it gives null.
+			formats.RemoveAll(format => DbExportWorker.CreateExporterFor(new MarksExportParameter { Format = format }, null) == null);
 
 			GroupBox grpFile = null;
 			// Photo selections have a fixed format and no format picker, so the exporter is built
@@ -142,8 +144,8 @@ namespace BelviVo.Export
 				var formatPicker = new OptionPicker<MarksExportFormat>(StringResources.aJl2(11708), width, 0, 0);
 				formatPicker.ValueLabels = formats.Select(format => format.ToString()).ToList();
 				formatPicker.Values = formats;
-				// The handler is attached before SelectedItem is set, so that assignment can build
-				// the exporter and options panel for the saved format.
+				// The handler is attached before the saved format is selected, so that selection can
+				// build the exporter and options panel; a saved format not offered selects the first.
 				formatPicker.OnNewValue += format =>
 				{
 					parameter.Format = formatPicker.SelectedItem;
@@ -154,7 +156,7 @@ namespace BelviVo.Export
 					// until the next successful export.
 					btnOpenResult.Enabled = false;
 				};
-				formatPicker.SelectedItem = parameter.Format;
+				formatPicker.TrySelectItem(parameter.Format);
 
 				var grp = new GroupBox();
 				grp.Text = AppResources.MenuFile;
