@@ -638,7 +638,7 @@ namespace BelviVo.UI
 				clearButton.Text = StringResources.aJl2(222162);
 				// The handler clears settings.Search.SearchHistory only after OK.
 				clearButton.Click += OnClearHistoryClicked;
-				return StandardLayouts.CreateTableFromRows(new object[] { StandardLayouts.CreateTitledPanel(AppResources.FindOptions, 0), StandardLayouts.CreateHorizontalStack(new object[] { settings.Search.CreateRadiusControl() }) });
+				return StandardLayouts.CreateTableFromRows(new object[] { StandardLayouts.CreateTitledPanel(AppResources.FindOptions, 0), StandardLayouts.CreateHorizontalStack(new object[] { settings.Search.CreateRadiusControl(), clearButton }) });
 			}
 
 			internal void OnClearHistoryClicked(object s, EventArgs e)
