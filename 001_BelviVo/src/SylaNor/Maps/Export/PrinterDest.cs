@@ -203,9 +203,9 @@ namespace SylaNor.Maps.Export
                 e.Graphics.DrawText (font, Colors.Black, new PointF (size.Width - sizeStr.Width - 2 * os, size.Height - sizeStr.Height - 2 * os), str);
 
             };
-            doc.Print ();
+            // A failed or cancelled export prints nothing.
+            if (_parameter.Status == ExportStatus.Success) doc.Print ();
 
-            // Status is checked only after the document has been sent to print.
             if (_parameter.Status != ExportStatus.Success)
             {
                 _parameter.ReportProgress.Invoke (_parameter.Status.ToString (), eReportStatus.Finished, 0);
