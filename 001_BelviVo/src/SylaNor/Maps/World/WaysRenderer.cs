@@ -216,6 +216,7 @@ namespace SylaNor.Maps.World {
 			Hidden = false;
 			_ways = new ConcurrentBag<Way>(); // all lines
 			_index = new ConcurrentDictionary<long, byte>();
+			_needsort = true;
 		}
 
 		/// <summary>
