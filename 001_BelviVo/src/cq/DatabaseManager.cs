@@ -87,6 +87,8 @@ namespace cq
                 out var altNames);
             string realname = FindDbPath(name, altNames, out isnew);
             db = OpenDatabase(realname, false, datatype, false);
+            if (db == null)
+                return null;
 
             db.DbType = dbtype;
             db.IsStandardDb = true;
