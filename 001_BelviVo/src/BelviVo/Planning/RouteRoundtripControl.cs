@@ -78,7 +78,7 @@ namespace BelviVo.Planning
                 MarkEx = new RouteEx(new Route { Name = AppResources.TextNewRoundtrip, Profile = new Profile(QvxApp.Settings.Navi.RoundtripProfileFlags) }, null) { TourPlanner = this };
 
                 var selection = await TourPlanning.LoadSelectionAsync(MarkEx);
-                await _details.ShowDetails(selection, typeof(RouteRoundtripControl));
+                await _details.ShowDetails(selection, typeof(RouteControl));
 
                 QvxApp.MainWindow.ShowCenterLayout(MainWindowLayoutCenterMapOrDb.Map);
             }
