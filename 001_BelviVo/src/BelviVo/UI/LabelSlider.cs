@@ -127,31 +127,29 @@ namespace BelviVo.UI
 
                 }
 			});
-            // The change handler is only attached when a value is shown, so with None, OnNewValue
-            // is never raised.
+            // The value text is only filled when a value is shown; the change handler is attached
+            // in every mode, so with None, OnNewValue is raised too.
             if (showvalue != ValueMode.None)
-            {
                 valuelabelaction.Invoke();
-                _numeric.ValueChanged += (s, e) =>
-                {
+            _numeric.ValueChanged += (s, e) =>
+            {
                 // Changes made through SetValues or SetValueSilently skip both the label update
                 // and the event.
                 if (_noevent)
-                    {
-                        return;
-                    }
-                    if (_isMulti)
-                    {
-                        // Any user change ends the mixed state from SetValues.
-                        _isMulti = false;
-                    }
-                    valuelabelaction.Invoke();
-                    if (OnNewValue == null)
-                        return;
-                    // The sender is the inner Slider, not this LabelSlider.
-                    OnNewValue(_numeric);
-                };
-            }
+                {
+                    return;
+                }
+                if (_isMulti)
+                {
+                    // Any user change ends the mixed state from SetValues.
+                    _isMulti = false;
+                }
+                valuelabelaction.Invoke();
+                if (OnNewValue == null)
+                    return;
+                // The sender is the inner Slider, not this LabelSlider.
+                OnNewValue(_numeric);
+            };
 
 			var layout = new StackLayout ();
 			layout.Orientation = Orientation.Horizontal;
