@@ -29,7 +29,7 @@ public class GeoBaseNavi : LanraVia.Navi.INavi, IDisposable
 
     Action<NaviStatus> statusAction;
 
-    bool onlyMotorways;
+    bool avoidHighways;
     bool slowWay;
 
     static List<string[]> defaultRules;
@@ -71,7 +71,7 @@ public class GeoBaseNavi : LanraVia.Navi.INavi, IDisposable
         {
             MoreOptionFlags.ROUTEOPT_INFERRIES,
             MoreOptionFlags.ROUTEOPT_INTOLLS,
-            MoreOptionFlags.ROUTEOPT_ONLYMOTORWAYS,
+            MoreOptionFlags.OptionAvoidHighway,
             MoreOptionFlags.ROUTEOPT_INSLOWWAY
         };
     }
@@ -190,7 +190,7 @@ public class GeoBaseNavi : LanraVia.Navi.INavi, IDisposable
 
             // These are stored in fields because CustomCost reads them for every link the engine
             // costs during this calculation.
-            onlyMotorways = profile.HasOption(MoreOptionFlags.ROUTEOPT_ONLYMOTORWAYS);
+            avoidHighways = profile.HasOption(MoreOptionFlags.OptionAvoidHighway);
             slowWay = profile.HasOption(MoreOptionFlags.ROUTEOPT_INSLOWWAY);
 
 
@@ -235,9 +235,9 @@ public class GeoBaseNavi : LanraVia.Navi.INavi, IDisposable
     {
         RouteFlag flags = (RouteFlag)ab.Flags;
 
-        // With the motorway-only option, a non-pedestrian link with a functional class of 2 or
+        // With the avoid-highways option, a non-pedestrian link with a functional class of 2 or
         // lower has its cost scaled by four, and no later rule is applied to it.
-        if (onlyMotorways && !flags.AR_PEDEST && flags.FUNC_CLASS <= 2)
+        if (avoidHighways && !flags.AR_PEDEST && flags.FUNC_CLASS <= 2)
         {
             ScaleCost(ref b, 4.0f);
             return;
