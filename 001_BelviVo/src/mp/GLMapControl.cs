@@ -323,7 +323,7 @@ namespace mp
 
 		#region mouse cursors
 
-		private const string CursorFilePath = "%VirtualEarth%/Cursor/?.png";
+		private static readonly string CursorFilePath = StringTable.Lookup(18822);
 		private const string ArrowCursorName = "";
 		private const string FileCursorName = "FILE_CURSOR";
 
