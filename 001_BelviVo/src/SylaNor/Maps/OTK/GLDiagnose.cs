@@ -47,14 +47,14 @@ namespace SylaNor.Maps.OTK
                 // Cleared at the start of each probe; it is refilled only if this probe finds an
                 // error.
                 _initError = string.Empty;
-                // GL queries need a current context on this thread, so a hidden window supplies
-                // one.
-                var window = new OpenTK.GameWindow();
-                window.MakeCurrent();
                 var info = new StringBuilder();
                 var errors = new StringBuilder();
                 try
                 {
+                    // GL queries need a current context on this thread, so a hidden window
+                    // supplies one.
+                    var window = new OpenTK.GameWindow();
+                    window.MakeCurrent();
                     var vendor = GL.GetString(StringName.Vendor);
                     var version = GL.GetString(StringName.Version);
                     var shadingLanguageVersion = GL.GetString(StringName.ShadingLanguageVersion);
@@ -90,8 +90,8 @@ namespace SylaNor.Maps.OTK
                 }
                 catch (Exception ex)
                 {
-                    // Any failure while querying is recorded as an error, so the card is then
-                    // reported as unsupported.
+                    // Any failure while making the window or querying is recorded as an error, so
+                    // the card is then reported as unsupported.
                     errors.AppendLine(ex.Message);
                 }
 
