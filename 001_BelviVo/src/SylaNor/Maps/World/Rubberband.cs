@@ -13,8 +13,8 @@ using SylaNor.Maps.World.Shape;
 namespace SylaNor.Maps.World
 {
     /// <summary>
-    /// A temporary drag outline drawn as one five-vertex line strip. It ignores hit tests and
-    /// children.
+    /// A temporary drag outline drawn as one five-vertex line strip (eight vertices for a
+    /// circle). It ignores hit tests and children.
     /// </summary>
     public class Rubberband : IRenderObject
     {
@@ -225,7 +225,7 @@ namespace SylaNor.Maps.World
             // A stride of 28 bytes holds 3 position floats and 4 colour floats (7 × 4). The colour
             // therefore starts at offset 12.
             _vertexBuffer = new VertexBuffer<ColouredVertex>(28, 8, 2);
-            // Exactly five vertices, matching indices 0 to 4 of the line strip.
+            // Five vertices, matching indices 0 to 4 of the line strip (eight for a circle, below).
             _vertexBuffer.Set(new ColouredVertex(Vector3.Zero, _color));
             _vertexBuffer.Set(new ColouredVertex(Vector3.Zero, _color));
             _vertexBuffer.Set(new ColouredVertex(Vector3.Zero, _color));
@@ -233,6 +233,13 @@ namespace SylaNor.Maps.World
             _vertexBuffer.Set(new ColouredVertex(Vector3.Zero, _color));
 
             ushort[] indices = new ushort[] { 0, 1, 2, 3, 4 };
+            // The circle takes eight points; its strip goes back to vertex 0 to close.
+            if (_drawMode == DrawingEntityType.Circle)
+            {
+                for (int i = 5; i < 8; i++)
+                    _vertexBuffer.Set(new ColouredVertex(Vector3.Zero, _color));
+                indices = new ushort[] { 0, 1, 2, 3, 4, 5, 6, 7, 0 };
+            }
             _vertexBuffer.SetIndices(indices, BeginMode.LineStrip);
 
             _vertexArray = new VertexArray<ColouredVertex>(_vertexBuffer, new VertexAttribute[] { 
