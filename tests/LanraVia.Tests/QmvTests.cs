@@ -66,5 +66,29 @@ namespace LanraVia.Tests
             }
             File.Delete(file);
         }
+
+        [Fact]
+        public void VectorMapReusedWithMarkexKeepsItsThemeAndAddsTheNewSymbol()
+        {
+            var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".qmv");
+            var map = new MapItem { Name = "Tour", Url = file };
+            foreach (var (reuse, name, symbol) in new[] { (false, "Hut", "hut"), (true, "Bar", "bar") })
+                using (var writer = new VectorMap(new SQLiteConnectionEx(file, false)))
+                {
+                    writer.CreateNewWithMarkex(map, !reuse);
+                    writer.AddWaypoint(new Waypoint { Name = name, Lat = 47.5, Lon = 11.5, Symbol = symbol }, new byte[] { 1, 2, 3 }, 12);
+                    writer.FinalizeNewMapWithMarkex(null);
+                }
+
+            using (var reader = new VectorMap(new SQLiteConnectionEx(file, true)))
+            {
+                reader.OpenForRead();
+                var theme = new RenderThemeEx(reader.GetAllStyles());
+                theme.SetRenderTheme(reader.GetRenderTheme("Tour", false));
+                foreach (var name in new[] { "Hut", "Bar" })
+                    Assert.Equal(name.ToLower(), theme.GetStyleRender(reader.GetPoisByLabel(name).Single()).Styles.Single(s => s.IsPoi).ImageSrc);
+            }
+            File.Delete(file);
+        }
     }
 }

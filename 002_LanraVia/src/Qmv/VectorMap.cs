@@ -1076,7 +1076,7 @@ namespace LanraVia.Qmv
         {
             try
             {
-                string cmd = $"INSERT INTO {StyleTags.StylesTablename} ([_id],[count],[tags]) VALUES ( ?, ?, ?);";
+                string cmd = $"INSERT OR REPLACE INTO {StyleTags.StylesTablename} ([_id],[count],[tags]) VALUES ( ?, ?, ?);";
 
                 object[] args = new object[] {
                     styletag.Id,
@@ -1379,7 +1379,7 @@ namespace LanraVia.Qmv
 
         private void CreateIndex(string tablename, string fieldname, string collate)
         {
-            string cmd = $"CREATE INDEX Index_{tablename}_{fieldname} ON {tablename} ({fieldname} {collate});";
+            string cmd = $"CREATE INDEX IF NOT EXISTS Index_{tablename}_{fieldname} ON {tablename} ({fieldname} {collate});";
             _connection.Execute(cmd);
         }
 
@@ -1387,7 +1387,7 @@ namespace LanraVia.Qmv
         {
             string fieldnames = string.Join("_", fields);
             string fieldlist = string.Join(",", fields);
-            string cmd = $"CREATE INDEX Index_{tablename}_{fieldnames} ON {tablename} ({fieldlist} );";
+            string cmd = $"CREATE INDEX IF NOT EXISTS Index_{tablename}_{fieldnames} ON {tablename} ({fieldlist} );";
             _connection.Execute(cmd);
         }
 
@@ -1408,10 +1408,14 @@ namespace LanraVia.Qmv
             }
             else
             {
-                // here when we reuse map
+                // here when we reuse map: its theme keeps its rules and icons, new ones are added to them
                 CheckVersion(null);
 
+                _map = map;
                 _styleTags = GetAllStyles().ToList();
+                _renderTheme = GetRenderTheme(map.Name, true) ?? new RenderTheme() { Name = map.Name };
+                _rules = (HelperX.DeserialiseXmlString<rendertheme>(_renderTheme.Xml, out var ex)?.rule ?? new renderthemeRule[0]).ToList();
+                _icons = HelperX.DeserialiseJsonBinary<Dictionary<string, byte[]>>(_renderTheme.Icons) ?? new Dictionary<string, byte[]>();
 
 
                 _id = _connection.ExecuteScalar<int>($"select max({Line._Id}) from {Line.LinesTablename};");
