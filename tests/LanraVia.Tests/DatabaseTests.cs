@@ -142,6 +142,14 @@ namespace LanraVia.Tests
             Assert.Equal(2, track.CountPoints());
             Assert.False(track.Undo.CanUndo);
         }
+
+        [Fact]
+        public void TheSymbolDrawingGetsTheSymbolDefaultStyle()
+        {
+            Db.Style.DefaultStyles.InitDefaultStyles(new Dictionary<Db.Style.DefaultStyles.StyleTypes, IMarkStyle>());
+            Assert.Same(Db.Style.DefaultStyles.GetDefaultStyle(Db.Style.DefaultStyles.StyleTypes.DrawingSymbol),
+                Db.Style.DefaultStyles.GetDefaultStyle(DrawingEntityType.Symbol));
+        }
     }
 }
 

@@ -457,13 +457,13 @@ namespace LanraVia.Db.Style
                 case DrawingEntityType.Ellipse:
                     ChangeDefaultStyle(StyleTypes.DrawingArea, mark);
                     break;
-                // MarkY and Symbol both map to DrawHighlight, not DrawingSymbol. The getter below
+                // MarkY maps to DrawHighlight and Symbol to DrawingSymbol. The getter below
                 // must map the same way, or a saved style would not be read back.
                 case DrawingEntityType.MarkY:
                     ChangeDefaultStyle(StyleTypes.DrawHighlight, mark);
                     break;
                 case DrawingEntityType.Symbol:
-                    ChangeDefaultStyle(StyleTypes.DrawHighlight, mark);
+                    ChangeDefaultStyle(StyleTypes.DrawingSymbol, mark);
                     break;
                 case DrawingEntityType.Text:
                     ChangeDefaultStyle(StyleTypes.DrawingLabel, mark);
@@ -495,7 +495,7 @@ namespace LanraVia.Db.Style
                 case DrawingEntityType.MarkY:
                     return GetDefaultStyle(StyleTypes.DrawHighlight);
                 case DrawingEntityType.Symbol:
-                    return GetDefaultStyle(StyleTypes.DrawHighlight);
+                    return GetDefaultStyle(StyleTypes.DrawingSymbol);
                 case DrawingEntityType.Text:
                     return GetDefaultStyle(StyleTypes.DrawingLabel);
                 default:
