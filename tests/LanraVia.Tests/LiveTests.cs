@@ -64,6 +64,17 @@ namespace LanraVia.Tests
         }
 
         [Fact]
+        public async Task InReachSosReportIsMarked()
+        {
+            using (var web = new LoopbackWeb(InReachFeed.Replace("<value>Tracking</value>", "<value>SOS</value>")))
+            {
+                var wp = (await LiveLocation.GetWaypoints(eLiveLocationServer.InReach, "secret,sos", null)).Single();
+
+                Assert.Equal("SOS - Hut, SOS", wp.Info);
+            }
+        }
+
+        [Fact]
         public async Task TrackingGatewayPositions()
         {
             var oa = new DateTime(2024, 5, 1, 10, 0, 0).ToOADate().ToString(System.Globalization.CultureInfo.InvariantCulture);

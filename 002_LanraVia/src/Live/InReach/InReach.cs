@@ -377,7 +377,7 @@ namespace LanraVia.Live.InReach
             string ret = "";
 
             // SOS is prefixed so that emergency messages stand out in the info text.
-            var isSOS = data.First(e => e.name == "Event Time UTC")?.value;
+            var isSOS = data.First(e => e.name == "Event Type")?.value;
             if (isSOS == "SOS")
                 ret += "SOS - ";
 
