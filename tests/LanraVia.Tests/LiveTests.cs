@@ -71,6 +71,7 @@ namespace LanraVia.Tests
                 var wp = (await LiveLocation.GetWaypoints(eLiveLocationServer.InReach, "secret,sos", null)).Single();
 
                 Assert.Equal("SOS - Hut, SOS", wp.Info);
+                Assert.EndsWith("\r\nSOS", LiveLocation.GetServer(wp.Source).GetLabel(wp));
             }
         }
 

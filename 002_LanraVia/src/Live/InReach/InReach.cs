@@ -116,7 +116,7 @@ namespace LanraVia.Live.InReach
             string label = wp.Name + "\r\n" + Units.ToStringAge(wp.Datetime);
             var record = wp.Tag as kmlDocumentFolderPlacemarkData[];
             // A waypoint whose stored record marks SOS gets a third label line.
-            if (record != null && record.First(e => e.name == "Event Time UTC")?.value == "SOS")
+            if (record != null && record.First(e => e.name == "Event Type")?.value == "SOS")
                 label += "\r\nSOS";
             return label;
         }
