@@ -21,7 +21,7 @@ namespace LanraVia.Portal.Petrol
         /// Runs the whole import: builds the station cache once, links stations to map-database
         /// ids, then rewrites the cache and the id mapping file.
         /// </summary>
-        public async void ImportTk(string root)
+        public async Task ImportTk(string root)
         {
             const string csvname = "csv2.json";
             string cachefile = Path.Combine(root, csvname);
