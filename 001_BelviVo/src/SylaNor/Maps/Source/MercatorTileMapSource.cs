@@ -378,8 +378,9 @@ namespace SylaNor.Maps.Source
                 estimatedTileCount = printTiles.Count + estimatedTileCount;
             }
             
-            // For types 2 and 3 the estimate stays 0, so this is only true for the map view case.
-            exceededLimit = estimatedTileCount >= tileLimit;
+            // For types 2 and 3 the estimate stays 0, so there the collected count tells; a track
+            // list cut off at the limit holds exactly tileLimit tiles.
+            exceededLimit = estimatedTileCount >= tileLimit || printTiles.Count >= tileLimit;
             return printTiles;
         }
     }
