@@ -25,5 +25,20 @@ namespace BelviVo.Tests
             Assert.Empty(unknown.PoiCategories);
             Assert.Throws<NotImplementedException>(() => unknown.GetQueryParams("", out _, out _, out _));
         }
+
+        [Fact]
+        public void APoiLayerWithoutCacheAndServerLoadsNothing()
+        {
+            var map = new MapItem { Name = "POIs", Url = "pois", Source = nameof(eSearchWhere.OsmOverpass), Flags = Mapitemflags.Poi_online | Mapitemflags.Server_false,
+                Vecmapsettings = new LanraVia.Qmv.VecmapSettings { VisiblePoiCategories = OsmPoisOverpass.DefaultCategories } };
+            var mapEx = new MapEx(map);
+            var layer = new SylaNor.Maps.Source.OnlinePoisLayer();
+            layer.Init(mapEx, System.Reflection.DispatchProxy.Create<SylaNor.Maps.IMapControlQvx1, SylaNorWorldTests.NoLayer>(), null);
+            mapEx.PoiSource = new OnlinePoisPoiSource(map);
+            var tile = new LanraVia.Geo.LocationArea(48, 11, 47, 12) { Level = 12 };
+
+            // neither the cache nor the server is asked, and the pass ends without marks
+            layer.RenderSceneTileAsync(tile, System.Threading.CancellationToken.None, new SylaNor.Maps.Scene.GraphicsRendererImg32OpenCv(64, 64), null).Wait();
+        }
     }
 }

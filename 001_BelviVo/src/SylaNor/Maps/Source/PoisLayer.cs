@@ -280,7 +280,9 @@ namespace SylaNor.Maps.Source
                         return;
                     }
 
-                    StorePoiMarks(all, cat, _vmapSettings.ZoomOffsetPois);
+                    // With neither cache nor server in use there is nothing to store.
+                    if (all != null)
+                        StorePoiMarks(all, cat, _vmapSettings.ZoomOffsetPois);
                 }
             }
         }
