@@ -138,11 +138,11 @@ namespace SylaNor.Maps.Source.Sqlite
           level--;
         }
 
-        // Tiles are 512 pixels square, so width and height count the whole tiles on this level's
-        // page.
+        // Tiles are 512 pixels square, so width and height count the tiles on this level's page,
+        // a partial last column or row included.
         int _size = 512;
-        int width = page.Width / _size;
-        int height = page.Height / _size;
+        int width = (page.Width + _size - 1) / _size;
+        int height = (page.Height + _size - 1) / _size;
         Rectangle xyRectangle = default;
         xyRectangle.Left = (int)(_sourceRect.Left * extract / _size);
         if (xyRectangle.Left < 0)
