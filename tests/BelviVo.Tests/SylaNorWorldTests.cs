@@ -139,30 +139,17 @@ namespace BelviVo.Tests
             Assert.Equal("done", (string)text.GetValue(panel));
         }
 
-        /// <summary>Keeps the events of a diagnose run; set once its information is logged.</summary>
-        public class EventLog : LanraVia.Diagnose.IDiagnose
-        {
-            public readonly System.Threading.ManualResetEventSlim Logged = new System.Threading.ManualResetEventSlim();
-            public string Info, Error;
-            public void AddEvent(string source, LanraVia.Diagnose.EventType mask, string data, bool forceView = false)
-            {
-                if (mask == LanraVia.Diagnose.EventType.Error) Error = data;
-                else { Info = data; Logged.Set(); }
-            }
-            public string GetAllMessages(LanraVia.Diagnose.EventType em, string source) => null;
-            public bool HasEvents(LanraVia.Diagnose.EventType em, string source) => false;
-        }
-
         [Fact]
         public void TheGlProbeLogsWhatItFoundEvenWithoutAWindow()
         {
-            var log = new EventLog();
+            var log = new LanraVia.Diagnose.ConsoleDiagnose();
             SylaNor.Maps.OTK.GLDiagnose.RunDiagnose(log);
+            Func<LanraVia.Diagnose.EventType, string> logged = type => log.GetAllMessages(type, null);
 
-            Assert.True(log.Logged.Wait(10000));
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => logged(LanraVia.Diagnose.EventType.Information) != "", 10000));
             // where no window could be made (no display here), that failure is the probe's error
-            if (!log.Info.Contains("Vendor:"))
-                Assert.True(System.Threading.SpinWait.SpinUntil(() => log.Error != null, 1000));
+            if (!logged(LanraVia.Diagnose.EventType.Information).Contains("Vendor:"))
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => logged(LanraVia.Diagnose.EventType.Error) != "", 1000));
         }
 
         [Fact]
