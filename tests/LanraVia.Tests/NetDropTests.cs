@@ -72,6 +72,24 @@ namespace LanraVia.Tests
             Assert.False(manager.CanNetDrop(new Selection()));
         }
 
+        [Fact]
+        public async Task PortChangedWhileListeningMovesTheListener()
+        {
+            var platform = new Platform { SettingsInstance = new DropSettings { Port = LoopbackWeb.FreePort(), Listening = true } };
+            var manager = new DropManager(platform);
+            try
+            {
+                int port = platform.SettingsInstance.Port = LoopbackWeb.FreePort();
+                var dest = new DropDestination("peer", "", IPAddress.Loopback, port);
+                await Retry(() => dest.Send(new Selection(new IMarkEx[] { new WaypointEx(new Waypoint { Name = "Moved" }, null) })));
+                Assert.Equal("Moved", (await platform.Received.Task.WaitAsync(TimeSpan.FromSeconds(10))).Selection[0].Mark.Name);
+            }
+            finally
+            {
+                platform.SettingsInstance.Listening = false;
+            }
+        }
+
         /// <summary>The listener starts in the background, so the first connect may come too early.</summary>
         static async Task Retry(Func<Task> send)
         {

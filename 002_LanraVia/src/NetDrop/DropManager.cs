@@ -75,8 +75,8 @@ namespace LanraVia.NetDrop
 
         private void CheckWorker()
         {
-            // Listening on with no worker starts one; listening off with a worker stops it; every
-            // other case only logs.
+            // Listening on with no worker starts one; listening off with a worker stops it; a port
+            // change while listening restarts the worker on the new port; any other case only logs.
             if (_worker == null && _workerPlatform.SettingsInstance.Listening)
             {
                 _worker = new DropWorker(_workerPlatform.SettingsInstance, _workerPlatform, _diagnose);
@@ -92,6 +92,11 @@ namespace LanraVia.NetDrop
 
                 // Stopped is raised here because the worker's own event is already detached.
                 OnWorkerStatusChanged?.Invoke(AppResources.Stopped);
+            }
+            else if (_worker != null)
+            {
+                _worker.Stop();
+                _worker.Start();
             }
             else
                 _diagnose.AddEvent(ConstsEvents.NetdropModuleName, EventType.Info, AppResources.NetdropNotActiveMessage + " " + _workerPlatform.SettingsInstance.Listening);

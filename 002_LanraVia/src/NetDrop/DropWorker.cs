@@ -47,7 +47,7 @@ namespace LanraVia.NetDrop
             Start();
         }
 
-        private void Start()
+        internal void Start()
         {
             _ownIp = Tools.GetOwnIp(out _);
             _myName = Tools.GeOwnName();
@@ -65,7 +65,7 @@ namespace LanraVia.NetDrop
             Status = Tools.GetOwnIpAndName() + ":" + _settings.Port + ")";
         }
 
-        private void Stop()
+        internal void Stop()
         {
             _listener?.Dispose();
             _listener = null;
