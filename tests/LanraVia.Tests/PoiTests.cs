@@ -1,4 +1,5 @@
 using LanraVia.Db;
+using LanraVia.Osm;
 using LanraVia.Pois;
 using LanraVia.Qmv;
 using Xunit;
@@ -24,6 +25,13 @@ namespace LanraVia.Tests
             var others = keys[PoiGroup.AllOthers].Split(',');
             Assert.Contains(keys[PoiGroup.Petrol], others);
             Assert.Contains(keys[PoiGroup.Camping], others);
+        }
+
+        [Fact]
+        public void RoadSurfacesAreFoundByTheirNames()
+        {
+            Assert.Equal(22, TagsSurface.GetIndex("grass"));
+            Assert.Equal(25, TagsSurface.GetIndex("sand"));
         }
     }
 }
