@@ -85,6 +85,12 @@ namespace LanraVia.Tests
             PrjReader.ApplyProjFromPrjFile(geographic);
             Assert.StartsWith("+proj=longlat +datum=WGS84", geographic.Calibration.ProjParams);
 
+            // a file with that format's own names of datum, spheroid and parameters
+            var esri = new MapItem { Url = TempImage() };
+            File.WriteAllText(Path.ChangeExtension(esri.Url, ".prj"), "PROJCS[\"WGS_1984_UTM_Zone_32N\",GEOGCS[\"GCS_WGS_1984\",DATUM[\"D_WGS_1984\",SPHEROID[\"WGS_1984\",6378137.0,298.257223563]],PRIMEM[\"Greenwich\",0.0],UNIT[\"Degree\",0.0174532925199433]],PROJECTION[\"Transverse_Mercator\"],PARAMETER[\"False_Easting\",500000.0],PARAMETER[\"Central_Meridian\",9.0],PARAMETER[\"Scale_Factor\",0.9996],PARAMETER[\"Latitude_Of_Origin\",0.0],UNIT[\"Meter\",1.0]]");
+            PrjReader.ApplyProjFromPrjFile(esri);
+            Assert.StartsWith("+proj=tmerc +k=0.9996 +lat_0=0.0 +lon_0=9.0 +x_0=500000.0 +datum=WGS84", esri.Calibration.ProjParams);
+
             var other = new MapItem { Url = TempImage() };
             File.WriteAllText(Path.ChangeExtension(other.Url, ".prj"), "PRJ[WKT[VERTCS[\"Height\"]]]");
             PrjReader.ApplyProjFromPrjFile(other);

@@ -140,10 +140,23 @@ namespace LanraVia.Maps.Projection
             string value = GetPrjValue(values, prjkey, startatindex, out foundatindex);
             if (!string.IsNullOrEmpty(value))
             {
-                // Each parameter is appended with a leading space, e.g. " +k=0.9996".
-                projparams += string.Format(" {0}={1}", proj4key, value);
+                // Each parameter is appended with a leading space, e.g. " +k=0.9996"; a datum or
+                // spheroid named the file's way is appended under its proj name.
+                projparams += string.Format(" {0}={1}", proj4key, ProjNames.TryGetValue(value, out string projname) ? projname : value);
             }
         }
+        /// <summary>
+        /// The datums the projection library knows, and their spheroids, under the names such files
+        /// give them (DATUM["D_WGS_1984"] or DATUM["WGS_1984"], SPHEROID["WGS_1984"] or ["WGS 84"]).
+        /// </summary>
+        private static readonly Dictionary<string, string> ProjNames = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
+        {
+            { "D_WGS_1984", "WGS84" }, { "WGS_1984", "WGS84" }, { "WGS 84", "WGS84" },
+            { "D_North_American_1983", "NAD83" }, { "North_American_Datum_1983", "NAD83" }, { "GRS_1980", "GRS80" }, { "GRS 1980", "GRS80" },
+            { "D_Deutsches_Hauptdreiecksnetz", "potsdam" }, { "Deutsches_Hauptdreiecksnetz", "potsdam" }, { "Bessel_1841", "bessel" }, { "Bessel 1841", "bessel" },
+            { "D_MGI", "hermannskogel" }, { "Militar_Geographische_Institut", "hermannskogel" },
+            { "D_OSGB_1936", "OSGB36" }, { "OSGB_1936", "OSGB36" }, { "Airy_1830", "airy" }, { "Airy 1830", "airy" },
+        };
         /// <summary>
         /// Brackets, commas and quotes all end a token and are dropped, so nesting is lost; e.g.
         /// PROJCS["A",UNIT["m",1]] gives PROJCS, A, UNIT, m, 1.
@@ -184,9 +197,9 @@ namespace LanraVia.Maps.Projection
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static string GetPrjValue(List<string> values, string key, int startatindex, out int foundatindex)
         {
-            // A key at index 0 is treated as not found, and a key as the last token makes the
-            // lookup beyond the list throw.
-            foundatindex = values.IndexOf(key, startatindex);
+            // Keys match in any case (central_meridian, Central_Meridian). A key at index 0 is
+            // treated as not found, and a key as the last token makes the lookup beyond the list throw.
+            foundatindex = values.FindIndex(startatindex, v => v.Equals(key, StringComparison.OrdinalIgnoreCase));
             if (foundatindex > 0)
             {
                 return values[foundatindex + 1];
