@@ -92,6 +92,10 @@ namespace LanraVia.Tests
             Assert.StartsWith("+proj=tmerc +k=0.9996 +lat_0=0.0 +lon_0=9.0 +x_0=500000.0 +datum=WGS84", esri.Calibration.ProjParams);
 
             var other = new MapItem { Url = TempImage() };
+            // a datum the projection library does not know leaves the calibration as it was
+            File.WriteAllText(Path.ChangeExtension(other.Url, ".prj"), "GEOGCS[\"GCS_ETRS_1989\",DATUM[\"D_ETRS_1989\"]]");
+            PrjReader.ApplyProjFromPrjFile(other);
+            Assert.NotEqual(CalMode.Proj4, other.Calibration.CalMode);
             File.WriteAllText(Path.ChangeExtension(other.Url, ".prj"), "PRJ[WKT[VERTCS[\"Height\"]]]");
             PrjReader.ApplyProjFromPrjFile(other);
             Assert.NotEqual(CalMode.Proj4, other.Calibration.CalMode);

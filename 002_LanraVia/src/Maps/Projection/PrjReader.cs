@@ -118,13 +118,12 @@ namespace LanraVia.Maps.Projection
                         break;
                 }
             }
-            // Building a projection here checks the parameters; any exception from it makes the
-            // parse fail.
+            // Building a projection here checks the parameters; parameters the library cannot
+            // build (it then gives no projection) or any exception from it make the parse fail.
             projparams += " +type=crs";
             try
             {
-                Proj4 proj4 = new Proj4(projparams);
-                return true;
+                return Proj4CSharp.Proj4CSharp.ProjectionFactory(projparams) != null;
             }
             catch (Exception)
             {
