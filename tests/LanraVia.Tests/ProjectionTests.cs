@@ -87,9 +87,9 @@ namespace LanraVia.Tests
 
             // a file with that format's own names of datum, spheroid and parameters
             var esri = new MapItem { Url = TempImage() };
-            File.WriteAllText(Path.ChangeExtension(esri.Url, ".prj"), "PROJCS[\"WGS_1984_UTM_Zone_32N\",GEOGCS[\"GCS_WGS_1984\",DATUM[\"D_WGS_1984\",SPHEROID[\"WGS_1984\",6378137.0,298.257223563]],PRIMEM[\"Greenwich\",0.0],UNIT[\"Degree\",0.0174532925199433]],PROJECTION[\"Transverse_Mercator\"],PARAMETER[\"False_Easting\",500000.0],PARAMETER[\"Central_Meridian\",9.0],PARAMETER[\"Scale_Factor\",0.9996],PARAMETER[\"Latitude_Of_Origin\",0.0],UNIT[\"Meter\",1.0]]");
+            File.WriteAllText(Path.ChangeExtension(esri.Url, ".prj"), "PROJCS[\"WGS_1984_UTM_Zone_32S\",GEOGCS[\"GCS_WGS_1984\",DATUM[\"D_WGS_1984\",SPHEROID[\"WGS_1984\",6378137.0,298.257223563]],PRIMEM[\"Greenwich\",0.0],UNIT[\"Degree\",0.0174532925199433]],PROJECTION[\"Transverse_Mercator\"],PARAMETER[\"False_Easting\",500000.0],PARAMETER[\"False_Northing\",10000000.0],PARAMETER[\"Central_Meridian\",9.0],PARAMETER[\"Scale_Factor\",0.9996],PARAMETER[\"Latitude_Of_Origin\",0.0],UNIT[\"Meter\",1.0]]");
             PrjReader.ApplyProjFromPrjFile(esri);
-            Assert.StartsWith("+proj=tmerc +k=0.9996 +lat_0=0.0 +lon_0=9.0 +x_0=500000.0 +datum=WGS84", esri.Calibration.ProjParams);
+            Assert.StartsWith("+proj=tmerc +k=0.9996 +lat_0=0.0 +lon_0=9.0 +x_0=500000.0 +y_0=10000000.0 +datum=WGS84", esri.Calibration.ProjParams);
 
             var other = new MapItem { Url = TempImage() };
             // a datum the projection library does not know leaves the calibration as it was

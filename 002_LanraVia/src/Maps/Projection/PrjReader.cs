@@ -73,6 +73,7 @@ namespace LanraVia.Maps.Projection
                 AddParms("+lat_0", "latitude_of_origin", values, foundatindex, ref projparams);
                 AddParms("+lon_0", "central_meridian", values, foundatindex, ref projparams);
                 AddParms("+x_0", "false_easting", values, foundatindex, ref projparams);
+                AddParms("+y_0", "false_northing", values, foundatindex, ref projparams);
             }
             else
             {
