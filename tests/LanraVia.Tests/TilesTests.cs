@@ -50,6 +50,20 @@ namespace LanraVia.Tests
         }
 
         [Fact]
+        public void MbTilesListsItsTilesWithTheirLevelColumnAndRow()
+        {
+            using (var connection = new SQLiteConnectionEx(Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".mbtiles"), false))
+            {
+                connection.Execute("create table tiles (zoom_level integer, tile_column integer, tile_row integer, tile_data blob)");
+                connection.Execute("insert into tiles values (12, 2200, 2752, x'01')");
+                var tiles = new MapBoxTileManager(connection, null);
+                var t = System.Linq.Enumerable.Single(tiles.GetAllTiles());
+                Assert.Equal((12, 2200, 2752, 1), (t.zoom_level, t.tile_column, t.tile_row, t.tile_data.Length));
+                Assert.Equal(2752, System.Linq.Enumerable.Single(tiles.GetAllTilesJustXYZ()).tile_row);
+            }
+        }
+
+        [Fact]
         public async Task LocalTileFolderIsImportedAsAMap()
         {
             var root = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());

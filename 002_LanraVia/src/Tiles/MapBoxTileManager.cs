@@ -262,13 +262,13 @@ namespace LanraVia.Tiles
 
 		public IEnumerable<MapBoxTile> GetAllTiles()
 		{
-			var query = $"select zoom_level AS Z, tile_column AS X, tile_row AS Y, tile_data from tiles;";
+			var query = $"select zoom_level, tile_column, tile_row, tile_data from tiles;";
 			return _connection.QueryVec<MapBoxTile>(query);
 		}
 
 		public IEnumerable<MapBoxTile> GetAllTilesJustXYZ()
 		{
-			var query = $"select zoom_level AS Z, tile_column AS X, tile_row AS Y from tiles;";
+			var query = $"select zoom_level, tile_column, tile_row from tiles;";
 			return _connection.QueryVec<MapBoxTile>(query);
 		}
 
