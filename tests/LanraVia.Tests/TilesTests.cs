@@ -64,6 +64,20 @@ namespace LanraVia.Tests
         }
 
         [Fact]
+        public void MbTilesMetadataWrittenAgainKeepsTheStoredLevels()
+        {
+            using (var connection = new SQLiteConnectionEx(Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".mbtiles"), false))
+            {
+                var tiles = new MapBoxTileManager(connection, null);
+                tiles.WriteMetas(new LanraVia.Db.MapItem { Name = "Alps", MinZoomLevel = 12, MaxZoomLevel = 12 });
+                Assert.True(tiles.WriteTile(2200, 1343, 12, new byte[] { 1 }, false));
+                var map = new LanraVia.Db.MapItem { Name = "Alps", MinZoomLevel = 14, MaxZoomLevel = 15 };
+                tiles.WriteMetas(map);
+                Assert.Equal((12, 15), (map.MinZoomLevel, map.MaxZoomLevel));
+            }
+        }
+
+        [Fact]
         public async Task LocalTileFolderIsImportedAsAMap()
         {
             var root = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());

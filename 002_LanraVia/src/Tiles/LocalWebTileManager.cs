@@ -142,7 +142,7 @@ namespace LanraVia.Tiles
         {
             get
             {
-                return @"CREATE TABLE metadata (name text, value text)";
+                return @"CREATE TABLE IF NOT EXISTS metadata (name text, value text)";
 
             }
         }
@@ -152,7 +152,7 @@ namespace LanraVia.Tiles
             get
             {
                 // The unique index allows only one row per metadata name.
-                return @"CREATE UNIQUE index metadata_index on metadata (name)";
+                return @"CREATE UNIQUE index IF NOT EXISTS metadata_index on metadata (name)";
             }
         }
     }
@@ -171,7 +171,7 @@ namespace LanraVia.Tiles
         {
             get
             {
-                return @"CREATE TABLE tiles (
+                return @"CREATE TABLE IF NOT EXISTS tiles (
     zoom_level integer,
     tile_column integer,
     tile_row integer,
@@ -187,7 +187,7 @@ namespace LanraVia.Tiles
                 // This index is not unique, so duplicate tiles at the same zoom, column and row
                 // are not rejected.
                 return 
-                @"CREATE index tiles_ndx on tiles (zoom_level,tile_column,tile_row);";
+                @"CREATE index IF NOT EXISTS tiles_ndx on tiles (zoom_level,tile_column,tile_row);";
             }
         }
     }
