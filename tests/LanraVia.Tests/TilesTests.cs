@@ -78,6 +78,18 @@ namespace LanraVia.Tests
         }
 
         [Fact]
+        public async Task TileFolderWithFlippedRowsIsReadWhenOpenedAgain()
+        {
+            var root = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            // rows flipped and before the columns: tile x 5, y 1 at zoom 3 lies in 3/6/5.png
+            Directory.CreateDirectory(Path.Combine(root, "3", "6"));
+            File.WriteAllBytes(Path.Combine(root, "3", "6", "5.png"), new byte[] { 2 });
+            var map = new LocalWebTileManager().Import(root, true);
+            Assert.Equal(new byte[] { 2 }, await new LocalWebTileManager(map).GetTile(5, 1, 3, CancellationToken.None));
+            Directory.Delete(root, true);
+        }
+
+        [Fact]
         public async Task LocalTileFolderIsImportedAsAMap()
         {
             var root = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
