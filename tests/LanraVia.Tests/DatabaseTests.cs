@@ -128,6 +128,19 @@ namespace LanraVia.Tests
         }
 
         [Fact]
+        public void LikeSearchesFindTheValuesWithinTheText()
+        {
+            var path = Path.Combine(_dir, "like.db");
+            using (var db = new SQLiteConnection(path))
+            {
+                db.Execute("create table Waypoint (Name text, Info text)");
+                db.Execute("insert into Waypoint values ('Alpine hut', 'open in summer'), ('Alp', 'summer')");
+            }
+            using (var connection = new SQLiteConnectionEx(path, false))
+                Assert.Equal(1, connection.GetCounts("Waypoint", "where [Name] LIKE ? and [Info] like ? and Name not like '%lake%' and Name <> ?", "Alp", "summer", "Alp"));
+        }
+
+        [Fact]
         public void UndoBringsBackTheEditedPoints()
         {
             var track = new TrackEx(new Track { Name = "Edit" }, null);

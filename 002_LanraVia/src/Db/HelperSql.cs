@@ -71,7 +71,7 @@ namespace LanraVia.Db
 
 		/// <summary>
 		/// Runs only when the query has both "%" and "?". It strips the square brackets before a
-		/// "like ... ?" and appends one "%text%" argument per matching LIKE segment.
+		/// "like ... ?" and wraps the argument of each " LIKE ?" placeholder as "%text%".
 		/// </summary>
 		public static string PrepareLike(string query, ref object[] args)
 		{
@@ -87,13 +87,12 @@ namespace LanraVia.Db
 
 				List<object> arglist = args.ToList();
 
-				foreach (string s in got)
+				// each piece but the last ends at a LIKE placeholder, whose argument follows the piece's own '?'s
+				int index = -1;
+				foreach (string s in got.Take(got.Length - 1))
 				{
-					string one = splitter[0] + s + splitter[1];
-					if (query.Contains(one))
-					{
-						arglist.Add("%" + s + "%");
-					}
+					index += s.Count(c => c == '?') + 1;
+					arglist[index] = "%" + arglist[index] + "%";
 				}
 				args = arglist.ToArray();
 
