@@ -170,6 +170,16 @@ namespace LanraVia.Tests
         }
 
         [Fact]
+        public async Task OverpassSearchesTheAreaWhenARadiusHasNoCenter()
+        {
+            using (var web = new LoopbackWeb("<osm/>"))
+            {
+                await ((IOnlinePortal)new OsmPoisOverpass()).Search(new SearchJob { Key = "Petrol", Radius_meter = 1000, PointsInArea = new LocationArea(47.6, 11.2, 47.5, 11.3) });
+                Assert.Contains("bbox-query", Uri.UnescapeDataString(web.Requests.Single()));
+            }
+        }
+
+        [Fact]
         public async Task What3WordsAddressToPlace()
         {
             const string json = @"{""country"":""GB"",""nearestPlace"":""Bayswater, London"",""coordinates"":{""lng"":-0.195543,""lat"":51.520833},""words"":""filled.count.soap"",""language"":""en""}";

@@ -151,7 +151,7 @@ namespace LanraVia.Portal
             string queryStreamS = "";
             // The radius search wins when both a radius and an area are set. The area box is used
             // only when no positive radius with a valid center is given.
-            if (thissearch.Radius_meter > 0 && thissearch.Center.IsOk)
+            if (thissearch.Radius_meter > 0 && Coordinate.IsCoordinateOk(thissearch.Center))
             {
                 var qx = "" +
                 "<query type=\"{0}\">" +
