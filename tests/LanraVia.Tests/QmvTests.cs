@@ -63,6 +63,8 @@ namespace LanraVia.Tests
                 search.AddVectormapSearch(reader, "Hut", null, 0, null, eSearchDbFieldsFlags.Name);
                 var found = (await search.AsyncSearchAllJobs()).Marks.Single().Mark;
                 Assert.Equal(("Hut", ""), (found.Name, found.Info));
+                // a search in all vector maps with no databases given fails to its caller
+                Assert.Throws<NullReferenceException>(() => new MultiSearch().AddVectormapSearch(null, "Hut", null, 0, null, eSearchDbFieldsFlags.Name));
             }
             File.Delete(file);
         }

@@ -48,11 +48,10 @@ namespace LanraVia.Portal
 
         /// <summary>
         /// With a null vecmap every map of every database that has maps is opened for reading and
-        /// gets its own Qmv job. The recursive calls get a non-null map, so they never loop. async
-        /// void means a caller cannot await it or catch its exceptions, and it throws when no
-        /// database set was passed to the constructor.
+        /// gets its own Qmv job. The recursive calls get a non-null map, so they never loop. It
+        /// throws to its caller when no database set was passed to the constructor.
         /// </summary>
-        public async void AddVectormapSearch(VectorMap vecmap, string query, Coordinate center, int radius_meter, string where, eSearchDbFieldsFlags flags)
+        public void AddVectormapSearch(VectorMap vecmap, string query, Coordinate center, int radius_meter, string where, eSearchDbFieldsFlags flags)
         {
             if (vecmap == null)
             {
