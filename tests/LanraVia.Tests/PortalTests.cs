@@ -180,6 +180,24 @@ namespace LanraVia.Tests
         }
 
         [Fact]
+        public async Task OverpassCategoriesAskForTheirTags()
+        {
+            using (var web = new LoopbackWeb("<osm/>"))
+            {
+                IOnlinePortal portal = new OsmPoisOverpass();
+                var filters = new System.Collections.Generic.Dictionary<string, XElement>();
+                foreach (var category in portal.Categories)
+                {
+                    await portal.Search(new SearchJob { Key = category.Key, Center = new Coordinate(47.5, 11.25), Radius_meter = 1000 });
+                    var request = web.Requests.Last();
+                    filters[category.Key] = XElement.Parse(Uri.UnescapeDataString(request.Substring(request.IndexOf("data=") + 5))).Descendants("has-kv").FirstOrDefault();
+                }
+                // no category asks for every element around the center
+                Assert.Empty(filters.Where(f => f.Value == null).Select(f => f.Key));
+            }
+        }
+
+        [Fact]
         public async Task What3WordsAddressToPlace()
         {
             const string json = @"{""country"":""GB"",""nearestPlace"":""Bayswater, London"",""coordinates"":{""lng"":-0.195543,""lat"":51.520833},""words"":""filled.count.soap"",""language"":""en""}";

@@ -398,6 +398,12 @@ namespace LanraVia.Portal
                 case "ATM": result = "<has-kv k=\"amenity\" v=\"atm\" />"; break;
                 case "Bank": result = "<has-kv k=\"amenity\" v=\"bank\" />"; break;
                 case "Restaurant": result = "<has-kv k=\"amenity\" regv=\"cafe|fast_food|fuel|pub|restaurant\"/>"; break;
+                case "Parking": result = "<has-kv k=\"amenity\" v=\"parking\"/>"; break;
+                case "Post": result = "<has-kv k=\"amenity\" v=\"post_office\"/>"; break;
+                case "Museum": result = "<has-kv k=\"tourism\" v=\"museum\"/>"; break;
+                case "Arts Centre": result = "<has-kv k=\"amenity\" v=\"arts_centre\"/>"; break;
+                case "Railway Station": result = "<has-kv k=\"railway\" v=\"station\"/>"; break;
+                case "Drinking Water": result = "<has-kv k=\"amenity\" v=\"drinking_water\"/>"; break;
                 default:
                     break;
             }
