@@ -388,7 +388,7 @@ namespace LanraVia.Portal
                 case "Camping": result = "<has-kv k=\"tourism\" v=\"camp_site\"/>"; break;
                 case "Petrol": result = "  <has-kv k=\"amenity\" v=\"fuel\"/>"; break;
                 case "Accommodation": result = "<has-kv k=\"tourism\" regv=\"camp|hotel|guest_house|apartment|chalet|ALL_air\"/>"; break;
-                case "Supermarket": result = "<has-kv k=\"shop\" regv=\"supermarket|convenience|department_store|discount|\"/>"; break;
+                case "Supermarket": result = "<has-kv k=\"shop\" regv=\"supermarket|convenience|department_store|discount\"/>"; break;
                 case "E-charging": result = "<has-kv k=\"amenity\" v=\"charging_station\"/>"; break;
                 case "Toilet": result = "<has-kv k=\"amenity\" v=\"toilets\"/>"; break;
                 case "Health": result = "<has-kv k=\"amenity\" regv=\"dentist|doctors|hospital|pharmacy|\"/>"; break;
