@@ -195,6 +195,7 @@ namespace LanraVia.Tests
                 // no category asks for every element around the center
                 Assert.Empty(filters.Where(f => f.Value == null).Select(f => f.Key));
                 Assert.DoesNotMatch((string)filters["Supermarket"].Attribute("regv"), "bakery");
+                Assert.DoesNotMatch((string)filters["Health"].Attribute("regv"), "school");
             }
         }
 

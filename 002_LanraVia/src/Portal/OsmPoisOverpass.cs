@@ -391,7 +391,7 @@ namespace LanraVia.Portal
                 case "Supermarket": result = "<has-kv k=\"shop\" regv=\"supermarket|convenience|department_store|discount\"/>"; break;
                 case "E-charging": result = "<has-kv k=\"amenity\" v=\"charging_station\"/>"; break;
                 case "Toilet": result = "<has-kv k=\"amenity\" v=\"toilets\"/>"; break;
-                case "Health": result = "<has-kv k=\"amenity\" regv=\"dentist|doctors|hospital|pharmacy|\"/>"; break;
+                case "Health": result = "<has-kv k=\"amenity\" regv=\"dentist|doctors|hospital|pharmacy\"/>"; break;
                 case "Park": result = "<has-kv k=\"item\" regv=\"park|zoo|botanical_garden|nature_reserve|national_park|garden\"/>"; break;
                 case "Shopping": result = "<has-kv k=\"shop\"/>"; break;
                 case "Pharmacy": result = "<has-kv k=\"amenity\" v=\"pharmacy\" />"; break;
