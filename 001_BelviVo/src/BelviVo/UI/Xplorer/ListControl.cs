@@ -179,7 +179,7 @@ public partial class ListControl : Panel, IDragDrop
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    private void OnCellClick(object sender, GridCellMouseEventArgs e)
+    private async void OnCellClick(object sender, GridCellMouseEventArgs e)
     {
         try
         {
@@ -197,15 +197,16 @@ public partial class ListControl : Panel, IDragDrop
                 return;
 
             if (e.GridColumn.DataCell is CheckBoxCell)
-                ToggleCheckBox(gridrow, _list.Columns[e.Column].DataCell as CheckBoxCell);
+                await ToggleCheckBox(gridrow, _list.Columns[e.Column].DataCell as CheckBoxCell);
         }
-        catch (Exception)
+        catch (Exception ex)
         {
+            Helper.ShowException(ex, false, null);
         }
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    private void ToggleCheckBox(ListPresenterGridItem row, CheckBoxCell cell)
+    private async Task ToggleCheckBox(ListPresenterGridItem row, CheckBoxCell cell)
     {
         if (row == null || cell == null)
             return;
@@ -219,8 +220,8 @@ public partial class ListControl : Panel, IDragDrop
         cell.Binding.SetValue(row, !value);
         // Save the selection before handing it to the command manager, with the grid given as the
         // source of the change.
-        selection.Save(true);
-        QvxApp.CommandManager.UpdateAfterChange(selection, _list, WhatsChanging.ItemsInstances);
+        await selection.Save(true);
+        await QvxApp.CommandManager.UpdateAfterChange(selection, _list, WhatsChanging.ItemsInstances);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
