@@ -28,12 +28,12 @@ namespace BelviVo.UI.Xplorer
                 var result = new PresenterGridColumn();
                 result.HeaderText = AppResources.ParameterSpeed;
                 var c1 = new TextBoxCell();
-                // This is the only column that converts both ways. The edited text goes through
-                // float.Parse with the current culture, so text that is not a number throws
-                // FormatException. Both directions pass through float, so the value keeps only
-                // float precision, and "f2" rounds it to two decimals, for example 3.14159 becomes
-                // "3.14".
-                c1.Binding = Binding.Property((IGridItemMark s) => ((s.Mark as IMarkPoint).Speed)).Convert(ss => ((float)ss).ToString("f2"), ss => (double)float.Parse(ss));
+                // This is the only column that converts both ways. As in the altitude column, a
+                // decimal comma in the edited text becomes a dot and the text is parsed with the
+                // invariant culture; text that is not a number leaves the speed unchanged. Both
+                // directions pass through float, so the value keeps only float precision, and "f2"
+                // rounds it to two decimals, for example 3.14159 becomes "3.14".
+                c1.Binding = Binding.Property((IGridItemMark s) => ((s.Mark as IMarkPoint).Speed)).Convert(ss => ((float)ss).ToString("f2"), ss => (double)float.Parse(ss.Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture)).CatchException<FormatException>();
                 c1.TextAlignment = TextAlignment.Right;
                 c1.VerticalAlignment = VerticalAlignment.Top;
                 result.DataCell = c1;
