@@ -15,7 +15,7 @@ namespace CALRIRO
         /// </summary>
         static bool iYq = false;
 
-        static object dYB, DYV;
+        static DialogEx dYB; static ButtonWithProgress DYV;
         /// <summary>
         /// UYr (170) is the width passed to xIw for the info and state labels.
         /// </summary>
