@@ -33,9 +33,10 @@ namespace LanraVia.Tiles
                 MapInfo = map;
                 _url = map.Url;
                 // Import writes the row folder before the column folder for a folder with flipped rows.
-                if (_url.Contains(Path.Combine("{0}", "{2}", "{1}")))
+                if (_url.Contains(@"y/{z}/{x}") || _url.Contains(Path.Combine("{0}", "{2}", "{1}")))
                 {
                     _invert = true;
+                    _url = _url.Replace(@"y/{z}/{x}", "y/{x}/{y}");
                 }
             }
         }
