@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using LanraVia.Tiles;
@@ -57,9 +58,9 @@ namespace LanraVia.Tests
                 connection.Execute("create table tiles (zoom_level integer, tile_column integer, tile_row integer, tile_data blob)");
                 connection.Execute("insert into tiles values (12, 2200, 2752, x'01')");
                 var tiles = new MapBoxTileManager(connection, null);
-                var t = System.Linq.Enumerable.Single(tiles.GetAllTiles());
+                var t = tiles.GetAllTiles().Single();
                 Assert.Equal((12, 2200, 2752, 1), (t.zoom_level, t.tile_column, t.tile_row, t.tile_data.Length));
-                Assert.Equal(2752, System.Linq.Enumerable.Single(tiles.GetAllTilesJustXYZ()).tile_row);
+                Assert.Equal(2752, tiles.GetAllTilesJustXYZ().Single().tile_row);
             }
         }
 
